@@ -1,0 +1,7 @@
+namespace RENDALOR.Communication.Messaging.Messages
+{
+    public interface ICodedMessage : IMessage
+    {
+        int ActionCode { get; }
+    }
+}

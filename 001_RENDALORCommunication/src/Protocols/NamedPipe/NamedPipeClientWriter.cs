@@ -1,0 +1,106 @@
+using System.IO.Pipelines;
+using System.IO.Pipes;
+using System.Threading.Tasks;
+using RENDALOR.Alerts;
+using RENDALOR.Communication.Pipelines;
+using Pipelines.Sockets.Unofficial;
+
+namespace RENDALOR.Communication.Protocols.NamedPipe
+{
+    /// <summary>
+    /// Write-only client over a pipe stream opened with PipeDirection.Out. Writer is null until
+    /// ConnectAsync completes.
+    /// </summary>
+    public class NamedPipeClientWriter : WritePipeline
+    {
+        private readonly NamedPipeClientStream _namedPipe;
+        private readonly string _server;
+        private readonly string _name;
+        private PipeWriter _writer;
+
+        /// <summary>
+        /// Server "." is the local machine. The chained constructor first sets empty names, and
+        /// these assignments then replace them for the alerts.
+        /// </summary>
+        public NamedPipeClientWriter(string name, string server = ".", PipeOptions options = PipeOptions.None, ILogger logger = null)
+            : this(new NamedPipeClientStream(server, name, PipeDirection.Out, options), logger)
+        {
+            _server = server;
+            _name   = name;
+        }
+
+        /// <summary>
+        /// With a stream supplied, server and name are unknown, so alerts show only "/". The stream
+        /// may already be connected.
+        /// </summary>
+        public NamedPipeClientWriter(NamedPipeClientStream pipeClientStream, ILogger logger = null)
+            : base(logger)
+        {
+            _namedPipe = pipeClientStream;
+            _server    = string.Empty;
+            _name      = string.Empty;
+        }
+
+        public NamedPipeClientStream Stream => _namedPipe;
+
+        public override PipeWriter Writer => _writer;
+
+        /// <summary>
+        /// This follows the stream, so it can be true before GetWriter has created Writer.
+        /// </summary>
+        public override bool IsConnected => Stream.IsConnected;
+
+        public override async Task ConnectAsync()
+        {
+            await base.ConnectAsync();
+            // Connecting a stream that is already connected throws, so a supplied connected stream
+            // is used as it is.
+            if (!_namedPipe.IsConnected)
+            {
+                // Without a timeout, this waits until the server end exists and accepts the
+                // connection.
+                await _namedPipe.ConnectAsync();
+            }
+
+            _writer = StreamConnection.GetWriter(_namedPipe);
+            Logger?.Log(PipelineConnectedAlert);
+        }
+
+        public override void Disconnect()
+        {
+            base.Disconnect();
+            _namedPipe?.Close();
+            // The stream is readonly and is disposed here, so an instance cannot connect again
+            // after Disconnect.
+            _namedPipe?.Dispose();
+            // Completing the writer tells the stream pump that no more data will be written.
+            _writer?.Complete();
+            _writer = null;
+            Logger?.Log(PipelineDisconnectedAlert);
+        }
+
+        protected override Alert PipelineConnectingAlert => new
+                                                            CommunicationAlert(
+                                                                AlertLevel.Debug,
+                                                                $"Connecting named pipe client writer {_server}/{_name}",
+                                                                "Connecting via explicit connection method.");
+
+        protected override Alert PipelineConnectedAlert => new
+                                                           CommunicationAlert(
+                                                               AlertLevel.Debug,
+                                                               $"Connected named pipe client writer {_server}/{_name}",
+                                                               "Connected via explicit connection method.");
+
+        protected override Alert PipelineDisconnectingAlert => new
+                                                               CommunicationAlert(
+                                                                   AlertLevel.Debug,
+                                                                   $"Disconnecting named pipe client writer {_server}/{_name}",
+                                                                   "Disconnecting via explicit disconnection method.");
+
+        protected override Alert PipelineDisconnectedAlert => new
+                                                              CommunicationAlert(
+                                                                  AlertLevel.Debug,
+                                                                  $"Disconnected named pipe client writer {_server}/{_name}",
+                                                                  "Disconnected via explicit disconnection method.");
+    }
+}

@@ -1,0 +1,190 @@
+using RENDALOR.Catalogs.Deployment;
+using RENDALOR.Catalogs.Items.Attributes;
+using RENDALOR.Catalogs.Items.Attributes.Tags;
+using RENDALOR.Objects.Mechanisms;
+using RENDALOR.Primitives.Interfaces;
+using RENDALOR.Resources;
+using RENDALOR.Units.Length;
+using RENDALOR.Units.Mass;
+using NuGet.Protocol.Core.Types;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace RENDALOR.Catalogs.Items
+{
+  /// <summary>
+  /// Defines a mechanism catalog item.
+  /// </summary>
+  //-----------------------------------------------------------------------------------
+  /// <remarks>
+  /// <inheritdoc path="/systemRemarks/generatedBy[@file='RENDALOR.SystemDoc.xml']/type[@name='MechanismCatalogItem']/remarks"/>
+  /// </remarks>
+  public class MechanismCatalogItem : CatalogItem<Mechanism>
+  {
+    #region [Constants]
+
+    /// <summary>
+    /// These titles are the keys SetDescription looks for when ordering description lines, so
+    /// renaming one changes which entry is moved to the top.
+    /// </summary>
+    public const string PayloadDescriptionTitle = "Payload";
+    public const string ReachDescriptionTitle = "Reach";
+    public const string TravelDescriptionTitle = "Travel";
+    public const string AxesDescriptionTitle = "Axes";
+
+    #endregion [Constants]
+
+    #region [Properties]
+
+    /// <inheritdoc/>
+    public override String Extension { get; } = FileExt.Mechanism;
+
+    #endregion [Properties]
+
+    #region [Constructors]
+
+    #region [MechanismCatalogItem(...)]
+
+    /// <summary>
+    /// Creates a <see cref="MechanismCatalogItem"/> instance.
+    /// </summary>
+    public MechanismCatalogItem() :
+      this(String.Empty, "", "", "")
+    {
+    }
+
+    /// <inheritdoc/>
+    public MechanismCatalogItem(String title, String description = "",
+      String url = "", String illustration = "", Tag[] tags = null) :
+      base(title, description, url, illustration, tags)
+    {
+    }
+
+    /// <inheritdoc/>
+    public MechanismCatalogItem(ItemIdentifier identity, String description = "",
+      String url = "", String illustration = "", Tag[] tags = null) :
+      base(identity, description, url, illustration, tags)
+    {
+    }
+
+    /// <inheritdoc/>
+    public MechanismCatalogItem(CatalogedAttribute attribute, Type type,
+      Tag[] tags = null) : base(attribute, type, tags)
+    {
+    }
+
+    #endregion [MechanismCatalogItem(...)]
+
+    #region [MechanismCatalogItem(clonee)]
+
+    /// <summary>
+    /// Creates a <see cref="MechanismCatalogItem"/> as a clone of a given one.
+    /// </summary>
+    /// <param name="clonee">The item to be cloned.</param>
+    protected MechanismCatalogItem(MechanismCatalogItem clonee) : base(clonee) { }
+
+    #endregion [MechanismCatalogItem(clonee)]
+
+    #region [MechanismCatalogItem(metadata)]
+
+    /// <inheritdoc/>
+    protected internal MechanismCatalogItem(IPackageSearchMetadata metadata) : base(metadata) { }
+
+    #endregion [MechanismCatalogItem(metadata)]
+
+    #endregion [Constructors]
+
+    #region [Methods]
+
+    /// <summary>
+    /// Sets the mechanism catalog item description.
+    /// </summary>
+    /// <param name="reach">The reach of the <see cref="MechanismCatalogItem"/>.</param>
+    /// <param name="payload">The payload of the <see cref="MechanismCatalogItem"/>.</param>
+    public void SetDescription(m reach, kg payload, Int32 axes)
+    {
+      // Entries are listed reach, payload, axes, but the final order is decided by the key
+      // reordering in the overload below, not by this list.
+      var descript = new List<KeyValuePair<String, String>>()
+      {
+        new KeyValuePair<String, String>(ReachDescriptionTitle, reach.ToString()),
+        new KeyValuePair<String, String>(PayloadDescriptionTitle, payload.ToString()),
+        new KeyValuePair<String, String>(AxesDescriptionTitle, axes.ToString())
+      };
+
+      // Always replaces the current description, since append defaults to false.
+      this.SetDescription(descript);
+    }
+
+    /// <summary>
+    /// Sets or appends the info of this <see cref="CatalogItem"/>.
+    /// </summary>
+    /// <param name="append">Specifies whether the input description shall be appended to (rather than replace) the current description.</param>
+    /// <param name="values">The description values.</param>
+    public void SetDescription(Boolean append, params KeyValuePair<String, String>[] values)
+    {
+      // Forwards to the enumerable overload so both entry points share the same key ordering and
+      // append rule.
+      this.SetDescription(values, append);
+    }
+
+    /// <summary>
+    /// Sets or appends the info of this <see cref="CatalogItem"/>.
+    /// </summary>
+    /// <param name="values">The description values.</param>
+    /// <param name="append">Specifies whether the input description shall be appended to (rather than replace) the current description.</param>
+    public void SetDescription(IEnumerable<KeyValuePair<String, String>> values, Boolean append = false)
+    {
+      // Copied into a list so entries can be removed and reinserted without touching the caller's
+      // sequence.
+      var values2 = values.ToList();
+
+      // Each move inserts at index 0, so the last key moved ends up first: this call order yields
+      // Reach, Payload, Travel, Axes, then any other keys in their input order.
+      this.TryMoveKeyToFirst(ref values2, MechanismCatalogItem.AxesDescriptionTitle);
+      this.TryMoveKeyToFirst(ref values2, MechanismCatalogItem.TravelDescriptionTitle);
+      this.TryMoveKeyToFirst(ref values2, MechanismCatalogItem.PayloadDescriptionTitle);
+      this.TryMoveKeyToFirst(ref values2, MechanismCatalogItem.ReachDescriptionTitle);
+
+      // Produces one "Key: Value" line per entry, for example "Reach: 1.2 m" then "Axes: 6"; an
+      // empty input gives an empty string.
+      var description = String.Join(Environment.NewLine, values2.Select(p => p.Key + ": " + p.Value));
+
+      // Appending onto an empty or null description would leave a leading blank line, so that case
+      // falls back to a plain replace.
+      if (append && !String.IsNullOrEmpty(this.Description)) this.Description += Environment.NewLine + description;
+      else this.Description = description;
+    }
+
+    /// <summary>
+    /// Tries to move the key-value pair with the input key to the first position.
+    /// </summary>
+    /// <param name="values">The values.</param>
+    /// <param name="key">The key.</param>
+    private void TryMoveKeyToFirst(ref List<KeyValuePair<String, String>> values, String key)
+    {
+      // FirstOrDefault on a KeyValuePair yields a default pair with a null key when nothing
+      // matches, so the check below compares from the known non-null key side.
+      var value = values.FirstOrDefault(v => v.Key.Equals(key));
+      // Only the first entry with this key is moved; duplicates keep their place after it.
+      if (key.Equals(value.Key))
+      {
+        // Remove finds the pair by value equality, which takes out the first equal pair, the same
+        // one found above.
+        values.Remove(value);
+        values.Insert(0, value);
+      }
+    }
+
+    /// <inheritdoc/>
+    public override InfoItem Clone()
+    {
+      // Uses the protected copy constructor so the clone keeps the runtime type
+      // MechanismCatalogItem.
+      return new MechanismCatalogItem(this);
+    }
+
+    #endregion [Methods]
+  }
+}

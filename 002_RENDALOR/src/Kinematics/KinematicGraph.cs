@@ -1,0 +1,236 @@
+using RENDALOR.Alerts;
+using RENDALOR.Extensions;
+using RENDALOR.Kinematics.Solvers.Inverse;
+using RENDALOR.Motion.Settings.Kinematics;
+using RENDALOR.Objects;
+using RENDALOR.Objects.Mechanisms;
+using RENDALOR.Observables;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace RENDALOR.Kinematics
+{
+    using SolverManagers;
+
+    public partial class KinematicGraph : Mechanism
+    {
+        /// <summary>
+        /// Changing the morphology also raises IsManipulatorOnTrack, because that value is derived
+        /// from it.
+        /// </summary>
+        public MechanismGroupMorphology? GroupMorphology
+        {
+            get => cki;
+            private set
+            {
+                if(cki == value)
+                    return;
+
+                cki = value;
+                OnPropertyChanged(nameof(GroupMorphology));
+                OnPropertyChanged(nameof(IsManipulatorOnTrack));
+            }
+        }
+
+        /// <summary>
+        /// IsManipulatorOnTrack reads the PositionerType of the groups rather than this one, but it
+        /// is still raised here.
+        /// </summary>
+        public PositionerType PositionerType
+        {
+            get => ckj;
+            private set
+            {
+                if(ckj == value)
+                    return;
+
+                ckj = value;
+                OnPropertyChanged(nameof(IsManipulatorOnTrack));
+                OnPropertyChanged(nameof(PositionerType));
+            }
+        }
+
+        public List<KinematicGraph> VirtualMainChainMechanisms
+        {
+            get => ckk;
+            set
+            {
+                if(Equals(ckk, value))
+                    return;
+
+                ckk = value;
+                OnPropertyChanged(nameof(VirtualMainChainMechanisms));
+            }
+        }
+
+        public List<KinematicGraph> VirtualSubMechanisms
+        {
+            get => ckl;
+            set
+            {
+                if(Equals(ckl, value))
+                    return;
+
+                ckl = value;
+                OnPropertyChanged(nameof(VirtualSubMechanisms));
+            }
+        }
+
+        public List<KinematicGraph> VirtualLoopChainMechanisms
+        {
+            get => ckm;
+            set
+            {
+                if(Equals(ckm, value))
+                    return;
+
+                ckm = value;
+                OnPropertyChanged(nameof(VirtualLoopChainMechanisms));
+            }
+        }
+
+        public MechanismGroupSolvingHierarchy SolvingHierarchy
+        {
+            get => ckn;
+            set
+            {
+                if(ckn == value)
+                    return;
+
+                ckn = value;
+                OnPropertyChanged(nameof(SolvingHierarchy));
+            }
+        }
+
+        protected internal override bool MaintainSessionGraph
+        {
+            get => cko;
+            set
+            {
+                if(cko == value)
+                    return;
+
+                cko = value;
+                OnPropertyChanged(nameof(MaintainSessionGraph));
+            }
+        }
+
+
+        /// <summary>
+        /// Throws if Connections is empty.
+        /// </summary>
+        public Connection KinematicGraphFlange => Connections[0];
+
+        /// <summary>
+        /// True only for exactly two groups in series, where the first is a prismatic positioner
+        /// and the second has at least 4 active joints, all revolute. For example, a track carrying
+        /// a 6-axis arm gives true.
+        /// </summary>
+        public bool IsManipulatorOnTrack
+        {
+            get
+            {
+                if(MechanicalGroups.Count == 2 && GroupMorphology == MechanismGroupMorphology.Serial && MechanicalGroups[0].PositionerType == PositionerType.Prismatic && MechanicalGroups[1].ActiveJoints.Count >= 4)
+                    return MechanicalGroups[1].ActiveJoints.All(joint => joint.Type == JointType.Revolute);
+                else
+                    return false;
+            }
+        }
+
+
+        /// <summary>
+        /// Merges mechanical groups into one graph and reports inverse-solver settings through
+        /// solverSettings. A single group with plain or null settings is returned as is. Any
+        /// settings other than composite ones nest, and only the first group whose Context matches
+        /// the settings is kept. Otherwise groups share parts before they are combined.
+        /// </summary>
+        public static KinematicGraph Combine(List<KinematicGraph> mechanicalGroups, KinematicSettings kinematicSettings, out InverseSolverSettings solverSettings)
+        {
+            if(mechanicalGroups.Count == 1)
+            {
+                // Null settings yield null solver settings here. Composite settings overwrite this
+                // value in the nested call.
+                solverSettings = kinematicSettings?.ToInverseSolverSettings(mechanicalGroups[0]);
+
+                if(kinematicSettings is CompositeKinematicSettings)
+                    return NestSubMechanisms(mechanicalGroups, kinematicSettings, out solverSettings);
+                else
+                    return mechanicalGroups[0];
+            }
+            else if(kinematicSettings is { } && !(kinematicSettings is CompositeKinematicSettings))
+                return NestSubMechanisms(mechanicalGroups, kinematicSettings, out solverSettings);
+            else
+            {
+                // Maps each source vertex to the instance that first stood for it, so a part
+                // reused by several groups ends up as one shared vertex.
+                var vertexMap = new Dictionary<IObjectGraphVertex, IObjectGraphVertex>();
+
+                foreach(var mechanicalGroup in mechanicalGroups)
+                {
+                    // The first group seeds the map and needs no replacement.
+                    if(vertexMap.Count > 0)
+                        foreach(var oldNew in mechanicalGroup._vertexMap.ToList())
+                        {
+                            if(vertexMap.TryGetValue(oldNew.Key, out var newObject))
+                                if(!ReferenceEquals(oldNew.Value, newObject))
+                                    mechanicalGroup.ReplaceVertex(oldNew.Value, newObject);
+                        }
+
+                    // A later group's entry for the same key wins, but after the replacement above
+                    // it already points at the shared instance.
+                    foreach(var old_New in mechanicalGroup._vertexMap)
+                        vertexMap[old_New.Key] = old_New.Value;
+                }
+
+                if(kinematicSettings is { })
+                    return NestSubMechanisms(mechanicalGroups, kinematicSettings, out solverSettings);
+
+                solverSettings = null;
+                return new KinematicGraph(mechanicalGroups);
+            }
+        }
+        /// <summary>
+        /// Recurses down the settings tree. A composite node builds a graph from its primary
+        /// sub-mechanism followed by one per secondary constraint, with solver settings kept in
+        /// that same order. Any other node selects a single group.
+        /// </summary>
+        private static KinematicGraph NestSubMechanisms(List<KinematicGraph> mechanicalGroups, KinematicSettings kinematicSettings, out InverseSolverSettings solverSettings)
+        {
+            if(kinematicSettings is null)
+                throw new ArgumentInvalidAlert("Kinematic settings must be provided.", nameof(kinematicSettings));
+
+            if(kinematicSettings is CompositeKinematicSettings rootComposite)
+            {
+                // Primary first, then secondaries. CompositeInverseSolverSettings gets the primary
+                // settings separately from the secondaries list.
+                var subMechanismsList = new List<KinematicGraph>(1 + rootComposite.SecondariesConstraints.Count);
+                var primaryGroup = NestSubMechanisms(mechanicalGroups, rootComposite.PrimaryConstraints, out var primaryInverseSettings);
+                subMechanismsList.Add(primaryGroup);
+
+                var subMechanismsInverseSettings = new List<InverseSolverSettings>(rootComposite.SecondariesConstraints.Count);
+
+                foreach(var constraint in rootComposite.SecondariesConstraints)
+                {
+                    subMechanismsList.Add(NestSubMechanisms(mechanicalGroups, constraint, out var secondaryInverseSettings));
+                    subMechanismsInverseSettings.Add(secondaryInverseSettings);
+                }
+
+                var combined = new KinematicGraph(subMechanismsList);
+                solverSettings = new CompositeInverseSolverSettings(combined, rootComposite.SolvingStrategy, primaryInverseSettings, subMechanismsInverseSettings);
+
+                return combined;
+            }
+            else
+            {
+                // Null when no group matches the settings' Context. That null is then passed to
+                // ToInverseSolverSettings and returned.
+                var targetGroup = mechanicalGroups.FirstOrDefault(mechanicalGroupHasKinematicConstraint);
+                solverSettings = kinematicSettings.ToInverseSolverSettings(targetGroup);
+                return targetGroup;
+
+                bool mechanicalGroupHasKinematicConstraint(KinematicGraph mechanicalGroup) => mechanicalGroup.Context == kinematicSettings.Context;
+            }
+        }
+    }
+}

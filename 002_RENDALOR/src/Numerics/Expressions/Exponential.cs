@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+using RENDALOR.Alerts;
+using RENDALOR.Units;
+using RENDALOR.Units.Absolute;
+
+namespace RENDALOR.Numerics.Expressions
+{
+    /// <summary>
+    /// Raises the evaluated base to a scalar exponent, storing the outcome in Result.
+    /// </summary>
+    public class Exponential : Expression
+    {
+        private Expression _exponent;
+
+        public Exponential(Expression baseValue, Expression exponent) : this(baseValue)
+        {
+            _exponent = exponent;
+        }
+
+        internal Exponential(Expression baseValue) : base(baseValue)
+        {
+        }
+
+        protected Exponential(Exponential clonee) : this(clonee?.BaseValue?.Clone(), clonee?.Exponent?.Clone()) { }
+
+        #region Properties
+
+        internal Expression Exponent
+        {
+            get { return _exponent; }
+            set
+            {
+                if (Equals(_exponent, value))
+                    return;
+                _exponent = value;
+                OnPropertyChanged(nameof(Variables));
+                OnPropertyChanged(nameof(Exponent));
+            }
+        }
+
+        internal override List<Variable> Variables => BaseValue.Variables.Concat(Exponent.Variables).ToList();
+
+        #endregion
+
+        #region Implementations
+
+        /// <exception cref="ArgumentInvalidAlert"></exception>
+        public override IUnitizedValue Evaluate()
+        {
+            // Returns the previously stored Result instead of evaluating when either operand is
+            // missing.
+            if (BaseValue == null || Exponent == null)
+                return Result;
+
+            var baseValue = BaseValue.Evaluate();
+
+            var exponentValue = Exponent.Evaluate();
+
+            // The base's unit object is reused with only its number replaced, so 3 with a unit
+            // raised to 2 gives 9 with the same unit.
+            if (exponentValue is abs)
+                return Result = baseValue.ReassignClone(Math.Pow(baseValue.Value, exponentValue.Value));
+
+            throw new ArgumentInvalidAlert("Invalid exponential.", "Exponents must be scalar values.");
+        }
+
+        public override Expression Clone() => new Exponential(this);
+
+        #endregion
+    }
+}

@@ -1,0 +1,53 @@
+using Newtonsoft.Json;
+using System;
+
+using Unity;
+using System.Runtime.Serialization;
+
+namespace RENDALOR.Runtime
+{
+    /// <summary>
+    /// Encapsulates settings for the RENDALOR Client.
+    /// </summary>
+    [DataContract]
+    public class ClientSettings : SettingsBase
+    {
+        public override bool IsValid { get; } = true;
+
+
+
+        public ClientSettings() : base()
+        {
+            // The parameterless constructor requires Client.Instance and its container to exist
+            // already. Creating one before the client starts fails.
+            this.Default = Client.Instance.Container.Resolve<DefaultSettings>();
+        }
+
+        protected ClientSettings(ClientSettings clonee) : base(clonee, false)
+        {
+            // The copy gets its own Default instance, so edits to the clone's defaults do not
+            // reach the source. This throws if the source's Default is null.
+            this.Default = (DefaultSettings)clonee.Default.Clone();
+        }
+
+        private DefaultSettings ais;
+
+        public virtual DefaultSettings Default
+        {
+            get { return ais; }
+            set
+            {
+                // Change notification fires only when the new value differs by Object.Equals.
+                // Assigning an equal value, or null over null, raises nothing.
+                if (!Object.Equals(ais, value))
+                {
+                    ais = value;
+                    OnPropertyChanged("Default");
+                }
+            }
+        }
+
+        public override SettingsBase Clone() { return new ClientSettings(this); }
+
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+
+using disp = RENDALOR.UI.Display.DisplaySettings;
+using RENDALOR.Display;
+using RENDALOR.Spatial;
+using RENDALOR.Units.Angle;
+using RENDALOR.Units.Length;
+using Rhino.Geometry;
+
+using HHS = RENDALOR.UI.Display.DisplaySettings;
+
+namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Display
+{
+    using System.Drawing;
+    using Rhino.Display;
+    using Runtime.Converters;
+
+    public class MaterialConverter : Converter<RENDALOR.Display.MeshDisplayStyle, Rhino.Display.DisplayMaterial>
+    {
+
+
+    #region Methods
+        /// <summary>
+        /// Alpha is the inverse of transparency. For example, a transparency of 0.25 gives (1 -
+        /// 0.25) * 255 = 191.25, stored as 191. The mesh style's diffuse slot receives Rhino's
+        /// emission colour. Reflection and shine both come from the inverted Shine value.
+        /// </summary>
+        public override RENDALOR.Display.MeshDisplayStyle ToRENDALOR(DisplayMaterial material)
+        {
+            return new MeshDisplayStyle(
+                color: System.Drawing.Color.FromArgb(
+                    alpha: Convert.ToByte((1 - material.Transparency) * 255),
+                    baseColor: material.Diffuse),
+                ambient: material.Ambient,
+                diffuse: material.Emission,
+                specular: material.Specular,
+                reflection: Convert.ToByte((1 - material.Shine) * 255),
+                shine: Convert.ToByte((1 - material.Shine) * 255),
+                reserved: 0);
+        }
+
+        public override Rhino.Display.DisplayMaterial FromRENDALOR(MeshDisplayStyle material)
+        {
+            Color color = material.Color;
+            // An empty colour falls back to the default part colour, but transparency is still
+            // taken from the original colour's alpha.
+            if(Equals(color, Color.Empty))
+            {
+                color = disp.Current.DefaultPartColor;
+            }
+
+            return new DisplayMaterial(
+                diffuse: color,
+                specular: material.SpecularColor,
+                ambient: material.AmbientColor,
+                emission: material.EmissiveColor,
+                shine: 1 -(material.Gloss / 255d),
+                transparency: 1 - (material.Color.A / 255d));
+        }
+    #endregion
+
+    }
+}

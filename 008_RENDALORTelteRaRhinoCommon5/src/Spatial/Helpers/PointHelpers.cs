@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RENDALOR.Runtime.Converters;
+using RENDALOR.Units.Length;
+using Rhino.Collections;
+using Rhino.Geometry;
+
+namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers {
+    public static class PointHelpers {
+        /// <summary>
+        /// Returns the points left after culling within proximity. For each kept point,
+        /// culledIndices holds the index of the nearest point in the input. When coincident points
+        /// exist, the index is whichever ClosestIndex finds first.
+        /// </summary>
+        public static Point3d[] CullDuplicates(this IEnumerable<Point3d> points, Length proximity, out int[] culledIndices) {
+            // The length value is turned into a plain double in model units for the tolerance.
+            var num = Converter<Length, double>.From(proximity);
+            var array = Point3d.CullDuplicates(points, num);
+            var list = new List<int>();
+            // The sequence is enumerated again here, so points must yield the same items on every
+            // pass.
+            var point3dList = new Point3dList(points);
+            for (var i = 0; i < array.Length; i++) {
+                var point3d = array[i];
+                list.Add(point3dList.ClosestIndex(point3d));
+            }
+
+            culledIndices = list.ToArray();
+            return array.ToArray();
+        }
+    }
+}

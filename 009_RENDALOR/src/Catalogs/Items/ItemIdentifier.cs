@@ -1,0 +1,32 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace RENDALOR.Catalogs.Items
+{
+	[DataContract]
+	public partial class ItemIdentifier : Identifier, IEquatable<ItemIdentifier>
+	{
+		/// <summary>
+		/// With retainGuid false the copy gets a fresh GUID.
+		/// </summary>
+		public ItemIdentifier(ItemIdentifier clonee, bool retainGuid) : this(clonee.Alias, (retainGuid ? clonee.GUID : Guid.NewGuid()), clonee.RepositoryId)
+		{
+		}
+
+		[DataMember]
+		public string RepositoryId { get; set; }
+
+		public override bool Equals(object other) => Equals(other as ItemIdentifier);
+		public bool Equals(ItemIdentifier other)
+		{
+			// ReSharper disable once ConditionIsAlwaysTrueOrFalse
+			if (other == null) return false;
+			if (ReferenceEquals(this, other)) return true;
+			if (base.Equals(other)) return true;
+			// A missing repository reference never matches, so identifiers without one are equal
+			// only through the base identity.
+			if (RepositoryId == null) return false;
+			return string.Equals(RepositoryId, other.RepositoryId, StringComparison.OrdinalIgnoreCase);
+		}
+	}
+}

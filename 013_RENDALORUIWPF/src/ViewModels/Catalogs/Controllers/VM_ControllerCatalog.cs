@@ -1,0 +1,26 @@
+using System.Collections.Immutable;
+using Prism.Commands;
+using RENDALOR;
+using RENDALOR.Behavior;
+using RENDALOR.Control.Subsystems;
+using RENDALOR.Helpers;
+using RENDALOR.Runtime;
+using RENDALOR.UI.Behavior.Commands.SubsystemActions;
+using RENDALOR.UI.Services;
+using RENDALOR.UI.ViewModels;
+using RENDALOR.UI.ViewModels.Behavior.Commands.ComponentActions;
+
+namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
+{
+    /// <summary>
+    /// Catalog view model whose items are the client's available controllers, taken from the
+    /// runtime catalog when it is constructed.
+    /// </summary>
+    public class VM_ControllerCatalog : VM_Catalog
+    {
+        public VM_ControllerCatalog()
+            : base(Runtime.Client.Instance.Catalogs.Controllers)
+        {
+        }
+    }
+}

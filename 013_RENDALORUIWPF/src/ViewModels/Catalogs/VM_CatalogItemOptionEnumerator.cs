@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace RENDALOR.UI.WPF.ViewModels.Catalogs
+{
+    /// <summary>
+    /// Filter offering each distinct value as a selectable option; every option starts selected.
+    /// </summary>
+    public class VM_CatalogItemOptionEnumerator
+        : VM_CatalogItemPropertyBase
+            , IDisposable
+    {
+        private HashSet<object> Values { get; } = new HashSet<object>();
+
+        public ObservableCollection<VM_CatalogItemOption> Options { get; } =
+            new ObservableCollection<VM_CatalogItemOption>();
+
+        public VM_CatalogItemOptionEnumerator(string alias, object value) : base(alias)
+        {
+            AddOption(value);
+        }
+
+        public override string ToString()
+        {
+            return $"{Alias}[{Values.Count}]";
+        }
+
+        public override void AddOption(object value)
+        {
+            if (value == null)
+                return;
+
+            // Duplicate values are ignored, so each value gets exactly one option.
+            if (!Values.Add(value))
+                return;
+
+            var option = new VM_CatalogItemOption(value, true);
+            Options.Add(option);
+            option.PropertyChanged += OnOptionPropertyChanged;
+        }
+
+        public override void Clear()
+        {
+            // Handlers are detached before clearing so dropped options no longer raise
+            // OnValueChanged.
+            foreach (var option in Options)
+                option.PropertyChanged -= OnOptionPropertyChanged;
+
+            Options.Clear();
+            Values.Clear();
+
+            base.Clear();
+        }
+
+        private void OnOptionPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            OnValueChanged();
+        }
+
+        /// <summary>
+        /// Eligibility checks only membership in Values, not whether the matching option is
+        /// selected.
+        /// </summary>
+        protected override bool IsValueEligible(object value)
+        {
+            return Values.Contains(value);
+        }
+
+        public void Dispose()
+        {
+            Clear();
+        }
+
+        /// <summary>
+        /// Copies selection state from a matching option in the other enumerator; options absent
+        /// there are left as they are, and other filter types are ignored.
+        /// </summary>
+        public override void Merge(VM_CatalogItemPropertyBase other)
+        {
+            if (!(other is VM_CatalogItemOptionEnumerator o))
+                return;
+
+            foreach (var option in Options)
+            {
+                var o2 = o.Options.FirstOrDefault(e => Equals(e, option));
+                if (o2 == null)
+                    continue;
+                option.IsSelected = o2.IsSelected;
+            }
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using RENDALOR.Motion.Discretization;
+using RENDALOR.Units.Speed;
+
+namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels.EndPoints
+{
+    /// <summary>
+    /// Plots the end point's orientation speed for each sample, on an axis in angular speed units.
+    /// </summary>
+    public sealed class VM_EndPointOrientationSpeedPlotChannel : VM_EndPointMeasurementPlotChannelBase
+    {
+        public VM_EndPointOrientationSpeedPlotChannel(VM_ProcedurePlot plot, string alias, string description)
+            : base(plot, alias, description, typeof(AngularSpeed))
+        {
+        }
+
+        /// <summary>
+        /// Lowest axis span in SI units, so a near-constant signal isn't stretched to fill the
+        /// plot.
+        /// </summary>
+        protected override double GetMinimumRangeSi() => 0.5;
+
+        protected override double GetValue(Sample sample) => sample.SolvedMotionState.OrientationSpeed.Value;
+    }
+}

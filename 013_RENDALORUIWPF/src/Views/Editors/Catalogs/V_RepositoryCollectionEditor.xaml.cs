@@ -1,0 +1,24 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using RENDALOR.Primitives.Extensions.TypeExtensions;
+using RENDALOR.UI.Attributes;
+using RENDALOR.UI.Editors;
+using RENDALOR.UI.WPF.Views.Editors.Primitives;
+
+namespace RENDALOR.UI.WPF.Views.Editors.Catalogs
+{
+    /// <summary>
+    /// Interaction logic for V_RepositoryCollectionEditor.xaml
+    /// </summary>
+    [Navigation(nameof(SubEditors.RepositoryCollectionEditor))]
+    public partial class V_RepositoryCollectionEditor : UserControl
+    {
+        public V_RepositoryCollectionEditor() : base()
+        {
+            // Loads V_RepositoryCollectionEditor.xaml. Unlike the other editors it carries no
+            // Editor attribute, so it is reached only through its navigation name.
+            InitializeComponent();
+        }
+    }
+}

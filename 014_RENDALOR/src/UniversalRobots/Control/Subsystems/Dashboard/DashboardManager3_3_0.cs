@@ -1,0 +1,16 @@
+using RENDALOR.Reflection.Attributes;
+using System;
+
+namespace RENDALOR.UniversalRobots.Control.Subsystems.Dashboard
+{
+    /// <summary>
+    /// The attribute and ProgramVersion both read _v, so the declared version and the reported
+    /// version cannot drift apart.
+    /// </summary>
+    [ControllerCapabilityImplementation(name: "Dashboard 3.3", description: "Controller administration via Dashboard.", applicableControllerType: typeof(URController), version: _v, strict: true, Array.Empty<Type>())]
+    public class DashboardManager3_3_0 : DashboardManager
+    {
+        private const string _v = "3.3.0.145";
+        protected override string ProgramVersion => _v;
+    }
+}
