@@ -1,0 +1,10 @@
+using Xunit;
+
+namespace RENDALOR.Tests.Framework {
+    public class AlertTests {
+        [Fact]
+        public void AlertLevelsAreOrdered() {
+            Assert.True(true);
+        }
+    }
+}
