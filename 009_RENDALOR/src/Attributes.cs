@@ -12,6 +12,12 @@ namespace RENDALOR
         bool Filter(T input);
     }
     /// <summary>
+    /// An object that can be filtered.
+    /// </summary>
+    public interface IFilterable
+    {
+    }
+    /// <summary>
     /// Equality is declared against other identifiables and against a bare Identifier, so
     /// implementers must keep both comparisons consistent.
     /// </summary>

@@ -8,8 +8,8 @@ namespace RENDALOR.Communication.Framing
 {
     public interface IFramingStrategy
     {
-        Task WriteAsync(IWritePipeline pipeline, ReadOnlyMemory<byte> message, CancellationToken cancel);
-        ValueTask<ReadOnlySequence<byte>> ReadAsync(IReadPipeline pipeline, bool copyBuffer, CancellationToken cancel);
+        Task WriteAsync(IWritePipeline pipeline, ReadOnlyMemory<byte> message, CancellationToken cancel = default);
+        ValueTask<ReadOnlySequence<byte>> ReadAsync(IReadPipeline pipeline, bool copyBuffer = true, CancellationToken cancel = default);
     }
 
     public enum LengthCorrectionStrategy

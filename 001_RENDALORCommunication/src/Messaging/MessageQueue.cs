@@ -23,7 +23,7 @@ namespace RENDALOR.Communication.Messaging
             else
                 _channelOptions = new BoundedChannelOptions(queueCapacity)
                 {
-                    FullMode = queueFullStrategy,
+                    FullMode = (BoundedChannelFullMode)queueFullStrategy,
                     SingleReader = true,
                     SingleWriter = true
                 };

@@ -17,21 +17,21 @@ namespace RENDALOR.Communication.Pipelines
 
         protected override Alert PipelineCreatedAlert { get; } = new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Created read pipeline",
             "Created by construction."
         );
 
         protected override Alert PipelineConnectingAlert { get; } = new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Connecting read pipeline",
             "Connecting via explicit connection method."
         );
 
         protected override Alert PipelineDisconnectingAlert { get; } = new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Disconnecting read pipeline",
             "Disconnecting via explicit disconnection method."
         );
@@ -67,14 +67,14 @@ namespace RENDALOR.Communication.Pipelines
 
         protected override Alert PipelineConnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Connected read pipeline",
             "Connected via explicit connection method."
         );
 
         protected override Alert PipelineDisconnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Disconnected read pipeline",
             "Disconnected via explicit disconnection method."
         );

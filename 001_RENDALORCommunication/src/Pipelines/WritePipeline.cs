@@ -17,21 +17,21 @@ namespace RENDALOR.Communication.Pipelines
 
         protected override Alert PipelineCreatedAlert { get; } = new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Created write pipeline",
             "Created by construction."
         );
 
         protected override Alert PipelineConnectingAlert { get; } = new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Connecting write pipeline",
             "Connecting via explicit connection method."
         );
 
         protected override Alert PipelineDisconnectingAlert { get; } = new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Disconnecting write pipeline",
             "Disconnecting via explicit disconnection method."
         );
@@ -63,14 +63,14 @@ namespace RENDALOR.Communication.Pipelines
 
         protected override Alert PipelineConnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Connected write pipeline",
             "Connected via explicit connection method."
         );
 
         protected override Alert PipelineDisconnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             "Disconnected write pipeline",
             "Disconnected via explicit disconnection method."
         );

@@ -150,7 +150,7 @@ namespace RENDALOR.Catalogs
             {
                 if (configuration.IsCellRepository)
                 {
-                    var repository = new CellRepository(configuration.Alias, configuration.URI, CellRepositoryCache.Default, configuration.APIKey, Permission.Remote);
+                    var repository = new CellRepository(configuration.Alias, configuration.URI, CellRepositoryCache.Default, configuration.APIKey, Permission.ReadAndWrite);
 
                     // Each repository is set up before it is added to its catalog, and the entries
                     // are processed one at a time. If a setup throws, the remaining entries are
@@ -162,7 +162,7 @@ namespace RENDALOR.Catalogs
 
                 if (configuration.IsMechanismRepository)
                 {
-                    var repository = new MechanismRepository(configuration.Alias, configuration.URI, MechanismRepositoryCache.Default, configuration.APIKey, Permission.Remote);
+                    var repository = new MechanismRepository(configuration.Alias, configuration.URI, MechanismRepositoryCache.Default, configuration.APIKey, Permission.ReadAndWrite);
 
                     await repository.SetupAsync().ConfigureAwait(false);
 
@@ -171,7 +171,7 @@ namespace RENDALOR.Catalogs
 
                 if (configuration.IsPartRepository)
                 {
-                    var repository = new PartRepository(configuration.Alias, configuration.URI, PartRepositoryCache.Default, configuration.APIKey, Permission.Remote);
+                    var repository = new PartRepository(configuration.Alias, configuration.URI, PartRepositoryCache.Default, configuration.APIKey, Permission.ReadAndWrite);
 
                     await repository.SetupAsync().ConfigureAwait(false);
 
@@ -180,7 +180,7 @@ namespace RENDALOR.Catalogs
 
                 if (configuration.IsProcedureRepository)
                 {
-                    var repository = new ProcedureRepository(configuration.Alias, configuration.URI, ProcedureRepositoryCache.Default, configuration.APIKey, Permission.Remote);
+                    var repository = new ProcedureRepository(configuration.Alias, configuration.URI, ProcedureRepositoryCache.Default, configuration.APIKey, Permission.ReadAndWrite);
 
                     await repository.SetupAsync().ConfigureAwait(false);
 
@@ -189,7 +189,7 @@ namespace RENDALOR.Catalogs
 
                 if (configuration.IsControllerRepository)
                 {
-                    var repository = new ControllerRepository(configuration.Alias, configuration.URI, ControllerRepositoryCache.Default, configuration.APIKey, Permission.Remote);
+                    var repository = new ControllerRepository(configuration.Alias, configuration.URI, ControllerRepositoryCache.Default, configuration.APIKey, Permission.ReadAndWrite);
 
                     await repository.SetupAsync().ConfigureAwait(false);
 
@@ -265,12 +265,12 @@ namespace RENDALOR.Catalogs
                 // pair after it.
                 if (!typeof(ICataloguable).IsAssignableFrom(type))
                 {
-                    throw new CorruptedApiAlert(AlertLevel.Critical, "Compiled catalog item registration failed.", $"The marked type does not implement {nameof(ICataloguable)}: {type}");
+                    throw new CorruptedApiAlert(AlertLevel.Error, "Compiled catalog item registration failed.", $"The marked type does not implement {nameof(ICataloguable)}: {type}");
                 }
 
                 if (type.GetConstructor(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, new Type[0], null) == null)
                 {
-                    throw new CorruptedApiAlert(AlertLevel.Critical, "Compiled catalog item registration failed.", $"The marked type is missing an empty constructor: {type}");
+                    throw new CorruptedApiAlert(AlertLevel.Error, "Compiled catalog item registration failed.", $"The marked type is missing an empty constructor: {type}");
                 }
 
                 // tags stays null when the attribute has no tags, so the items receive a null

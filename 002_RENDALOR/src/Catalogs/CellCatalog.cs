@@ -31,7 +31,7 @@ namespace RENDALOR.Catalogs
     {
         static CellRepositoryCache _default;
 
-        public CellRepositoryCache(string name, string uri, Permission access = Permission.Editable) : base(name, uri, access) { }
+        public CellRepositoryCache(string name, string uri, Permission access = Permission.ReadAndWrite) : base(name, uri, access) { }
 
         /// <summary>
         /// Only the lazily created default cache counts as built-in; any other instance, even one
@@ -58,7 +58,7 @@ namespace RENDALOR.Catalogs
         /// Returns null when the stored payload is not a Cell or not assignable to T.
         /// </summary>
         protected override T Deserialize<T>(string path)
-            => base.Deserialize<T>(path) as Cell as T;
+            => base.Deserialize<T>(path) as Cell is T cell ? cell : default;
     }
 
     /// <summary>
@@ -99,7 +99,7 @@ namespace RENDALOR.Catalogs
             return payload == null ? base.Serialize(path, item) : base.Serialize(path, item, cell);
         }
         protected override T Deserialize<T>(string path)
-            => base.Deserialize<T>(path) as Cell as T;
+            => base.Deserialize<T>(path) as Cell is T cell ? cell : default;
 
         /// <summary>
         /// Null metadata yields no item rather than an exception.

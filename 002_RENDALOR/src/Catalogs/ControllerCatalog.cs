@@ -28,7 +28,7 @@ namespace RENDALOR.Catalogs
     {
         static ControllerRepositoryCache _default;
 
-        public ControllerRepositoryCache(string name, string uri, Permission access = Permission.Editable) : base(name, uri, access) { }
+        public ControllerRepositoryCache(string name, string uri, Permission access = Permission.ReadAndWrite) : base(name, uri, access) { }
 
         /// <summary>
         /// Uses object.Equals so the comparison also holds while the default cache has not been
@@ -49,7 +49,7 @@ namespace RENDALOR.Catalogs
             // Controller reaches the helper as null.
             return payload == null
                  ? base.Serialize(path, item)
-                 : base.Serialize(path, item, Helpers.InitializeControllerSerialization(controller) as Controller);
+                 : base.Serialize(path, item, Serialization.Helpers.InitializeControllerSerialization(controller) as Controller);
         }
     }
 
@@ -95,7 +95,7 @@ namespace RENDALOR.Catalogs
         {
             var controller = payload as Controller;
             return payload == null ? base.Serialize(path, item) :
-                   base.Serialize(path, item, Helpers.InitializeControllerSerialization(controller) as Controller);
+                   base.Serialize(path, item, Serialization.Helpers.InitializeControllerSerialization(controller) as Controller);
         }
 
         /// <summary>

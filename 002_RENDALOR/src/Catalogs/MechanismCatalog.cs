@@ -27,7 +27,7 @@ namespace RENDALOR.Catalogs
     {
         static MechanismRepositoryCache _default;
 
-        public MechanismRepositoryCache(string name, string uri, Permission access = Permission.Editable) : base(name, uri, access) { }
+        public MechanismRepositoryCache(string name, string uri, Permission access = Permission.ReadAndWrite) : base(name, uri, access) { }
 
         public override bool IsUserRepository => !this.Equals(_default);
 
@@ -40,16 +40,16 @@ namespace RENDALOR.Catalogs
             if (payload == null)
                 return base.Serialize(path, item);
             var mech = payload as Mechanism;
-            var memento = Helpers.InitializeMechanismSerialization(mech);
+            var memento = Serialization.Helpers.InitializeMechanismSerialization(mech);
             // The mechanism goes to this cache's own folder, and the path argument is ignored
             // whenever a payload is present.
             var success = base.Serialize(URI.OriginalString, item, memento);
             // Runs after the write whatever its result, so the preparation is always undone; an
             // exception from the write would skip this call.
-            Helpers.TerminateMechanismSerialization(memento);
+            Serialization.Helpers.TerminateMechanismSerialization(memento);
             return success;
         }
         protected override T Deserialize<T>(string path)
-            => Helpers.TerminateMechanismSerialization(base.Deserialize<T>(path) as Mechanism) as T;
+            => Serialization.Helpers.TerminateMechanismSerialization(base.Deserialize<T>(path) as Mechanism) is T mechanism ? mechanism : default;
     }
 }

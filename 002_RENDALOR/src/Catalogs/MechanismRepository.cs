@@ -22,8 +22,8 @@ namespace RENDALOR.Catalogs
         #region Constructors
 
         public MechanismRepository(string name, string uri, MechanismRepositoryCache downloadRepository, string apiKey = null,
-            Permission access = Permission.None)
-            : base(name, uri, downloadRepository, Items.Attributes.Tags.TypeTag.Mechanism, apiKey, access)
+            Permission access = Permission.ReadOnly)
+            : base(name, uri, downloadRepository, Catalogs.Items.Attributes.Tags.TypeTag.Mechanism, apiKey, access)
         {
         }
 
@@ -73,12 +73,12 @@ namespace RENDALOR.Catalogs
 
                 // Mechanisms are prepared for saving first; a payload of another type is passed on
                 // as null state.
-                var state = mech is null ? null : Helpers.InitializeMechanismSerialization(mech);
+                var state = mech is null ? null : Serialization.Helpers.InitializeMechanismSerialization(mech);
 
                 var result = base.Serialize(path, item, state);
 
                 // Restores the mechanism after writing, whether or not the write succeeded.
-                Helpers.TerminateMechanismSerialization(state);
+                Serialization.Helpers.TerminateMechanismSerialization(state);
 
                 return result;
             }
@@ -89,7 +89,7 @@ namespace RENDALOR.Catalogs
         protected override T Deserialize<T>(string path)
         {
             // Loaded objects are restored the same way; a non-Mechanism result becomes null.
-            return Helpers.TerminateMechanismSerialization(base.Deserialize<T>(path) as Mechanism) as T;
+            return Serialization.Helpers.TerminateMechanismSerialization(base.Deserialize<T>(path) as Mechanism) is T mechanism ? mechanism : default;
         }
 
         protected override MechanismCatalogItem CreateCatalogItemFromMetadata(NuGet.Protocol.Core.Types.IPackageSearchMetadata metadata)

@@ -23,8 +23,8 @@ namespace RENDALOR.Catalogs
         #region Constructors
 
         public PartRepository(string name, string uri, PartRepositoryCache downloadRepository, string apiKey = null,
-            Permission access = Permission.None)
-            : base(name, uri, downloadRepository, Items.Attributes.Tags.TypeTag.Part, apiKey, access)
+            Permission access = Permission.ReadOnly)
+            : base(name, uri, downloadRepository, Catalogs.Items.Attributes.Tags.TypeTag.Part, apiKey, access)
         {
         }
 
@@ -76,7 +76,7 @@ namespace RENDALOR.Catalogs
                 var part = payload as Part;
 
                 // A payload of another type reaches the base as null state.
-                var state = part is null ? null : Helpers.InitializePartSerialization(part);
+                var state = part is null ? null : Serialization.Helpers.InitializePartSerialization(part);
 
                 var result = base.Serialize(path, item, state);
 

@@ -19,7 +19,7 @@ namespace RENDALOR.Catalogs
 
         #region Constructors
 
-        public PartRepositoryCache(string name, string uri, Permission access = Permission.User) : base(name, uri, access) { }
+        public PartRepositoryCache(string name, string uri, Permission access = Permission.ReadAndWrite) : base(name, uri, access) { }
 
         #endregion
 
@@ -35,7 +35,7 @@ namespace RENDALOR.Catalogs
         /// name; first access from two threads may build two instances.
         /// </summary>
         internal static PartRepositoryCache Default => _default ?? (_default = new PartRepositoryCache(Folders.Parts,
-            Path.Combine(RENDALOR_InstallationPaths.UserInstallationFolder, Folders.Parts), Permission.User));
+            Path.Combine(RENDALOR_InstallationPaths.UserInstallationFolder, Folders.Parts), Permission.ReadAndWrite));
 
         #endregion
 
@@ -49,7 +49,7 @@ namespace RENDALOR.Catalogs
 
                 // Parts are prepared before writing; a payload that is not a Part is passed on as
                 // null state.
-                var state = part is null ? null : Helpers.InitializePartSerialization(part);
+                var state = part is null ? null : Serialization.Helpers.InitializePartSerialization(part);
 
                 var result = base.Serialize(path, item, state);
 

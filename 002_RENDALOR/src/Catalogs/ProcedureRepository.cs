@@ -23,8 +23,8 @@ namespace RENDALOR.Catalogs
         #region Constructors
 
         public ProcedureRepository(string name, string uri, ProcedureRepositoryCache downloadRepository, string apiKey = null,
-            Permission access = Permission.None)
-            : base(name, uri, downloadRepository, Items.Attributes.Tags.TypeTag.Procedure, apiKey, access)
+            Permission access = Permission.ReadOnly)
+            : base(name, uri, downloadRepository, Catalogs.Items.Attributes.Tags.TypeTag.Procedure, apiKey, access)
         {
         }
 
@@ -77,7 +77,7 @@ namespace RENDALOR.Catalogs
                 var procedure = payload as Procedure;
 
                 // A payload of another type is handed to the base as null state.
-                var state = procedure is null ? null : Helpers.InitializeProcedureSerialization(procedure);
+                var state = procedure is null ? null : Serialization.Helpers.InitializeProcedureSerialization(procedure);
 
                 var result = base.Serialize(path, item, state);
 

@@ -19,7 +19,7 @@ namespace RENDALOR.Catalogs
 
         #region Constructors
 
-        public ProcedureRepositoryCache(string name, string uri, Permission access = Permission.User) : base(name, uri, access) { }
+        public ProcedureRepositoryCache(string name, string uri, Permission access = Permission.ReadAndWrite) : base(name, uri, access) { }
 
         #endregion
 
@@ -35,7 +35,7 @@ namespace RENDALOR.Catalogs
         /// concurrent first access may create two instances.
         /// </summary>
         internal static ProcedureRepositoryCache Default => _default ?? (_default = new ProcedureRepositoryCache(Folders.Procedures,
-            Path.Combine(RENDALOR_InstallationPaths.UserInstallationFolder, Folders.Procedures), Permission.User));
+            Path.Combine(RENDALOR_InstallationPaths.UserInstallationFolder, Folders.Procedures), Permission.ReadAndWrite));
 
         #endregion
 
@@ -49,7 +49,7 @@ namespace RENDALOR.Catalogs
 
                 // Procedures are prepared before writing; a payload that is not a Procedure
                 // becomes null state.
-                var state = procedure is null ? null : Helpers.InitializeProcedureSerialization(procedure);
+                var state = procedure is null ? null : Serialization.Helpers.InitializeProcedureSerialization(procedure);
 
                 var result = base.Serialize(path, item, state);
 

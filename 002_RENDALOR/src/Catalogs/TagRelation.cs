@@ -18,7 +18,7 @@ namespace RENDALOR.Catalogs
             // still be linked to each other.
             if (ReferenceEquals(source, target))
             {
-                throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Major, "Connection made between node and itself.", "A graph node cannot be connected to itself.");
+                throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Error, "Connection made between node and itself.", "A graph node cannot be connected to itself.");
             }
 
             Source = source;
@@ -81,5 +81,25 @@ namespace RENDALOR.Catalogs
         public Tag Target { get; }
 
         #endregion Properties
+
+        #region Cloning
+
+        public TagRelation CloneEdge() => CloneEdgeTo(Source, Target);
+
+        /// <summary>
+        /// The clone keeps this relation's alias and extension properties, and its identity when
+        /// retainGuid is set.
+        /// </summary>
+        public TagRelation CloneEdgeTo(Tag source, Tag target, bool retainGuid = true)
+        {
+            var clone = new TagRelation(source, target, Identity.Alias);
+            if (retainGuid)
+                clone.Identity = Identity;
+
+            CloneExtensionPropertiesTo(clone);
+            return clone;
+        }
+
+        #endregion Cloning
     }
 }

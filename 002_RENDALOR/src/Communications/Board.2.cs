@@ -3,7 +3,7 @@ using System;
 
 namespace RENDALOR.Communications
 {
-	public abstract partial class Board
+	public abstract partial class Board : INotifyStateChanged<IBoardState>
 	{
         #region Events
         /// <summary>

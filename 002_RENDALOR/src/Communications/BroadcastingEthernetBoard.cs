@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 
 using RENDALOR.Alerts;
 using RENDALOR.Extensibility;
-using RENDALOR.Serialization.Json;
 
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;

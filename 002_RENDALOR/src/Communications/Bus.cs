@@ -3,7 +3,6 @@ using RENDALOR.Extensibility;
 using RENDALOR.Graphs;
 using RENDALOR.Objects;
 using RENDALOR.Runtime;
-using RENDALOR.Serialization.Json;
 using System;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -158,7 +157,7 @@ namespace RENDALOR.Communications
             // bus.
             if (!CheckSocketsAreCompatible(source, target))
             {
-                throw new CommunicationAlert(AlertLevel.Critical, "Communication graph error", "The given protocol is not supported by the sockets");
+                throw new CommunicationAlert(AlertLevel.Error, "Communication graph error", "The given protocol is not supported by the sockets");
             }
 
             // Fields are written directly, so construction raises no change notifications.
@@ -187,7 +186,7 @@ namespace RENDALOR.Communications
         {
             if(!CheckSocketsAreCompatible(clonee.Source, clonee.Target))
             {
-                throw new CommunicationAlert(AlertLevel.Critical, "Communication graph error", "The given protocol is not supported by the sockets");
+                throw new CommunicationAlert(AlertLevel.Error, "Communication graph error", "The given protocol is not supported by the sockets");
             }
 
             source = clonee.Source;

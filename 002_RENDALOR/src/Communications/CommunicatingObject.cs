@@ -128,7 +128,7 @@ namespace RENDALOR.Communications
 		public string GetMapping(CommunicationGraph graph)
 		{
 			if (graph == null) return !string.IsNullOrEmpty(Identity?.Alias) ? Identity.Alias.ToConcatenated() : "Unknown";
-			else if (!graph.TryGetInEdges(this, out var buses)) return !string.IsNullOrEmpty(Identity?.Alias) ? Identity.Alias.ToConcatenated() : "Unknown";
+			if (!graph.TryGetInEdges(this, out var buses)) return !string.IsNullOrEmpty(Identity?.Alias) ? Identity.Alias.ToConcatenated() : "Unknown";
 			// A bus alias from the first in-edge comes back unchanged. Only the socket's own alias
 			// is concatenated, and "Unknown" is used when there is no alias.
 			return buses.FirstOrDefault()?.Identity?.Alias ?? (!string.IsNullOrEmpty(Identity?.Alias) ? Identity.Alias.ToConcatenated() : "Unknown");

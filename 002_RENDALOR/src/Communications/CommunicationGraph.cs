@@ -9,12 +9,11 @@ using RENDALOR.Control;
 using RENDALOR.Graphs;
 using RENDALOR.Helpers;
 using RENDALOR.History;
-using RENDALOR.Interfaces;
 using RENDALOR.Objects;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Runtime;
-using QuickGraph;
-using QuickGraph.Algorithms.ShortestPath;
+using QuikGraph;
+using QuikGraph.Algorithms.ShortestPath;
 
 namespace RENDALOR.Communications
 {
@@ -112,7 +111,7 @@ namespace RENDALOR.Communications
             if (source == null)
                 throw new ArgumentInvalidAlert("Default connection creation failed.", nameof(source));
 
-            return new Bus(source, target, protocol: InternalProtocol.Instance, identifier: new Identifier($"{source?.Identity?.Alias} to {target?.Identity?.Alias}"));
+            return new Bus(source, target, direction: Direction.Duplex, protocol: InternalProtocol.Instance, identifier: new Identifier($"{source?.Identity?.Alias} to {target?.Identity?.Alias}"));
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using RENDALOR.Objects;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Runtime;
 using RENDALOR.Units.Electrical;
+using V = RENDALOR.Units.Electrical.Voltage;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
@@ -84,7 +85,7 @@ namespace RENDALOR.Communications
 		/// <param name="identity">The tag and global id combination that uniquely identifies this
 		/// instance.</param>
 		public ElectricSignal(Identifier identity, SignalQuantization quantization, Direction direction, V min, V max, V? @default = (V?)null)
-			: base(identity, new List<Protocol>() { Protocols.Electrical.Instance }, direction)
+			: base(identity, new List<Protocol>() { Communications.Protocols.Electrical.Instance }, direction)
 		{
 			this._quantization = quantization;
 			// Default and State are built as separate objects so that later changes to one do not
@@ -100,7 +101,7 @@ namespace RENDALOR.Communications
 		/// instance.</param>
 		[Newtonsoft.Json.JsonConstructor]
 		public ElectricSignal(Identifier identity, SignalQuantization quantization, Direction direction, ElectricTension state)
-			: base(identity, new List<Protocol>() { Protocols.Electrical.Instance }, direction)
+			: base(identity, new List<Protocol>() { Communications.Protocols.Electrical.Instance }, direction)
 		{
 			this._quantization = quantization;
 			// With no state given, the default and current level are separate copies of a 0 V
@@ -182,7 +183,7 @@ namespace RENDALOR.Communications
 		{
 			// Without a current session or graph there is nothing to notify, so the null result
 			// ends the call.
-			List<Bus> busses = Runtime.Session.Current?.CommunicationGraph?.GetAllBuses(this, null, Direction.Out, true, Protocols.Electrical.Instance);
+			List<Bus> busses = Runtime.Session.Current?.CommunicationGraph?.GetAllBuses(this, null, Direction.Out, true, Communications.Protocols.Electrical.Instance);
 
 			if (busses == null)
 				return;
@@ -236,7 +237,7 @@ namespace RENDALOR.Communications
 
 			// Unlike NotifyCommunicationGraph, this path has no null checks, so it needs a current
 			// session with a communication graph.
-			List<Bus> busses = Runtime.Session.Current.CommunicationGraph.GetAllBuses(this, null, Direction.Out, true, Protocols.Electrical.Instance);
+			List<Bus> busses = Runtime.Session.Current.CommunicationGraph.GetAllBuses(this, null, Direction.Out, true, Communications.Protocols.Electrical.Instance);
 			foreach (var bus in busses)
 			{
 				if (bus.Target.GetType() == typeof(ElectricalBoard))
@@ -258,7 +259,7 @@ namespace RENDALOR.Communications
 		#region Function Block Methods
 		[FunctionCategory("21f4935c-521f-4deb-8f6b-f9580e897a03")]
 		[FunctionSubcategory("fd2dfc1b-5fc9-467f-9ec2-982ccb6d55a3")]
-		[FunctionSuite("{9A4C2BBD-0206-41EF-B456-25715E4E40BC}", "Create Signal", "Signal", "Creates an electric signal.", iconGroupId: "Signal")]
+		[FunctionSuite("{9A4C2BBD-0206-41EF-B456-25715E4E40BC}", "Create Signal", "Signal", "Creates an electric signal.", icon: "Signal")]
 		[FunctionSet(DigitalSet, "Digital Signal", "Signal", "Creates a digital signal.", 0, "", null)]
 		[Function("{4476C2F9-15EC-4708-AB48-88B8F6026D5D}", "Digital Output", "DOutput", "Creates a digital output signal.", 0, "", false, null)]
 		public static void CreateOutput([Cached(true), Hidden] ref ElectricSignal instance, string alias, [Default(0d)] ElectricTension low, [Default(24d)] ElectricTension high, [Default(false)] bool @default, out ElectricSignal signal)

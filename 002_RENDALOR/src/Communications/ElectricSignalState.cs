@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using RENDALOR.Units.Electrical;
+using V = RENDALOR.Units.Electrical.Voltage;
 using RENDALOR.Objects;
 using RENDALOR.Alerts;
 
@@ -25,6 +26,14 @@ namespace RENDALOR.Communications
             : base(source, null, notifications, timestamp)
         {
             this.value = value;
+        }
+
+        /// <summary>
+        /// Takes a snapshot of the signal's current level.
+        /// </summary>
+        public ElectricSignalState(ElectricSignal source, IEnumerable<Alert> notifications = null, DateTime? timestamp = null)
+            : this(source, source?.State?.Value ?? default(V), notifications, timestamp)
+        {
         }
 
         private V value;

@@ -4,7 +4,7 @@ namespace RENDALOR.Communications
 {
     public class ElectricalBoard : Board
     {
-        public ElectricalBoard(Identifier identity, Spatial.Body body) : base(identity, body, Direction.Duplex, new System.Collections.Generic.List<Protocol>() { Protocols.Electrical.Instance })
+        public ElectricalBoard(Identifier identity, Spatial.Body body) : base(identity, body, Direction.Duplex, new System.Collections.Generic.List<Protocol>() { Communications.Protocols.Electrical.Instance })
         {
 
         }

@@ -10,7 +10,7 @@ namespace RENDALOR.Communications
         /// <summary>
         /// Always full duplex and limited to the Ethernet protocol.
         /// </summary>
-        public EthernetBoard(IPIdentifier identity, Spatial.Body body) : base(identity, body, Direction.Duplex, new List<Protocol>{Protocols.Ethernet.Instance}) { }
+        public EthernetBoard(IPIdentifier identity, Spatial.Body body) : base(identity, body, Direction.Duplex, new List<Protocol>{Communications.Protocols.Ethernet.Instance}) { }
 
         public override async Task HandleMessageAsync(object message)
         {

@@ -10,6 +10,8 @@ namespace RENDALOR.Communications
         #region Constructor
         public IPIdentifier(string alias, IPAddress iPAddress) : this(alias, System.Guid.NewGuid(), iPAddress) { }
         public IPIdentifier(IPAddress iPAddress) : this(string.Empty, System.Guid.NewGuid(), iPAddress) { }
+        [JsonConstructor]
+        public IPIdentifier(string alias, System.Guid guid, IPAddress iPAddress) : base(alias, guid) { IPAddress = iPAddress; }
         #endregion
 
         #region Properties

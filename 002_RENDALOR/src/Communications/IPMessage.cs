@@ -10,6 +10,19 @@ namespace RENDALOR.Communications
         public IPMessageHeader Header { get; set; }
         public object Payload { get; set; }
 
+        /// <summary>
+        /// Copies the message for another recipient; the copy keeps the payload, the protocol and
+        /// the sockets that already forwarded the original.
+        /// </summary>
+        public IPMessage(IPMessage original, IPIdentifier recipient)
+        {
+            Header = new IPMessageHeader(recipient, original.Header.Protocol)
+            {
+                Forwarders = new System.Collections.Generic.List<ISocket>(original.Header.Forwarders)
+            };
+            Payload = original.Payload;
+        }
+
         public async Task SendAsync(CommunicationGraph graph, ISocket from)
         {
             // An unknown recipient makes the send a silent no-op.

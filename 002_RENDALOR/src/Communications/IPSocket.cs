@@ -11,7 +11,7 @@ namespace RENDALOR.Communications
         {
             // Checked after the base constructor has run, so a rejected protocol throws from a
             // partly built socket.
-            if (!protocol.IsCompatibleWith(Protocols.Ethernet.Instance))
+            if (!protocol.IsCompatibleWith(Communications.Protocols.Ethernet.Instance))
             {
                 throw new CommunicationAlert(AlertLevel.Error, "Communication graph error", $"IP socket doesn't support {protocol}");
             }

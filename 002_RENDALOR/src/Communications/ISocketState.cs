@@ -6,7 +6,7 @@ namespace RENDALOR.Communications
     /// Socket state whose value is exposed untyped, so callers can read it without knowing the
     /// concrete signal type.
     /// </summary>
-    public interface ISocketState : IState<ISocket>
+    public partial interface ISocketState : IState<ISocket>
 	{
         object Value { get; }
 	}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using RENDALOR.Alerts;
-using RENDALOR.Primitives;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
 

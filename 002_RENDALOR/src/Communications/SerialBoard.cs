@@ -9,7 +9,7 @@ namespace RENDALOR.Communications
 {
     public class SerialBoard : Board
     {
-        public SerialBoard(Identifier identity, Body body) : base(identity, body, Direction.Duplex, new List<Protocol> { Protocols.Serial.Instance })
+        public SerialBoard(Identifier identity, Body body) : base(identity, body, Direction.Duplex, new List<Protocol> { Communications.Protocols.Serial.Instance })
         {
         }
 

@@ -16,7 +16,7 @@ namespace RENDALOR.Communications
             var path = graph.GetShortestPath(from, recipient, Header.Protocol)?.ToList();
             // Only a missing path raises an alert; every later failure returns quietly.
             if (path == null)
-                throw new CommunicationAlert(AlertLevel.High, "Communication graph error", $"Couldn't find a valid path between {from.Identity.Alias} and the recipient of the message: {Header.Recipient}");
+                throw new CommunicationAlert(AlertLevel.Error, "Communication graph error", $"Couldn't find a valid path between {from.Identity.Alias} and the recipient of the message: {Header.Recipient}");
 
             // The first element of the path is expected to be a bus leaving the sending socket;
             // only that bus is used for this hop.

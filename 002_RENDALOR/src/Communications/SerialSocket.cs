@@ -12,8 +12,8 @@ namespace RENDALOR.Communications
         {
             // The base constructor has already run, so an incompatible protocol throws only after
             // the socket is built.
-            if (!protocol.IsCompatibleWith(Protocols.Serial.Instance))
-                throw new CommunicationAlert(AlertLevel.High, "Communication graph error", $"Serial socket doesn't support {protocol}");
+            if (!protocol.IsCompatibleWith(Communications.Protocols.Serial.Instance))
+                throw new CommunicationAlert(AlertLevel.Error, "Communication graph error", $"Serial socket doesn't support {protocol}");
         }
 
         public SerialSocket(SerialSocket clonee) : base(clonee)

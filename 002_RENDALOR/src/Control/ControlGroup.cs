@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Runtime.Serialization;
 using RENDALOR.Control.Subsystems.Execution;
-using RENDALOR.Messaging;
 using RENDALOR.Procedures.Executors;
 using RENDALOR.Procedures.Solvers;
 using Newtonsoft.Json;
@@ -19,6 +18,16 @@ namespace RENDALOR.Control
         public readonly ControlGroupLock ControlLock = new ControlGroupLock();
 
         private          HashSet<Controller>             _controllers;
+
+        /// <summary>
+        /// Creates an empty group with its own solver and executor.
+        /// </summary>
+        public ControlGroup()
+        {
+            _controllers = new HashSet<Controller>();
+            Solver = new ProcedureSolutionManager(this);
+            Executor = new ControlGroupExecutor(this);
+        }
 
         /// <summary>
         /// Each controller goes through Add, so nulls and duplicates are skipped; this relies on

@@ -68,7 +68,7 @@ namespace RENDALOR.Control
             }
 
             var controllerDefinition = new Connection(
-                RENDALOR.Runtime.Session.Current.ObjectGraph.Root,
+                (Reference)RENDALOR.Runtime.Session.Current.ObjectGraph.Root,
                 controller,
                 location,
                 null, null, false, false) { IsDefaultRootConnection = true };
@@ -595,7 +595,7 @@ namespace RENDALOR.Control
 			{
 				foreach (var diagnoser in Executor.Diagnoses.Where(d => d.RunDuringExecution))
 				{
-					var diagnosis = diagnoser.DiagnoseState(state);
+					var diagnosis = diagnoser.DiagnoseState(state, null);
 					if (diagnosis != null)
 					{
 						state.Notifications.Add(diagnosis);

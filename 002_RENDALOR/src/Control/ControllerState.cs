@@ -63,6 +63,32 @@ namespace RENDALOR.Control
             ProcedureStates = procedureStates?.ToArray() ?? null;
         }
 
+        /// <summary>
+        /// Takes a snapshot of the controller; each flag says whether the states of its controlled
+        /// mechanisms, of its board and of its procedures are read, the others stay null.
+        /// </summary>
+        public ControllerState(
+            Controller controller,
+            bool includeMechanicalState,
+            bool includeCommunicationState,
+            bool includeProcedureStates,
+            IEnumerable<Alert> notifications = default,
+            DateTime? timestamp = default) :
+            this(controller,
+                 includeMechanicalState ? controller?.Controlled?.OfType<Mechanism>().Select(m => m.GetCurrentState()) : null,
+                 includeCommunicationState && controller != null ? new BoardState(controller) : null,
+                 includeProcedureStates ? (controller?.Executor as Subsystems.Execution.IProcedureExecutingSubsystem)?.Procedures.Select(p => p.GetCurrentState()) : null,
+                 notifications, timestamp)
+        {
+        }
+
+        /// <summary>
+        /// A state of mechanisms alone, bound to no controller.
+        /// </summary>
+        public ControllerState(IEnumerable<IMechanismState> mechanicalStates) : this(null, mechanicalStates, null, null)
+        {
+        }
+
         ISocket IState<ISocket>.Source => Source;
 
         Board IState<Board>.Source => Source;

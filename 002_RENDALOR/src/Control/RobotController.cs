@@ -126,7 +126,7 @@ namespace RENDALOR.Control
                             var name = !string.IsNullOrEmpty(procedure.Identity.Alias) ? $" {procedure.Identity.Alias}" : string.Format(" #{0}", i);
 
                             Alerts.Add(new ArgumentConflictAlert(AlertTopics.Linguistics
-                                , AlertLevel.Fatal, "Procedure actor assignment failed."
+                                , AlertLevel.Error, "Procedure actor assignment failed."
                                 , $"The procedure {name} cannot be matched with any object managed by this controller."));
                             // Leaving here still releases the write lock in the finally block.
                             // Procedures added before this point stay assigned.
@@ -144,7 +144,7 @@ namespace RENDALOR.Control
             {
                 // Any failure inside the locked section is rethrown as a fatal program alert with
                 // the original exception as its inner exception.
-                throw new Alert(AlertTopics.Program, AlertLevel.Fatal, "Procedure assigning failed", e.Message, e);
+                throw new Alert(AlertTopics.Program, AlertLevel.Error, "Procedure assigning failed", e.Message, e);
             }
             finally
             {
@@ -179,7 +179,7 @@ namespace RENDALOR.Control
             }
             catch (Exception e)
             {
-                throw new Alert(AlertTopics.Program, AlertLevel.Fatal, "Procedure assigning failed", e.Message, e);
+                throw new Alert(AlertTopics.Program, AlertLevel.Error, "Procedure assigning failed", e.Message, e);
             }
             finally
             {
@@ -278,7 +278,7 @@ namespace RENDALOR.Control
         public async Task<List<ProcedureExportResult>> TryExportAsync(Procedure[] procedures = null, string path = "", DeclarationMode mode = DeclarationMode.Inline, CancellationToken? cancel = null, BackgroundProgress progress = null)
         {
             if (!SubsystemManager.TryGetSubsystem<IProcedureExportingSubsystem>(out var exporter))
-                throw new ArgumentInvalidAlert(AlertTopics.Control, AlertLevel.Fatal, "Incompatible controller.", "The specified controller cannot export procedures.");
+                throw new ArgumentInvalidAlert(AlertTopics.Control, AlertLevel.Error, "Incompatible controller.", "The specified controller cannot export procedures.");
 
             // A missing token becomes CancellationToken.None, so subsystems always receive a
             // value.
@@ -288,7 +288,7 @@ namespace RENDALOR.Control
             // solved check is skipped. Otherwise one unsolved procedure blocks the whole export,
             // even one not listed in the procedures argument.
             if (!ProcedureManager?.Procedures.All(p => p.IsSolved) ?? false)
-                throw new ArgumentInvalidAlert(AlertTopics.Linguistics, AlertLevel.Fatal, "Unsolved Procedure", "This controller has unsolved procedures. Please solve before exporting.");
+                throw new ArgumentInvalidAlert(AlertTopics.Linguistics, AlertLevel.Error, "Unsolved Procedure", "This controller has unsolved procedures. Please solve before exporting.");
 
             return await exporter!.TryExportProcedureAsync(procedures, path, mode, cancel, progress);
         }
@@ -308,12 +308,12 @@ namespace RENDALOR.Control
             cancel ??= CancellationToken.None;
 
             if (!SubsystemManager.TryGetSubsystem<ILoadingCapableSubsystem>(out var loader))
-                throw new ArgumentInvalidAlert(AlertTopics.Control, AlertLevel.Fatal, "Incompatible controller.", "The specified controller cannot upload procedures.");
+                throw new ArgumentInvalidAlert(AlertTopics.Control, AlertLevel.Error, "Incompatible controller.", "The specified controller cannot upload procedures.");
 
             // The remote executor is only required when autoRun is set. Without autoRun, exec
             // stays unused.
             if(!SubsystemManager.TryGetSubsystem<IRemoteExecutingSubsystem>(out var exec) && autoRun)
-                throw new ArgumentInvalidAlert(AlertTopics.Control, AlertLevel.Fatal, "Incompatible controller.", "The specified controller cannot remotely start execution. Remove 'AutoRun' and try again.");
+                throw new ArgumentInvalidAlert(AlertTopics.Control, AlertLevel.Error, "Incompatible controller.", "The specified controller cannot remotely start execution. Remove 'AutoRun' and try again.");
 
             // Each call exports into its own temporary directory, so concurrent uploads do not
             // overwrite each other's files.

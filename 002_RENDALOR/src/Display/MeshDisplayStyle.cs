@@ -17,6 +17,26 @@ namespace RENDALOR.Display
 		/// </summary>
 		[Newtonsoft.Json.JsonConstructor]
 		protected MeshDisplayStyle() { }
+
+		/// <summary>
+		/// A colour left null keeps its default; shine is the gloss, reflection the reflectivity
+		/// and reserved the emissivity.
+		/// </summary>
+		public MeshDisplayStyle(Color color, Color? ambient = null, Color? diffuse = null, Color? specular = null, byte shine = 30, byte reflection = 0, byte reserved = 0)
+		{
+			Color = color;
+			AmbientColor = ambient ?? AmbientColor;
+			EmissiveColor = diffuse ?? EmissiveColor;
+			SpecularColor = specular ?? SpecularColor;
+			Gloss = shine;
+			Reflectivity = reflection;
+			Emissivity = reserved;
+		}
+
+		protected MeshDisplayStyle(MeshDisplayStyle clonee)
+			: this(clonee.Color, clonee.AmbientColor, clonee.EmissiveColor, clonee.SpecularColor, clonee.Gloss, clonee.Reflectivity, clonee.Emissivity)
+		{
+		}
 		
 		/// <summary>
 		/// Empty differs under Equals from every ARGB colour, including transparent black.

@@ -58,6 +58,18 @@ namespace RENDALOR.Events
         protected EventBuilder() { }
 
         /// <summary>
+        /// Copies the settings of the clonee; the listener and trigger action are shared.
+        /// </summary>
+        protected EventBuilder(EventBuilder clonee)
+        {
+            FromStart = clonee.FromStart;
+            EventListener = clonee.EventListener;
+            Offset = clonee.Offset;
+            TriggerAction = clonee.TriggerAction;
+            Repeat = clonee.Repeat;
+        }
+
+        /// <summary>
         /// Builds the dependent <see cref="Trigger"/> to this
         /// <see cref="TriggerAction"/> that encapsulates the behavior defined here.
         /// </summary>

@@ -1,6 +1,4 @@
 using RENDALOR.Procedures.Actions;
-using RENDALOR.Solvers;
-using RENDALOR.Solvers.Relational;
 using RENDALOR.Units;
 using MathNet.Numerics;
 using Newtonsoft.Json;
@@ -23,6 +21,11 @@ namespace RENDALOR.Events
         protected KnownDurationActionEventBuilder()
         {
 
+        }
+
+        protected KnownDurationActionEventBuilder(KnownDurationActionEventBuilder clonee) : base(clonee)
+        {
+            Action = clonee.Action;
         }
 
         /// <summary>

@@ -20,6 +20,12 @@ namespace RENDALOR.Events
         /// Private, so instances come only from deserialization or from Clone.
         /// </summary>
         private RENDALOR_StateEventBuilder() { }
+        private RENDALOR_StateEventBuilder(RENDALOR_StateEventBuilder clonee) : base(clonee)
+        {
+            Object = clonee.Object;
+            StateValue = clonee.StateValue;
+            Comparator = clonee.Comparator;
+        }
         public override EventBuilder Clone()
         {
             return new RENDALOR_StateEventBuilder(this);

@@ -2,9 +2,9 @@ using RENDALOR.Collections;
 using RENDALOR.Extensibility;
 using MathNet.Numerics.LinearAlgebra.Double;
 using Newtonsoft.Json;
-using QuickGraph;
-using QuickGraph.Algorithms;
-using QuickGraph.Algorithms.ShortestPath;
+using QuikGraph;
+using QuikGraph.Algorithms;
+using QuikGraph.Algorithms.ShortestPath;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -1044,6 +1044,24 @@ namespace RENDALOR.Graphs
         public IEnumerable<TEdge> ConnectionsOut(TVertex vertex)
         {
             return OrderedOutEdges(vertex);
+        }
+
+        #endregion
+
+        #region Cleared
+
+        /// <summary>
+        /// Raised once the graph has been emptied by <see cref="Clear"/>.
+        /// </summary>
+        public event EventHandler Cleared;
+
+        /// <summary>
+        /// Removes every vertex and edge, then raises <see cref="Cleared"/>.
+        /// </summary>
+        public new void Clear()
+        {
+            base.Clear();
+            Cleared?.Invoke(this, EventArgs.Empty);
         }
 
         #endregion

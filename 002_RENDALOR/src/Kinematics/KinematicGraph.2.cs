@@ -23,7 +23,7 @@ namespace RENDALOR.Kinematics
                 SetActiveEndPoint(
                     Edges.OfType<Connection>()
                         .FirstOrDefault(cll =>
-                            m.ActiveEndPoint.Expression == cll.Expression),
+                            m.ActiveEndPoint.Equals(cll)),
                     Persistence.Permanent);
             }
 
@@ -59,8 +59,8 @@ namespace RENDALOR.Kinematics
                             .FirstOrDefault(clm =>
                                 clm.Edges.Any(edge =>
                                     edge is Connection cln &&
-                                    cln.Expression ==
-                                        root.Expression));
+                                    cln.Source.Equals(
+                                        root)));
 
                     // Roots that no sub-mechanism reaches are skipped, so fewer nested graphs than
                     // roots can result.

@@ -5,7 +5,7 @@ using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Objects.Mechanisms.Processes;
 using RENDALOR.Spatial;
-using QuickGraph;
+using QuikGraph;
 
 namespace RENDALOR.Kinematics
 {

@@ -3,10 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENDALOR.Dynamics;
 using RENDALOR.Motion;
 using RENDALOR.Objects;
-using RENDALOR.Objects.Enumerations;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Runtime;

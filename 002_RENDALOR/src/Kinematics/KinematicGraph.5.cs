@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENDALOR.Data;
 using RENDALOR.Graphs;
 using RENDALOR.Helpers;
 using RENDALOR.Objects;
@@ -155,7 +154,7 @@ namespace RENDALOR.Kinematics
 			}
 
 			if (Base != null)
-				cloneMechanism.Base = (Parts.Part) vertices.First(v => v.Key.Identity.Equals(Base.Identity)).Value;
+				cloneMechanism.Base = (Objects.Parts.Part) vertices.First(v => v.Key.Identity.Equals(Base.Identity)).Value;
 
 			if (EndEffector != null)
 				cloneMechanism.EndEffector =

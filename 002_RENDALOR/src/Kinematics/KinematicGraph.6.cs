@@ -12,7 +12,7 @@ using RENDALOR.Motion;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Spatial;
-using QuickGraph;
+using QuikGraph;
 
 namespace RENDALOR.Kinematics
 {
@@ -69,6 +69,7 @@ namespace RENDALOR.Kinematics
                 this,
                 initialJointPositions,
                 target,
+                null,
                 mechanismConstraints: kinematicSettings?.MechanismConstraints,
                 targetConstraints: kinematicSettings?.TargetConstraints);
 

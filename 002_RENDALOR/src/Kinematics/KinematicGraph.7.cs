@@ -2,7 +2,7 @@ using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
 using RENDALOR.Spatial;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,10 +1,8 @@
 using RENDALOR.Alerts;
-using RENDALOR.Extensions;
 using RENDALOR.Kinematics.Solvers.Inverse;
 using RENDALOR.Motion.Settings.Kinematics;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
-using RENDALOR.Observables;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,19 +13,24 @@ namespace RENDALOR.Kinematics
 
     public partial class KinematicGraph : Mechanism
     {
+        // Backing fields of the virtual mechanism lists below.
+        private List<KinematicGraph> ckk;
+        private List<KinematicGraph> ckl;
+        private List<KinematicGraph> ckm;
+
         /// <summary>
         /// Changing the morphology also raises IsManipulatorOnTrack, because that value is derived
         /// from it.
         /// </summary>
         public MechanismGroupMorphology? GroupMorphology
         {
-            get => cki;
+            get => _groupMorphology;
             private set
             {
-                if(cki == value)
+                if(_groupMorphology == value)
                     return;
 
-                cki = value;
+                _groupMorphology = value;
                 OnPropertyChanged(nameof(GroupMorphology));
                 OnPropertyChanged(nameof(IsManipulatorOnTrack));
             }
@@ -39,13 +42,13 @@ namespace RENDALOR.Kinematics
         /// </summary>
         public PositionerType PositionerType
         {
-            get => ckj;
+            get => _groupPosition;
             private set
             {
-                if(ckj == value)
+                if(_groupPosition == value)
                     return;
 
-                ckj = value;
+                _groupPosition = value;
                 OnPropertyChanged(nameof(IsManipulatorOnTrack));
                 OnPropertyChanged(nameof(PositionerType));
             }
@@ -92,26 +95,26 @@ namespace RENDALOR.Kinematics
 
         public MechanismGroupSolvingHierarchy SolvingHierarchy
         {
-            get => ckn;
+            get => _hierarchy;
             set
             {
-                if(ckn == value)
+                if(_hierarchy == value)
                     return;
 
-                ckn = value;
+                _hierarchy = value;
                 OnPropertyChanged(nameof(SolvingHierarchy));
             }
         }
 
         protected internal override bool MaintainSessionGraph
         {
-            get => cko;
+            get => _maintainSessionGraph;
             set
             {
-                if(cko == value)
+                if(_maintainSessionGraph == value)
                     return;
 
-                cko = value;
+                _maintainSessionGraph = value;
                 OnPropertyChanged(nameof(MaintainSessionGraph));
             }
         }
@@ -131,7 +134,7 @@ namespace RENDALOR.Kinematics
         {
             get
             {
-                if(MechanicalGroups.Count == 2 && GroupMorphology == MechanismGroupMorphology.Serial && MechanicalGroups[0].PositionerType == PositionerType.Prismatic && MechanicalGroups[1].ActiveJoints.Count >= 4)
+                if(MechanicalGroups.Count == 2 && GroupMorphology == MechanismGroupMorphology.Vertical && MechanicalGroups[0].PositionerType == PositionerType.Prismatic && MechanicalGroups[1].ActiveJoints.Count >= 4)
                     return MechanicalGroups[1].ActiveJoints.All(joint => joint.Type == JointType.Revolute);
                 else
                     return false;
@@ -229,7 +232,7 @@ namespace RENDALOR.Kinematics
                 solverSettings = kinematicSettings.ToInverseSolverSettings(targetGroup);
                 return targetGroup;
 
-                bool mechanicalGroupHasKinematicConstraint(KinematicGraph mechanicalGroup) => mechanicalGroup.Context == kinematicSettings.Context;
+                bool mechanicalGroupHasKinematicConstraint(KinematicGraph mechanicalGroup) => Equals(mechanicalGroup.Identity, kinematicSettings.MechanismIdentifier);
             }
         }
     }

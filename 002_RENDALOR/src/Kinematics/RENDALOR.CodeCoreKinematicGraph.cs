@@ -4,7 +4,6 @@ using RENDALOR.Motion;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
-using RENDALOR.Primitives;
 using RENDALOR.Spatial;
 
 using System;

@@ -5,12 +5,8 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Antlr4.Runtime.Tree;
-using Errors;
-using Errors.Interfaces;
 using RENDALOR.Alerts;
 using RENDALOR.Communications;
-using RENDALOR.Communications.Components;
-using RENDALOR.Communications.Mirrors;
 using RENDALOR.Helpers;
 using RENDALOR.Kinematics;
 using RENDALOR.Kinematics.SolverManagers;
@@ -30,7 +26,6 @@ using RENDALOR.Spatial;
 using RENDALOR.Spatial.Curves;
 using RENDALOR.Units;
 using RENDALOR.Units.Speed;
-using Platform;
 
 namespace RENDALOR.Linguistics
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using RENDALOR.Linguistics.Definition;
-using RENDALOR.Linguistics.Definition.Interfaces;
 using RENDALOR.Resources;
-using RENDALOR.Resources.Extensions;
 using RENDALOR.Serialization;
 
 namespace RENDALOR.Linguistics

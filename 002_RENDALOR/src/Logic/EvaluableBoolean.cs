@@ -5,6 +5,11 @@ namespace RENDALOR.Logic
     [DataContract]
     public class EvaluableBoolean : Evaluable
     {
+        public EvaluableBoolean(bool value)
+        {
+            Value = value;
+        }
+
         /// <summary>
         /// Serialized despite being internal, because of DataMember.
         /// </summary>

@@ -2,7 +2,6 @@ namespace RENDALOR.Motion
 {
     using RENDALOR.Objects;
     using Kinematics;
-    using Types;
 
     using RENDALOR.Units.Angle;
     using RENDALOR.Units.Length;

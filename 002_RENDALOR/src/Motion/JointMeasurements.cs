@@ -74,7 +74,7 @@ namespace RENDALOR.Motion
 
       foreach (var joint in joints)
       {
-        var measurement = getPosition ? joint.Position : getAcceleration ? joint.Acceleration : joint.Speed;
+        IJointMeasurement measurement = getPosition ? joint.Position : getAcceleration ? joint.Acceleration : joint.Speed;
         Minimum[index] = measurement.Range.Min.Value;
         Maximum[index] = measurement.Range.Max.Value;
         JointTypes[index] = joint.Type;
@@ -312,7 +312,7 @@ namespace RENDALOR.Motion
       if (to.Count != Count) throw new ArgumentInvalidAlert("Cannot interpolate joint measurements with unequal item counts.", "to");
 
       var index = 0;
-      for (; index < Count; index++) Values[index] = Helpers.Interpolate(parameter, from.Values[index], to.Values[index]);
+      for (; index < Count; index++) Values[index] = Numerics.Helpers.Interpolate(parameter, from.Values[index], to.Values[index]);
 
       if (clamp) Clamp();
     }

@@ -236,7 +236,7 @@ namespace RENDALOR.Motion
                 // Values is indexed in the same order as ActiveJoints, so the driver's position in
                 // that list is also its index here; a driver that is not an active joint has no
                 // value to offset by and is skipped.
-                int driverIndex = kinematicGraph.ActiveJoints.IndexOf(driver);
+                int driverIndex = new List<Joint>(kinematicGraph.ActiveJoints).IndexOf(driver);
                 if (driverIndex < 0)
                     continue;
                 double driverValue = Values[driverIndex];

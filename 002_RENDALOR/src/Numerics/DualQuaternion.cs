@@ -1,4 +1,5 @@
 using RENDALOR.Kinematics;
+using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Spatial;
 using Newtonsoft.Json;
 using System.ComponentModel;
@@ -121,21 +122,21 @@ namespace RENDALOR.Numerics
         /// </summary>
         /// <param name="q">The quaternion to add</param>
         /// <returns>The sum of the two quaternions</returns>
-        public DualQuaternion Add(DualQuaternion q) => new DualQuaternion(q.Real.Add(Real), q.Dual.Add(Dual));
+        public DualQuaternion Add(DualQuaternion q) => new DualQuaternion(q.Dual.Add(Dual), q.Real.Add(Real));
 
         /// <summary>
         /// Subtracts another dual quaternion from this one
         /// </summary>
         /// <param name="q">The quaternion to subtract</param>
         /// <returns>The difference of the two quaternions</returns>
-        public DualQuaternion Subtract(DualQuaternion q) => new DualQuaternion(q.Real.Subtract(Real), q.Dual.Subtract(Dual));
+        public DualQuaternion Subtract(DualQuaternion q) => new DualQuaternion(q.Dual.Subtract(Dual), q.Real.Subtract(Real));
 
         /// <summary>
         /// Multiplies the dual quaternion by a scalar factor
         /// </summary>
         /// <param name="scalar">The scalar</param>
         /// <returns>The (scaled) product</returns>
-        public DualQuaternion Multiply(double scalar) => new DualQuaternion(Real.Multiply(scalar), Dual.Multiply(scalar));
+        public DualQuaternion Multiply(double scalar) => new DualQuaternion(Dual.Multiply(scalar), Real.Multiply(scalar));
 
         /// <summary>
         /// Multiplies the dual quaternion by another dual quaternion

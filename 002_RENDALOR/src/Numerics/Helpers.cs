@@ -1,6 +1,6 @@
-using RENDALOR.Misc.Extensions;
 using MathNet.Numerics;
 using System;
+using RENDALOR.Units.Angle;
 
 namespace RENDALOR.Numerics
 {
@@ -34,7 +34,7 @@ namespace RENDALOR.Numerics
         /// <param name="value">The value to be clamped, if not between min and max then return min or max accordingly.</param>
         /// <param name="min">The minimum value.</param>
         /// <param name="max">The maximum value.</param>
-        public static double Clamp(double value, double min, double max)
+        public static double Clamp(this double value, double min, double max)
         {
             // The upper bound is tested first. So if min > max, any value above max returns max.
             if (value > max) return max;
@@ -46,7 +46,7 @@ namespace RENDALOR.Numerics
         /// <summary>
         /// Indicates whether a value is between 0 and 1 (inclusive)
         /// </summary>
-        public static bool IsBetween0And1(double value) => value >= 0 && value <= 1;
+        public static bool IsBetween0And1(this double value) => value >= 0 && value <= 1;
 
         /// <summary>
         /// Divides a value by another value, guarding against division by 0 if necessary
@@ -59,5 +59,15 @@ namespace RENDALOR.Numerics
         /// Computes the evaluation of the blend polynomial polynomial at a point
         /// </summary>
         public static double BlendPolynomialAt(double x) => 10 * x.Cube() - 15 * Math.Pow(x, 4) + 6 * Math.Pow(x, 5);
+
+        /// <summary>
+        /// The value to the third power.
+        /// </summary>
+        public static double Cube(this double value) => value * value * value;
+
+        /// <summary>
+        /// The value as an angle in radians.
+        /// </summary>
+        public static rad Radian(this double value) => new rad(value);
     }
 }

@@ -1,5 +1,4 @@
 using RENDALOR.Alerts;
-using RENDALOR.Misc.Extensions;
 using RENDALOR.Resources;
 using RENDALOR.Units.Absolute;
 using MathNet.Numerics.LinearAlgebra;
@@ -292,7 +291,7 @@ namespace RENDALOR.Numerics
             // alert instead of failing later in the arithmetic.
             if (vectors.Any(v => v.Key.Count != dimension || v.Value.Count != dimension))
             {
-                throw new ArgumentInvalidAlert(AlertTopics.Argument, AlertLevel.Bad, "Create Covariance Failed",
+                throw new ArgumentInvalidAlert(AlertTopics.Argument, AlertLevel.Error, "Create Covariance Failed",
                     "All vectors are not the same dimension.");
             }
 

@@ -467,6 +467,10 @@ namespace RENDALOR.Numerics
 				);
 		}
 
+		public static bool operator !=(in Quaternion first, in Quaternion second) => !(first == second);
+
+		public bool Equals(Quaternion quaternion) => Equals(this, quaternion);
+
 		/// <summary>
 		/// Lengths within tolerance of 1 or 0 are returned unscaled. This avoids dividing by zero,
 		/// so Zero stays all zeros.

@@ -34,7 +34,7 @@ namespace RENDALOR.Numerics
         {
             if (dimension < 1)
             {
-                throw new ArgumentInvalidAlert(AlertTopics.Argument, Alerts.AlertLevel.Emergency,
+                throw new ArgumentInvalidAlert(AlertTopics.Argument, Alerts.AlertLevel.Error,
                     "Vector construction failed.", "dimension");
             }
 
@@ -407,7 +407,7 @@ namespace RENDALOR.Numerics
 
                 if (vectors.Any(v => v.Count != dimension))
                 {
-                    throw new ArgumentInvalidAlert(AlertTopics.Argument, Alerts.AlertLevel.Emergency, "Average Failed", "Vector dimensions are not identical.");
+                    throw new ArgumentInvalidAlert(AlertTopics.Argument, Alerts.AlertLevel.Error, "Average Failed", "Vector dimensions are not identical.");
                 }
 
                 sum = new Vector(dimension);

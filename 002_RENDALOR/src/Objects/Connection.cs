@@ -1,11 +1,9 @@
 using System.Linq;
 using System.Runtime.Serialization;
 using RENDALOR;
-using RENDALOR.Caching;
 using RENDALOR.Runtime;
 using RENDALOR.Alerts;
 using RENDALOR.Resources;
-using RENDALOR.Resources.Localization;
 using RENDALOR.Spatial;
 using System.Security.Permissions;
 using RENDALOR.Reflection.Attributes;
@@ -87,7 +85,7 @@ namespace RENDALOR.Objects
 			// The self-link check runs after the fields and alias are set, so a thrown alert
 			// leaves a partly built object behind; a null target never trips it because it
 			// compares the argument, not the placeholder.
-			if (source == target) throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Severe, "Connection made between object and itself.", "An object cannot be connected to itself.");
+			if (source == target) throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Error, "Connection made between object and itself.", "An object cannot be connected to itself.");
 		}
 
 		private bool _endPoint;

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using RENDALOR.Objects.Mechanisms.Processes;
 using MathNet.Numerics.LinearAlgebra;
 using RENDALOR.Units;
-using RENDALOR.Expressions;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Extensibility;
 using RENDALOR.Numerics;

@@ -1,5 +1,5 @@
 using RENDALOR.Runtime;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.ComponentModel;
 

@@ -1,16 +1,11 @@
-using RENDALOR.Actions;
 using RENDALOR.Alerts;
-using RENDALOR.Comparison;
 using RENDALOR.Control;
 using RENDALOR.Extensibility;
-using RENDALOR.Fuzziness;
 using RENDALOR.Graphs;
 using RENDALOR.Helpers;
-using RENDALOR.Maths;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Numerics;
 using RENDALOR.Objects.Parts;
-using RENDALOR.Quantization;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Resources;
 using RENDALOR.Runtime;
@@ -23,7 +18,7 @@ using RENDALOR.Units.Speed;
 using RENDALOR.Units.Torque;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -31,19 +26,10 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
-using Point = RENDALOR.Spatial.Point;
-using MethodAttributes = RENDALOR.Reflection.Attributes.MethodAttributes;
-using TypeAttributes = RENDALOR.Reflection.Attributes.TypeAttributes;
-using SkipAttribute = RENDALOR.Reflection.Attributes.SkipAttribute;
 using RENDALOR.Communication;
-using RENDALOR.Toolchain;
-using PropertyAttributes = RENDALOR.Reflection.Attributes.PropertyAttributes;
 using RuntimeSession = RENDALOR.Runtime.Session;
 using AlertTopics = RENDALOR.Resources.AlertTopics;
 using AlertLevel = RENDALOR.Alerts.AlertLevel;
-using ExtendedData = RENDALOR.Extensibility.ExtendedData;
-using MeasurementEditor = RENDALOR.Objects.Editors.MeasurementEditor;
-using MeasurementConverter = RENDALOR.Objects.Editors.MeasurementConverter;
 
 namespace RENDALOR.Objects
 {
@@ -78,7 +64,7 @@ namespace RENDALOR.Objects
             // Compares references; a part may not be its own parent, and this check runs before
             // any state is set.
             if (source == target)
-                throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Critical,
+                throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Error,
                     "Connection made between object and itself.",
                     "An object cannot be connected to itself.");
 
@@ -404,7 +390,7 @@ namespace RENDALOR.Objects
 
         public override string ToString() => StringHelpers.ToStringFromAlias(
             this,
-            $"{StringHelpers.ApplyStringConvention(JointTypeDescriptions.Description(Type), StringConvention.UpperCamelCaseWithSpaces)} Joint");
+            $"{StringHelpers.ApplyStringConvention(JointTypeDescriptions.Description(Type), StringConvention.Start)} Joint");
 
         public event EventHandler StateChanged;
 
@@ -574,7 +560,7 @@ namespace RENDALOR.Objects
             return ActuateDual(((IMeasurement) position).ToDouble(), @override, derivative, clamp);
         }
 
-        public DualQuaternion ActuateDual(double position, bool @override, bool derivative, bool clamp = true)
+        public DualQuaternion ActuateDual(double position, bool @override = false, bool derivative = false, bool clamp = true)
         {
             var output = new DualQuaternion();
 

@@ -9,7 +9,6 @@ using RENDALOR.Reflection.Attributes;
 using RENDALOR.Resources;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
-using RENDALOR.SystemAdapters;
 using RENDALOR.Units;
 using RENDALOR.Units.Acceleration;
 using RENDALOR.Units.Angle;
@@ -20,16 +19,13 @@ using Newtonsoft.Json;
 using System;
 using System.Linq;
 using Category = RENDALOR.Reflection.Attributes.FunctionCategoryAttribute;
-using SourceIdAttribute = RENDALOR.Extensibility.SourceIdAttribute;
 using CachedAttribute = RENDALOR.Reflection.Attributes.CachedAttribute;
 using DefaultAttribute = RENDALOR.Reflection.Attributes.DefaultAttribute;
 using FunctionAttribute = RENDALOR.Reflection.Attributes.FunctionAttribute;
-using MutationWorkflowAttribute = RENDALOR.Reflection.Attributes.MutationWorkflowAttribute;
 using FunctionSetAttribute = RENDALOR.Reflection.Attributes.FunctionSetAttribute;
 using FunctionSuiteAttribute = RENDALOR.Reflection.Attributes.FunctionSuiteAttribute;
 using FunctionSubcategoryAttribute = RENDALOR.Reflection.Attributes.FunctionSubcategoryAttribute;
 using HiddenAttribute = RENDALOR.Reflection.Attributes.HiddenAttribute;
-using ModifiesInputAttribute = RENDALOR.Reflection.Attributes.ModifiesInputAttribute;
 using RenderedAttribute = RENDALOR.Reflection.Attributes.RenderedAttribute;
 using BrokenAttribute = RENDALOR.Reflection.Attributes.BrokenAttribute;
 using SubcategoryAttribute = RENDALOR.Reflection.Attributes.FunctionSubcategoryAttribute;
@@ -60,7 +56,7 @@ namespace RENDALOR.Objects
         [Category("21f4935c-521f-4deb-8f6b-f9580e897a03")]
         [FunctionAttribute("{992BB28D-2828-4564-A167-6D019EA936E6}", "Revolute Joint", "Revolute" + nameof(Joint), "", 0, "", false, null)]
         [FunctionSuiteAttribute("{95170D8A-703C-46E1-AC7F-3007B6727493}", "Create Joint / Connection", "Joint/Connection", "Creates a joint or connection between two parts.", 3, nameof(Joint))]
-        [FunctionSetAttribute(RevoluteJointSet, "Revolute Joint", "Revolute Joint", "Creates a revolute (rotary, pin, hinge) joint.", guiPosition: 0)]
+        [FunctionSetAttribute(RevoluteJointSet, "Revolute Joint", "Revolute Joint", "Creates a revolute (rotary, pin, hinge) joint.", order: 0)]
         [FunctionSubcategoryAttribute("fd2dfc1b-5fc9-467f-9ec2-982ccb6d55a3")]
         public static void CreateRevolute
         (
@@ -221,7 +217,7 @@ namespace RENDALOR.Objects
         /// <param name="frame">Local coordinate system at joint position.</param>
         /// <param name="position">Joint default angle.</param>
         /// <returns>A revolute joint without actuation.</returns>
-        [FunctionSetAttribute(RevolutePassiveJointSet, "Passive Revolute Joint", "PassiveRevolute" + nameof(Joint), "Creates a passive revolute (rotary, pin, hinge) joint.", guiPosition: 2, alternativeTo: RevoluteJointSet)]
+        [FunctionSetAttribute(RevolutePassiveJointSet, "Passive Revolute Joint", "PassiveRevolute" + nameof(Joint), "Creates a passive revolute (rotary, pin, hinge) joint.", order: 2, parentId: RevoluteJointSet)]
         [FunctionAttribute("{8AA868FF-3BE2-436C-BBF9-0F2A1EA2D3C7}", "Passive Revolute Joint", "PassiveRevolute", "", 0, "", false, null)]
         public static void CreatePassiveRevolute
         (
@@ -450,7 +446,7 @@ namespace RENDALOR.Objects
         /// <param name="frame">Local coordinate system at joint position.</param>
         /// <param name="position">Joint default distance.</param>
         /// <returns>A prismatic joint without actuation.</returns>
-        [FunctionSetAttribute(PrismaticPassiveJointSet, "Passive Prismatic Joint", "PassivePrismatic", "Creates a passive prismatic (linear) joint.", guiPosition: 2, alternativeTo: PrismaticJointSet)]
+        [FunctionSetAttribute(PrismaticPassiveJointSet, "Passive Prismatic Joint", "PassivePrismatic", "Creates a passive prismatic (linear) joint.", order: 2, parentId: PrismaticJointSet)]
         [FunctionAttribute("{2F675115-8A0E-417B-8F71-1261116F66EC}", "Passive Prismatic Joint", "PassivePrismatic", "", 0, "", false, null)]
         public static void CreatePassivePrismatic
         (
@@ -573,7 +569,7 @@ namespace RENDALOR.Objects
                 {
                     // The message names joints[0], which may be a passive joint even when the
                     // count found an active one later in the list.
-                    throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Critical, "Joint creation failed.", $"The target part, {to.Identity.Alias}, already has an active parent joint: {joints[0]}.");
+                    throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Error, "Joint creation failed.", $"The target part, {to.Identity.Alias}, already has an active parent joint: {joints[0]}.");
                 }
             }
 

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using RENDALOR.Alerts;
-using RENDALOR.Elements.SystemElements;
 using RENDALOR.Reflection.Attributes;
-using RENDALOR.Reflection.Serialization.Json;
 using RENDALOR.Units;
 using Newtonsoft.Json;
 

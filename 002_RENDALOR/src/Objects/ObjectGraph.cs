@@ -17,9 +17,9 @@ using RENDALOR.Runtime;
 using RENDALOR.Serialization;
 using RENDALOR.Spatial;
 using Newtonsoft.Json;
-using QuickGraph;
-using QuickGraph.Algorithms.Search;
-using QuickGraph.Algorithms.ShortestPath;
+using QuikGraph;
+using QuikGraph.Algorithms.Search;
+using QuikGraph.Algorithms.ShortestPath;
 
 namespace RENDALOR.Objects
 {

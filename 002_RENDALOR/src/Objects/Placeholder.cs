@@ -43,7 +43,7 @@ namespace RENDALOR.Objects
             }
 
             // Create connection to world as a root connection
-            var connection = new Connection(RENDALOR.Runtime.Session.Current.ObjectGraph.Root, placeholder, frame) { IsDefaultRootConnection = true };
+            var connection = new Connection((Reference)RENDALOR.Runtime.Session.Current.ObjectGraph.Root, placeholder, frame) { IsDefaultRootConnection = true };
             // The vertex goes in before the edge that references it.
             RENDALOR.Runtime.Session.Current.ObjectGraph.AddVertex(placeholder);
             RENDALOR.Runtime.Session.Current.ObjectGraph.AddEdge(connection);

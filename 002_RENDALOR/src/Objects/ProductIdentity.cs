@@ -2,13 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using RENDALOR.Primitives.Abstract;
 
 namespace RENDALOR.Objects
 {
     [DataContract]
     public partial class ProductIdentity : Identifier
     {
+        public ProductIdentity(string alias, string provider = null, string series = null, string denomination = null, string version = null, string uniqueIdentifier = null)
+            : base(alias)
+        {
+            Provider = provider;
+            Series = series;
+            Denomination = denomination;
+            Version = version;
+            UniqueIdentifier = uniqueIdentifier;
+        }
+
         /// <summary>
         /// Copies every descriptive field through the main constructor; the GUID is then
         /// overwritten, kept from the clonee only when retainGuid is true, otherwise freshly

@@ -3,14 +3,11 @@ using JetBrains.Annotations;
 using System.Collections.Generic;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Collections;
-using RENDALOR.Primitives.Attributes;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
-using RENDALOR.Spatial.Splines;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 #if CLIENT
-using RENDALOR.Graphics;
 #endif
 
 namespace RENDALOR.Objects
@@ -107,7 +104,7 @@ namespace RENDALOR.Objects
 
             Session.Current.ObjectGraph.AddVertex(reference);
 
-            connection = new Connection(parent ?? Session.Current.ObjectGraph.Root, reference,
+            connection = new Connection(parent ?? (Reference)Session.Current.ObjectGraph.Root, reference,
                 locationInParent)
             { IsDefaultRootConnection = parent is null };
 

@@ -14,7 +14,7 @@ namespace RENDALOR.Objects
         /// Invalid acts as "not yet computed"; NotificationLevel caches the real level on first
         /// read.
         /// </summary>
-        private   AlertLevel _severity = AlertLevel.Invalid;
+        private   AlertLevel _severity = AlertLevel.Unknown;
         private   Identifier _sourceIdentity;
         private   bool       _valid;
 
@@ -83,7 +83,7 @@ namespace RENDALOR.Objects
 
         public override string ToString()
         {
-            var typeName = GetType().Name.ApplyStringConvention(StringConvention.PascalCase);
+            var typeName = GetType().Name.ApplyStringConvention(StringConvention.Pascal);
             return $"{typeName} [{Timestamp}]";
         }
 

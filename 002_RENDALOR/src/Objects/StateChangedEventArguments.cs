@@ -1,10 +1,14 @@
 using RENDALOR.Events;
-using RENDALOR.Primitives;
 
 namespace RENDALOR.Objects
 {
     public class StateChangedEventArguments : Arguments
     {
+        public StateChangedEventArguments(IState state)
+        {
+            State = state;
+        }
+
         /// <summary>
         /// Settable after construction, so handlers may see it replaced or null.
         /// </summary>

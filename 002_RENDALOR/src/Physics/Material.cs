@@ -1,5 +1,4 @@
 using RENDALOR.Display;
-using RENDALOR.Properties;
 using Measurement.Units.Density2;
 using RENDALOR.Units.Pressure;
 using RENDALOR.Units.Temperature;

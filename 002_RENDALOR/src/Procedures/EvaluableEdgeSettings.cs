@@ -1,7 +1,5 @@
 using System;
 using RENDALOR.Logic;
-using RENDALOR.Primitives.DynamicStructures;
-using RENDALOR.Procedures.Interaction;
 using Newtonsoft.Json;
 
 namespace RENDALOR.Procedures {

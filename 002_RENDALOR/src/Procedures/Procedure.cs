@@ -30,7 +30,7 @@ namespace RENDALOR.Procedures
 	[DataContract]
 	public class Procedure : 
 		ActionGraph, 
-		ICloneable<ICataloguable>,
+		ICloneable<ICataloguable>, ICataloguable,
 		INotifyStateChanged<IProcedureState>,
 		INotifyStateChanged
 	{
@@ -110,7 +110,7 @@ namespace RENDALOR.Procedures
 		/// Combines a list of procedures into a single one.
 		/// </summary>
 		[Function("46fe1c68-39ee-4c2b-a732-2faebfd1e2e6", "Combine Actions", "Combine")]
-		[FunctionSuite("{69A88E66-9D47-4EC2-9B00-E62895E3F650}", "Combine Actions", "Combine", Description = "Combines multiple actions into a single one.", Order = -1, Name = "Combine")]
+		[FunctionSuite("{69A88E66-9D47-4EC2-9B00-E62895E3F650}", "Combine Actions", "Combine", "Combines multiple actions into a single one.", -1, "Combine")]
 		[FunctionCategory("a1d340cf-f935-4134-b483-54de01828f3a")]
 		[FunctionSubcategory("329e8bdf-98c1-4080-8a23-75edad856691")]
 		public static void Combine([Hidden][Cached] ref Procedure instance,
@@ -124,7 +124,7 @@ namespace RENDALOR.Procedures
 		/// <summary>
 		/// Combines a list of procedures into a single one.
 		/// </summary>
-		[Function("{ED9D8B39-CD0E-4E21-88A8-DD1299C1BB8D}", "Combine Actions", "Combine", Order = 1)]
+		[Function("{ED9D8B39-CD0E-4E21-88A8-DD1299C1BB8D}", "Combine Actions", "Combine", "", 1)]
 		[FunctionSuite("{69A88E66-9D47-4EC2-9B00-E62895E3F650}")]
 		public static void Combine([Cached] [Hidden] ref Procedure instance,
 			[Default(null)]string alias, 
@@ -156,8 +156,8 @@ namespace RENDALOR.Procedures
 		}
 
 		[Function("{A0324354-9C91-49BC-9807-03C0B467DDDB}", "Get End Targets", "EndTargets")]
-		[FunctionSet(TargetFromProcedureSet, "Extract Targets", "Targets", Description = "Extract targets from the procedure motions.")]
-		[FunctionSuite("{BE495D1A-5DFD-4F7F-B456-FFE6E7842721}", "Procedure Properties", "Procedure", Description = "Retrieves properties from an existing procedure.", Order = 1, Name = "ProcedureProperties")]
+		[FunctionSet(TargetFromProcedureSet, "Extract Targets", "Targets", "Extract targets from the procedure motions.", -1)]
+		[FunctionSuite("{BE495D1A-5DFD-4F7F-B456-FFE6E7842721}", "Procedure Properties", "Procedure", "Retrieves properties from an existing procedure.", 1, "ProcedureProperties")]
 		[FunctionCategory("a1d340cf-f935-4134-b483-54de01828f3a")]
 		[FunctionSubcategory("329e8bdf-98c1-4080-8a23-75edad856691")]
 		public static void GetEndTargets(Procedure procedure, [Rendered]out Target first, 
@@ -169,7 +169,7 @@ namespace RENDALOR.Procedures
 			last = procedure.SimulationGraph.Motions.LastOrDefault()?.Settings.Target;
 		}
 
-		[Function("{25FEDA2D-CF79-40CA-BAEE-096D3BAE9B01}", "Get All Targets", "Targets", Order = 1)]
+		[Function("{25FEDA2D-CF79-40CA-BAEE-096D3BAE9B01}", "Get All Targets", "Targets", "", 1)]
 		[FunctionSet(TargetFromProcedureSet)]
 		public static void GetAllTargets(Procedure procedure, 
 			[Rendered]out List<Target> target)
@@ -435,14 +435,14 @@ namespace RENDALOR.Procedures
 
 			if (pseudoEdge is not null)
 				res |= pseudoEdge.EdgeType == ProcedureEdgeType.Conditional
-					? RENDALOR_FlowControlTemplateStyle.PrecededByConditional
+					? RENDALOR_FlowControlTemplateStyle.LinkedAtStart
 					: RENDALOR_FlowControlTemplateStyle.None;
 
 			// The following-sequential flag is set only when this edge is conditional and the next
 			// one is sequential.
 			if (postEdge is not null)
-				res |= edge.EdgeType == ProcedureEdgeType.Conditional && postEdge.EdgeType == ProcedureEdgeType.Sequential
-					? RENDALOR_FlowControlTemplateStyle.FollowedBySequential
+				res |= edge.EdgeType == ProcedureEdgeType.Conditional && postEdge.EdgeType == ProcedureEdgeType.Unconditional
+					? RENDALOR_FlowControlTemplateStyle.LinkedAtEnd
 					: RENDALOR_FlowControlTemplateStyle.None;
 
 			return res;
@@ -465,7 +465,7 @@ namespace RENDALOR.Procedures
 			ChangedItems.Add(edge.Target);
 			// Only repeating or non-sequential edges can change HasExplicitExecution, so other
 			// edges leave the cache as it is.
-			if (edge.Repeat || edge.EdgeType != ProcedureEdgeType.Sequential)
+			if (edge.Repeat || edge.EdgeType != ProcedureEdgeType.Unconditional)
 				_hasExplicitExecutionCacheChanged = true;
 			return res;
 		}
@@ -474,7 +474,7 @@ namespace RENDALOR.Procedures
 		{
 			ChangedItems.Add(edge.Source);
 			ChangedItems.Add(edge.Target);
-			if (edge.Repeat || edge.EdgeType != ProcedureEdgeType.Sequential)
+			if (edge.Repeat || edge.EdgeType != ProcedureEdgeType.Unconditional)
 				_hasExplicitExecutionCacheChanged = true;
 			return base.RemoveEdge(edge);
 		}

@@ -1,21 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RENDALOR.Builders;
 using RENDALOR.Extensibility;
 using RENDALOR.Graphs;
 using RENDALOR.Logic;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
-using RENDALOR.Base64;
-using RENDALOR.Templates;
 using Action = RENDALOR.Procedures.Actions.Action;
 using RENDALOR.Linguistics.Export;
-using RENDALOR.Linguistics.Export.Code;
 using RENDALOR.Linguistics.Import;
-using RENDALOR.Linguistics.Tokens;
-using QuickGraph;
-using RENDALOR.Primitives.Extensions.String;
+using QuikGraph;
 
 namespace RENDALOR.Procedures
 {

@@ -6,21 +6,14 @@ using RENDALOR.Procedures;
 using RENDALOR.Control;
 using RENDALOR.Control.Subsystems;
 using RENDALOR.Control.Subsystems.Execution;
-using RENDALOR.Data;
 using RENDALOR.Linguistics.Export;
-using RENDALOR.Linguistics.Export.Code;
-using RENDALOR.Linguistics.Tokens;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Procedures.Executors;
 using RENDALOR.Procedures.Solvers;
 using RENDALOR.Runtime;
-using RENDALOR.Shell;
 using RENDALOR.Timing;
-using RENDALOR.Templates;
-using RENDALOR.Triggers;
 
 using static System.Linq.Enumerable;
-using ControllableObject = RENDALOR.Control.ControllableObject;
 
 namespace RENDALOR.Procedures
 {
@@ -28,7 +21,7 @@ namespace RENDALOR.Procedures
     /// The class <see cref="ProcedureManager"/> defines the management of <see cref="Procedure"/> instances.
     /// </summary>
     [DataContract]
-    public class ProcedureManager : MultiProcedureExecutorBase, ICloneable<IControllerSubsystem>
+    public class ProcedureManager : MultiProcedureExecutorBase, ICloneable<IControllerSubsystem>, IProcedureExecutingSubsystem
     {
         /// <summary>
         /// Kept separately so the clock subscription can be undone when the controller changes.
@@ -43,7 +36,7 @@ namespace RENDALOR.Procedures
             Controller = controller;
         }
 
-        protected ProcedureManager(ProcedureManager clonee) : base (clonee)
+        protected ProcedureManager(ProcedureManager clonee) : base (clonee.Procedures)
         {
         }
 

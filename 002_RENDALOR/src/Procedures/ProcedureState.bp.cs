@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using RENDALOR.Alerts;
-using RENDALOR.Data;
 using RENDALOR.Objects;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Solvers;

@@ -8,7 +8,6 @@ namespace RENDALOR.Procedures
     using System.Threading;
     using Actions;
     using Executors;
-    using ExtensionMethods;
     using Extensibility;    
     using Motion.Settings;
     using Action = Actions.Action;

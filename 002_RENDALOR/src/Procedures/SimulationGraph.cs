@@ -530,7 +530,7 @@ namespace RENDALOR.Procedures
 		/// </summary>
 		public override TType GetNext<TType>(Action vertex, List<Action> exemptVertices = null, Func<ProcedureEdge, bool> edgeValidator = null)
         {
-            var next = GetAllNext<TType>(vertex);
+            IEnumerable<TType> next = GetAllNext<TType>(vertex);
 
 			if (exemptVertices != null)
 			{
@@ -548,7 +548,7 @@ namespace RENDALOR.Procedures
 		/// </summary>
 		public override TType GetPrevious<TType>(Action vertex, List<Action> exemptVertices = null, Func<ProcedureEdge, bool> edgeValidator = null)
         {
-            var previous = GetAllPrevious<TType>(vertex);
+            IEnumerable<TType> previous = GetAllPrevious<TType>(vertex);
 
 			if (exemptVertices != null)
 			{

@@ -1,8 +1,8 @@
 using RENDALOR.Runtime;
 using RENDALOR.Catalogs.Items.Attributes;
 using RENDALOR.Helpers;
-using QuickGraph;
-using QuickGraph.Algorithms;
+using QuikGraph;
+using QuikGraph.Algorithms;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -11,21 +11,17 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using RENDALOR.Alerts;
-using QuickGraph.Algorithms.Search;
+using QuikGraph.Algorithms.Search;
 using RENDALOR.Runtime.Converters;
-using RENDALOR.Scripting;
 using RENDALOR.Reflection.Attributes;
 using System.Reflection.Emit;
-using RENDALOR.Controllers;
-using RENDALOR.Interfaces;
-using RENDALOR.Reflection.Attributes.Association.Cell;
 
 namespace RENDALOR.Reflection
 {
     /// <summary>
     /// The <see cref="ContentManager"/> is responsible for organizing the various content in RENDALOR such as <see cref="Action"/> and <see cref="IController"/> content through the use of reflection.
     /// </summary>
-    public class ContentManager : IContentManager
+    public partial class ContentManager : IContentManager
     {
         #region Fields
 

@@ -1,11 +1,10 @@
 using Unity;
-using RENDALOR.Commands;
 using RENDALOR.Control;
 using RENDALOR.Catalogs;
 using RENDALOR.Catalogs.Extensions;
 using RENDALOR.Helpers;
 using RENDALOR.Reflection;
-using RENDALOR.Serialization.Helpers;
+using static RENDALOR.Serialization.Helpers;
 using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using Newtonsoft.Json.Serialization;
@@ -14,7 +13,6 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
-using RENDALOR.Sensors;
 using RENDALOR.Authentication;
 
 namespace RENDALOR.Runtime

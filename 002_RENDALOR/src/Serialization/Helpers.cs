@@ -188,7 +188,7 @@ namespace RENDALOR.Serialization
         private static bool ConvertToRENDALOR(ref object obj)
         {
             if (obj == null) return false;
-            bool converted = Client.Instance.Converters.Convert(obj, out object newObj, out _);
+            bool converted = Client.Instance.Converters.Convert(obj, out object newObj, out _, true);
             if (converted) obj = newObj;
             return converted;
         }
@@ -431,7 +431,7 @@ namespace RENDALOR.Serialization
             return false;
         }
 
-        public static MachineLanguage DeserializeLanguage(string path)
+        public static MachineLanguage DeserializeLanguage(this string path)
         {
             MachineLanguage reader = SerializationHelpers.DeserializeCompressedJson<MachineLanguage>(path);
             reader.SetTemplateLanguages();

@@ -50,7 +50,7 @@ namespace RENDALOR.Serialization
         {
             // Requires ArgumentTypes to be set; a type name that cannot be resolved gives a null
             // entry in the argument list.
-            return info == null ? null : GetMethod(
+            return info == null ? null : Utilities.RENDALOR_Utilities.GetMethod(
                 Type.GetType(info.CallingType),
                 info.IsConstructor,
                 info.Name,

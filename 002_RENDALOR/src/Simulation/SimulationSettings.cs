@@ -9,14 +9,14 @@ namespace RENDALOR.Simulation
     {
         #region fields
 
-        private Units.Time.Seconds _timeStep; //<-Time step. MUST BE greater than 0
+        private Units.Time.s _timeStep; //<-Time step. MUST BE greater than 0
 
         #endregion fields
 
         #region constructors
 
         [JsonConstructor]
-        public SimulationSettings(Units.Time.Seconds? timeStep)
+        public SimulationSettings(Units.Time.s? timeStep)
         {
             // A null time step takes the time step of the default SimulationSettings from
             // Runtime.DefaultSettings.
@@ -33,7 +33,7 @@ namespace RENDALOR.Simulation
         #region properties
 
         [DataMember]
-        public Units.Time.Seconds TimeStep
+        public Units.Time.s TimeStep
         {
             get { return _timeStep; }
             set
@@ -53,7 +53,7 @@ namespace RENDALOR.Simulation
         /// <summary>
         /// Zero and negative steps are invalid; only a strictly positive step passes.
         /// </summary>
-        public override bool IsValid { get { return TimeStep > (Units.Time.Seconds)0d; } }
+        public override bool IsValid { get { return TimeStep > (Units.Time.s)0d; } }
 
         #endregion properties
 

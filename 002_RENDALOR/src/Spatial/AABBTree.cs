@@ -445,7 +445,7 @@ namespace RENDALOR.Spatial
             return traversal.IsComplete;
         }
 
-        public virtual List<Intersection> Intersect(AABBTree otherTree, bool firstOnly, MatrixFrame relativeTransformation = null)
+        public virtual List<Intersection> Intersect(AABBTree otherTree, bool firstOnly = false, MatrixFrame relativeTransformation = null)
         {
             TreeIntersectionTraversal traversal = new TreeIntersectionTraversal(this, otherTree, relativeTransformation) { FirstOnly = firstOnly, CalculateIntersections = true };
             Traverse(_rootIndex, otherTree._rootIndex, 0, traversal);

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using RENDALOR.Alerts;
 using RENDALOR.Motion;
-using RENDALOR.Primitives;
 using RENDALOR.Units;
 
 namespace RENDALOR.Spatial
@@ -168,7 +167,7 @@ namespace RENDALOR.Spatial
                         break;
                 }
 
-                location = new MatrixFrame(position, rotation.Rotate(aforem, (Angle.rad)Math.PI));
+                location = new MatrixFrame(position, rotation.Rotate(aforem, (Units.Angle.rad)Math.PI));
             }
 
             // The frame is written back and joints cleared even when no flip was needed.

@@ -23,8 +23,8 @@ namespace RENDALOR.Spatial
         private m zp;
 
         [FunctionSuite("{3B6D71E3-31C4-48FB-9406-1BA60015A674}")]
-        [FunctionSet(DHParameters.DHParametersSet, "Denavit Hartenberg", Category = "Classic DH", Description = "Creates a frame specified with classic Denavit-Hartenberg parameters.", SortOrder = 3)]
-        [Function("{33B24E04-83AD-4675-9B6B-84A5475EB7E9}", "Denavit Hartenberg", Category = "Classic DH", Description = "")]
+        [FunctionSet(DHParameters.DHParametersSet, "Denavit Hartenberg", "Classic DH", "Creates a frame specified with classic Denavit-Hartenberg parameters.", 3)]
+        [Function("{33B24E04-83AD-4675-9B6B-84A5475EB7E9}", "Denavit Hartenberg", "Classic DH", "")]
         public static void ToMatrixFrame(
             [Default(0.0)] Angle rz1,
             [Default(0.0)] Length tz1,

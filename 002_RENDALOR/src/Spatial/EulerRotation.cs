@@ -59,6 +59,22 @@ namespace RENDALOR.Spatial
         }
 
         /// <summary>
+        ///     Initialise from a quaternion, through its rotation matrix.
+        /// </summary>
+        public EulerRotation(RENDALOR.Numerics.Quaternion quaternion, Axis firstAxis = Axis.Z, Axis secondAxis = Axis.Y,
+            Axis thirdAxis = Axis.X) : this(new RotationMatrix(quaternion), firstAxis, secondAxis, thirdAxis)
+        {
+        }
+
+        /// <summary>
+        ///     Initialise from a rotation vector (axis scaled by the angle in radians).
+        /// </summary>
+        public EulerRotation(Vector3D rotationVector, Axis firstAxis = Axis.Z, Axis secondAxis = Axis.Y,
+            Axis thirdAxis = Axis.X) : this(new RotationMatrix(rotationVector, false), firstAxis, secondAxis, thirdAxis)
+        {
+        }
+
+        /// <summary>
         ///     Initialise from a rotation matrix.
         /// </summary>
         public EulerRotation(RotationMatrix rotationMatrix, Axis firstAxis = Axis.Z, Axis secondAxis = Axis.Y,
@@ -383,9 +399,9 @@ namespace RENDALOR.Spatial
         /// A rotation counts as invalid only when an angle is NaN; infinite angles still pass this
         /// check.
         /// </summary>
-        public bool IsValid => !(double.IsNaN(FirstAngle) ||
-                                 double.IsNaN(SecondAngle) ||
-                                 double.IsNaN(ThirdAngle));
+        public bool IsValid => !(double.IsNaN(FirstAngle.Value) ||
+                                 double.IsNaN(SecondAngle.Value) ||
+                                 double.IsNaN(ThirdAngle.Value));
 
         /// <summary>
         /// The prime and double-prime marks label the second and third axes of intrinsic rotations,
@@ -425,9 +441,9 @@ namespace RENDALOR.Spatial
         /// places, but axes and convention must still match exactly.
         /// </summary>
         public bool Equals(EulerRotation other, int precision) =>
-            Precision.AlmostEqual(FirstAngle, other.FirstAngle, precision)
-            && Precision.AlmostEqual(SecondAngle, other.SecondAngle, precision)
-            && Precision.AlmostEqual(ThirdAngle, other.ThirdAngle, precision)
+            Precision.AlmostEqual(FirstAngle.Value, other.FirstAngle.Value, precision)
+            && Precision.AlmostEqual(SecondAngle.Value, other.SecondAngle.Value, precision)
+            && Precision.AlmostEqual(ThirdAngle.Value, other.ThirdAngle.Value, precision)
             && FirstAxis == other.FirstAxis
             && SecondAxis == other.SecondAxis
             && ThirdAxis == other.ThirdAxis

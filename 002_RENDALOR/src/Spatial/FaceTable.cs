@@ -23,6 +23,21 @@ namespace RENDALOR.Spatial
 
         public MeshFace this[int index] { get => Faces[index]; set => Faces[index] = value; }
 
+        public FaceTable(MeshFace[] faces)
+        {
+            Faces = faces;
+        }
+
+        /// <summary>
+        /// Deserialization: rebuilds the faces from their joined form.
+        /// </summary>
+        [Newtonsoft.Json.JsonConstructor]
+        private FaceTable(int[] joinedFaces)
+        {
+            _joinedFaces = joinedFaces;
+            Faces = joinedFaces is null ? new MeshFace[0] : Split(joinedFaces);
+        }
+
         private static MeshFace[] Split(int[] joinedFaces)
         {
             int length = joinedFaces.Length;

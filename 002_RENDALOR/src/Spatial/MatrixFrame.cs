@@ -6,6 +6,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Kinematics;
+using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Numerics;
 using RENDALOR.Spatial.Curves;
 using RENDALOR.Spatial.Intersections;
@@ -187,7 +188,7 @@ namespace RENDALOR.Spatial
             "Creates a frame with a rotation specified as an axis-angle rotation.", 1)]
         [FunctionCategory("cbf6e3ca-9b89-4b65-ba82-ec5a56893ece")]
         [FunctionSubcategory("79c0dc9d-80a6-4d7f-90e7-ffebf23a4368")]
-        [Function("{183AE74D-9C4A-4F5B-A20F-8694E27A51B3}", "Axis-angle Frame", "Axis-angle Frame", dispatchingOrder: -1)]
+        [Function("{183AE74D-9C4A-4F5B-A20F-8694E27A51B3}", "Axis-angle Frame", "Axis-angle Frame", order: -1)]
         public static void Create([Default(null)] IPosition origin, [Default(null)] Vector3D axisAngle,
             [Default(null)] MatrixFrame reference, out MatrixFrame frame)
         {
@@ -273,7 +274,7 @@ namespace RENDALOR.Spatial
         #region AxisAngle Functions
 
         [FunctionSuite("a5886f51-51cb-41db-bc90-63f01e6f159b")]
-        [Function("8ffb0740-1e50-4fec-b9fa-0cb5be1922c6", "Axis-angle Frame", "Axis-angle Frame", dispatchingOrder: 0)]
+        [Function("8ffb0740-1e50-4fec-b9fa-0cb5be1922c6", "Axis-angle Frame", "Axis-angle Frame", order: 0)]
         [FunctionSet("20cce4d4-6ea1-49d0-b94a-fe5f3dee1038", "Axis-angle Frame", "Axis-angle Frame",
             "Converts a matrix frame to a frame with a rotation specified as an axis-angle rotation.", 1)]
         [FunctionSubcategory("79c0dc9d-80a6-4d7f-90e7-ffebf23a4368")]
@@ -299,7 +300,7 @@ namespace RENDALOR.Spatial
         }
 
         [FunctionSet(DecomposeMatrixSet, "Matrix Frame", "Matrix Frame", "Decomposes a matrix frame.", 3)]
-        [Function("eda61666-754f-4b40-b423-d8506334abe9", "Decompose", "Decompose", dispatchingOrder: 0)]
+        [Function("eda61666-754f-4b40-b423-d8506334abe9", "Decompose", "Decompose", order: 0)]
         [FunctionSuite("a5886f51-51cb-41db-bc90-63f01e6f159b")]
         [FunctionSubcategory("79c0dc9d-80a6-4d7f-90e7-ffebf23a4368")]
         public static void Decompose(
@@ -320,7 +321,7 @@ namespace RENDALOR.Spatial
         }
 
         [FunctionSet(DecomposeMatrixSet, "Matrix Frame", "Matrix Frame", "Decomposes a matrix frame.", 3)]
-        [Function("2445816b-8edf-4317-a06b-4f696ba8e223", "Decompose", "Decompose", dispatchingOrder: 1)]
+        [Function("2445816b-8edf-4317-a06b-4f696ba8e223", "Decompose", "Decompose", order: 1)]
         [FunctionSuite("a5886f51-51cb-41db-bc90-63f01e6f159b")]
         [FunctionSubcategory("79c0dc9d-80a6-4d7f-90e7-ffebf23a4368")]
         public static void Decompose(

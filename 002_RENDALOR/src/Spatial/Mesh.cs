@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using RENDALOR.Data;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial.MeshAnalysis.ConvexHull;
 using RENDALOR.Units.Angle;

@@ -10,22 +10,11 @@ namespace RENDALOR.Spatial
     [DataContract]
     public class ModifiedDHParameters : ChangeNotifyingObjectBase
     {
-        [FunctionCategory(
-            Guid = "cbf6e3ca-9b89-4b65-ba82-ec5a56893ece")]
-        [Function(
-            Guid = "{3E531682-EA35-4E66-B93F-87A565BB32B8}",
-            Title = "Modified Denavit Hartenberg", Key = "Modified DH", Description = "Creates a frame specified with modified Denavit-Hartenberg parameters.",
-            Suite = Frame.BASE_NAME, Index = -1)]
-        [FunctionSet(
-            Guid = "8be9563f-52c3-4e0f-9908-b615bdd6ad86",
-            Title = "Modified Denavit Hartenberg", Key = "Modified DH", Description = "Creates a frame specified with modified Denavit-Hartenberg parameters.",
-            Category = "Modified Denavit Hartenberg", Index = 0)]
-        [FunctionSuite(
-            Guid = "{3B6D71E3-31C4-48FB-9406-1BA60015A674}",
-            Key = Frame.BASE_NAME, Group = "Frame", Title = "Frame", Description = "Converts a frame from data expressed in a specified transformation formalism.",
-            Index = FunctionSuiteIndex.Disabled)]
-        [FunctionSubcategory(
-            Guid = "79c0dc9d-80a6-4d7f-90e7-ffebf23a4368")]
+        [FunctionCategory("cbf6e3ca-9b89-4b65-ba82-ec5a56893ece")]
+        [Function("{3E531682-EA35-4E66-B93F-87A565BB32B8}", "Modified Denavit Hartenberg", "Modified DH", "Creates a frame specified with modified Denavit-Hartenberg parameters.", -1)]
+        [FunctionSet("8be9563f-52c3-4e0f-9908-b615bdd6ad86", "Modified Denavit Hartenberg", "Modified DH", "Creates a frame specified with modified Denavit-Hartenberg parameters.", 0)]
+        [FunctionSuite("{3B6D71E3-31C4-48FB-9406-1BA60015A674}")]
+        [FunctionSubcategory("79c0dc9d-80a6-4d7f-90e7-ffebf23a4368")]
         public static void ToMatrixFrame([Default(0.0)] Angle rx1, [Default(0.0)] Length tx1, [Default(0.0)] Angle rz2, [Default(0.0)] Length tz2, [Default(null)] MatrixFrame reference, out MatrixFrame frame)
         {
             // With no reference frame given, the result is placed relative to a newly constructed

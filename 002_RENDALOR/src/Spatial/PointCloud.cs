@@ -1,12 +1,10 @@
-using RENDALOR.Data;
-using RENDALOR.Primitives;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Runtime;
 using RENDALOR.Units;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Length;
 using Newtonsoft.Json;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Runtime.Serialization;
 using RENDALOR.Kinematics;
+using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Numerics;
 using RENDALOR.Reflection;
 using RENDALOR.Reflection.Attributes;
@@ -206,7 +207,7 @@ namespace RENDALOR.Spatial
         /// </summary>
         private static QuaternionFrame DHFrameToQuaternionFrame(DHParameters dhFrame)
         {
-            var alphaI = dhFrame.Rz1.Value,
+            double alphaI = dhFrame.Rz1.Value,
                 alphaI_1 = dhFrame.Rx2.Value,
                 aI_1 = ((Metre)dhFrame.Tz1).Value,
                 aI = ((Metre)dhFrame.Tx2).Value;

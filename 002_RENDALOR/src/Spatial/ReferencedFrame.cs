@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using RENDALOR.Objects;
 using RENDALOR.Runtime;
-using RENDALOR.Utility;
 using Newtonsoft.Json;
 
 namespace RENDALOR.Spatial
@@ -73,7 +72,7 @@ namespace RENDALOR.Spatial
         public MatrixFrame LocationIn(ObjectGraph objectGraph, bool neutral) =>
             Equals(Host, objectGraph.Root) ? Frame : Host.LocationIn(objectGraph, neutral).Multiply(Frame);
 
-        public MatrixFrame LocationInWorld(bool neutral) =>
+        public MatrixFrame LocationInWorld(bool neutral = false) =>
             Equals(Host, Session.Current.ObjectGraph.Root) ? Frame : Host.LocationInWorld(neutral).Multiply(Frame);
 
         public override bool Equals(object obj) => Equals(obj as ReferencedFrame);

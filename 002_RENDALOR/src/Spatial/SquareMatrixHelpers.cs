@@ -42,7 +42,7 @@ namespace RENDALOR.Spatial
         }
 
         // initialize an dimensionxdimension identity double[][] matrix
-        public static double[][] Identity(int dimension)
+        public static double[][] Identity(this int dimension)
         {
             // Starting from explicit zeros means only the diagonal has to be set afterwards.
             var matrix = Initialize(dimension, 0.0);
@@ -52,7 +52,7 @@ namespace RENDALOR.Spatial
         }
 
         // deep copy a double[][] matrix of a given dimension
-        public static double[][] Clone(double[][] matrix, int dimension)
+        public static double[][] Clone(this double[][] matrix, int dimension)
         {
             var clonedMatrix = new double[dimension][];
             for (var d1 = 0; d1 < dimension; d1++)
@@ -69,7 +69,7 @@ namespace RENDALOR.Spatial
         }
 
         // get the original matrix as a 1D array from a dimensionxdimension double[][] matrix
-        public static double[] ToColumnWiseArray(double[][] matrix, int dimension)
+        public static double[] ToColumnWiseArray(this double[][] matrix, int dimension)
         {
             // The outer index goes first, so under the column-first layout the flat array holds
             // column 0, then column 1, and so on. For example, a 3x3 with element m[1][2] places
@@ -86,7 +86,7 @@ namespace RENDALOR.Spatial
         }
 
         // create a dimensionxdimension double[][] matrix from a 1D arrary (double[]) in column-wise order
-        public static double[][] FromColumnWiseArray(double[] matrix, int dimension)
+        public static double[][] FromColumnWiseArray(this double[] matrix, int dimension)
         {
             // as matrix[row][col] is accessed in
             // sequential order as much as possible
@@ -104,7 +104,7 @@ namespace RENDALOR.Spatial
         }
 
         // create a dimensionxdimension double[][] matrix from a 1D arrary (double[]) in row-wise order
-        public static double[][] FromRowWiseArray(double[] matrix, int dimension)
+        public static double[][] FromRowWiseArray(this double[] matrix, int dimension)
         {
             // as matrix[row][col] is accessed in
             // sequential order as much as possible
@@ -122,7 +122,7 @@ namespace RENDALOR.Spatial
         }
 
         // human-friendly string representation of a matrix with optional column separation
-        internal static string ToString(double[][] matrix, int dimension,
+        internal static string ToString(this double[][] matrix, int dimension,
             bool showPrefixes = true, string[] columnPrefix = null)
         {
             // The default prefixes X, Y, Z and O cover at most four lines, which matches the
@@ -161,7 +161,7 @@ namespace RENDALOR.Spatial
         }
 
         // render the transpose of a double[][] dimensionxdimension matrix as a string without prefixes
-        internal static string Render(double[][] matrix, int dimension)
+        internal static string Render(this double[][] matrix, int dimension)
         {
             // Transposing turns stored columns into printed lines that read as rows. Prefixes are
             // turned off.
@@ -169,7 +169,7 @@ namespace RENDALOR.Spatial
         }
 
         // get the sum of the diagonal elements of a matrix
-        public static double GetTrace(double[][] matrix, int dimension)
+        public static double GetTrace(this double[][] matrix, int dimension)
         {
             double sum = 0;
             // The trace is the same in either storage layout, because the diagonal is m[i][i] in
@@ -180,7 +180,7 @@ namespace RENDALOR.Spatial
         }
 
         // plus operator for double[][]
-        internal static double[][] Add(double[][] firstMatrix, double[][] secondMatrix, int dimension)
+        internal static double[][] Add(this double[][] firstMatrix, double[][] secondMatrix, int dimension)
         {
             // A new result array is allocated, so the inputs stay unchanged and can also be passed
             // in as the same array.
@@ -197,7 +197,7 @@ namespace RENDALOR.Spatial
         }
 
         // minus operator for double[][]
-        internal static double[][] Subtract(double[][] firstMatrix, double[][] secondMatrix, int dimension)
+        internal static double[][] Subtract(this double[][] firstMatrix, double[][] secondMatrix, int dimension)
         {
             var result = new double[dimension][];
             for (int i = 0; i < dimension; i++)
@@ -212,7 +212,7 @@ namespace RENDALOR.Spatial
         }
 
         // multiplication operator for double[][]
-        internal static double[][] Multiply(double[][] matrixA, double[][] matrixB, int dimension)
+        internal static double[][] Multiply(this double[][] matrixA, double[][] matrixB, int dimension)
         {
             // Dimensions 3 and 4 go to the unrolled versions. Every other size, including 0, uses
             // the general loop and returns an empty array for 0.
@@ -236,7 +236,7 @@ namespace RENDALOR.Spatial
         }
 
         // multiplication operator for a double[][] matrix and a double[] vector
-        internal static double[] Multiply(double[][] matrix, double[] vector, int dimension)
+        internal static double[] Multiply(this double[][] matrix, double[] vector, int dimension)
         {
             if (dimension == 3)
                 return Multiply3x3MatrixVector(matrix, vector);
@@ -254,7 +254,7 @@ namespace RENDALOR.Spatial
         }
 
         // multiplication operator for a double[][] matrix and a double scalar
-        internal static double[][] Multiply(double[][] matrix, double scalar, int dimension)
+        internal static double[][] Multiply(this double[][] matrix, double scalar, int dimension)
         {
             double[][] result;
             if (dimension == 3)
@@ -274,7 +274,7 @@ namespace RENDALOR.Spatial
 
         // 3-D matrix multiplication operator for a double[][] matrix and a double[][] matrix - performance optimized
         [MethodImpl(MethodImplOptions.AggressiveInlining)] // inline for performance
-        internal static double[][] Multiply3x3Matrices(double[][] matrixA, double[][] matrixB)
+        internal static double[][] Multiply3x3Matrices(this double[][] matrixA, double[][] matrixB)
         {
             double[][] result = Initialize(3);
             // a00*b00 + a10*b01 + a20*b02
@@ -300,7 +300,7 @@ namespace RENDALOR.Spatial
 
         // 4-D matrix multiplication operator for a double[][] matrix and a double[][] matrix - performance optimized
         [MethodImpl(MethodImplOptions.AggressiveInlining)] // inline for performance
-        internal static double[][] Multiply4x4Matrices(double[][] matrixA, double[][] matrixB)
+        internal static double[][] Multiply4x4Matrices(this double[][] matrixA, double[][] matrixB)
         {
             double[][] result = Initialize(4);
             // a00*b00 + a10*b01 + a20*b02 + a30*b03
@@ -340,7 +340,7 @@ namespace RENDALOR.Spatial
 
         // 3-D matrix-vector multiplication operator for a double[][] matrix and a double[] vector - performance optimized
         [MethodImpl(MethodImplOptions.AggressiveInlining)] // inline for performance
-        internal static double[] Multiply3x3MatrixVector(double[][] matrix, double[] vector)
+        internal static double[] Multiply3x3MatrixVector(this double[][] matrix, double[] vector)
         {
             return new[] {
                 matrix[0][0] * vector[0] + matrix[1][0] * vector[1] + matrix[2][0] * vector[2],  //   result[0]: a00*v0 + a10*v1 + a20*v2
@@ -351,7 +351,7 @@ namespace RENDALOR.Spatial
 
         // 4-D matrix-vector multiplication operator for a double[][] matrix and a double[] vector - performance optimized
         [MethodImpl(MethodImplOptions.AggressiveInlining)] // inline for performance
-        internal static double[] Multiply4x4MatrixVector(double[][] matrix, double[] vector)
+        internal static double[] Multiply4x4MatrixVector(this double[][] matrix, double[] vector)
         {
             return new[] {
                 matrix[0][0] * vector[0] + matrix[1][0] * vector[1] + matrix[2][0] * vector[2] + matrix[3][0] * vector[3],  //   result[0]: a00*v0 + a10*v1 + a20*v2 + a30*v3
@@ -361,7 +361,7 @@ namespace RENDALOR.Spatial
             };
         }
         [MethodImpl(MethodImplOptions.AggressiveInlining)] // inline for performance
-        internal static double[] Multiply4x4MatrixVector3(double[][] matrix, double[] vector)
+        internal static double[] Multiply4x4MatrixVector3(this double[][] matrix, double[] vector)
         {
             return new[] {
                 matrix[0][0] * vector[0] + matrix[1][0] * vector[1] + matrix[2][0] * vector[2] + matrix[3][0],  //   result[0]: a00*v0 + a10*v1 + a20*v2 + a30
@@ -372,7 +372,7 @@ namespace RENDALOR.Spatial
 
         // 3-D matrix-with-scalar multiplication operator for a double[][] matrix and a double scalar - performance optimized
         [MethodImpl(MethodImplOptions.AggressiveInlining)] // inline for performance
-        internal static double[][] Multiply3x3MatrixScalar(double[][] matrix, double scalar)
+        internal static double[][] Multiply3x3MatrixScalar(this double[][] matrix, double scalar)
         {
             double[][] result = Initialize(3);
 
@@ -393,7 +393,7 @@ namespace RENDALOR.Spatial
 
         // 4-D matrix-with-scalar multiplication operator for a double[][] matrix and a double scalar - performance optimized
         [MethodImpl(MethodImplOptions.AggressiveInlining)] // inline for performance
-        internal static double[][] Multiply4x4MatrixScalar(double[][] matrix, double scalar)
+        internal static double[][] Multiply4x4MatrixScalar(this double[][] matrix, double scalar)
         {
             double[][] result = Initialize(4);
 
@@ -421,7 +421,7 @@ namespace RENDALOR.Spatial
         }
 
         // get the inverse of a matrix
-        internal static double[][] Inverse(double[][] matrix, int dimension)
+        internal static double[][] Inverse(this double[][] matrix, int dimension)
         {
             double[][] luMatrix;
             int[] perm;
@@ -553,7 +553,7 @@ namespace RENDALOR.Spatial
         }
 
         // transpose a matrix
-        internal static double[][] Transpose(double[][] matrix, int dimension)
+        internal static double[][] Transpose(this double[][] matrix, int dimension)
         {
             double[][] result = Initialize(dimension);
             for (int i = 0; i < dimension; i++)
@@ -563,7 +563,7 @@ namespace RENDALOR.Spatial
         }
 
         // get the matrix determinant
-        internal static double GetDeterminant(double[][] matrix, int dimension)
+        internal static double GetDeterminant(this double[][] matrix, int dimension)
         {
             double[][] luMatrix;
             int[] perm;

@@ -6,6 +6,7 @@ using RENDALOR.Reflection.Attributes;
 using RENDALOR.Spatial.Curves;
 using RENDALOR.Spatial.Intersections;
 using RENDALOR.Units;
+using Length = RENDALOR.Units.Length;
 
 namespace RENDALOR.Spatial
 {

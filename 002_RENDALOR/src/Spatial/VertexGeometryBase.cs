@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Linq;
 using Newtonsoft.Json;
 
-using RENDALOR.Interfaces;
 
 namespace RENDALOR.Spatial
 {

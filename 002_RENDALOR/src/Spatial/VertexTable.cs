@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using System.Linq;
 
-using RENDALOR.Interfaces;
 using RENDALOR.Runtime;
 
 namespace RENDALOR.Spatial

@@ -28,7 +28,7 @@ namespace RENDALOR.Timing
 
 		/// <summary> Initializes a new instance of the <see cref="Clock" /> class with the selected walk interval. </summary>
 		/// <param name="step">The walk interval.</param>
-		public Clock(s step) : this((long)((us)step).Value) { }
+		public Clock(s step) : this((long)((Microseconds)step).Value) { }
 		/// <summary>
 		/// The step is held in microseconds; Step converts to and from seconds.
 		/// </summary>
@@ -49,7 +49,7 @@ namespace RENDALOR.Timing
 		/// <value>
 		/// The time passed since the clock was started.
 		/// </value>
-		public s Time => (s)(us)(_lastTick - _start);
+		public s Time => (s)(Microseconds)(_lastTick - _start);
 
 		private CancellationTokenSource _cancellationSource = new CancellationTokenSource();
 		/// <summary>
@@ -64,8 +64,8 @@ namespace RENDALOR.Timing
 		/// </value>
 		public s Step
 		{
-			get => (s)(us)Interval;
-			set => Interval = (long)((us)value).Value;
+			get => (s)(Microseconds)Interval;
+			set => Interval = (long)((Microseconds)value).Value;
 		}
 
 		/// <summary>
@@ -246,10 +246,10 @@ namespace RENDALOR.Timing
 					new RENDALOR_ClockEventArguments(
 						_ticks,
 						this.Time,
-						(s)(us)current,
-						(s)(us)(current - (previousTick + step)),
-						(s)(us)(current - previousTick),
-						(s)(us)step
+						(s)(Microseconds)current,
+						(s)(Microseconds)(current - (previousTick + step)),
+						(s)(Microseconds)(current - previousTick),
+						(s)(Microseconds)step
 					);
 				OnTriggered(this, arguments);
 				firstTick = false;

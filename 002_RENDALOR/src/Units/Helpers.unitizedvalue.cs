@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 using RENDALOR.Numerics.Expressions;
+using Density = Measurement.Units.Density2;
 
 namespace RENDALOR.Units
 {
@@ -28,7 +29,7 @@ namespace RENDALOR.Units
             { typeof(Acceleration.AngularAcceleration),                 (Acceleration.rad_s2)1e-6 },
             { typeof(Acceleration.LinearAcceleration),                 (Acceleration.m_s2)1e-6 },
             { typeof(Angle.Angle),                                      (Angle.rad)1e-5 },
-            { typeof(Density.Density),                                  (Density.kg_m3)1e-6 },
+            { typeof(Density.Density),                                  (Density.KilogramPerCubicMetre)1e-6 },
             { typeof(Electrical.ElectricCapacitance),                   (Electrical.F)1e-6 },
             { typeof(Electrical.ElectricCharge),                        (Electrical.C)1e-6 },
             { typeof(Electrical.ElectricCurrent),                       (Electrical.A)1e-6 },
@@ -37,19 +38,19 @@ namespace RENDALOR.Units
             { typeof(Electrical.ElectricPower),                         (Electrical.W)1e-6 },
             { typeof(Electrical.ElectricResistance),                    (Electrical.ohm)1e-6 },
             { typeof(Electrical.ElectricResistivity),                   (Electrical.ohm_m)1e-6 },
-            { typeof(Electrical.ElectricTension),                       (Electrical.V)1e-6 },
+            { typeof(Electrical.ElectricTension),                       (Electrical.Voltage)1e-6 },
             { typeof(Energy.Energy),                                    (Energy.J)1e-6 },
             { typeof(Force.Force),                                      (Force.N)1e-6 },
             { typeof(Frequency.Frequency),                              (Frequency.Hz)1e-6 },
             { typeof(Length.Length),                                    (Length.m)1e-6 },
             { typeof(Mass.Mass),                                        (Mass.kg)1e-6 },
-            { typeof(Pressure.Pressure),                                (Pressure.Pa)1e-6 },
+            { typeof(Pressure.Pressure),                                (Pressure.Pascal)1e-6 },
             { typeof(Speed.AngularSpeed),                               (Speed.rad_s)1e-5 },
             { typeof(Speed.LinearSpeed),                                (Speed.m_s)1e-6 },
-            { typeof(Temperature.Temperature),                          (Temperature.K)1e-6 },
+            { typeof(Temperature.Temperature),                          (Temperature.Kelvin)1e-6 },
             { typeof(Time.Time),                                        (Time.s)1e-6 },
-            { typeof(Torque.Torque),                                    (Torque.Nm)1e-6 },
-            { typeof(Volume.Volume),                                    (Volume.m3)1e-6 },
+            { typeof(Torque.Torque),                                    (Torque.NewtonMeter)1e-6 },
+            { typeof(Volume.Volume),                                    (Volume.CubicMeter)1e-6 },
         };
 
         /// <summary>
@@ -69,13 +70,13 @@ namespace RENDALOR.Units
             { "rad_s2",  typeof(Acceleration.rad_s2) },
             { "rad/s2",  typeof(Acceleration.rad_s2) },
 
-            { "mm/s²",  typeof(Acceleration.mm_s2) },
-            { "mm_s2",  typeof(Acceleration.mm_s2) },
-            { "mm/s2",  typeof(Acceleration.mm_s2) },
+            { "mm/s²",  typeof(Acceleration.MillimetresPerSecondSquared) },
+            { "mm_s2",  typeof(Acceleration.MillimetresPerSecondSquared) },
+            { "mm/s2",  typeof(Acceleration.MillimetresPerSecondSquared) },
 
-            { "cm/s²",  typeof(Acceleration.cm_s2) },
-            { "cm_s2",  typeof(Acceleration.cm_s2) },
-            { "cm/s2",  typeof(Acceleration.cm_s2) },
+            { "cm/s²",  typeof(Acceleration.CentimetresPerSecondSquared) },
+            { "cm_s2",  typeof(Acceleration.CentimetresPerSecondSquared) },
+            { "cm/s2",  typeof(Acceleration.CentimetresPerSecondSquared) },
 
             { "m/s²",   typeof(Acceleration.m_s2) },
             { "m_s2",   typeof(Acceleration.m_s2) },
@@ -85,9 +86,9 @@ namespace RENDALOR.Units
             { "inch_s2", typeof(Acceleration.inch_s2) },
             { "inch/s2", typeof(Acceleration.inch_s2) },
 
-            { "ft/s²",  typeof(Acceleration.ft_s2) },
-            { "ft_s2",  typeof(Acceleration.ft_s2) },
-            { "ft/s2",  typeof(Acceleration.ft_s2) },
+            { "ft/s²",  typeof(Acceleration.FootPerSecondSquared) },
+            { "ft_s2",  typeof(Acceleration.FootPerSecondSquared) },
+            { "ft/s2",  typeof(Acceleration.FootPerSecondSquared) },
 
             { "°",      typeof(Angle.deg) },
             { "deg",    typeof(Angle.deg) },
@@ -96,26 +97,26 @@ namespace RENDALOR.Units
 
             { "rad",    typeof(Angle.rad) },
 
-            { "rot",    typeof(Angle.rot) },
+            { "rot",    typeof(Angle.Rotation) },
 
-            { "kg/dm3", typeof(Density.kg_dm3) },
-            { "kg_dm3", typeof(Density.kg_dm3) },
+            { "kg/dm3", typeof(Density.KilogramPerCubicDecimetre) },
+            { "kg_dm3", typeof(Density.KilogramPerCubicDecimetre) },
 
-            { "kg/m3",  typeof(Density.kg_m3) },
-            { "kg_m3",  typeof(Density.kg_m3) },
+            { "kg/m3",  typeof(Density.KilogramPerCubicMetre) },
+            { "kg_m3",  typeof(Density.KilogramPerCubicMetre) },
 
-            { "kg/L",   typeof(Density.kg_L) },
-            { "kg_L",   typeof(Density.kg_L) },
+            { "kg/L",   typeof(Density.KilogramPerLitre) },
+            { "kg_L",   typeof(Density.KilogramPerLitre) },
 
-            { "g/mL",   typeof(Density.g_mL) },
-            { "g_mL",   typeof(Density.g_mL) },
+            { "g/mL",   typeof(Density.GramPerMillilitre) },
+            { "g_mL",   typeof(Density.GramPerMillilitre) },
 
-            { "g/cc",   typeof(Density.g_cm3) },
-            { "g_cm3",  typeof(Density.g_cm3) },
-            { "g/cm3",  typeof(Density.g_cm3) },
+            { "g/cc",   typeof(Density.GramPerCubicCentimetre) },
+            { "g_cm3",  typeof(Density.GramPerCubicCentimetre) },
+            { "g/cm3",  typeof(Density.GramPerCubicCentimetre) },
 
-            { "t/m3",   typeof(Density.t_m3) },
-            { "t_m3",   typeof(Density.t_m3) },
+            { "t/m3",   typeof(Density.TonnePerCubicMetre) },
+            { "t_m3",   typeof(Density.TonnePerCubicMetre) },
 
             { "F",      typeof(Electrical.F) },
 
@@ -136,54 +137,54 @@ namespace RENDALOR.Units
             { "ohm_m",  typeof(Electrical.ohm_m) },
             { "ohm/m",  typeof(Electrical.ohm_m) },
 
-            { "V",      typeof(Electrical.V) },
+            { "V",      typeof(Electrical.Voltage) },
 
             { "J",      typeof(Energy.J) },
 
             { "N",      typeof(Force.N) },
 
-            { "kg·m/s²",typeof(Force.kgm_s2) },
-            { "kgm_s2", typeof(Force.kgm_s2) },
-            { "kgm/s2", typeof(Force.kgm_s2) },
+            { "kg·m/s²",typeof(Force.KilogramMeterPerSecondSquared) },
+            { "kgm_s2", typeof(Force.KilogramMeterPerSecondSquared) },
+            { "kgm/s2", typeof(Force.KilogramMeterPerSecondSquared) },
 
             { "Hz",     typeof(Frequency.Hz) },
 
-            { "nm",     typeof(Length.nm) },
-            { "um",     typeof(Length.um) },
+            { "nm",     typeof(Length.Nanometer) },
+            { "um",     typeof(Length.Micrometer) },
             { "mm",     typeof(Length.mm) },
-            { "cm",     typeof(Length.cm) },
-            { "dm",     typeof(Length.dm) },
+            { "cm",     typeof(Length.Centimetre) },
+            { "dm",     typeof(Length.Decimetre) },
             { "m",      typeof(Length.m) },
-            { "dam",    typeof(Length.dam) },
-            { "hm",     typeof(Length.hm) },
-            { "km",     typeof(Length.km) },
-            { "th",     typeof(Length.th) },
-            { "in",     typeof(Length.inch) },
-            { "inch",   typeof(Length.inch) },
-            { "ft",     typeof(Length.ft) },
-            { "yd",     typeof(Length.yd) },
-            { "mi",     typeof(Length.mi) },
-            { "nmi",    typeof(Length.nmi) },
+            { "dam",    typeof(Length.Decametre) },
+            { "hm",     typeof(Length.Hectometre) },
+            { "km",     typeof(Length.Kilometre) },
+            { "th",     typeof(Length.Thou) },
+            { "in",     typeof(Length.Inch) },
+            { "inch",   typeof(Length.Inch) },
+            { "ft",     typeof(Length.Foot) },
+            { "yd",     typeof(Length.Yard) },
+            { "mi",     typeof(Length.Mile) },
+            { "nmi",    typeof(Length.NauticalMile) },
 
             { "kg",     typeof(Mass.kg) },
-            { "g",      typeof(Mass.g) },
-            { "mg",     typeof(Mass.mg) },
+            { "g",      typeof(Mass.Gram) },
+            { "mg",     typeof(Mass.Milligram) },
 
-            { "Pa",     typeof(Pressure.Pa) },
+            { "Pa",     typeof(Pressure.Pascal) },
 
-            { "kg/m·s²",typeof(Pressure.kg_ms2) },
-            { "kg_ms2", typeof(Pressure.kg_ms2) },
-            { "kg/ms2", typeof(Pressure.kg_ms2) },
+            { "kg/m·s²",typeof(Pressure.KilogramPerMeterSecondSquared) },
+            { "kg_ms2", typeof(Pressure.KilogramPerMeterSecondSquared) },
+            { "kg/ms2", typeof(Pressure.KilogramPerMeterSecondSquared) },
 
-            { "N/m²",   typeof(Pressure.N_m2) },
-            { "N_m2",   typeof(Pressure.N_m2) },
-            { "N/m2",   typeof(Pressure.N_m2) },
+            { "N/m²",   typeof(Pressure.NewtonsPerSquareMetre) },
+            { "N_m2",   typeof(Pressure.NewtonsPerSquareMetre) },
+            { "N/m2",   typeof(Pressure.NewtonsPerSquareMetre) },
 
-            { "psi",    typeof(Pressure.psi) },
+            { "psi",    typeof(Pressure.PoundsPerSquareInch) },
 
-            { "bar",    typeof(Pressure.bar) },
+            { "bar",    typeof(Pressure.Bar) },
 
-            { "MPa",    typeof(Pressure.MPa) },
+            { "MPa",    typeof(Pressure.Megapascal) },
 
             { "°/s",    typeof(Speed.deg_s) },
             { "deg_s",  typeof(Speed.deg_s) },
@@ -205,11 +206,11 @@ namespace RENDALOR.Units
             { "rot/min",typeof(Speed.rot_min) },
             { "rot_min",typeof(Speed.rot_min) },
 
-            { "mm/s",   typeof(Speed.mm_s) },
-            { "mm_s",   typeof(Speed.mm_s) },
+            { "mm/s",   typeof(Speed.MillimetrePerSecond) },
+            { "mm_s",   typeof(Speed.MillimetrePerSecond) },
 
-            { "cm/s",   typeof(Speed.cm_s) },
-            { "cm_s",   typeof(Speed.cm_s) },
+            { "cm/s",   typeof(Speed.CentimetrePerSecond) },
+            { "cm_s",   typeof(Speed.CentimetrePerSecond) },
 
             { "m/s",    typeof(Speed.m_s) },
             { "m_s",    typeof(Speed.m_s) },
@@ -217,46 +218,46 @@ namespace RENDALOR.Units
             { "inch/s", typeof(Speed.inch_s) },
             { "inch_s", typeof(Speed.inch_s) },
 
-            { "ft/s",   typeof(Speed.ft_s) },
-            { "ft_s",   typeof(Speed.ft_s) },
+            { "ft/s",   typeof(Speed.FeetPerSecond) },
+            { "ft_s",   typeof(Speed.FeetPerSecond) },
 
             { "mm/min", typeof(Speed.mm_min) },
             { "mm_min", typeof(Speed.mm_min) },
 
-            { "km/h",   typeof(Speed.kph) },
-            { "kph",    typeof(Speed.kph) },
+            { "km/h",   typeof(Speed.KilometresPerHour) },
+            { "kph",    typeof(Speed.KilometresPerHour) },
 
-            { "mph",    typeof(Speed.mph) },
+            { "mph",    typeof(Speed.MilesPerHour) },
 
-            { "K",      typeof(Temperature.K) },
+            { "K",      typeof(Temperature.Kelvin) },
 
-            { "°C",     typeof(Temperature.degC) },
-            { "degC",   typeof(Temperature.degC) },
+            { "°C",     typeof(Temperature.Celsius) },
+            { "degC",   typeof(Temperature.Celsius) },
 
-            { "°F",     typeof(Temperature.degF) },
-            { "degF",   typeof(Temperature.degF) },
+            { "°F",     typeof(Temperature.Fahrenheit) },
+            { "degF",   typeof(Temperature.Fahrenheit) },
 
-            { "ns",     typeof(Time.ns) },
-            { "us",     typeof(Time.us) },
+            { "ns",     typeof(Time.Nanoseconds) },
+            { "us",     typeof(Time.Microseconds) },
             { "ms",     typeof(Time.ms) },
             { "s",      typeof(Time.s) },
-            { "min",    typeof(Time.min) },
-            { "h",      typeof(Time.h) },
-            { "d",      typeof(Time.d) },
+            { "min",    typeof(Time.Minutes) },
+            { "h",      typeof(Time.Hours) },
+            { "d",      typeof(Time.Days) },
 
-            { "N·m",    typeof(Torque.Nm) },
-            { "Nm",     typeof(Torque.Nm) },
+            { "N·m",    typeof(Torque.NewtonMeter) },
+            { "Nm",     typeof(Torque.NewtonMeter) },
 
-            { "uL",     typeof(Volume.uL) },
-            { "mL",     typeof(Volume.mL) },
-            { "cL",     typeof(Volume.cL) },
-            { "dL",     typeof(Volume.dL) },
-            { "L",      typeof(Volume.L) },
+            { "uL",     typeof(Volume.MicroLitre) },
+            { "mL",     typeof(Volume.MilliLitre) },
+            { "cL",     typeof(Volume.CentiLitre) },
+            { "dL",     typeof(Volume.Deciliter) },
+            { "L",      typeof(Volume.Liter) },
 
-            { "mm3",    typeof(Volume.mm3) },
-            { "cm3",    typeof(Volume.cm3) },
-            { "dm3",    typeof(Volume.dm3) },
-            { "m3",     typeof(Volume.m3) },
+            { "mm3",    typeof(Volume.CubicMillimeter) },
+            { "cm3",    typeof(Volume.CubicCentimetre) },
+            { "dm3",    typeof(Volume.CubicDecimetre) },
+            { "m3",     typeof(Volume.CubicMeter) },
         };
 
 
@@ -288,27 +289,27 @@ namespace RENDALOR.Units
             });
             MeasurementUnitsRegister.Add(typeof(Acceleration.ILinearAcceleration), new Type[]
             { 
-                typeof(Acceleration.mm_s2),
-                typeof(Acceleration.cm_s2),
+                typeof(Acceleration.MillimetresPerSecondSquared),
+                typeof(Acceleration.CentimetresPerSecondSquared),
                 typeof(Acceleration.m_s2),
                 typeof(Acceleration.inch_s2),
-                typeof(Acceleration.ft_s2),
+                typeof(Acceleration.FootPerSecondSquared),
             });
             MeasurementUnitsRegister.Add(typeof(Angle.IAngle), new Type[]
             {
                 typeof(Angle.deg),
                 typeof(Angle.quad),
                 typeof(Angle.rad),
-                typeof(Angle.rot)
+                typeof(Angle.Rotation)
             });
             MeasurementUnitsRegister.Add(typeof(Density.IDensity), new Type[]
             {
-                typeof(Density.kg_dm3),
-                typeof(Density.kg_m3),
-                typeof(Density.kg_L),
-                typeof(Density.g_mL),
-                typeof(Density.g_cm3),
-                typeof(Density.t_m3),
+                typeof(Density.KilogramPerCubicDecimetre),
+                typeof(Density.KilogramPerCubicMetre),
+                typeof(Density.KilogramPerLitre),
+                typeof(Density.GramPerMillilitre),
+                typeof(Density.GramPerCubicCentimetre),
+                typeof(Density.TonnePerCubicMetre),
             });
             MeasurementUnitsRegister.Add(typeof(Electrical.IElectricCapacitance), new Type[]
             {
@@ -344,7 +345,7 @@ namespace RENDALOR.Units
             });
             MeasurementUnitsRegister.Add(typeof(Electrical.IElectricTension), new Type[]
             {
-                typeof(Electrical.V),
+                typeof(Electrical.Voltage),
             });
             MeasurementUnitsRegister.Add(typeof(Energy.IEnergy), new Type[]
             {
@@ -353,7 +354,7 @@ namespace RENDALOR.Units
             MeasurementUnitsRegister.Add(typeof(Force.IForce), new Type[]
             {
                 typeof(Force.N),
-                typeof(Force.kgm_s2),
+                typeof(Force.KilogramMeterPerSecondSquared),
             });
             MeasurementUnitsRegister.Add(typeof(Frequency.IFrequency), new Type[]
             {
@@ -361,36 +362,36 @@ namespace RENDALOR.Units
             });
             MeasurementUnitsRegister.Add(typeof(Length.ILength), new Type[]
             {
-                typeof(Length.nm),
-                typeof(Length.um),
+                typeof(Length.Nanometer),
+                typeof(Length.Micrometer),
                 typeof(Length.mm),
-                typeof(Length.cm),
-                typeof(Length.dm),
+                typeof(Length.Centimetre),
+                typeof(Length.Decimetre),
                 typeof(Length.m),
-                typeof(Length.dam),
-                typeof(Length.hm),
-                typeof(Length.km),
-                typeof(Length.th),
-                typeof(Length.inch),
-                typeof(Length.ft),
-                typeof(Length.yd),
-                typeof(Length.mi),
-                typeof(Length.nmi),
+                typeof(Length.Decametre),
+                typeof(Length.Hectometre),
+                typeof(Length.Kilometre),
+                typeof(Length.Thou),
+                typeof(Length.Inch),
+                typeof(Length.Foot),
+                typeof(Length.Yard),
+                typeof(Length.Mile),
+                typeof(Length.NauticalMile),
             });
             MeasurementUnitsRegister.Add(typeof(Mass.IMass), new Type[]
             {
                 typeof(Mass.kg),
-                typeof(Mass.g),
-                typeof(Mass.mg),
+                typeof(Mass.Gram),
+                typeof(Mass.Milligram),
             });
             MeasurementUnitsRegister.Add(typeof(Pressure.IPressure), new Type[] 
             {
-                typeof(Pressure.Pa),
-                typeof(Pressure.kg_ms2),
-                typeof(Pressure.N_m2),
-                typeof(Pressure.psi),
-                typeof(Pressure.bar),
-                typeof(Pressure.MPa),
+                typeof(Pressure.Pascal),
+                typeof(Pressure.KilogramPerMeterSecondSquared),
+                typeof(Pressure.NewtonsPerSquareMetre),
+                typeof(Pressure.PoundsPerSquareInch),
+                typeof(Pressure.Bar),
+                typeof(Pressure.Megapascal),
             });
             MeasurementUnitsRegister.Add(typeof(Speed.IAngularSpeed), new Type[]
             {
@@ -403,46 +404,46 @@ namespace RENDALOR.Units
             });
             MeasurementUnitsRegister.Add(typeof(Speed.ILinearSpeed), new Type[]
             {
-                typeof(Speed.mm_s),
-                typeof(Speed.cm_s),
+                typeof(Speed.MillimetrePerSecond),
+                typeof(Speed.CentimetrePerSecond),
                 typeof(Speed.m_s),
                 typeof(Speed.inch_s),
-                typeof(Speed.ft_s),
+                typeof(Speed.FeetPerSecond),
                 typeof(Speed.mm_min),
-                typeof(Speed.kph),
-                typeof(Speed.mph),
+                typeof(Speed.KilometresPerHour),
+                typeof(Speed.MilesPerHour),
             });
             MeasurementUnitsRegister.Add(typeof(Temperature.ITemperature), new Type[]
             {
-                typeof(Temperature.K),
-                typeof(Temperature.degC),
-                typeof(Temperature.degF),
+                typeof(Temperature.Kelvin),
+                typeof(Temperature.Celsius),
+                typeof(Temperature.Fahrenheit),
             });
             MeasurementUnitsRegister.Add(typeof(Time.ITime), new Type[]
             {
-                typeof(Time.ns),
-                typeof(Time.us),
+                typeof(Time.Nanoseconds),
+                typeof(Time.Microseconds),
                 typeof(Time.ms),
                 typeof(Time.s),
-                typeof(Time.min),
-                typeof(Time.h),
-                typeof(Time.d),
+                typeof(Time.Minutes),
+                typeof(Time.Hours),
+                typeof(Time.Days),
             });
             MeasurementUnitsRegister.Add(typeof(Torque.ITorque), new Type[]
             {
-                typeof(Torque.Nm),
+                typeof(Torque.NewtonMeter),
             });
             MeasurementUnitsRegister.Add(typeof(Volume.IVolume), new Type[]
             {
-                typeof(Volume.uL),
-                typeof(Volume.mL),
-                typeof(Volume.cL),
-                typeof(Volume.dL),
-                typeof(Volume.L),
-                typeof(Volume.mm3),
-                typeof(Volume.cm3),
-                typeof(Volume.dm3),
-                typeof(Volume.m3),
+                typeof(Volume.MicroLitre),
+                typeof(Volume.MilliLitre),
+                typeof(Volume.CentiLitre),
+                typeof(Volume.Deciliter),
+                typeof(Volume.Liter),
+                typeof(Volume.CubicMillimeter),
+                typeof(Volume.CubicCentimetre),
+                typeof(Volume.CubicDecimetre),
+                typeof(Volume.CubicMeter),
             });
         }
 

@@ -2,11 +2,6 @@
 
 using System;
 using System.Runtime.Serialization;
-using RENDALOR.Lib.Extension;
-using RENDALOR.Lib.Global;
-using RENDALOR.Lib.MathExtensions;
-using RENDALOR.Lib.Tolerances;
-using RENDALOR.Lib.Attributes;
 using MathNet.Numerics;
 using Newtonsoft.Json;
 
@@ -17,7 +12,7 @@ namespace RENDALOR.Units
     namespace Length
     {
         [DataContract]
-        public class Length : Measurement<Metre, Length>, ICloneable<IMeasurement>, IJointMeasurement
+        public class Length : Measurement<Metre, Length>, ICloneable<IMeasurement>, IJointPosition
         {
             /// <summary>
             /// Two doubles closer than this in metres count as equal. The test is strict, so a gap
@@ -275,35 +270,35 @@ namespace RENDALOR.Units
                 return clone;
             }
 
-            public static implicit operator Length(Nanometer value) => new Length(value);
+            public static implicit operator Length(Nanometer value) => new Length((ILength)value);
 
-            public static implicit operator Length(Micrometer value) => new Length(value);
+            public static implicit operator Length(Micrometer value) => new Length((ILength)value);
 
-            public static implicit operator Length(Millimetre value) => new Length(value);
+            public static implicit operator Length(Millimetre value) => new Length((ILength)value);
 
-            public static implicit operator Length(Centimetre value) => new Length(value);
+            public static implicit operator Length(Centimetre value) => new Length((ILength)value);
 
-            public static implicit operator Length(Decimetre value) => new Length(value);
+            public static implicit operator Length(Decimetre value) => new Length((ILength)value);
 
             public static implicit operator Length(Metre value) => new Length(value);
 
-            public static implicit operator Length(Decametre value) => new Length(value);
+            public static implicit operator Length(Decametre value) => new Length((ILength)value);
 
-            public static implicit operator Length(Hectometre value) => new Length(value);
+            public static implicit operator Length(Hectometre value) => new Length((ILength)value);
 
-            public static implicit operator Length(Kilometre value) => new Length(value);
+            public static implicit operator Length(Kilometre value) => new Length((ILength)value);
 
-            public static implicit operator Length(Thou value) => new Length(value);
+            public static implicit operator Length(Thou value) => new Length((ILength)value);
 
-            public static implicit operator Length(Inch value) => new Length(value);
+            public static implicit operator Length(Inch value) => new Length((ILength)value);
 
-            public static implicit operator Length(Foot value) => new Length(value);
+            public static implicit operator Length(Foot value) => new Length((ILength)value);
 
-            public static implicit operator Length(Yard value) => new Length(value);
+            public static implicit operator Length(Yard value) => new Length((ILength)value);
 
-            public static implicit operator Length(Mile value) => new Length(value);
+            public static implicit operator Length(Mile value) => new Length((ILength)value);
 
-            public static implicit operator Length(NauticalMile value) => new Length(value);
+            public static implicit operator Length(NauticalMile value) => new Length((ILength)value);
 
             /// <summary>
             /// A null Length converts to default(Metre) instead of throwing.

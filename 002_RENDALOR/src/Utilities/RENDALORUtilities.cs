@@ -10,9 +10,6 @@ using RENDALOR.Helpers;
 using Newtonsoft.Json;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
-using RENDALOR.Programs;
-using RENDALOR.Objects.Liquid;
-using RENDALOR.Objects.Tips;
 
 namespace RENDALOR.Utilities
 {

@@ -8,6 +8,36 @@ namespace RENDALOR.Alerts
     public class Alert : Exception, IEquatable<IIdentifiable>, IEquatable<Identifier>, IIdentifiable, IEquatable<Alert>
     {
         private string _message;
+
+        public Alert()
+        {
+            TimeStamp = DateTime.Now;
+        }
+
+        public Alert(string topic, AlertLevel severity, string title, string message)
+            : this(topic, severity, title, message, null)
+        {
+        }
+
+        /// <summary>
+        /// The source names the component that raised the alert, where it is not the thrower.
+        /// </summary>
+        public Alert(string topic, AlertLevel severity, string title, string message, Exception innerException, string source)
+            : this(topic, severity, title, message, innerException)
+        {
+            if (source != null) Source = source;
+        }
+
+        public Alert(string topic, AlertLevel severity, string title, string message, Exception innerException)
+            : base(message, innerException)
+        {
+            Topic = topic;
+            Severity = severity;
+            Title = title;
+            TimeStamp = DateTime.Now;
+            SetMessage(message);
+        }
+
         public string Title { get; protected set; }
         /// <summary>
         /// Reads _message rather than the base Exception message, so it stays null until SetMessage

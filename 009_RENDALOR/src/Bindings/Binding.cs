@@ -14,6 +14,20 @@ namespace RENDALOR.Bindings
       private INotifyPropertyChanged _source;
       private object _target;
 
+      /// <summary>
+      /// Binds the target property to the source property; a two-way binding also carries target
+      /// changes back to the source.
+      /// </summary>
+      public Binding(INotifyPropertyChanged source, PropertyDescriptor sourceProperty, object target, PropertyDescriptor targetProperty, BindingMode mode = BindingMode.OneWay)
+      {
+         SourceProperty = sourceProperty;
+         TargetProperty = targetProperty;
+         _mode = mode;
+         Source = source;
+         if (mode == BindingMode.OneWay) _target = target;
+         else Target = target;
+      }
+
       [DataMember]
       public BindingMode Mode
       {

@@ -18,6 +18,22 @@ namespace RENDALOR.Bindings
 
         private BindingManager() { }
 
+        public BindingManager(IBindable host) => Host = host;
+
+        /// <summary>
+        /// Copies the bindings of the clonee; those that ended at the clonee's host end at the
+        /// given host instead.
+        /// </summary>
+        public BindingManager(BindingManager clonee, IBindable host) : this(host)
+        {
+            foreach (var binding in clonee.Bindings.ToList())
+            {
+                var source = ReferenceEquals(binding.Source, clonee.Host) ? host : binding.Source;
+                var target = ReferenceEquals(binding.Target, clonee.Host) ? host : binding.Target;
+                Add(new Binding(source, binding.SourceProperty, target, binding.TargetProperty, binding.Mode));
+            }
+        }
+
         [Browsable(false)]
         public IBindable Host { get; set; }
 

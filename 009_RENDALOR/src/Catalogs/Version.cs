@@ -227,7 +227,7 @@ namespace RENDALOR.Catalogs
 
         public virtual int CompareTo(Version other)
         {
-            return VersionComparer.CompareVersions(this, other);
+            return VersionComparer.Default.Compare(this, other);
         }
 
         public override bool Equals(object obj)

@@ -13,8 +13,8 @@ namespace RENDALOR.Graphs
     public interface IGraphConnection<TVertex, out TSelf>
         : IGraphConnection
         , Extensibility.IExtensible
-        , QuickGraph.IEdge<TVertex>
-        where TSelf : IGraphConnection, QuickGraph.IEdge<TVertex>
+        , QuikGraph.IEdge<TVertex>
+        where TSelf : IGraphConnection, QuikGraph.IEdge<TVertex>
     {  
         /// <summary>
         /// Both clone methods return TSelf, so a copy keeps the concrete connection type.

@@ -464,7 +464,7 @@ namespace RENDALOR.Helpers
 			collection.MoveItemUp(collection.IndexOf(item));
 		}
 
-		public static HashSet<TSource> ToHashSet< TSource >(this IEnumerable<TSource> collection)
+		public static HashSet<TSource> ToHashSet< TSource >(IEnumerable<TSource> collection)
 		{
 			return new HashSet< TSource >(collection);
 		}
@@ -501,7 +501,7 @@ namespace RENDALOR.Helpers
 			return hash;
 		}
 
-		public static T[] FillArray<T>(T value, int count)
+		public static T[] FillArray<T>(this T value, int count)
 		{
 			T[] arrayToReturn = new T[count];
 			for(int nItem = 0; nItem < count; nItem++)

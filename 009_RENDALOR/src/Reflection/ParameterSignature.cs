@@ -121,6 +121,40 @@ namespace RENDALOR.Reflection
             ParameterInfo = parameter;
             IsOutParameter = parameter.IsOut;
         }
+
+        /// <summary>
+        /// Describes a parameter built by hand rather than reflected; it is optional through the
+        /// DefaultAttribute among its attributes.
+        /// </summary>
+        public ParameterSignature(bool isOptional, Type paramType, string name, string description, int setIndex, IEnumerable<Attribute> attributes)
+            : this(true, paramType, name, description, setIndex, attributes, false)
+        {
+        }
+
+        /// <summary>
+        /// Reads the parameter's kind from its type and its options from its attributes.
+        /// </summary>
+        private ParameterSignature(bool isCloned, Type type, string name, string docString, int order, IEnumerable<Attribute> attributes, bool isRefParam)
+            : base(name, name, docString, order)
+        {
+            Type = type;
+            IsRefParameter = isRefParam;
+            Attributes = attributes?.ToList();
+            IsEnum = type?.IsEnum == true;
+            IsArray = type?.IsArray == true;
+            ElementType = IsArray ? type.GetElementType()
+                : type != null && type != typeof(string) && typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && type.IsGenericType ? type.GetGenericArguments()[0] : null;
+            IsCollection = !IsArray && ElementType != null;
+            CachedAttribute = Attributes?.OfType<CachedAttribute>().FirstOrDefault();
+            DefaultAttribute = Attributes?.OfType<DefaultAttribute>().FirstOrDefault();
+            Default = DefaultAttribute?.Value;
+            DisplayAttribute = Attributes?.OfType<DisplayAttribute>().FirstOrDefault();
+            SignatureAttribute = Attributes?.OfType<SignatureAttribute>().FirstOrDefault();
+            FromCatalogAttribute = Attributes?.OfType<FromCatalogAttribute>().FirstOrDefault();
+            HiddenAttribute = Attributes?.OfType<HiddenAttribute>().FirstOrDefault();
+            RenderedAttribute = Attributes?.OfType<RenderedAttribute>().FirstOrDefault();
+            BrokenAttribute = Attributes?.OfType<BrokenAttribute>().FirstOrDefault();
+        }
         #endregion
         #region Properties
         [DataMember]

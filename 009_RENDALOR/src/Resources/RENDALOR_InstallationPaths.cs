@@ -2,7 +2,6 @@ using RENDALOR.Reflection;
 using System;
 using System.Runtime.InteropServices;
 using System.IO;
-using RENDALOR.Resources.Namings;
 
 namespace RENDALOR.Resources
 {

@@ -1,6 +1,5 @@
 using RENDALOR.Alerts;
 using RENDALOR.Helpers;
-using RENDALOR.Input;
 using RENDALOR.Web.User;
 using Newtonsoft.Json;
 using System;
@@ -23,7 +22,7 @@ namespace RENDALOR.Web
             // connection in the app domain.
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-            const string validURL = URLRoot + "api/";
+            string validURL = URLRoot + "api/";
 
             // Endpoints are relative, so "Account/Profile" resolves to URLRoot +
             // "api/Account/Profile". The trailing slash is required for that.
@@ -57,7 +56,11 @@ namespace RENDALOR.Web
         }
 
         #region URL Constants
-        internal const string URLRoot = "https://user.acme.example/";
+        /// <summary>
+        /// The sign-in server's address, ending in a slash; the environment setting
+        /// RENDALOR_SERVER_URL replaces the default.
+        /// </summary>
+        internal static readonly string URLRoot = Environment.GetEnvironmentVariable("RENDALOR_SERVER_URL") ?? "https://user.acme.example/";
         #endregion
 
         #region REST: Public API Methods

@@ -5,6 +5,8 @@ using RENDALOR.Alerts;
 using RENDALOR.Communication.Pipelines;
 using Pipelines.Sockets.Unofficial;
 
+using PipeOptions = System.IO.Pipes.PipeOptions;
+
 namespace RENDALOR.Communication.Protocols.NamedPipe
 {
     /// <summary>
@@ -81,25 +83,25 @@ namespace RENDALOR.Communication.Protocols.NamedPipe
 
         protected override Alert PipelineConnectingAlert => new
                                                             CommunicationAlert(
-                                                                AlertLevel.Debug,
+                                                                AlertLevel.Info,
                                                                 $"Connecting named pipe client writer {_server}/{_name}",
                                                                 "Connecting via explicit connection method.");
 
         protected override Alert PipelineConnectedAlert => new
                                                            CommunicationAlert(
-                                                               AlertLevel.Debug,
+                                                               AlertLevel.Info,
                                                                $"Connected named pipe client writer {_server}/{_name}",
                                                                "Connected via explicit connection method.");
 
         protected override Alert PipelineDisconnectingAlert => new
                                                                CommunicationAlert(
-                                                                   AlertLevel.Debug,
+                                                                   AlertLevel.Info,
                                                                    $"Disconnecting named pipe client writer {_server}/{_name}",
                                                                    "Disconnecting via explicit disconnection method.");
 
         protected override Alert PipelineDisconnectedAlert => new
                                                               CommunicationAlert(
-                                                                  AlertLevel.Debug,
+                                                                  AlertLevel.Info,
                                                                   $"Disconnected named pipe client writer {_server}/{_name}",
                                                                   "Disconnected via explicit disconnection method.");
     }

@@ -91,28 +91,28 @@ namespace RENDALOR.Communication.Protocols.NamedPipe
 
         protected override Alert PipelineConnectingAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Connecting named pipe server reader and writer {_name}",
             "Connecting via explicit connection method."
         );
 
         protected override Alert PipelineConnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Connected named pipe server reader and writer {_name}",
             "Connected via explicit connection method."
         );
 
         protected override Alert PipelineDisconnectingAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Disconnecting named pipe server reader and writer {_name}",
             "Disconnecting via explicit disconnection method."
         );
 
         protected override Alert PipelineDisconnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Disconnected named pipe server reader and writer {_name}",
             "Disconnected via explicit disconnection method."
         );
@@ -180,28 +180,28 @@ namespace RENDALOR.Communication.Protocols.NamedPipe
 
         protected override Alert PipelineConnectingAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Connecting named pipe server reader {_name}",
             "Connecting via explicit connection method."
         );
 
         protected override Alert PipelineConnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Connected named pipe server reader {_name}",
             "Connected via explicit connection method."
         );
 
         protected override Alert PipelineDisconnectingAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Disconnecting named pipe server reader {_name}",
             "Disconnecting via explicit disconnection method."
         );
 
         protected override Alert PipelineDisconnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Disconnected named pipe server reader {_name}",
             "Disconnected via explicit disconnection method."
         );
@@ -266,28 +266,28 @@ namespace RENDALOR.Communication.Protocols.NamedPipe
 
         protected override Alert PipelineConnectingAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Connecting named pipe server writer {_name}",
             "Connecting via explicit connection method."
         );
 
         protected override Alert PipelineConnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Connected named pipe server writer {_name}",
             "Connected via explicit connection method."
         );
 
         protected override Alert PipelineDisconnectingAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Disconnecting named pipe server writer {_name}",
             "Disconnecting via explicit disconnection method."
         );
 
         protected override Alert PipelineDisconnectedAlert => new CommunicationAlert
         (
-            AlertLevel.Verbose,
+            AlertLevel.Info,
             $"Disconnected named pipe server writer {_name}",
             "Disconnected via explicit disconnection method."
         );

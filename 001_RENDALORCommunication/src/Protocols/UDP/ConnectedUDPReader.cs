@@ -82,25 +82,25 @@ namespace RENDALOR.Communication.Protocols.UDP
 
         protected override Alert ConnectingAlert => new
                                                     CommunicationAlert(
-                                                        AlertLevel.Debug,
+                                                        AlertLevel.Info,
                                                         $"Connecting UDP reader {EndPoint}",
                                                         "Connecting via explicit connection method.");
 
         protected override Alert ConnectedAlert => new
                                                    CommunicationAlert(
-                                                       AlertLevel.Debug,
+                                                       AlertLevel.Info,
                                                        $"Connected UDP reader {EndPoint}",
                                                        "Connected via explicit connection method.");
 
         protected override Alert DisconnectingAlert => new
                                                        CommunicationAlert(
-                                                           AlertLevel.Debug,
+                                                           AlertLevel.Info,
                                                            $"Disconnecting UDP reader {EndPoint}",
                                                            "Disconnecting via explicit disconnection method.");
 
         protected override Alert DisconnectedAlert => new
                                                       CommunicationAlert(
-                                                          AlertLevel.Debug,
+                                                          AlertLevel.Info,
                                                           $"Disconnected UDP reader {EndPoint}",
                                                           "Disconnected via explicit disconnection method.");
     }

@@ -62,9 +62,9 @@ namespace RENDALOR.Communication.Protocols.UDP
         }
 
         //logger alerts
-        protected virtual Alert ConnectingAlert => new CommunicationAlert(AlertLevel.Information, $"Connecting UDP {this.EndPoint}", $"Connecting via explicit connection method.");
-        protected virtual Alert ConnectedAlert => new CommunicationAlert(AlertLevel.Information, $"Connected UDP {this.EndPoint}", "Connected via explicit connection method.");
-        protected virtual Alert DisconnectingAlert => new CommunicationAlert(AlertLevel.Information, $"Disconnecting UDP {this.EndPoint}", "Disconnecting via explicit disconnection method.");
-        protected virtual Alert DisconnectedAlert => new CommunicationAlert(AlertLevel.Information, $"Disconnected UDP {this.EndPoint}", "Disconnected via explicit disconnection method.");
+        protected virtual Alert ConnectingAlert => new CommunicationAlert(AlertLevel.Info, $"Connecting UDP {this.EndPoint}", $"Connecting via explicit connection method.");
+        protected virtual Alert ConnectedAlert => new CommunicationAlert(AlertLevel.Info, $"Connected UDP {this.EndPoint}", "Connected via explicit connection method.");
+        protected virtual Alert DisconnectingAlert => new CommunicationAlert(AlertLevel.Info, $"Disconnecting UDP {this.EndPoint}", "Disconnecting via explicit disconnection method.");
+        protected virtual Alert DisconnectedAlert => new CommunicationAlert(AlertLevel.Info, $"Disconnected UDP {this.EndPoint}", "Disconnected via explicit disconnection method.");
     }
 }

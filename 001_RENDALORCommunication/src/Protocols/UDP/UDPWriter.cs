@@ -51,7 +51,7 @@ namespace RENDALOR.Communication.Protocols.UDP
 
         protected override Alert ConnectedAlert => new
                                                    CommunicationAlert(
-                                                       AlertLevel.Debug,
+                                                       AlertLevel.Info,
                                                        $"Connected UDP {EndPoint}",
                                                        "No connection necessary.");
     }

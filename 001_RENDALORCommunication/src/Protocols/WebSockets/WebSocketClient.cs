@@ -143,9 +143,9 @@ namespace RENDALOR.Communication.Protocols.WebSockets
         }
 
         //logger alerts
-        protected virtual Alert ConnectingAlert => new CommunicationAlert(AlertLevel.Information, "Connecting WebSocket client " + _uri.AbsoluteUri, "Connecting via explicit connection method.");
-        protected virtual Alert ConnectedAlert => new CommunicationAlert(AlertLevel.Information, "Connected WebSocket client " + _uri.AbsoluteUri, "Connected via explicit connection method.");
-        protected virtual Alert DisconnectingAlert => new CommunicationAlert(AlertLevel.Information, "Disconnecting WebSocket client " + _uri.AbsoluteUri, "Disconnecting via explicit disconnection method.");
-        protected virtual Alert DisconnectedAlert => new CommunicationAlert(AlertLevel.Information, "Disconnected WebSocket client " + _uri.AbsoluteUri, "Disconnected via explicit disconnection method.");
+        protected virtual Alert ConnectingAlert => new CommunicationAlert(AlertLevel.Info, "Connecting WebSocket client " + _uri.AbsoluteUri, "Connecting via explicit connection method.");
+        protected virtual Alert ConnectedAlert => new CommunicationAlert(AlertLevel.Info, "Connected WebSocket client " + _uri.AbsoluteUri, "Connected via explicit connection method.");
+        protected virtual Alert DisconnectingAlert => new CommunicationAlert(AlertLevel.Info, "Disconnecting WebSocket client " + _uri.AbsoluteUri, "Disconnecting via explicit disconnection method.");
+        protected virtual Alert DisconnectedAlert => new CommunicationAlert(AlertLevel.Info, "Disconnected WebSocket client " + _uri.AbsoluteUri, "Disconnected via explicit disconnection method.");
     }
 }

@@ -22,7 +22,7 @@ namespace RENDALOR.Alerts.Kinematics
     /// <param name="joints">The joints breaching the limit.</param>
     [JsonConstructor]
     public ConfigurationAlert(Joint[] joints) : base(
-      AlertLevel.Notice, "The specified joint configuration is out of reach.",
+      AlertLevel.Remark, "The specified joint configuration is out of reach.",
       $"Configuration unreachable for {String.Join(", ", joints.Select(j => j.Identity.Alias))}.")
     {
       // The message lists joint aliases in array order; a null array or joint fails while the

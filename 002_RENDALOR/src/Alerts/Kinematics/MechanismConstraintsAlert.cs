@@ -20,7 +20,7 @@ namespace RENDALOR.Alerts.Kinematics
     /// Creates a <see cref="MechanismConstraintsAlert"/>.
     /// </summary>
     [JsonConstructor]
-    public MechanismConstraintsAlert() : base(AlertLevel.Notice,
+    public MechanismConstraintsAlert() : base(AlertLevel.Remark,
       "Inverse kinematic solving with mechanism constraints.",
       $"Mechanism constraints have been applied.", null)
     { }

@@ -18,7 +18,7 @@ namespace RENDALOR.Alerts.Kinematics
         /// beyond the type.
         /// </summary>
         [JsonConstructor]
-        public SingularPositionAlert() : base(AlertTopics.Solving, AlertLevel.Alert, "Singular position reached on target.", "The mechanism is in a singular position on the specified target.") { }
+        public SingularPositionAlert() : base(AlertTopics.Solving, AlertLevel.Warning, "Singular position reached on target.", "The mechanism is in a singular position on the specified target.") { }
 
         #endregion //Constructors
     }

@@ -20,7 +20,7 @@ namespace RENDALOR.Alerts.Kinematics
     /// Creates a <see cref="TargetConstraintsAlert"/>.
     /// </summary>
     [JsonConstructor]
-    public TargetConstraintsAlert() : base(AlertLevel.Notice,
+    public TargetConstraintsAlert() : base(AlertLevel.Remark,
       "Inverse kinematic solving with target constraints.",
       $"Target constraints have been applied.", null)
     { }

@@ -20,7 +20,7 @@ namespace RENDALOR.Alerts.PathPlanning
     /// Creates a <see cref="ConfigurationChangeAlert"/>.
     /// </summary>
     [JsonConstructor]
-    public ConfigurationChangeAlert() : base(AlertTopics.Solving, AlertLevel.Notice,
+    public ConfigurationChangeAlert() : base(AlertTopics.Solving, AlertLevel.Remark,
                                              "Configuration change performed on target",
                                              "The specified target can't be reached from the incoming " +
                                              "configuration, automatic configuration change is performed in " +

@@ -21,7 +21,7 @@ namespace RENDALOR.Alerts.PathPlanning
     /// <param name="configurationValues">The resolution for each targets.</param>
     [JsonConstructor]
     public ConfigurationResolutionAlert(IJointPosition[] configurationValues)
-      : base(AlertTopics.Solving, AlertLevel.Notice,
+      : base(AlertTopics.Solving, AlertLevel.Remark,
              "Target can be reached with a specific configuration " +
              "different from the incoming configuration.",
              "Target can be reached using joint space settings or " +

@@ -20,7 +20,7 @@ namespace RENDALOR.Alerts.PathPlanning
     /// Creates a <see cref="KinematicConversionAlert"/>.
     /// </summary>
     [JsonConstructor]
-    public KinematicConversionAlert() : base(AlertTopics.Solving, AlertLevel.Notice,
+    public KinematicConversionAlert() : base(AlertTopics.Solving, AlertLevel.Remark,
                                              "Kinematic conversion performed on target.",
                                              "Target has been converted applying additional " +
                                              "kinematic constraints from kinematic settings.")

@@ -20,7 +20,7 @@ namespace RENDALOR.Alerts.PathPlanning
     /// Creates a <see cref="OrientationChangeAlert"/>.
     /// </summary>
     [JsonConstructor]
-    public OrientationChangeAlert() : base(AlertTopics.Solving, AlertLevel.Notice,
+    public OrientationChangeAlert() : base(AlertTopics.Solving, AlertLevel.Remark,
                                            "Reorientation performed on target",
                                            "The specified target can't be reached with " +
                                            "the given orientation, automatic target " +

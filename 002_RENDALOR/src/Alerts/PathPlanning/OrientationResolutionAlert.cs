@@ -20,7 +20,7 @@ namespace RENDALOR.Alerts.PathPlanning
     /// <param name="angle">The required orientation resolution.</param>
     /// <param name="axis">The orientation axis.</param>
     [JsonConstructor]
-    public OrientationResolutionAlert(Angle angle, Axis axis) : base(AlertTopics.Solving, AlertLevel.Notice,
+    public OrientationResolutionAlert(Angle angle, Axis axis) : base(AlertTopics.Solving, AlertLevel.Remark,
                                                               "Target can be reached with a specific orientation " +
                                                               "different from the initial orientation.",
                                                               $"Target can be reached using additional target orientation constraints " +

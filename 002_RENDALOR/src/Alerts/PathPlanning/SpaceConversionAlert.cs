@@ -19,7 +19,7 @@ namespace RENDALOR.Alerts.PathPlanning
 
     /// <param name="space">The conversion space.</param>
     [JsonConstructor]
-    public SpaceConversionAlert(MotionSpace space) : base(AlertTopics.Solving, AlertLevel.Notice,
+    public SpaceConversionAlert(MotionSpace space) : base(AlertTopics.Solving, AlertLevel.Remark,
                                                             "Space conversion performed on target.",
                                                             $"{(space == MotionSpace.Joint ? "Target converted from Cartesian space to joint space using inverse kinematics." : "Target converted from joint space to Cartesian space using forward kinematics.")} ")
     {

@@ -1,8 +1,6 @@
-using RENDALOR.Catalogs.Deployment;
 using RENDALOR.Catalogs.Items.Attributes;
 using RENDALOR.Catalogs.Items.Attributes.Tags;
 using RENDALOR.Objects.Cells;
-using RENDALOR.Primitives.Interfaces;
 using RENDALOR.Resources;
 using RENDALOR.Units.Length;
 using RENDALOR.Units.Mass;

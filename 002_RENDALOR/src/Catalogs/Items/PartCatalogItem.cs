@@ -1,4 +1,3 @@
-using RENDALOR.Catalogs.Deployment;
 using RENDALOR.Catalogs.Items.Attributes;
 using RENDALOR.Catalogs.Items.Attributes.Tags;
 using RENDALOR.Objects.Parts;

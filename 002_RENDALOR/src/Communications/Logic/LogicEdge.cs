@@ -4,7 +4,7 @@ namespace RENDALOR.Communications.Logic
     using RENDALOR.Graphs;
     using RENDALOR.Procedures;
     using Newtonsoft.Json;
-    using QuickGraph;
+    using QuikGraph;
     using System;
     using System.Diagnostics;
     using System.Runtime.Serialization;

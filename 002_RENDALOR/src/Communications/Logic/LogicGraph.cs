@@ -3,7 +3,7 @@ using RENDALOR.Logic;
 using RENDALOR.Procedures;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Units;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -41,6 +41,11 @@ namespace RENDALOR.Control.Subsystems
             }
         }
 
+        public SubsystemManager(IController controller)
+        {
+            Controller = controller;
+        }
+
         [JsonConstructor]
         protected SubsystemManager(IController controller, Dictionary<Type, IControllerSubsystem> activeSubsystems, List<IControllerSubsystem> subsystems) : this(controller)
         {

@@ -2,7 +2,6 @@ using RENDALOR.Alerts;
 using RENDALOR.Control;
 using RENDALOR.Kinematics;
 using RENDALOR.Motion.Planning;
-using RENDALOR.Predicates;
 using RENDALOR.Objects.Parts;
 using System.Collections.Generic;
 using System;
@@ -38,8 +37,8 @@ namespace RENDALOR.Diagnosis.Collisions
 		{
 			// Bodies are made volumetric before construction, since the constructor's validity
 			// filter and tree building run on the body as it is then.
-			foreach (Part p in groupA) p.Body.EnsureVolumetric();
-			foreach (Part p in groupB) p.Body.EnsureVolumetric();
+			foreach (Part p in groupA) p.Body.EnsureVolumetric(0);
+			foreach (Part p in groupB) p.Body.EnsureVolumetric(0);
 			// A null threshold counts as zero, which disables the distance test.
 			diagnosis = new CollisionDiagnosis(alias, groupA, groupB, threshold?.Value ?? 0, precision, stopLevel, diagnoseSolution, diagnoseExecution);
 		}

@@ -15,8 +15,8 @@ namespace RENDALOR.Diagnosis.Collisions
         public CollisionDiagnostic(
             DiagnosisPrecision                         precision,
             List<Alert>                                notifications,
-            Dictionary<Part, List<Part>>               colliding,
-            IEnumerable<Line> location)
+            Dictionary<Part, List<Part>>               colliding = null,
+            IEnumerable<Line> location = null)
             : base(
                   AlertTopics.Simulation,
                   AlertLevel.Warning,

@@ -1,5 +1,4 @@
 using RENDALOR.Alerts;
-using RENDALOR.Kinematics.Rep;
 using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Kinematics.Solvers.Inverse.Constraints;
 using RENDALOR.Objects;
@@ -49,7 +48,7 @@ namespace RENDALOR.Kinematics.Workspace
             // constructor also produces the singularity subset through the out parameter.
             workspace = new ForwardWorkspaceAnalysis(
                 out singularityWorkspace,
-                new KinematicGraph(mechanism, RepresentationLevel.Volumetric, concurrencyPossible: false),
+                new KinematicGraph(mechanism, RepresentationLevel.Volumetric),
                 configurationConstraints,
                 mechanismConstraints,
                 locationOverride,
@@ -139,6 +138,90 @@ namespace RENDALOR.Kinematics.Workspace
         public static void GetWorkspaceTargets(ForwardWorkspaceAnalysis workspace, out Target[] targets)
         {
             targets = GetWorkspaceAsTargets(workspace);
+        }
+
+        /// <summary>
+        /// A workspace made of the given frames and the joint positions that reach them.
+        /// </summary>
+        public ForwardWorkspaceAnalysis(KinematicGraph kinematicGraph, MatrixFrame[] frames, double[][] jointPositions, MatrixFrame location, bool isAxial)
+        {
+            KinematicGraph = kinematicGraph;
+            Frames = frames;
+            JointPositions = jointPositions;
+            Location = location;
+            IsAxial = isAxial;
+        }
+
+        /// <summary>
+        /// Computes the workspace of the kinematic graph: one frame for each joint configuration the
+        /// configuration constraints step through. The singularity workspace holds the
+        /// configurations whose Jacobian loses rank, or is null when not asked for.
+        /// </summary>
+        public ForwardWorkspaceAnalysis(out ForwardWorkspaceAnalysis singularityWorkspace, KinematicGraph kinematicGraph,
+            ConfigurationConstraints configurationConstraints, MechanismConstraints mechanismConstraints,
+            MatrixFrame locationOverride, bool computeSingularityWorkspace)
+        {
+            KinematicGraph = kinematicGraph;
+            Location = locationOverride ?? kinematicGraph.BaseLocation;
+            JointPositions = Helpers.ComputeMechanismJointConfigurations(kinematicGraph,
+                configurationConstraints ?? new ConfigurationConstraints(kinematicGraph), mechanismConstraints);
+            Frames = ComputeWorkspaceFrames(kinematicGraph, JointPositions, out _, locationOverride);
+            IsAxial = IsAxialMechanism(kinematicGraph);
+
+            singularityWorkspace = null;
+            if (computeSingularityWorkspace)
+            {
+                bool[] selector = JointPositions.Select(values => IsSingular(kinematicGraph, values, locationOverride)).ToArray();
+                singularityWorkspace = GetSubsetWorkspace(this, selector);
+            }
+        }
+
+        /// <summary>
+        /// True when the first active joint is revolute and turns about the Z axis of the base,
+        /// so the workspace can be swept about that axis of its location.
+        /// </summary>
+        private static bool IsAxialMechanism(KinematicGraph kinematicGraph)
+        {
+            Joint first = kinematicGraph.ActiveJoints.FirstOrDefault();
+            if (first == null || first.Type != JointType.Revolute)
+                return false;
+
+            MatrixFrame axis = kinematicGraph.LocateInBase(first.Source)?.Multiply(first.LocationOnSource);
+            if (axis == null)
+                return false;
+            bool parallel = Math.Abs(Math.Abs(axis.Rotation.Z.Z) - 1d) < 1e-9;
+            bool onAxis = Math.Abs(axis.Position.X) < 1e-9 && Math.Abs(axis.Position.Y) < 1e-9;
+            return parallel && onAxis;
+        }
+
+        /// <summary>
+        /// True when the Jacobian of the end frame, taken by finite differences over the joint
+        /// values, has lower rank than the joint count allows (at most six).
+        /// </summary>
+        private static bool IsSingular(KinematicGraph kinematicGraph, double[] jointValues, MatrixFrame locationOverride)
+        {
+            const double step = 1e-6;
+            MatrixFrame origin = ComputeCartesianFrame(kinematicGraph, jointValues, out _, locationOverride);
+            var jacobian = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.Dense(12, jointValues.Length);
+            for (int j = 0; j < jointValues.Length; j++)
+            {
+                double[] moved = (double[])jointValues.Clone();
+                moved[j] += step;
+                MatrixFrame frame = ComputeCartesianFrame(kinematicGraph, moved, out _, locationOverride);
+                Vector3D[] before = { origin.Position, origin.Rotation.X, origin.Rotation.Y, origin.Rotation.Z };
+                Vector3D[] after = { frame.Position, frame.Rotation.X, frame.Rotation.Y, frame.Rotation.Z };
+                for (int k = 0; k < 4; k++)
+                {
+                    jacobian[3 * k, j] = (after[k].X - before[k].X) / step;
+                    jacobian[3 * k + 1, j] = (after[k].Y - before[k].Y) / step;
+                    jacobian[3 * k + 2, j] = (after[k].Z - before[k].Z) / step;
+                }
+            }
+
+            double[] singularValues = jacobian.Svd(false).S.ToArray();
+            double largest = singularValues.Length > 0 ? singularValues.Max() : 0d;
+            int rank = singularValues.Count(s => s > largest * 1e-6);
+            return rank < Math.Min(jointValues.Length, 6);
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using RENDALOR.Extensibility;
 using RENDALOR.Graphs;
 using Newtonsoft.Json;
-using QuickGraph;
+using QuikGraph;
 
 namespace RENDALOR.Linguistics.Definition
 {

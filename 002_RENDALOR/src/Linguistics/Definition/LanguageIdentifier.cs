@@ -7,6 +7,10 @@ namespace RENDALOR.Linguistics.Definition
     [DataContract]
     public class LanguageIdentifier : Identifier, IEquatable<LanguageIdentifier>
     {
+        public LanguageIdentifier() { }
+
+        public LanguageIdentifier(string alias) : base(alias) { }
+
         [DataMember]
         public string Version { get; set; }
         [DataMember]

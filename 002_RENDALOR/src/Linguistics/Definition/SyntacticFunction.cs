@@ -1,4 +1,3 @@
-using RENDALOR.Gui;
 using RENDALOR.Linguistics.Grammar;
 using System;
 using System.Collections.Generic;

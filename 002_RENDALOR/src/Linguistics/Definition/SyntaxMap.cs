@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
-using RENDALOR.Primitives.Linguistics;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 

@@ -7,14 +7,13 @@ using System.Runtime.Serialization;
 using System.ComponentModel; 
 using RENDALOR.Linguistics.Grammar;
 using RENDALOR.Linguistics.Definition;
-using QuickGraph;
-using RENDALOR.Linguistics.DataTypeValidators;
+using QuikGraph;
 using RENDALOR.Extensibility;
 
 namespace RENDALOR.Linguistics.Export
 {
     [DataContract]
-    public class CodeBlock : Extensible, IIdentifiable, INotifyPropertyChanged
+    public class CodeBlock : Extensible, IIdentifiable, INotifyPropertyChanged, Graphs.IGraphItem<CodeBlock>
     {
         #region Serialized properties
 

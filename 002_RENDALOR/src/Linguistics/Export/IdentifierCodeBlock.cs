@@ -7,6 +7,8 @@ namespace RENDALOR.Linguistics.Export
     {
         #region Constructors
 
+        internal IdentifierCodeBlock() : this(string.Empty) { }
+
         internal IdentifierCodeBlock(string identifier) : base(false)
         {
             Value = identifier;

@@ -1,9 +1,8 @@
 using RENDALOR.Alerts;
 using RENDALOR.Graphs;
-using RENDALOR.Primitives.Collections;
 using RENDALOR.Resources;
 using RENDALOR.Linguistics.Definition;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,7 @@ using RENDALOR.Alerts;
 using RENDALOR.Resources;
 using RENDALOR.Extensibility;
 using RENDALOR.Graphs;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Runtime.Serialization;
 

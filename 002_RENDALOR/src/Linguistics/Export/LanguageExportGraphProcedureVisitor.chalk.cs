@@ -199,7 +199,7 @@ namespace RENDALOR.Linguistics.Export
                         ArgumentStates[syntacticFunctions[i]] = inputMaps = new Dictionary<string, List<object>>();
                     }
                     CodeBlock call = template.RenderToCodeBlock(ExportGraph, DeclarationMode,
-                        syntacticFunction: syntacticFunctions[i]);
+                        hostFunction: syntacticFunctions[i]);
                     if (call != null)
                     {
                         // A call whose inputs match the previous state is redundant. It is removed

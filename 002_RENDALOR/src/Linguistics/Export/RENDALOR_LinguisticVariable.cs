@@ -6,14 +6,12 @@ namespace RENDALOR.Linguistics.Export
     using System.Collections.Generic;
     using System.Linq;
     using System.Runtime.Serialization;
-    using Alias;
-    using Automation;
     using Definition;
     using Grammar;
     using RENDALOR;
     using Procedures;
     using Resources;
-    using QuickGraph;
+    using QuikGraph;
     using Action = Procedures.Actions.Action;
 
 
@@ -140,8 +138,8 @@ namespace RENDALOR.Linguistics.Export
             // after it is kept as written and anything past a second "@" is dropped.
             var parts = name.Split( '@' );
             return ( parts.Length > 1 )
-                ? parts[0].ApplyStringConvention( StringConvention.SnakeCase ) + "@" + parts[1]
-                : name.ApplyStringConvention( StringConvention.SnakeCase );
+                ? parts[0].ApplyStringConvention( StringConvention.Snake ) + "@" + parts[1]
+                : name.ApplyStringConvention( StringConvention.Snake );
         }
 
         /// <summary>
@@ -572,7 +570,7 @@ namespace RENDALOR.Linguistics.Export
 
                 // Uniqueness is checked on the snake-case form, which matches the form the Name
                 // setter stores.
-                cache.IncrementName( Name?.ApplyStringConvention( StringConvention.SnakeCase ), Identifier, getIdentifier );
+                cache.IncrementName( Name?.ApplyStringConvention( StringConvention.Snake ), Identifier, getIdentifier );
 
                 // Legality is applied after the cache has made the name unique.
                 Name = cache.Language.EnsureWordLegality( Name, "", "0" );

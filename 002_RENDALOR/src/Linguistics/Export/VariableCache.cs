@@ -134,7 +134,7 @@ namespace RENDALOR.Linguistics.Export
 
             matchingIdentifiers.Add(identifier);
 
-            identifier.Value = name.ApplyStringConvention(RENDALOR.Helpers.StringConvention.camelCase);
+            identifier.Value = name.ApplyStringConvention(RENDALOR.Helpers.StringConvention.Camel);
         }
 
         internal void Remove(RENDALOR_LinguisticVariable variable)

@@ -2,7 +2,6 @@ using RENDALOR.Collections;
 using RENDALOR.Extensibility;
 using RENDALOR.Linguistics.Definition;
 using RENDALOR.Linguistics.Export;
-using RENDALOR.Primitives;
 using System;
 using System.Collections.Generic;
 using System.Linq;

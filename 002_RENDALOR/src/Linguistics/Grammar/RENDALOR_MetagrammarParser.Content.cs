@@ -10,8 +10,6 @@ using DictionaryEntry = System.Collections.DictionaryEntry;
 using Stack = System.Collections.Stack;
 using Hashtable = System.Collections.Hashtable;
 
-[System.CodeDom.Compiler.GeneratedCode("ANTLR", "4.6.6")]
-[System.CLSCompliant(false)]
 public partial class RENDALOR_MetagrammarParser : Parser {
 	public class WholeContext : ParserRuleContext {
 		public ITerminalNode[] DIGIT() { return GetTokens(RENDALOR_MetagrammarParser.DIGIT); }

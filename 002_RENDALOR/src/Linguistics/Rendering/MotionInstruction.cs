@@ -1,6 +1,7 @@
   using RENDALOR.Linguistics.DataExtraction;
   using RENDALOR.Linguistics.Export;
   using RENDALOR.Motion.Settings;
+  using Target = RENDALOR.Linguistics.DataExtraction.Target;
   using RENDALOR.Procedures.Actions;
   using RENDALOR.Procedures.Solvers;
   using RENDALOR.Units.Acceleration;

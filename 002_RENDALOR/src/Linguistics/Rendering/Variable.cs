@@ -1,6 +1,5 @@
 using RENDALOR.Helpers;
 using RENDALOR.Linguistics.Export;
-using RENDALOR.Teaching;
 using System;
 
 namespace RENDALOR.Linguistics.Rendering
@@ -98,7 +97,7 @@ namespace RENDALOR.Linguistics.Rendering
             }
             else
             {
-                this.Identifier = StringHelpers.ApplyStringConvention(OriginalName, StringConvention.PascalCase);
+                this.Identifier = StringHelpers.ApplyStringConvention(OriginalName, StringConvention.Pascal);
                 // A parsed alias overrides the PascalCase identifier; an index wins over a name
                 // when both are present.
                 if (Helpers.TryParseAlias(OriginalName, out var hasName, out var name, out var hasIndex, out var index, out _skipDeclaration))
@@ -118,7 +117,7 @@ namespace RENDALOR.Linguistics.Rendering
                         }
                         else
                         {
-                            this.Identifier = StringHelpers.ApplyStringConvention(name, StringConvention.PascalCase);
+                            this.Identifier = StringHelpers.ApplyStringConvention(name, StringConvention.Pascal);
                         }
                     }
                 }

@@ -147,33 +147,33 @@ namespace RENDALOR.Motion.Discretization
 
             // Results are collected only when a check fails; the helpers' own exception lists are
             // not merged after a passing check.
-            if (!Helpers.ValidateSpace(parentIdentifier + ".Space", Space, other.Space, out List<Exception> spaceExceptions))
+            if (!Validation.Helpers.ValidateSpace(parentIdentifier + ".Space", Space, other.Space, out List<Exception> spaceExceptions))
                 exceptions.AddRange(spaceExceptions);
 
-            if (!Helpers.ValidateReference(parentIdentifier + ".Reference", Reference, other.Reference, out List<Exception> referenceExceptions))
+            if (!Validation.Helpers.ValidateReference(parentIdentifier + ".Reference", Reference, other.Reference, out List<Exception> referenceExceptions))
                 exceptions.AddRange(referenceExceptions);
 
             // Joint-space states also reach the frame and joint checks with null values on both
             // sides, so the helpers decide how nulls compare.
-            if(!Helpers.ValidateQuaternionFrame(parentIdentifier + ".EntryCartesianFrame", EntryCartesianFrame, other.EntryCartesianFrame, testTolerances.PositionTolerance, testTolerances.RotationTolerance, out List<Exception> entryFrameExceptions))
+            if(!Validation.Helpers.ValidateQuaternionFrame(parentIdentifier + ".EntryCartesianFrame", EntryCartesianFrame, other.EntryCartesianFrame, testTolerances.PositionTolerance, testTolerances.RotationTolerance, out List<Exception> entryFrameExceptions))
                 exceptions.AddRange(entryFrameExceptions);
 
-            if (!Helpers.ValidateQuaternionFrame(parentIdentifier + ".ExitCartesianFrame", ExitCartesianFrame, other.ExitCartesianFrame, testTolerances.PositionTolerance, testTolerances.RotationTolerance, out List<Exception> exitFrameExceptions))
+            if (!Validation.Helpers.ValidateQuaternionFrame(parentIdentifier + ".ExitCartesianFrame", ExitCartesianFrame, other.ExitCartesianFrame, testTolerances.PositionTolerance, testTolerances.RotationTolerance, out List<Exception> exitFrameExceptions))
                 exceptions.AddRange(exitFrameExceptions);
 
-            if(!Helpers.ValidateQuaternionFrame(parentIdentifier + ".MiddleCartesianFrame", MiddleCartesianFrame, other.MiddleCartesianFrame, testTolerances.PositionTolerance, testTolerances.RotationTolerance, out List<Exception> middleFrameExceptions))
+            if(!Validation.Helpers.ValidateQuaternionFrame(parentIdentifier + ".MiddleCartesianFrame", MiddleCartesianFrame, other.MiddleCartesianFrame, testTolerances.PositionTolerance, testTolerances.RotationTolerance, out List<Exception> middleFrameExceptions))
                 exceptions.AddRange(middleFrameExceptions);
 
-            if (!Helpers.ValidateJointPositions(parentIdentifier + ".EntryJointPositions", EntryJointPositions, other.EntryJointPositions, testTolerances.JointPositionsTolerance, out List<Exception> entryJointPositionsExceptions))
+            if (!Validation.Helpers.ValidateJointPositions(parentIdentifier + ".EntryJointPositions", EntryJointPositions, other.EntryJointPositions, testTolerances.JointPositionsTolerance, out List<Exception> entryJointPositionsExceptions))
                 exceptions.AddRange(entryJointPositionsExceptions);
 
-            if (!Helpers.ValidateJointPositions(parentIdentifier + ".ExitJointPositions", ExitJointPositions, other.ExitJointPositions, testTolerances.JointPositionsTolerance, out List<Exception> exitJointPositionsExceptions))
+            if (!Validation.Helpers.ValidateJointPositions(parentIdentifier + ".ExitJointPositions", ExitJointPositions, other.ExitJointPositions, testTolerances.JointPositionsTolerance, out List<Exception> exitJointPositionsExceptions))
                 exceptions.AddRange(exitJointPositionsExceptions);
 
-            if (!Helpers.ValidateArray(parentIdentifier + ".BlendPositionParameters", BlendPositionParameters, other.BlendPositionParameters, testTolerances.BlendParameterPrecision, out List<Exception> positionExceptions))
+            if (!Validation.Helpers.ValidateArray(parentIdentifier + ".BlendPositionParameters", BlendPositionParameters, other.BlendPositionParameters, testTolerances.BlendParameterPrecision, out List<Exception> positionExceptions))
                 exceptions.AddRange(positionExceptions);
 
-            if (!Helpers.ValidateArray(parentIdentifier + ".BlendRotationParameters", BlendRotationParameters, other.BlendRotationParameters, testTolerances.BlendParameterPrecision, out List<Exception> rotationExceptions))
+            if (!Validation.Helpers.ValidateArray(parentIdentifier + ".BlendRotationParameters", BlendRotationParameters, other.BlendRotationParameters, testTolerances.BlendParameterPrecision, out List<Exception> rotationExceptions))
                 exceptions.AddRange(rotationExceptions);
 
             // Blend settings check themselves and receive the full tolerance set rather than one

@@ -1,9 +1,5 @@
 using RENDALOR.Alerts;
-using RENDALOR.Cinematics;
-using RENDALOR.Communication.Device;
-using RENDALOR.Devices.Mapping;
 using RENDALOR.Motion.Planning;
-using RENDALOR.Motion.Solvers;
 using RENDALOR.Motion.Validation;
 using RENDALOR.Reflection.Attributes;
 using Newtonsoft.Json;
@@ -238,18 +234,18 @@ namespace RENDALOR.Motion.Discretization
 
             // The alert lists are compared by Helpers.ValidateAlerts, which receives both lists
             // without any null checks here.
-            if (!Helpers.ValidateAlerts(
+            if (!Validation.Helpers.ValidateAlerts(
                 parentIdentifier: $"{parentIdentifier}.{nameof(TargetSolvingNotifications)}",
-                left: TargetSolvingNotifications,
-                right: other.TargetSolvingNotifications,
-                exceptions: out currentExceptions))
+                expectedAlerts: TargetSolvingNotifications,
+                resultingAlerts: other.TargetSolvingNotifications,
+                errors: out currentExceptions))
                 exceptions.AddRange(currentExceptions);
 
-            if (!Helpers.ValidateAlerts(
+            if (!Validation.Helpers.ValidateAlerts(
                 parentIdentifier: $"{parentIdentifier}.{nameof(PathSolvingNotifications)}",
-                left: PathSolvingNotifications,
-                right: other.PathSolvingNotifications,
-                exceptions: out currentExceptions))
+                expectedAlerts: PathSolvingNotifications,
+                resultingAlerts: other.PathSolvingNotifications,
+                errors: out currentExceptions))
                 exceptions.AddRange(currentExceptions);
 
             return exceptions.Count == 0;

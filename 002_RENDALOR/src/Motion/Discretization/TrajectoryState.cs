@@ -28,7 +28,7 @@ namespace RENDALOR.Motion.Discretization
             // The middle sample is interpolated at s = 0.5, half of the normalized parameter,
             // rather than taken from a key sample. It is cloned so later changes to the timeline
             // do not alter this snapshot.
-            MiddleSample = motionTimeline.GetInterpolatedSampleAt(s: 0.5, false).Clone();
+            MiddleSample = motionTimeline.GetInterpolatedSampleAt(0.5, false).Clone();
             SolvedDuration = motionTimeline.Duration;
         }
 
@@ -112,12 +112,12 @@ namespace RENDALOR.Motion.Discretization
                 testTolerances: testTolerances,
                 exceptions: out currentExceptions))
                 exceptions.AddRange(currentExceptions);
-            if (!Helpers.ValidateDuration(
+            if (!Validation.Helpers.ValidateDuration(
                 parentIdentifier: $"{parentIdentifier}.{nameof(SolvedDuration)}",
-                duration: SolvedDuration,
-                otherDuration: other.SolvedDuration,
+                expectedDuration: SolvedDuration,
+                resultingDuration: other.SolvedDuration,
                 tolerance: testTolerances.TimeTolerance,
-                exception: out currentExceptions))
+                errors: out currentExceptions))
                 exceptions.AddRange(currentExceptions);
 
             return exceptions.Count == 0;

@@ -5,6 +5,7 @@ using RENDALOR.Motion.Planning;
 using RENDALOR.Motion.Discretization;
 using RENDALOR.Numerics;
 using RENDALOR.Units;
+using Time = RENDALOR.Units.Time;
 
 namespace RENDALOR.Motion.Geometry
 {

@@ -10,6 +10,26 @@ namespace RENDALOR.Motion.Geometry
     public class MotionSplines
     {
         /// <summary>
+        /// Groups the splines fitted over one segment of a motion.
+        /// </summary>
+        public MotionSplines(JointCubicPolynomials jointPositionSplines, JointCubicPolynomials jointSpeedSplines,
+            JointCubicPolynomials jointAccelerationSplines, CubicPolynomial cartesianPositionSpline,
+            CubicPolynomial cartesianPositionSpeedSpline, CubicPolynomial cartesianPositionAccelerationSpline,
+            CubicPolynomial cartesianOrientationSpline, CubicPolynomial cartesianOrientationSpeedSpline,
+            CubicPolynomial cartesianOrientationAccelerationSpline)
+        {
+            JointPositionSplines = jointPositionSplines;
+            JointSpeedSplines = jointSpeedSplines;
+            JointAccelerationSplines = jointAccelerationSplines;
+            CartesianPositionSpline = cartesianPositionSpline;
+            CartesianPositionSpeedSpline = cartesianPositionSpeedSpline;
+            CartesianPositionAccelerationSpline = cartesianPositionAccelerationSpline;
+            CartesianOrientationSpline = cartesianOrientationSpline;
+            CartesianOrientationSpeedSpline = cartesianOrientationSpeedSpline;
+            CartesianOrientationAccelerationSpline = cartesianOrientationAccelerationSpline;
+        }
+
+        /// <summary>
         /// The private setter region is internal so the fitting code in this assembly fills the
         /// curves, while the DataMember attribute still lets the serializer restore them.
         /// </summary>

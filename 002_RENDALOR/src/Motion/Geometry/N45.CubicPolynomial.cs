@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using RENDALOR.Units;
+using Time = RENDALOR.Units.Time;
 
 namespace RENDALOR.Motion.Geometry
 {

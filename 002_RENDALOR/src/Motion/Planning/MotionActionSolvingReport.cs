@@ -39,8 +39,8 @@ namespace RENDALOR.Motion.Planning
         {
             exceptions = new List<Exception>();
             List<Exception> validationExceptions = new List<Exception>();
-            if (!Helpers.ValidateIdentity("ActionIdentity", Identity, other.Identity, out validationExceptions)) exceptions.AddRange(validationExceptions);
-            if (!Helpers.ValidateIndex("ActionIndex", ActionIndex, other.ActionIndex, out validationExceptions)) exceptions.AddRange(validationExceptions);
+            if (!Validation.Helpers.ValidateIdentity("ActionIdentity", Identity, other.Identity, out validationExceptions)) exceptions.AddRange(validationExceptions);
+            if (!Validation.Helpers.ValidateIndex("ActionIndex", ActionIndex, other.ActionIndex, out validationExceptions)) exceptions.AddRange(validationExceptions);
             if (!InitialSettings.Validate("InitialSettings", other.InitialSettings, testTolerances, out validationExceptions)) exceptions.AddRange(validationExceptions);
             if (!SolvedSettings.Validate("SolvedSettings", other.SolvedSettings, testTolerances, out validationExceptions)) exceptions.AddRange(validationExceptions);
             else if (validationExceptions.Any()) return exceptions.Count == 0;

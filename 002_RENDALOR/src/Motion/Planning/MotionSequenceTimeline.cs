@@ -1,7 +1,4 @@
-using RENDALOR.Motion.Constraints;
 using RENDALOR.Motion.Discretization;
-using RENDALOR.Motion.Interpolation;
-using RENDALOR.Motion.Kinematics;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Time;
@@ -29,7 +26,20 @@ namespace RENDALOR.Motion.Planning
         /// <summary>
         /// Total duration of the timeline.
         /// </summary>
-        public override Time.Seconds Duration => this.Sequence.Duration;
+        public override s Duration => this.Sequence.Duration;
+
+        /// <summary>
+        /// Creates the timeline of a motion sequence over its key or trajectory samples, with the
+        /// displacements between consecutive samples computed.
+        /// </summary>
+        /// <param name="sequence">The motion sequence.</param>
+        /// <param name="trajectory">Whether the trajectory samples are used rather than the key samples.</param>
+        public MotionSequenceTimeline(Sequence sequence, bool trajectory) : base(0)
+        {
+            this.Sequence = sequence;
+            this.SequenceSamples = new SequenceSampleCollection(sequence, trajectory);
+            UpdateDisplacement(trajectory);
+        }
 
         #region IDisposable Support
         private bool disposedValue = false; // Pour détecter les appels redondants
@@ -157,7 +167,7 @@ namespace RENDALOR.Motion.Planning
                 // solver result.
                 sample.SolvedMotionState = sample.AdmissibleMotionState.Clone(true);
                 if (i > 0)
-                    sample.SolvedMotionState.DeltaTime = (Time.Seconds)intervalDurations[i - 1];
+                    sample.SolvedMotionState.DeltaTime = (s)intervalDurations[i - 1];
 
                 i++;
             }

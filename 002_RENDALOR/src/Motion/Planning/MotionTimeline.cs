@@ -7,16 +7,13 @@ using System.Runtime.Serialization;
 using Alerts;
 using Discretization;
 using Geometry;
-using Math;
 using MathNet.Numerics;
 using Numerics;
 using Objects.Mechanisms;
 using Procedures.Actions;
-using Procedures.Elements;
 using Reflection.Attributes;
 using Spatial;
 using Settings;
-using Symbols;
 using Units.Time;
 
 [DataContract]
@@ -164,7 +161,7 @@ public class MotionTimeline : Timeline
       {
          var sample = samples[i];
          var level = sample.NotificationLevel;
-         if (level == AlertLevel.Unsolvable)
+         if (level == AlertLevel.Error)
             return level;
 
          if (level > maxNotificationLevel)
@@ -176,6 +173,12 @@ public class MotionTimeline : Timeline
 
    protected internal virtual void OnSamplesUpdated(bool trajectory)
    {
+      // Each sample records its position in its array, which SampleAt reads.
+      var samples = trajectory ? TrajectorySamples : KeySamples;
+      for (var i = 0; i < samples?.Length; i++)
+         if (samples[i] != null)
+            samples[i].Index = i;
+
       NotificationLevel = GetHighestNotificationSeverity();
    }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using RENDALOR.Conditions;
 using RENDALOR.Motion.Discretization;
 namespace RENDALOR.Motion.Planning
 {

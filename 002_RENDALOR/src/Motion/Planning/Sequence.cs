@@ -11,10 +11,28 @@ using Time = Units.Time.Time;
 public class Sequence : IDisposable
 {
     private bool disposedValue;
+    /// <summary>
+    /// Creates a sequence of actions of a simulation graph.
+    /// </summary>
+    /// <param name="simulationGraph">The simulation graph the actions belong to.</param>
+    /// <param name="precedingMotion">The last motion of the preceding motion sequence, if any.</param>
+    /// <param name="actions">The actions of the sequence, in order.</param>
+    public Sequence(SimulationGraph simulationGraph, MotionAction? precedingMotion, IEnumerable<Procedures.Actions.Action> actions)
+    {
+        SimulationGraph = simulationGraph;
+        PrecedingMotion = precedingMotion;
+        Actions = actions.ToList();
+        Motions = Actions.OfType<MotionAction>().ToList();
+        IsWait = Actions.Count > 0 && Actions.All(a => a is IWaitAction);
+        // A sequence synchronizes with the others through the sync settings of its synchronous
+        // actions, and solves its motions with the kinematic settings of its first motion.
+        SyncSettings = Actions.OfType<ISynchronizableAction>().FirstOrDefault(a => a.IsSynchronous)?.Sync;
+        KinematicSettings = Motions.FirstOrDefault()?.Settings?.KinematicSettings;
+    }
     internal SimulationGraph SimulationGraph { get; set; }
     internal ProcedureVisitor Visitor => SimulationGraph.Visitor;
-    public Settings.SyncSettings? SyncSettings { get; set; }
-    public Settings.Kinematics.KinematicSettings? KinematicSettings { get; set; }
+    public Motion.Settings.SyncSettings? SyncSettings { get; set; }
+    public Motion.Settings.Kinematics.KinematicSettings? KinematicSettings { get; set; }
     internal MotionAction? PrecedingMotion { get; set; }
     /// <summary>
     /// Gets the list of actions that take place in this sequence.
@@ -43,11 +61,11 @@ public class Sequence : IDisposable
     /// <summary>
     /// Returns the total duration of this sequence.
     /// </summary>
-    public Units.Time.Seconds Duration => (Units.Time.Seconds)Actions.OfType<IKnownDurationAction>().Sum(m => m.Duration.Value);
+    public Units.Time.s Duration => (Units.Time.s)Actions.OfType<IKnownDurationAction>().Sum(m => m.Duration.Value);
     /// <summary>
     /// The start time of this sequence.
     /// </summary>
-    public Units.Time.Seconds StartTime { get; internal set; }
+    public Units.Time.s StartTime { get; internal set; }
     /// <summary>
     /// Returns true if the planning for all actions within the sequence is complete.
     /// </summary>
@@ -74,7 +92,7 @@ public class Sequence : IDisposable
     /// <summary>
     /// Returns the time remaining to start of the sequence according to the current solving state.
     /// </summary>
-    public Units.Time.Seconds TimeToStart()
+    public Units.Time.s TimeToStart()
     {
         return SimulationGraph.TimeToSequenceStart(this);
     }
@@ -117,7 +135,7 @@ public class Sequence : IDisposable
         var time = StartTime;
         foreach (var m in Motions)
         {
-            Units.Time.Seconds bound = m.StartTime + m.Duration;
+            Units.Time.s bound = m.StartTime + m.Duration;
             MotionAction? seqMotion = m;
             // The bound is inclusive, so a sample that lands exactly on a motion's end belongs to
             // that motion.
@@ -126,7 +144,7 @@ public class Sequence : IDisposable
                 // Timelines are sampled in motion-local time, measured from each motion's own
                 // start.
                 ret.Add(seqMotion.Timeline.SampleAt(time - seqMotion.StartTime, false, null));
-                time += (Units.Time.Seconds)timeStep;
+                time += (Units.Time.s)timeStep;
             }
         }
         return ret;

@@ -1,4 +1,3 @@
-using RENDALOR.Data;
 using RENDALOR.Motion.Discretization;
 using RENDALOR.Procedures.Actions;
 using System;

@@ -1,10 +1,8 @@
-using RENDALOR.Conditions;
 using System.Runtime.Serialization;
 
 using RENDALOR.Units;
 using RENDALOR.Units.Time;
 using RENDALOR.Motion.Discretization;
-using RENDALOR.Path;
 
 namespace RENDALOR.Motion.Planning
 {

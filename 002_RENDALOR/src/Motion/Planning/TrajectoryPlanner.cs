@@ -47,7 +47,7 @@ namespace RENDALOR.Motion.Planning
 
             // Only non-static sequences go to the solver; allSequencesSamples and allSamplesStates
             // keep the same order, so their entries match by index.
-            var allSequencesSamples = nonStaticSequences.Select(s => s.Timeline).Select(t => t.SequenceSamples).ToList();
+            var allSequencesSamples = nonStaticSequences.Select(s => s.Timeline).Select(t => t.SequenceSamples).ToList<IReadOnlyList<Sample>>();
             var allSamplesStates =
                 allSequencesSamples.Select(cs => cs.Select(s => s.AdmissibleMotionState as MotionState).ToArray()).ToList();
 

@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using RENDALOR.Primitives;
-using RENDALOR.Primitives.Measurements;
 using RENDALOR.Units;
 using RENDALOR.Units.Acceleration;
 using RENDALOR.Units.Speed;

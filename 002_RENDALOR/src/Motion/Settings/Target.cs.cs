@@ -9,7 +9,6 @@ using RENDALOR.Helpers;
 using RENDALOR.Motion.Validation;
 using RENDALOR.Numerics;
 using RENDALOR.Objects;
-using RENDALOR.Objects.Devices;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Reflection;
 using RENDALOR.Reflection.Attributes;
@@ -81,12 +80,12 @@ namespace RENDALOR.Motion.Settings
 
 			// This is reached only when there are more aliases than frames.
 			if (alias.Count != frame.Count)
-				throw new ArgumentConflictAlert(AlertTopics.Argument, AlertLevel.Highest, $"Alias count mismatch.", $"There must be a single alias per target or none specified. Currently there are {alias.Count} aliases for {frame.Count} targets.");
+				throw new ArgumentConflictAlert(AlertTopics.Argument, AlertLevel.Error, $"Alias count mismatch.", $"There must be a single alias per target or none specified. Currently there are {alias.Count} aliases for {frame.Count} targets.");
 
 			// Waypoints are optional, but when given there must be exactly one per frame. A null
 			// entry in the list gives a target without a waypoint.
 			if (waypoint != null && waypoint.Count != frame.Count)
-				throw new ArgumentConflictAlert(AlertTopics.Argument, AlertLevel.Highest, $"Waypoint count mismatch.", $"There must be a single waypoint per target or none specified. Currently there are {waypoint.Count} waypoints for {frame.Count} targets.");
+				throw new ArgumentConflictAlert(AlertTopics.Argument, AlertLevel.Error, $"Waypoint count mismatch.", $"There must be a single waypoint per target or none specified. Currently there are {waypoint.Count} waypoints for {frame.Count} targets.");
 
 			var result = new Target[frame.Count];
 
@@ -105,7 +104,7 @@ namespace RENDALOR.Motion.Settings
 				if (_wp != null)
 				{
 					var _wpr = new CompositeFrame(new ReferencedFrame(reference, _wp, inWorld), _a + "_Waypoint");
-					result[nFrame] = new Target(_wpr, _fr, _a);
+					result[nFrame] = new Target(new List<CompositeFrame> { _wpr }, _fr, _a);
 				}
 				else
 					result[nFrame] = new Target(_fr, _a);
@@ -388,7 +387,7 @@ namespace RENDALOR.Motion.Settings
 		/// target without waypoints.
 		/// </summary>
 		public Target(MatrixFrame through, MatrixFrame end, Reference host = null, String alias = null)
-			: this(through == null ? null : new CompositeFrame(new ReferencedFrame(host, through, false)), new CompositeFrame(new ReferencedFrame(host, end, false)), alias)
+			: this(through == null ? null : new List<CompositeFrame> { new CompositeFrame(new ReferencedFrame(host, through, false)) }, new CompositeFrame(new ReferencedFrame(host, end, false)), alias)
 		{
 		}
 

@@ -1,5 +1,10 @@
 using RENDALOR.Motion.Planning;
 using RENDALOR.Units;
+using Speed = RENDALOR.Units.Speed;
+using Acceleration = RENDALOR.Units.Acceleration;
+using Length = RENDALOR.Units.Length;
+using Angle = RENDALOR.Units.Angle;
+using Time = RENDALOR.Units.Time;
 
 namespace RENDALOR.Motion.Validation
 {

@@ -163,7 +163,7 @@ namespace RENDALOR.Numerics.Expressions
         public override Expression VisitMeasurement([NotNull] RENDALOR_ExpressionGrammarParser.MeasurementContext context)
         {
             // The whole matched text, number and unit together, is parsed as one measurement.
-            return new Number(Helpers.MeasurementFromString(context.GetText()));
+            return new Number(Units.Helpers.MeasurementFromString(context.GetText()));
         }
 
         public override Expression VisitAtomic([NotNull] RENDALOR_ExpressionGrammarParser.AtomicContext context)

@@ -5,8 +5,6 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using RENDALOR.Alerts;
 using RENDALOR.Helpers;
-using RENDALOR.Meta;
-using RENDALOR.Primitives;
 using RENDALOR.Procedures;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Resources;
@@ -16,9 +14,7 @@ using RENDALOR.Objects.Parts;
 using RENDALOR.Communications;
 using RENDALOR.Catalogs;
 using RENDALOR.Control;
-using RENDALOR.Exchange.Operations;
 using RENDALOR.Extensibility;
-using RENDALOR.Ontologies;
 using RENDALOR.Serialization;
 
 namespace RENDALOR.Objects.Cells
@@ -85,7 +81,7 @@ namespace RENDALOR.Objects.Cells
             [Rendered] out List<Procedure> procedure)
         {
             if (instance == null) 
-                throw new ArgumentMissingAlert(AlertTopics.Argument, AlertLevel.Blocking,
+                throw new ArgumentMissingAlert(AlertTopics.Argument, AlertLevel.Error,
                     "Cell Instantiation Failed", "No preset is selected.");
 
             // Detaches the cell's own graphs from whatever session holds them, so the AddSubGraph
@@ -114,7 +110,7 @@ namespace RENDALOR.Objects.Cells
             // Trigger status update on procedures if any has been added along.
             if (procedure?.Count > 0)
                 foreach (var proc in procedure)
-                    proc.UpdateSimulationGraph(false, default(Context));
+                    proc.UpdateSimulationGraph(false, default(Procedure));
 
         }
 
@@ -166,7 +162,7 @@ namespace RENDALOR.Objects.Cells
             [Rendered] out List<Procedure> procedure)
         {
             if (instance == null)
-                throw new ArgumentMissingAlert(AlertTopics.Argument, AlertLevel.Blocking,
+                throw new ArgumentMissingAlert(AlertTopics.Argument, AlertLevel.Error,
                     "Cell Instantiation Failed", "No preset is selected.");
 
             // The graphs are read but not attached to the session here, unlike in Place.

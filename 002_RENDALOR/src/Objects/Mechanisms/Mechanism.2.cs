@@ -8,7 +8,7 @@ using RENDALOR.Spatial;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QuickGraph;
+using QuikGraph;
 
 namespace RENDALOR.Objects.Mechanisms
 {
@@ -19,7 +19,7 @@ namespace RENDALOR.Objects.Mechanisms
 
 		[FunctionSuite("{5F7D8604-ECEA-47CE-8D85-A6FE815D6B78}")]
 		[FunctionSet("D57266F3-5D44-4B08-8032-DFDEF46DB700", "Attach Part to Mechanism", "Attach", "Attaches a part to a mechanism.", 2)]
-		[Function("{AAAAD332-0ECC-4CA1-BB45-12368958277B}", "Attach Part to Mechanism", "Attach", "", 1, "", false, undoFunction: "DetachPart")]
+		[Function("{AAAAD332-0ECC-4CA1-BB45-12368958277B}", "Attach Part to Mechanism", "Attach", "", 1, "", false, undoMethodName: "DetachPart")]
 		[System.Obsolete]
 		public static void Attach(
 			[Cached(false)] [Hidden] ref Mechanism instance,
@@ -37,7 +37,7 @@ namespace RENDALOR.Objects.Mechanisms
 				location, inWorld, out mechanism, out var _);
 		}
 
-		[Function("{E0FAE803-CC83-4F2B-A598-5111DCB06FFC}", "Attach Part to Mechanism", "Attach", "", 1, "", false, undoFunction: "DetachPart")]
+		[Function("{E0FAE803-CC83-4F2B-A598-5111DCB06FFC}", "Attach Part to Mechanism", "Attach", "", 1, "", false, undoMethodName: "DetachPart")]
 		[FunctionSet("D57266F3-5D44-4B08-8032-DFDEF46DB700", "Attach Part to Mechanism", "Attach", "Attaches a part to a mechanism.", 2)]
 		[FunctionSuite("{5F7D8604-ECEA-47CE-8D85-A6FE815D6B78}")]
 		public static void Attach(
@@ -117,7 +117,7 @@ namespace RENDALOR.Objects.Mechanisms
 			instance.ExpireCache();
 		}
 
-		[Function("{0890BAFB-A1C6-4327-A7EC-FC094BF492AA}", "Attach Mechanism to Part", "Attach", "", 1, "", false, undoFunction: "DetachParts")]
+		[Function("{0890BAFB-A1C6-4327-A7EC-FC094BF492AA}", "Attach Mechanism to Part", "Attach", "", 1, "", false, undoMethodName: "DetachParts")]
 		[FunctionSet("BB228830-68C0-4173-BE74-AB01BCA43483", "Attach Mechanism to Part", "Attach", "Attaches a mechanism to a part.", 3)]
 		[FunctionSuite("{5F7D8604-ECEA-47CE-8D85-A6FE815D6B78}")]
 		public static void Attach(
@@ -293,7 +293,7 @@ namespace RENDALOR.Objects.Mechanisms
         }
 
 		[FunctionSet("5DB1ECC8-B5ED-4A07-A9D9-CA8F65DF0C65")]
-		[Function("{FA559C4A-2278-468B-9239-54EB4107F8D3}", "Attach", "Attach", "", 9, "", false, undoFunction: "DetachMechanism")]
+		[Function("{FA559C4A-2278-468B-9239-54EB4107F8D3}", "Attach", "Attach", "", 9, "", false, undoMethodName: "DetachMechanism")]
 		[Obsolete]
 		public static void Attach(
 			[Cached(true)] [Hidden] ref Mechanism createdInstance,

@@ -167,7 +167,7 @@ namespace RENDALOR.Objects.Mechanisms
 				// has already been applied.
 				if (EnforceJointMapping && !IsMappingValid)
 					throw new ArgumentConflictAlert (
-						AlertTopics.Configuration, AlertLevel.Wrong,
+						AlertTopics.Configuration, AlertLevel.Error,
 						"Joint mapping misconfiguration",
 						"Joint mappings for " + Identity.Alias + " are invalid after the addition of "
 							+ mechanism.Identity.Alias + ".");

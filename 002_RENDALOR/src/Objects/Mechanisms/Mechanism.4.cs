@@ -5,17 +5,13 @@ using RENDALOR.Communication;
 using RENDALOR.Control;
 using RENDALOR.Graphs;
 using RENDALOR.Motion.Settings;
-using QuickGraph;
+using QuikGraph;
 using System;
 using RENDALOR.Alerts;
 using RENDALOR.Objects.Mechanisms.Processes;
 using RENDALOR.Objects.Mechanisms.History;
-using RENDALOR.Happens;
-using RENDALOR.Happens.Outcome;
-using RENDALOR.Objects.MechanismActions;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Runtime;
-using RENDALOR.Objects.Activities;
 
 namespace RENDALOR.Objects.Mechanisms
 {
@@ -216,10 +212,9 @@ namespace RENDALOR.Objects.Mechanisms
             EnsureEndPoint();
 
             // remove submechanism joints from mechanism references, non-continuous bounds dictionary
-            foreach (var joint in JointMapping.Keys.Where(_ => _.Root.TryGetTwin(out var twin) && (twin.Part.Mechanism == this ||
-                                                                                                   twin.Part.Mechanism.SubMechanisms.ContainsKey(mechanism))).ToList())
+            foreach (var joint in JointMapping.Keys.Where(_ => mechanism.ContainsEdge(_)).ToList())
             {
-                MapJoint(joint);
+                MapJoint(joint, null);
             }
 
             // Sub-mechanisms that themselves contain the removed mechanism are removed as well,

@@ -5,7 +5,7 @@ using RENDALOR.Graphs;
 using RENDALOR.Motion;
 using RENDALOR.Objects.Parts;
 using Newtonsoft.Json;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,6 +48,15 @@ namespace RENDALOR.Objects.Mechanisms
     /// <seealso cref="Objects.Parts.Part"/>
     public partial class Mechanism : ObjectGraph, INotifyStateChanged<IMechanismState>, ICached, IControllableObject
     {
+        // Backing fields of the properties below.
+        private bool azb;
+        private bool azc;
+        private Mechanism azd;
+        private JointPositions aze;
+        private JointSpeeds azf;
+        private JointAccelerations azg;
+        private bool azh;
+
         /// <summary>
         /// Constructs a new instance of a mechanism graph. For a detailed explanation of the graph, see the class description,
         /// <see cref="Mechanism"/>.
@@ -251,13 +260,13 @@ namespace RENDALOR.Objects.Mechanisms
         /// <seealso cref="IsRuntimeAssembly"/>
         public Dictionary<Mechanism, Persistence> SubMechanisms
         {
-            get => aza;
+            get => _subMechanisms;
             protected set
             {
                 // Assigning the same dictionary instance raises no notifications.
-                if (Equals(aza, value)) return;
+                if (Equals(_subMechanisms, value)) return;
 
-                aza = value;
+                _subMechanisms = value;
                 // The surrogate and HasStationaryTool are derived from this dictionary, so their
                 // listeners are notified as well.
                 OnPropertyChanged(nameof(SubMechanismCollectionSurrogate));

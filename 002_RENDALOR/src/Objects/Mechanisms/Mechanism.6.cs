@@ -1,7 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
-using QuickGraph;
+using QuikGraph;
 using System.Linq;
 using RENDALOR.Spatial;
 using RENDALOR.Objects.Parts;
@@ -173,7 +173,7 @@ namespace RENDALOR.Objects.Mechanisms
         /// <param name="neutral">Whether or not to use the neutral position of the preceding joints or actual</param>
         /// <param name="locationInWorld"> Whether or not to use the mechanism's base as reference. Default to world </param>
         /// <returns>A rotation and translation encapsulated in MatrixFrame</returns>
-        public MatrixFrame GetActiveEndPointLocation(bool neutral, bool locationInWorld = false)
+        public MatrixFrame GetActiveEndPointLocation(bool neutral = false, bool locationInWorld = false)
         {
             // With a stationary tool, the end point comes from the first non-static sub-mechanism.
             // If there is no such sub-mechanism, First throws.
@@ -211,7 +211,7 @@ namespace RENDALOR.Objects.Mechanisms
             var cyclicMechanisms = MechanismMorphologyAnalyzer.CyclesDetection(this);
             if (cyclicMechanisms.Count >= 1 && ActiveEndPoint != null && cyclicMechanisms.Any(c => (c.ContainsEdge(ActiveEndPoint) || c.ContainsVertex(Base))))
                 throw new ArgumentConflictAlert(AlertTopics.Modeling,
-                    AlertLevel.Critical,
+                    AlertLevel.Error,
                     "Cyclic mechanism",
                     "Active end point or base of this mechanism is part of a cycle causing a recursive graph.");
         }

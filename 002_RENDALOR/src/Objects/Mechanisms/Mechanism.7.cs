@@ -1,21 +1,17 @@
 using RENDALOR.Catalogs;
-using RENDALOR.Communication.Common;
 using RENDALOR.Control;
 using RENDALOR.Extensibility;
 using RENDALOR.Graphs;
 using RENDALOR.Helpers;
 using RENDALOR.Motion;
-using RENDALOR.Motion.Types;
-using RENDALOR.Objects.Mechanisms.Behaviors;
 using RENDALOR.Objects.Mechanisms.History;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
-using RENDALOR.Procedures.Graphs;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
 using Newtonsoft.Json;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +24,26 @@ namespace RENDALOR.Objects.Mechanisms
     /// </summary>
     public partial class Mechanism : ObjectGraph, IControllableObject
     {
+        /// <summary>
+        /// The edges leading from the base to the active end point, base first, the end point
+        /// last; empty without an active end point.
+        /// </summary>
+        public List<IObjectGraphEdge> EndToEndJointPath()
+        {
+            var path = new List<IObjectGraphEdge>();
+            var visited = new HashSet<IObjectGraphVertex>();
+            IObjectGraphEdge edge = ActiveEndPoint;
+            while (edge != null && visited.Add(edge.Source))
+            {
+                path.Insert(0, edge);
+                if (Equals(edge.Source, Base))
+                    break;
+                edge = ContainsVertex(edge.Source) && TryGetInEdges(edge.Source, out var inEdges) ? inEdges.FirstOrDefault() : null;
+            }
+
+            return path;
+        }
+
         #region Constructors
 
         internal virtual Procedure Connect(Part part, GraphOperation action,
@@ -35,7 +51,7 @@ namespace RENDALOR.Objects.Mechanisms
         {
             // The procedure is named after the operation's description in PascalCase.
             var identifier = new Identifier(StringHelpers.ApplyStringConvention(
-              GraphOperationDescriptions.Description(action), StringConvention.PascalCase));
+              GraphOperationDescriptions.Description(action), StringConvention.Pascal));
 
             // A given procedure is wrapped as the child of a new one rather than modified.
             var connectProcedure = procedure == null

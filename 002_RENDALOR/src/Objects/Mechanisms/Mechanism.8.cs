@@ -6,7 +6,7 @@ using RENDALOR.Graphs;
 using RENDALOR.Helpers;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Runtime;
-using QuickGraph;
+using QuikGraph;
 
 namespace RENDALOR.Objects.Mechanisms
 {

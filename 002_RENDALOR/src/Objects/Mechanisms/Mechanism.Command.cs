@@ -166,7 +166,7 @@ namespace RENDALOR.Objects.Mechanisms
                 Session.Current.ObjectGraph.AddEdge(edge);
 
             // initiate a connection to the world
-            Session.Current.ObjectGraph.AddEdge(new Connection(Session.Current.ObjectGraph.Root, mechanism.Base, location) { IsDefaultRootConnection = true });
+            Session.Current.ObjectGraph.AddEdge(new Connection((Reference)Session.Current.ObjectGraph.Root, mechanism.Base, location) { IsDefaultRootConnection = true });
 
             // force the end
             mechanism.EnsureEndPoint();
@@ -212,7 +212,7 @@ namespace RENDALOR.Objects.Mechanisms
                 Session.Current.ObjectGraph.AddEdge(edge);
 
             // initiate a connection to the world
-            Session.Current.ObjectGraph.AddEdge(new Connection(Session.Current.ObjectGraph.Root, clone.Base, instance.Base.LocationInWorld(true)) { IsDefaultRootConnection = true });
+            Session.Current.ObjectGraph.AddEdge(new Connection((Reference)Session.Current.ObjectGraph.Root, clone.Base, instance.Base.LocationInWorld(true)) { IsDefaultRootConnection = true });
 
             // force the end
             clone.EnsureEndPoint();

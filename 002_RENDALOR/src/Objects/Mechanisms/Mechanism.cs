@@ -7,7 +7,7 @@ using RENDALOR.Reflection.Attributes;
 using RENDALOR.Resources;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
-using QuickGraph;
+using QuikGraph;
 
 using Newtonsoft.Json;
 
@@ -60,7 +60,7 @@ namespace RENDALOR.Objects.Mechanisms
             foreach (Connection connection in component.OfType<Connection>().Where(e => e.IsEndPoint))
             {
                 if (endPoint != null)
-                    throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Critical, $"Mechanism creation failed.", $"Mechanism end points should not have connected parts at creation: {connection} is terminated by {(connection.Target as Part)}.");
+                    throw new ArgumentInvalidAlert(AlertTopics.Modeling, AlertLevel.Error, $"Mechanism creation failed.", $"Mechanism end points should not have connected parts at creation: {connection} is terminated by {(connection.Target as Part)}.");
 
                 endPoint = connection;
             }
@@ -102,7 +102,7 @@ namespace RENDALOR.Objects.Mechanisms
         [FunctionSet(CompositeMechanismSet, "Compound Mechanism", "Assemble", 
                      "Combines two or more mechanisms into a compound mechanism without creating any additional connections between them.", 3)]
         [FunctionAttribute("{6E0E4877-1116-4306-B6E7-BC4D90B40E10}", "Compound Mechanism", "Assemble", "", 0, "", false, null)]
-        [FunctionSuite(suiteId: "{617077B0-D649-4BF9-8AD9-759C59B39BBF}")]
+        [FunctionSuite(id: "{617077B0-D649-4BF9-8AD9-759C59B39BBF}")]
         public static void Assemble([Cached(true)][Hidden] ref Mechanism instance,
                                             [Default(null)] string alias,  [Signature("Mechanism", "Mechanism", "", -1, "", false)] List<Mechanism> toAssemble, [Rendered] out Mechanism mechanism)
         {
@@ -180,7 +180,7 @@ namespace RENDALOR.Objects.Mechanisms
         private static void PreventCycle(IEnumerable<IObjectGraphVertex> firstSet, IEnumerable<IObjectGraphVertex> secondSet)
         {
             if (secondSet.Any(e => firstSet.Contains(e)))
-                throw new Alert(AlertTopics.Modeling, AlertLevel.Critical, "Corrupted Session Graph",
+                throw new Alert(AlertTopics.Modeling, AlertLevel.Error, "Corrupted Session Graph",
                                 "This method introduced a cycle in the session object graph.\nThe operation was reverted to prevent a stack overflow.\nPlease make sure that the mechanisms/parts are not already attached to each other.");
         }
 
@@ -258,7 +258,7 @@ namespace RENDALOR.Objects.Mechanisms
             oldConnection = (Connection)Session.Current.ObjectGraph.InEdges(child.Base).FirstOrDefault();
             // With no connection given, the child hangs off the mechanism's active end point; a
             // detachable child is stored as Temporal, otherwise Permanent.
-            mechanism.AddSubMechanism(child, connection ?? mechanism.ActiveEndPoint, out _, isDetachable ? Persistence.Temporal : Persistence.Permanent, attachLocation);
+            mechanism.AddSubMechanism(child, connection ?? mechanism.ActiveEndPoint, out _, isDetachable ? Persistence.Removable : Persistence.Permanent, attachLocation);
 
             if (isEndEffector)
             {

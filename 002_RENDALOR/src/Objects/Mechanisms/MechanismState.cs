@@ -1,8 +1,6 @@
 using RENDALOR.Alerts;
-using RENDALOR.Customization.ComponentModels;
 using RENDALOR.Graphs;
 using RENDALOR.Kinematics;
-using RENDALOR.Kinematics.External;
 using RENDALOR.Kinematics.Solvers.Inverse;
 using RENDALOR.Motion;
 using RENDALOR.Motion.Discretization;
@@ -14,14 +12,12 @@ using RENDALOR.Units;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Speed;
 using Newtonsoft.Json;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using Unity.Container;
 using Unity.Resolution;
-using static RENDALOR.HardwarePlatform;
 namespace RENDALOR.Objects.Mechanisms
 {
     /// <summary>

@@ -1,10 +1,7 @@
 using RENDALOR.Alerts;
 using RENDALOR.Communication;
-using RENDALOR.Communication.Routing;
-using RENDALOR.Customization;
 using RENDALOR.Graphs;
 using RENDALOR.Kinematics;
-using RENDALOR.Kinematics.External;
 using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Kinematics.Solvers.Inverse;
 using RENDALOR.Motion;
@@ -13,20 +10,17 @@ using RENDALOR.Motion.Settings;
 using RENDALOR.Objects.Mechanisms.Processes;
 using RENDALOR.Reflection;
 using RENDALOR.Reflection.Attributes;
-using RENDALOR.Reflection.Utilities;
 using RENDALOR.Spatial;
 using RENDALOR.Units;
 using RENDALOR.Units.Acceleration;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Speed;
-using RENDALOR.VersionControl;
 using MathNet.Numerics.LinearAlgebra.Double;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using QuickGraph;
+using QuikGraph;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using static RENDALOR.HardwarePlatform;
 namespace RENDALOR.Objects.Mechanisms
 {
     /// <summary>

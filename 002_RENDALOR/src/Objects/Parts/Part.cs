@@ -27,7 +27,7 @@ namespace RENDALOR.Objects.Parts
     /// A part composes a <see cref="Body"/>.
     /// </summary>
     [DataContract]
-    public class Part : Reference, ICloneable<ICataloguable>, IGraphItem<Part>, ICloneable<Part>
+    public class Part : Reference, ICataloguable, ICloneable<ICataloguable>, IGraphItem<Part>, ICloneable<Part>
     {
         private const string MechanicalPartSet = "85fdf02c-e0a8-43d6-9c2a-ddba362013d2";
         private const string RelocateSet = "2ea021b6-171b-49ca-b08a-8c793466082e";
@@ -144,7 +144,7 @@ namespace RENDALOR.Objects.Parts
             
             // This is flagged as the default root connection, which is what Relocate looks for
             // when it searches for the world placement edge.
-            var c = new Connection(Session.Current.ObjectGraph.Root, part, frame, null, null)
+            var c = new Connection((Reference)Session.Current.ObjectGraph.Root, part, frame, null, null)
             {
                 IsDefaultRootConnection = true
             };
@@ -188,7 +188,7 @@ namespace RENDALOR.Objects.Parts
                     }
                 }
                 instance = part;
-                Connection c = new Connection(Session.Current.ObjectGraph.Root, part, location, null, null) { IsDefaultRootConnection = true };
+                Connection c = new Connection((Reference)Session.Current.ObjectGraph.Root, part, location, null, null) { IsDefaultRootConnection = true };
                 Session.Current.ObjectGraph.AddVertex(part);
                 Session.Current.ObjectGraph.AddEdge(c);
                 Session.Current.ObjectGraph.ExpireFrom(part);
@@ -598,7 +598,7 @@ namespace RENDALOR.Objects.Parts
             
             Session.Current.ObjectGraph.ExpireFrom(part);
             instance = part;
-            Connection c = new Connection(Session.Current.ObjectGraph.Root, part, location, null, null) { IsDefaultRootConnection = true };
+            Connection c = new Connection((Reference)Session.Current.ObjectGraph.Root, part, location, null, null) { IsDefaultRootConnection = true };
             Session.Current.ObjectGraph.AddVertex(part);
             Session.Current.ObjectGraph.AddEdge(c);
         }

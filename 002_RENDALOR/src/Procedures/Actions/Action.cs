@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using Newtonsoft.Json;
 using RENDALOR.Alerts;
-using RENDALOR.Data;
-using RENDALOR.Data.Geometry;
 using RENDALOR.Extensibility;
 using RENDALOR.Graphs;
 using RENDALOR.Helpers;
@@ -35,7 +33,7 @@ namespace RENDALOR.Procedures.Actions
 
         private bool _nonRenderable;
 
-        private Time.Seconds _startTime;
+        private Time.s _startTime;
 
         private bool _isExecutionComplete;
 
@@ -340,7 +338,7 @@ namespace RENDALOR.Procedures.Actions
         /// Provides the start time of the <see cref="Action"/> in seconds.
         /// </summary>
         /// <value>The start time.</value>
-        public Time.Seconds StartTime
+        public Time.s StartTime
         {
             get => _startTime;
             set

@@ -1,10 +1,8 @@
 using RENDALOR.Motion.Discretization;
 using RENDALOR.Motion.Planning.Settings;
-using RENDALOR.Motion.Solving;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Procedures.Executors;
-using RENDALOR.Procedures.Renderers;
 using RENDALOR.Procedures.Solvers;
 using RENDALOR.Timing;
 using Newtonsoft.Json;
@@ -16,14 +14,11 @@ using System.Runtime.Serialization;
 
 namespace RENDALOR.Procedures.Actions
 {
-    using RENDALOR.Exceptions;
     using RENDALOR.Linguistics.Export;
     using RENDALOR.Motion.Planning;
     using RENDALOR.Reflection.Attributes;
     using RENDALOR.Timing;
     using RENDALOR.Units.Time;
-    using RENDALOR.Utils.Collections;
-    using Action = Action;
 
     [DataContract]
     public class ActionSet : Action
@@ -275,7 +270,7 @@ namespace RENDALOR.Procedures.Actions
                     SolvingSettings settings = new SolvingSettings();
                     // The solver gets no owning procedure, only the substitute procedures as an
                     // array.
-                    MotionSolver solver = settings.CreateSolver(null, SimulationOverride.ToArray());
+                    ProcedureSolverBase solver = settings.CreateSolver(null, SimulationOverride.ToArray());
                     solver.Solve();
                     using (var clock = new Clock())
                     using (var subexecutor = new RuntimeMultiProcedureExecutor(clock, SimulationOverride))

@@ -1,4 +1,3 @@
-using RENDALOR.Communication.Services;
 using RENDALOR.Extensibility;
 using RENDALOR.Graphs;
 using RENDALOR.Linguistics.Export;
@@ -12,6 +11,7 @@ using RENDALOR.Reflection.Attributes;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
 using RENDALOR.Units;
+using Angle = RENDALOR.Units.Angle;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
@@ -218,7 +218,7 @@ public class AssemblyAction : Action<AssemblyActionSettings>, IIdentifiable, INo
             if (Settings.Target != null)
                 Settings.Host.SetEndEffector(Settings.Target, Persistence.Simulated, true);
             else
-                Settings.Host.SetActiveEndPoint(Settings.SocketOnHost ?? new Connection(Settings.Host.ActiveEndPoint.Source, null, placement), Persistence.Simulated);
+                Settings.Host.SetActiveEndPoint(Settings.SocketOnHost ?? new Connection(Settings.Host.ActiveEndPoint.Source as Reference, null, placement), Persistence.Simulated);
             // ChangeActiveEndPoint reports success unconditionally. The setter results are not
             // checked.
             result = true;

@@ -1,13 +1,9 @@
 using System;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
-using RENDALOR.Data;
-using RENDALOR.Drawing;
-using RENDALOR.Interfaces;
 
 using RENDALOR.Diagnosis;
 using RENDALOR.Alerts;
-using RENDALOR.Devices;
 using RENDALOR.Procedures.Executors;
 using RENDALOR.Procedures.Solvers;
 using RENDALOR.Helpers;

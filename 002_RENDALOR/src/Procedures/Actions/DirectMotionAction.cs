@@ -1,5 +1,4 @@
 using RENDALOR.Alerts;
-using RENDALOR.Media.Sounds;
 using RENDALOR.Motion.Planning;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Procedures.Executors;
@@ -53,7 +52,7 @@ namespace RENDALOR.Procedures.Actions
                 switch (space)
                 {
                     case MotionSpace.Joint:
-                        Settings.Actor.Joints[i].Actuate(Settings.Target.Frame.JointFrame.Values[i]);
+                        Settings.Actor.Joints[i].Actuate(Settings.Target.Frame.JointFrame.Values[i], true);
                         break;
                     default:
                         return false;

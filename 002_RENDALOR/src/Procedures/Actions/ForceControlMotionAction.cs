@@ -1,8 +1,6 @@
 using RENDALOR.Alerts;
-using RENDALOR.Media.Sounds;
 using RENDALOR.Motion.Planning;
 using RENDALOR.Motion.Settings;
-using RENDALOR.Motion.Sets;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Procedures.Executors;
 using RENDALOR.Procedures.Solvers;

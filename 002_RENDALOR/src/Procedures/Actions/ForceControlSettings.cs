@@ -1,6 +1,5 @@
 using RENDALOR.Alerts;
 using RENDALOR.Physics;
-using RENDALOR.Procedures.Actions.Composite;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;

@@ -26,4 +26,12 @@ namespace RENDALOR.Procedures.Actions
         /// </summary>
         s StartTime { get; }
     }
+
+    /// <summary>
+    /// Action carrying typed settings; TSettings must derive from SettingsBase.
+    /// </summary>
+    public interface IAction<TSettings> : IAction where TSettings : SettingsBase
+    {
+        TSettings Settings { get; }
+    }
 }

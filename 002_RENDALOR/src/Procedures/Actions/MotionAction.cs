@@ -31,7 +31,7 @@ namespace RENDALOR.Procedures.Actions
     /// An action in a procedure that defines a motion.
     /// </summary>
     [DataContract]
-    public class MotionAction : KnownDurationAction<MotionSettings>, IProcessAction
+    public class MotionAction : KnownDurationAction<MotionSettings>, IProcessAction, ISynchronizableAction
     {
         // Constants
 
@@ -484,6 +484,54 @@ namespace RENDALOR.Procedures.Actions
         }
 
         /// <summary>
+        /// Creates a jump between two targets: a departure from the first target, a travel to
+        /// the approach point of the second one, and an approach down to it.
+        /// </summary>
+        /// <param name="instance">The procedure to create the instruction in.</param>
+        /// <param name="alias">The alias given to the resulting instruction.</param>
+        /// <param name="from">The starting position of the jump.</param>
+        /// <param name="to">The ending position of the jump.</param>
+        /// <param name="fromDirection">The direction of the departure; the Z axis if none.</param>
+        /// <param name="relativeFromDirection">If the departure direction is defined in the starting target.</param>
+        /// <param name="toDirection">The direction the approach comes from; the Z axis if none.</param>
+        /// <param name="relativeToDirection">If the approach direction is defined in the ending target.</param>
+        /// <param name="fromDistance">The distance of the departure.</param>
+        /// <param name="toDistance">The distance of the approach; the departure distance if none.</param>
+        /// <param name="settings">The settings of the departure and the approach.</param>
+        /// <param name="travelSettings">The settings of the travel between them.</param>
+        /// <param name="action">The action to create.</param>
+        public static void CreateJump(ref Procedure instance, string alias, Target from, Target to, IDirection fromDirection, bool relativeFromDirection, IDirection toDirection, bool relativeToDirection, Length fromDistance, Length toDistance, MotionSettings settings, MotionSettings travelSettings, out Procedure action)
+        {
+            if (from == null || to == null)
+            {
+                throw new ArgumentInvalidAlert("Jump creation failed.", from == null ? "from" : "to");
+            }
+
+            settings = settings ?? Get<MotionSettings>(true);
+            travelSettings = travelSettings ?? settings;
+
+            var departure = OffsetTarget(from, fromDirection, relativeFromDirection, fromDistance);
+            var approach = OffsetTarget(to, toDirection, relativeToDirection, toDistance ?? fromDistance);
+
+            Create(ref instance, alias, new List<Target> { departure, approach, to },
+                new List<MotionSettings> { settings, travelSettings, settings }, null, out action);
+        }
+
+        /// <summary>
+        /// A copy of a target moved by a distance along a direction, given in the target or in
+        /// the world.
+        /// </summary>
+        private static Target OffsetTarget(Target target, IDirection direction, bool isRelative, Length distance)
+        {
+            var offset = target.Clone();
+            var axis = direction is Vector3D vector ? vector.Normalize() : Vector3D.ZAxis;
+            var length = distance?.Value.InSystemUnits() ?? 0d;
+
+            offset.Translate(new Vector3D(axis.X * length, axis.Y * length, axis.Z * length), isRelative ? null : MatrixFrame.Identity);
+            return offset;
+        }
+
+        /// <summary>
         /// Gets this motion's properties, regardless of whether it was solved or not.
         /// </summary>
         /// <param name="motion">The motion to get the properties from.</param>
@@ -907,7 +955,7 @@ namespace RENDALOR.Procedures.Actions
 
             // For example, a spline with two waypoints reads "Spline motion via A, B to T" (the
             // casing comes from Description).
-            assembled = $"{interpolation.Description().FirstCharToUpper()} motion{viaString} to {target}";
+            assembled = $"{interpolation.Description().ToSentenceCase()} motion{viaString} to {target}";
 
             return assembled;
         }

@@ -10,7 +10,7 @@ using RENDALOR.Reflection.Attributes;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
 using Newtonsoft.Json;
-using QuickGraph;
+using QuikGraph;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -20,7 +20,7 @@ namespace RENDALOR.Procedures.Actions {
     /// Action which connects one or multiple objects to a parent frame.
     /// </summary>
     [DataContract]
-    public class ObjectGraphAction : Action<ObjectGraphActionSettings> {
+    public class ObjectGraphAction : Action<ObjectGraphActionSettings>, IObjectGraphModifyingAction {
         private const string ConnectDisconnectSuite = "{B17068F7-7321-45FD-B7A2-5F588F725FAD}";
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace RENDALOR.Procedures.Actions {
             string children = Settings.Children != null && Settings.Children.Any()
                 ? string.Join(", ", Settings.Children.Select(c => c.ToString()))
                 : "nothing";
-            return $"{GraphOperationDescriptions.Description(Settings.Operation).FirstCharToUpper()} {Settings.Parent} and {children}";
+            return $"{GraphOperationDescriptions.Description(Settings.Operation).ToSentenceCase()} {Settings.Parent} and {children}";
         }
 
         /// <inheritdoc />

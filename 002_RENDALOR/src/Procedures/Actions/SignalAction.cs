@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using RENDALOR.Alerts;
 using RENDALOR.Communications;
-using RENDALOR.Communications.Sequences;
 using RENDALOR.Helpers;
 using RENDALOR.Procedures.Executors;
 using RENDALOR.Procedures.Solvers;
@@ -72,7 +71,7 @@ namespace RENDALOR.Procedures.Actions
         {
             // Default title, if not set
             if (string.IsNullOrEmpty(alias))
-                alias = $"{ effect.GetDescription().FirstCharToUpper() } { signal }";
+                alias = $"{ effect.Description().ToSentenceCase() } { signal }";
             // A new procedure is built on every call, but it reuses the identity of the cached
             // instance so the visual-programming node keeps the same identity across
             // re-evaluation.
@@ -105,7 +104,7 @@ namespace RENDALOR.Procedures.Actions
                 // Each signal gets its own vertex with a per-signal alias; the caller's alias
                 // names only the enclosing procedure.
                 instance.AddDefaultRootLinkedVertex(new SignalAction(new SignalActionSettings(s0, effect, SetAnalogSignalState(s0, effect,
-                    tension[k])), $"{ effect.GetDescription().FirstCharToUpper() } { s0 }"));
+                    tension[k])), $"{ effect.Description().ToSentenceCase() } { s0 }"));
             }
             // The simulation graph is refreshed only after every signal's vertex is added.
             instance.UpdateSimulationGraph();
@@ -150,7 +149,7 @@ namespace RENDALOR.Procedures.Actions
         {
             // Default title, if not set
             if (string.IsNullOrEmpty(alias))
-                alias = $"{ effect.GetDescription().FirstCharToUpper() } { signal }";
+                alias = $"{ effect.Description().ToSentenceCase() } { signal }";
             // A new procedure is built on every call, but it reuses the identity of the cached
             // instance so the visual-programming node keeps the same identity across
             // re-evaluation.
@@ -179,7 +178,7 @@ namespace RENDALOR.Procedures.Actions
             {
                 ElectricSignal s0 = signal[k];
                 instance.AddDefaultRootLinkedVertex(new SignalAction(new SignalActionSettings(s0, effect, SetDigitalSignalState(s0, effect,
-                    state[k])), $"{ effect.GetDescription().FirstCharToUpper() } { s0 }"));
+                    state[k])), $"{ effect.Description().ToSentenceCase() } { s0 }"));
             }
             instance.UpdateSimulationGraph();
             action = instance;
@@ -225,13 +224,13 @@ namespace RENDALOR.Procedures.Actions
         /// <summary>
         /// Gets a string describing the <see cref="SignalAction"/>.
         /// </summary>
-        public override string GetDescription() => $"{ SignalEffectDescriptions.Description(Settings.SignalEffect).FirstCharToUpper() } { Settings.Signal }" +
+        public override string GetDescription() => $"{ SignalEffectDescriptions.Description(Settings.SignalEffect).ToSentenceCase() } { Settings.Signal }" +
             $"{ (Settings.SignalEffect == SignalEffect.Set ? $" to { Settings.Tension.Value }" : "") }";
 
         /// <summary>
         /// Gets an alias representing the type of the action, covering all generics.
         /// </summary>
-        public override string TypeAlias => $"{ SignalEffectDescriptions.Description(Settings.SignalEffect).FirstCharToUpper() } Signal";
+        public override string TypeAlias => $"{ SignalEffectDescriptions.Description(Settings.SignalEffect).ToSentenceCase() } Signal";
 
         /// <summary>
         /// Clones the <see cref="ExecutableVertexBase"/> as a new object.
@@ -246,7 +245,7 @@ namespace RENDALOR.Procedures.Actions
             // The checks run before anything else reads Settings.Signal; a missing signal is
             // critical because every later check would dereference it.
             if (Settings.Signal == null)
-                throw new ArgumentInvalidAlert(AlertTopics.Solving, AlertLevel.Critical, "Signal Not Set", "The signal of this IO Action is not a valid signal.");
+                throw new ArgumentInvalidAlert(AlertTopics.Solving, AlertLevel.Error, "Signal Not Set", "The signal of this IO Action is not a valid signal.");
             // Input signals cannot be set
             if (Settings.Signal.Direction == SignalDirection.Input && Settings.SignalEffect == SignalEffect.Set)
                 throw new ArgumentInvalidAlert(AlertTopics.Solving, AlertLevel.Error, "Signal and Effect Not Compatible", "Input signals cannot have the Set effect applied to them.");

@@ -1,9 +1,5 @@
 using RENDALOR.Communications;
-using RENDALOR.Communications.Services;
 using RENDALOR.Events;
-using RENDALOR.Events.Trigger;
-using RENDALOR.Procedures.Actions.Abstracts;
-using RENDALOR.Procedures.Services;
 using RENDALOR.Units.Electrical;
 
 using Newtonsoft.Json;

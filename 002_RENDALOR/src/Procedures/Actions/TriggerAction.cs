@@ -46,7 +46,7 @@ namespace RENDALOR.Procedures.Actions
 					actionGraph.RemoveEdge(edge);
 			}
 			actionGraph.AddEdge(new ProcedureEdge(this, target, 
-				new RENDALOR.Data.Identifier(Identity?.Alias + "->" + target.Identity?.Alias)));
+				new RENDALOR.Identifier(Identity?.Alias + "->" + target.Identity?.Alias)));
 			// Rebinds the callback so firing runs whatever vertex is the current target, executed
 			// with no executor until Execute replaces it.
 			Settings.TriggerTarget = (obj, args) => GetTarget(actionGraph).Execute(null);

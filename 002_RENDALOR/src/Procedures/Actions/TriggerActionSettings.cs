@@ -1,8 +1,4 @@
 using RENDALOR.Events;
-using RENDALOR.Events.Trigger;
-using RENDALOR.Procedures.Abstracts;
-using RENDALOR.Procedures.Actions.Abstracts;
-using RENDALOR.Procedures.Services;
 
 using Newtonsoft.Json;
 using System;

@@ -10,7 +10,7 @@ namespace RENDALOR.Procedures.Actions
         private WaitAction() { }
 
         [FunctionSuite("{DED04210-9A8C-46A9-AD79-3CA9DB873E2B}", "Wait", "Wait", "Pauses the execution of a procedure.", 2, "Wait")]
-        [FunctionSet("{0D0B5C22-0D3C-479C-93F8-BD081F5C087E}", "Wait Time", "Wait Time", "Waits a given a mount of time.")]
+        [FunctionSet("{0D0B5C22-0D3C-479C-93F8-BD081F5C087E}", "Wait Time", "Wait Time", "Waits a given a mount of time.", -1)]
         [FunctionCategory("a1d340cf-f935-4134-b483-54de01828f3a")]
         [FunctionSubcategory("29a37701-d91a-4ca0-94b3-fc6d6c1da35e")]
         [Function("{780BD965-C360-4FB5-8C5B-6E858014F649}", "Wait Time", "Wait", "")]

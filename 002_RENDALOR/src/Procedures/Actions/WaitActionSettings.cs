@@ -1,5 +1,3 @@
-using RENDALOR.Procedures.Abstracts;
-using RENDALOR.Procedures.Actions.Abstracts;
 
 using Newtonsoft.Json;
 using System;

@@ -1,7 +1,5 @@
 using RENDALOR.Communications;
 using RENDALOR.Graphs;
-using RENDALOR.Procedures.Conditions;
-using RENDALOR.Procedures.Conditions.Properties;
 using RENDALOR.Procedures.Executors;
 using RENDALOR.Reflection.Attributes;
 using System;
@@ -11,7 +9,7 @@ using System.Runtime.Serialization;
 namespace RENDALOR.Procedures.Actions
 {
     [DataContract]
-    public class WaitSignalAction : BlockingAction<WaitSignalSettings>
+    public class WaitSignalAction : BlockingAction<WaitSignalSettings>, IWaitAction
     {
         public override string TypeAlias => "Wait";
 

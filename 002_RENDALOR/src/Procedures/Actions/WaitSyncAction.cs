@@ -7,7 +7,7 @@ using System.Runtime.Serialization;
 namespace RENDALOR.Procedures.Actions
 {
     [DataContract]
-    public class WaitSyncAction : Actions.KnownDurationAction<WaitSyncSettings>, ISynchronizableAction
+    public class WaitSyncAction : Actions.KnownDurationAction<WaitSyncSettings>, ISynchronizableAction, IWaitAction
     {
         public override string TypeAlias => "Wait";
 

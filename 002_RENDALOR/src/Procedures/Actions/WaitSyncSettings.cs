@@ -19,7 +19,7 @@ namespace RENDALOR.Procedures.Actions
         /// <summary>
         /// A null Sync leaves these settings invalid until one is assigned.
         /// </summary>
-        public WaitSyncSettings() : this(null)
+        public WaitSyncSettings() : this((SyncSettings)null)
         {
         }
 

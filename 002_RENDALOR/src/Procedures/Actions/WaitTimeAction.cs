@@ -8,7 +8,7 @@ using System.Runtime.Serialization;
 namespace RENDALOR.Procedures.Actions
 {
     [DataContract]
-    public class WaitTimeAction : KnownDurationAction<WaitTimeSettings>
+    public class WaitTimeAction : KnownDurationAction<WaitTimeSettings>, IWaitAction
     {
         public override string TypeAlias => "Wait";
 

@@ -57,7 +57,7 @@ namespace RENDALOR.Procedures.Builders
                     }
 
                     var action = new MotionAction(settings, Identity.Alias);
-                    result &= AddDefaultRootLinkedVertex(action, containmentCheckOverride: false);
+                    result &= AddDefaultRootLinkedVertex(action, false);
                 }
             }
 

@@ -196,9 +196,9 @@ namespace RENDALOR.Procedures.Builders
             // A new instance of the runtime type is created so the clone keeps the concrete
             // builder type.
             var result = (ProcedureBuilder)Clone(
-                clone: (Procedure)RENDALOR.Helpers.New.Instance(GetType()),
-                actionDictionary: ref actionDictionary,
-                edgeDictionary: ref edgeDictionary);
+                (Procedure)RENDALOR.Helpers.New.Instance(GetType()),
+                ref actionDictionary,
+                ref edgeDictionary);
 
             result.Locked = Locked;
             // The settings are cloned after the graph copy; assigning them marks the clone as

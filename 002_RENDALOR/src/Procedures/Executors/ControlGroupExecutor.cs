@@ -3,7 +3,6 @@ using RENDALOR.Control;
 using RENDALOR.Control.Subsystems;
 using RENDALOR.Control.Subsystems.Execution;
 using RENDALOR.Procedures.Actions;
-using RENDALOR.Procedures.Visitors;
 using RENDALOR.Resources;
 using RENDALOR.Units.Time;
 using RENDALOR.Utilities;

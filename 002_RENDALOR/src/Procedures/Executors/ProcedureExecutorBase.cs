@@ -1,8 +1,6 @@
 using RENDALOR.Objects;
 using RENDALOR.Procedures.Actions;
-using RENDALOR.Primitives;
 using RENDALOR.Spatial;
-using RENDALOR.Spatial.Geometry;
 using RENDALOR.Units;
 using RENDALOR.Units.Time;
 using MathNet.Numerics.LinearAlgebra;
@@ -13,9 +11,6 @@ using System.Runtime.Serialization;
 using RENDALOR.Kinematics;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Procedures;
-using RENDALOR.Procedures.Actions.Parameterization;
-using RENDALOR.Units.Space;
-using RENDALOR.Units.Space.Rotation;
 using Action = RENDALOR.Procedures.Actions.Action;
 using RENDALOR.Motion.Discretization;
 

@@ -36,7 +36,7 @@ namespace RENDALOR.Procedures.Executors
             isAtStart = state?.IsAtStart ?? false;
             isBlocked = state?.IsBlocked ?? false;
             isInterruptionRequested = state?.IsInterruptionRequested ?? false;
-            notificationLevel = state?.NotificationLevel ?? AlertLevel.Debug;
+            notificationLevel = state?.NotificationLevel ?? AlertLevel.Info;
             notifications = state?.Notifications;
             visitState = state?.VisitState ?? 0;
             return;
@@ -119,7 +119,7 @@ namespace RENDALOR.Procedures.Executors
         public Sample CurrentMotionSample
         {
             get => _currentMotionSample;
-            set => SetProperty(ref _currentMotionSample, value);
+            set { if (Equals(_currentMotionSample, value)) return; _currentMotionSample = value; OnPropertyChanged(); }
         }
         private Sample _currentMotionSample;
 

@@ -9,15 +9,13 @@ namespace RENDALOR.Procedures.Solvers {
     using Graphs;
     using RENDALOR.Helpers;
     using RENDALOR.Resources;
-    using Motion.Engines.Discrete;
     using Motion.Planning;
     using Motion.Planning.Settings;
     using Motion;
     using Motion.Settings;
-    using QuickGraph.Algorithms;
-    using QuickGraph.Algorithms.Search;
+    using QuikGraph.Algorithms;
+    using QuikGraph.Algorithms.Search;
     using Runtime;
-    using Steps;
     using System.Collections.Concurrent;
     using System.Runtime.CompilerServices;
 
@@ -91,7 +89,7 @@ namespace RENDALOR.Procedures.Solvers {
 
                 // When every procedure already has trajectories, the solvers kept from the prior
                 // instance or an earlier run are reused without sorting.
-                if (prestate < PlanningStep.TrajectoryComputed)
+                if (prestate < PlanningStep.Trajectory)
                     SequenceSolvers = SortProcedures(Procedures);
 
                 SolveSequences(SequenceSolvers);

@@ -9,6 +9,7 @@ using RENDALOR.Motion.Discretization;
 using RENDALOR.Motion.Geometry;
 using RENDALOR.Motion.Planning;
 using RENDALOR.Motion.Planning.Settings;
+using RENDALOR.Motion.Settings.Kinematics;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Procedures.Actions;
@@ -53,6 +54,29 @@ public class SequenceSolver
 	/// </summary>
 	private readonly Dictionary<List<Sequence>, KinematicGraph> _coordinatedGroupKinematicGraphs;
 	private readonly Dictionary<List<Sequence>, List<CompositeFrame>> _coordinatedGroupInitialStates;
+
+	/// <summary>
+	/// Creates a solver of sequences that are solved together.
+	/// </summary>
+	/// <param name="sequences">The sequences, one per procedure, sharing their synchronization.</param>
+	/// <param name="progress">The object progress is reported to.</param>
+	/// <param name="isFirstMotionSolved">Whether the first motion of the sequences is already solved.</param>
+	public SequenceSolver(List<Sequence> sequences, ProcedureSolvingProgress progress, bool isFirstMotionSolved = false)
+	{
+		_sequences = sequences;
+		Progress = progress;
+		IsFirstMotionSolved = isFirstMotionSolved;
+		_coordinatedGroupKinematicGraphs = new Dictionary<List<Sequence>, KinematicGraph>();
+		_coordinatedGroupInitialStates = new Dictionary<List<Sequence>, List<CompositeFrame>>();
+
+		// Motions whose kinematic settings coordinate several mechanisms are planned as one
+		// group; every other sequence is planned on its own.
+		var coordinated = sequences.Where(s => s.IsMotion && s.Motions.Any(m => m.Settings?.KinematicSettings is CompositeKinematicSettings)).ToList();
+		_coordinatedGroups = sequences.Where(s => coordinated.Count == 0 || !s.IsMotion).Select(s => new List<Sequence> { s }).ToList();
+
+		if (coordinated.Count > 0)
+			_coordinatedGroups.Add(sequences.Where(s => s.IsMotion).ToList());
+	}
 
 #nullable enable
 
@@ -647,7 +671,7 @@ public class SequenceSolver
 			var actors = coordinatedGroup.Select(s => s.SimulationGraph.SolvingState.KinematicActor).ToList();
 			// Kinematic settings are taken from the first motion of the first sequence only and
 			// must not be null.
-			kinematicGraph = KinematicGraph.Combine(actors, coordinatedGroup[0].Motions[0].Settings.KinematicSettings!, out _);
+			kinematicGraph = KinematicGraph.Combine(actors, coordinatedGroup[0].Motions[0].Settings.KinematicSettings!, out InverseSolverSettings _);
 		}
 		else
 		{

@@ -68,7 +68,7 @@ namespace RENDALOR.Procedures.Solvers
                 // A fresh simulation graph is built on every reset, and window solving restarts
                 // from its root.
                 Procedure.SimulationGraph =
-                    new SimulationGraph(Procedure);
+                    new SimulationGraph(Procedure, null);
                 Procedure.SimulationGraph.InitializeSingleSequenceList();
                 _sequenceStartingAction = Procedure.SimulationGraph.Root;
             }
@@ -94,7 +94,7 @@ namespace RENDALOR.Procedures.Solvers
         {
             if (!(sender is ProcedureVisitor executor)) return;
             // Solving is skipped whenever the executor is not in the Started state.
-            NotifyActionExecution(executor.CurrentAction, executor.State != ProcedureVisitor.ExecutorState.Started);
+            NotifyActionExecution(executor.CurrentAction, executor.State != ProcedureVisitState.Running);
         }
 
         public override void NotifyActionExecution(Action action, bool skipSolving)
@@ -318,7 +318,7 @@ namespace RENDALOR.Procedures.Solvers
                 // or when no executable edge remains.
                 maxMotionsReached = numMotions >= maxMotions;
                 sequenceTerminated = sequenceTerminated ||
-                                     ProcedureSolverBase.IsActionSequenceTerminator(currentAction);
+                                     ProcedureSolverBase.IsActionSequenceTerminator(currentAction, false);
                 if (sequenceTerminated || endOfSimulationGraph || maxMotionsReached)
                     break;
             }

@@ -491,7 +491,7 @@ namespace RENDALOR.Simulation.Export
         {
             // A null reference falls back to the object graph root, which makes the location
             // absolute. exactTime is false here, as it is in FormatDistance.
-            var    location = vertex.LocationWithRespectTo(refVertex ?? Session.Current.ObjectGraph.Root, Session.Current.ObjectGraph, exactTime: false);
+            var    location = vertex.LocationWithRespectTo(refVertex ?? Session.Current.ObjectGraph.Root, Session.Current.ObjectGraph, false);
             var    values = new List<string>(components.Count);
 
             // The offset is applied after the location has been taken relative to the reference,

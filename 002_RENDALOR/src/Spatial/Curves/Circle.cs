@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using RENDALOR.Databases;
-using RENDALOR.Extensions;
 using RENDALOR.Numerics;
 using RENDALOR.Spatial.Intersections;
-using RENDALOR.Spatial.Tolerances;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Length;
-using RENDALOR.Units.Relations;
 
 namespace RENDALOR.Spatial.Curves;
 
@@ -395,13 +391,14 @@ public partial struct Circle : ISpatialObject, ISpatialObject1D, IIntersectable<
   public IEnumerable<Intersection> Intersect(Circle circle)
   {
     var algo = new CircleCircleIntersection(this, circle);
+    var thisCircle = this;
 
     return algo.Intersections.Select(p => (Vector3D)p.Result).Select(p =>
     {
       // Each point carries the pool's linear precision, so later comparisons treat points within
       // that distance as the same.
       var position = new Intersection.Point(p, GeometricaDataPool.Tolerance.LinearPrecision);
-      return new Intersection(position, this, circle);
+      return new Intersection(position, thisCircle, circle);
     });
   }
 
@@ -411,7 +408,7 @@ public partial struct Circle : ISpatialObject, ISpatialObject1D, IIntersectable<
   /// </summary>
   public IEnumerable<Intersection> Intersect(Arc arc) => arc.Intersect(this).Select(i => i.InvertEvents());
 
-  public IEnumerable<Intersection> Intersect(Line line) => line.Intersect(this).Select(i => i.InvertEvents());
+  public IEnumerable<Intersection> Intersect(Line line) => IntersectSegment(line);
 
   /// <summary>
   /// Intersects the circle frame with the given frame, then intersects the circle with each

@@ -1,11 +1,4 @@
-using RENDALOR.Elements;
-using RENDALOR.Exceptions;
-using RENDALOR.Geometry;
-using RENDALOR.Geometry.Extensions;
 using RENDALOR.Numerics;
-using RENDALOR.Numerics.Vectors;
-using RENDALOR.Spatial.Bodies;
-using RENDALOR.Spatial.Bodies.Surfaces;
 using RENDALOR.Units;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Length;
@@ -285,5 +278,10 @@ namespace RENDALOR.Spatial.Curves
         /// range is kept on the flipped host.
         /// </summary>
         public ICurve Flip(bool transformRotation) => new TrimmedCurve(Host.Flip(transformRotation), EndParameter, StartParameter);
+
+        /// <summary>
+        /// Relocates the host and keeps the same parameter range on it.
+        /// </summary>
+        public ICurve Relocate(MatrixFrame reference, MatrixFrame target) => new TrimmedCurve(Host.Relocate(reference, target), StartParameter, EndParameter);
     }
 }

@@ -3,7 +3,7 @@
 using RENDALOR;
 using RENDALOR.Numerics;
 using RENDALOR.Spatial.Intersections;
-using QuickGraph;
+using QuikGraph;
 
 #endregion
 

@@ -17,6 +17,43 @@ namespace RENDALOR.Spatial.Intersections
         public ISpatialObject B { get; set; }
 
         /// <summary>
+        /// An intersection point of <paramref name="a"/> and <paramref name="b"/>; the result is the point's position.
+        /// </summary>
+        public Intersection(Point point, ISpatialObject a, ISpatialObject b)
+        {
+            Result = point.Position;
+            A = a;
+            B = b;
+        }
+
+        /// <summary>
+        /// A located intersection point and the distance within which points are taken as the same.
+        /// </summary>
+        public class Point
+        {
+            public Point(Vector3D position, double precision)
+            {
+                Position = position;
+                Precision = precision;
+            }
+
+            public Vector3D Position { get; }
+
+            public double Precision { get; }
+        }
+
+        /// <summary>
+        /// The shared result, with the events on A and B when they are already known; a null event is built on
+        /// first request by GetResultOnA or GetResultOnB.
+        /// </summary>
+        public Intersection(ISpatialObject result, IIntersectionEvent eventA = null, IIntersectionEvent eventB = null)
+        {
+            Result = result;
+            EventA = eventA;
+            EventB = eventB;
+        }
+
+        /// <summary>
         /// On the first call the event is built from a and cached without a dimension check, so a
         /// later call with an object of another parameter dimension is rejected. While Result is
         /// null nothing is cached, and each call tries again and returns null.
@@ -80,7 +117,7 @@ namespace RENDALOR.Spatial.Intersections
                     switch (intersectionDimension)
                     {
                         case 0: intersectionEvent = new Overlap0D(Vector3D.Default); break;
-                        default: throw new ArgumentInvalidAlert("Spatial object is of incompatible parameter dimension.", nameof(IntersectionHost));
+                        default: throw new ArgumentInvalidAlert("Spatial object is of incompatible parameter dimension.", nameof(obj));
                     }
                     break;
                 case 1:
@@ -88,7 +125,7 @@ namespace RENDALOR.Spatial.Intersections
                     {
                         case 0: intersectionEvent = new Intersection0DIn1D(vs1d.Reparametrize((ISpatialObject0D)Result)); break;
                         case 1: intersectionEvent = new Overlap1D(vs1d.Reparametrize((ISpatialObject1D)Result)); break;
-                        default: throw new ArgumentInvalidAlert("Spatial object is of incompatible parameter dimension.", nameof(IntersectionHost));
+                        default: throw new ArgumentInvalidAlert("Spatial object is of incompatible parameter dimension.", nameof(obj));
                     }
                     break;
                 case 2:
@@ -97,7 +134,7 @@ namespace RENDALOR.Spatial.Intersections
                         case 0: intersectionEvent = new Intersection0DIn2D(vs2d.Reparametrize((ISpatialObject0D)Result)); break;
                         case 1: intersectionEvent = new Intersection1DIn2D(vs2d.Reparametrize((ISpatialObject1D)Result)); break;
                         case 2: intersectionEvent = new Overlap2D(vs2d.Reparametrize((ISpatialObject2D)Result)); break;
-                        default: throw new ArgumentInvalidAlert("Spatial object is of incompatible parameter dimension.", nameof(IntersectionHost));
+                        default: throw new ArgumentInvalidAlert("Spatial object is of incompatible parameter dimension.", nameof(obj));
                     }
                     break;
                 // A result of dimension 3 in a 3D host falls through to the default branch and
@@ -111,7 +148,7 @@ namespace RENDALOR.Spatial.Intersections
                         default: throw new NotImplementedException("3D overlaps are not currently implemented.");
                     }
                     break;
-                default: throw new ArgumentInvalidAlert("Spatial object is of unknown parameter dimension.", nameof(IntersectionHost));
+                default: throw new ArgumentInvalidAlert("Spatial object is of unknown parameter dimension.", nameof(obj));
             }
 
             return intersectionEvent;

@@ -1,6 +1,4 @@
 using System;
-using RENDALOR.Converters;
-using RENDALOR.Exceptions;
 using MathNet.Numerics;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
@@ -13,7 +11,7 @@ namespace RENDALOR.Units.Absolute
     /// Defines an absolute number with no units. 
     /// </summary>
     [DataContract]
-    public struct AbsoluteValue : IComparable, IUnitizedValue, IAbsolute, IEquatable<AbsoluteValue>, IEquatable<IAbsolute>, IComparable<AbsoluteValue>, IComparable<IAbsolute>
+    public struct abs : IComparable, IUnitizedValue, IAbsolute, IEquatable<AbsoluteValue>, IEquatable<IAbsolute>, IComparable<AbsoluteValue>, IComparable<IAbsolute>
     {
         /// <summary>
         /// Holds the interface type rather than this struct, so every IAbsolute implementation
@@ -26,7 +24,7 @@ namespace RENDALOR.Units.Absolute
         /// </summary>
         /// <param name="value">The internal value to base this object on.</param>
         [JsonConstructor]
-        public AbsoluteValue(double value)
+        public abs(double value)
         {
             // Newtonsoft.Json calls this constructor when deserializing and matches the JSON
             // "Value" property to the parameter by name. The property's private setter is only
@@ -38,7 +36,7 @@ namespace RENDALOR.Units.Absolute
         /// Initializes a new instance of the <see cref="AbsoluteValue"/> struct; the wrapper object for absolute numbers with no units.
         /// </summary>
         /// <param name="measurement">A measurement in another units whose value should be used to initialize this instance.</param>
-        public AbsoluteValue(IAbsolute measurement)
+        public abs(IAbsolute measurement)
         {
             // Any IAbsolute works here because its value goes through system units first. A null
             // measurement throws NullReferenceException.

@@ -1,8 +1,5 @@
 using System;
-using RENDALOR.Units.Velocity;
-using RENDALOR.Units.Interfaces;
 using System.Runtime.Serialization;
-using RENDALOR.Serialization.Interfaces;
 
 namespace RENDALOR.Units.Acceleration
 {

@@ -12,7 +12,7 @@ namespace RENDALOR.Units.Acceleration {
     /// Represents a angular acceleration in degrees per second-squared.
     /// </summary>
     [DataContract]
-    public struct DegreePerSecondSquared : IComparable, IUnitizedValue, IAngularAcceleration,
+    public struct deg_s2 : IComparable, IUnitizedValue, IAngularAcceleration,
         IEquatable<DegreePerSecondSquared>, IEquatable<IAngularAcceleration>,
         IComparable<DegreePerSecondSquared>, IComparable<IAngularAcceleration> {
         /// <summary>
@@ -25,7 +25,7 @@ namespace RENDALOR.Units.Acceleration {
         /// </summary>
         /// <param name="value">The value for the new instance.</param>
         [JsonConstructor]
-        public DegreePerSecondSquared(double value) => Value = value;
+        public deg_s2(double value) => Value = value;
 
         /// <summary>
         /// Initializes a new instance of <see cref="DegreePerSecondSquared"/> from an 
@@ -33,7 +33,7 @@ namespace RENDALOR.Units.Acceleration {
         /// </summary>
         /// <param name="measurement">The measurement used to create this 
         /// new instance.</param>
-        public DegreePerSecondSquared(IAngularAcceleration measurement)
+        public deg_s2(IAngularAcceleration measurement)
             => Value = ConvertFromSystemUnit(measurement.InSystemUnits());
 
         #region Properties

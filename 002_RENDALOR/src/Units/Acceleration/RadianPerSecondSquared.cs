@@ -12,7 +12,7 @@ namespace RENDALOR.Units.Acceleration {
     /// Represents a angular acceleration in radians per second-squared.
     /// </summary>
     [DataContract]
-    public struct RadianPerSecondSquared : IComparable, IUnitizedValue, IAngularAcceleration,
+    public struct rad_s2 : IComparable, IUnitizedValue, IAngularAcceleration,
         IEquatable<IAngularAcceleration>, IComparable<IAngularAcceleration>,
         IEquatable<RadianPerSecondSquared>, IComparable<RadianPerSecondSquared> {
         /// <summary>
@@ -25,7 +25,7 @@ namespace RENDALOR.Units.Acceleration {
         /// </summary>
         /// <param name="value">The value for the new instance.</param>
         [JsonConstructor]
-        public RadianPerSecondSquared(double value) => Value = value;
+        public rad_s2(double value) => Value = value;
 
         /// <summary>
         /// Initializes a new instance of <see cref="RadianPerSecondSquared"/> from an 
@@ -33,7 +33,7 @@ namespace RENDALOR.Units.Acceleration {
         /// </summary>
         /// <param name="measurement">The measurement used to create this 
         /// new instance.</param>
-        public RadianPerSecondSquared(IAngularAcceleration measurement)
+        public rad_s2(IAngularAcceleration measurement)
             => Value = ConvertFromSystemUnit(measurement.InSystemUnits());
 
         #region Properties

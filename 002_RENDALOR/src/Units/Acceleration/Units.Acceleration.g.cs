@@ -16,18 +16,18 @@ namespace RENDALOR.Units.Acceleration
 	//Linear Acceleration
 
 	[DataContract]
-	public struct MeterPerSecondSquared : IComparable, IUnitizedValue, ILinearAcceleration, IEquatable<ILinearAcceleration>, IComparable<ILinearAcceleration>, IEquatable<MeterPerSecondSquared>, IComparable<MeterPerSecondSquared>
+	public struct m_s2 : IComparable, IUnitizedValue, ILinearAcceleration, IEquatable<ILinearAcceleration>, IComparable<ILinearAcceleration>, IEquatable<MeterPerSecondSquared>, IComparable<MeterPerSecondSquared>
 	{
 		[DataMember] 
 		public double Value { readonly get; private set; }
 		
 		[JsonConstructor]
-		public MeterPerSecondSquared(double value)
+		public m_s2(double value)
 		{
 			this.Value = value;
 		}
 		
-		public MeterPerSecondSquared(ILinearAcceleration measurement)
+		public m_s2(ILinearAcceleration measurement)
 		{
 			this.Value = ConvertFromSystemUnit(measurement.InSystemUnits());
 		}

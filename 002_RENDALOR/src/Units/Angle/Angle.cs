@@ -5,7 +5,7 @@ using MathNet.Numerics;
 namespace RENDALOR.Units.Angle
 {
     [DataContract]
-    public class Angle : Measurement< rad, Angle >, ICloneable< IMeasurement >, IJointMeasurement
+    public class Angle : Measurement< rad, Angle >, ICloneable< IMeasurement >, IJointPosition
     {
         #region SPECIAL CLASS MEMBERS
 

@@ -8,15 +8,15 @@ using MathNet.Numerics;
 namespace RENDALOR.Units.Electrical
 {
 	[DataContract]
-	public struct Capacitance : IComparable, IUnitizedValue, IElectricCapacitance, IEquatable<Capacitance>, IEquatable<IElectricCapacitance>, IComparable<Capacitance>, IComparable<IElectricCapacitance>
-	{[Newtonsoft.Json.JsonConstructor]	public Capacitance(double value)
+	public struct F : IComparable, IUnitizedValue, IElectricCapacitance, IEquatable<Capacitance>, IEquatable<IElectricCapacitance>, IComparable<Capacitance>, IComparable<IElectricCapacitance>
+	{[Newtonsoft.Json.JsonConstructor]	public F(double value)
 		{
 			// Json.NET rebuilds instances through this constructor, matching the value parameter
 			// to Value.
 			Value = value;
 		}
 
-	public Capacitance(IElectricCapacitance measurement)
+	public F(IElectricCapacitance measurement)
 		{
 			Value = ConvertFromSystemUnit(measurement.InSystemUnits());
 		}

@@ -13,7 +13,7 @@ namespace RENDALOR.Units.Electrical
     /// A fundamental electric current unit represented by an amp measurement.
     /// </summary>
     [System.Runtime.Serialization.DataContractAttribute]
-    public struct Current2 : IComparable, IUnitizedValue, IElectricCurrent, IEquatable<Current2>, IEquatable<IElectricCurrent>, IComparable<Current2>, IComparable<IElectricCurrent>
+    public struct A : IComparable, IUnitizedValue, IElectricCurrent, IEquatable<Current2>, IEquatable<IElectricCurrent>, IComparable<Current2>, IComparable<IElectricCurrent>
     {
         /// <summary>
         /// Cached once so CategoryType returns the same Type instance for every value.
@@ -25,7 +25,7 @@ namespace RENDALOR.Units.Electrical
         /// setter. The parameter name must keep matching the serialised "value" property.
         /// </summary>
         [Newtonsoft.Json.JsonConstructorAttribute]
-        public Current2(double value)
+        public A(double value)
         {
             this.Value = value;
         }
@@ -33,7 +33,7 @@ namespace RENDALOR.Units.Electrical
         /// <summary>
         /// Constructs a new electric current measurement from an existing <see cref="IElectricCurrent"/> type.
         /// </summary>
-        public Current2(IElectricCurrent measurement)
+        public A(IElectricCurrent measurement)
         {
             // A null measurement throws NullReferenceException. Any other current is normalised
             // through system units first.

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using RENDALOR.Meta;
 
 namespace RENDALOR.Units.Electrical
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using RENDALOR.Interfaces;
 using RENDALOR.Numerics;
 using Math = System.Math;
 

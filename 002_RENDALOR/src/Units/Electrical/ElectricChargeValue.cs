@@ -14,7 +14,7 @@ namespace RENDALOR.Units.Electrical
     /// backing field never appears in the payload. A default instance holds zero coulombs.
     /// </summary>
     [DataContract]
-    public struct ElectricChargeValue : IComparable, IUnitizedValue, IElectricCharge, IEquatable<ElectricChargeValue>, IEquatable<IElectricCharge>, IComparable<ElectricChargeValue>, IComparable<IElectricCharge>
+    public struct C : IComparable, IUnitizedValue, IElectricCharge, IEquatable<ElectricChargeValue>, IEquatable<IElectricCharge>, IComparable<ElectricChargeValue>, IComparable<IElectricCharge>
     {
         #region Declarations
         /// <summary>
@@ -44,7 +44,7 @@ namespace RENDALOR.Units.Electrical
         /// 
         /// </param>
         [JsonConstructor]
-        public ElectricChargeValue(double value)
+        public C(double value)
         {
             // Json.NET picks this constructor through the attribute and binds the "Value" property
             // to this parameter by name. Renaming either one breaks deserialization. NaN and
@@ -58,7 +58,7 @@ namespace RENDALOR.Units.Electrical
         /// Instantiates instance by converting a <see cref="IElectricCharge"/> argument to <see cref="double"/> and assigning it as the value.
         /// </summary>
         /// <param name="measurement">A measurement instance.</param>
-        public ElectricChargeValue(IElectricCharge measurement)
+        public C(IElectricCharge measurement)
         {
             // The measurement must not be null, because calling InSystemUnits on a null reference
             // throws NullReferenceException.

@@ -1,6 +1,4 @@
 using System;
-using RENDALOR.Primitives.Interfaces;
-using RENDALOR.Primitives.Interfaces.Units.Electrical;
 using System.Runtime.Serialization;
 
 namespace RENDALOR.Units.Electrical

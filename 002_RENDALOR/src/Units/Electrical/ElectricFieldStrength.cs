@@ -14,7 +14,7 @@ namespace RENDALOR.Units.Electrical
     /// compares itself to floats that are specifically equal or within a certain tolerance.
     /// </summary>
     [DataContract(IsReference = false)]
-    public struct ElectricFieldStrength : IComparable,
+    public struct V_m : IComparable,
         IUnitizedValue,
         IElectricField,
         IEquatable<ElectricFieldStrength>,
@@ -28,7 +28,7 @@ namespace RENDALOR.Units.Electrical
         /// </summary>
         /// <param name="value">A raw double in volts per meter.</param>
         [JsonConstructor]
-        public ElectricFieldStrength(double value)
+        public V_m(double value)
         {
             // Newtonsoft.Json builds instances through this constructor because it is marked
             // JsonConstructor, and the parameter name matches the Value property so the serialized
@@ -43,7 +43,7 @@ namespace RENDALOR.Units.Electrical
         /// <param name="measurement">
         /// A class or struct that is compatible with the IElectricField interface.
         /// </param>
-        public ElectricFieldStrength(IElectricField measurement)
+        public V_m(IElectricField measurement)
         {
             // Reading the measurement in system units and converting back lets any IElectricField
             // implementation feed this struct, whatever its own unit. Both conversions here are

@@ -2,8 +2,7 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
-using RENDALOR.Compatibility;
-using RENDALOR.Core.Interfaces.Conversion;
+using Inductance = RENDALOR.Units.Electrical.H;
 
 namespace RENDALOR.Units.Electrical
 {

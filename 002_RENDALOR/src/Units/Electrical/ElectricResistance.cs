@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System;
-using RENDALOR.Interfaces;
 using System.Runtime.Serialization;
 
 namespace RENDALOR.Units.Electrical

@@ -11,7 +11,7 @@ namespace RENDALOR.Units.Electrical
     /// This struct provides a unit of measure for electrical resistivity in ohm-metres.
     /// </summary>
     [DataContract]
-    public struct OhmMeter : IComparable, IUnitizedValue, IElectricResistivity, IEquatable<OhmMeter>, IEquatable<IElectricResistivity>, IComparable<OhmMeter>, IComparable<IElectricResistivity>
+    public struct ohm_m : IComparable, IUnitizedValue, IElectricResistivity, IEquatable<OhmMeter>, IEquatable<IElectricResistivity>, IComparable<OhmMeter>, IComparable<IElectricResistivity>
     {
         //Category type definition - this is used to help disambiguate math and other context appropriate calls.
         private static readonly Type _categroyType = typeof(IElectricResistivity);
@@ -23,7 +23,7 @@ namespace RENDALOR.Units.Electrical
         /// </summary>
         /// <param name="value">Number received.</param>
         [JsonConstructor]
-        public OhmMeter(double value)
+        public ohm_m(double value)
         {
             // The property setter is private, so Json.NET matches the serialized Value member to
             // this parameter by name and deserializes through this constructor. The number is
@@ -36,7 +36,7 @@ namespace RENDALOR.Units.Electrical
         /// Initializes this object with the passed resistivity measurement assuming whatever unit of measure it has as its base.
         /// </summary>
         /// <param name="measurement">ElectricResistivity to use.</param>
-        public OhmMeter(IElectricResistivity measurement) : this()
+        public ohm_m(IElectricResistivity measurement) : this()
         {
             // The measurement is read through its system-unit value, so a resistivity in any unit
             // is rescaled into ohm-metres rather than copied by raw number. A null measurement

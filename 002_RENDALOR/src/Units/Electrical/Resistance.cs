@@ -14,7 +14,7 @@ namespace RENDALOR.Units.Electrical
     /// &gt;, &lt;= and &gt;= compare exactly.
     /// </summary>
     [DataContract]
-    public struct Resistance : IComparable, IUnitizedValue, IElectricResistance, IEquatable<Resistance>, IEquatable<IElectricResistance>, IComparable<Resistance>, IComparable<IElectricResistance>
+    public struct ohm : IComparable, IUnitizedValue, IElectricResistance, IEquatable<Resistance>, IEquatable<IElectricResistance>, IComparable<Resistance>, IComparable<IElectricResistance>
     {
         private double _value;
 
@@ -23,12 +23,12 @@ namespace RENDALOR.Units.Electrical
         /// property by name.
         /// </summary>
         [JsonConstructor]
-        public Resistance(double value)
+        public ohm(double value)
         {
             _value = value;
         }
 
-        public Resistance(IElectricResistance measurement)
+        public ohm(IElectricResistance measurement)
         {
             // Goes through system units so other IElectricResistance implementations convert
             // correctly.

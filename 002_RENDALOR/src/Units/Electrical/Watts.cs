@@ -8,7 +8,7 @@ using RENDALOR.Units.Absolute;
 
 namespace RENDALOR.Units.Electrical {
     [DataContract]
-    public struct Watts : IComparable, IUnitizedValue, IElectricPower, IEquatable<Watts>, IEquatable<IElectricPower>, IComparable<Watts>, IComparable<IElectricPower> {
+    public struct W : IComparable, IUnitizedValue, IElectricPower, IEquatable<Watts>, IEquatable<IElectricPower>, IComparable<Watts>, IComparable<IElectricPower> {
         /// <summary>
         /// This field is static, so CategoryType returns the same Type for every instance.
         /// </summary>
@@ -20,7 +20,7 @@ namespace RENDALOR.Units.Electrical {
         ///     The value.
         /// </param>
         [JsonConstructor]
-        public Watts(double value) {
+        public W(double value) {
             // The JSON constructor matches the "value" parameter to the serialized Value property
             // by name, so renaming either one breaks deserialization.
             Value = value;
@@ -31,7 +31,7 @@ namespace RENDALOR.Units.Electrical {
         /// <param name="measurement">
         ///     The value.
         /// </param>
-        public Watts(IElectricPower measurement) {
+        public W(IElectricPower measurement) {
             // Going through system units lets any IElectricPower be taken in. A null measurement
             // throws when InSystemUnits is called.
             Value = ConvertFromSystemUnit(measurement.InSystemUnits());

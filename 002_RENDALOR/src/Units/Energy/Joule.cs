@@ -12,7 +12,7 @@ namespace RENDALOR.Units.Energy
     /// Only Value is a data member, so serialized output carries the bare number with no unit.
     /// </summary>
     [DataContract]
-    public struct Joule : IComparable, IUnitizedValue, IEnergy, IEquatable<Joule>, IEquatable<IEnergy>, IComparable<Joule>, IComparable<IEnergy>
+    public struct J : IComparable, IUnitizedValue, IEnergy, IEquatable<Joule>, IEquatable<IEnergy>, IComparable<Joule>, IComparable<IEnergy>
     {
         /// <summary>
         /// This is the only state, and default(Joule) holds 0 J.
@@ -23,7 +23,7 @@ namespace RENDALOR.Units.Energy
         /// Constructor from a raw value, also used for deserialization.
         /// </summary>
         [JsonConstructor]
-        public Joule(double value)
+        public J(double value)
         {
             wd = value;
         }
@@ -32,7 +32,7 @@ namespace RENDALOR.Units.Energy
         /// This constructor converts from another measurement of a compatible quantity.
         /// </summary>
         /// <param name="measurement">Measurement being converted</param>
-        public Joule(IEnergy measurement)
+        public J(IEnergy measurement)
         {
             // The measurement is normalised to system units and then brought back to joules. A
             // null measurement throws when InSystemUnits is called.

@@ -12,7 +12,7 @@ namespace RENDALOR.Units.Force
     /// Represents a measurement of force.
     /// </summary>
     [DataContract]
-    public struct Newton : IComparable, IUnitizedValue, IForce, IEquatable<Newton>, IEquatable<IForce>, IComparable<Newton>, IComparable<IForce>
+    public struct N : IComparable, IUnitizedValue, IForce, IEquatable<Newton>, IEquatable<IForce>, IComparable<Newton>, IComparable<IForce>
     {
         /// <summary>
         /// The type which represents an instantiation of this class. For instance, if instantiating the <see cref="A"/> class, this property would return "typeof(<see cref="A"/>)".
@@ -30,7 +30,7 @@ namespace RENDALOR.Units.Force
         /// </summary>
         /// <param name="value">The value for the measurement.</param>
         [JsonConstructor]
-        public Newton(double value)
+        public N(double value)
         {
             // Keep the parameter name "value". Newtonsoft.Json matches constructor parameters to
             // JSON property names without regard to case, so renaming it would stop "Value" from
@@ -42,7 +42,7 @@ namespace RENDALOR.Units.Force
         /// Instantiates a new value of this type from an instance of <see cref="IForce"/>.
         /// </summary>
         /// <param name="measurement">An instance of the general <see cref="IForce"/>.</param>
-        public Newton(IForce measurement)
+        public N(IForce measurement)
         {
             // measurement must not be null, because calling InSystemUnits through a null interface
             // reference throws NullReferenceException. Going through the system unit lets any

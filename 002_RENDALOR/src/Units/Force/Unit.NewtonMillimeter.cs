@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using MathNet.Numerics;
 using RENDALOR.Units.Absolute;
 using RENDALOR.Alerts;
-using Newton = RENDALOR.Units.Force.Newton;
 
 namespace RENDALOR.Units.Force
 {

@@ -126,8 +126,8 @@ namespace RENDALOR.Units.Length
             else if (addend is RENDALOR.Units.Absolute.IAbsolute)
                 return ReassignClone(Value + addend.Value);
             else
-                throw new RENDALOR.Alerts.ArgumentInvalidAlert(message: "Incompatible units.",
-                                                             measurementDescription: $"{addend} cannot be added to {this}.");
+                throw new RENDALOR.Alerts.ArgumentInvalidAlert("Incompatible units.",
+                                                             $"{addend} cannot be added to {this}.");
         }
 
         IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
@@ -139,8 +139,8 @@ namespace RENDALOR.Units.Length
             else if (subtrahend is RENDALOR.Units.Absolute.IAbsolute)
                 return ReassignClone(Value - subtrahend.Value);
             else
-                throw new RENDALOR.Alerts.ArgumentInvalidAlert(message: "Incompatible units.",
-                                                             measurementDescription: $"{subtrahend} cannot be subtracted from {this}.");
+                throw new RENDALOR.Alerts.ArgumentInvalidAlert("Incompatible units.",
+                                                             $"{subtrahend} cannot be subtracted from {this}.");
         }
 
         IUnitizedValue IUnitizedValue.Multiply(double multiplier) => Multiply(multiplier);

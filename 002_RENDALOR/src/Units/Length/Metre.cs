@@ -8,7 +8,7 @@ namespace RENDALOR.Units.Length
     /// cannot change after construction.
     /// </summary>
     [DataContract]
-    public struct Metre : ILength, System.IEquatable<ILength>, System.IComparable<ILength>, System.IEquatable<Metre>, System.IComparable<Metre>, System.IComparable
+    public struct m : ILength, System.IEquatable<ILength>, System.IComparable<ILength>, System.IEquatable<Metre>, System.IComparable<Metre>, System.IComparable
     {
         #region Fields
 
@@ -25,12 +25,12 @@ namespace RENDALOR.Units.Length
         /// deserializing.
         /// </summary>
         [JsonConstructor]
-        public Metre(double value)
+        public m(double value)
         {
             _value = value;
         }
 
-        public Metre(ILength measurement)
+        public m(ILength measurement)
         {
             // Any length is accepted by reading it in metres: 15 dm arrives as 1.5. A null
             // measurement throws NullReferenceException.
@@ -152,8 +152,8 @@ namespace RENDALOR.Units.Length
             else if (addend is RENDALOR.Units.Absolute.IAbsolute)
                 return ReassignClone(Value + addend.Value);
             else
-                throw new RENDALOR.Alerts.ArgumentInvalidAlert(message: "Incompatible units.",
-                                                             measurementDescription: $"{addend} cannot be added to {this}.");
+                throw new RENDALOR.Alerts.ArgumentInvalidAlert("Incompatible units.",
+                                                             $"{addend} cannot be added to {this}.");
         }
 
         IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
@@ -164,8 +164,8 @@ namespace RENDALOR.Units.Length
             else if (subtrahend is RENDALOR.Units.Absolute.IAbsolute)
                 return ReassignClone(Value - subtrahend.Value);
             else
-                throw new RENDALOR.Alerts.ArgumentInvalidAlert(message: "Incompatible units.",
-                                                             measurementDescription: $"{subtrahend} cannot be subtracted from {this}.");
+                throw new RENDALOR.Alerts.ArgumentInvalidAlert("Incompatible units.",
+                                                             $"{subtrahend} cannot be subtracted from {this}.");
         }
 
         IUnitizedValue IUnitizedValue.Multiply(double multiplier) => Multiply(multiplier);

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 namespace RENDALOR.Units.Length
 {
     [DataContractAttribute]
-    public struct Millimetre : IComparable, IUnitizedValue, ILength, IEquatable<ILength>, IComparable<ILength>, IEquatable<Millimetre>, IComparable<Millimetre>
+    public struct mm : IComparable, IUnitizedValue, ILength, IEquatable<ILength>, IComparable<ILength>, IEquatable<Millimetre>, IComparable<Millimetre>
     {
     #region private members
 
@@ -23,12 +23,12 @@ namespace RENDALOR.Units.Length
         /// the Value property.
         /// </summary>
         [JsonConstructorAttribute]
-        public Millimetre(double value) { _value = value; }
+        public mm(double value) { _value = value; }
 
         /// <summary>
         /// Converts any length through metres, so 1.5 cm gives 15 mm.
         /// </summary>
-        public Millimetre(ILength measurement) { _value = ConvertFromSystemUnit(measurement.InSystemUnits()); }
+        public mm(ILength measurement) { _value = ConvertFromSystemUnit(measurement.InSystemUnits()); }
 
     #endregion constructors
 

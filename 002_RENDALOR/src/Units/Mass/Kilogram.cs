@@ -11,7 +11,7 @@ namespace RENDALOR.Units.Mass
     /// Unit class definition for unit kg (mass).
     /// </summary>
     [DataContract]
-    public struct Kilogram : IComparable, IUnitizedValue, IMass, IEquatable<Kilogram>, IEquatable<IMass>, IComparable<Kilogram>, IComparable<IMass>
+    public struct kg : IComparable, IUnitizedValue, IMass, IEquatable<Kilogram>, IEquatable<IMass>, IComparable<Kilogram>, IComparable<IMass>
     {      
         /// <summary>
         /// Every mass unit reports IMass as its category, so values in different units are treated
@@ -25,7 +25,7 @@ namespace RENDALOR.Units.Mass
         /// [DataMember] are written.
         /// </summary>
         [JsonConstructor]
-        public Kilogram(double value)
+        public kg(double value)
         {
             this.Value = value;
         }
@@ -34,7 +34,7 @@ namespace RENDALOR.Units.Mass
         /// Any mass is converted through kilograms. A null measurement throws
         /// NullReferenceException.
         /// </summary>
-        public Kilogram(IMass measurement)
+        public kg(IMass measurement)
         {
             this.Value = ConvertFromSystemUnit(measurement.InSystemUnits());
         }

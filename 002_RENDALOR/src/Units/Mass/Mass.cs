@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using RENDALOR.Primitives;
 
 // ReSharper disable CompareOfFloatsByEqualityOperator
 

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 
-using RENDALOR.Primitives;
-using RENDALOR.Units.Position;
 using RENDALOR.Units.Time;
 
 namespace RENDALOR.Units.Speed

@@ -17,7 +17,7 @@ namespace RENDALOR.Units.Speed;
 // DegreesPerSecond: An immutable container struct representing a double value as degrees/second.
 //
 [DataContract]
-public struct DegreesPerSecond: IComparable, IUnitizedValue, IAngularSpeed,
+public struct deg_s: IComparable, IUnitizedValue, IAngularSpeed,
                              IEquatable<DegreesPerSecond>, IEquatable<IAngularSpeed>,
                              IComparable<DegreesPerSecond>, IComparable<IAngularSpeed>
 {
@@ -34,7 +34,7 @@ public struct DegreesPerSecond: IComparable, IUnitizedValue, IAngularSpeed,
    /// </summary>
    /// <param name="value">A valid angular speed value in °/s.</param>
    [JsonConstructor]
-   public DegreesPerSecond(double value)
+   public deg_s(double value)
    {
       // Json.NET deserializes through this constructor, matching the value parameter to the
       // serialized Value member by name.
@@ -46,7 +46,7 @@ public struct DegreesPerSecond: IComparable, IUnitizedValue, IAngularSpeed,
   /// </summary>
   /// <param name="measurement">A valid <see cref="IAngularSpeed"/> units based measurment
   /// converted to °/s.</param>
-  public DegreesPerSecond(IAngularSpeed measurement)
+  public deg_s(IAngularSpeed measurement)
    {
       // Other units arrive through their rad/s system value, so 1 rad/s becomes 1 / (π/180) ≈
       // 57.2958 °/s. A null measurement throws NullReferenceException.

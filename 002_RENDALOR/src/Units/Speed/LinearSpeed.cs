@@ -1,4 +1,3 @@
-using RENDALOR.Tools.ToleranceManager;
 using System;
 using System.Runtime.Serialization;
 

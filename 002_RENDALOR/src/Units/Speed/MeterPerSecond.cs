@@ -11,7 +11,7 @@ namespace RENDALOR.Units.Speed
 	/// float value in Meters per second
 	/// </summary>
 	[DataContract]
-	public struct MeterPerSecond : IComparable, IUnitizedValue, ILinearSpeed, IEquatable<ILinearSpeed>, IComparable<ILinearSpeed>, IEquatable<MeterPerSecond>, IComparable<MeterPerSecond>
+	public struct m_s : IComparable, IUnitizedValue, ILinearSpeed, IEquatable<ILinearSpeed>, IComparable<ILinearSpeed>, IEquatable<MeterPerSecond>, IComparable<MeterPerSecond>
 	{
 		/// <summary>
 		/// Holds the raw value of the measurement in meters per second.
@@ -26,7 +26,7 @@ namespace RENDALOR.Units.Speed
 		/// </summary>
 		/// <param name="value">The raw value to contain.</param>
 		[JsonConstructor]
-		public MeterPerSecond(double value)
+		public m_s(double value)
 		{
 			// Value is kept in this type's own unit, and the serialized form holds only that
 			// number, so a reader must know the type to read it. Newtonsoft.Json matches the JSON
@@ -39,7 +39,7 @@ namespace RENDALOR.Units.Speed
 		/// Clones an existing unit.
 		/// </summary>
 		/// <param name="measurement">Original measurement</param>
-		public MeterPerSecond(ILinearSpeed measurement)
+		public m_s(ILinearSpeed measurement)
 		{
 			// Any linear speed is copied through system units. For this type that step leaves the
 			// number unchanged, so new MeterPerSecond(new inch_s(100)) holds 2.54. A null

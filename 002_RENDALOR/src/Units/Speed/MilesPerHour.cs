@@ -1,4 +1,3 @@
-using RENDALOR.Primitives;
 using RENDALOR.Units.Absolute;
 using MathNet.Numerics;
 using Newtonsoft.Json;

@@ -17,7 +17,7 @@ namespace RENDALOR.Units.Speed;
 // RadiansPerSecond: An immutable container struct representing a double value as radians/second.
 //
 [DataContract]
-public struct RadiansPerSecond: IComparable, IUnitizedValue, IAngularSpeed,
+public struct rad_s: IComparable, IUnitizedValue, IAngularSpeed,
                              IEquatable<IAngularSpeed>, IComparable<IAngularSpeed>,
                              IEquatable<RadiansPerSecond>, IComparable<RadiansPerSecond>
 {
@@ -34,7 +34,7 @@ public struct RadiansPerSecond: IComparable, IUnitizedValue, IAngularSpeed,
    /// </summary>
    /// <param name="value">A valid angular speed value in rad/s.</param>
    [JsonConstructor]
-   public RadiansPerSecond(double value)
+   public rad_s(double value)
    {
       // Json.NET deserializes through this constructor, matching the value parameter to the
       // serialized Value member by name.
@@ -46,7 +46,7 @@ public struct RadiansPerSecond: IComparable, IUnitizedValue, IAngularSpeed,
   /// </summary>
   /// <param name="measurement">A valid <see cref="IAngularSpeed"/> units based measurment
   /// converted to rad/s.</param>
-  public RadiansPerSecond(IAngularSpeed measurement)
+  public rad_s(IAngularSpeed measurement)
    {
       // Other units arrive through their rad/s system value, so 180 °/s becomes π ≈ 3.1416 rad/s.
       // A null measurement throws NullReferenceException.

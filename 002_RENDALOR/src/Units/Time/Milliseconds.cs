@@ -20,7 +20,7 @@ namespace RENDALOR.Units.Time
     ///     implicitly casts from doubles.
     /// </remarks>
     [DataContract]
-    public struct Milliseconds : IComparable, IUnitizedValue, IEquatable<ITime>, IComparable<ITime>, ITime, IEquatable<Milliseconds>, IComparable<Milliseconds>
+    public struct ms : IComparable, IUnitizedValue, IEquatable<ITime>, IComparable<ITime>, ITime, IEquatable<Milliseconds>, IComparable<Milliseconds>
     {
         /// <summary>
         /// Every time unit stores typeof(ITime) here, so milliseconds group with the other time
@@ -34,7 +34,7 @@ namespace RENDALOR.Units.Time
         /// <param name="value">numerical value of units</param>
         /// <remarks>Annotated with <see cref="JsonConstructorAttribute" /> so that Newtonsoft.JSON knows to use this constructor.</remarks>
         [JsonConstructor]
-        public Milliseconds(double value)
+        public ms(double value)
         {
             // The value is kept as given in milliseconds, with no range check. NaN, infinities and
             // negatives are accepted, and only NaN makes IsValid false.
@@ -115,7 +115,7 @@ namespace RENDALOR.Units.Time
         ///     Constructs from another unit type.
         /// </summary>
         /// <param name="measurement">Unit to create an <see cref="Milliseconds" /> instance from.</param>
-        public Milliseconds(ITime measurement)
+        public ms(ITime measurement)
         {
             // Goes through seconds, e.g. 2 s stays 2 s and then becomes about 2000 ms. A null
             // measurement throws NullReferenceException.

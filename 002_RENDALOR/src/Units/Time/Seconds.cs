@@ -9,7 +9,7 @@ namespace RENDALOR.Units.Time
     /// Represents a quantity of time in terms of seconds.
     /// </summary>
     [DataContract]
-    public struct Seconds : IComparable, IUnitizedValue, IEquatable<ITime>, IComparable<ITime>, ITime, IEquatable<Seconds>, IComparable<Seconds>
+    public struct s : IComparable, IUnitizedValue, IEquatable<ITime>, IComparable<ITime>, ITime, IEquatable<Seconds>, IComparable<Seconds>
     {
         #region Fields (2) 
 
@@ -34,7 +34,7 @@ namespace RENDALOR.Units.Time
         /// </summary>
         /// <param name="value">The initial numeric value of this time quantity in its un-converted form.</param>
         [Newtonsoft.Json.JsonConstructor()]
-        public Seconds(Double value)
+        public s(Double value)
         {
             // Stores the number unchanged in this unit. Newtonsoft.Json calls this constructor
             // when deserializing, so a serialized Value must already be in seconds.
@@ -44,7 +44,7 @@ namespace RENDALOR.Units.Time
         /// <summary>
         /// Copy Constructor.
         /// </summary>
-        public Seconds(ITime measurement)
+        public s(ITime measurement)
         {
             // Goes through the system unit so that any ITime converts. Seconds are that unit, so
             // the step back is identity here and 2 min arrives as 120 s. A null measurement throws

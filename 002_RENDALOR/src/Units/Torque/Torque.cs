@@ -1,4 +1,3 @@
-using RENDALOR.Common;
 using System;
 using System.Runtime.Serialization;
 

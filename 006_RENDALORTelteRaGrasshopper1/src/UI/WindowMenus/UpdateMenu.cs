@@ -24,7 +24,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WindowMenus
           if (!File.Exists(path))
           {
             UIClient.Notify(new Alert(
-              AlertTopics.System, AlertLevel.Urgent, "Installer Missing",
+              AlertTopics.System, AlertLevel.Warning, "Installer Missing",
               "The installer was not found at the expected location:\n" + path));
             return;
           }

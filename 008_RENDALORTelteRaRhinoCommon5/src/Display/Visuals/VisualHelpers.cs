@@ -32,7 +32,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
             var settings = UIDefaultSettings.Current.Display;
             switch (severity)
             {
-                case AlertLevel.Information:
+                case AlertLevel.Info:
                     color = settings.InformationColor;
                     break;
                 case AlertLevel.Remark:
@@ -57,7 +57,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
         {
             switch (severity)
             {
-                case AlertLevel.Information:
+                case AlertLevel.Info:
                     return Emphasis.Passive;
                 case AlertLevel.Remark:
                     return Emphasis.Friendly;

@@ -1,7 +1,5 @@
 using RENDALOR.Catalogs.Items.Attributes.Tags;
 
-using RENDALOR.Interfaces;
-using RENDALOR.Properties;
 using RENDALOR.Resources;
 
 using Newtonsoft.Json;
@@ -13,7 +11,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 
-using static RENDALOR.Convenience;
 
 namespace RENDALOR.Catalogs.Extensions
 {

@@ -1,15 +1,6 @@
 using RENDALOR.Alerts;
-using RENDALOR.Catalogs.Extensions.Attributes;
-using RENDALOR.Catalogs.Extensions.InstallationCommands;
-using RENDALOR.Catalogs.Extensions.InstallationModifiers;
-using RENDALOR.Catalogs.Extensions.Packages;
-using RENDALOR.Catalogs.Extensions.Packages.Targets;
-using RENDALOR.Catalogs.Extensions.Repositories;
-using RENDALOR.Catalogs.Factory;
 using RENDALOR.Catalogs.Items.Attributes.Tags;
 using RENDALOR.Catalogs.Repositories;
-using RENDALOR.Security;
-using RENDALOR.Web.Updater;
 using NuGet.Common;
 using System;
 using System.Collections.Generic;
@@ -203,34 +194,6 @@ namespace RENDALOR.Catalogs.Extensions
 
             File.Move(path, fileAbsoluteDir);
             return fileAbsoluteDir;
-        }
-
-        public async Task<bool> TryUninstallAsync(string id)
-        {
-            // Every NuGet repository is asked to uninstall in parallel, and success from any one
-            // of them counts.
-            if ((await Task.WhenAll(Repositories.Where(r => r is INuGetRepository).Select(async (r) => await ((ExtensionRepository)r).TryUninstall(id)))).Any(b => b))
-            {
-                Folders.Where(f => f.Name == ExtensionFactory.DisabledFolderName).FirstOrDefault()?.Remove(f => f.EndsWith(id, StringComparison.OrdinalIgnoreCase));
-                // Lookup is by the lower-cased key first, then by a case-insensitive scan of item
-                // ids.
-                if (!_catalog.TryGetValue(id.ToLowerInvariant(), out var item))
-                {
-                    item = _catalog.Select(i => i.Value).FirstOrDefault(i => i.Id.Equals(id, StringComparison.OrdinalIgnoreCase));
-                }
-
-                if (item != null)
-                {
-                    // The item is marked uninstalled and then rescanned, so a copy still present
-                    // elsewhere can mark it installed again.
-                    item.IsInstalled = false;
-                    await item.SearchInstalationAsync();
-                }
-
-                return true;
-            }
-
-            return false;
         }
 
         private bool ShouldSkipReinstall(ExtensionItem item)

@@ -1,14 +1,5 @@
 using RENDALOR.Alerts;
-using RENDALOR.Catalogs.Exceptions;
-using RENDALOR.Catalogs.Extensions.Dependencies;
-using RENDALOR.Catalogs.Extensions.IPC;
-using RENDALOR.Catalogs.Extensions.Updates;
-using RENDALOR.Catalogs.Helpers;
-using RENDALOR.Catalogs.Installing;
 using RENDALOR.Catalogs.Repositories;
-using RENDALOR.Extensions;
-using RENDALOR.Logging;
-using RENDALOR.Utilities;
 using Microsoft.DotNet.PlatformAbstractions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -84,7 +75,7 @@ public sealed partial class ExtensionCatalog : Catalog<ExtensionItem, Extension>
             }
 
             // add component to the catalog item cache
-            var repository = instance.Repositories.FirstOrDefault(r => object.Equals(r.Location, component.Repository.Location));
+            var repository = instance.Repositories.FirstOrDefault(r => object.Equals(r.URI, component.Repository.URI));
 
             // A component whose repository location matches no catalog repository is left out of
             // the item cache.

@@ -5,15 +5,10 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using RENDALOR.Alerts;
-using RENDALOR.Core.Config;
 using RENDALOR.Resources;
 using System.Xml.Linq;
 using NuGet.Packaging;
 using System.Net.Http;
-using RENDALOR.Projects;
-using static RENDALOR.Core.Configuration.ConfigurationFile;
-using RENDALOR.Installer;
-using RENDALOR.HelpSystem;
 using System.Linq;
 
 namespace RENDALOR.Catalogs.Extensions

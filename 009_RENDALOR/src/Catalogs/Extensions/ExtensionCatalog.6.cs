@@ -5,12 +5,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using RENDALOR.Alerts;
-using RENDALOR.Dependencies;
-using RENDALOR.Extensions;
 
 namespace RENDALOR.Catalogs.Extensions
 {
-    public sealed partial class ExtensionCatalog : Catalog<ExtensionItem, Analytics.Extension>, IAlertEmitter
+    public sealed partial class ExtensionCatalog : Catalog<ExtensionItem, Extension>, IAlertEmitter
     {
         /// <summary>
         /// Notifies modifiers sequentially: each awaited call finishes before the next starts, so

@@ -1,15 +1,12 @@
 using RENDALOR.Alerts;
-using RENDALOR.Catalogs.Extensions.Exceptions;
-using RENDALOR.Catalogs.Extensions.Nuget;
 using RENDALOR.Catalogs.Items.Attributes.Tags;
-using RENDALOR.Logging;
 using RENDALOR.Resources;
 using NuGet.Common;
 using NuGet.Protocol;
 using NuGet.Protocol.Core.Types;
 using NuGet.Versioning;
-using QuickGraph;
-using QuickGraph.Algorithms;
+using QuikGraph;
+using QuikGraph.Algorithms;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -133,8 +130,8 @@ namespace RENDALOR.Catalogs.Extensions
             // Enabled sources refresh at the same time, and the first failure is raised once all
             // have finished.
             await Task.WhenAll(repositories
-                .Where(repository => repository.Configuration.Enabled)
-                .Select(repository => repository.UpdateAsync(forceUpdate, cancel))).ConfigureAwait(false);
+                .Where(repository => repository.Configuration.IsEnabled)
+                .Select(repository => repository.UpdateAsync(cancel))).ConfigureAwait(false);
         }
     }
 }

@@ -1,6 +1,4 @@
-using RENDALOR.Catalogs.Models;
 using RENDALOR.Catalogs.Repositories;
-using RENDALOR.Extensions.Metadata;
 using RENDALOR.Helpers;
 using Microsoft.DotNet.PlatformAbstractions;
 using Newtonsoft.Json;
@@ -8,8 +6,8 @@ using NuGet.Common;
 using NuGet.Packaging;
 using NuGet.Packaging.Core;
 using NuGet.Versioning;
-using QuickGraph;
-using QuickGraph.Algorithms.Observers;
+using QuikGraph;
+using QuikGraph.Algorithms.Observers;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -25,6 +23,8 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using RENDALOR.Alerts;
 using RENDALOR.Catalogs;
+
+using ILogger = NuGet.Common.ILogger;
 
 namespace RENDALOR.Catalogs.Extensions
 {
@@ -58,23 +58,6 @@ namespace RENDALOR.Catalogs.Extensions
         private ConcurrentDictionary<string, List<InstallationModifier>> Modifiers { get; } = new ConcurrentDictionary<string, List<InstallationModifier>>();
         private ExtensionCatalog(params ExtensionRepository[] repositories) : base(repositories) { }
 
-        public static async Task<ExtensionCatalog> GetInstanceAsync()
-        {
-            // The first call sets up assembly redirection before it loads the configuration and
-            // builds the two repositories. Later calls return the same instance and do not refresh
-            // the configuration.
-            if (_instance == null)
-            {
-                NuGetFolder.AssemblyRedirection();
-
-                Configuration = await new RENDALOR_InstallationConfiguration().RefreshAsync();
-                _defaultExtensionRepository = new ExtensionRepository(NuGetFolder.ExtensionsRepository, Constants.OfficialFeedSource);
-                _nugetHomeExtensionRepository = new ExtensionRepository(NuGetFolder.HomePath, Constants.OfficialFeedSource);
-                _instance = new ExtensionCatalog(_defaultExtensionRepository, _nugetHomeExtensionRepository);
-            }
-            return _instance;
-        }
-
         private static RENDALOR_InstallationConfiguration Configuration { get; set; }
 
         #endregion Properties
@@ -85,7 +68,7 @@ namespace RENDALOR.Catalogs.Extensions
             {
                 foreach (INuGetRepository repo in Repositories.OfType<INuGetRepository>())
                 {
-                    repo.ConfigureSearch(includePrerelease: value);
+                    repo.ConfigureSearch(includePreRelease: value);
                 }
             }
         }
@@ -93,30 +76,17 @@ namespace RENDALOR.Catalogs.Extensions
         public AlertRegistry Alerts => _alerts ?? (_alerts = new AlertRegistry());
         private AlertRegistry _alerts;
 
-        public static ILogger Logger { get; }
+        public static ILogger Logger { get; } = new Web.Content.DebugLogger();
 
         /// <summary>
         /// Save the loaded configuration
         /// </summary>
         public async Task SaveConfigurationAsync()
         {
-            await Configuration.ConfigureAsync(false, true);
+            await Configuration.WriteAsync();
         }
 
         #region Public Methods
-
-        public async Task CleanAsync()
-        {
-            // Waits for the catalog itself before it reads InstalledItems.
-            await this;
-            // Uninstalls every installed item, then installs everything again through
-            // InstallAllAsync.
-            InstalledItems.ConsumeEach(async id =>
-            {
-                await this[id].UninstallAsync(CancellationToken.None, false);
-            }, true);
-            await InstallAllAsync();
-        }
 
         public override void Add(IRepository repository)
         {
@@ -149,57 +119,6 @@ namespace RENDALOR.Catalogs.Extensions
             id = id.ToLowerInvariant();
             var item = ItemCache.TryGetValue(id, out var extensionItem) ? extensionItem : null;
             return item?.InstalledVersion;
-        }
-
-        public async Task<bool> EnsureAccessAsync(bool discardUserRepositories)
-        {
-            // If the default repository already exists, nothing else is done. Otherwise the
-            // repository copy is asserted first, and the user feeds are replaced only when feeds
-            // are configured or the caller asks to discard them.
-            if (_defaultExtensionRepository?.Exists ?? false)
-            {
-                return true;
-            }
-
-            await NuGetFolder.AssertRepositoryCopyAsync();
-            if ((Configuration.InstallationConfiguration.ExtensionFeeds?.Any() ?? false) || discardUserRepositories)
-            {
-                ReplaceUserExtensionRepositories();
-            }
-            return _defaultExtensionRepository?.Exists ?? false;
-        }
-
-        public override async Task UpdateAsync(bool forceUpdate = false, CancellationToken? cancel = null)
-        {
-            if (forceUpdate || (await GetRENDALOR_Version_IsUpdated() is false))
-            {
-                var tcs = new CancellationTokenSource();
-                var procede = NetworkDependency.AskUserWhenRequiredAsync("Extensions", new Uri(Constants.OfficialFeedSource), cancel, () => tcs.Cancel());
-                // Waits for the user's consent, but for no longer than 30 * 60 * 10 = 18000 ms (18
-                // s). After that the update runs anyway, unless the consent callback has cancelled
-                // tcs.
-                await Task.WhenAny(procede, Task.Delay(30 * 60 * 10));
-
-                if (!tcs.IsCancellationRequested)
-                {
-                    await base.UpdateAsync(forceUpdate, cancel);
-                    // Items that the bundled extensions repository also holds are reinstalled.
-                    // They are recorded in _forceInstalledItems so that InstallAllAsync starts
-                    // them again even when they look installed.
-                    foreach (var item in from item in InstalledItems where NuGetFolder.ExtensionsRepositoryHasPackage(item.Id) select item)
-                    {
-                        _forceInstalledItems.Add(item.Id);
-
-                        await InstallAsync(item.Id, CancellationToken.None);
-                    }
-
-                    // The configuration is saved only when at least one item was forced.
-                    if (_forceInstalledItems.Count > 0)
-                    {
-                        await Configuration.ConfigureAsync(false, true);
-                    }
-                }
-            }
         }
 
         public async Task InstallAllAsync(CancellationToken? cancel = null)
@@ -280,58 +199,6 @@ namespace RENDALOR.Catalogs.Extensions
             // Returns false when no modifiers are registered for the id, including when the item
             // has no modifier file.
             return TryGetExtendedModifier(item.Id?.ToLowerInvariant(), out modifiers);
-        }
-
-        public async Task OnChangesApplied(CancellationToken cancel)
-        {
-            // The shared package's extension json is refreshed only when that package is
-            // installed.
-            if (InstalledItems.Any(item => item.Id.EqualOrdinalCI(Constants.SharedPackageName)))
-                await this[Constants.SharedPackageName].GetExtensionJsonAsync();
-        }
-
-        public async Task InstallAsync(string id, CancellationToken cancel, bool asClient = false, string downloadPath = null, Action<string, int, int> progress = null)
-        {
-            // An id missing from ItemCache is ignored without error.
-            if (ItemCache.TryGetValue(id, out var item))
-            {
-                if (item.IsInstalled && item.LocalFileHashValid)
-                {
-                    return;
-                }
-
-                await NetworkDependency.AskUserWhenRequiredAsync(item.Title, item.ProjectUri, cancel);
-
-                // Installation goes ahead only when the call is not cancelled and no assembly
-                // redirect lock is held. Otherwise the method only waits.
-                if ((cancel.IsCancellationRequested || PkgPack.AssemblyRedirectLock) is false)
-                {
-                    // The dependency ids leave out the requested id and then get item.Id inserted.
-                    // Every id, the item's own included, is added to _forceInstalledItems.
-                    var dependencies = (from dep in item.AllIncludedDependencies
-                                        where !id.EqualOrdinalCI(dep.Key)
-                                        select dep.Key).InsertAt(item.Id).ConsumeEach(childId => this._forceInstalledItems.Add(childId));
-
-                    // Dependency ids that are not in ItemCache are dropped.
-                    var dependencyItems = (from childId in dependencies where ItemCache.ContainsKey(childId)
-                                           select ItemCache[childId]).StoreAllNoWait();
-
-                    await ItemLockBox.ConsumeAsync(Localization.Catalogs.Installing_, item.Title, async () =>
-                    {
-                        await item.InstallAsync(cancel, true, asClient, downloadPath, install =>
-                        {
-                            // Runs inside the install callback. Dependencies that the resolved
-                            // install does not already include are installed as dependencies, and
-                            // this blocks until all of them finish.
-                            Task.WaitAll((from depItem in dependencyItems where !install.AllIncludedDependencies.ContainsKey(depItem.Id) select depItem.InstallAsync(cancel, forceInstallAsDependency: true)).ToArray());
-                        });
-                    });
-                }
-                else
-                {
-                    await Task.Delay(1 * Constants.MegaByte);
-                }
-            }
         }
 
         #endregion Public Methods

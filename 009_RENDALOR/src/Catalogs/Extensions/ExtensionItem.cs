@@ -15,7 +15,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using static RENDALOR.Catalogs.Extensions.ExtensionLoader;
-using static RENDALOR.Core.Exceptions;
 using static RENDALOR.Helpers.CollectionHelpers;
 using static RENDALOR.Helpers.FileSystemHelpers;
 using static RENDALOR.Helpers.SerializationHelpers;
@@ -173,6 +172,11 @@ namespace RENDALOR.Catalogs.Extensions
 		public bool HasUpdate => InstalledVersion != null ? Version > InstalledVersion : false;
 
 		public bool IsInstalled => InstalledVersion != null;
+
+		/// <summary>
+		/// Whether every file the installation recorded is still present in the shared folder.
+		/// </summary>
+		public bool LocalFileHashValid => Files?.All(file => File.Exists(Path.Combine(SharedInstallationFolder, file))) ?? false;
 
 		private bool isDevelopmentOnly;
 

@@ -63,7 +63,13 @@ namespace RENDALOR.Catalogs.Extensions
         public ExtensionRepository (string name, string uri, string apiKey = null, Permission access = Permission.ReadOnly)
         : base (name, uri, null, null, apiKey, access)
         {
+            Configuration = new CatalogRepositoryConfiguration {Alias = name, URI = uri, APIKey = apiKey, IsEnabled = true};
         }
+
+        /// <summary>
+        /// The repository's entry in the installation configuration.
+        /// </summary>
+        public CatalogRepositoryConfiguration Configuration { get; }
 
 
 

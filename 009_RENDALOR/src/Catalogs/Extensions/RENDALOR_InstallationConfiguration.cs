@@ -116,7 +116,7 @@ namespace RENDALOR.Catalogs.Extensions
                     // highest numeric version; for example "9.0" comes before "10.0".
                     string nuspecPath = versionPaths.FirstOrDefault(d => Directory.EnumerateFiles(d, "*.nupkg").Any());
 
-                    if (nuspecPath is { } && new PackageFolderReader(nuspecPath) is { } reader && reader.NuspecReader is ExtensionItem extension)
+                    if (nuspecPath is { } && new PackageFolderReader(nuspecPath) is { } reader && (ExtensionItem)reader.NuspecReader is { } extension)
                     {
                         extension.Files = reader.GetFiles(nuspecPath).ToList();
                         changed = true;

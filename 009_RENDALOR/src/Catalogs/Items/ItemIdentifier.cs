@@ -6,6 +6,21 @@ namespace RENDALOR.Catalogs.Items
 	[DataContract]
 	public partial class ItemIdentifier : Identifier, IEquatable<ItemIdentifier>
 	{
+		[Newtonsoft.Json.JsonConstructor]
+		protected ItemIdentifier() { }
+
+		public ItemIdentifier(string alias) : base(alias) { }
+
+		public ItemIdentifier(string alias, string repositoryId) : base(alias)
+		{
+			RepositoryId = repositoryId;
+		}
+
+		public ItemIdentifier(string alias, Guid guid, string repositoryId) : base(alias, guid)
+		{
+			RepositoryId = repositoryId;
+		}
+
 		/// <summary>
 		/// With retainGuid false the copy gets a fresh GUID.
 		/// </summary>

@@ -1,10 +1,7 @@
 using RENDALOR.Alerts;
 using RENDALOR.Catalogs.Items;
-using RENDALOR.Catalogs.Items.Files;
 using RENDALOR.Collections;
 using RENDALOR.Extensibility;
-using RENDALOR.Helpers.LibraryObject;
-using RENDALOR.Identity;
 using NuGet.Frameworks;
 using NuGet.Versioning;
 using System;
@@ -68,5 +65,19 @@ namespace RENDALOR.Catalogs.Repositories
         Task<bool> StoreAsync(CatalogItem item, IEnumerable<string> payloadFiles, bool overwrite = false, bool autoVersion = true, CancellationToken? cancel = default);
         Task<ICataloguable> LoadAsync(string id, CancellationToken? cancel = default);
         Task UpdateAsync(CancellationToken? cancel = default);
+    }
+}
+namespace RENDALOR.Catalogs.Repositories
+{
+    /// <summary>
+    /// A repository of catalog items whose payloads are of type T.
+    /// </summary>
+    public abstract class CatalogRepository<TItem, T> : Repository<TItem>
+        where TItem : CatalogItem<T>
+        where T : ICataloguable
+    {
+        protected CatalogRepository(string alias, string uri, Permission access = Permission.ReadAndWrite)
+            : base(alias, uri, access)
+        { }
     }
 }

@@ -2,7 +2,6 @@ using RENDALOR.Alerts;
 using RENDALOR.Catalogs.Items;
 using RENDALOR.Catalogs.Items.Attributes.Tags;
 using RENDALOR.Resources;
-using RENDALOR.Versioning;
 using RENDALOR.Web.Content;
 using NuGet.Common;
 using NuGet.Packaging;
@@ -10,7 +9,7 @@ using NuGet.Packaging.Core;
 using NuGet.Protocol;
 using NuGet.Protocol.Core.Types;
 using NuGet.Versioning;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.IO;
 using System.Collections.Concurrent;
@@ -20,10 +19,11 @@ using System.Net.NetworkInformation;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
-using RENDALOR.Catalogs.Indexable;
 using RENDALOR.Catalogs.Items.Attributes;
 using RENDALOR.Helpers;
 using NuGet.Frameworks;
+
+using ILogger = NuGet.Common.ILogger;
 
 namespace RENDALOR.Catalogs.Repositories
 {

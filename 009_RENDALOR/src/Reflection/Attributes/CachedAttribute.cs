@@ -9,5 +9,12 @@ namespace RENDALOR.Reflection.Attributes
 	public sealed class CachedAttribute : Attribute
 	{
 		public bool CreatedByMethod { get; set; }
+
+		public CachedAttribute() { }
+
+		public CachedAttribute(bool createdByMethod)
+		{
+			CreatedByMethod = createdByMethod;
+		}
 	}
 }

@@ -9,12 +9,12 @@ namespace RENDALOR.Reflection.Attributes
 	[AttributeUsage(AttributeTargets.Interface, Inherited = false)]
 	public class ControllerCapabilityAttribute : Attribute
 	{
-		public ControllerCapabilityAttribute(string alias, string description, string category = null, int order = -1)
+		public ControllerCapabilityAttribute(string name, string description, string group = null, int weight = -1)
 		{
-			Alias = alias;
+			Alias = name;
 			Description = description;
-			Category = category;
-			Order = order;
+			Category = group;
+			Order = weight;
 		}
 
 		public string Alias { get; }

@@ -18,6 +18,11 @@ namespace RENDALOR.Reflection.Attributes
 		}
 
 		/// <summary>
+		/// Marks a parameter as optional, with no value.
+		/// </summary>
+		public DefaultAttribute() : this((object)null) { }
+
+		/// <summary>
 		/// The value comes from a static method, public or not, on type, found by name and invoked
 		/// with no arguments.
 		/// </summary>

@@ -30,7 +30,7 @@ namespace RENDALOR.Web.Content
 
         private static string GetBaseUrlWithoutPreAuth(string baseUrl)
         {
-            var parts = baseUrl.Split('/').Reverse().ToList();
+            var parts = baseUrl.Split('/').AsEnumerable().Reverse().ToList();
 
             if (parts.Count >= 2 && parts[1] == "auth")
             {
@@ -111,7 +111,7 @@ namespace RENDALOR.Web.Content
             {
                 var parts = source
                     .Split('/')
-                    .Reverse()
+                    .AsEnumerable().Reverse()
                     .Skip(3)
                     .Reverse();
 
@@ -122,7 +122,7 @@ namespace RENDALOR.Web.Content
                 var parts = source
                     .TrimEnd('/')
                     .Split('/')
-                    .Reverse()
+                    .AsEnumerable().Reverse()
                     .Skip(2)
                     .Reverse();
 

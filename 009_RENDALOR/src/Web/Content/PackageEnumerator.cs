@@ -103,7 +103,7 @@ namespace RENDALOR.Web.Content
                 var identity = new TItem
                 {
                     Identity = new ItemIdentifier(result.Title, result.Identity.Id),
-                    Version = (Version)result.Identity.Version,
+                    Version = (RENDALOR.Catalogs.Version)result.Identity.Version,
                     TagTitles = tags.ToList(),
                     Description = result.Description,
                     IllustrationPath = result.IconUrl,

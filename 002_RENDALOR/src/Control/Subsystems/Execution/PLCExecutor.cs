@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using RENDALOR.Alerts;
 using RENDALOR.Communications;
 using RENDALOR.Communications.Logic;
-using RENDALOR.Control.Subsystems.State;
 using RENDALOR.Events;
 using RENDALOR.Objects;
 using RENDALOR.Runtime;
@@ -16,7 +15,7 @@ namespace RENDALOR.Control.Subsystems.Execution
     /// Runs every logic graph once per tick of the assigned PLC's clock, after refreshing the
     /// signal variables from the sockets of the boards connected to the PLC.
     /// </summary>
-    public class PLCExecutor : ExecutionManagerBase, ICloneable<IControllerSubsystem>
+    public class PLCExecutor : ExecutionManagerBase, ICloneable<IControllerSubsystem>, IExecutingSubsystem
     {
         private ProgrammableLogicController _plc;
         private readonly List<LogicGraph> _logicGraphs = new List<LogicGraph>();

@@ -1,6 +1,7 @@
 using RENDALOR.Communication.Messaging;
 using RENDALOR.Helpers;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace RENDALOR.Control.Subsystems.Messaging

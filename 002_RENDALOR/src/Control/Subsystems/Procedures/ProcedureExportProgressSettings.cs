@@ -1,10 +1,8 @@
-using Base.Extensions;
 
 using RENDALOR.Procedures;
 using RENDALOR.Tasks;
 
 
-using static Base.Constants;
 
 namespace RENDALOR.Control.Subsystems.Procedures
 {

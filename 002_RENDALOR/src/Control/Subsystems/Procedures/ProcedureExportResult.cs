@@ -10,6 +10,13 @@ namespace RENDALOR.Control.Subsystems.Procedures
     /// </summary>
     public class ProcedureExportResult
     {
+        public ProcedureExportResult(string rootPath, Procedure procedure, ProcedureExportSettingsBase settings)
+        {
+            RootPath = rootPath;
+            Procedure = procedure;
+            Settings = settings;
+        }
+
         /// <summary>
         /// A set, so a path written twice is recorded once.
         /// </summary>

@@ -40,6 +40,16 @@ namespace RENDALOR.Control.Subsystems.Procedures
         #endregion
 
         #region Constructors
+        /// <summary>
+        /// Without a list of languages, the selected language is the only one offered.
+        /// </summary>
+        protected ProcedureExportingSubsystem(LanguageIdentifier selectedLanguage, IEnumerable<LanguageIdentifier> languages = null)
+        {
+            SelectedLanguage = selectedLanguage;
+            Languages = languages?.ToList() ?? new List<LanguageIdentifier> { selectedLanguage };
+            _procedureSettings = new Dictionary<Procedure, ProcedureExportSettingsBase>();
+        }
+
         protected ProcedureExportingSubsystem(ProcedureExportingSubsystem clonee)
             : this(clonee.SelectedLanguage, clonee.Languages) { }
         #endregion
@@ -94,8 +104,8 @@ namespace RENDALOR.Control.Subsystems.Procedures
                     throw new Alert(
                         AlertTopics.Linguistics,
                         AlertLevel.Error,
-                        message: "Target language not found.",
-                        explanation: $"The language {targetLanguage} was not found.");
+                        title: "Target language not found.",
+                        message: $"The language {targetLanguage} was not found.");
 
                 // Every stored settings object is reset, including those of procedures that are
                 // not part of this export, before parents collect their children again.
@@ -148,8 +158,8 @@ namespace RENDALOR.Control.Subsystems.Procedures
                         throw new Alert(
                             AlertTopics.Linguistics,
                             AlertLevel.Error,
-                            message: "Procedure nesting error.",
-                            explanation: $"The procedure, {settings.Parent.Identity.Alias}, listed as the parent for procedure {procedure.Identity.Alias} could not be found. This may be because it is not being exported.");
+                            title: "Procedure nesting error.",
+                            message: $"The procedure, {settings.Parent.Identity.Alias}, listed as the parent for procedure {procedure.Identity.Alias} could not be found. This may be because it is not being exported.");
 
                     // The children list is created lazily. It is only appended to here, so earlier
                     // children are cleared by Reset, if anywhere.
@@ -272,7 +282,7 @@ namespace RENDALOR.Control.Subsystems.Procedures
             {
                 // Any failure, including cancellation, is wrapped in an Alert, and the original
                 // exception is kept as the cause.
-                throw new Alert(AlertTopics.Linguistics, AlertLevel.Error, message: "Procedure translation failed.", explanation: e.Message, cause: e);
+                throw new Alert(AlertTopics.Linguistics, AlertLevel.Error, title: "Procedure translation failed.", message: e.Message, innerException: e);
             }
         }
 
@@ -311,7 +321,7 @@ namespace RENDALOR.Control.Subsystems.Procedures
             }
             catch(Exception e)
             {
-                throw new Alert(AlertTopics.Linguistics, AlertLevel.Error, message: "Procedure translation failed.", explanation: e.Message, cause: e);
+                throw new Alert(AlertTopics.Linguistics, AlertLevel.Error, title: "Procedure translation failed.", message: e.Message, innerException: e);
             }
         }
 
@@ -326,9 +336,9 @@ namespace RENDALOR.Control.Subsystems.Procedures
             if (!SupportsMultipleProcedures && toExportCount > 1)
             {
                 issues = new AggregateException(new ProgramLoadingAlert(
-                    level: AlertLevel.Error, 
+                    severity: AlertLevel.Error, 
                     title: "Multiple Procedures Not Supported.", 
-                    detail: $"This exporter doesn't accept multiple procedures but {toExportCount} were given."));
+                    message: $"This exporter doesn't accept multiple procedures but {toExportCount} were given."));
                 return false;
             }
 

@@ -2,6 +2,7 @@ using RENDALOR.Communications;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Tasks;
 using RENDALOR.Units.Electrical;
+using V = RENDALOR.Units.Electrical.Voltage;
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -5,8 +5,6 @@ using Unity;
 using Unity.Resolution;
 
 using RENDALOR.Alerts;
-using RENDALOR.Devices;
-using RENDALOR.Interpreters;
 using RENDALOR.Motion;
 using RENDALOR.Numerics;
 using RENDALOR.Objects;
@@ -68,6 +66,23 @@ namespace RENDALOR.Kinematics.Solvers.Forward
             SkeletonFramesDictionary = new Dictionary<IObjectGraphEdge, DualQuaternion>();
             JointPositionsDictionary = new Dictionary<Joint, double>();
             VirtualJointPositionsDictionary = new Dictionary<Joint, double>();
+        }
+
+        /// <summary>
+        /// Results of a solved chain. The dictionaries are kept as given; null alerts start an
+        /// empty list.
+        /// </summary>
+        public ForwardGalnoFenesults(KinematicGraph kinematicGraph, DualQuaternion endPointFrame,
+            Dictionary<IObjectGraphEdge, DualQuaternion> skeletonFramesDictionary,
+            Dictionary<Joint, double> jointPositionsDictionary,
+            Dictionary<Joint, double> virtualJointPositionsDictionary,
+            List<Alert> alerts, DualQuaternion baseLocation) : base(kinematicGraph, alerts ?? new List<Alert>())
+        {
+            EndPointFrame = endPointFrame;
+            SkeletonFramesDictionary = skeletonFramesDictionary ?? new Dictionary<IObjectGraphEdge, DualQuaternion>();
+            JointPositionsDictionary = jointPositionsDictionary ?? new Dictionary<Joint, double>();
+            VirtualJointPositionsDictionary = virtualJointPositionsDictionary ?? new Dictionary<Joint, double>();
+            BaseLocation = baseLocation;
         }
 
         /// <summary>

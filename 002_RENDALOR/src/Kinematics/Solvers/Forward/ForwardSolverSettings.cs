@@ -1,16 +1,28 @@
 using System.Collections.Generic;
 
-using RENDALOR.Command;
-using RENDALOR.Components;
 using RENDALOR.Motion;
 using RENDALOR.Numerics;
 using RENDALOR.Objects.Mechanisms;
-using RENDALOR.Settings;
 
 namespace RENDALOR.Kinematics.Solvers.Forward
 {
     public partial class ForwardSolverSettings
     {
+        /// <summary>
+        /// Settings to place the graph at the given joint positions. A null root frame starts the
+        /// graph at its base location. The joint positions are handed on to each mechanical group.
+        /// </summary>
+        public ForwardSolverSettings(KinematicGraph kinematicGraph, JointPositions jointPositions, IEligibleForFkReturn rootFrame = null, bool solveAdditionalSubMechanisms = true)
+        {
+            KinematicGraph = kinematicGraph;
+            JointPositions = jointPositions;
+            RootFrame = rootFrame != null ? DualQuaternion.Convert(rootFrame) : null;
+            SolveAdditionalSubMechanisms = solveAdditionalSubMechanisms;
+            MechanicalGroupSettings = new Dictionary<KinematicGraph, ForwardSolverSettings>();
+            if (kinematicGraph != null)
+                DispatchJointPositions();
+        }
+
         public KinematicGraph KinematicGraph { get; set; }
 
         public JointPositions JointPositions { get; set; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using RENDALOR.Helpers;
 using RENDALOR.Kinematics.SolverManagers;
+using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Motion;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
@@ -316,7 +317,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
             // graph has a stationary tool, resolve the secondaries before the primary; all others
             // resolve the primary first. This test must stay identical to the ones in the internal
             // ResolveTargets overload and in TryGetCoordinatedSettings.
-            if (KinematicGraph.GroupMorphology == MechanismGroupMorphology.RelativeRobot ||
+            if (KinematicGraph.GroupMorphology == MechanismGroupMorphology.Horizontal ||
                 (SecondariesSolverSettings.Count == 1 && SecondariesSolverSettings[0].KinematicGraph.HasStationaryTool))
             {
                 foreach (var sSettings in SecondariesSolverSettings)
@@ -341,7 +342,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
         /// </summary>
         internal override void ResolveTargets(InverseSolverSettings globalInverseSolverSettings)
         {
-            if (KinematicGraph.GroupMorphology == MechanismGroupMorphology.RelativeRobot ||
+            if (KinematicGraph.GroupMorphology == MechanismGroupMorphology.Horizontal ||
                 (SecondariesSolverSettings.Count == 1 && SecondariesSolverSettings[0].KinematicGraph.HasStationaryTool))
             {
                 foreach (var sSettings in SecondariesSolverSettings)
@@ -374,7 +375,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
                 foreach (var setting in SecondariesSolverSettings)
                 {
                     var settingAsComposite = setting as CompositeInverseSolverSettings;
-                    if (settingAsComposite?.KinematicGraph.GroupMorphology is MechanismGroupMorphology.RelativeRobot)
+                    if (settingAsComposite?.KinematicGraph.GroupMorphology is MechanismGroupMorphology.Horizontal)
                     {
                         groups.AddRange(settingAsComposite.SecondariesSolverSettings);
                     }
@@ -401,7 +402,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
                 // call below omits it. So this branch never fires inside a secondary subtree.
                 if (parentSecondarySettings != null && kg.KinematicGraph.Identity.Equals(kinematicActor.Identity))
                 {
-                    if (KinematicGraph.GroupMorphology == MechanismGroupMorphology.RelativeRobot ||
+                    if (KinematicGraph.GroupMorphology == MechanismGroupMorphology.Horizontal ||
                         (SecondariesSolverSettings.Count == 1 && SecondariesSolverSettings[0].KinematicGraph.HasStationaryTool))
                     {
                         coordinatedSettings = parentSecondarySettings;
@@ -491,7 +492,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
                 (other.SecondariesSolverSettings == null
                     ? SecondariesSolverSettings == null
                     : SecondariesSolverSettings != null &&
-                      SecondariesSolverSettings.ContentEquals(other.SecondariesSolverSettings));
+                      SecondariesSolverSettings.ContentEquals<InverseSolverSettings>(other.SecondariesSolverSettings));
         }
 
         public override bool Equals(object? obj) => Equals(obj as CompositeInverseSolverSettings);

@@ -22,7 +22,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
         /// Rebuilt on every read and throws if Results is null; it only copies each alert's
         /// message.
         /// </summary>
-        [Signature(displayName: "Solution Alerts", category: "Alert")]
+        [Signature(name: "Solution Alerts", condensedName: "Alert")]
         public List<string> Alerts
         {
             get
@@ -36,16 +36,16 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
         private InverseGalnoFenesults Results { get; set; }
         private JointPositions InitialState { get; set; }
 
-        [Signature(displayName: "Solution Error", category: "Error")]
+        [Signature(name: "Solution Error", condensedName: "Error")]
         public double[] Error => Results?.ResultingError.ToValueArray();
 
-        [Signature(displayName: "Solving Iterations", category: "Iterations")]
+        [Signature(name: "Solving Iterations", condensedName: "Iterations")]
         public int Iterations => Results?.ResultingIterations ?? -1;
 
-        [Signature(displayName: "Solving Time", category: "Time")]
+        [Signature(name: "Solving Time", condensedName: "Time")]
         public double Time => Results?.ResultingTime ?? 0;
 
-        [Signature(displayName: "Resulting Position", category: "Result")]
+        [Signature(name: "Resulting Position", condensedName: "Result")]
         public double[] Position { get; }
 
         private IInverseKinematicsSolver Solver
@@ -80,10 +80,10 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
             }
         }
 
-        [Signature(displayName: "SVD S", category: "S")]
+        [Signature(name: "SVD S", condensedName: "S")]
         public List<string> SvdS { get; private set; }
 
-        [Signature(displayName: "SVD S", category: "S")]
+        [Signature(name: "SVD S", condensedName: "S")]
         public List<string> W { get; private set; }
 
         /// <summary>

@@ -37,6 +37,39 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
             ResultingIterations = resultingIterations;
         }
 
+        /// <summary>
+        /// Results that are the given joint positions, reached without solving.
+        /// </summary>
+        public InverseGalnoFenesults(KinematicGraph kinematicGraph, JointPositions jointPositions)
+            : this(kinematicGraph, jointPositions, new QuaternionFrame(Quaternion.Zero, Quaternion.Zero), 0, 0, null)
+        {
+        }
+
+        /// <summary>
+        /// Results of a group: the joint positions of the primary and the secondaries are joined
+        /// over the group's active joints, their times and iterations summed and their alerts
+        /// gathered. The error is the primary's.
+        /// </summary>
+        public InverseGalnoFenesults(KinematicGraph kinematicGraph, InverseGalnoFenesults primaryGalnoFenesults,
+            List<InverseGalnoFenesults> secondariesGalnoFenesults)
+            : this(kinematicGraph, new JointPositions(kinematicGraph.ActiveJoints), primaryGalnoFenesults?.ResultingError,
+                (primaryGalnoFenesults?.ResultingTime ?? 0) + (secondariesGalnoFenesults?.Sum(s => s.ResultingTime) ?? 0),
+                (primaryGalnoFenesults?.ResultingIterations ?? 0) + (secondariesGalnoFenesults?.Sum(s => s.ResultingIterations) ?? 0),
+                new List<Alert>())
+        {
+            PrimaryGalnoFenesults = primaryGalnoFenesults;
+            SecondariesGalnoFenesults = secondariesGalnoFenesults ?? new List<InverseGalnoFenesults>();
+
+            foreach (var results in new[] { primaryGalnoFenesults }.Concat(SecondariesGalnoFenesults).Where(r => r != null))
+            {
+                if (results.JointPositions != null)
+                    AddSubMechanismJointPositions(results.KinematicGraph, results.JointPositions);
+                if (results.Alerts != null)
+                    Alerts.AddRange(results.Alerts);
+                AddNestedResults(results);
+            }
+        }
+
         public JointPositions JointPositions { get; }
         public QuaternionFrame ResultingError { get; }
         public double ResultingTime { get; }

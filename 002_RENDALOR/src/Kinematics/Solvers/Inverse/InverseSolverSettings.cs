@@ -1,17 +1,15 @@
 using RENDALOR.Alerts;
 using RENDALOR.Kinematics.Solvers.Inverse.Constraints;
 using RENDALOR.Kinematics.SolverManagers;
+using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Motion;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Motion.Settings.Kinematics;
 using RENDALOR.Numerics;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
-using RENDALOR.Objects.Sketches;
-using RENDALOR.Observation;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Spatial;
-using RENDALOR.Utility;
 using System;
 using System.Collections.Generic;
 

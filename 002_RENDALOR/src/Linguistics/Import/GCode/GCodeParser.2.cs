@@ -17,23 +17,23 @@ public partial class GCodeParser : Parser {
 		EnterRule(_localctx, 10, 5);
 		int _la;
 		try {
-			State = 114;
+			State = 110;
 			ErrorHandler.Sync(this);
-			_la = TokenStream.La(1);
+			_la = _input.La(1);
 			// Only token type 17 starts an end-of-line comment and only type 4 a bracketed one;
 			// any other lookahead throws, is caught below and recovered.
 			switch (_la) {
 			case 17:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 112;
+				State = 108;
 				endComment();
 				}
 				break;
 			case 4:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 113;
+				State = 109;
 				midComment();
 				}
 				break;
@@ -62,13 +62,13 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 116;
+			State = 112;
 			// Token 4 opens and token 5 closes the bracket, with inBrackets between them; a
 			// missing closer is reported and recovered, not thrown to the caller.
 			Match(4);
-			State = 117;
+			State = 113;
 			inBrackets();
-			State = 118;
+			State = 114;
 			Match(5);
 			}
 		}
@@ -90,9 +90,9 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 120;
+			State = 116;
 			Match(17);
-			State = 121;
+			State = 117;
 			restOfLine();
 			}
 		}
@@ -114,10 +114,10 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 123;
+			State = 119;
 			// A flag is HASH followed by everything up to the next whitespace.
 			Match(HASH);
-			State = 124;
+			State = 120;
 			untilWhiteSpace();
 			}
 		}
@@ -140,15 +140,15 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 127;
+			State = 123;
 			ErrorHandler.Sync(this);
-			_la = TokenStream.La(1);
+			_la = _input.La(1);
 			// The sign token is optional, so "-3" and "3" both parse here; only token types 13 and
 			// 21 count as a sign.
 			if (_la==13 || _la==21) {
 				{
-				State = 126;
-				_la = TokenStream.La(1);
+				State = 122;
+				_la = _input.La(1);
 				// Re-checks the same lookahead that admitted this branch, so the RecoverInline
 				// path cannot be reached from here; keep the two token sets identical if either
 				// changes.
@@ -156,7 +156,7 @@ public partial class GCodeParser : Parser {
 				ErrorHandler.RecoverInline(this);
 				}
 				else {
-					if (TokenStream.La(1) == -1) {
+					if (_input.La(1) == -1) {
 						matchedEOF = true;
 					}
 					ErrorHandler.ReportMatch(this);
@@ -165,27 +165,27 @@ public partial class GCodeParser : Parser {
 				}
 			}
 
-			State = 132;
+			State = 128;
 			ErrorHandler.Sync(this);
 			// Decision 18 picks decimal, dot-terminated or whole by looking past the leading
 			// digits, since all three can start with DIGIT; e.g. "12.5" is decimal, "12." is
 			// dot-terminated and "12" is whole.
-			switch ( Interpreter.AdaptivePredict(TokenStream,18,_ctx) ) {
+			switch ( Interpreter.AdaptivePredict(_input,17,_ctx) ) {
 			case 1:
 				{
-				State = 129;
+				State = 125;
 				decimalNumber();
 				}
 				break;
 			case 2:
 				{
-				State = 130;
+				State = 126;
 				dotTerminated();
 				}
 				break;
 			case 3:
 				{
-				State = 131;
+				State = 127;
 				whole();
 				}
 				break;
@@ -211,21 +211,21 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 135;
+			State = 131;
 			ErrorHandler.Sync(this);
-			_la = TokenStream.La(1);
+			_la = _input.La(1);
 			// Digits before the point are optional, so ".5" is accepted, but digits after the
 			// point are required, so "5." is left to dotTerminated.
 			if (_la==DIGIT) {
 				{
-				State = 134;
+				State = 130;
 				whole();
 				}
 			}
 
-			State = 137;
+			State = 133;
 			Match(FULLSTOP);
-			State = 138;
+			State = 134;
 			whole();
 			}
 		}
@@ -247,9 +247,9 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 140;
+			State = 136;
 			whole();
-			State = 141;
+			State = 137;
 			Match(FULLSTOP);
 			}
 		}
@@ -272,21 +272,21 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 144;
+			State = 140;
 			ErrorHandler.Sync(this);
-			_la = TokenStream.La(1);
+			_la = _input.La(1);
 			// Do-while means at least one DIGIT is required; an empty run fails inside Match and
 			// is reported and recovered like any other rule error.
 			do {
 				{
 				{
-				State = 143;
+				State = 139;
 				Match(DIGIT);
 				}
 				}
-				State = 146;
+				State = 142;
 				ErrorHandler.Sync(this);
-				_la = TokenStream.La(1);
+				_la = _input.La(1);
 			} while ( _la==DIGIT );
 			}
 		}
@@ -308,10 +308,10 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 148;
+			State = 144;
 			// A program line starts with token type 10 and takes the rest of the line.
 			Match(10);
-			State = 149;
+			State = 145;
 			restOfLine();
 			}
 		}
@@ -334,19 +334,19 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 152;
+			State = 148;
 			ErrorHandler.Sync(this);
-			_la = TokenStream.La(1);
+			_la = _input.La(1);
 			// An optional WS before NEWLINE keeps trailing spaces at the end of a line from
 			// becoming a syntax error.
 			if (_la==WS) {
 				{
-				State = 151;
+				State = 147;
 				Match(WS);
 				}
 			}
 
-			State = 154;
+			State = 150;
 			Match(NEWLINE);
 			}
 		}
@@ -369,41 +369,41 @@ public partial class GCodeParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 157;
+			State = 153;
 			ErrorHandler.Sync(this);
-			_la = TokenStream.La(1);
+			_la = _input.La(1);
 			if (_la==WS) {
 				{
-				State = 156;
+				State = 152;
 				Match(WS);
 				}
 			}
 
-			State = 165;
+			State = 159;
 			ErrorHandler.Sync(this);
-			_la = TokenStream.La(1);
+			_la = _input.La(1);
 			do {
 				{
 				{
-				State = 159;
+				State = 155;
 				text();
-				State = 161;
+				State = 157;
 				ErrorHandler.Sync(this);
-				_la = TokenStream.La(1);
+				_la = _input.La(1);
 				// Whitespace after each text piece is optional, so adjacent text pieces with or
 				// without spaces between them are gathered into one node.
 				if (_la==WS) {
 					{
-					State = 160;
+					State = 156;
 					Match(WS);
 					}
 				}
 
 				}
 				}
-				State = 167;
+				State = 161;
 				ErrorHandler.Sync(this);
-				_la = TokenStream.La(1);
+				_la = _input.La(1);
 			} while ( ((_la & ~0x3f) == 0 && ((1L << _la) & 2147205116L) != 0) );
 			}
 		}

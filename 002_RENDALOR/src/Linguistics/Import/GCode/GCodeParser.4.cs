@@ -6,8 +6,6 @@ namespace RENDALOR.Linguistics.Import.GCode {
     using Antlr4.Runtime.Tree;
     using DFA = Antlr4.Runtime.Dfa.DFA;
 
-    [System.CodeDom.Compiler.GeneratedCode("ANTLR", "4.6.6")]
-    [System.CLSCompliant(false)]
     public partial class GCodeParser : Parser {
         public partial class FlagContext : ParserRuleContext {
             public override TResult Accept<TResult>(Antlr4.Runtime.Tree.IParseTreeVisitor<TResult> visitor) {

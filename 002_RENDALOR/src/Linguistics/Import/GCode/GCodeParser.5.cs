@@ -8,8 +8,6 @@ using Antlr4.Runtime.Tree;
 using DFA = Antlr4.Runtime.Dfa.DFA;
 
 namespace RENDALOR.Linguistics.Import.GCode {
-[System.CodeDom.Compiler.GeneratedCode("ANTLR", "4.6.6")]
-[System.CLSCompliant(false)]
 public partial class GCodeParser : Parser {
 	public partial class SymbolContext : ParserRuleContext {
 		public ITerminalNode LPARENTHESIS() { return GetToken(GCodeParser.LPARENTHESIS, 0); }

@@ -18,7 +18,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using static RENDALOR.Linguistics.Import.Helpers;
+using static RENDALOR.Linguistics.Helpers;
 
 namespace RENDALOR.Linguistics.Import.GCode
 {
@@ -273,7 +273,7 @@ namespace RENDALOR.Linguistics.Import.GCode
             // constructor from receiving null.
             if (parser.NumberOfSyntaxErrors > 0)
             {
-                throw new AggregateException("Parsing of " + path + " failed.", GetNestedParserErrors(programContext) ?? new List<Exception>());
+                throw new AggregateException("Parsing of " + path + " failed.", programContext.GetNestedParserErrors() ?? new List<Exception>());
             }
 
             // When no reference is given, the session's object graph root is used; if that root is
@@ -344,7 +344,7 @@ namespace RENDALOR.Linguistics.Import.GCode
                     // The motion space is overwritten on every motion instruction, so any Space
                     // value already present in supplied Settings is always replaced by the rapid
                     // or world space.
-                    m.Settings.Space = m.IsRapid ? MotionSpace.RAPID_TRAVEL : MotionSpace.WORLD;
+                    m.Settings.Space = m.IsRapid ? MotionSpace.Joint : MotionSpace.Cartesian;
                     procedure.AddDefaultRootLinkedVertex(new MotionAction(null, m.Target, m.Settings), false);
                     continue;
                 }

@@ -80,7 +80,7 @@ namespace RENDALOR.Motion.Planning.Settings
             else
             {
                 buffer.Add(currentAction);
-                currentAction = simulationGraph.GetNext(currentAction, null, null);
+                currentAction = simulationGraph.GetNext<Action>(currentAction, null, null);
             }
 
             // Stops at a null action, at the first unsolved action (which sets endOfBuffer), or,
@@ -88,7 +88,7 @@ namespace RENDALOR.Motion.Planning.Settings
             while (currentAction is Action && ShouldIncludeActionInBuffer(currentAction, out endOfBuffer))
             {
                 buffer.Add(currentAction);
-                currentAction = simulationGraph.GetNext(currentAction, null, null);
+                currentAction = simulationGraph.GetNext<Action>(currentAction, null, null);
 
                 if (checkCompletenessAtEveryIteration && IsBufferComplete(buffer))
                 {

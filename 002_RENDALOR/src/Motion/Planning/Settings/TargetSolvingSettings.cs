@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using RENDALOR.Builder;
 using RENDALOR.Motion.Discretization;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Reflection.Attributes;

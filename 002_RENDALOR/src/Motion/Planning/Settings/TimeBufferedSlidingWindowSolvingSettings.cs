@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using RENDALOR.Builder;
-using RENDALOR.Exceptions;
 using RENDALOR.Motion.Discretization;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;

@@ -102,7 +102,7 @@ namespace RENDALOR.Motion.Settings.Kinematics
             return this.EqualsWithoutTypeCheck(other)
                 && Equals(this.SolvingStrategy, other.SolvingStrategy)
                 && Equals(this.PrimaryConstraints, other.PrimaryConstraints)
-                && (this.SecondariesConstraints == null ? other.SecondariesConstraints == null : this.SecondariesConstraints.ContentEquals(other.SecondariesConstraints));
+                && (this.SecondariesConstraints == null ? other.SecondariesConstraints == null : this.SecondariesConstraints.ContentEquals<KinematicSettings>(other.SecondariesConstraints));
         }
 
         public override bool Equals(object obj)

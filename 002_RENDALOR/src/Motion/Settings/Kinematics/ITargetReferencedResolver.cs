@@ -1,6 +1,5 @@
 using System;
 using RENDALOR.Alerts;
-using RENDALOR.Expressions;
 using RENDALOR.Extensibility;
 using RENDALOR.Objects;
 using RENDALOR.Reflection;

@@ -7,11 +7,9 @@ using System.Runtime.Serialization;
 using RENDALOR.Reflection.Attributes;
 
 using RENDALOR.Alerts;
-using RENDALOR.Interfaces;
 using RENDALOR.Kinematics;
 using RENDALOR.Kinematics.Solvers.Inverse;
 using RENDALOR.Kinematics.Solvers.Inverse.Constraints;
-using RENDALOR.Motion.Settings.Joint;
 using RENDALOR.Objects.Mechanisms;
 
 namespace RENDALOR.Motion.Settings.Kinematics
@@ -29,9 +27,9 @@ namespace RENDALOR.Motion.Settings.Kinematics
         private const string KinematicSettingsSet = "{0CEE210D-DC59-419F-9D4F-DBA1F6A29F7B}";
         private const string CompositeKinematicSettingsSet = "{2A64B1FF-2EF3-4FCD-9CAA-5DFE8F815283}";
 
-        [Function("{A5AE2909-D06A-4E76-9292-D5BD2554190C}", "Kinematic Settings", "Kinematics", "", FunctionImplementationType.Constructor, "", false)]
-        [FunctionSet("{0CEE210D-DC59-419F-9D4F-DBA1F6A29F7B}", "Kinematic Settings", "Kinematics", "Creates settings for the kinematic solving of a single mechanism.", 0u, "", null)]
-        [FunctionSuite("d704e930-0fb6-43c3-9e3e-c0372869d4c8", "Kinematic Settings", "Kinematics", "Creates settings for the kinematic solving of mechanisms.", 0u, "Kinematic Settings")]
+        [Function("{A5AE2909-D06A-4E76-9292-D5BD2554190C}", "Kinematic Settings", "Kinematics", "", 0, "", false)]
+        [FunctionSet("{0CEE210D-DC59-419F-9D4F-DBA1F6A29F7B}", "Kinematic Settings", "Kinematics", "Creates settings for the kinematic solving of a single mechanism.", 0, "", null)]
+        [FunctionSuite("d704e930-0fb6-43c3-9e3e-c0372869d4c8", "Kinematic Settings", "Kinematics", "Creates settings for the kinematic solving of mechanisms.", 0, "Kinematic Settings")]
         [FunctionSubcategory("3ae71d0f-8745-41c5-b77e-2b7753cce124")]
         [FunctionCategory("2c1ace9f-a7b3-4e68-8345-72af3bb9df29")]
         public static void Create(
@@ -45,8 +43,8 @@ namespace RENDALOR.Motion.Settings.Kinematics
         }
 
         [FunctionSuite("d704e930-0fb6-43c3-9e3e-c0372869d4c8")]
-        [Function("{DC975335-A573-416C-9059-195CDC3FFEA2}", "Kinematic Settings", "Kinematics", "", FunctionImplementationType.Constructor, "", false)]
-        [FunctionSet("{2A64B1FF-2EF3-4FCD-9CAA-5DFE8F815283}", "Composite Kinematic Settings", "Kinematics", "Creates settings for the kinematic solving of a compound mechanism.", 1u, "", null)]
+        [Function("{DC975335-A573-416C-9059-195CDC3FFEA2}", "Kinematic Settings", "Kinematics", "", 0, "", false)]
+        [FunctionSet("{2A64B1FF-2EF3-4FCD-9CAA-5DFE8F815283}", "Composite Kinematic Settings", "Kinematics", "Creates settings for the kinematic solving of a compound mechanism.", 1, "", null)]
         public static void Create(
             [Default(null)] string alias,
             KinematicSettings primary,
@@ -202,8 +200,8 @@ namespace RENDALOR.Motion.Settings.Kinematics
             if (kinematicGraph != null)
             {
                 return new InverseSolverSettings(
-                   mechanicalGroup: kinematicGraph.ExtractMechanicalGroupFor(MechanismIdentifier),
-                   homeJointPositions: null,
+                   kinematicGraph: kinematicGraph.ExtractMechanicalGroupFor(MechanismIdentifier),
+                   jointTarget: null,
                    mechanismConstraints: skipMechanismConstraints ? null : MechanismConstraints,
                    targetConstraints: skipTargetConstraints ? null : TargetConstraints,
                    solverConstraints: SolverConstraints

@@ -7,6 +7,7 @@ using RENDALOR.Numerics;
 using RENDALOR.Spatial;
 using RENDALOR.Spatial.Curves;
 using RENDALOR.Units;
+using Length = RENDALOR.Units.Length;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -88,8 +89,8 @@ namespace RENDALOR.Motion.Settings.Kinematics
         {
             // ForwardGalnoFenesults that gives information about the starting point.
             groupInverseSolverSettings.KinematicGraph.SolveForwardKinematics<MatrixFrame>(
-                positions: groupInverseSolverSettings.InitialJointPositions,
-                results: out ForwardGalnoFenesults initialGroupForwardResult);
+                groupInverseSolverSettings.InitialJointPositions,
+                out ForwardGalnoFenesults initialGroupForwardResult);
 
             var kinematicGraph = resolvedInverseSolverSettings.KinematicGraph;
 

@@ -5,7 +5,6 @@ namespace RENDALOR.Motion.Settings.Kinematics
 	using System.Linq;
 	using System.Runtime.Serialization;
 	using RENDALOR.Alerts;
-	using RENDALOR.Extensions.Object;
 	using RENDALOR.Kinematics;
 	using RENDALOR.Kinematics.SolverManagers;
 	using RENDALOR.Kinematics.Solvers.Inverse;

@@ -1,7 +1,6 @@
 namespace RENDALOR.Motion.Settings.Kinematics
 {
 	using System;
-	using RENDALOR.Extensions.Object;
 	using RENDALOR.Kinematics;
 	using RENDALOR.Kinematics.Solvers.Forward;
 	using RENDALOR.Kinematics.Solvers.Inverse;

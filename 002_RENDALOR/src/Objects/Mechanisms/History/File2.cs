@@ -1,6 +1,5 @@
 using RENDALOR.Graphs;
 using RENDALOR.History;
-using RENDALOR.Objects.Mechanisms.Kinematics;
 using RENDALOR.Serialization;
 
 namespace RENDALOR.Objects.Mechanisms.History

@@ -1,4 +1,3 @@
-using RENDALOR.Expressions;
 using RENDALOR.Reflection;
 
 namespace RENDALOR.Objects.Mechanisms.Processes

@@ -4,21 +4,14 @@ using RENDALOR.Graphs;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Runtime;
-using RENDALOR.Sequential;
 using RENDALOR.Spatial;
 using RENDALOR.Units.Acceleration;
-using RENDALOR.Units.AngularAcceleration;
-using RENDALOR.Units.AngularMomentum;
-using RENDALOR.Units.AngularSpeed;
-using RENDALOR.Units.AngularMomentOfInertia;
 using RENDALOR.Units.Force;
 using RENDALOR.Units.Mass;
-using RENDALOR.Units.Power;
 using RENDALOR.Units.Speed;
 using RENDALOR.Units.Temperature;
 using RENDALOR.Units.Torque;
 using RENDALOR.Reflection;
-using RENDALOR.Objects.Pools;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -62,7 +55,7 @@ namespace RENDALOR.Objects.Mechanisms.Processes
             }
         }
 
-        [FunctionSet(GenericToolFactorySet, "Generic Tool", "Tool", "Creates a generic tool.")]
+        [FunctionSet(GenericToolFactorySet, "Generic Tool", "Tool", "Creates a generic tool.", -1)]
         [Obsolete()]
         [Function("{398C895B-CC6A-46EA-A9CC-52ED9AF2B351}", "Tool", "Tool", "", 0)]
         [FunctionSuite("{541510C7-8C7D-4DD5-9130-AC26D34C5E9C}", "Create Tool", "Tool", "Creates a tool.", 0, "Tool")]

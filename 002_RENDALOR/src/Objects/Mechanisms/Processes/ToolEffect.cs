@@ -5,9 +5,7 @@ using RENDALOR.Units.Torque;
 using RENDALOR.Units.Force;
 using RENDALOR.Spatial;
 using RENDALOR.Reflection.Attributes;
-using RENDALOR.Sequential;
 using RENDALOR.Units.Temperature;
-using RENDALOR.Units.Power;
 using RENDALOR.Units;
 
 namespace RENDALOR.Objects.Mechanisms.Processes

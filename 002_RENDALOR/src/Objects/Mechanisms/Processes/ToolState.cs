@@ -1,11 +1,9 @@
-using RENDALOR.Actions;
 using RENDALOR.Alerts;
 using RENDALOR.Spatial;
 using RENDALOR.Units.Acceleration;
 using RENDALOR.Units.Speed;
-using RENDALOR.Utility.Structs;
 using Newtonsoft.Json;
-using QuickGraph;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
@@ -48,6 +46,21 @@ namespace RENDALOR.Objects.Mechanisms.Processes
             this.orientationVelocity = orientationVelocity;
             this.linearAcceleration = linearAcceleration;
             this.orientationAcceleration = orientationAcceleration;
+        }
+
+        /// <summary>
+        /// State of the mechanism's tool. Without an end point position given, the present world
+        /// location of the mechanism's active end point is taken, in its neutral pose when asked.
+        /// </summary>
+        public ToolState(Mechanism source, bool neutral = false, ReferencedFrame endPointPosition = null, MeterPerSecond positionSpeed = default, RadiansPerSecond orientationVelocity = default, MeterPerSecondSquared linearAcceleration = default, RadianPerSecondSquared orientationAcceleration = default)
+            : this(source, null, endPointPosition ?? GetEndPointPosition(source, neutral), positionSpeed, orientationVelocity, linearAcceleration, orientationAcceleration)
+        {
+        }
+
+        private static ReferencedFrame GetEndPointPosition(Mechanism source, bool neutral)
+        {
+            var location = source?.GetActiveEndPointLocation(neutral, true);
+            return location != null ? new ReferencedFrame(location) : null;
         }
 
         /// <summary>

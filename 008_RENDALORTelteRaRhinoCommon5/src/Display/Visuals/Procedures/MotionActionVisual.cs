@@ -740,7 +740,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			if (Represented.IsSolved)
 			{
 				var alert = Represented.NotificationLevel;
-				if (alert >= AlertLevel.Standard)
+				if (alert >= AlertLevel.Remark)
 				{
 					color = VisualHelpers.GetColor(alert);
 					lineThickness = (int)VisualHelpers.GetEmphasis(alert);
@@ -1025,7 +1025,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			// Below the standard alert level every sample is neutral. An alerted motion that is
 			// not selected uses one emphasis colour. Per-sample colours are only used when it is
 			// selected.
-			if (Represented.Timeline.NotificationLevel < AlertLevel.Standard)
+			if (Represented.Timeline.NotificationLevel < AlertLevel.Remark)
 			{
 				colors = new List<Display>() { NeutralColor };
 			}
@@ -1039,7 +1039,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 				foreach (var sample in RelativeSamplePositionsInWorld.Keys)
 				{
 					// Geometry and notification has highest priority
-					colors.Add(sample.NotificationLevel < AlertLevel.Standard ?
+					colors.Add(sample.NotificationLevel < AlertLevel.Remark ?
 								NeutralColor :
 								VisualHelpers.GetColor(sample.NotificationLevel));
 				}
@@ -1060,7 +1060,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			foreach (var sectionRange in AlertIntervals)
 			{
 				// Sections below the standard level are not highlighted.
-				if (sectionRange.NotificationLevel < AlertLevel.Standard) continue;
+				if (sectionRange.NotificationLevel < AlertLevel.Remark) continue;
 
 				Display color = VisualHelpers.GetColor(sectionRange.NotificationLevel);
 

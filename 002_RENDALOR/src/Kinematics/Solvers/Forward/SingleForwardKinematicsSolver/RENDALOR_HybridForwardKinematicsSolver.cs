@@ -10,7 +10,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
     using Solvers.Inverse.SingleInverseKinematicsSolver;
     using Objects;
     using Objects.Mechanisms;
-    using QuickGraph;
+    using QuikGraph;
 
     /// <summary>
     /// Solves a hybrid mechanism by running its virtual main serial chain forward, then fitting

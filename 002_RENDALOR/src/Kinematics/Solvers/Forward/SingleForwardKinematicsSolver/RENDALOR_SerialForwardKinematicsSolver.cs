@@ -56,7 +56,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
                 {
                     // A driven joint follows its driver in the opposite direction
                     Joint mainJoint = joint.Driver;
-                    int mainJointIndex = mechanism.ActiveJoints.IndexOf(mainJoint);
+                    int mainJointIndex = mechanism.ActiveJoints.ToList().IndexOf(mainJoint);
                     // The driver's value is read from the actuated positions by its index among
                     // active joints, so the driver must be active; negating makes the driven joint
                     // turn opposite, e.g. driver at 0.3 gives -0.3.

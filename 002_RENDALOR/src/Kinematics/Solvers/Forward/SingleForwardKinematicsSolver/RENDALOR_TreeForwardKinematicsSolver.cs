@@ -1,7 +1,7 @@
 using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Motion;
 using RENDALOR.Numerics;
-using QuickGraph;
+using QuikGraph;
 using System.Collections.Generic;
 using System.Linq;
 

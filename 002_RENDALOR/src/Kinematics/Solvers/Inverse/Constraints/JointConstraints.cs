@@ -9,6 +9,8 @@ using RENDALOR.Alerts;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using RENDALOR.Units;
+using Angle = RENDALOR.Units.Angle;
+using Length = RENDALOR.Units.Length;
 
 namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 {
@@ -115,8 +117,8 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 				var j = mechanism.ActiveJoints[i];
 				// Non-revolute joints get limits in metres and revolute joints in radians. Range
 				// starts equal to DefaultRange but gets its own interval object.
-				this.DefaultRange[i] = j.Type != JointType.Revolute ? (IInterval)new UnitizedInterval<Length.Metre>((Length.Metre)j.Position.Range.Min, (Length.Metre)j.Position.Range.Max) : new UnitizedInterval<Angle.rad>((Angle.rad)j.Position.Range.Min, (Angle.rad)j.Position.Range.Max);
-                this.Range[i] = j.Type != JointType.Revolute ? (IInterval)new UnitizedInterval<Length.Metre>((Length.Metre)j.Position.Range.Min, (Length.Metre)j.Position.Range.Max) : new UnitizedInterval<Angle.rad>((Angle.rad)j.Position.Range.Min, (Angle.rad)j.Position.Range.Max);
+				this.DefaultRange[i] = j.Type != JointType.Revolute ? (IInterval)new UnitizedInterval<Length.m>((Length.m)j.Position.Range.Min, (Length.m)j.Position.Range.Max) : new UnitizedInterval<Angle.rad>((Angle.rad)j.Position.Range.Min, (Angle.rad)j.Position.Range.Max);
+                this.Range[i] = j.Type != JointType.Revolute ? (IInterval)new UnitizedInterval<Length.m>((Length.m)j.Position.Range.Min, (Length.m)j.Position.Range.Max) : new UnitizedInterval<Angle.rad>((Angle.rad)j.Position.Range.Min, (Angle.rad)j.Position.Range.Max);
                 this.Clamp[i] = false;
 			}
 		}
@@ -177,7 +179,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 			{
 				var j = mechanism.ActiveJoints[i];
 				var newRange = j.Type != JointType.Revolute
-					? new UnitizedInterval<Length.Metre>((Length.Metre) min[i], (Length.Metre) max[i])
+					? new UnitizedInterval<Length.m>((Length.m) min[i], (Length.m) max[i])
 					: (IInterval)new UnitizedInterval<Angle.rad>((Angle.rad) min[i], (Angle.rad)max[i]);
 				// The lock flag is the inverse of the enabled flag: an enabled joint stays free
 				// and a disabled one is locked.

@@ -36,7 +36,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
             "Constraints", "", 0)]
         [FunctionSet(TargetConstraintsFunctionSet, "Target Constraints",
             "Constraints",
-            "Defines how a target can be considered reached.\nE.g. adding rotational freedom around the Z-axis will allow the endpoint to rotate freely about that axis.")]
+            "Defines how a target can be considered reached.\nE.g. adding rotational freedom around the Z-axis will allow the endpoint to rotate freely about that axis.", -1)]
         public static void Create([Default(null)] string alias, [Default(false)] bool isPositionFree, [Default(false)] bool isOrientationFree, out TargetConstraints constraints)
         {
             // No freedom object is passed, so the constructor substitutes an empty

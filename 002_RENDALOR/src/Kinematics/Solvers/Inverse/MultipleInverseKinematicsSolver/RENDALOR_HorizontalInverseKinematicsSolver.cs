@@ -1,4 +1,5 @@
 using RENDALOR.Alerts;
+using RENDALOR.Kinematics.SolverManagers;
 using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Kinematics.Solvers.Inverse.Constraints;
 using RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver;
@@ -7,12 +8,9 @@ using RENDALOR.Motion.Settings;
 using RENDALOR.Numerics;
 using RENDALOR.Objects;
 using RENDALOR.Spatial;
-using Numerics.AnalyticalGeometricParameters;
-using Numerics.Transformations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Utils;
 
 namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
 {
@@ -130,7 +128,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                         // Non-Cartesian positioners narrow the primary's additional freedom. The
                         // constraints are cloned first, so the shared constraint object is not
                         // changed in place.
-                        if (solverSettings.SecondariesSolverSettings.First().KinematicGraph.PositionerType != PositionerType.Cartesian)
+                        if (solverSettings.SecondariesSolverSettings.First().KinematicGraph.PositionerType != PositionerType.Prismatic)
                             primarySettings.TargetConstraints.AdditionalFreedom = GetPrimaryCartesianConstraints(solverSettings.SecondariesSolverSettings.First(),
                                 (CartesianConstraints)primarySettings.TargetConstraints.AdditionalFreedom.Clone(), connectedEquivalentTarget);
 
@@ -145,7 +143,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                         QuaternionFrame connectedEquivalentTarget = GetConnectedSecondaryEquivalentTarget(solverSettings);
                         compositePrimarySettings.SecondariesSolverSettings[0].SolvedTarget = GetPrimaryTarget(solverSettings, compositePrimarySettings.SecondariesSolverSettings[0], connectedEquivalentTarget);
 
-                        if (solverSettings.SecondariesSolverSettings.First().KinematicGraph.PositionerType != PositionerType.Cartesian)
+                        if (solverSettings.SecondariesSolverSettings.First().KinematicGraph.PositionerType != PositionerType.Prismatic)
                             primarySettings.TargetConstraints.AdditionalFreedom = GetPrimaryCartesianConstraints(solverSettings.SecondariesSolverSettings.First(),
                                 (CartesianConstraints)compositePrimarySettings.SecondariesSolverSettings[0].TargetConstraints.AdditionalFreedom.Clone(), connectedEquivalentTarget);
                     }
@@ -224,7 +222,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                 // end point is removed.
                 if (solverSettings.JointTarget == null)
                 {
-                    var compositeHost = new MatrixFrame(new QuaternionFrame(solverSettings.RootFrame)).Multiply(solverSettings.Target.Frame.CartesianFrame.Host.RelativeTo(solverSettings.KinematicGraph.BaseLocation));
+                    var compositeHost = new MatrixFrame(new QuaternionFrame(solverSettings.RootFrame)).Multiply(solverSettings.Target.Frame.CartesianFrame.Host.LocationInWorld().RelativeTo(solverSettings.KinematicGraph.BaseLocation));
 
                     var relativeReferenceTargetFromCentralizedEndPoint = activeMechanism.GetRelativeReferenceLocationFromActiveEndPoint
                         (solverSettings.Target.Frame.CartesianFrame.Host);
@@ -326,6 +324,40 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                     throw new ArgumentInvalidAlert("Inverse kinematics solving failed.", "Unable to find a suitable inverse kinematics solver for the group mechanism with Coordinated-Centralized solving strategy");
             }
             return solution;
+        }
+
+        /// <summary>
+        /// Narrows the primary's additional freedom for a positioner that is not prismatic: its
+        /// joints move the secondary target along arcs, so the translation freedom is locked, and
+        /// each rotation freedom is carried over to the axis of the primary target it is best
+        /// aligned with once expressed through the connected equivalent target.
+        /// </summary>
+        private CartesianConstraints GetPrimaryCartesianConstraints(InverseSolverSettings secondarySettings, CartesianConstraints freedom, QuaternionFrame connectedEquivalentTarget)
+        {
+            if (freedom == null)
+                return null;
+
+            var rotations = new[] { freedom.XRotation, freedom.YRotation, freedom.ZRotation };
+            var mapped = new Units.UnitizedInterval<Units.Angle.rad>[3];
+            var axes = new RotationMatrix(connectedEquivalentTarget?.Rotation ?? Quaternion.Unit);
+            var secondaryAxes = new[] { axes.X, axes.Y, axes.Z };
+            var primaryAxes = new[] { Vector3D.XAxis, Vector3D.YAxis, Vector3D.ZAxis };
+            for (int i = 0; i < 3; i++)
+            {
+                if (rotations[i] == null)
+                    continue;
+                int best = 0;
+                for (int j = 1; j < 3; j++)
+                {
+                    if (Math.Abs(secondaryAxes[i].DotProduct(primaryAxes[j])) > Math.Abs(secondaryAxes[i].DotProduct(primaryAxes[best])))
+                        best = j;
+                }
+                mapped[best] = rotations[i];
+            }
+
+            var narrowed = new CartesianConstraints(null, null, null, mapped[0], mapped[1], mapped[2]);
+            narrowed.Identity = freedom.Identity;
+            return narrowed;
         }
 
         private QuaternionFrame GetConnectedSecondaryEquivalentTarget(CompositeInverseSolverSettings solverSettings)

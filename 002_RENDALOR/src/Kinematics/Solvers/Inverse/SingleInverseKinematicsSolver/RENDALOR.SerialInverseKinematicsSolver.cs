@@ -1,4 +1,3 @@
-using RENDALOR.Exceptions;
 using RENDALOR.Kinematics.Solvers.Forward;
 using RENDALOR.Kinematics.Solvers.Inverse.Constraints;
 using RENDALOR.Motion;
@@ -6,7 +5,6 @@ using RENDALOR.Numerics;
 using RENDALOR.Objects;
 using RENDALOR.Resources;
 using RENDALOR.Spatial;
-using RENDALOR.Verifications.BasicVerifications;
 using System;
 using System.Collections.Generic;
 using System.Linq;

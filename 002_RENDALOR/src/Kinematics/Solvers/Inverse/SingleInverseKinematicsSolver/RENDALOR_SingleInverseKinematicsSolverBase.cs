@@ -66,6 +66,12 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
         /// <summary> Solver iterattion event arguments. </summary>
         internal partial class SolverIterationEventArgs : EventArgs
         {
+            /// <summary> Initializes the arguments with the singularity values of the iteration. </summary>
+            public SolverIterationEventArgs(double[] svdS)
+            {
+                SvdS = svdS;
+            }
+
             #region - Local properties -
 
             /// <summary> Gets or sets the singularity values. </summary>
@@ -698,6 +704,20 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
 
         #region - Errors -
 
+        /// <summary> Computes the difference between the target pose and the solved flange pose. </summary>
+        /// <param name="target">The <see cref="QuaternionFrame" /> target.</param>
+        /// <param name="flange">The <see cref="QuaternionFrame" /> flange.</param>
+        /// <returns>
+        ///     The position difference and the quaternion difference target minus flange, the target
+        ///     quaternion taken on the flange's hemisphere, as <see cref="QuaternionFrame" />
+        /// </returns>
+        internal QuaternionFrame ComputeError(QuaternionFrame target, QuaternionFrame flange)
+        {
+            Vector3D positionError = target.Position - flange.Position;
+            Quaternion rotationError = target.Rotation.NegateFrom(flange.Rotation).Subtract(flange.Rotation, false);
+            return new QuaternionFrame(positionError, rotationError, false);
+        }
+
         /// <summary> Computes the difference between the solved actual pose and the target pose. </summary>
         /// <param name="error">The error.</param>
         /// <param name="target">The <see cref="QuaternionFrame" /> target.</param>
@@ -775,21 +795,21 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
 
                 if (targetConstraints.AdditionalFreedom.IsXRotationConstrained)
                 {
-                    freeOrientation = Helpers.GetFreeOrientation(Axis.X, rotationMatrix0, rotationMatrix1);
+                    freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.X, rotationMatrix0, rotationMatrix1);
                     freedom = targetConstraints.AdditionalFreedom.XRotation;
                     freeAxis = freeOrientation.X;
                     freeRotation = rotationMatrix0.Z.OrientedAngle(freeOrientation.Z, freeOrientation.X);
                 }
                 else if (targetConstraints.AdditionalFreedom.IsYRotationConstrained)
                 {
-                    freeOrientation = Helpers.GetFreeOrientation(Axis.Y, rotationMatrix0, rotationMatrix1);
+                    freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Y, rotationMatrix0, rotationMatrix1);
                     freedom = targetConstraints.AdditionalFreedom.YRotation;
                     freeAxis = freeOrientation.Y;
                     freeRotation = rotationMatrix0.X.OrientedAngle(freeOrientation.X, freeOrientation.Y);
                 }
                 else if (targetConstraints.AdditionalFreedom.IsZRotationConstrained)
                 {
-                    freeOrientation = Helpers.GetFreeOrientation(Axis.Z, rotationMatrix0, rotationMatrix1);
+                    freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Z, rotationMatrix0, rotationMatrix1);
                     freedom = targetConstraints.AdditionalFreedom.ZRotation;
                     freeAxis = freeOrientation.Z;
                     freeRotation = rotationMatrix0.Y.OrientedAngle(freeOrientation.Y, freeOrientation.Z);
@@ -798,7 +818,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 if (freedom != null)
                 {
                     if (double.IsNaN(freeRotation.Value))
-                        throw new Alert(AlertTopics.Solving, AlertLevel.Critical, "Orientation Error Computing Failed", "Invalid orientation constraint.");
+                        throw new Alert(AlertTopics.Solving, AlertLevel.Error, "Orientation Error Computing Failed", "Invalid orientation constraint.");
 
                     // Wraps the angle to (-pi, pi] before comparing it with the freedom interval.
                     if (freeRotation > (rad)Math.PI)
@@ -831,13 +851,13 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             }
 
             // rotation around X axis in radians
-            RotationMatrix yzFreeOrientation = Helpers.GetFreeOrientation(Axis.X, rotationMatrix0, rotationMatrix1);
+            RotationMatrix yzFreeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.X, rotationMatrix0, rotationMatrix1);
             Vector3D xAxis = yzFreeOrientation.X;
             Vector3D z0 = rotationMatrix0.Z;
             rad xRotation = z0.OrientedAngle(yzFreeOrientation.Z, yzFreeOrientation.X);
 
             if (double.IsNaN(xRotation.Value))
-                throw new Alert(AlertTopics.Solving, AlertLevel.Critical, "Orientation Error Computing Failed", "Invalid orientation constraint.");
+                throw new Alert(AlertTopics.Solving, AlertLevel.Error, "Orientation Error Computing Failed", "Invalid orientation constraint.");
 
             // Apply orientation freedom to target (and keep post-transform (current) state fixed)
             // ==================================================================================
@@ -865,7 +885,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             }
 
             // rotation around Y axis in radians
-            RotationMatrix zxFreeOrientation = Helpers.GetFreeOrientation(Axis.Y, rotationMatrix0, rotationMatrix1);
+            RotationMatrix zxFreeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Y, rotationMatrix0, rotationMatrix1);
             Vector3D yAxis = zxFreeOrientation.Y;
             Vector3D x0 = rotationMatrix0.X;
             // Measured from the partly adjusted target toward the flange axes, so the X step above
@@ -873,7 +893,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             rad yRotation = x0.OrientedAngle(rotationMatrix1.X, rotationMatrix1.Y);
 
             if (double.IsNaN(yRotation.Value))
-                throw new Alert(AlertTopics.Solving, AlertLevel.Critical, "Orientation Error Computing Failed", "Invalid orientation constraint.");
+                throw new Alert(AlertTopics.Solving, AlertLevel.Error, "Orientation Error Computing Failed", "Invalid orientation constraint.");
 
             // Apply orientation freedom to error about fixed (current) Y-axis such that rotational
             // error will be in the range from -PI to PI
@@ -895,13 +915,13 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             }
 
             // rotation around Z axis in radians
-            RotationMatrix xyFreeOrientation = Helpers.GetFreeOrientation(Axis.Z, rotationMatrix0, rotationMatrix1);
+            RotationMatrix xyFreeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Z, rotationMatrix0, rotationMatrix1);
             Vector3D zAxis = xyFreeOrientation.Z;
             Vector3D y0 = rotationMatrix0.Y;
             rad zRotation = y0.OrientedAngle(rotationMatrix1.Y, rotationMatrix1.Z);
 
             if (double.IsNaN(zRotation.Value))
-                throw new Alert(AlertTopics.Solving, AlertLevel.Critical, "Orientation Error Computing Failed", "Invalid orientation constraint.");
+                throw new Alert(AlertTopics.Solving, AlertLevel.Error, "Orientation Error Computing Failed", "Invalid orientation constraint.");
 
             // Apply orientation freedom to error about fixed (current) Z-axis such that rotational
             // error will be in the range from -PI to PI
@@ -1122,7 +1142,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
 
             if (jointWithSingularityDetected.Length != 0)
             {
-                return new SingularityAlert(null);
+                return new SingularityAlert((Alert)null);
             }
 
             return null;

@@ -1,6 +1,5 @@
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects.Parts;
-using RENDALOR.Primitives;
 using System.Collections.Generic;
 using System.Linq;
 

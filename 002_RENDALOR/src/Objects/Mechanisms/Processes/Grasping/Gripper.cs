@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using RENDALOR.Display;
-using RENDALOR.Graphs.Algorithms;
 using RENDALOR.Motion.Settings;
-using RENDALOR.Motion.Settings.Limits;
 using RENDALOR.Objects.Mechanisms.History;
-using RENDALOR.Objects.Mechanisms.Kinematics;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
@@ -14,9 +11,6 @@ using RENDALOR.Reflection.Attributes;
 using RENDALOR.Runtime;
 using RENDALOR.Serialization;
 using RENDALOR.Spatial;
-using RENDALOR.Units.Angles;
-using RENDALOR.Units.Angles.Type;
-using RENDALOR.Units.Angles.Type.Planar;
 using RENDALOR.Units.Mass;
 using Newtonsoft.Json;
 using static RENDALOR.Motion.Settings.MotionSpace;
@@ -48,7 +42,7 @@ namespace RENDALOR.Objects.Mechanisms.Processes.Grasping
 		}
 
 		[Function("{CDD42EDE-97D1-4BB4-A0A5-F7211FD4CA12}", "Gripper", "Gripper")]
-		[FunctionSet(GripperSet, "Gripper", "Gripper", "Creates a generic gripper.")]
+		[FunctionSet(GripperSet, "Gripper", "Gripper", "Creates a generic gripper.", -1)]
 		[FunctionSuite("{541510C7-8C7D-4DD5-9130-AC26D34C5E9C}")]
 		public static void Create([Hidden][Cached] ref Gripper instance, [Default("Tool")] string alias, MatrixFrame frame,
 			[Default] List<Mesh> body, [Default] List<MeshDisplayStyle> color, [Default] Mass mass,
@@ -274,7 +268,7 @@ namespace RENDALOR.Objects.Mechanisms.Processes.Grasping
 			// plain joint space.
 			var action = new DirectMotionAction(
 				new DirectMotionActionSettings(finger, target,
-					target.Frame?.JointFrame != null ? JointFrame : Joint), "Actuate");
+					target.Frame?.JointFrame != null ? MotionSpace.Joint : MotionSpace.Joint), "Actuate");
 
 			var procedure = new Procedure();
 			// The same action is added as both the default and a regular root-linked vertex,

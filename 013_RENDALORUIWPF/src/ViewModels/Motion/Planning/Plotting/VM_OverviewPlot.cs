@@ -155,7 +155,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
             static Alert HighestSeverity(List<Alert> alerts) {
                 return alerts.FirstOrDefault(a => a.Severity == AlertLevel.Error)
                        ?? alerts.FirstOrDefault(a => a.Severity == AlertLevel.Warning)
-                       ?? alerts.FirstOrDefault(a => a.Severity == AlertLevel.Information)
+                       ?? alerts.FirstOrDefault(a => a.Severity == AlertLevel.Info)
                        ?? alerts[0];
             }
         }

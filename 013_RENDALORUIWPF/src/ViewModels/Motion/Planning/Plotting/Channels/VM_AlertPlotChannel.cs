@@ -108,9 +108,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
 
         private void PlotNotifications(List<Alert> notifications, double x)
         {
-            var errors = notifications.Where((alert) => alert.Severity == AlertLevel.Critical).ToList();
+            var errors = notifications.Where((alert) => alert.Severity == AlertLevel.Error).ToList();
             var warnings = notifications.Where((alert) => alert.Severity == AlertLevel.Warning).ToList();
-            var infos = notifications.Where((alert) => alert.Severity == AlertLevel.Information).ToList();
+            var infos = notifications.Where((alert) => alert.Severity == AlertLevel.Info).ToList();
 
             // Each level draws at its own height: 4 for errors, 3 for warnings and 1 for
             // information. The returned point is stored as the new previous point for the next

@@ -1,0 +1,6 @@
+namespace RENDALOR.Communication.Pipelines
+{
+    public interface IDuplexPipeline : IReadPipeline, IWritePipeline
+    {
+    }
+}

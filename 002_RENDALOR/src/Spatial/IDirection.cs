@@ -1,0 +1,8 @@
+namespace RENDALOR.Spatial;
+
+/// <summary>
+/// A direction in space, as a vector.
+/// </summary>
+public interface IDirection
+{
+}

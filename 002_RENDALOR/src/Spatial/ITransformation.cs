@@ -1,0 +1,8 @@
+namespace RENDALOR.Spatial;
+
+/// <summary>
+/// A rigid transformation (a frame): a position and a rotation.
+/// </summary>
+public interface ITransformation
+{
+}

@@ -1,0 +1,9 @@
+namespace RENDALOR.Units.Absolute
+{
+    /// <summary>
+    /// A unit of a dimensionless (absolute) quantity.
+    /// </summary>
+    public interface IAbsolute : IUnitizedValue
+    {
+    }
+}

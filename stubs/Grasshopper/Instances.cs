@@ -1,0 +1,73 @@
+// Stand-in for Grasshopper (the host program), not the real one: the host's global instances and settings.
+// There is no Grasshopper window here: the editor and canvas are null until the host code makes them.
+using System;
+using Grasshopper.GUI;
+using Grasshopper.GUI.Canvas;
+using Grasshopper.Kernel;
+
+namespace Grasshopper
+{
+    public delegate void CanvasCreatedEventHandler(GH_Canvas canvas);
+
+    public static class Instances
+    {
+        public static GH_ComponentServer ComponentServer { get; } = new GH_ComponentServer();
+        public static GH_DocumentServer DocumentServer { get; } = new GH_DocumentServer();
+        public static GH_DocumentEditor DocumentEditor { get; internal set; }
+        public static GH_Canvas ActiveCanvas { get; internal set; }
+        public static bool IsDocumentEditor => DocumentEditor != null;
+        public static bool CanBeInitialized => true;
+        public static event CanvasCreatedEventHandler CanvasCreated;
+        public static event EventHandler DocumentEditorLoaded;
+
+        internal static void OnCanvasCreated(GH_Canvas canvas)
+        {
+            ActiveCanvas = canvas;
+            CanvasCreated?.Invoke(canvas);
+        }
+
+        internal static void OnDocumentEditorLoaded() => DocumentEditorLoaded?.Invoke(DocumentEditor, EventArgs.Empty);
+
+        public static void RedrawCanvas() => ActiveCanvas?.Refresh();
+        public static void InvalidateCanvas() => ActiveCanvas?.Invalidate();
+        public static void RedrawAll() => RedrawCanvas();
+    }
+
+    public enum GH_PreviewPointStyle { Point = 0, Cross = 1, X = 2, Square = 3, Circle = 4 }
+
+    public static class CentralSettings
+    {
+        static double _previewPlaneRadius = 4.0;
+        static bool _canvasFullNames;
+
+        public static event EventHandler PreviewPlaneRadiusChanged;
+        public static event EventHandler CanvasFullNamesChanged;
+
+        public static double PreviewPlaneRadius
+        {
+            get => _previewPlaneRadius;
+            set
+            {
+                if (_previewPlaneRadius == value) return;
+                _previewPlaneRadius = value;
+                PreviewPlaneRadiusChanged?.Invoke(null, EventArgs.Empty);
+            }
+        }
+
+        public static bool CanvasFullNames
+        {
+            get => _canvasFullNames;
+            set
+            {
+                if (_canvasFullNames == value) return;
+                _canvasFullNames = value;
+                CanvasFullNamesChanged?.Invoke(null, EventArgs.Empty);
+            }
+        }
+
+        public static Rhino.Display.PointStyle PreviewPointStyle { get; set; } = Rhino.Display.PointStyle.X;
+        public static bool CanvasObjectIcons { get; set; } = true;
+        public static bool PreviewMeshEdges { get; set; } = true;
+        public static double PreviewPointRadius { get; set; } = 3;
+    }
+}

@@ -1,0 +1,255 @@
+// Stand-in for RhinoCommon (the Rhino host program's SDK), not the real one: interactive getters and picking.
+// There is no user at a Rhino window here: a getter keeps its settings, and running it returns Cancel.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Rhino.Commands;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+
+namespace Rhino.Input
+{
+    public enum GetResult { NoResult = 0, Cancel = 1, Nothing = 2, Option = 3, Number = 4, Color = 5, Undo = 6, Miss = 7, Point = 8, Point2d = 9, Line2d = 10, Rectangle2d = 11, Object = 12, String = 13, CustomMessage = 14, Timeout = 15, Circle = 16, Plane = 17, Cylinder = 18, Sphere = 19, Angle = 20, Distance = 21, Direction = 22, Frame = 23, ExitRhino = 0x0FFFFFFF }
+
+    public static class RhinoGet
+    {
+        public static Result GetOneObject(string prompt, bool acceptNothing, ObjectType filter, out ObjRef rhObject) { rhObject = null; return Result.Cancel; }
+        public static Result GetMultipleObjects(string prompt, bool acceptNothing, ObjectType filter, out ObjRef[] rhObjects) { rhObjects = null; return Result.Cancel; }
+        public static Result GetPoint(string prompt, bool acceptNothing, out Point3d point) { point = Point3d.Unset; return Result.Cancel; }
+        public static Result GetPlane(out Plane plane) { plane = Plane.Unset; return Result.Cancel; }
+        public static Result GetString(string prompt, bool acceptNothing, ref string outputString) => Result.Cancel;
+        public static Result GetNumber(string prompt, bool acceptNothing, ref double outputNumber) => Result.Cancel;
+        public static Result GetBool(string prompt, bool acceptNothing, string offPrompt, string onPrompt, ref bool boolValue) => Result.Cancel;
+    }
+}
+
+namespace Rhino.Input.Custom
+{
+    [Flags]
+    public enum GeometryAttributeFilter : uint
+    {
+        WireCurve = 1, EdgeCurve = 2, ClosedCurve = 4, OpenCurve = 8, SeamEdge = 16, ManifoldEdge = 32, NonManifoldEdge = 64, MatedEdge = 112, SurfaceBoundaryEdge = 128, TrimmingBoundaryEdge = 256, BoundaryEdge = 384,
+        ClosedSurface = 512, OpenSurface = 1024, ClosedPolysurface = 2048, OpenPolysurface = 4096, ClosedMesh = 8192, OpenMesh = 16384,
+        BoundaryInnerLoop = 32768, MateInnerLoop = 65536, InnerLoop = 98304, BoundaryOuterLoop = 131072, MateOuterLoop = 262144, OuterLoop = 393216, SubSurface = 0x80000, AcceptAllAttributes = 0xFFFFFFFF
+    }
+
+    public delegate bool GetObjectGeometryFilter(RhinoObject rhObject, GeometryBase geometry, ComponentIndex componentIndex);
+
+    public abstract class GetBaseClass : IDisposable
+    {
+        protected readonly List<string> Options = new List<string>();
+
+        public string Prompt { get; private set; }
+        public string DefaultPrompt { get; private set; }
+        public GetResult Result() => LastResult;
+        internal GetResult LastResult = GetResult.Cancel;
+
+        public void SetCommandPrompt(string prompt) => Prompt = prompt;
+        public void SetCommandPromptDefault(string defaultValue) => DefaultPrompt = defaultValue;
+        public void AcceptNothing(bool enable) { }
+        public void AcceptNumber(bool enable, bool acceptZero) { }
+        public void AcceptPoint(bool enable) { }
+        public void AcceptColor(bool enable) { }
+        public void AcceptString(bool enable) { }
+        public void AcceptUndo(bool enable) { }
+        public void AcceptEnterWhenDone(bool enable) { }
+        public void EnableTransparentCommands(bool enable) { }
+        public int AddOption(string englishOption) { Options.Add(englishOption); return Options.Count; }
+        public int AddOption(string englishOption, string englishOptionValue) { Options.Add(englishOption); return Options.Count; }
+        public void ClearCommandOptions() => Options.Clear();
+        public int OptionIndex() => -1;
+        public CommandLineOption Option() => null;
+        public double Number() => RhinoMath.UnsetValue;
+        public string StringResult() => null;
+        public Point3d Point() => Point3d.Unset;
+        public Color Color() => System.Drawing.Color.Empty;
+        public Result CommandResult() => LastResult == GetResult.Cancel ? Commands.Result.Cancel : LastResult == GetResult.Nothing ? Commands.Result.Nothing : Commands.Result.Success;
+        public void Dispose() { }
+    }
+
+    public class CommandLineOption
+    {
+        public int Index { get; internal set; }
+        public string EnglishName { get; internal set; }
+    }
+
+    public class GetObject : GetBaseClass
+    {
+        readonly List<ObjRef> _objects = new List<ObjRef>();
+
+        public bool AlreadySelectedObjectSelect { get; set; }
+        public bool BottomObjectPreference { get; set; }
+        public bool ChooseOneQuestion { get; set; }
+        public bool DeselectAllBeforePostSelect { get; set; }
+        public bool GroupSelect { get; set; }
+        public bool OneByOnePostSelect { get; set; }
+        public bool SubObjectSelect { get; set; }
+        public bool InactiveDetailPickEnabled { get; set; }
+        public ObjectType GeometryFilter { get; set; } = ObjectType.AnyObject;
+        public GeometryAttributeFilter GeometryAttributeFilter { get; set; } = GeometryAttributeFilter.AcceptAllAttributes;
+        public bool ObjectsWerePreselected => false;
+        public int ObjectCount => _objects.Count;
+
+        GetObjectGeometryFilter _customFilter;
+        public void SetCustomGeometryFilter(GetObjectGeometryFilter filter) => _customFilter = filter;
+        public virtual bool CustomGeometryFilter(RhinoObject rhObject, GeometryBase geometry, ComponentIndex componentIndex) => _customFilter?.Invoke(rhObject, geometry, componentIndex) ?? true;
+
+        public void EnableClearObjectsOnEntry(bool enable) { }
+        public void EnableUnselectObjectsOnExit(bool enable) { }
+        public void EnableHighlight(bool enable) { }
+        public void EnableIgnoreGrips(bool enable) { }
+        public void EnablePreSelect(bool enable, bool ignoreUnacceptablePreselectedObjects) { }
+        public void EnablePostSelect(bool enable) { }
+        public void EnableSelPrevious(bool enable) { }
+        public void SetPressEnterWhenDonePrompt(string prompt) { }
+        public void DisablePreSelect() { }
+
+        public GetResult Get() => LastResult = GetResult.Cancel;
+        public GetResult GetMultiple(int minimumNumber, int maximumNumber) => LastResult = GetResult.Cancel;
+        public ObjRef Object(int index) => _objects[index];
+        public ObjRef[] Objects() => _objects.ToArray();
+    }
+
+    public enum PickMode { Wireframe = 1, Shaded = 2 }
+    public enum PickStyle { None = 0, PointPick = 1, WindowPick = 2, CrossingPick = 3 }
+
+    public class PickContext : IDisposable
+    {
+        public RhinoView View { get; set; }
+        public Line PickLine { get; set; }
+        public PickStyle PickStyle { get; set; }
+        public PickMode PickMode { get; set; }
+        public bool PickGroupsEnabled { get; set; }
+        public bool SubObjectSelectionEnabled { get; set; }
+        public Transform PickTransform { get; private set; } = Transform.Identity;
+        public void SetPickTransform(Transform transform) => PickTransform = transform;
+        public void UpdateClippingPlanes() { }
+
+        public bool PickFrustumTest(Point3d point, out double depth, out double distance)
+        {
+            depth = PickLine.ClosestParameter(point);
+            distance = PickLine.DistanceTo(point, false);
+            return true;
+        }
+
+        public bool PickFrustumTest(Line line, out double t, out double depth, out double distance)
+        {
+            Geometry.Intersect.Intersection.LineLine(line, PickLine, out t, out var s);
+            t = Math.Max(0, Math.Min(1, t));
+            var p = line.PointAt(t);
+            depth = PickLine.ClosestParameter(p);
+            distance = PickLine.DistanceTo(p, false);
+            return true;
+        }
+
+        public void Dispose() { }
+    }
+
+    public class GetPointMouseEventArgs : EventArgs
+    {
+        public GetPointMouseEventArgs(RhinoViewport viewport, Point3d point, System.Drawing.Point windowPoint) { Viewport = viewport; Point = point; WindowPoint = windowPoint; }
+        public RhinoViewport Viewport { get; }
+        public Point3d Point { get; }
+        public System.Drawing.Point WindowPoint { get; }
+        public bool LeftButtonDown { get; internal set; }
+        public bool RightButtonDown { get; internal set; }
+        public bool ShiftKeyDown { get; internal set; }
+        public bool ControlKeyDown { get; internal set; }
+    }
+
+    public class GetPointDrawEventArgs : EventArgs
+    {
+        public GetPointDrawEventArgs(RhinoViewport viewport, Point3d currentPoint) { Viewport = viewport; CurrentPoint = currentPoint; Display = new DisplayPipeline(viewport); }
+        public RhinoViewport Viewport { get; }
+        public DisplayPipeline Display { get; }
+        public Point3d CurrentPoint { get; }
+        public RhinoDoc RhinoDoc => RhinoDoc.ActiveDoc;
+    }
+
+    public class GetPoint : GetBaseClass
+    {
+        public event EventHandler<GetPointMouseEventArgs> MouseMove;
+        public event EventHandler<GetPointMouseEventArgs> MouseDown;
+        public event EventHandler<GetPointDrawEventArgs> DynamicDraw;
+
+        public bool OsnapEnabled { get; set; } = true;
+        public bool FullFrameRedrawDuringGet { get; set; }
+        public bool PermitElevatorMode(int permitMode) => true;
+        public void PermitObjectSnap(bool permit) => OsnapEnabled = permit;
+        public void PermitOrthoSnap(bool permit) { }
+        public void PermitConstraintOptions(bool permit) { }
+        public void PermitFromOption(bool permit) { }
+        public void PermitTabMode(bool permit) { }
+        public void EnableDrawLineFromPoint(bool enable) { }
+        public void EnableObjectSnapCursors(bool enable) { }
+        public void EnableCurveSnapArrow(bool drawDirectionArrowAtSnapPoint, bool reverseArrow) { }
+        public void EnableSnapToCurves(bool enable) { }
+        public void SetBasePoint(Point3d basePoint, bool showDistanceInStatusBar) { }
+        public void DrawLineFromPoint(Point3d startPoint, bool showDistanceInStatusBar) { }
+        public bool Constrain(Plane plane, bool allowElevator) => true;
+        public bool Constrain(Line line) => true;
+        public bool Constrain(Curve curve, bool allowPickingPointOffObject) => true;
+        public bool Constrain(Mesh mesh, bool allowPickingPointOffObject) => true;
+        public bool Constrain(Brep brep, int wireDensity, int faceIndex, bool allowPickingPointOffObject) => true;
+        public void ClearConstraints() { }
+
+        public GetResult Get() => LastResult = GetResult.Cancel;
+        public GetResult Get(bool onMouseUp) => LastResult = GetResult.Cancel;
+        public GetResult Get(bool onMouseUp, bool get2DPoint) => LastResult = GetResult.Cancel;
+        public ObjRef PointOnObject() => null;
+        public Curve PointOnCurve(out double t) { t = RhinoMath.UnsetValue; return null; }
+        public Brep PointOnBrep(out double u, out double v) { u = v = RhinoMath.UnsetValue; return null; }
+        public BrepFace PointOnSurface(out double u, out double v) { u = v = RhinoMath.UnsetValue; return null; }
+        public RhinoView View() => RhinoDoc.ActiveDoc.Views.ActiveView;
+
+        protected virtual void OnMouseMove(GetPointMouseEventArgs e) => MouseMove?.Invoke(this, e);
+        protected virtual void OnMouseDown(GetPointMouseEventArgs e) => MouseDown?.Invoke(this, e);
+        protected virtual void OnDynamicDraw(GetPointDrawEventArgs e) => DynamicDraw?.Invoke(this, e);
+        protected virtual void OnPostDrawObjects(DrawEventArgs e) { }
+    }
+}
+
+namespace Rhino.Commands
+{
+    public enum Result { Success = 0, Cancel = 1, Nothing = 2, Failure = 3, UnknownCommand = 4, CancelModelessDialog = 5, ExitRhino = 0x0FFFFFFF }
+    public enum RunMode { Interactive = 0, Scripted = 1 }
+
+    public class CommandEventArgs : EventArgs
+    {
+        public CommandEventArgs(string englishName, Result result) { CommandEnglishName = englishName; CommandResult = result; }
+        public string CommandEnglishName { get; }
+        public string CommandLocalName => CommandEnglishName;
+        public Result CommandResult { get; }
+        public Guid CommandId { get; } = Guid.Empty;
+        public RhinoDoc Document => RhinoDoc.ActiveDoc;
+    }
+
+    /// <summary>A Rhino command: runs when something calls it, raising the begin and end events around it.</summary>
+    public abstract class Command
+    {
+        public static event EventHandler<CommandEventArgs> BeginCommand;
+        public static event EventHandler<CommandEventArgs> EndCommand;
+
+        protected Command() { }
+
+        public abstract string EnglishName { get; }
+        public virtual string LocalName => EnglishName;
+        public virtual Guid Id => GetType().GUID;
+        public PlugIns.PlugIn PlugIn { get; internal set; }
+        public static bool InCommand() => false;
+        public static bool InScriptRunnerCommand() => false;
+        public static bool IsValidCommandName(string name) => !string.IsNullOrWhiteSpace(name);
+
+        protected abstract Result RunCommand(RhinoDoc doc, RunMode mode);
+
+        /// <summary>Runs the command as the host does when its name is typed.</summary>
+        public Result Run(RhinoDoc doc, RunMode mode)
+        {
+            BeginCommand?.Invoke(this, new CommandEventArgs(EnglishName, Result.Nothing));
+            var result = RunCommand(doc, mode);
+            EndCommand?.Invoke(this, new CommandEventArgs(EnglishName, result));
+            return result;
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using RENDALOR.Catalogs;
+using RENDALOR.Catalogs.Items;
+using RENDALOR.Catalogs.Repositories;
+using RENDALOR.Resources;
+using Xunit;
+
+namespace RENDALOR.Tests.Framework {
+    public class CatalogTests {
+        public class Gripper : ICataloguable {
+            public int Fingers { get; set; }
+            public ICataloguable Clone() => new Gripper { Fingers = Fingers };
+        }
+
+        public class GripperItem : CatalogItem<Gripper> {
+            public GripperItem() { }
+            public GripperItem(string title) : base(title) { }
+            private GripperItem(GripperItem clonee) : base(clonee) { }
+            public override string Extension { get; } = FileExt.Part;
+            public override InfoItem Clone() => new GripperItem(this);
+        }
+
+        private class GripperCache : CatalogRepositoryCache<GripperItem, Gripper> {
+            public GripperCache(string folder) : base("grippers", folder) { }
+            public override bool IsUserRepository => true;
+        }
+
+        private class GripperCatalog : Catalog<GripperItem, Gripper> {
+            public GripperCatalog(params IRepository[] repositories) : base(repositories) { }
+        }
+
+        [Fact]
+        public async Task CatalogLoadsItemsStoredInRepository() {
+            var folder = Path.Combine(Path.GetTempPath(), "rendalor-catalog-" + Guid.NewGuid().ToString("N"));
+            try {
+                var item = new GripperItem("two finger gripper");
+                Assert.True(await new GripperCache(folder).StoreAsync(item, new Gripper { Fingers = 2 }));
+
+                var repository = new GripperCache(folder);
+                await repository.UpdateAsync();
+                var catalog = new GripperCatalog(repository);
+
+                var listed = Assert.Single(catalog.Items);
+                Assert.Equal("two finger gripper", listed.Title);
+                var gripper = Assert.IsType<Gripper>(await catalog.RetrieveAsync(item.Id));
+                Assert.Equal(2, gripper.Fingers);
+            } finally {
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+    }
+}
