@@ -18,7 +18,6 @@ namespace Grasshopper
         public static bool IsDocumentEditor => DocumentEditor != null;
         public static bool CanBeInitialized => true;
         public static event CanvasCreatedEventHandler CanvasCreated;
-        public static event EventHandler DocumentEditorLoaded;
 
         internal static void OnCanvasCreated(GH_Canvas canvas)
         {
@@ -26,14 +25,9 @@ namespace Grasshopper
             CanvasCreated?.Invoke(canvas);
         }
 
-        internal static void OnDocumentEditorLoaded() => DocumentEditorLoaded?.Invoke(DocumentEditor, EventArgs.Empty);
-
         public static void RedrawCanvas() => ActiveCanvas?.Refresh();
         public static void InvalidateCanvas() => ActiveCanvas?.Invalidate();
-        public static void RedrawAll() => RedrawCanvas();
     }
-
-    public enum GH_PreviewPointStyle { Point = 0, Cross = 1, X = 2, Square = 3, Circle = 4 }
 
     public static class CentralSettings
     {
@@ -66,8 +60,5 @@ namespace Grasshopper
         }
 
         public static Rhino.Display.PointStyle PreviewPointStyle { get; set; } = Rhino.Display.PointStyle.X;
-        public static bool CanvasObjectIcons { get; set; } = true;
-        public static bool PreviewMeshEdges { get; set; } = true;
-        public static double PreviewPointRadius { get; set; } = 3;
     }
 }

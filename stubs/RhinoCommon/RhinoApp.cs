@@ -11,31 +11,26 @@ namespace Rhino
         static readonly HostWindow _mainWindow = new HostWindow();
 
         public static event EventHandler AppSettingsChanged;
-        public static event EventHandler Idle;
-        public static event EventHandler Closing;
 
         public static int ExeVersion => 7;
-        public static int ExeServiceRelease => 0;
         public static Version Version => new Version(7, 0);
         public static string Name => "Rhinoceros";
-        public static bool IsRunningHeadless => true;
         public static IntPtr MainWindowHandle() => IntPtr.Zero;
-        public static IWin32Window MainWindow() => _mainWindow;
         public static HostWindow MainApplicationWindow => _mainWindow;
         public static bool InvokeRequired => false;
 
         public static void WriteLine(string message) => Console.WriteLine(message);
         public static void WriteLine(string format, params object[] args) => Console.WriteLine(format, args);
         public static void Write(string message) => Console.Write(message);
-        public static void Wait() => Application.DoEvents();
-        public static void InvokeOnUiThread(Delegate method, params object[] args) => method.DynamicInvoke(args);
+        /// <summary>Lets the window messages waiting on this thread run; without a message loop there are none.</summary>
+        public static void Wait()
+        {
+            if (Application.MessageLoop) Application.DoEvents();
+        }
 
         /// <summary>Rhino's command scripts have no interpreter here: nothing runs.</summary>
         public static bool RunScript(string script, bool echo) => false;
         public static bool RunScript(string script, string mruDisplayString, bool echo) => false;
-
-        /// <summary>Raises <see cref="AppSettingsChanged"/>, as the host does when its options change.</summary>
-        public static void OnAppSettingsChanged() => AppSettingsChanged?.Invoke(null, EventArgs.Empty);
     }
 
     /// <summary>
@@ -47,14 +42,12 @@ namespace Rhino
         public bool InvokeRequired => false;
         public object Invoke(Delegate method) => method.DynamicInvoke();
         public object Invoke(Delegate method, params object[] args) => method.DynamicInvoke(args);
-        public IAsyncResult BeginInvoke(Delegate method) { method.DynamicInvoke(); return null; }
     }
 
     public class DocumentEventArgs : EventArgs
     {
         public DocumentEventArgs(RhinoDoc document) { Document = document; }
         public RhinoDoc Document { get; }
-        public uint DocumentSerialNumber => Document?.RuntimeSerialNumber ?? 0;
     }
 
     public class DocumentOpenEventArgs : DocumentEventArgs
@@ -77,7 +70,6 @@ namespace Rhino
         public static event EventHandler<DocumentOpenEventArgs> EndOpenDocument;
         public static event EventHandler<DocumentEventArgs> DocumentPropertiesChanged;
         public static event EventHandler<DocumentEventArgs> NewDocument;
-        public static event EventHandler<DocumentEventArgs> CloseDocument;
         public static event EventHandler<DocObjects.RhinoObjectEventArgs> AddRhinoObject;
         public static event EventHandler<DocObjects.RhinoObjectEventArgs> DeleteRhinoObject;
         public static event EventHandler<DocObjects.RhinoReplaceObjectEventArgs> ReplaceRhinoObject;
@@ -96,7 +88,6 @@ namespace Rhino
             InstanceDefinitions = new InstanceDefinitionTable(this);
             Views = new ViewTable(this);
             Materials = new MaterialTable(this);
-            NamedConstructionPlanes = new NamedConstructionPlaneTable();
         }
 
         public static RhinoDoc ActiveDoc
@@ -112,8 +103,6 @@ namespace Rhino
             return ActiveDoc;
         }
 
-        public static RhinoDoc FromRuntimeSerialNumber(uint serialNumber) => ActiveDoc.RuntimeSerialNumber == serialNumber ? ActiveDoc : null;
-
         public uint RuntimeSerialNumber { get; }
         public string Name { get; set; } = "Untitled";
         public string Path { get; set; }
@@ -123,14 +112,8 @@ namespace Rhino
         public InstanceDefinitionTable InstanceDefinitions { get; }
         public ViewTable Views { get; }
         public MaterialTable Materials { get; }
-        public NamedConstructionPlaneTable NamedConstructionPlanes { get; }
         public double ModelAbsoluteTolerance { get; set; } = 0.001;
-        public double ModelRelativeTolerance { get; set; } = 0.01;
         public double ModelAngleToleranceRadians { get; set; } = Math.PI / 180.0;
-        public double ModelAngleToleranceDegrees { get => RhinoMath.ToDegrees(ModelAngleToleranceRadians); set => ModelAngleToleranceRadians = RhinoMath.ToRadians(value); }
-        public double PageAbsoluteTolerance { get; set; } = 0.001;
-        public UnitSystem PageUnitSystem { get; set; } = UnitSystem.Millimeters;
-        public bool IsHeadless => true;
 
         public UnitSystem ModelUnitSystem
         {
@@ -143,8 +126,6 @@ namespace Rhino
             }
         }
 
-        public void AdjustModelUnitSystem(UnitSystem newUnitSystem, bool scale) => ModelUnitSystem = newUnitSystem;
-
         internal void RaiseAdd(DocObjects.RhinoObject o) => AddRhinoObject?.Invoke(this, new DocObjects.RhinoObjectEventArgs(o));
         internal void RaiseDelete(DocObjects.RhinoObject o) => DeleteRhinoObject?.Invoke(this, new DocObjects.RhinoObjectEventArgs(o));
         internal void RaiseReplace(DocObjects.RhinoObject oldObject, DocObjects.RhinoObject newObject) => ReplaceRhinoObject?.Invoke(this, new DocObjects.RhinoReplaceObjectEventArgs(oldObject, newObject));
@@ -155,8 +136,5 @@ namespace Rhino
         }
         internal void RaiseDeselectAll(int count) => DeselectAllObjects?.Invoke(this, new DocObjects.RhinoDeselectAllObjectsEventArgs(this, count));
         internal void RaiseModifyAttributes(DocObjects.RhinoObject o, DocObjects.ObjectAttributes oldAttributes) => ModifyObjectAttributes?.Invoke(this, new DocObjects.RhinoModifyObjectAttributesEventArgs(this, o, oldAttributes));
-
-        /// <summary>Raises <see cref="EndOpenDocument"/> as the host does after a file has been read.</summary>
-        public static void OnEndOpenDocument(RhinoDoc document, string fileName) => EndOpenDocument?.Invoke(null, new DocumentOpenEventArgs(document, fileName));
     }
 }

@@ -13,7 +13,6 @@ namespace Rhino
         public const double Epsilon = 2.2204460492503131e-16;
 
         public static bool IsValidDouble(double x) => x != UnsetValue && !double.IsNaN(x) && !double.IsInfinity(x);
-        public static bool IsValidSingle(float x) => x != UnsetSingle && !float.IsNaN(x) && !float.IsInfinity(x);
         public static double ToRadians(double degrees) => degrees * Math.PI / 180.0;
         public static double ToDegrees(double radians) => radians * 180.0 / Math.PI;
         public static double Clamp(double value, double bound1, double bound2) => Math.Max(Math.Min(bound1, bound2), Math.Min(value, Math.Max(bound1, bound2)));

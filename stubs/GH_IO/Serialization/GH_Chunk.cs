@@ -98,8 +98,7 @@ namespace GH_IO.Serialization
         public int Index { get; }
         public bool HasIndex => Index >= 0;
         public object Value { get; }
-        public string DebuggerDisplay => $"{Name}{(HasIndex ? $"({Index})" : "")} = {Value}";
-        public override string ToString() => DebuggerDisplay;
+        public override string ToString() => $"{Name}{(HasIndex ? $"({Index})" : "")} = {Value}";
     }
 
     /// <summary>
@@ -229,7 +228,6 @@ namespace GH_IO.Serialization
         GH_Chunk _root = new GH_Chunk("Root");
 
         public GH_IWriter GetRootNode => _root;
-        public GH_IReader GetRootNodeReader => _root;
 
         public bool AppendObject(GH_ISerializable obj, string name)
         {
@@ -251,14 +249,6 @@ namespace GH_IO.Serialization
                 new BinaryFormatter().Serialize(stream, _root);
                 return stream.ToArray();
             }
-        }
-
-        public bool Deserialize_Binary(byte[] data)
-        {
-            if (data == null) return false;
-            using (var stream = new MemoryStream(data))
-                _root = (GH_Chunk)new BinaryFormatter().Deserialize(stream);
-            return true;
         }
 
         public void Clear() => _root = new GH_Chunk("Root");

@@ -44,7 +44,6 @@ namespace Grasshopper.GUI
         public string Text { get; set; }
         public string Description { get; set; }
         public Bitmap Icon { get; set; }
-        public Bitmap Diagram { get; set; }
     }
 
     public class GH_CanvasWidgetListEventArgs : EventArgs
@@ -69,10 +68,40 @@ namespace Grasshopper.GUI
         public int Clicks { get; }
         public Point ControlLocation { get; }
         public PointF CanvasLocation { get; }
-        public float CanvasX => CanvasLocation.X;
-        public float CanvasY => CanvasLocation.Y;
     }
 
+    public static class GH_GraphicsUtil
+    {
+        public static Color OffsetColour(Color colour, int offset) => Color.FromArgb(colour.A, Clamp(colour.R + offset), Clamp(colour.G + offset), Clamp(colour.B + offset));
+        static int Clamp(int v) => Math.Max(0, Math.Min(255, v));
+    }
+
+    public static class GH_FontServer
+    {
+        public static FontFamily FamilyStandard { get; set; } = FontFamily.GenericSansSerif;
+        public static Font Standard => new Font(FamilyStandard, 8f);
+        public static Font NewFont(FontFamily family, float emSize) => new Font(family, emSize);
+        public static Font NewFont(FontFamily family, float emSize, FontStyle style) => new Font(family, emSize, style);
+        public static Font NewFont(Font prototype, float emSize) => new Font(prototype.FontFamily, emSize, prototype.Style);
+        public static Font NewFont(Font prototype, FontStyle style) => new Font(prototype, style);
+        /// <summary>An estimate of the text's width: each character is as wide as 0.6 of the font's size, in points.</summary>
+        public static int StringWidth(string text, Font font) => (int)Math.Ceiling((text?.Length ?? 0) * font.SizeInPoints * 0.6);
+    }
+
+    public static class GH_TextRenderingConstants
+    {
+        public static StringFormat CenterCenter => new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+        public static StringFormat StringFormat(StringAlignment horizontal, StringAlignment vertical) => new StringFormat { Alignment = horizontal, LineAlignment = vertical };
+    }
+
+    public class GH_StandardIcons
+    {
+        public static Bitmap UnknownObjectIcon_24x24 { get; } = new Bitmap(24, 24);
+    }
+}
+
+namespace Grasshopper.GUI.Canvas
+{
     public enum GH_CanvasChannel { First = 0, Groups = 10, Wires = 20, Objects = 30, Overlay = 40, Last = 50 }
 
     public enum GH_Palette { Normal = 0, Hidden = 1, Locked = 2, White = 3, Grey = 4, Black = 5, Transparent = 6, Warning = 7, Error = 8, Pink = 9, Brown = 10, Blue = 11 }
@@ -102,50 +131,8 @@ namespace Grasshopper.GUI
         public static GH_PaletteStyle palette_warning_standard = new GH_PaletteStyle(Color.FromArgb(255, 140, 20), Color.Black, Color.Black);
         public static GH_PaletteStyle palette_error_standard = new GH_PaletteStyle(Color.FromArgb(200, 0, 0), Color.Black, Color.White);
         public static Color group_back = Color.FromArgb(150, 170, 135, 226);
-        public static Color canvas_back = Color.FromArgb(212, 208, 200);
-        public static Color wire_default = Color.FromArgb(150, 0, 0, 0);
     }
 
-    public static class GH_GraphicsUtil
-    {
-        public static Color OffsetColour(Color colour, int offset) => Color.FromArgb(colour.A, Clamp(colour.R + offset), Clamp(colour.G + offset), Clamp(colour.B + offset));
-        public static Color BlendColour(Color a, Color b, double factor) => Color.FromArgb(Clamp((int)(a.A + (b.A - a.A) * factor)), Clamp((int)(a.R + (b.R - a.R) * factor)), Clamp((int)(a.G + (b.G - a.G) * factor)), Clamp((int)(a.B + (b.B - a.B) * factor)));
-        static int Clamp(int v) => Math.Max(0, Math.Min(255, v));
-        public static void RenderCenteredText(Graphics graphics, string text, Font font, Color colour, PointF center) { }
-    }
-
-    public static class GH_FontServer
-    {
-        public static FontFamily FamilyStandard { get; set; } = FontFamily.GenericSansSerif;
-        public static Font Standard => new Font(FamilyStandard, 8f);
-        public static Font StandardBold => new Font(FamilyStandard, 8f, FontStyle.Bold);
-        public static Font Small => new Font(FamilyStandard, 6f);
-        public static Font Large => new Font(FamilyStandard, 20f);
-        public static Font NewFont(FontFamily family, float emSize) => new Font(family, emSize);
-        public static Font NewFont(FontFamily family, float emSize, FontStyle style) => new Font(family, emSize, style);
-        public static Font NewFont(Font prototype, float emSize) => new Font(prototype.FontFamily, emSize, prototype.Style);
-        public static Font NewFont(Font prototype, FontStyle style) => new Font(prototype, style);
-        /// <summary>An estimate of the text's width: each character is as wide as 0.6 of the font's size, in points.</summary>
-        public static int StringWidth(string text, Font font) => (int)Math.Ceiling((text?.Length ?? 0) * font.SizeInPoints * 0.6);
-        public static Size MeasureString(string text, Font font) => new Size(StringWidth(text, font), (int)Math.Ceiling(font.SizeInPoints * 1.5));
-    }
-
-    public static class GH_TextRenderingConstants
-    {
-        public static StringFormat CenterCenter => new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
-        public static StringFormat NearCenter => new StringFormat { Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center };
-        public static StringFormat FarCenter => new StringFormat { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center };
-        public static StringFormat StringFormat(StringAlignment horizontal, StringAlignment vertical) => new StringFormat { Alignment = horizontal, LineAlignment = vertical };
-    }
-
-    public class GH_StandardIcons
-    {
-        public static Bitmap UnknownObjectIcon_24x24 { get; } = new Bitmap(24, 24);
-    }
-}
-
-namespace Grasshopper.GUI.Canvas
-{
     public delegate void GH_CanvasDocumentChangedEventHandler(GH_Canvas sender, GH_CanvasDocumentChangedEventArgs e);
     public delegate void GH_CanvasWidgetListEventHandler(object sender, GH_CanvasWidgetListEventArgs e);
 
@@ -160,8 +147,6 @@ namespace Grasshopper.GUI.Canvas
     public class GH_Canvas : UserControl
     {
         public const int ZoomFadeLow = 150;
-        public const int ZoomFadeMedium = 200;
-        public const int ZoomFadeHigh = 250;
 
         GH_Document _document;
         readonly List<IGH_Widget> _widgets = new List<IGH_Widget>();
@@ -195,7 +180,6 @@ namespace Grasshopper.GUI.Canvas
         public PointF CursorCanvasPosition => Viewport.UnprojectPoint(PointToClient(Cursor.Position));
         public void ScheduleRegen(int delay) { }
         public void SetSmartTextRenderingHint() { }
-        public void Refresh_Full() => Refresh();
     }
 
     public class GH_Viewport
@@ -213,9 +197,7 @@ namespace Grasshopper.GUI.Canvas
             set => Tx = new PointF(ScreenPort.Width / 2f - value.X * Zoom, ScreenPort.Height / 2f - value.Y * Zoom);
         }
         public bool IsVisible(ref RectangleF box, float padding) => VisibleRegion.IntersectsWith(RectangleF.Inflate(box, padding, padding));
-        public PointF ProjectPoint(PointF point) => new PointF(point.X * Zoom + Tx.X, point.Y * Zoom + Tx.Y);
         public PointF UnprojectPoint(PointF point) => new PointF((point.X - Tx.X) / Zoom, (point.Y - Tx.Y) / Zoom);
-        public void ComputeProjection() { }
     }
 
     public enum GH_NamedViewType { focus = 0, @fixed = 1 }
@@ -244,8 +226,6 @@ namespace Grasshopper.GUI.Canvas
 
         public static GH_Capsule CreateCapsule(RectangleF box, GH_Palette palette) => new GH_Capsule(box, palette);
         public static GH_Capsule CreateCapsule(RectangleF box, GH_Palette palette, int radius, int highlight) => new GH_Capsule(box, palette);
-        public static GH_Capsule CreateTextCapsule(RectangleF box, RectangleF textbox, GH_Palette palette, string text) => new GH_Capsule(box, palette) { Text = text };
-        public static GH_Capsule CreateTextCapsule(RectangleF box, RectangleF textbox, GH_Palette palette, string text, Font font, int radius, int highlight) => new GH_Capsule(box, palette) { Text = text, Font = font };
 
         public Rectangle Box { get; }
         public GH_Palette Palette { get; }
@@ -262,8 +242,6 @@ namespace Grasshopper.GUI.Canvas
             }
         }
 
-        public void AddInputGrip(float y) { }
-        public void AddInputGrip(PointF point) { }
         public void AddOutputGrip(float y) { }
         public void AddOutputGrip(PointF point) { }
         public void Render(Graphics graphics, bool selected, bool locked, bool hidden) { }
@@ -299,8 +277,6 @@ namespace Grasshopper.GUI.Canvas
         public void RenderGrips(Graphics graphics) { }
         public void RenderHighlight(Graphics graphics) { }
         public void RenderOutlines(Graphics graphics, float zoom, GH_PaletteStyle style) { }
-        public void RenderText(Graphics graphics, Color colour) { }
-        public void RenderMessage(Graphics graphics, string message, GH_PaletteStyle style) { }
     }
 }
 

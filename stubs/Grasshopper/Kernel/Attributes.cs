@@ -137,7 +137,6 @@ namespace Grasshopper.Kernel.Attributes
 
         public override bool HasInputGrip => false;
         public override bool HasOutputGrip => false;
-        public RectangleF ContentBox => Bounds;
 
         protected override void Layout()
         {
@@ -171,10 +170,6 @@ namespace Grasshopper.Kernel.Attributes
                 a.Bounds = new RectangleF(componentBox.Right, componentBox.Top + i * 20, 20, 20);
             }
         }
-
-        public static RectangleF LayoutBounds(IGH_Component owner, RectangleF bounds) => bounds;
-        public static void RenderComponentCapsule(GH_Canvas canvas, Graphics graphics, bool drawComponentBaseBox, bool drawComponentNameBox, bool drawJaggedEdges, bool drawParameterGrips, bool drawParameterNames, bool drawZuiElements) { }
-        public static void RenderComponentParameters(GH_Canvas canvas, Graphics graphics, IGH_Component owner, GH_PaletteStyle style) { }
     }
 
     public class GH_FloatingParamAttributes : GH_Attributes<IGH_Param>
@@ -190,12 +185,5 @@ namespace Grasshopper.Kernel.Attributes
         public GH_LinkedParamAttributes(IGH_Param param, IGH_Attributes parent) : base(param) { Parent = parent; }
         public override bool HasInputGrip => Owner.Kind == GH_ParamKind.input;
         public override bool HasOutputGrip => Owner.Kind == GH_ParamKind.output;
-    }
-
-    public class GH_ResizableAttributes<T> : GH_Attributes<T> where T : IGH_DocumentObject
-    {
-        public GH_ResizableAttributes(T owner) : base(owner) { }
-        protected virtual Size MinimumSize => new Size(50, 20);
-        protected virtual Size MaximumSize => new Size(5000, 5000);
     }
 }

@@ -69,16 +69,12 @@ namespace Grasshopper.Kernel
         public virtual string AuthorName => string.Empty;
         public virtual string AuthorContact => string.Empty;
         public virtual string Version => GetType().Assembly.GetName().Version.ToString();
-        public virtual string AssemblyVersion => Version;
         public virtual GH_LibraryLicense License => GH_LibraryLicense.unset;
-        public virtual GH_LoadingMechanism LoadingMechanism => GH_LoadingMechanism.Automatic;
         public Assembly Assembly { get; internal set; }
         public string Location => Assembly?.Location;
         public bool IsCoreLibrary => false;
         public override string ToString() => Name;
     }
-
-    public enum GH_LoadingMechanism { Automatic = 0, Manual = 1 }
 
     /// <summary>An add-in's entry point: the host calls PriorityLoad before it loads anything else of the assembly.</summary>
     public abstract class GH_AssemblyPriority
@@ -138,13 +134,10 @@ namespace Grasshopper.Kernel
         }
 
         public GH_AssemblyInfo FindAssembly(Guid id) => _libraries.FirstOrDefault(l => l.Id == id);
-        public GH_AssemblyInfo FindAssemblyByObject(Guid objectId) => FindAssembly(EmitObjectProxy(objectId)?.LibraryGuid ?? Guid.Empty);
 
         public void AddCategoryIcon(string category, Bitmap icon) => _categoryIcons[category] = icon;
         public void AddCategoryShortName(string category, string shortName) => _categoryShortNames[category] = shortName;
         public void AddCategorySymbolName(string category, char symbol) => _categorySymbols[category] = symbol;
-        public Bitmap GetCategoryIcon(string category) => _categoryIcons.TryGetValue(category, out var icon) ? icon : null;
-        public string GetCategoryShortName(string category) => _categoryShortNames.TryGetValue(category, out var name) ? name : category;
 
         /// <summary>Loads an add-in assembly (a .gha) from its file, as the host does at start; see <see cref="LoadAssembly"/>.</summary>
         public bool LoadGHA(string path)

@@ -23,26 +23,14 @@ namespace Grasshopper.Kernel.Data
         public int Length => _indices.Length;
         public int[] Indices { get => _indices.ToArray(); set => _indices = value?.ToArray() ?? new[] { 0 }; }
         public int this[int index] => _indices[index];
-        public bool Valid => _indices.All(i => i >= 0);
 
         public GH_Path AppendElement(int element) => new GH_Path(this, element);
-        public GH_Path PrependElement(int element) => new GH_Path(new[] { element }.Concat(_indices).ToArray());
-        public GH_Path CullElement() => Length > 1 ? new GH_Path(_indices.Take(Length - 1).ToArray()) : new GH_Path(this);
-        public GH_Path CullFirstElement() => Length > 1 ? new GH_Path(_indices.Skip(1).ToArray()) : new GH_Path(this);
         public GH_Path Increment(int index) => Increment(index, 1);
         public GH_Path Increment(int index, int offset)
         {
             var copy = _indices.ToArray();
             copy[index] += offset;
             return new GH_Path(copy);
-        }
-
-        public bool IsAncestor(GH_Path potentialAncestor, ref int generation)
-        {
-            if (potentialAncestor.Length >= Length) return false;
-            for (int i = 0; i < potentialAncestor.Length; i++) if (potentialAncestor[i] != _indices[i]) return false;
-            generation = Length - potentialAncestor.Length;
-            return true;
         }
 
         public static bool TryParse(string pathString, out GH_Path path)
@@ -134,7 +122,6 @@ namespace Grasshopper.Kernel.Data
         public IGH_Goo get_DataItem(GH_Path path, int index) => _branches.TryGetValue(path, out var b) && index >= 0 && index < b.Count ? b[index] : default(T);
         public T get_FirstItem(bool skipNulls) => AllData(skipNulls).OfType<T>().FirstOrDefault();
         public bool PathExists(GH_Path path) => _branches.ContainsKey(path);
-        public int PathIndex(GH_Path path) => _branches.IndexOfKey(path);
 
         public List<T> EnsureBranch(GH_Path path)
         {
@@ -157,7 +144,6 @@ namespace Grasshopper.Kernel.Data
             if (index < branch.Count) branch[index] = data; else branch.Add(data);
         }
 
-        public bool RemovePath(GH_Path path) => _branches.Remove(path);
         public void Clear() => _branches.Clear();
         public void Clear_DataItem(GH_Path path, int index) { if (_branches.TryGetValue(path, out var b) && index < b.Count) b[index] = default(T); }
 
@@ -292,15 +278,8 @@ namespace Grasshopper
         public void AddRange(IEnumerable<T> data, GH_Path path) => EnsurePath(path).AddRange(data ?? Enumerable.Empty<T>());
         public void AddItem(object data, GH_Path path) => Add((T)data, path);
         public void Insert(T data, GH_Path path, int index) => EnsurePath(path).Insert(index, data);
-        public bool RemovePath(GH_Path path) => _branches.Remove(path);
         public void Clear() => _branches.Clear();
         public List<T> AllData() => _branches.Values.SelectMany(b => b).ToList();
-
-        public void MergeTree(DataTree<T> other)
-        {
-            if (other == null) return;
-            foreach (var kv in other._branches) EnsurePath(kv.Key).AddRange(kv.Value);
-        }
 
         public void Flatten() => Flatten(new GH_Path(0));
         public void Flatten(GH_Path path)

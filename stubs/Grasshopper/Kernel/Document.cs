@@ -25,7 +25,6 @@ namespace Grasshopper.Kernel
         public delegate void ContextChangedEventHandler(object sender, GH_DocContextEventArgs e);
         public delegate void ObjectsAddedEventHandler(object sender, GH_DocObjectEventArgs e);
         public delegate void ObjectsDeletedEventHandler(object sender, GH_DocObjectEventArgs e);
-        public delegate void SettingsChangedEventHandler(object sender, GH_DocSettingsEventArgs e);
 
         static bool _enableSolutions = true;
         readonly List<IGH_DocumentObject> _objects = new List<IGH_DocumentObject>();
@@ -60,7 +59,6 @@ namespace Grasshopper.Kernel
         public GH_ProcessStep SolutionState { get; private set; } = GH_ProcessStep.PostProcess;
         public int SolutionSerialNumber { get; private set; }
         public GH_PreviewFilter PreviewFilter { get; set; }
-        public GH_PreviewMode PreviewMode { get; set; } = GH_PreviewMode.Shaded;
         public GH_UndoServer UndoServer { get; }
         public GH_UndoUtil UndoUtil { get; }
         public GH_DocumentContext Context => _context;
@@ -71,7 +69,6 @@ namespace Grasshopper.Kernel
         public event ContextChangedEventHandler ContextChanged;
         public event ObjectsAddedEventHandler ObjectsAdded;
         public event ObjectsDeletedEventHandler ObjectsDeleted;
-        public event SettingsChangedEventHandler SettingsChanged;
         public event EventHandler ModifiedChanged;
 
         public void Modified()
@@ -151,14 +148,10 @@ namespace Grasshopper.Kernel
         }
 
         public IGH_DocumentObject FindObject(IGH_DocumentObject obj, bool topLevelOnly) => FindObject(obj.InstanceGuid, topLevelOnly);
-        public IGH_Component FindComponent(Guid id) => FindObject(id, true) as IGH_Component;
-        public IGH_Param FindParameter(Guid id) => FindObject(id, false) as IGH_Param;
         public T FindObject<T>(Guid id, bool topLevelOnly) where T : class, IGH_DocumentObject => FindObject(id, topLevelOnly) as T;
 
         public List<IGH_ActiveObject> ActiveObjects() => _objects.OfType<IGH_ActiveObject>().ToList();
         public List<IGH_DocumentObject> SelectedObjects() => _objects.Where(o => o.Attributes?.Selected == true).ToList();
-        public void DeselectAll() { foreach (var o in _objects) if (o.Attributes != null) o.Attributes.Selected = false; }
-        public void SelectAll() { foreach (var o in _objects) if (o.Attributes != null) o.Attributes.Selected = true; }
 
         public GH_RelevantObjectData RelevantObjectAtPoint(PointF pt, GH_RelevantObjectFilter filter)
         {
@@ -324,8 +317,6 @@ namespace Grasshopper.Kernel
         void DocumentClosed(GH_Document document);
     }
 
-    public class GH_DocSettingsEventArgs : EventArgs { }
-
     public class GH_DocumentServer : IEnumerable<GH_Document>
     {
         public delegate void DocumentAddedEventHandler(GH_DocumentServer sender, GH_Document doc);
@@ -336,7 +327,6 @@ namespace Grasshopper.Kernel
         public event DocumentAddedEventHandler DocumentAdded;
         public event DocumentRemovedEventHandler DocumentRemoved;
 
-        public int DocumentCount => _documents.Count;
         public GH_Document this[int index] => _documents[index];
 
         public void AddDocument(GH_Document document)
@@ -352,13 +342,6 @@ namespace Grasshopper.Kernel
             var document = new GH_Document();
             AddDocument(document);
             return document;
-        }
-
-        public void RemoveDocument(GH_Document document)
-        {
-            if (!_documents.Remove(document)) return;
-            document.SetContext(GH_DocumentContext.Unloaded);
-            DocumentRemoved?.Invoke(this, document);
         }
 
         public IEnumerator<GH_Document> GetEnumerator() => _documents.GetEnumerator();
@@ -399,14 +382,6 @@ namespace Grasshopper.Kernel
             }
             catch (IOException) { return false; }
             catch (UnauthorizedAccessException) { return false; }
-        }
-
-        public bool SaveQuiet(string path)
-        {
-            if (Document == null) return false;
-            File.WriteAllBytes(path, ToArchive().Serialize_Binary());
-            Document.FilePath = path;
-            return true;
         }
     }
 
@@ -530,7 +505,6 @@ namespace Grasshopper.Kernel.Undo
         public Guid Guid { get; } = Guid.NewGuid();
         public DateTime Time { get; } = DateTime.Now;
         public IList<IGH_UndoAction> Actions => _actions;
-        public int ActionCount => _actions.Count;
         public GH_UndoState State { get; private set; } = GH_UndoState.undo;
         public bool ExpiresSolution => _actions.Any(a => a.ExpiresSolution);
         public void AddAction(IGH_UndoAction action) { if (action != null) _actions.Add(action); }
@@ -559,7 +533,6 @@ namespace Grasshopper.Kernel.Undo
         public int UndoCount => _undo.Count;
         public int RedoCount => _redo.Count;
         public bool IsUndoing { get; private set; }
-        public GH_UndoRecord FirstUndoItem => _undo.Count > 0 ? _undo.Peek() : null;
 
         public void PushUndoRecord(GH_UndoRecord record)
         {
@@ -623,7 +596,5 @@ namespace Grasshopper.Kernel.Undo
             return record.Guid;
         }
         public Guid RecordGenericObjectEvent(string name, IGH_DocumentObject obj) => _document.UndoServer.PushUndoRecord(name, new GH_GenericObjectAction(obj));
-        public GH_UndoRecord CreateGenericObjectEvent(string name, IGH_DocumentObject obj) => new GH_UndoRecord(name, new GH_GenericObjectAction(obj));
-        public Guid RecordWireEvent(string name, IGH_Param param) => RecordGenericObjectEvent(name, param);
     }
 }

@@ -27,25 +27,26 @@ namespace Grasshopper.Kernel
     public class GH_InstanceDescription : IGH_InstanceDescription
     {
         Guid _instanceGuid = Guid.NewGuid();
+        string _name, _nickName, _description, _category, _subCategory;
 
         public GH_InstanceDescription() { }
 
         public GH_InstanceDescription(IGH_InstanceDescription other)
         {
             if (other == null) return;
-            Name = other.Name; NickName = other.NickName; Description = other.Description; Category = other.Category; SubCategory = other.SubCategory;
+            _name = other.Name; _nickName = other.NickName; _description = other.Description; _category = other.Category; _subCategory = other.SubCategory;
         }
 
         public GH_InstanceDescription(string name, string nickname, string description, string category, string subCategory)
         {
-            Name = name; NickName = nickname; Description = description; Category = category; SubCategory = subCategory;
+            _name = name; _nickName = nickname; _description = description; _category = category; _subCategory = subCategory;
         }
 
-        public virtual string Name { get; set; }
-        public virtual string NickName { get; set; }
-        public virtual string Description { get; set; }
-        public virtual string Category { get; set; }
-        public virtual string SubCategory { get; set; }
+        public virtual string Name { get => _name; set => _name = value; }
+        public virtual string NickName { get => _nickName; set => _nickName = value; }
+        public virtual string Description { get => _description; set => _description = value; }
+        public virtual string Category { get => _category; set => _category = value; }
+        public virtual string SubCategory { get => _subCategory; set => _subCategory = value; }
         public Guid InstanceGuid => _instanceGuid;
         public bool HasCategory => !string.IsNullOrEmpty(Category);
         public bool HasSubCategory => !string.IsNullOrEmpty(SubCategory);
@@ -79,7 +80,6 @@ namespace Grasshopper.Kernel
         bool IsMenuRegion(PointF point);
         void OnObjectChanged(GH_ObjectEventType eventType);
         void OnObjectChanged(GH_ObjectEventType eventType, object tag);
-        void OnAttributesChanged();
         void OnDisplayExpired(bool redraw);
         void TriggerAutoSave();
         void TriggerAutoSave(Guid id);
@@ -125,8 +125,6 @@ namespace Grasshopper.Kernel
 
         public event GH_ObjectChangedEventHandler ObjectChanged;
         public event GH_SolutionExpiredEventHandler SolutionExpired;
-        public event GH_AttributesChangedEventHandler AttributesChanged;
-        public event GH_PingDocumentEventHandler PingDocument;
         public event EventHandler DisplayExpired;
 
         public abstract void CreateAttributes();
@@ -155,7 +153,6 @@ namespace Grasshopper.Kernel
         public void OnObjectChanged(GH_ObjectEventType eventType) => OnObjectChanged(eventType, null);
         public void OnObjectChanged(GH_ObjectEventType eventType, object tag) => ObjectChanged?.Invoke(this, new GH_ObjectChangedEventArgs(eventType, tag));
         public void OnObjectChanged(GH_ObjectChangedEventArgs e) => ObjectChanged?.Invoke(this, e);
-        public void OnAttributesChanged() => AttributesChanged?.Invoke(this, new GH_AttributesChangedEventArgs());
         public void OnDisplayExpired(bool redraw) => DisplayExpired?.Invoke(this, EventArgs.Empty);
         public void OnSolutionExpired(bool recompute) => SolutionExpired?.Invoke(this, new GH_SolutionExpiredEventArgs(recompute));
         public void TriggerAutoSave() { }
@@ -221,8 +218,6 @@ namespace Grasshopper.Kernel
             menu?.Items.Add(box);
             return box;
         }
-
-        public static void Menu_MoveItem(ToolStripItem item, params string[] precedingItems) { }
 
         public virtual bool Write(GH_IWriter writer)
         {
@@ -324,11 +319,6 @@ namespace Grasshopper.Kernel
         public IList<string> RuntimeMessages(GH_RuntimeMessageLevel level)
         {
             lock (_messages) return _messages.Where(m => m.Level == level).Select(m => m.Message).ToList();
-        }
-
-        public IEnumerable<GH_RuntimeMessage> RuntimeMessagesAll()
-        {
-            lock (_messages) return _messages.ToList();
         }
 
         public virtual void ClearRuntimeMessages()

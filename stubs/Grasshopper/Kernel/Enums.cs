@@ -57,9 +57,7 @@ namespace Grasshopper.Kernel
     }
 
     public delegate void GH_ObjectChangedEventHandler(IGH_DocumentObject sender, GH_ObjectChangedEventArgs e);
-    public delegate void GH_AttributesChangedEventHandler(IGH_DocumentObject sender, GH_AttributesChangedEventArgs e);
     public delegate void GH_SolutionExpiredEventHandler(IGH_DocumentObject sender, GH_SolutionExpiredEventArgs e);
-    public delegate void GH_PingDocumentEventHandler(IGH_DocumentObject sender, GH_PingDocumentEventArgs e);
 
     public class GH_ObjectChangedEventArgs : EventArgs
     {
@@ -68,9 +66,6 @@ namespace Grasshopper.Kernel
         public GH_ObjectEventType Type { get; }
         public object Tag { get; }
     }
-
-    public class GH_AttributesChangedEventArgs : EventArgs { }
-    public class GH_PingDocumentEventArgs : EventArgs { public GH_Document Document { get; set; } }
 
     public class GH_SolutionExpiredEventArgs : EventArgs
     {

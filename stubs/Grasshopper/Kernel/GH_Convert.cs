@@ -103,7 +103,6 @@ namespace Grasshopper.Kernel
         }
 
         public static System.Drawing.Point ToPoint(PointF point) => new System.Drawing.Point((int)Math.Round(point.X), (int)Math.Round(point.Y));
-        public static Rectangle ToRectangle(RectangleF rectangle) => Rectangle.Round(rectangle);
 
         /// <summary>Wraps a value in the goo the host uses for its type; anything else goes into an object wrapper.</summary>
         public static IGH_Goo ToGoo(object data)

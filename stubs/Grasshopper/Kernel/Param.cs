@@ -423,7 +423,6 @@ namespace Grasshopper.Kernel
         }
 
         public void SetPersistentData(GH_Structure<T> data) => _persistent = data?.Duplicate() ?? new GH_Structure<T>();
-        public bool Script_AddPersistentData(IList data) { foreach (var d in data) _persistent.Append(ConvertItem(d, out _), new GH_Path(0)); return true; }
 
         protected override void CollectVolatileData_Custom()
         {

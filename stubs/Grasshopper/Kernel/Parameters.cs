@@ -20,7 +20,6 @@ namespace Grasshopper.Kernel.Parameters
         readonly Dictionary<int, string> _namedValues = new Dictionary<int, string>();
         public bool HasNamedValues => _namedValues.Count > 0;
         public void AddNamedValue(string name, int value) => _namedValues[value] = name;
-        public void ClearNamedValues() => _namedValues.Clear();
 
         public Param_Integer() : base(new GH_InstanceDescription("Integer", "Int", "Contains a collection of integer numbers", "Params", "Primitive")) { }
         public override Guid ComponentGuid => new Guid("4ed1164c-e294-5fd7-9d84-8933a6f6b7ec");
@@ -400,27 +399,4 @@ namespace Grasshopper.Kernel.Parameters
         protected override GH_GetterResult Prompt_Singular(ref IGH_Goo value) => GH_GetterResult.cancel;
         protected override GH_GetterResult Prompt_Plural(ref List<IGH_Goo> values) => GH_GetterResult.cancel;
     }
-
-    public class Param_Geometry : GH_PersistentParam<IGH_GeometricGoo> , IGH_PreviewObject
-    {
-        public Param_Geometry() : base(new GH_InstanceDescription("Geometry", "Geo", "Contains a collection of generic geometry", "Params", "Primitive")) { }
-        public override Guid ComponentGuid => new Guid("982b6941-582e-5168-84ef-1715a48bfd2e");
-        public override GH_Exposure Exposure => GH_Exposure.primary;
-        protected override GH_GetterResult Prompt_Singular(ref IGH_GeometricGoo value) => GH_GetterResult.cancel;
-        protected override GH_GetterResult Prompt_Plural(ref List<IGH_GeometricGoo> values) => GH_GetterResult.cancel;
-        public bool Hidden { get; set; }
-        public bool IsPreviewCapable => true;
-        public BoundingBox ClippingBox
-        {
-            get
-            {
-                var box = BoundingBox.Empty;
-                foreach (var item in m_data) if (item is IGH_GeometricGoo g) box.Union(g.Boundingbox);
-                return box;
-            }
-        }
-        public void DrawViewportWires(IGH_PreviewArgs args) { }
-        public void DrawViewportMeshes(IGH_PreviewArgs args) { }
-    }
-
 }

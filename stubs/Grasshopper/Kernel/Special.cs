@@ -5,13 +5,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using GH_IO.Serialization;
+using Grasshopper.GUI.Base;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
 
 namespace Grasshopper.Kernel.Special
 {
-    public enum GH_SliderAccuracy { Float = 0, Integer = 1, Even = 2, Odd = 3 }
-
     /// <summary>A special parameter that makes its own data from its state.</summary>
     public abstract class GH_SpecialParam<T> : GH_Param<T> where T : class, IGH_Goo
     {
@@ -21,20 +20,6 @@ namespace Grasshopper.Kernel.Special
         protected void Changed()
         {
             ExpireSolution(false);
-        }
-    }
-
-    public class GH_SliderBase
-    {
-        decimal _value;
-        public decimal Minimum { get; set; } = 0;
-        public decimal Maximum { get; set; } = 1;
-        public int DecimalPlaces { get; set; } = 3;
-        public GH_SliderAccuracy Type { get; set; } = GH_SliderAccuracy.Float;
-        public decimal Value
-        {
-            get => _value;
-            set => _value = Math.Round(Math.Max(Minimum, Math.Min(Maximum, value)), Type == GH_SliderAccuracy.Float ? DecimalPlaces : 0);
         }
     }
 
@@ -88,7 +73,6 @@ namespace Grasshopper.Kernel.Special
         public GH_Panel() : base("Panel", "Panel", "A panel for custom notes and text values") { }
         public override Guid ComponentGuid => new Guid("59e0b89a-e487-49f8-bab8-b5bab16be14c");
         public string UserText { get; set; } = string.Empty;
-        public void SetUserText(string text) { UserText = text; Changed(); }
         protected override IEnumerable<GH_String> Values => SourceCount > 0 ? Enumerable.Empty<GH_String>() : new[] { new GH_String(UserText) };
         public override bool Write(GH_IWriter writer) { writer.SetString("UserText", UserText); return base.Write(writer); }
         public override bool Read(GH_IReader reader) { string text = null; if (reader.TryGetString("UserText", ref text)) UserText = text; return base.Read(reader); }
@@ -103,16 +87,12 @@ namespace Grasshopper.Kernel.Special
         public IGH_Goo Value => double.TryParse(Expression, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var d) ? new GH_Number(d) : (IGH_Goo)new GH_String(Expression?.Trim('"'));
     }
 
-    public enum GH_ValueListMode { DropDown = 0, CheckList = 1, Sequence = 2, Cycle = 3 }
-
     public class GH_ValueList : GH_SpecialParam<IGH_Goo>
     {
         public GH_ValueList() : base("Value List", "List", "Provides a list of preset values to choose from") { }
         public override Guid ComponentGuid => new Guid("00027467-0d24-4fa7-b178-8dc0ac5f42ec");
         public List<GH_ValueListItem> ListItems { get; } = new List<GH_ValueListItem>();
-        public GH_ValueListMode ListMode { get; set; }
         public List<GH_ValueListItem> SelectedItems => ListItems.Where(i => i.Selected).DefaultIfEmpty(ListItems.FirstOrDefault()).Where(i => i != null).ToList();
-        public GH_ValueListItem FirstSelectedItem => SelectedItems.FirstOrDefault();
         public void SelectItem(int index) { for (int i = 0; i < ListItems.Count; i++) ListItems[i].Selected = i == index; Changed(); }
         protected override IEnumerable<IGH_Goo> Values => SelectedItems.Select(i => i.Value);
     }
@@ -159,7 +139,7 @@ namespace Grasshopper.Kernel.Special
         public GH_Group() : base(new GH_InstanceDescription("Group", "Group", "A group of Grasshopper objects", "Params", "Util")) { }
         public override Guid ComponentGuid => new Guid("c552a431-af5b-46a9-a8a4-0fcbc27ef596");
         public override void CreateAttributes() => Attributes = new GH_GroupAttributes(this);
-        public Color Colour { get; set; } = GUI.GH_Skin.group_back;
+        public Color Colour { get; set; } = GUI.Canvas.GH_Skin.group_back;
         public GH_GroupBorder Border { get; set; } = GH_GroupBorder.Box;
         public List<Guid> ObjectIDs { get; } = new List<Guid>();
         public bool AddObject(Guid id) { if (ObjectIDs.Contains(id)) return false; ObjectIDs.Add(id); return true; }
@@ -213,7 +193,6 @@ namespace Grasshopper.Kernel.Special
         public override Guid ComponentGuid => new Guid("f31d8d7a-7536-4ac8-9c96-fde6ecda4d0a");
         public Guid DocumentId => _document.DocumentID;
         public GH_Document GetDocument() => _document;
-        public void SetInternalDocument(GH_Document document) => _document = document ?? new GH_Document();
 
         /// <summary>Moves the document's selected objects into this cluster's own document.</summary>
         public bool CreateFromSelection(GH_Document document, bool createInputs, bool createOutputs, bool removeSelection)
@@ -231,6 +210,25 @@ namespace Grasshopper.Kernel.Special
         protected override void RegisterInputParams(GH_InputParamManager pManager) { }
         protected override void RegisterOutputParams(GH_OutputParamManager pManager) { }
         protected override void SolveInstance(IGH_DataAccess DA) => _document.NewSolution(false);
+    }
+}
+
+namespace Grasshopper.GUI.Base
+{
+    public enum GH_SliderAccuracy { Float = 0, Integer = 1, Even = 2, Odd = 3 }
+
+    public class GH_SliderBase
+    {
+        decimal _value;
+        public decimal Minimum { get; set; } = 0;
+        public decimal Maximum { get; set; } = 1;
+        public int DecimalPlaces { get; set; } = 3;
+        public GH_SliderAccuracy Type { get; set; } = GH_SliderAccuracy.Float;
+        public decimal Value
+        {
+            get => _value;
+            set => _value = Math.Round(Math.Max(Minimum, Math.Min(Maximum, value)), Type == GH_SliderAccuracy.Float ? DecimalPlaces : 0);
+        }
     }
 }
 

@@ -44,6 +44,5 @@ namespace Rhino.Collections
             }
             return best;
         }
-        public static Point3d ClosestPointInList(IEnumerable<Point3d> list, Point3d testPoint) => list.OrderBy(p => p.DistanceToSquared(testPoint)).First();
     }
 }

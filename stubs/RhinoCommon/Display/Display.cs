@@ -10,17 +10,6 @@ namespace Rhino.Display
 {
     public enum DefinedViewportProjection { None = 0, Top = 1, Bottom = 2, Left = 3, Right = 4, Front = 5, Back = 6, Perspective = 7, TwoPointPerspective = 8, Parallel = 9 }
     public enum PointStyle { Simple = 0, ControlPoint = 1, ActivePoint = 2, X = 3, RoundSimple = 4, RoundControlPoint = 5, RoundActivePoint = 6, Square = 7, Circle = 8, Triangle = 9, Heart = 10, Chevron = 11, Clover = 12, Tag = 13, Asterisk = 14, Pin = 15, ArrowTail = 16, ArrowTip = 17, Default = 18 }
-    public enum TextHorizontalAlignment { Left = 0, Center = 1, Right = 2 }
-    public enum TextVerticalAlignment { Top = 0, MiddleOfTop = 1, BottomOfTop = 2, Middle = 3, MiddleOfBottom = 4, Bottom = 5, BottomOfBoundingBox = 6 }
-    public enum DepthMode { Neutral = 0, AlwaysInFront = 1, AlwaysInBack = 2 }
-    public enum ZBiasMode { Neutral = 0, TowardsCamera = 1, AwayFromCamera = 2 }
-    public enum BlendMode { Zero = 0, One = 1 }
-
-    public class ConstructionPlane
-    {
-        public string Name { get; set; }
-        public Plane Plane { get; set; } = Plane.WorldXY;
-    }
 
     public class DisplayMaterial
     {
@@ -42,11 +31,6 @@ namespace Rhino.Display
         public double Transparency { get; set; }
         public bool IsTwoSided { get; set; }
         public Color BackDiffuse { get; set; } = Color.White;
-        public Color BackSpecular { get; set; } = Color.White;
-        public Color BackAmbient { get; set; } = Color.Black;
-        public Color BackEmission { get; set; } = Color.Black;
-        public double BackShine { get; set; }
-        public double BackTransparency { get; set; }
     }
 
     public class Text3d : IDisposable
@@ -57,11 +41,7 @@ namespace Rhino.Display
         public string Text { get; set; }
         public Plane TextPlane { get; set; }
         public double Height { get; set; }
-        public string FontFace { get; set; } = "Arial";
         public bool Bold { get; set; }
-        public bool Italic { get; set; }
-        public TextHorizontalAlignment HorizontalAlignment { get; set; }
-        public TextVerticalAlignment VerticalAlignment { get; set; }
         /// <summary>Approximates the text's extent: each character is as wide as 0.6 of the height.</summary>
         public BoundingBox BoundingBox => new BoundingBox(new[] { TextPlane.Origin, TextPlane.PointAt(Height * 0.6 * (Text?.Length ?? 0), Height) });
         public void Dispose() { }
@@ -75,20 +55,7 @@ namespace Rhino.Display
         public Guid Id { get; } = Guid.NewGuid();
         public string EnglishName { get; private set; }
         public string LocalName { get; private set; }
-        public DisplayPipelineAttributes DisplayAttributes { get; } = new DisplayPipelineAttributes();
         public static DisplayModeDescription FindByName(string englishName) => _modes.FirstOrDefault(m => string.Equals(m.EnglishName, englishName, StringComparison.OrdinalIgnoreCase));
-        public static DisplayModeDescription GetDisplayMode(Guid id) => _modes.FirstOrDefault(m => m.Id == id);
-        public static DisplayModeDescription[] GetDisplayModes() => _modes.ToArray();
-        public static bool UpdateDisplayMode(DisplayModeDescription displayMode) => true;
-    }
-
-    public class DisplayPipelineAttributes
-    {
-        public string EnglishName { get; set; }
-        public bool ShadingEnabled { get; set; } = true;
-        public bool ShowCurves { get; set; } = true;
-        public bool ShowPoints { get; set; } = true;
-        public Color ObjectColor { get; set; } = Color.Black;
     }
 
     public class ViewportInfo
@@ -99,9 +66,7 @@ namespace Rhino.Display
         public Vector3d CameraDirection { get; set; } = -Vector3d.ZAxis;
         public Vector3d CameraUp { get; set; } = Vector3d.YAxis;
         public bool IsPerspectiveProjection { get; set; }
-        public Point3d TargetPoint { get; set; }
         public Rectangle ScreenPort { get; set; } = new Rectangle(0, 0, 800, 600);
-        public Transform GetXform(DocObjects.CoordinateSystem sourceSystem, DocObjects.CoordinateSystem destinationSystem) => Transform.Identity;
     }
 
     /// <summary>
@@ -123,21 +88,17 @@ namespace Rhino.Display
         public Point3d CameraLocation { get; private set; } = new Point3d(0, 0, 100);
         public Vector3d CameraDirection { get; private set; } = -Vector3d.ZAxis;
         public Vector3d CameraUp { get; set; } = Vector3d.YAxis;
-        public Point3d CameraTarget => CameraLocation + CameraDirection;
         public Vector3d CameraX { get { var x = Vector3d.CrossProduct(CameraDirection, CameraUp); x.Unitize(); return x; } }
         public Vector3d CameraY { get { var y = Vector3d.CrossProduct(CameraX, CameraDirection); y.Unitize(); return y; } }
-        public Vector3d CameraZ { get { var z = -CameraDirection; z.Unitize(); return z; } }
         public Plane ConstructionPlane() => _cplane;
         public void SetConstructionPlane(Plane plane) => _cplane = plane;
         public bool IsPerspectiveProjection { get; private set; }
-        public bool IsParallelProjection => !IsPerspectiveProjection;
         public Rectangle Bounds => ScreenPort;
         public Rectangle ScreenPort { get; set; } = new Rectangle(0, 0, 800, 600);
         public Size Size { get => ScreenPort.Size; set => ScreenPort = new Rectangle(ScreenPort.Location, value); }
         public double FrustumWidth { get; private set; } = 100;
         public bool IsVisible(Point3d point) => true;
         public bool IsVisible(BoundingBox bbox) => true;
-        public string WallpaperFilename => null;
 
         Plane _cplane = Plane.WorldXY;
 
@@ -147,7 +108,6 @@ namespace Rhino.Display
         public bool ConstructionAxesVisible { get; set; } = true;
         public double Camera35mmLensLength { get; set; } = 50;
         public bool ChangeToParallelProjection(bool symmetricFrustum) { IsPerspectiveProjection = false; return true; }
-        public bool ChangeToPerspectiveProjection(bool symmetricFrustum, double lensLength) { IsPerspectiveProjection = true; Camera35mmLensLength = lensLength; return true; }
 
         public bool SetProjection(DefinedViewportProjection projection, string viewportName, bool updateConstructionPlane)
         {
@@ -187,7 +147,6 @@ namespace Rhino.Display
         public void SetCameraLocation(Point3d cameraLocation, bool updateTargetLocation) => CameraLocation = cameraLocation;
         public void SetCameraDirection(Vector3d cameraDirection, bool updateTargetLocation) => CameraDirection = cameraDirection;
         public void SetCameraTarget(Point3d targetLocation, bool updateCameraLocation) => CameraDirection = targetLocation - CameraLocation;
-        public void SetCameraLocations(Point3d targetLocation, Point3d cameraLocation) { CameraLocation = cameraLocation; CameraDirection = targetLocation - cameraLocation; }
 
         Plane CameraPlane()
         {
@@ -205,10 +164,6 @@ namespace Rhino.Display
             FrustumWidth = radius * 2.2;
             return true;
         }
-
-        public bool ZoomExtents() => ZoomBoundingBox(new BoundingBox(ParentView.Document.Objects.Select(o => o.GetBoundingBox()).Where(b => b.IsValid).SelectMany(b => new[] { b.Min, b.Max })));
-        public bool ZoomExtentsSelected() => ZoomExtents();
-        public bool Magnify(double magnificationFactor, bool mode) { FrustumWidth /= magnificationFactor; return true; }
 
         public Point2d WorldToClient(Point3d worldPoint)
         {
@@ -252,12 +207,9 @@ namespace Rhino.Display
         public RhinoDoc Document { get; }
         public RhinoViewport MainViewport { get; }
         public RhinoViewport ActiveViewport { get; set; }
-        public Guid ActiveViewportID => ActiveViewport.Id;
         public IntPtr Handle => IntPtr.Zero;
-        public Rectangle ScreenRectangle => MainViewport.ScreenPort;
         public Rectangle ClientRectangle => MainViewport.ScreenPort;
         public Size Size => MainViewport.ScreenPort.Size;
-        public bool Maximized { get; set; }
         public bool Floating { get; set; }
         public DisplayPipeline DisplayPipeline => new DisplayPipeline(ActiveViewport);
 
@@ -265,8 +217,6 @@ namespace Rhino.Display
         public Bitmap CaptureToBitmap() => new Bitmap(Math.Max(1, Size.Width), Math.Max(1, Size.Height));
         public Bitmap CaptureToBitmap(Size size) => new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
         public bool Close() => true;
-        public System.Drawing.Point ClientToScreen(System.Drawing.Point clientPoint) => clientPoint;
-        public System.Drawing.Point ScreenToClient(System.Drawing.Point screenPoint) => screenPoint;
     }
 
     /// <summary>
@@ -278,30 +228,8 @@ namespace Rhino.Display
 
         public RhinoViewport Viewport { get; }
         public DisplayModeDescription DisplayMode => Viewport?.DisplayMode;
-        public bool IsOpenGL => false;
-        public bool IsPrinting => false;
-        public bool IsDynamicDisplay => false;
-        public bool ShadingRequired => true;
-        public int RenderPass => 0;
-        public bool DepthMode { get; set; }
-        public bool ZBiasMode { get; set; }
         public Size FrameSize => Viewport?.Size ?? Size.Empty;
         public double DefaultCurveThickness => 1;
-        public static Color DefaultPointColor => Color.Black;
-
-        public void PushModelTransform(Transform xform) { }
-        public void PopModelTransform() { }
-        public void PushDepthTesting(bool enable) { }
-        public void PopDepthTesting() { }
-        public void PushDepthWriting(bool enable) { }
-        public void PopDepthWriting() { }
-        public void PushCullFaceMode(CullFaceMode mode) { }
-        public void PopCullFaceMode() { }
-        public void EnableDepthTesting(bool enable) { }
-        public void EnableDepthWriting(bool enable) { }
-        public void EnableColorWriting(bool enable) { }
-        public void EnableLighting(bool enable) { }
-        public void EnableClippingPlanes(bool enable) { }
 
         public void DrawPoint(Point3d point) { }
         public void DrawPoint(Point3d point, Color color) { }
@@ -322,72 +250,28 @@ namespace Rhino.Display
         public void DrawDottedLine(Line line, Color color) { }
         public void DrawDottedLine(Point3d from, Point3d to, Color color) { }
         public void DrawDottedPolyline(IEnumerable<Point3d> points, Color color, bool close) { }
-        public void DrawPatternedLine(Line line, Color color, int pattern, int thickness) { }
-        public void DrawPatternedLine(Point3d from, Point3d to, Color color, int pattern, int thickness) { }
         public void DrawPolyline(IEnumerable<Point3d> polyline, Color color) { }
         public void DrawPolyline(IEnumerable<Point3d> polyline, Color color, int thickness) { }
-        public void DrawPolygon(IEnumerable<Point3d> points, Color color, bool filled) { }
         public void DrawArrow(Line line, Color color) { }
         public void DrawArrow(Line line, Color color, double screenSize, double relativeSize) { }
-        public void DrawArrows(IEnumerable<Line> lines, Color color) { }
-        public void DrawArrowHead(Point3d tip, Vector3d direction, Color color, double screenSize, double worldSize) { }
-        public void DrawDirectionArrow(Point3d location, Vector3d direction, Color color) { }
         public void DrawCircle(Circle circle, Color color) { }
         public void DrawCircle(Circle circle, Color color, int thickness) { }
         public void DrawArc(Arc arc, Color color) { }
         public void DrawArc(Arc arc, Color color, int thickness) { }
         public void DrawCurve(Curve curve, Color color) { }
         public void DrawCurve(Curve curve, Color color, int thickness) { }
-        public void DrawCurvatureGraph(Curve curve, Color color) { }
-        public void DrawBox(BoundingBox box, Color color) { }
-        public void DrawBox(BoundingBox box, Color color, int thickness) { }
-        public void DrawBox(Box box, Color color) { }
-        public void DrawBox(Box box, Color color, int thickness) { }
-        public void DrawSphere(Sphere sphere, Color color) { }
-        public void DrawSphere(Sphere sphere, Color color, int thickness) { }
         public void DrawMeshShaded(Mesh mesh, DisplayMaterial material) { }
         public void DrawMeshShaded(Mesh mesh, DisplayMaterial material, int[] faceIndices) { }
         public void DrawMeshWires(Mesh mesh, Color color) { }
         public void DrawMeshWires(Mesh mesh, Color color, int thickness) { }
-        public void DrawMeshVertices(Mesh mesh, Color color) { }
-        public void DrawMeshFalseColors(Mesh mesh) { }
         public void DrawBrepShaded(Brep brep, DisplayMaterial material) { }
         public void DrawBrepWires(Brep brep, Color color) { }
         public void DrawBrepWires(Brep brep, Color color, int wireDensity) { }
-        public void DrawSurface(Surface surface, Color wireColor, int wireDensity) { }
-        public void DrawExtrusionWires(Extrusion extrusion, Color color) { }
-        public void DrawObject(DocObjects.RhinoObject rhinoObject) { }
-        public void DrawObject(DocObjects.RhinoObject rhinoObject, Transform xform) { }
-        public void DrawConstructionPlane(ConstructionPlane constructionPlane) { }
         public void DrawText(Text3d text, Color color) { }
         public void Draw3dText(Text3d text, Color color) { }
         public void Draw3dText(Text3d text, Color color, Plane textPlane) { }
         public void Draw3dText(Text3d text, Color color, Point3d textPlaneOrigin) { }
         public void Draw3dText(string text, Color color, Plane textPlane, double height, string fontface) { }
-        public void Draw3dText(string text, Color color, Plane textPlane, double height, string fontface, bool bold, bool italic) { }
-        public void Draw3dText(string text, Color color, Plane textPlane, double height, string fontface, bool bold, bool italic, TextHorizontalAlignment horizontalAlignment, TextVerticalAlignment verticalAlignment) { }
-        public void Draw2dText(string text, Color color, Point2d screenCoordinate, bool middleJustified) { }
-        public void Draw2dText(string text, Color color, Point2d screenCoordinate, bool middleJustified, int height) { }
-        public void Draw2dText(string text, Color color, Point2d screenCoordinate, bool middleJustified, int height, string fontface) { }
-        public void Draw2dText(string text, Color color, Point3d worldCoordinate, bool middleJustified) { }
-        public void Draw2dText(string text, Color color, Point3d worldCoordinate, bool middleJustified, int height) { }
-        public void Draw2dText(string text, Color color, Point3d worldCoordinate, bool middleJustified, int height, string fontface) { }
-        public void DrawDot(Point3d worldPosition, string text) { }
-        public void DrawDot(Point3d worldPosition, string text, Color dotColor, Color textColor) { }
-        public void Draw2dLine(PointF from, PointF to, Color color, float thickness) { }
-        public void Draw2dRectangle(Rectangle rectangle, Color strokeColor, int thickness, Color fillColor) { }
-        public void DrawBitmap(DisplayBitmap bitmap, int left, int top) { }
-        public void DrawSprite(DisplayBitmap bitmap, Point3d worldLocation, float size, Color blendColor, bool sizeInWorldSpace) { }
-        public Rectangle Measure2dText(string text, Point2d definitionPoint, bool middleJustified, double rotationRadians, int height, string fontFace) => new Rectangle((int)definitionPoint.X, (int)definitionPoint.Y, (int)(height * 0.6 * (text?.Length ?? 0)), height);
-    }
-
-    public enum CullFaceMode { DrawFrontAndBack = 0, DrawFrontFaces = 1, DrawBackFaces = 2 }
-
-    public class DisplayBitmap : IDisposable
-    {
-        public DisplayBitmap(Bitmap bitmap) { Size = bitmap?.Size ?? Size.Empty; }
-        public Size Size { get; }
-        public void Dispose() { }
     }
 
     public class DrawEventArgs : EventArgs
@@ -429,8 +313,6 @@ namespace Rhino.Display
                 }
             }
         }
-
-        public bool SpaceFilter { get; set; }
 
         protected virtual void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) { }
         protected virtual void CalculateBoundingBoxZoomExtents(CalculateBoundingBoxEventArgs e) { }

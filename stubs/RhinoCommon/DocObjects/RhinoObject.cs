@@ -43,7 +43,6 @@ namespace Rhino.DocObjects
     }
 
     public enum ObjectColorSource { ColorFromLayer = 0, ColorFromObject = 1, ColorFromMaterial = 2, ColorFromParent = 3 }
-    public enum ObjectMaterialSource { MaterialFromLayer = 0, MaterialFromObject = 1, MaterialFromParent = 3 }
     public enum ObjectMode { Normal = 0, Hidden = 1, Locked = 2, InstanceDefinitionObject = 3 }
 
     public class ObjectAttributes
@@ -53,14 +52,10 @@ namespace Rhino.DocObjects
         public Color ObjectColor { get; set; } = Color.Black;
         public ObjectColorSource ColorSource { get; set; }
         public int MaterialIndex { get; set; } = -1;
-        public ObjectMaterialSource MaterialSource { get; set; }
         public ObjectMode Mode { get; set; }
         public bool Visible { get; set; } = true;
         public Guid ObjectId { get; set; }
         public Dictionary<string, string> UserStrings { get; } = new Dictionary<string, string>();
-        public string GetUserString(string key) => UserStrings.TryGetValue(key, out var v) ? v : null;
-        public bool SetUserString(string key, string value) { UserStrings[key] = value; return true; }
-        public void AddToGroup(int groupIndex) { }
 
         public ObjectAttributes Duplicate()
         {
@@ -91,9 +86,6 @@ namespace Rhino.DocObjects
         public string Name { get => Attributes.Name; set => Attributes.Name = value; }
         public bool IsDeleted { get; internal set; }
         public bool IsHidden => Attributes.Mode == ObjectMode.Hidden;
-        public bool IsLocked => Attributes.Mode == ObjectMode.Locked;
-        public bool IsSelectable() => !IsDeleted && !IsHidden && !IsLocked;
-        public bool IsSelectable(bool ignoreSelectionState, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility) => !IsDeleted;
         public bool Visible => !IsHidden;
         public uint RuntimeSerialNumber { get; } = (uint)Guid.NewGuid().GetHashCode();
 
@@ -108,11 +100,9 @@ namespace Rhino.DocObjects
             return SelectionState;
         }
 
-        public bool CommitChanges() => true;
         public GeometryBase DuplicateGeometry() => Geometry?.Duplicate();
         public BoundingBox GetBoundingBox() => Geometry?.GetBoundingBox(true) ?? BoundingBox.Empty;
         public Mesh[] GetMeshes(MeshType meshType) => Geometry is Mesh m ? new[] { m } : Geometry is Brep b ? Mesh.CreateFromBrep(b) : new Mesh[0];
-        public static RhinoObject[] GetRenderMeshes(IEnumerable<RhinoObject> rhinoObjects, bool okToCreate, bool returnAllObjects) => rhinoObjects.ToArray();
         public Material GetMaterial(bool frontMaterial) => Attributes.MaterialIndex >= 0 && Document != null && Attributes.MaterialIndex < Document.Materials.Count ? Document.Materials[Attributes.MaterialIndex] : Material.DefaultMaterial;
         public override string ToString() => $"{ObjectType} {Id}";
     }
@@ -176,9 +166,6 @@ namespace Rhino.DocObjects
 
         public InstanceDefinition InstanceDefinition { get; }
         public Transform InstanceXform => ((InstanceReferenceGeometry)Geometry).Xform;
-        public Point3d InsertionPoint => InstanceXform * Point3d.Origin;
-        public bool UsesDefinition(int definitionIndex, out int nestingLevel) { nestingLevel = 0; return InstanceDefinition.Index == definitionIndex; }
-        public RhinoObject[] GetSubObjects() => InstanceDefinition.GetObjects();
 
         public void Explode(bool explodeNestedInstances, out RhinoObject[] pieces, out ObjectAttributes[] pieceAttributes, out Transform[] pieceTransforms)
         {
@@ -204,7 +191,6 @@ namespace Rhino.DocObjects
         public RhinoObject Object(int index) => Objects[index];
         public RhinoObject[] GetObjects() => Objects.ToArray();
         public InstanceObject[] GetReferences(int wheretoLook) => Document?.Objects.OfType<InstanceObject>().Where(o => o.InstanceDefinition == this && !o.IsDeleted).ToArray() ?? new InstanceObject[0];
-        public bool InUse(int wheretoLook) => GetReferences(wheretoLook).Length > 0;
     }
 
     public class Layer
@@ -218,11 +204,8 @@ namespace Rhino.DocObjects
         public Guid ParentLayerId { get; set; }
         public Color Color { get; set; } = Color.Black;
         public bool IsVisible { get; set; } = true;
-        public bool IsLocked { get; set; }
         public bool IsDeleted { get; internal set; }
-        public int RenderMaterialIndex { get; set; } = -1;
         public static Layer GetDefaultLayerProperties() => new Layer { Name = "Default" };
-        public bool CommitChanges() => true;
         public override string ToString() => Name;
     }
 
@@ -236,13 +219,8 @@ namespace Rhino.DocObjects
         public Color SpecularColor { get; set; } = Color.White;
         public Color AmbientColor { get; set; } = Color.Black;
         public Color EmissionColor { get; set; } = Color.Black;
-        public Color ReflectionColor { get; set; } = Color.White;
-        public Color TransparentColor { get; set; } = Color.White;
         public double Transparency { get; set; }
         public double Shine { get; set; }
-        public double Reflectivity { get; set; }
-        public static double MaxShine => 255.0;
-        public bool CommitChanges() => true;
     }
 
     public class ObjRef : IDisposable
@@ -273,7 +251,6 @@ namespace Rhino.DocObjects
         public BrepFace Face() => Geometry() as BrepFace;
         public BrepEdge Edge() => Geometry() as BrepEdge;
         public PointCloud PointCloud() => Geometry() as PointCloud;
-        public Point3d SelectionPointOn() => SelectionPoint;
         public void Dispose() { }
     }
 

@@ -45,20 +45,8 @@ namespace Rhino.DocObjects.Tables
         public Guid Add(GeometryBase geometry, ObjectAttributes attributes) => geometry == null ? Guid.Empty : Add(Create(geometry.Duplicate(), attributes?.Duplicate()));
         public Guid AddPoint(Point3d point) => Add(new Geometry.Point(point));
         public Guid AddPoint(Point3d point, ObjectAttributes attributes) => Add(new Geometry.Point(point), attributes);
-        public Guid AddLine(Line line) => Add(new LineCurve(line));
-        public Guid AddLine(Point3d from, Point3d to) => Add(new LineCurve(from, to));
-        public Guid AddLine(Line line, ObjectAttributes attributes) => Add(new LineCurve(line), attributes);
-        public Guid AddCurve(Curve curve) => Add(curve);
-        public Guid AddCurve(Curve curve, ObjectAttributes attributes) => Add(curve, attributes);
         public Guid AddMesh(Mesh mesh) => Add(mesh);
         public Guid AddMesh(Mesh mesh, ObjectAttributes attributes) => Add(mesh, attributes);
-        public Guid AddBrep(Brep brep) => Add(brep);
-        public Guid AddBrep(Brep brep, ObjectAttributes attributes) => Add(brep, attributes);
-        public Guid AddSurface(Surface surface) => Add(surface);
-        public Guid AddPointCloud(PointCloud cloud) => Add(cloud);
-        public Guid AddPointCloud(PointCloud cloud, ObjectAttributes attributes) => Add(cloud, attributes);
-        public Guid AddPointCloud(IEnumerable<Point3d> points) => Add(new PointCloud(points));
-        public Guid AddExtrusion(Extrusion extrusion) => Add(extrusion);
 
         public Guid AddInstanceObject(int instanceDefinitionIndex, Transform instanceXform) => AddInstanceObject(instanceDefinitionIndex, instanceXform, null);
         public Guid AddInstanceObject(int instanceDefinitionIndex, Transform instanceXform, ObjectAttributes attributes)
@@ -73,11 +61,6 @@ namespace Rhino.DocObjects.Tables
         public RhinoObject FindId(Guid id) => Find(id);
         public RhinoObject Find(uint runtimeSerialNumber) => _objects.FirstOrDefault(o => o.RuntimeSerialNumber == runtimeSerialNumber && !o.IsDeleted);
         public RhinoObject[] FindByObjectType(ObjectType filter) => _objects.Where(o => !o.IsDeleted && (o.ObjectType & filter) != 0).ToArray();
-        public GeometryBase FindGeometry(Guid id) => Find(id)?.Geometry;
-        public RhinoObject[] FindByLayer(Layer layer) => _objects.Where(o => !o.IsDeleted && o.Attributes.LayerIndex == layer.Index).ToArray();
-        public RhinoObject[] FindByLayer(string layerName) => _objects.Where(o => !o.IsDeleted && _doc.Layers.FindIndex(o.Attributes.LayerIndex)?.Name == layerName).ToArray();
-        public IEnumerable<RhinoObject> GetObjectList(ObjectType typeFilter) => _objects.Where(o => !o.IsDeleted && (o.ObjectType & typeFilter) != 0).ToList();
-        public IEnumerable<RhinoObject> GetObjectList(Type typeFilter) => _objects.Where(o => !o.IsDeleted && typeFilter.IsInstanceOfType(o)).ToList();
         public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips) => _objects.Where(o => !o.IsDeleted && o.SelectionState > 0).ToList();
 
         public bool Delete(Guid objectId, bool quiet)
@@ -189,7 +172,6 @@ namespace Rhino.DocObjects.Tables
 
         public int Count => _layers.Count;
         public int CurrentLayerIndex { get; set; }
-        public Layer CurrentLayer => _layers[CurrentLayerIndex];
         public Layer this[int index] => _layers[index];
 
         public int Add(Layer layer)
@@ -205,9 +187,7 @@ namespace Rhino.DocObjects.Tables
         public int Add(string layerName, System.Drawing.Color layerColor) => Add(new Layer { Name = layerName, Color = layerColor });
         public Layer FindIndex(int index) => index >= 0 && index < _layers.Count ? _layers[index] : null;
         public Layer FindId(Guid id) => _layers.FirstOrDefault(l => l.Id == id);
-        public Layer FindName(string layerName) => _layers.FirstOrDefault(l => !l.IsDeleted && l.Name == layerName);
         public int Find(string layerName, bool ignoreDeletedLayers) => _layers.FindIndex(l => l.Name == layerName && (!ignoreDeletedLayers || !l.IsDeleted));
-        public int FindByFullPath(string layerPath, int notFoundReturnValue) { var i = _layers.FindIndex(l => l.FullPath == layerPath); return i < 0 ? notFoundReturnValue : i; }
         public bool Purge(int layerIndex, bool quiet)
         {
             var l = FindIndex(layerIndex);
@@ -217,7 +197,6 @@ namespace Rhino.DocObjects.Tables
         }
 
         public bool Delete(int layerIndex, bool quiet) { var l = FindIndex(layerIndex); if (l == null) return false; l.IsDeleted = true; return true; }
-        public bool SetCurrentLayerIndex(int layerIndex, bool quiet) { if (FindIndex(layerIndex) == null) return false; CurrentLayerIndex = layerIndex; return true; }
         public IEnumerator<Layer> GetEnumerator() => _layers.Where(l => !l.IsDeleted).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -279,17 +258,6 @@ namespace Rhino.DocObjects.Tables
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class NamedConstructionPlaneTable : IEnumerable<Display.ConstructionPlane>
-    {
-        readonly List<Display.ConstructionPlane> _planes = new List<Display.ConstructionPlane>();
-        public int Count => _planes.Count;
-        public Display.ConstructionPlane this[int index] => _planes[index];
-        public int Add(string name, Plane plane) { _planes.Add(new Display.ConstructionPlane { Name = name, Plane = plane }); return _planes.Count - 1; }
-        public int Find(string name) => _planes.FindIndex(p => p.Name == name);
-        public IEnumerator<Display.ConstructionPlane> GetEnumerator() => _planes.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
     /// <summary>The document's views. Without a window there are none until one is added.</summary>
     public class ViewTable : IEnumerable<Display.RhinoView>
     {
@@ -319,8 +287,6 @@ namespace Rhino.DocObjects.Tables
 
         public Display.RhinoView Find(string mainViewportName, bool compareCase) => _views.FirstOrDefault(v => string.Equals(v.MainViewport.Name, mainViewportName, compareCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase));
         public Display.RhinoView Find(Guid mainViewportId) => _views.FirstOrDefault(v => v.MainViewport.Id == mainViewportId);
-        public Display.RhinoView[] GetViewList(bool includeStandardViews, bool includePageViews) => _views.ToArray();
-        public Display.RhinoView[] GetStandardRhinoViews() => _views.ToArray();
         public IEnumerator<Display.RhinoView> GetEnumerator() => _views.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -63,7 +63,6 @@ namespace Rhino.Geometry
             return true;
         }
 
-        public virtual bool IsPlanar() => TryGetPlane(out _);
         public virtual bool TryGetPlane(out Plane plane) { plane = Plane.Unset; return false; }
         public Brep ToBrep() => Brep.CreateFromSurface(this);
 
@@ -185,7 +184,6 @@ namespace Rhino.Geometry
         public Brep Brep { get; }
         public int VertexIndex { get; }
         public ComponentIndex ComponentIndex => new ComponentIndex(ComponentIndexType.BrepVertex, VertexIndex);
-        public int[] EdgeIndices() => Brep.Edges.Where(e => e.StartVertex == this || e.EndVertex == this).Select(e => e.EdgeIndex).ToArray();
     }
 
     public enum BrepLoopType { Unknown = 0, Outer = 1, Inner = 2, Slit = 3, CurveOnSurface = 4, PointOnSurface = 5 }
@@ -207,7 +205,6 @@ namespace Rhino.Geometry
         public Brep Brep { get; }
         public BrepFace Face { get; }
         public int LoopIndex { get; }
-        public BrepLoopType LoopType { get; internal set; } = BrepLoopType.Outer;
         public BrepTrimList Trims { get; } = new BrepTrimList();
         public ComponentIndex ComponentIndex => new ComponentIndex(ComponentIndexType.BrepLoop, LoopIndex);
         public Curve To3dCurve()
@@ -243,7 +240,6 @@ namespace Rhino.Geometry
         public override GeometryBase Duplicate() => Curve.DuplicateCurve();
         public override Curve DuplicateCurve() => Curve.DuplicateCurve();
     }
-
 }
 
 namespace Rhino.Geometry.Collections
@@ -309,7 +305,6 @@ namespace Rhino.Geometry.Collections
         public IEnumerator<BrepEdge> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
-
 }
 
 namespace Rhino.Geometry
@@ -330,7 +325,6 @@ namespace Rhino.Geometry
         public override bool IsValid => Faces.Count > 0;
         public bool IsSolid { get; internal set; }
         public bool IsSurface => Faces.Count == 1;
-        public bool IsManifold => true;
         public BrepSolidOrientation SolidOrientation
         {
             get
@@ -420,14 +414,6 @@ namespace Rhino.Geometry
 
         public Point3d ClosestPoint(Point3d testPoint) => ClosestPoint(testPoint, out var p, out _, out _, out _, 0, out _) ? p : Point3d.Unset;
 
-        public bool IsPointInside(Point3d point, double tolerance, bool strictlyIn)
-        {
-            if (!IsSolid) return false;
-            ClosestPoint(point, out var p, out _, out _, out _, 0, out var n);
-            var d = (point - p) * n;
-            return strictlyIn ? d < -tolerance : d <= tolerance;
-        }
-
         public override bool Transform(Transform xform)
         {
             foreach (var f in Faces) f.Surface.Transform(xform);
@@ -455,7 +441,6 @@ namespace Rhino.Geometry
         public override GeometryBase Duplicate() => DuplicateBrep();
         public Curve[] DuplicateEdgeCurves() => Edges.Select(e => e.DuplicateCurve()).ToArray();
         public Curve[] DuplicateEdgeCurves(bool nakedOnly) => DuplicateEdgeCurves();
-        public Brep[] GetConnectedComponents() => new[] { DuplicateBrep() };
 
         public double GetVolume()
         {
@@ -509,13 +494,6 @@ namespace Rhino.Geometry
             var list = curves.ToList();
             if (list.Count < 2 || list.Count > 4) return null;
             return CreateFromSurface(new EdgeSurface(list));
-        }
-
-        public static Brep[] CreatePlanarBreps(Curve inputLoop, double tolerance)
-        {
-            if (!inputLoop.TryGetPlane(out var plane, tolerance)) return null;
-            var box = inputLoop.GetBoundingBox(plane);
-            return new[] { CreateFromSurface(new PlaneSurface(plane, new Interval(box.Min.X, box.Max.X), new Interval(box.Min.Y, box.Max.Y))) };
         }
 
         public static Brep TryConvertBrep(GeometryBase geometry)
@@ -591,19 +569,6 @@ namespace Rhino.Geometry.Intersect
             return true;
         }
 
-        public static bool PlanePlane(Plane planeA, Plane planeB, out Line intersectionLine)
-        {
-            intersectionLine = Line.Unset;
-            var direction = Vector3d.CrossProduct(planeA.ZAxis, planeB.ZAxis);
-            if (direction.IsTiny(RhinoMath.ZeroTolerance)) return false;
-            // A point on both planes: move from A's origin along A, perpendicular to the line, until it lies on B.
-            var inA = Vector3d.CrossProduct(direction, planeA.ZAxis);
-            if (!LinePlane(new Line(planeA.Origin, inA), planeB, out var t)) return false;
-            var p = planeA.Origin + inA * t;
-            intersectionLine = new Line(p, p + direction);
-            return true;
-        }
-
         public static bool LineLine(Line lineA, Line lineB, out double a, out double b)
         {
             var d1 = lineA.Direction; var d2 = lineB.Direction; var r = lineA.From - lineB.From;
@@ -621,19 +586,6 @@ namespace Rhino.Geometry.Intersect
             if (!LineLine(lineA, lineB, out a, out b)) return false;
             if (finiteSegments && (a < 0 || a > 1 || b < 0 || b > 1)) return false;
             return tolerance <= 0 || lineA.PointAt(a).DistanceTo(lineB.PointAt(b)) <= tolerance;
-        }
-
-        public static LineSphereIntersection LineSphere(Line line, Sphere sphere, out Point3d intersectionPoint1, out Point3d intersectionPoint2)
-        {
-            var d = line.Direction; var f = line.From - sphere.Center;
-            double a = d * d, b = 2 * (f * d), c = f * f - sphere.Radius * sphere.Radius;
-            double disc = b * b - 4 * a * c;
-            intersectionPoint1 = intersectionPoint2 = Point3d.Unset;
-            if (disc < 0 || a == 0) return LineSphereIntersection.None;
-            var s = Math.Sqrt(disc);
-            intersectionPoint1 = line.PointAt((-b - s) / (2 * a));
-            intersectionPoint2 = line.PointAt((-b + s) / (2 * a));
-            return disc == 0 ? LineSphereIntersection.Single : LineSphereIntersection.Multiple;
         }
 
         public static Point3d[] MeshRay(Mesh mesh, Ray3d ray, out int[] faceIds)
@@ -700,34 +652,12 @@ namespace Rhino.Geometry.Intersect
                 }
             return result;
         }
-
-        public static CurveIntersections CurvePlane(Curve curve, Plane plane, double tolerance)
-        {
-            var result = new CurveIntersections();
-            const int n = 256;
-            double previousT = curve.Domain.T0, previousD = plane.DistanceTo(curve.PointAt(previousT));
-            for (int i = 1; i <= n; i++)
-            {
-                var t = curve.Domain.ParameterAt(i / (double)n);
-                var d = plane.DistanceTo(curve.PointAt(t));
-                if (previousD == 0 || previousD * d < 0)
-                {
-                    var s = previousD == 0 ? previousT : previousT + (t - previousT) * previousD / (previousD - d);
-                    result.Items.Add(new IntersectionEvent { IsPoint = true, ParameterA = s, PointA = curve.PointAt(s), PointB = curve.PointAt(s) });
-                }
-                previousT = t; previousD = d;
-            }
-            return result;
-        }
     }
-
-    public enum LineSphereIntersection { None = 0, Single = 1, Multiple = 2 }
 
     [Serializable]
     public class IntersectionEvent
     {
         public bool IsPoint { get; internal set; } = true;
-        public bool IsOverlap => !IsPoint;
         public double ParameterA { get; internal set; }
         public double ParameterB { get; internal set; }
         public Point3d PointA { get; internal set; }

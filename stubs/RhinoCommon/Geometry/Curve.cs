@@ -11,7 +11,6 @@ namespace Rhino.Geometry
     [Flags]
     public enum CurveSimplifyOptions { None = 0, SplitAtFullyMultipleKnots = 1, RebuildLines = 2, RebuildArcs = 4, RebuildRationals = 8, AdjustG1 = 16, Merge = 32, All = 63 }
 
-    public enum CurveEnd { None = 0, Start = 1, End = 2, Both = 3 }
     public enum CurveKnotStyle { Uniform = 0, Chord = 1, ChordSquareRoot = 2, UniformPeriodic = 3, ChordPeriodic = 4, ChordSquareRootPeriodic = 5 }
     public enum Continuity { None = 0, C0_continuous = 1, C1_continuous = 2, C2_continuous = 3, G1_continuous = 4, G2_continuous = 5, C0_locus_continuous = 6, C1_locus_continuous = 7, C2_locus_continuous = 8, G1_locus_continuous = 9, G2_locus_continuous = 10, Cinfinity_continuous = 11, Gsmooth_continuous = 12 }
 
@@ -23,9 +22,7 @@ namespace Rhino.Geometry
         public override ObjectType ObjectType => ObjectType.Curve;
         public virtual Interval Domain { get; set; } = new Interval(0, 1);
         public virtual int Degree => 3;
-        public virtual int Dimension => 3;
         public virtual bool IsClosed => PointAtStart.DistanceTo(PointAtEnd) <= RhinoMath.ZeroTolerance;
-        public virtual bool IsPeriodic => false;
         public virtual int SpanCount => 1;
         public Point3d PointAtStart => PointAt(Domain.T0);
         public Point3d PointAtEnd => PointAt(Domain.T1);
@@ -65,15 +62,6 @@ namespace Rhino.Geometry
             }
             plane = new Plane(frame.Origin, frame.YAxis, frame.ZAxis);
             return plane.IsValid;
-        }
-
-        public virtual Vector3d CurvatureAt(double t)
-        {
-            var h = Math.Max(Math.Abs(Domain.Length), 1e-9) * 1e-4;
-            var t0 = Math.Max(Domain.Min, t - h);
-            var t1 = Math.Min(Domain.Max, t + h);
-            var ds = PointAt(t1).DistanceTo(PointAt(t0));
-            return ds > 0 ? (TangentAt(t1) - TangentAt(t0)) / ds : Vector3d.Zero;
         }
 
         public double GetLength() => GetLength(new Interval(Domain.Min, Domain.Max));
@@ -116,8 +104,6 @@ namespace Rhino.Geometry
             t = Domain.T1;
             return Math.Abs(length - segmentLength) <= RhinoMath.SqrtEpsilon;
         }
-
-        public bool NormalizedLengthParameter(double s, out double t) => LengthParameter(s * GetLength(), out t);
 
         public virtual bool ClosestPoint(Point3d testPoint, out double t)
         {
@@ -315,11 +301,6 @@ namespace Rhino.Geometry
             return false;
         }
 
-        public bool ChangeClosedCurveSeam(double t) => IsClosed;
-
-        public bool SetStartPoint(Point3d point) => false;
-        public bool SetEndPoint(Point3d point) => false;
-
         public override bool Transform(Transform xform) => false;
 
         public override BoundingBox GetBoundingBox(bool accurate)
@@ -407,7 +388,6 @@ namespace Rhino.Geometry
 
         public Arc Arc { get; set; }
         public double Radius => Arc.Radius;
-        public double AngleRadians => Arc.Angle;
         public bool IsCompleteCircle => Arc.IsCircle;
         public double AngleDegrees => Arc.AngleDegrees;
         public override int Degree => 2;
@@ -428,12 +408,10 @@ namespace Rhino.Geometry
         public PolylineCurve() { _points = new Polyline(); }
         public PolylineCurve(IEnumerable<Point3d> points) { _points = new Polyline(points); Domain = new Interval(0, Math.Max(1, _points.Count - 1)); }
 
-        public int PointCount => _points.Count;
         public override int Degree => 1;
         public override int SpanCount => Math.Max(1, _points.SegmentCount);
         public override bool IsValid => _points.Count >= 2;
         public Point3d Point(int index) => _points[index];
-        public void SetPoint(int index, Point3d point) => _points[index] = point;
         public Polyline ToPolyline() => new Polyline(_points);
         public override Point3d PointAt(double t) => _points.PointAt(Domain.NormalizedParameterAt(t) * _points.SegmentCount);
         public override bool TryGetPolyline(out Polyline polyline) { polyline = new Polyline(_points); return true; }
@@ -476,10 +454,8 @@ namespace Rhino.Geometry
         }
 
         public NurbsCurvePointList Points => new NurbsCurvePointList(this);
-        public IReadOnlyList<double> Knots => KnotList;
         public override int Degree => _degree;
         public int Order => _degree + 1;
-        public bool IsRational => ControlPoints.Any(p => p.Weight != 1.0);
         public override int SpanCount => Math.Max(1, ControlPoints.Count - _degree);
         public override bool IsValid => ControlPoints.Count > _degree && KnotList.Count == ControlPoints.Count + _degree - 1;
 
@@ -587,7 +563,6 @@ namespace Rhino.Geometry
         }
 
         public Polyline ControlPolygon() => new Polyline(ControlPoints.Select(p => p.Location));
-        public bool MakeNonRational() { foreach (var p in ControlPoints) p.Weight = 1; return true; }
         public override bool Transform(Transform xform) { foreach (var p in ControlPoints) p.Location = xform * p.Location; return true; }
         public override GeometryBase Duplicate() => new NurbsCurve(_degree, ControlPoints, KnotList);
         public override NurbsCurve ToNurbsCurve() => (NurbsCurve)Duplicate();
@@ -602,7 +577,6 @@ namespace Rhino.Geometry
             return true;
         }
     }
-
 }
 
 namespace Rhino.Geometry.Collections
@@ -619,14 +593,10 @@ namespace Rhino.Geometry.Collections
             get => _curve.ControlPoints[index];
             set => _curve.ControlPoints[index] = value;
         }
-        public bool SetPoint(int index, Point3d point) { _curve.ControlPoints[index].Location = point; return true; }
-        public bool SetPoint(int index, Point3d point, double weight) { _curve.ControlPoints[index].Location = point; _curve.ControlPoints[index].Weight = weight; return true; }
-        public double GetWeight(int index) => _curve.ControlPoints[index].Weight;
         public Polyline ControlPolygon() => _curve.ControlPolygon();
         public IEnumerator<ControlPoint> GetEnumerator() => _curve.ControlPoints.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
-
 }
 
 namespace Rhino.Geometry
@@ -664,8 +634,6 @@ namespace Rhino.Geometry
         }
 
         public double PolyCurveParameter(int segmentIndex, double segmentCurveParameter) => segmentIndex + _segments[segmentIndex].Domain.NormalizedParameterAt(segmentCurveParameter);
-        public double SegmentCurveParameter(double polycurveParameter) { Locate(polycurveParameter, out _, out var t); return t; }
-        public int SegmentIndex(double polycurveParameter) => Math.Max(0, Math.Min(_segments.Count - 1, (int)Math.Floor(polycurveParameter)));
 
         public override Point3d PointAt(double t) { Locate(t, out var s, out var u); return s?.PointAt(u) ?? Point3d.Unset; }
         public override Vector3d TangentAt(double t) { Locate(t, out var s, out var u); return s?.TangentAt(u) ?? Vector3d.Unset; }

@@ -12,7 +12,6 @@ namespace Rhino.Geometry
     public abstract class GeometryBase : CommonObject
     {
         public virtual ObjectType ObjectType => ObjectType.None;
-        public bool HasBrepForm => this is Brep || this is Surface || this is Extrusion;
         public ComponentIndex ComponentIndex => ComponentIndex.Unset;
 
         public abstract bool Transform(Transform xform);
@@ -24,16 +23,12 @@ namespace Rhino.Geometry
             return GetBoundingBox(xform);
         }
         public abstract GeometryBase Duplicate();
-        public virtual bool IsDeformable => true;
         public virtual bool MakeDeformable() => true;
 
         public bool Translate(Vector3d translationVector) => Transform(Geometry.Transform.Translation(translationVector));
         public bool Translate(double x, double y, double z) => Translate(new Vector3d(x, y, z));
         public bool Rotate(double angleRadians, Vector3d rotationAxis, Point3d rotationCenter) => Transform(Geometry.Transform.Rotation(angleRadians, rotationAxis, rotationCenter));
         public bool Scale(double scaleFactor) => Transform(Geometry.Transform.Scale(Point3d.Origin, scaleFactor));
-
-        public string GetUserString(string key) => UserDictionary.TryGetString(key, out var value) ? value : null;
-        public bool SetUserString(string key, string value) { UserDictionary.Set(key, value); return true; }
     }
 
     [Serializable]
@@ -43,7 +38,6 @@ namespace Rhino.Geometry
         public ComponentIndexType ComponentIndexType { get; }
         public int Index { get; }
         public static ComponentIndex Unset => new ComponentIndex(ComponentIndexType.InvalidType, -1);
-        public bool IsUnset => ComponentIndexType == ComponentIndexType.InvalidType;
     }
 
     public enum ComponentIndexType
@@ -112,8 +106,6 @@ namespace Rhino.Geometry
         public void AddRange(IEnumerable<Point3d> points, IEnumerable<System.Drawing.Color> colors) { foreach (var pair in points.Zip(colors, (p, c) => (p, c))) Add(pair.p, pair.c); }
         public void Clear() => _items.Clear();
         public Point3d[] GetPoints() => _items.Select(i => i.Location).ToArray();
-        public Vector3d[] GetNormals() => _items.Select(i => i.Normal).ToArray();
-        public System.Drawing.Color[] GetColors() => _items.Select(i => i.Color).ToArray();
         public Point3d PointAt(int index) => _items[index].Location;
         public int ClosestPoint(Point3d testPoint) => Rhino.Collections.Point3dList.ClosestIndexInList(GetPoints(), testPoint);
 

@@ -25,10 +25,5 @@ namespace Rhino.Geometry
             for (int i = 0; i < RowCount; i++) for (int j = 0; j < ColumnCount; j++) copy[i, j] = this[i, j];
             return copy;
         }
-        public void Transpose()
-        {
-            if (!IsSquare) return;
-            for (int i = 0; i < RowCount; i++) for (int j = i + 1; j < ColumnCount; j++) { var t = this[i, j]; this[i, j] = this[j, i]; this[j, i] = t; }
-        }
     }
 }

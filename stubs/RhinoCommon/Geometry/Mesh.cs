@@ -69,7 +69,6 @@ namespace Rhino.Geometry
         public override bool IsValid => Vertices.Count > 0 && Faces.Count > 0 && Faces.All(f => f.IsValid(Vertices.Count));
         public bool IsClosed => TopologyEdges.Count > 0 && Enumerable.Range(0, TopologyEdges.Count).All(i => TopologyEdges.GetConnectedFaces(i).Length == 2);
         public bool IsSolid => IsClosed;
-        public int DisjointMeshCount => SplitDisjointPieces().Length;
 
         public bool Compact()
         {
@@ -314,28 +313,6 @@ namespace Rhino.Geometry
             return mesh;
         }
 
-        public static Mesh CreateFromPlane(Plane plane, Interval xInterval, Interval yInterval, int xCount, int yCount)
-        {
-            var mesh = new Mesh();
-            mesh.Vertices.Add(plane.PointAt(xInterval.T0, yInterval.T0));
-            mesh.Vertices.Add(plane.PointAt(xInterval.T1, yInterval.T0));
-            mesh.Vertices.Add(plane.PointAt(xInterval.T1, yInterval.T1));
-            mesh.Vertices.Add(plane.PointAt(xInterval.T0, yInterval.T1));
-            mesh.Faces.AddFace(0, 1, 2, 3);
-            mesh.Normals.ComputeNormals();
-            return mesh;
-        }
-
-        public static Mesh CreateFromClosedPolyline(Polyline polyline)
-        {
-            var mesh = new Mesh();
-            var count = polyline.IsClosed ? polyline.Count - 1 : polyline.Count;
-            for (int i = 0; i < count; i++) mesh.Vertices.Add(polyline[i]);
-            for (int i = 1; i < count - 1; i++) mesh.Faces.AddFace(0, i, i + 1);
-            mesh.Normals.ComputeNormals();
-            return mesh;
-        }
-
         public static Mesh[] CreateFromBrep(Brep brep) => brep == null ? null : new[] { brep.Tessellation.DuplicateMesh() };
         public static Mesh[] CreateFromBrep(Brep brep, MeshingParameters meshingParameters) => CreateFromBrep(brep);
     }
@@ -344,15 +321,9 @@ namespace Rhino.Geometry
     public class MeshingParameters
     {
         public static MeshingParameters Default => new MeshingParameters();
-        public static MeshingParameters FastRenderMesh => new MeshingParameters();
-        public static MeshingParameters QualityRenderMesh => new MeshingParameters();
-        public static MeshingParameters Minimal => new MeshingParameters();
-        public bool JaggedSeams { get; set; }
-        public double MaximumEdgeLength { get; set; }
         public double MinimumEdgeLength { get; set; }
         public bool SimplePlanes { get; set; }
     }
-
 }
 
 namespace Rhino.Geometry.Collections
@@ -379,16 +350,11 @@ namespace Rhino.Geometry.Collections
         public int Add(double x, double y, double z) => Add(new Point3d(x, y, z));
         public int Add(Point3d vertex) { Items.Add((Point3f)vertex); return Items.Count - 1; }
         public int Add(Point3f vertex) { Items.Add(vertex); return Items.Count - 1; }
-        public void AddVertices(IEnumerable<Point3d> vertices) { foreach (var v in vertices) Add(v); }
-        public void AddVertices(IEnumerable<Point3f> vertices) => Items.AddRange(vertices);
         public bool SetVertex(int index, Point3d vertex) { Items[index] = (Point3f)vertex; return true; }
         public bool SetVertex(int index, double x, double y, double z) => SetVertex(index, new Point3d(x, y, z));
         public Point3d[] ToPoint3dArray() => Items.Select(v => (Point3d)v).ToArray();
-        public Point3f[] ToPoint3fArray() => Items.ToArray();
         public float[] ToFloatArray() => Items.SelectMany(v => new[] { v.X, v.Y, v.Z }).ToArray();
         public void Clear() => Items.Clear();
-        public bool CombineIdentical(bool ignoreNormals, bool ignoreAdditional) => true;
-        public int[] GetConnectedVertices(int vertexIndex) => _mesh.Faces.Where(f => f.A == vertexIndex || f.B == vertexIndex || f.C == vertexIndex || f.D == vertexIndex).SelectMany(f => new[] { f.A, f.B, f.C, f.D }).Where(i => i != vertexIndex).Distinct().ToArray();
         public IEnumerator<Point3f> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -410,32 +376,19 @@ namespace Rhino.Geometry.Collections
             }
         }
 
-        public int TriangleCount => Items.Count(f => f.IsTriangle);
-        public int QuadCount => Items.Count(f => f.IsQuad);
         public MeshFace this[int index] { get => Items[index]; set => Items[index] = value; }
         public int AddFace(int a, int b, int c) { Items.Add(new MeshFace(a, b, c)); return Items.Count - 1; }
         public int AddFace(int a, int b, int c, int d) { Items.Add(new MeshFace(a, b, c, d)); return Items.Count - 1; }
         public int AddFace(MeshFace face) { Items.Add(face); return Items.Count - 1; }
-        public void AddFaces(IEnumerable<MeshFace> faces) => Items.AddRange(faces);
         public bool SetFace(int index, int a, int b, int c) { Items[index] = new MeshFace(a, b, c); return true; }
         public bool SetFace(int index, int a, int b, int c, int d) { Items[index] = new MeshFace(a, b, c, d); return true; }
         public bool SetFace(int index, MeshFace face) { Items[index] = face; return true; }
-        public MeshFace GetFace(int index) => Items[index];
 
         public bool GetFaceVertices(int faceIndex, out Point3f a, out Point3f b, out Point3f c, out Point3f d)
         {
             var f = Items[faceIndex];
             a = _mesh.Vertices[f.A]; b = _mesh.Vertices[f.B]; c = _mesh.Vertices[f.C]; d = _mesh.Vertices[f.D];
             return true;
-        }
-
-        public Point3d GetFaceCenter(int faceIndex)
-        {
-            var f = Items[faceIndex];
-            var ids = f.IsQuad ? new[] { f.A, f.B, f.C, f.D } : new[] { f.A, f.B, f.C };
-            var sum = Vector3d.Zero;
-            foreach (var i in ids) sum += (Vector3d)(Point3d)_mesh.Vertices[i];
-            return (Point3d)(sum / ids.Length);
         }
 
         public bool ConvertQuadsToTriangles()
@@ -495,7 +448,6 @@ namespace Rhino.Geometry.Collections
         public Vector3f this[int index] { get => Items[index]; set => Items[index] = value; }
         public int Add(Vector3d normal) { Items.Add((Vector3f)normal); return Items.Count - 1; }
         public int Add(Vector3f normal) { Items.Add(normal); return Items.Count - 1; }
-        public bool SetNormal(int index, Vector3d normal) { Items[index] = (Vector3f)normal; return true; }
         public void Clear() => Items.Clear();
 
         public bool ComputeNormals()
@@ -514,12 +466,6 @@ namespace Rhino.Geometry.Collections
                 n.Unitize();
                 Items.Add((Vector3f)n);
             }
-            return true;
-        }
-
-        public bool UnitizeNormals()
-        {
-            for (int i = 0; i < Items.Count; i++) { Vector3d n = Items[i]; n.Unitize(); Items[i] = (Vector3f)n; }
             return true;
         }
 
@@ -562,7 +508,6 @@ namespace Rhino.Geometry.Collections
         public System.Drawing.Color this[int index] { get => Items[index]; set => Items[index] = value; }
         public int Add(System.Drawing.Color color) { Items.Add(color); return Items.Count - 1; }
         public void Clear() => Items.Clear();
-        public bool CreateMonotoneMesh(System.Drawing.Color baseColor) => true;
         public IEnumerator<System.Drawing.Color> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -599,11 +544,6 @@ namespace Rhino.Geometry.Collections
             var vertices = new HashSet<int>(MeshVertexIndices(topologyVertexIndex));
             return Enumerable.Range(0, _mesh.Faces.Count).Where(i => { var f = _mesh.Faces[i]; return vertices.Contains(f.A) || vertices.Contains(f.B) || vertices.Contains(f.C) || vertices.Contains(f.D); }).ToArray();
         }
-        public int[] ConnectedTopologyVertices(int topologyVertexIndex)
-        {
-            var map = Map(out _);
-            return _mesh.TopologyEdges.Edges().Where(e => e.a == topologyVertexIndex || e.b == topologyVertexIndex).Select(e => e.a == topologyVertexIndex ? e.b : e.a).Distinct().ToArray();
-        }
     }
 
     [Serializable]
@@ -637,19 +577,10 @@ namespace Rhino.Geometry.Collections
             return new Line(_mesh.TopologyVertices[e.a], _mesh.TopologyVertices[e.b]);
         }
         public int[] GetConnectedFaces(int topologyEdgeIndex) => Edges()[topologyEdgeIndex].faces.ToArray();
-        public IndexPair GetTopologyVertices(int topologyEdgeIndex) { var e = Edges()[topologyEdgeIndex]; return new IndexPair(e.a, e.b); }
         public int[] GetEdgesForFace(int faceIndex) { var edges = Edges(); return Enumerable.Range(0, edges.Count).Where(i => edges[i].faces.Contains(faceIndex)).ToArray(); }
     }
-
 }
 
 namespace Rhino.Geometry
 {
-    [Serializable]
-    public struct IndexPair
-    {
-        public IndexPair(int i, int j) { I = i; J = j; }
-        public int I { get; set; }
-        public int J { get; set; }
-    }
 }

@@ -55,8 +55,6 @@ namespace Rhino.Geometry
         public Vector3d Normal => _z;
 
         public static Plane WorldXY => new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis);
-        public static Plane WorldYZ => new Plane(Point3d.Origin, Vector3d.YAxis, Vector3d.ZAxis);
-        public static Plane WorldZX => new Plane(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis);
         public static Plane Unset => new Plane { _origin = Point3d.Unset, _x = Vector3d.Unset, _y = Vector3d.Unset, _z = Vector3d.Unset };
 
         public bool IsValid
@@ -87,8 +85,6 @@ namespace Rhino.Geometry
         }
 
         public double DistanceTo(Point3d point) => (point - _origin) * _z;
-
-        public double[] GetPlaneEquation() => new[] { _z.X, _z.Y, _z.Z, -(_z * (Vector3d)_origin) };
 
         public bool RemapToPlaneSpace(Point3d ptSample, out Point3d ptPlane)
         {

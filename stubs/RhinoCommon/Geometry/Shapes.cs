@@ -28,26 +28,14 @@ namespace Rhino.Geometry
         public bool IsValid => RhinoMath.IsValidDouble(T0) && RhinoMath.IsValidDouble(T1);
         public bool IsIncreasing => T0 < T1;
         public bool IsDecreasing => T0 > T1;
-        public bool IsSingleton => T0 == T1;
 
         public double ParameterAt(double normalizedParameter) => T0 + normalizedParameter * (T1 - T0);
         public Interval ParameterIntervalAt(Interval normalizedInterval) => new Interval(ParameterAt(normalizedInterval.T0), ParameterAt(normalizedInterval.T1));
         public double NormalizedParameterAt(double intervalParameter) => T1 == T0 ? 0 : (intervalParameter - T0) / (T1 - T0);
         public bool IncludesParameter(double t) => t >= Min && t <= Max;
         public bool IncludesParameter(double t, bool strict) => strict ? t > Min && t < Max : IncludesParameter(t);
-        public bool IncludesInterval(Interval interval) => IncludesParameter(interval.T0) && IncludesParameter(interval.T1);
         public void Swap() { var t = T0; T0 = T1; T1 = t; }
         public void Reverse() { var t = T0; T0 = -T1; T1 = -t; }
-        public void MakeIncreasing() { if (T0 > T1) Swap(); }
-        public void Grow(double value) { if (value < Min) { if (IsDecreasing) T1 = value; else T0 = value; } if (value > Max) { if (IsDecreasing) T0 = value; else T1 = value; } }
-
-        public static Interval FromUnion(Interval a, Interval b) => new Interval(Math.Min(a.Min, b.Min), Math.Max(a.Max, b.Max));
-        public static Interval FromIntersection(Interval a, Interval b)
-        {
-            var t0 = Math.Max(a.Min, b.Min);
-            var t1 = Math.Min(a.Max, b.Max);
-            return t0 <= t1 ? new Interval(t0, t1) : Unset;
-        }
 
         public static Interval operator +(Interval interval, double number) => new Interval(interval.T0 + number, interval.T1 + number);
         public static Interval operator -(Interval interval, double number) => new Interval(interval.T0 - number, interval.T1 - number);
@@ -108,7 +96,6 @@ namespace Rhino.Geometry
         public BoundingBox BoundingBox => new BoundingBox(new[] { From, To });
 
         public Point3d PointAt(double t) => From + (To - From) * t;
-        public Point3d PointAtLength(double distance) => From + UnitTangent * distance;
 
         public double ClosestParameter(Point3d testPoint)
         {
@@ -134,13 +121,6 @@ namespace Rhino.Geometry
         }
 
         public void Flip() { var t = From; From = To; To = t; }
-        public bool Extend(double distanceFrom, double distanceTo)
-        {
-            var d = UnitTangent;
-            From -= d * distanceFrom;
-            To += d * distanceTo;
-            return true;
-        }
 
         public LineCurve ToNurbsCurve() => new LineCurve(this);
 
@@ -263,8 +243,6 @@ namespace Rhino.Geometry
         public double StartAngle { get => AngleDomain.T0; set => AngleDomain = new Interval(value, AngleDomain.T1); }
         public double EndAngle { get => AngleDomain.T1; set => AngleDomain = new Interval(AngleDomain.T0, value); }
         public double Angle { get => AngleDomain.Length; set => AngleDomain = new Interval(AngleDomain.T0, AngleDomain.T0 + value); }
-        public double StartAngleDegrees => RhinoMath.ToDegrees(StartAngle);
-        public double EndAngleDegrees => RhinoMath.ToDegrees(EndAngle);
         public double AngleDegrees => RhinoMath.ToDegrees(Angle);
         public double Length => Math.Abs(Angle * Radius);
         public double Circumference => 2 * Math.PI * Radius;
@@ -350,18 +328,6 @@ namespace Rhino.Geometry
             };
         }
 
-        public Line[] GetEdges()
-        {
-            var c = GetCorners();
-            if (c == null) return null;
-            return new[]
-            {
-                new Line(c[0], c[1]), new Line(c[1], c[2]), new Line(c[2], c[3]), new Line(c[3], c[0]),
-                new Line(c[4], c[5]), new Line(c[5], c[6]), new Line(c[6], c[7]), new Line(c[7], c[4]),
-                new Line(c[0], c[4]), new Line(c[1], c[5]), new Line(c[2], c[6]), new Line(c[3], c[7])
-            };
-        }
-
         public bool Contains(Point3d point) => Contains(point, false);
         public bool Contains(Point3d point, bool strict) => IsValid && (strict
             ? point.X > Min.X && point.Y > Min.Y && point.Z > Min.Z && point.X < Max.X && point.Y < Max.Y && point.Z < Max.Z
@@ -405,7 +371,6 @@ namespace Rhino.Geometry
         public Point3d ClosestPoint(Point3d point) => new Point3d(
             Math.Max(Min.X, Math.Min(Max.X, point.X)), Math.Max(Min.Y, Math.Min(Max.Y, point.Y)), Math.Max(Min.Z, Math.Min(Max.Z, point.Z)));
 
-        public Box ToBox() => new Box(this);
         public Brep ToBrep() => new Box(this).ToBrep();
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0} - {1}", Min, Max);
     }
@@ -595,7 +560,6 @@ namespace Rhino.Geometry
         }
 
         public Point3d ClosestPoint(Point3d testPoint) => PointAt(ClosestParameter(testPoint));
-        public PolylineCurve ToPolylineCurve() => new PolylineCurve(this);
         public NurbsCurve ToNurbsCurve() => NurbsCurve.Create(false, 1, this);
         public new Polyline Duplicate() => new Polyline(this);
     }

@@ -159,17 +159,6 @@ namespace Rhino.Geometry
             return inverse * from;
         }
 
-        public static Transform Mirror(Plane mirrorPlane)
-        {
-            var n = mirrorPlane.Normal;
-            var t = Identity;
-            t.M00 = 1 - 2 * n.X * n.X; t.M01 = -2 * n.X * n.Y; t.M02 = -2 * n.X * n.Z;
-            t.M10 = -2 * n.Y * n.X; t.M11 = 1 - 2 * n.Y * n.Y; t.M12 = -2 * n.Y * n.Z;
-            t.M20 = -2 * n.Z * n.X; t.M21 = -2 * n.Z * n.Y; t.M22 = 1 - 2 * n.Z * n.Z;
-            var p = (Vector3d)mirrorPlane.Origin;
-            return Translation(p) * t * Translation(-p);
-        }
-
         static Transform FromFrame(Plane plane)
         {
             var t = Identity;
@@ -208,13 +197,6 @@ namespace Rhino.Geometry
         {
             v.Transform(m);
             return v;
-        }
-
-        public Transform Transpose()
-        {
-            var r = new Transform();
-            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) r[i, j] = this[j, i];
-            return r;
         }
 
         public bool TryGetInverse(out Transform inverseTransform)

@@ -46,7 +46,6 @@ namespace Rhino.Geometry
         public static implicit operator Point3d(Point3f point) => new Point3d(point.X, point.Y, point.Z);
 
         public static Point3d Add(Point3d a, Vector3d b) => a + b;
-        public static Vector3d Subtract(Point3d a, Point3d b) => a - b;
 
         public bool Equals(Point3d other) => this == other;
         public override bool Equals(object obj) => obj is Point3d p && this == p;
@@ -167,8 +166,6 @@ namespace Rhino.Geometry
         public static double Multiply(Vector3d a, Vector3d b) => a * b;
         public static Vector3d Multiply(Vector3d a, double t) => a * t;
         public static Vector3d Add(Vector3d a, Vector3d b) => a + b;
-        public static Vector3d Subtract(Vector3d a, Vector3d b) => a - b;
-        public static Vector3d Negate(Vector3d a) => -a;
 
         public static double VectorAngle(Vector3d a, Vector3d b)
         {

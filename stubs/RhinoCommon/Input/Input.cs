@@ -11,17 +11,6 @@ using Rhino.Geometry;
 namespace Rhino.Input
 {
     public enum GetResult { NoResult = 0, Cancel = 1, Nothing = 2, Option = 3, Number = 4, Color = 5, Undo = 6, Miss = 7, Point = 8, Point2d = 9, Line2d = 10, Rectangle2d = 11, Object = 12, String = 13, CustomMessage = 14, Timeout = 15, Circle = 16, Plane = 17, Cylinder = 18, Sphere = 19, Angle = 20, Distance = 21, Direction = 22, Frame = 23, ExitRhino = 0x0FFFFFFF }
-
-    public static class RhinoGet
-    {
-        public static Result GetOneObject(string prompt, bool acceptNothing, ObjectType filter, out ObjRef rhObject) { rhObject = null; return Result.Cancel; }
-        public static Result GetMultipleObjects(string prompt, bool acceptNothing, ObjectType filter, out ObjRef[] rhObjects) { rhObjects = null; return Result.Cancel; }
-        public static Result GetPoint(string prompt, bool acceptNothing, out Point3d point) { point = Point3d.Unset; return Result.Cancel; }
-        public static Result GetPlane(out Plane plane) { plane = Plane.Unset; return Result.Cancel; }
-        public static Result GetString(string prompt, bool acceptNothing, ref string outputString) => Result.Cancel;
-        public static Result GetNumber(string prompt, bool acceptNothing, ref double outputNumber) => Result.Cancel;
-        public static Result GetBool(string prompt, bool acceptNothing, string offPrompt, string onPrompt, ref bool boolValue) => Result.Cancel;
-    }
 }
 
 namespace Rhino.Input.Custom
@@ -38,40 +27,23 @@ namespace Rhino.Input.Custom
 
     public abstract class GetBaseClass : IDisposable
     {
-        protected readonly List<string> Options = new List<string>();
-
-        public string Prompt { get; private set; }
-        public string DefaultPrompt { get; private set; }
         public GetResult Result() => LastResult;
         internal GetResult LastResult = GetResult.Cancel;
 
+        public string Prompt { get; private set; }
         public void SetCommandPrompt(string prompt) => Prompt = prompt;
-        public void SetCommandPromptDefault(string defaultValue) => DefaultPrompt = defaultValue;
         public void AcceptNothing(bool enable) { }
         public void AcceptNumber(bool enable, bool acceptZero) { }
         public void AcceptPoint(bool enable) { }
         public void AcceptColor(bool enable) { }
         public void AcceptString(bool enable) { }
         public void AcceptUndo(bool enable) { }
-        public void AcceptEnterWhenDone(bool enable) { }
         public void EnableTransparentCommands(bool enable) { }
-        public int AddOption(string englishOption) { Options.Add(englishOption); return Options.Count; }
-        public int AddOption(string englishOption, string englishOptionValue) { Options.Add(englishOption); return Options.Count; }
-        public void ClearCommandOptions() => Options.Clear();
-        public int OptionIndex() => -1;
-        public CommandLineOption Option() => null;
         public double Number() => RhinoMath.UnsetValue;
-        public string StringResult() => null;
         public Point3d Point() => Point3d.Unset;
         public Color Color() => System.Drawing.Color.Empty;
         public Result CommandResult() => LastResult == GetResult.Cancel ? Commands.Result.Cancel : LastResult == GetResult.Nothing ? Commands.Result.Nothing : Commands.Result.Success;
         public void Dispose() { }
-    }
-
-    public class CommandLineOption
-    {
-        public int Index { get; internal set; }
-        public string EnglishName { get; internal set; }
     }
 
     public class GetObject : GetBaseClass
@@ -85,25 +57,19 @@ namespace Rhino.Input.Custom
         public bool GroupSelect { get; set; }
         public bool OneByOnePostSelect { get; set; }
         public bool SubObjectSelect { get; set; }
-        public bool InactiveDetailPickEnabled { get; set; }
         public ObjectType GeometryFilter { get; set; } = ObjectType.AnyObject;
         public GeometryAttributeFilter GeometryAttributeFilter { get; set; } = GeometryAttributeFilter.AcceptAllAttributes;
-        public bool ObjectsWerePreselected => false;
         public int ObjectCount => _objects.Count;
 
         GetObjectGeometryFilter _customFilter;
         public void SetCustomGeometryFilter(GetObjectGeometryFilter filter) => _customFilter = filter;
-        public virtual bool CustomGeometryFilter(RhinoObject rhObject, GeometryBase geometry, ComponentIndex componentIndex) => _customFilter?.Invoke(rhObject, geometry, componentIndex) ?? true;
 
         public void EnableClearObjectsOnEntry(bool enable) { }
-        public void EnableUnselectObjectsOnExit(bool enable) { }
         public void EnableHighlight(bool enable) { }
         public void EnableIgnoreGrips(bool enable) { }
         public void EnablePreSelect(bool enable, bool ignoreUnacceptablePreselectedObjects) { }
         public void EnablePostSelect(bool enable) { }
-        public void EnableSelPrevious(bool enable) { }
         public void SetPressEnterWhenDonePrompt(string prompt) { }
-        public void DisablePreSelect() { }
 
         public GetResult Get() => LastResult = GetResult.Cancel;
         public GetResult GetMultiple(int minimumNumber, int maximumNumber) => LastResult = GetResult.Cancel;
@@ -126,23 +92,6 @@ namespace Rhino.Input.Custom
         public void SetPickTransform(Transform transform) => PickTransform = transform;
         public void UpdateClippingPlanes() { }
 
-        public bool PickFrustumTest(Point3d point, out double depth, out double distance)
-        {
-            depth = PickLine.ClosestParameter(point);
-            distance = PickLine.DistanceTo(point, false);
-            return true;
-        }
-
-        public bool PickFrustumTest(Line line, out double t, out double depth, out double distance)
-        {
-            Geometry.Intersect.Intersection.LineLine(line, PickLine, out t, out var s);
-            t = Math.Max(0, Math.Min(1, t));
-            var p = line.PointAt(t);
-            depth = PickLine.ClosestParameter(p);
-            distance = PickLine.DistanceTo(p, false);
-            return true;
-        }
-
         public void Dispose() { }
     }
 
@@ -152,10 +101,6 @@ namespace Rhino.Input.Custom
         public RhinoViewport Viewport { get; }
         public Point3d Point { get; }
         public System.Drawing.Point WindowPoint { get; }
-        public bool LeftButtonDown { get; internal set; }
-        public bool RightButtonDown { get; internal set; }
-        public bool ShiftKeyDown { get; internal set; }
-        public bool ControlKeyDown { get; internal set; }
     }
 
     public class GetPointDrawEventArgs : EventArgs
@@ -172,27 +117,6 @@ namespace Rhino.Input.Custom
         public event EventHandler<GetPointMouseEventArgs> MouseMove;
         public event EventHandler<GetPointMouseEventArgs> MouseDown;
         public event EventHandler<GetPointDrawEventArgs> DynamicDraw;
-
-        public bool OsnapEnabled { get; set; } = true;
-        public bool FullFrameRedrawDuringGet { get; set; }
-        public bool PermitElevatorMode(int permitMode) => true;
-        public void PermitObjectSnap(bool permit) => OsnapEnabled = permit;
-        public void PermitOrthoSnap(bool permit) { }
-        public void PermitConstraintOptions(bool permit) { }
-        public void PermitFromOption(bool permit) { }
-        public void PermitTabMode(bool permit) { }
-        public void EnableDrawLineFromPoint(bool enable) { }
-        public void EnableObjectSnapCursors(bool enable) { }
-        public void EnableCurveSnapArrow(bool drawDirectionArrowAtSnapPoint, bool reverseArrow) { }
-        public void EnableSnapToCurves(bool enable) { }
-        public void SetBasePoint(Point3d basePoint, bool showDistanceInStatusBar) { }
-        public void DrawLineFromPoint(Point3d startPoint, bool showDistanceInStatusBar) { }
-        public bool Constrain(Plane plane, bool allowElevator) => true;
-        public bool Constrain(Line line) => true;
-        public bool Constrain(Curve curve, bool allowPickingPointOffObject) => true;
-        public bool Constrain(Mesh mesh, bool allowPickingPointOffObject) => true;
-        public bool Constrain(Brep brep, int wireDensity, int faceIndex, bool allowPickingPointOffObject) => true;
-        public void ClearConstraints() { }
 
         public GetResult Get() => LastResult = GetResult.Cancel;
         public GetResult Get(bool onMouseUp) => LastResult = GetResult.Cancel;
@@ -219,9 +143,7 @@ namespace Rhino.Commands
     {
         public CommandEventArgs(string englishName, Result result) { CommandEnglishName = englishName; CommandResult = result; }
         public string CommandEnglishName { get; }
-        public string CommandLocalName => CommandEnglishName;
         public Result CommandResult { get; }
-        public Guid CommandId { get; } = Guid.Empty;
         public RhinoDoc Document => RhinoDoc.ActiveDoc;
     }
 
@@ -237,9 +159,6 @@ namespace Rhino.Commands
         public virtual string LocalName => EnglishName;
         public virtual Guid Id => GetType().GUID;
         public PlugIns.PlugIn PlugIn { get; internal set; }
-        public static bool InCommand() => false;
-        public static bool InScriptRunnerCommand() => false;
-        public static bool IsValidCommandName(string name) => !string.IsNullOrWhiteSpace(name);
 
         protected abstract Result RunCommand(RhinoDoc doc, RunMode mode);
 

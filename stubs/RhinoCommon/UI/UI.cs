@@ -14,11 +14,8 @@ namespace Rhino.UI
         public MouseCallbackEventArgs(RhinoView view, MouseButtons button, System.Drawing.Point viewportPoint) { View = view; Button = button; ViewportPoint = viewportPoint; }
         public RhinoView View { get; }
         public MouseButtons Button { get; }
-        public MouseButtons MouseButton => Button;
         public System.Drawing.Point ViewportPoint { get; }
         public bool Cancel { get; set; }
-        public bool ShiftKeyDown { get; set; }
-        public bool CtrlKeyDown { get; set; }
     }
 
     public abstract class MouseCallback
@@ -39,11 +36,7 @@ namespace Rhino.UI
 
     public static class Dialogs
     {
-        public static DialogResult ShowMessage(string message, string title) { RhinoApp.WriteLine($"{title}: {message}"); return DialogResult.OK; }
-        public static void ShowMessageBox(string message, string title) => RhinoApp.WriteLine($"{title}: {message}");
     }
-
-    public static class RhinoEtoApp { }
 }
 
 namespace Rhino.UI.Gumball
@@ -54,7 +47,6 @@ namespace Rhino.UI.Gumball
     {
         public Plane Plane { get; set; }
         public Vector3d ScaleGripDistance { get; set; }
-        public int ScaleMode { get; set; }
     }
 
     public class GumballObject : IDisposable
@@ -62,10 +54,6 @@ namespace Rhino.UI.Gumball
         public GumballFrame Frame { get; set; } = new GumballFrame { Plane = Plane.WorldXY, ScaleGripDistance = new Vector3d(1, 1, 1) };
         public BoundingBox BoundingBox { get; private set; } = BoundingBox.Empty;
         public bool SetFromPlane(Plane plane) { Frame = new GumballFrame { Plane = plane, ScaleGripDistance = Frame.ScaleGripDistance }; return true; }
-        public bool SetFromBoundingBox(BoundingBox boundingBox) { BoundingBox = boundingBox; return SetFromPlane(new Plane(boundingBox.Center, Vector3d.XAxis, Vector3d.YAxis)); }
-        public bool SetFromBoundingBox(Plane frame, BoundingBox frameBoundingBox) { BoundingBox = frameBoundingBox; return SetFromPlane(frame); }
-        public bool SetFromLine(Line line) => SetFromPlane(new Plane(line.From, line.Direction));
-        public bool SetFromCurve(Curve curve) { curve.FrameAt(curve.Domain.T0, out var plane); return SetFromPlane(plane); }
         public void Dispose() { }
     }
 
@@ -75,18 +63,13 @@ namespace Rhino.UI.Gumball
         public Color ColorX { get; set; } = Color.Red;
         public Color ColorY { get; set; } = Color.Green;
         public Color ColorZ { get; set; } = Color.Blue;
-        public Color ColorMenuButton { get; set; } = Color.Gray;
         public int AxisThickness { get; set; } = 1;
         public int ArcThickness { get; set; } = 1;
         public int Radius { get; set; } = 40;
         public int ArrowHeadLength { get; set; } = 10;
         public int ArrowHeadWidth { get; set; } = 3;
-        public int ScaleGripSize { get; set; } = 5;
         public int PlanarTranslationGripCorner { get; set; } = 17;
         public int PlanarTranslationGripSize { get; set; } = 15;
-        public int MenuDistance { get; set; } = 20;
-        public int MenuSize { get; set; } = 7;
-        public bool MenuEnabled { get; set; }
         public bool RelocateEnabled { get; set; }
         public bool RotateXEnabled { get; set; } = true;
         public bool RotateYEnabled { get; set; } = true;
@@ -120,10 +103,7 @@ namespace Rhino.UI.Gumball
         public GumballObject BaseGumball { get; private set; } = new GumballObject();
         public GumballObject Gumball { get; private set; } = new GumballObject();
         public GumballPickResult PickResult { get; } = new GumballPickResult();
-        public bool InRelocate => false;
         public Transform TotalTransform { get; private set; } = Transform.Identity;
-        public Transform PreTransform { get; set; } = Transform.Identity;
-        public Transform GumballTransform => TotalTransform;
 
         public void SetBaseGumball(GumballObject gumball) => SetBaseGumball(gumball, null);
 
@@ -173,9 +153,6 @@ namespace Rhino.UI.Gumball
 
 namespace Rhino.PlugIns
 {
-    public enum LoadReturnCode { Success = 1, ErrorShowDialog = 0, ErrorNoDialog = -1 }
-    public enum PlugInLoadTime { Disabled = 0, AtStartup = 1, WhenNeeded = 2 }
-
     /// <summary>A Rhino plug-in. No plug-in is installed in this host: none exists and none loads.</summary>
     public abstract class PlugIn
     {
@@ -188,13 +165,9 @@ namespace Rhino.PlugIns
 
         public static bool LoadPlugIn(Guid pluginId) => false;
         public static PlugIn Find(Guid pluginId) => null;
-        public static string[] GetInstalledPlugInNames() => new string[0];
 
         public Guid Id => GetType().GUID;
         public string Name => GetType().Assembly.GetName().Name;
-        public virtual PlugInLoadTime LoadTime => PlugInLoadTime.WhenNeeded;
-        protected virtual LoadReturnCode OnLoad(ref string errorMessage) => LoadReturnCode.Success;
-        protected virtual void OnShutdown() { }
     }
 }
 
@@ -219,9 +192,7 @@ namespace Rhino.ApplicationSettings
         public static bool Ortho { get; set; }
         public static bool GridSnap { get; set; }
         public static bool Planar { get; set; }
-        public static bool SnapToLocked { get; set; }
         public static ModelAidSettingsState GetCurrentState() => new ModelAidSettingsState { OsnapModes = OsnapModes, Osnap = Osnap, Ortho = Ortho, GridSnap = GridSnap, Planar = Planar };
-        public static void UpdateFromState(ModelAidSettingsState state) { OsnapModes = state.OsnapModes; Osnap = state.Osnap; Ortho = state.Ortho; GridSnap = state.GridSnap; Planar = state.Planar; }
     }
 
     public class AppearanceSettingsState
@@ -229,22 +200,15 @@ namespace Rhino.ApplicationSettings
         public Color ViewportBackgroundColor { get; set; } = Color.FromArgb(190, 190, 190);
         public Color DefaultObjectColor { get; set; } = Color.Black;
         public Color SelectedObjectColor { get; set; } = Color.Yellow;
-        public Color LockedObjectColor { get; set; } = Color.FromArgb(105, 105, 105);
-        public Color WorldCoordIconXAxisColor { get; set; } = Color.FromArgb(150, 75, 75);
-        public Color WorldCoordIconYAxisColor { get; set; } = Color.FromArgb(75, 150, 75);
-        public Color WorldCoordIconZAxisColor { get; set; } = Color.FromArgb(75, 75, 150);
     }
 
     public static class AppearanceSettings
     {
         static AppearanceSettingsState _state = new AppearanceSettingsState();
         public static AppearanceSettingsState GetCurrentState() => _state;
-        public static AppearanceSettingsState GetDefaultState() => new AppearanceSettingsState();
-        public static void UpdateFromState(AppearanceSettingsState state) => _state = state;
         public static Color ViewportBackgroundColor { get => _state.ViewportBackgroundColor; set => _state.ViewportBackgroundColor = value; }
         public static Color SelectedObjectColor { get => _state.SelectedObjectColor; set => _state.SelectedObjectColor = value; }
         public static Color DefaultObjectColor { get => _state.DefaultObjectColor; set => _state.DefaultObjectColor = value; }
-        public static bool UsePaintColors => false;
     }
 }
 
@@ -253,16 +217,11 @@ namespace Rhino.FileIO
     public class SerializationOptions
     {
         public int RhinoVersion { get; set; } = 7;
-        public bool WriteUserData { get; set; } = true;
-        public bool WriteAnalysisMeshes { get; set; }
-        public bool WriteRenderMeshes { get; set; }
     }
 }
 
 namespace Rhino.Render
 {
-    public enum RenderContentKind { None = 0, Material = 1, Environment = 2, Texture = 4 }
-
     public abstract class RenderContent
     {
         public string Name { get; set; }
@@ -271,12 +230,5 @@ namespace Rhino.Render
 
     public class RenderMaterial : RenderContent
     {
-        public DocObjects.Material SimulatedMaterial(RenderTexture.TextureGeneration tg) => new DocObjects.Material { Name = Name };
-        public static RenderMaterial CreateBasicMaterial(DocObjects.Material material) => new RenderMaterial { Name = material?.Name };
-    }
-
-    public class RenderTexture : RenderContent
-    {
-        public enum TextureGeneration { Allow = 0, Disallow = 1, Skip = 2 }
     }
 }
