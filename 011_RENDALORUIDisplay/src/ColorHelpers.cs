@@ -23,10 +23,10 @@ namespace RENDALOR.UI.Display
 
             return Color.FromArgb
                    (
-                       Convert.ToInt32(parameter.Interpolate(firstColor.A, secondColor.A)),
-                       Convert.ToInt32(parameter.Interpolate(firstColor.R, secondColor.R)),
-                       Convert.ToInt32(parameter.Interpolate(firstColor.G, secondColor.G)),
-                       Convert.ToInt32(parameter.Interpolate(firstColor.B, secondColor.B))
+                       Convert.ToInt32(Numerics.Helpers.Interpolate(parameter, firstColor.A, secondColor.A)),
+                       Convert.ToInt32(Numerics.Helpers.Interpolate(parameter, firstColor.R, secondColor.R)),
+                       Convert.ToInt32(Numerics.Helpers.Interpolate(parameter, firstColor.G, secondColor.G)),
+                       Convert.ToInt32(Numerics.Helpers.Interpolate(parameter, firstColor.B, secondColor.B))
                    );
         }
     }

@@ -1,6 +1,5 @@
 #region Using Directives
 
-using RENDALOR.UI.Display.DisplayTypes;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 #region Using Directives
 
-using RENDALOR.UI.Gestural;
 using RENDALOR.UI.Shells;
-using RENDALOR.Utilities.Timer;
 using System;
 using System.Diagnostics;
 using System.Drawing;

@@ -1,13 +1,5 @@
 #region Using Directives
 
-using RENDALOR.Interoperability;
-using RENDALOR.IO;
-using RENDALOR.UI.Display.DisplayTypes;
-using Primitives;
-using Primitives.Collision;
-using Primitives.Informative;
-using Primitives.Numeric;
-using Primitives.Representational;
 using System.Collections.Concurrent;
 
 #endregion

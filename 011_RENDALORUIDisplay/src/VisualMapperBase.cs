@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using RENDALOR.Diagnosis;
-using RENDALOR.Interfaces;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
@@ -118,7 +117,7 @@ namespace RENDALOR.UI.Display {
         }
 
         protected virtual bool TryFindVisualType(Type objectType, out Type visualType) {
-            visualType = LookForType(VisualTypes, objectType, true, true);
+            visualType = VisualTypes.LookForType(objectType, true, true);
             return visualType != null;
         }
 

@@ -258,7 +258,7 @@ namespace RENDALOR.Serialization
                 foreach (Part part in objectGraph.Vertices.OfType<Part>())
                 {
                     parts[part] = part.Body;
-                    part.Body = part.Body?.Clone(modifyIsometry: false);
+                    part.Body = part.Body?.Clone(maximumFidelity: null);
                 }
             }
             return objectGraph;
@@ -556,7 +556,7 @@ namespace RENDALOR.Serialization
             foreach (Part part in Runtime.Session.Current.ObjectGraph.Vertices.OfType<Part>())
             {
                 parts[part] = part.Body;
-                part.Body = part.Body?.Clone(modifyIsometry: false);
+                part.Body = part.Body?.Clone(maximumFidelity: null);
             }
 
             List<Motion.Planning.ProcedureSolvingReport> reports = new List<Motion.Planning.ProcedureSolvingReport>();
@@ -747,6 +747,8 @@ namespace RENDALOR.Serialization
 
             public override object ReadJson(Newtonsoft.Json.JsonReader reader, Type objectType, object existingValue, Newtonsoft.Json.JsonSerializer serializer)
             {
+                // A null member (an empty graph has no root) reads back as null.
+                if (reader.TokenType == Newtonsoft.Json.JsonToken.Null) return null;
                 Newtonsoft.Json.Linq.JObject jo = Newtonsoft.Json.Linq.JObject.Load(reader);
 
                 /// If it is a reference, resolve first

@@ -52,4 +52,30 @@ namespace RENDALOR.Geometry.Import.Collada
 
     }
 
+    [SerializableAttribute()]
+    [XmlType(Namespace = "http://www.collada.org/2005/11/COLLADASchema")]
+    public enum UpAxisType
+    {
+
+        X_UP,
+
+        Y_UP,
+
+        Z_UP,
+
+    }
+
+    [SerializableAttribute()]
+    [XmlType(Namespace = "http://www.collada.org/2005/11/COLLADASchema")]
+    public enum VersionType
+    {
+
+        [XmlEnum("1.4.0")]
+        Item140,
+
+        [XmlEnum("1.4.1")]
+        Item141,
+
+    }
+
 }

@@ -7,9 +7,7 @@ using RENDALOR.Communications.Protocols;
 using RENDALOR.Control;
 using RENDALOR.Control.Subsystems;
 using RENDALOR.Control.Subsystems.Procedures;
-using RENDALOR.Diagnostics;
 using RENDALOR.LANDALIA.Control.Subsystems.Procedures;
-using RENDALOR.Linguistics.Languages;
 
 namespace RENDALOR.LANDALIA.Control
 {

@@ -1,11 +1,8 @@
-using RENDALOR.CalibrationWizard.Enumerations;
 using RENDALOR.Control;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
 using System.Collections.Generic;
-using RENDALOR.Control.Capabilities;
 using RENDALOR.Control.Subsystems.Procedures;
-using RENDALOR.Core.Geometry.Spatial;
 using RENDALOR.Communications;
 using System.Runtime.Serialization;
 using RENDALOR.Communications.Protocols;

@@ -1,8 +1,6 @@
-using RENDALOR.Core.Geometry.Spatial;
 using RENDALOR.Graphs;
 using RENDALOR.Kinematics;
 using RENDALOR.Linguistics.Definition;
-using RENDALOR.Linguistics.Languages;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Procedures;
@@ -54,7 +52,7 @@ namespace RENDALOR.LANDALIA.Helpers
         internal static string BitsToString(bool[] values)
         {
             StringBuilder builder = new StringBuilder("B");
-            foreach (bool value in values.Reverse())
+            foreach (bool value in Enumerable.Reverse(values))
                 builder.Append(Convert.ToInt32(value));
             return builder.ToString();
         }
@@ -66,7 +64,7 @@ namespace RENDALOR.LANDALIA.Helpers
         /// besides the kinematic actor of the motion.
         /// </summary>
         /// <param name="motionAction"></param>
-        public static bool ActorHasExternalAxes(MotionAction motionAction)
+        public static bool ActorHasExternalAxes(this MotionAction motionAction)
         {
             // A null action or an actor that is not a kinematic graph counts as having no external
             // axes.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 
@@ -30,6 +31,25 @@ namespace RENDALOR.Helpers
                     if (candidate == type || !candidate.IsClass || candidate.IsAbstract || candidate.ContainsGenericParameters) continue;
                     if (IsImplementing(candidate, type)) yield return candidate;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Sets a field of the attribute that the type descriptor holds for the named property of
+        /// the instance, such as the flag behind BrowsableAttribute.Browsable. The field is found by
+        /// name ignoring case, so a property name finds its backing field. When silent, a missing
+        /// property, attribute or field changes nothing instead of throwing.
+        /// </summary>
+        public static void SetPropertyAttributeField<TAttribute>(object instance, string propertyName, string fieldName, object value, bool silent = true) where TAttribute : Attribute
+        {
+            try
+            {
+                var attribute = TypeDescriptor.GetProperties(instance)[propertyName].Attributes[typeof(TAttribute)];
+                var field = typeof(TAttribute).GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase);
+                field.SetValue(attribute, value);
+            }
+            catch (Exception) when (silent)
+            {
             }
         }
 

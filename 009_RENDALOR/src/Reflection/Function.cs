@@ -1,6 +1,7 @@
 using RENDALOR.Reflection.Attributes;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace RENDALOR.Reflection
@@ -9,6 +10,39 @@ namespace RENDALOR.Reflection
     {
         public Function(Guid id, string name, string condensedName = null, string description = null, int order = -1, string icon = null, bool isObsolete = false)
             : base(id, name, condensedName, description, order, icon, isObsolete) { }
+
+        /// <summary>
+        /// Describes a method or constructor marked with a FunctionAttribute: its parameters in
+        /// their order, the visible ones split into inputs and outputs (out parameters), and the
+        /// parameters that the background, view and frontend attributes name.
+        /// </summary>
+        public Function(MethodBase method, FunctionAttribute attribute, bool isObsolete, BackgroundAttribute background, ViewAttribute view, LicensedAttribute license, FrontendAgentAttribute frontendAgent)
+            : this(attribute.Id, attribute.Name, attribute.CondensedName, attribute.Description, attribute.Order, attribute.Icon, isObsolete || attribute.IsObsolete)
+        {
+            Method = method;
+            Attribute = attribute;
+            Background = background;
+            View = view;
+            License = license;
+            FrontendAgent = frontendAgent;
+            if (!string.IsNullOrEmpty(attribute.UndoMethodName))
+                UndoMethod = method.DeclaringType?.GetMethod(attribute.UndoMethodName, BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
+            var parameters = method.GetParameters().Select((parameter, index) => new ParameterSignature(parameter, index)).ToList();
+            Parameters = parameters;
+            ParameterIndex = parameters.Select((parameter, index) => (parameter, index)).ToDictionary(p => p.parameter, p => p.index);
+            Inputs = parameters.Where(p => !p.IsHidden && !p.IsOutParameter).ToList();
+            Outputs = parameters.Where(p => !p.IsHidden && p.IsOutParameter).ToList();
+            Cached = parameters.Where(p => p.IsCached).ToList();
+            Rendered = parameters.Where(p => p.IsRendered).ToList();
+
+            ParameterSignature Named(string parameterName) => parameterName == null ? null : parameters.FirstOrDefault(p => p.ParameterInfo?.Name == parameterName);
+            WorkEnablingParameter = Named(background?.WorkEnablingParameterName);
+            CancellationParameter = Named(background?.CancellationTokenParameterName);
+            ProgressParameter = Named(background?.ProgressReporterParameterName);
+            ViewModelParameter = Named(view?.ViewModelParameterName);
+            FrontendParameter = Named(frontendAgent?.FrontendParameterName);
+        }
 
         // Method Info
 

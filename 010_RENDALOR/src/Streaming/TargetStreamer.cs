@@ -61,6 +61,27 @@ namespace RENDALOR.Streaming
             streamer.ToggleTargetStreaming(run);
         }
 
+        /// <summary>
+        /// Binds the streamer to the subsystems registered with the controller and to the first
+        /// mechanism it controls; without settings, default motion settings are used.
+        /// </summary>
+        public TargetStreamer(Controller controller, MotionSettings motionSettings)
+        {
+            _motionAccess = new ReaderWriterLockSlim();
+            _motionSettings = motionSettings ?? new MotionSettings();
+
+            Controller = controller;
+            StateSetter = controller.SubsystemManager.TryGetSubsystem<ISettableStateSubsystem>(out var setter) ? setter : null;
+            StateGetter = controller.SubsystemManager.TryGetSubsystem<IGettableStateSubsystem>(out var getter) ? getter : null;
+            ReceivingSubsystem = controller.SubsystemManager.TryGetSubsystem<IStateReceivingSubsystem>(out var receiver) ? receiver : null;
+
+            var mechanism = controller.Controlled.OfType<Mechanism>().FirstOrDefault();
+            Mechanism = mechanism as KinematicGraph ?? (mechanism != null ? new KinematicGraph(mechanism) : null);
+
+            _nullJointSpeeds = new IJointSpeed[Mechanism?.ActiveJoints.Count ?? 0];
+            _nullJointAccelerations = new IJointAcceleration[Mechanism?.ActiveJoints.Count ?? 0];
+        }
+
         public IController Controller { get; }
 
         public ISettableStateSubsystem StateSetter { get; }
@@ -290,7 +311,7 @@ namespace RENDALOR.Streaming
                 jointStates[i] = new JointState(Mechanism.ActiveJoints[i], jointPositions[i], _nullJointSpeeds[i],
                                                 _nullJointAccelerations[i]);
 
-            var nextState = new MechanismState(Mechanism, jointStates, null, MotionSpace.JointSpace);
+            var nextState = new MechanismState(Mechanism, jointStates, null, MotionSpace.Joint);
 
             return new ControllerState(mechanicalStates: new IMechanismState[] { nextState });
         }
@@ -340,7 +361,7 @@ namespace RENDALOR.Streaming
             var point = path.PositionAt(parameter);
             var rotation = path.RotationAt(parameter);
 
-            return new QuaternionFrame(new MatrixFrame(point, new RotationMatrix(ref rotation)));
+            return new QuaternionFrame(new MatrixFrame(point, new RotationMatrix(rotation)));
         }
     }
 }

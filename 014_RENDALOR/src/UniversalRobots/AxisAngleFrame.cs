@@ -9,6 +9,14 @@ namespace RENDALOR.UniversalRobots
     {
         protected object Creator;
         protected AxisAngleFrame() : this(new Vector3D(), new Vector3D()) { }
+        public AxisAngleFrame(Vector3D position, Vector3D rotation)
+        {
+            Position = position;
+            Rotation = rotation;
+        }
+        public AxisAngleFrame(QuaternionFrame frame) : this(frame.Position, new Vector3D(frame.Rotation)) { }
+        public AxisAngleFrame(EulerFrame frame) : this(frame.Position, new Vector3D(frame.Rotation)) { }
+        public AxisAngleFrame(MatrixFrame frame) : this(frame.Position, new Vector3D(frame.Rotation)) { }
         public Vector3D Position { get; set; }
         public Vector3D Rotation { get; set; }
 
@@ -26,7 +34,7 @@ namespace RENDALOR.UniversalRobots
         /// Euler angles use Z, Y, X axis order.
         /// </summary>
         public static implicit operator EulerFrame(AxisAngleFrame axisAngleFrame) => new EulerFrame(axisAngleFrame.Position, new EulerRotation(axisAngleFrame.Rotation, Axis.Z, Axis.Y, Axis.X));
-        public static implicit operator MatrixFrame(AxisAngleFrame axisAngleFrame) => new MatrixFrame(axisAngleFrame.Position, new RotationMatrix(axisAngleFrame.Rotation, true));
+        public static implicit operator MatrixFrame(AxisAngleFrame axisAngleFrame) => new MatrixFrame(axisAngleFrame.Position, new RotationMatrix(axisAngleFrame.Rotation, false));
 
         public bool Equals(AxisAngleFrame other)
         {

@@ -345,7 +345,7 @@ namespace RENDALOR.Objects.Cells
 
             try
             {
-                SerializationHelpers.SerializeJsonAndCompress(serialization, this);
+                System.IO.File.WriteAllBytes(serialization, SerializationHelpers.SerializeJsonAndCompress(this));
                 clone = SerializationHelpers.DeserializeCompressedJson<Cell>(serialization);
             }
             finally

@@ -608,7 +608,7 @@ namespace RENDALOR.Objects.Mechanisms
         /// Returns a string representation of this object.
         /// </summary>
         /// <returns> System.String.</returns>
-        public override string ToString() => ToStringFromAlias(this, null, true);
+        public override string ToString() => this.ToStringFromAlias(null, true);
 
         /// <summary>
         /// Sets a joint mapping of Type <see cref="Joint"/> and <see cref="Int32"/>.

@@ -4,6 +4,7 @@ using RENDALOR.Reflection.Attributes;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
 using RENDALOR.Units.Force;
+using RENDALOR.Units.Torque;
 using RENDALOR.Units.Length;
 using Newtonsoft.Json;
 using System;
@@ -45,7 +46,7 @@ namespace RENDALOR.Procedures.Actions
             forcesDouble[(int) direction] = force.ToDouble();
             settings = new ForceControlSettings(
             reference: reference,
-            forces: new ForceTorqueScrew(forcesDouble),
+            forces: new ForceTorqueScrew((Newton)forcesDouble[0], (Newton)forcesDouble[1], (Newton)forcesDouble[2], (NewtonMeter)forcesDouble[3], (NewtonMeter)forcesDouble[4], (NewtonMeter)forcesDouble[5]),
             displacements: DisplacementFrame,
             alias: alias);
         }

@@ -7,6 +7,7 @@ using RENDALOR.Procedures.Solvers;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Resources;
 using RENDALOR.Units.Electrical;
+using V = RENDALOR.Units.Electrical.Voltage;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
@@ -247,7 +248,7 @@ namespace RENDALOR.Procedures.Actions
             if (Settings.Signal == null)
                 throw new ArgumentInvalidAlert(AlertTopics.Solving, AlertLevel.Error, "Signal Not Set", "The signal of this IO Action is not a valid signal.");
             // Input signals cannot be set
-            if (Settings.Signal.Direction == SignalDirection.Input && Settings.SignalEffect == SignalEffect.Set)
+            if (Settings.Signal.Direction == Direction.In && Settings.SignalEffect == SignalEffect.Set)
                 throw new ArgumentInvalidAlert(AlertTopics.Solving, AlertLevel.Error, "Signal and Effect Not Compatible", "Input signals cannot have the Set effect applied to them.");
             // SetToDefault needs a default, since Execute assigns Signal.Default directly to the
             // state.

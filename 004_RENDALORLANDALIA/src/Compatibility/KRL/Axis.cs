@@ -1,6 +1,5 @@
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Spatial;
-using RENDALOR.Spatial.Board;
 using System.Runtime.Serialization;
 using RENDALOR.Units;
 using RENDALOR.Units.Angle;

@@ -44,7 +44,7 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
             return new Base(reference);
         }
 
-        public static Base Create(Target target)
+        public static Base Create(Motion.Settings.Target target)
         {
             // Any null along the target's frame chain produces a Base from a null vertex.
             return new Base(target?.Frame?.CartesianFrame?.Host);

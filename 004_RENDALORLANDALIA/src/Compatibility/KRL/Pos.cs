@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Runtime.Serialization;
-using RENDALOR.Core;
 using RENDALOR.Kinematics;
 using RENDALOR.Motion.Discretization;
-using RENDALOR.Objects.Kinematics;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Spatial;
 using RENDALOR.Units.Length;

@@ -72,7 +72,7 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
 
             // Entries 6 to 11 of the mapped positions fill E1 to E6, so the first six entries are
             // never read here.
-            var jointPositions = motionAction.GetMappedJointPositions();
+            var jointPositions = RENDALOR.Linguistics.Helpers.GetMappedJointPositions(motionAction);
 
             // Each check guards one index, so a short array fills only the leading axes. For
             // example, a length of 8 sets E1 and E2 and leaves E3 to E6 null. Entries past index

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENDALOR.Graphs.Library;
 using RENDALOR.Helpers;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Units;
@@ -115,7 +114,7 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
                 return true;
             }
 
-            return Indices.ContentEquals(other.Indices);
+            return Indices.ContentEquals<int>(other.Indices);
         }
 
         /// <inheritdoc />

@@ -19,6 +19,16 @@ namespace RENDALOR.Streaming.Providers {
         /// </summary>
         private const string AxisAlignedBoxContainmentSet = "{E8B07B37-6D2A-42B6-B649-A85322B38328}";
 
+        /// <summary>Creates a <see cref="AxisAlignedBoxProvider"/>.</summary>
+        /// <param name="source">The target provider from which to draw Cartesian targets.</param>
+        /// <param name="box">The <see cref="AxisAlignedBox"/> boundary box.</param>
+        /// <param name="inside">If <see langword="true"/>, then the target is confined to the <paramref name="box"/>; otherwise it is kept outside it.</param>
+        public AxisAlignedBoxProvider(ICartesianTargetProvider source, AxisAlignedBox box, bool inside) {
+            Source       = source;
+            Box          = box;
+            EnsureInside = inside;
+        }
+
         #endregion Construction
 
         #region Modifiers

@@ -31,7 +31,7 @@ namespace RENDALOR.Streaming.Providers {
             _frame     = frame;
             // A null reference falls back to the object graph root of the current session, so a
             // reference is always stored.
-            _reference = reference ?? Session.Current.ObjectGraph.Root;
+            _reference = reference ?? (Reference)Session.Current.ObjectGraph.Root;
             _inWorld   = inWorld;
         }
 

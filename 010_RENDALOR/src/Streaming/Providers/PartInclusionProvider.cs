@@ -20,6 +20,16 @@ namespace RENDALOR.Streaming.Providers {
         /// </summary>
         private const string PartContainmentSet = "{C13DDA28-216A-4FE6-88BF-2A3F8E39D54C}";
 
+        /// <summary>Creates a <see cref="PartInclusionProvider"/>.</summary>
+        /// <param name="source">The target provider from which to draw Cartesian targets.</param>
+        /// <param name="part">The <see cref="Part"/> whose body the target is tested against.</param>
+        /// <param name="inside">If <see langword="true"/>, then the target is confined to the body of the <paramref name="part"/>; otherwise it is kept outside it.</param>
+        public PartInclusionProvider(ICartesianTargetProvider source, Part part, bool inside) {
+            Source       = source;
+            Part         = part;
+            EnsureInside = inside;
+        }
+
         #endregion Construction
 
         #region Modifiers

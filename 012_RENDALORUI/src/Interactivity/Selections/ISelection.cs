@@ -27,4 +27,11 @@ namespace RENDALOR.UI.Interactivity.Selections
             ISelector activeSelector,
             IList<ISelector> selectors = null);
     }
+
+    /// <summary>
+    /// Selection holding items of one selectable type.
+    /// </summary>
+    public interface ISelection<TSelectable> : ISelection where TSelectable : ISelectable
+    {
+    }
 }

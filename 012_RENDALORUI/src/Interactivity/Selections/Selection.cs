@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.Serialization;
-using RENDALOR.Primitives.Extensions.Enumerable;
 using RENDALOR.UI.Primitives;
 using Newtonsoft.Json;
 

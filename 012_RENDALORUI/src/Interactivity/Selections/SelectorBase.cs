@@ -1,5 +1,3 @@
-using RENDALOR.Primitives.Filters;
-using RENDALOR.Primitives.Proxies;
 using System;
 using System.Collections.Generic;
 
@@ -99,6 +97,22 @@ namespace RENDALOR.UI.Interactivity.Selections
         public IList<ISelectable> CurrentEligibles { get; set; }
         
         public Func<object, bool> Filter { get; }
+
+        /// <summary>
+        /// Instructions given here count as explicit; without them they are built from the limits
+        /// on first read. Without a filter, every non-null object passes.
+        /// </summary>
+        protected SelectorBase(Func<object, bool> filter, int minimum, int maximum,
+            string instructions, string description, string eligibleTypeName)
+        {
+            Filter = filter ?? (o => o != null);
+            _minimum = minimum;
+            _maximum = maximum;
+            _instructions = instructions;
+            HasExplicitInstructions = !string.IsNullOrEmpty(instructions);
+            Description = description;
+            EligibleTypeName = eligibleTypeName;
+        }
 
         /// <summary>
         /// Only explicit instructions are copied, so a clone with default instructions rebuilds

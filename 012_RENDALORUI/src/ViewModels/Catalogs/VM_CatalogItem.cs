@@ -24,7 +24,7 @@ namespace RENDALOR.UI.ViewModels.Catalogs
             URL = CatalogItem.URL;
         }
 
-        public ICommand ShowOnlineDocumentationCommand { get; } = new DelegateCommand<System.Uri>((System.Uri url) => { url.OpenInBrowser(); });
+        public ICommand ShowOnlineDocumentationCommand { get; } = new DelegateCommand<System.Uri>((System.Uri url) => { StringHelpers.OpenInBrowser(url.OriginalString); });
 
         public virtual CatalogItem CatalogItem
         {

@@ -6,13 +6,11 @@ using RENDALOR.Procedures.Actions;
 using RENDALOR.Spatial;
 using RENDALOR.Spatial.Curves;
 using RENDALOR.Units.Angle;
-using RENDALOR.Units.DistanceRatio;
 using RENDALOR.Units.Force;
 using RENDALOR.Units.Length;
 using RENDALOR.Units.Speed;
-using mV = RENDALOR.Units.Voltage.mV;
 using s = RENDALOR.Units.Time.s;
-using Voltage = RENDALOR.Units.Voltage.Voltage;
+using Voltage = RENDALOR.Units.Electrical.Voltage;
 
 namespace RENDALOR.UniversalRobots.Helpers
 {
@@ -54,7 +52,7 @@ namespace RENDALOR.UniversalRobots.Helpers
         {
             // The mid sample's programmed position is expressed relative to the actor's base, like
             // TargetInBase.
-            return new MatrixFrame(motionAction.MidSample().ProgrammedPosition).RelativeTo(motionAction.Actor.Base.LocationInWorld());
+            return new MatrixFrame(RENDALOR.Linguistics.Helpers.MidSample(motionAction).ProgrammedPosition).RelativeTo(motionAction.Actor.Base.LocationInWorld());
         }
 
         /// <summary>
@@ -69,7 +67,7 @@ namespace RENDALOR.UniversalRobots.Helpers
             if (motionAction.Settings?.BlendSettings?.PositionBlend is Length radius)
             {
                 // Operational-space motions use the requested radius as is, with no corner check.
-                if (motionAction.Settings.Space == MotionSpace.Operational)
+                if (motionAction.Settings.Space == MotionSpace.Cartesian)
                     return radius;
                 Line l1 = motionAction.Geometry.EntryBlendSection as Line;
                 Line l2 = motionAction.Geometry.ExitBlendSection as Line;

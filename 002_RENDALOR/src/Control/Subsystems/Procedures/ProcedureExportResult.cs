@@ -17,6 +17,12 @@ namespace RENDALOR.Control.Subsystems.Procedures
             Settings = settings;
         }
 
+        public ProcedureExportResult(string rootPath, bool success)
+        {
+            RootPath = rootPath;
+            Success = success;
+        }
+
         /// <summary>
         /// A set, so a path written twice is recorded once.
         /// </summary>

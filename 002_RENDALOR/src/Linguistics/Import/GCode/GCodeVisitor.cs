@@ -214,7 +214,7 @@ namespace RENDALOR.Linguistics.Import.GCode
         {
             get
             {
-                return IsImperial ? inch.ConvertToSystemUnit(1) : mm.ConvertToSystemUnit(1);
+                return IsImperial ? Inch.ConvertToSystemUnit(1) : mm.ConvertToSystemUnit(1);
             }
         }
 

@@ -36,10 +36,11 @@ namespace RENDALOR.LANDALIA.Control.Subsystems.Procedures
         /// Collects every problem instead of stopping at the first one; the result is true only
         /// when no problems were found, including those from the base checks.
         /// </summary>
-        protected override bool EnsureProceduresCanBeExported(Procedure[] procedures, out AggregateException issues)
+        protected override bool EnsureProceduresCanBeExported(Dictionary<Procedure, ProcedureExportSettingsBase> procedureSettings, out AggregateException issues)
         {
+            var procedures = procedureSettings.Keys.ToArray();
             var message = new List<Exception>();
-            base.EnsureProceduresCanBeExported(procedures, out issues);
+            base.EnsureProceduresCanBeExported(procedureSettings, out issues);
             if (issues != null)
                 message.AddRange(issues.InnerExceptions);
             foreach (Procedure p in procedures)

@@ -79,6 +79,26 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Dashboard
             });
         }
 
+        /// <inheritdoc />
+        public string RemoteBackupDirectory => RemoteRootDirectory;
+
+        /// <inheritdoc />
+        /// <param name="path">A backup folder, laid out as the controller's file system from its
+        /// root, as <see cref="TryBackupAsync"/> writes it.</param>
+        public async Task<bool> TryRestoreAsync(string path, CancellationToken? cancel = null, BackgroundProgress progress = null)
+        {
+            return await Task.Run(() =>
+            {
+                using (ScpClient scpClient = new ScpClient(NetworkIdentity.ToString(), Credentials.UserName, Credentials.Password))
+                {
+                    scpClient.Connect();
+                    scpClient.Upload(new DirectoryInfo(path), "/");
+                }
+
+                return true;
+            });
+        }
+
         private static bool BackupDirectory(ScpClient scpClient, DirectoryInfo localRoot,
             string remotePath, BackgroundProgress progress)
         {
@@ -133,6 +153,15 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Dashboard
 
         public DashboardManager() : this(null, null)
         {
+        }
+
+        /// <summary>
+        /// Without credentials the controller's <see cref="DefaultUser"/> logs in.
+        /// </summary>
+        public DashboardManager(IPAddress networkIdentity, NetworkCredential credentials)
+        {
+            NetworkIdentity = networkIdentity;
+            Credentials = credentials ?? DefaultUser;
         }
 
         /// <inheritdoc />
@@ -268,6 +297,10 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Dashboard
             // alerts, never as false.
             return true;
         }
+
+        /// <inheritdoc />
+        Task<bool> ILoadingCapableSubsystem.TryLoadProcedureAsync(List<ProcedureExportResult> sources, ProcedureLoadingSettings settings, CancellationToken? cancel, BackgroundProgress progress)
+            => TryLoadProcedureAsync(sources, settings, false, cancel, progress);
 
         private static FileInfo GetScriptFile(IEnumerable<string> sources)
         {

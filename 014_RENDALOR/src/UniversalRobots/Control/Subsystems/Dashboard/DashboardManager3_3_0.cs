@@ -7,7 +7,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Dashboard
     /// The attribute and ProgramVersion both read _v, so the declared version and the reported
     /// version cannot drift apart.
     /// </summary>
-    [ControllerCapabilityImplementation(name: "Dashboard 3.3", description: "Controller administration via Dashboard.", applicableControllerType: typeof(URController), version: _v, strict: true, Array.Empty<Type>())]
+    [ControllerCapabilityImplementation(name: "Dashboard 3.3", description: "Controller administration via Dashboard.", applicableControllerType: typeof(URController), version: _v, strict: true, new Type[0])]
     public class DashboardManager3_3_0 : DashboardManager
     {
         private const string _v = "3.3.0.145";

@@ -60,7 +60,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Dashboard
         /// <summary>
         /// Messages are framed by byte 10, a line feed, so each command is one line.
         /// </summary>
-        private readonly IFramingStrategy _framingStrategy = new ByteSeparator(b: 10);
+        private readonly IFramingStrategy _framingStrategy = new ByteSeparator(separator: 10);
         private readonly ISerializer _serializer = new ASCIISerializer();
 
         private class ASCIISerializer : ISerializer

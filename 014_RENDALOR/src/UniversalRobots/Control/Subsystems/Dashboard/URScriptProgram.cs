@@ -12,6 +12,25 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Dashboard
     public class URScriptProgram
     {
         private const string FallbackVersion = "1.5.8077";
+
+        public URScriptProgram() { }
+
+        /// <summary>
+        /// A program whose main program runs the script file once; a null version is written as
+        /// the fallback version.
+        /// </summary>
+        public URScriptProgram(string name, string scriptPath, string version)
+        {
+            Name = name;
+            CreatedIn = LastSavedIn = version ?? FallbackVersion;
+            Children = new URProgramChildren
+            {
+                MainProgram = new MainProgram
+                {
+                    Children = new MainProgramChildren { Script = new Script { File = new File { ScriptPath = scriptPath } } }
+                }
+            };
+        }
         [XmlAttribute(AttributeName = "installation")]
         public string Installation { get; set; } = "default";
 

@@ -3,6 +3,9 @@ using System.Buffers;
 
 using RENDALOR.Alerts;
 using RENDALOR.Communication;
+using RENDALOR.Control;
+using RENDALOR.Kinematics;
+using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms.Processes;
 using RENDALOR.Spatial;
@@ -10,6 +13,7 @@ using RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Helpers;
 using RENDALOR.Units;
 using RENDALOR.Units.Acceleration;
 using RENDALOR.Units.Angle;
+using RENDALOR.Units.Electrical;
 using RENDALOR.Units.Speed;
 
 namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
@@ -115,6 +119,34 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
             };
 
         /// <summary>
+        /// Builds the controller state of this package: one mechanism state holding the joint
+        /// values and the tool pose. The mapped signals take the values read for them, which is
+        /// what GetSignalValueAsync returns.
+        /// </summary>
+        public IControllerState GetState(KinematicGraph mechanism, RTDEManager manager)
+        {
+            foreach (var signal in manager.MappedSignals)
+            {
+                if (!SignalIdentifier.TryParse(signal.GetMapping(), out var urSignal))
+                    continue;
+                var range = signal.State.Range;
+                switch (GetSignalValue(urSignal))
+                {
+                    case bool isSet:
+                        signal.State = new ElectricTension(isSet ? range.Max : range.Min, range.Min, range.Max);
+                        break;
+                    case double volts:
+                        signal.State = new ElectricTension((Voltage)volts, range.Min, range.Max);
+                        break;
+                }
+            }
+
+            var joints = Array.ConvertAll(JointPositions, position => (IJointState)GetJointState(position));
+            return new ControllerState(manager.Controller as Controller,
+                new IMechanismState[] { new MechanismState(mechanism, joints, GetToolState(CartesianPosition)) }, null, null);
+        }
+
+        /// <summary>
         /// A shift on ulong uses only the low 6 bits of the count, so bitIndex 64 tests bit 0
         /// again; keep it below 64.
         /// </summary>
@@ -144,7 +176,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
                                 cartesianPosition[3],
                                 cartesianPosition[4],
                                 cartesianPosition[5]),
-                            isNormAxisAngleVector: true
+                            isNormal: false
                         )
                     )
                 )

@@ -9,12 +9,12 @@ using RENDALOR.Control.Subsystems.Communication;
 using RENDALOR.Control.Subsystems.Signals;
 using RENDALOR.Helpers;
 using RENDALOR.Objects.Mechanisms;
-using RENDALOR.Primitives;
 using RENDALOR.Reflection;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.Tasks;
 using RENDALOR.Units;
 using RENDALOR.Units.Electrical;
+using V = RENDALOR.Units.Electrical.Voltage;
 using RENDALOR.Units.Time;
 using System;
 using System.Buffers;
@@ -75,6 +75,23 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
         private RTDE_STREAMING_STATE StreamingState => _handler is null ? RTDE_STREAMING_STATE.Paused : _handler.StreamingState;
         #endregion
 
+        #region Constructors
+
+        /// <summary>
+        /// Messages are framed by RTDE's two-byte big-endian size and serialized as a type byte
+        /// followed by the payload.
+        /// </summary>
+        public RTDEManager(IPAddress? ip = null, Mechanism? mechanism = null)
+        {
+            framingStrategy = new PrefixedU16BigEndian();
+            serializer = new RTDEMessageSerializer();
+            MappedSignals = new List<ElectricSignal>();
+            IP = ip;
+            _mechanism = mechanism;
+        }
+
+        #endregion
+
         #region Methods
 
         public override bool TrySetNetworkIdentity(string? hint)
@@ -109,7 +126,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
 
             await Client.ConnectAsync();
             //set up recipe
-            var msg = new Message(MessageType.RTDE_CONTROL_PACKAGE_SETUP_OUTPUTS, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(OutputDataPackage.SetupPayload)));
+            var msg = new Message(MessageType.SetupOutputs, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(OutputDataPackage.SetupPayload)));
             await framingStrategy.WriteAsync(Client, serializer.Serialize(msg));
 
             //dont care about the result
@@ -117,7 +134,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
 
             // The first setup exchange's reply is discarded; the recipe id is taken only from the
             // reply to this second, identical request.
-            msg = new Message(MessageType.RTDE_CONTROL_PACKAGE_SETUP_OUTPUTS, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(OutputDataPackage.SetupPayload)));
+            msg = new Message(MessageType.SetupOutputs, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(OutputDataPackage.SetupPayload)));
             await framingStrategy.WriteAsync(Client, serializer.Serialize(msg));
 
             var results = await framingStrategy.ReadAsync(Client);
@@ -144,7 +161,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
                 return;
 
             _handler.StreamingState = RTDE_STREAMING_STATE.Starting;
-            await framingStrategy.WriteAsync(Client!, serializer.Serialize(new Message(MessageType.RTDE_CONTROL_PACKAGE_START)));
+            await framingStrategy.WriteAsync(Client!, serializer.Serialize(new Message(MessageType.Start)));
             // Waits up to one second for the controller to confirm streaming.
             await _handler.AwaitStreamingMessage((s)1d);
         }
@@ -160,7 +177,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
             _handler!.Stop(closeConnection);
             // The pause request is not awaited, so Stop returns before the controller has received
             // it.
-            AsyncHelpers.FireAndForget(framingStrategy.WriteAsync(Client!, serializer.Serialize(new Message(MessageType.RTDE_CONTROL_PACKAGE_PAUSE))));
+            AsyncHelpers.FireAndForget(framingStrategy.WriteAsync(Client!, serializer.Serialize(new Message(MessageType.Pause))));
 
             // Without closeConnection the client and handler are kept, so a later Start reuses the
             // same connection and recipe.
@@ -234,10 +251,10 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
             if (!SignalIdentifier.TryParse(signal.GetMapping()!, out var matched))
                 return false;
 
-            if (matched.Direction != Direction.Output)
+            if (matched.Direction != Direction.Out)
                 return false;
 
-            if (matched.Quantization == SignalQuantization.Proportional)
+            if (matched.Quantization == SignalQuantization.Analog)
             {
                 // Proportional outputs are scaled from volts to a 0..1 fraction: 10 V maps to 1.0,
                 // 5 V to 0.5, and anything above 10 V is clamped to 1.0.
@@ -256,10 +273,10 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
             if (!SignalIdentifier.TryParse(signal.GetMapping()!, out var matched))
                 return false;
 
-            if (matched.Direction != Direction.Output)
+            if (matched.Direction != Direction.Out)
                 return false;
 
-            if (matched.Quantization == SignalQuantization.Proportional)
+            if (matched.Quantization == SignalQuantization.Analog)
             {
                 // A boolean written to a proportional output drives it fully on or fully off.
                 var asDouble = value ? 1d : 0d;
@@ -275,7 +292,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
         {
             var package = new InputDataPackage(_inputRecipeId, signal, value);
 
-            var message = new Message(MessageType.RTDE_DATA_PACKAGE, package.Bytes);
+            var message = new Message(MessageType.DataPackage, package.Bytes);
             await framingStrategy.WriteAsync(Client!, serializer.Serialize(message), cancel ?? CancellationToken.None);
         }
 

@@ -64,7 +64,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
                 client,
                 new PrefixedU16BigEndian(),
                 queueSize,
-                QueueFullStrategy.RepeatNewest))
+                QueueFullStrategy.DropOldest))
         {
             _manager = subsystem;
 
@@ -77,7 +77,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
             // A mechanism that is already a graph is used as is, so no second graph wraps it; a
             // null mechanism leaves this property null.
             Mechanism = graph ?? (mechanism is not null
-                                     ? new KinematicGraph(mechanism, default(RepresentationLevel), allowJumps: false)
+                                     ? new KinematicGraph(mechanism, default(RepresentationLevel))
                                      : null);
         }
 
@@ -189,12 +189,12 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
         /// </summary>
         private async Task AwaitSingleMessage(Task task)
         {
-            // The running state is captured first, so the queue is restarted only if this method
-            // stopped it.
+            // The running state is captured first, so the handler is stopped again only if this
+            // method started it.
             var isRunning = IsRunning;
 
-            // Stop the queue so we can accurately wait without something else messing us up.
-            if (isRunning) Stop(false);
+            // Only a running handler reads the message that completes the task.
+            if (!isRunning) Start();
 
             try
             {
@@ -202,9 +202,9 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
             }
             finally
             {
-                // Restart the queue so nothing bad happens if we got to this point
+                // Leave the handler as it was found, also if we got to this point
                 // through a timeout, to make sure the queue isn't in an invalid state.
-                if (isRunning) Start();
+                if (!isRunning) Stop(false);
             }
         }
     }

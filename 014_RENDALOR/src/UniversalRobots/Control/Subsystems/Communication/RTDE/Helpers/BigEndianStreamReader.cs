@@ -67,7 +67,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Helpers
             // Only little-endian hosts need the bytes reversed. On big-endian hosts the wire order
             // is already the host order.
             return BitConverter.IsLittleEndian 
-                ? bigEndianBytes.Reverse().ToArray() 
+                ? Enumerable.Reverse(bigEndianBytes).ToArray() 
                 : bigEndianBytes;
         }
 

@@ -36,7 +36,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Helpers
             // BitConverter gives host-order bytes, so little-endian hosts reverse them to get wire
             // order.
             return BitConverter.IsLittleEndian 
-                ? localArchitectureBytes.Reverse().ToArray() 
+                ? Enumerable.Reverse(localArchitectureBytes).ToArray() 
                 : localArchitectureBytes;
         }
 

@@ -101,11 +101,11 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Helpers
                 case RENDALOR_SignalGroup.DigitalOut:
                 case RENDALOR_SignalGroup.ConfigurableOut:
                 case RENDALOR_SignalGroup.ToolOut:
-                    return SignalQuantization.Exact;
+                    return SignalQuantization.Digital;
 
                 case RENDALOR_SignalGroup.AnalogIn:
                 case RENDALOR_SignalGroup.AnalogOut:
-                    return SignalQuantization.Normalized;
+                    return SignalQuantization.Analog;
                 default:
                     throw new ArgumentException("Invalid group");
             }
@@ -122,13 +122,13 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Helpers
                 case RENDALOR_SignalGroup.ConfigurableIn:
                 case RENDALOR_SignalGroup.ToolIn:
                 case RENDALOR_SignalGroup.AnalogIn:
-                    return Direction.Feedback;
+                    return Direction.In;
 
                 case RENDALOR_SignalGroup.DigitalOut:
                 case RENDALOR_SignalGroup.ConfigurableOut:
                 case RENDALOR_SignalGroup.ToolOut:
                 case RENDALOR_SignalGroup.AnalogOut:
-                    return Direction.Command;
+                    return Direction.Out;
                 default:
                     throw new ArgumentException("Invalid group");
             }

@@ -36,6 +36,6 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Message
         /// Reverses the write: a size field of 12 yields a body length of 10. A field below 2
         /// yields a negative length.
         /// </summary>
-        public override int Convert(in ReadOnlySequence<byte> bytes) => (int)BinaryPrimitives.ReadUInt16BigEndian(bytes.ToArray()) - PrefixLength;
+        public override int Convert(ReadOnlySequence<byte> bytes) => (int)BinaryPrimitives.ReadUInt16BigEndian(bytes.ToArray()) - PrefixLength;
     }
 }

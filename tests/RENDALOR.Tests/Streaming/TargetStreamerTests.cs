@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using RENDALOR.Communications;
+using RENDALOR.Control;
+using RENDALOR.Control.Subsystems;
+using RENDALOR.Control.Subsystems.Communication;
+using RENDALOR.Kinematics;
+using RENDALOR.Motion;
+using RENDALOR.Motion.Settings;
+using RENDALOR.Objects;
+using RENDALOR.Objects.Parts;
+using RENDALOR.Runtime;
+using RENDALOR.Spatial;
+using RENDALOR.Streaming;
+using RENDALOR.Streaming.Providers;
+using RENDALOR.Tasks;
+using RENDALOR.Units.Angle;
+using RENDALOR.Units.Time;
+using Xunit;
+
+namespace RENDALOR.Tests.Streaming
+{
+    public class TargetStreamerTests
+    {
+        /// <summary>Hands out its targets one per call, then nothing.</summary>
+        private class QueueProvider : ITargetProvider
+        {
+            private readonly Queue<Target> _targets;
+            public QueueProvider(IEnumerable<Target> targets) => _targets = new Queue<Target>(targets);
+            public Target GetTarget() { lock (_targets) return _targets.Count > 0 ? _targets.Dequeue() : null; }
+        }
+
+        /// <summary>The controller's stream end: keeps every state it is sent.</summary>
+        private class RecordingSetter : ISettableStateSubsystem
+        {
+            public readonly BlockingCollection<IState> States = new BlockingCollection<IState>();
+            public IController Controller { get; set; }
+            public IControllerSubsystem Clone() => new RecordingSetter();
+            public bool TrySetNetworkIdentity(string hint) => true;
+            public Task<bool> TrySetStateAsync(IState state, CancellationToken? cancel = null, BackgroundProgress progress = null)
+            {
+                States.Add(state);
+                return Task.FromResult(true);
+            }
+        }
+
+        /// <summary>The object graphs report their changes to the running session.</summary>
+        private static void EnsureSession()
+        {
+            if (Client.Instance?.ActiveSession == null)
+                new Client(ClientBootSettings.Minimal).InitializeDefaultSession();
+        }
+
+        [Fact]
+        public void StreamsTheProvidersTargetsInOrderAndStopsAtItsEnd()
+        {
+            EnsureSession();
+            var basePart = new Part(new Identifier("base"), null);
+            var link = new Part(new Identifier("link"), null);
+            var axis = new Joint(new Identifier("axis"), JointType.Revolute, basePart, new MatrixFrame(), link, new MatrixFrame(), new Angle(new rad(0)), speed: null);
+            var arm = new KinematicGraph(new Identifier("arm"), basePart, link, axis);
+            var controller = new Controller(new Identifier("controller"), new Protocol[0]);
+            controller.AddControlledObject(arm);
+            var setter = new RecordingSetter();
+            controller.SubsystemManager.Add(setter, true, typeof(ISettableStateSubsystem));
+
+            var provider = new QueueProvider(new[] { 0.1, 0.2, 0.3 }.Select(v => new Target(new JointPositions(arm.ActiveJoints, new[] { v }))));
+            // With joint speeds given, each joint target is sent as it is.
+            var settings = new MotionSettings { SpeedSettings = new SpeedSettings(null, null, new JointSpeeds(arm.ActiveJoints)) };
+
+            TargetStreamer streamer = null;
+            TargetStreamer.CreateTargetStreamer(ref streamer, controller, provider, settings, new Time(new s(0.01)), false, true);
+            var sent = new List<double>();
+            while (sent.Count < 3 && setter.States.TryTake(out var state, TimeSpan.FromSeconds(5)))
+                sent.Add(((IControllerState)state).MechanicalState.Single().Joints.Single().Position.Value);
+            // Ticks after the provider's last target send nothing.
+            Assert.False(setter.States.TryTake(out _, TimeSpan.FromMilliseconds(100)));
+            TargetStreamer.CreateTargetStreamer(ref streamer, controller, provider, null, new Time(new s(0.01)), false, false);
+
+            Assert.Equal(new[] { 0.1, 0.2, 0.3 }, sent.Select(v => Math.Round(v, 9)));
+            Assert.False(streamer.IsStreaming);
+        }
+
+        [Fact]
+        public void BoxProviderMovesOnlyOutsideTargetsIntoTheBox()
+        {
+            EnsureSession();
+            var source = new CartesianFrameProvider(new MatrixFrame(new Vector3D(2, 0.5, 0.5), new RotationMatrix()), null, true);
+            AxisAlignedBoxProvider box = null;
+            AxisAlignedBoxProvider.Create(ref box, source, new Vector3D(0, 0, 0), new Vector3D(1, 1, 1), true, out var provider);
+
+            var moved = provider.GetTarget().Frame.CartesianFrame.LocationInWorld().Position;
+            Assert.Equal(new[] { 1, 0.5, 0.5 }, new[] { moved.X, moved.Y, moved.Z });
+
+            source.Frame = new MatrixFrame(new Vector3D(0.5, 0.5, 0.5), new RotationMatrix());
+            Assert.Same(source.GetTarget(), provider.GetTarget());
+        }
+    }
+}
