@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
-using RENDALOR.Geometry.Import.Collada;
 using RENDALOR.Geometry.Import.Wavefront;
 using Xunit;
 using CsbReader = RENDALOR.Geometry.Import.CSB.CSB;
@@ -17,13 +16,13 @@ namespace RENDALOR.Tests.GeometryImport {
         public void Dispose() => Directory.Delete(_folder, true);
 
         // A unit cube: corner i is (i & 1, i >> 1 & 1, i >> 2 & 1); twelve triangles, two per side.
-        private static readonly int[] Triangles = {
+        internal static readonly int[] Triangles = {
             0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4,
             2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
 
-        private static int[] Corner(int i) => new[] { i & 1, i >> 1 & 1, i >> 2 & 1 };
+        internal static int[] Corner(int i) => new[] { i & 1, i >> 1 & 1, i >> 2 & 1 };
 
-        private static string Corners(string prefix) =>
+        internal static string Corners(string prefix) =>
             string.Concat(Enumerable.Range(0, 8).Select(i => prefix + string.Join(" ", Corner(i)) + "\n"));
 
         private string Write(string extension, byte[] content) {
@@ -95,19 +94,6 @@ namespace RENDALOR.Tests.GeometryImport {
             var mesh = Assert.Single(new WavefrontReader().GetMeshes(path));
             Assert.Equal(8, mesh.Vertices.Vertices.Length);
             Assert.Equal(12, mesh.Faces.Faces.Length);
-        }
-
-        [Fact]
-        public void ColladaTextGivesTheCubeInMeters() {
-            var collada = COLLADA.FromText(
-                "<COLLADA xmlns=\"http://www.collada.org/2005/11/COLLADASchema\" version=\"1.4.1\"><asset><unit meter=\"0.001\"/><up_axis>Z_UP</up_axis></asset>" +
-                "<library_geometries><geometry id=\"cube\"><mesh><source id=\"p\"><float_array id=\"pa\" count=\"24\">" + Corners("") + "</float_array></source>" +
-                "<vertices id=\"v\"><input semantic=\"POSITION\" source=\"#p\"/></vertices><triangles material=\"m\" count=\"12\"><input semantic=\"VERTEX\" source=\"#v\" offset=\"0\"/>" +
-                "<p>" + string.Join(" ", Triangles) + "</p></triangles></mesh></geometry></library_geometries></COLLADA>");
-            var mesh = Assert.Single(collada.GetMeshes());
-            Assert.Equal(8, mesh.Vertices.Vertices.Length);
-            Assert.Equal(12, mesh.Faces.Faces.Length);
-            Assert.Equal(0.001, mesh.Vertices.Vertices[7].X, 9);
         }
 
         [Fact]

@@ -1,0 +1,23 @@
+using System.IO;
+using RENDALOR.Geometry.Import.Collada;
+using Xunit;
+
+namespace RENDALOR.Tests.GeometryImport {
+    public class ColladaImportTests {
+        [Fact]
+        public void ColladaFileGivesTheCubeInMeters() {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path,
+                "<COLLADA xmlns=\"http://www.collada.org/2005/11/COLLADASchema\" version=\"1.4.1\"><asset><unit meter=\"0.001\"/><up_axis>Z_UP</up_axis></asset>" +
+                "<library_geometries><geometry id=\"cube\"><mesh><source id=\"p\"><float_array id=\"pa\" count=\"24\">" + MeshImportTests.Corners("") + "</float_array></source>" +
+                "<vertices id=\"v\"><input semantic=\"POSITION\" source=\"#p\"/></vertices><triangles material=\"m\" count=\"12\"><input semantic=\"VERTEX\" source=\"#v\" offset=\"0\"/>" +
+                "<p>" + string.Join(" ", MeshImportTests.Triangles) + "</p></triangles></mesh></geometry></library_geometries></COLLADA>");
+            COLLADA.MeshFromCollada(path, out var meshes);
+            File.Delete(path);
+            var mesh = Assert.Single(meshes);
+            Assert.Equal(8, mesh.Vertices.Vertices.Length);
+            Assert.Equal(12, mesh.Faces.Faces.Length);
+            Assert.Equal(0.001, mesh.Vertices.Vertices[7].X, 9);
+        }
+    }
+}
