@@ -40,7 +40,7 @@ namespace RENDALOR.Runtime
         public Session(string alias)
             : base(alias)
         {
-            _objectGraph = new ObjectGraph();
+            _objectGraph = new ObjectGraph(null);
             _communicationGraph = new CommunicationGraph();
             _controlGroup = new ControlGroup();
             _settings = Client.Instance?.Container.Resolve<SessionSettings>();

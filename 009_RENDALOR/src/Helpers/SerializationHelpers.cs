@@ -136,6 +136,34 @@ namespace RENDALOR.Helpers
         public static T DeserializeJson<T>(string path) => JsonConvert.DeserializeObject<T>(File.ReadAllText(path), Settings);
 
         /// <summary>
+        /// Reads an XML file into T; a file that does not read gives the default of T, or throws
+        /// when throwOnFailure is set.
+        /// </summary>
+        public static T DeserializeXML<T>(string path, bool throwOnFailure = false)
+        {
+            using (var reader = new StreamReader(path))
+                return DeserializeXML<T>(reader, throwOnFailure);
+        }
+
+        public static T DeserializeXMLString<T>(string text, bool throwOnFailure = false)
+        {
+            using (var reader = new StringReader(text))
+                return DeserializeXML<T>(reader, throwOnFailure);
+        }
+
+        private static T DeserializeXML<T>(TextReader reader, bool throwOnFailure)
+        {
+            try
+            {
+                return (T)new System.Xml.Serialization.XmlSerializer(typeof(T)).Deserialize(reader);
+            }
+            catch (Exception) when (!throwOnFailure)
+            {
+                return default(T);
+            }
+        }
+
+        /// <summary>
         /// Reads a compressed JSON file; with settings given they replace the default ones.
         /// </summary>
         public static T DeserializeCompressedJson<T>(string path, JsonSerializerSettings settings = null)
