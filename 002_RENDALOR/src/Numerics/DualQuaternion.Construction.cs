@@ -5,10 +5,12 @@ namespace RENDALOR.Numerics
     public partial class DualQuaternion
     {
         /// <summary>
-        /// Uninitialized dual quaternion: both parts are the default (all zero) quaternion.
+        /// The identity transformation: unit real part, zero dual part. The solvers start their
+        /// products from it.
         /// </summary>
         public DualQuaternion()
         {
+            Real = Quaternion.Unit;
         }
 
         /// <summary>

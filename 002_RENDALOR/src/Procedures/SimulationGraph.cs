@@ -487,7 +487,7 @@ namespace RENDALOR.Procedures
 			{
 				requestUpdate = false;
 				// A motion whose identity is already registered is not appended again. If that
-				// identity belongs to the last motion, the object being added is removed from
+				// identity belongs to the last motion, the object being added replaces it at the end of
 				// Motions instead.
 				if (!MotionRegister.ContainsKey(motion.Identity))
 				{
@@ -496,6 +496,7 @@ namespace RENDALOR.Procedures
 				else if (Motions[Motions.Count - 1].Identity.Equals(motion.Identity))
 				{
 					Motions.Remove(motion);
+					requestUpdate = true;
 				}
 
 				if (requestUpdate)

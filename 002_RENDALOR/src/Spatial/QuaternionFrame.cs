@@ -101,7 +101,7 @@ namespace RENDALOR.Spatial
             [Default(1d)] double rw, [Default(0d)] double rx, [Default(0d)] double ry, [Default(0d)] double rz,
             [Default(null)] MatrixFrame reference, out MatrixFrame frame)
         {
-            var quatFrame = new QuaternionFrame(new RENDALOR.Numerics.Quaternion(dw, dx, dy, dz, true), new RENDALOR.Numerics.Quaternion(rw, rx, ry, rz, true), true);
+            var quatFrame = new QuaternionFrame(new RENDALOR.Numerics.Quaternion(dw, dx, dy, dz, false), new RENDALOR.Numerics.Quaternion(rw, rx, ry, rz, true), true);
 
             // Skipping Transform for a null reference matches transforming by the identity.
             frame = reference == null ? new MatrixFrame(quatFrame) : new MatrixFrame(quatFrame).Transform(reference);
@@ -135,7 +135,7 @@ namespace RENDALOR.Spatial
             if (reference != null)
                 frame = frame.Transform(reference.Inverse());
 
-            var position = new RENDALOR.Numerics.Quaternion(frame.Position, true);
+            var position = new RENDALOR.Numerics.Quaternion(frame.Position, false);
             var rotation = new RENDALOR.Numerics.Quaternion(frame.Rotation);
 
             dw = position.Real;

@@ -54,5 +54,16 @@ namespace RENDALOR.Units
             measurement.Range.Max.Value.AlmostEqual(0.0) ?
                 1.0 :
                 measurement.Value.Value / measurement.Range.Max.Value;
+
+        /// <summary>
+        /// A number of degrees per second, as an angular speed in radians per second.
+        /// </summary>
+        public static Speed.rad_s deg_s(this double value) => (Speed.rad_s)new Speed.deg_s(value);
+
+        /// <summary>
+        /// A number of degrees per second squared, as an angular acceleration in radians per
+        /// second squared.
+        /// </summary>
+        public static Acceleration.rad_s2 deg_s2(this double value) => (Acceleration.rad_s2)new Acceleration.deg_s2(value);
     }
 }

@@ -13,19 +13,23 @@ using RENDALOR.Motion;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Parts;
-using RENDALOR.Runtime;
 using RENDALOR.Spatial;
 using RENDALOR.Streaming;
 using RENDALOR.Streaming.Providers;
 using RENDALOR.Tasks;
+using RENDALOR.Tests.Core.Objects;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Time;
 using Xunit;
 
 namespace RENDALOR.Tests.Streaming
 {
+    [Collection("Core session")]
     public class TargetStreamerTests
     {
+        // The object graphs report their changes to the running session.
+        public TargetStreamerTests() => CoreSession.Start();
+
         /// <summary>Hands out its targets one per call, then nothing.</summary>
         private class QueueProvider : ITargetProvider
         {
@@ -48,17 +52,9 @@ namespace RENDALOR.Tests.Streaming
             }
         }
 
-        /// <summary>The object graphs report their changes to the running session.</summary>
-        private static void EnsureSession()
-        {
-            if (Client.Instance?.ActiveSession == null)
-                new Client(ClientBootSettings.Minimal).InitializeDefaultSession();
-        }
-
         [Fact]
         public void StreamsTheProvidersTargetsInOrderAndStopsAtItsEnd()
         {
-            EnsureSession();
             var basePart = new Part(new Identifier("base"), null);
             var link = new Part(new Identifier("link"), null);
             var axis = new Joint(new Identifier("axis"), JointType.Revolute, basePart, new MatrixFrame(), link, new MatrixFrame(), new Angle(new rad(0)), speed: null);
@@ -88,7 +84,6 @@ namespace RENDALOR.Tests.Streaming
         [Fact]
         public void BoxProviderMovesOnlyOutsideTargetsIntoTheBox()
         {
-            EnsureSession();
             var source = new CartesianFrameProvider(new MatrixFrame(new Vector3D(2, 0.5, 0.5), new RotationMatrix()), null, true);
             AxisAlignedBoxProvider box = null;
             AxisAlignedBoxProvider.Create(ref box, source, new Vector3D(0, 0, 0), new Vector3D(1, 1, 1), true, out var provider);

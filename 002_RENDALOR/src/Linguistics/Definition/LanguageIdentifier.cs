@@ -11,6 +11,12 @@ namespace RENDALOR.Linguistics.Definition
 
         public LanguageIdentifier(string alias) : base(alias) { }
 
+        public LanguageIdentifier(string alias, string provider, string version) : base(alias)
+        {
+            Provider = provider;
+            Version = version;
+        }
+
         [DataMember]
         public string Version { get; set; }
         [DataMember]

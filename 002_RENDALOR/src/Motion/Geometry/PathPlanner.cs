@@ -204,7 +204,13 @@ namespace RENDALOR.Motion.Geometry
             {
                 // The path is laid out in the reference of the target, from where the preceding
                 // motion ends.
-                var start = previous.CartesianFrame.Frame;
+                // A start given by joint positions only begins at the end point they reach.
+                var start = previous.CartesianFrame?.Frame;
+                if (start == null)
+                {
+                    actor.ForwardSolver.Solve<MatrixFrame>(new ForwardSolverSettings(actor, previous.JointFrame, null, false), out var startResults);
+                    start = GetEndPoint(actor, startResults);
+                }
 
                 if (referencePosition != null)
                 {

@@ -99,7 +99,8 @@ namespace RENDALOR.Motion.Planning
 
             var sampleSetEnumerator = new MultiSequenceSampleEnumerator(coordinatedSampleCollection);
             var index = 0;
-            while (sampleSetEnumerator.MoveNext(out var previousKeyPoints, out var keyPoints, out var nextKeyPoints))
+            // The last key point has no next one and so opens no interval.
+            while (sampleSetEnumerator.MoveNext(out var previousKeyPoints, out var keyPoints, out var nextKeyPoints) && nextKeyPoints != null)
             {
                 var durations = new double[axesCount];
                 for (var i = 0; i < axesCount; i++)

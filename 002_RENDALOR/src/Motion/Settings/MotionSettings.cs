@@ -48,7 +48,7 @@ namespace RENDALOR.Motion.Settings
         /// </summary>
         /// <param name="clonee">The settings to copy.</param>
         /// <param name="cloneSubSettings">Whether the sub-settings are cloned too, rather than shared.</param>
-        public MotionSettings(MotionSettings clonee, bool cloneSubSettings = false) : base(clonee, false)
+        public MotionSettings(MotionSettings clonee, bool cloneSubSettings = false) : base(clonee?.Identity?.Clone(false))
         {
             if (clonee == null)
                 return;

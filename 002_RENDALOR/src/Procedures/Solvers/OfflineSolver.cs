@@ -124,7 +124,7 @@ namespace RENDALOR.Procedures.Solvers {
                 foreach (var p in procedures) {
                     Settings.CancellationToken.Token.ThrowIfCancellationRequested();
                     p.UpdateSimulationGraph(false);
-                    if (p.SimulationGraph?.Sequences == null) continue;
+                    if (p.SimulationGraph == null) continue;
                     p.SimulationGraph.UpdateSequences(GetMotionSequences(p.SimulationGraph, Settings.CancellationToken.Token));
                     p.Executor.IsSilent = true;
                 }

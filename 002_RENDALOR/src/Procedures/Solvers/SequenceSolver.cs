@@ -650,10 +650,10 @@ public class SequenceSolver
 			// We expose the initial AbsolutePosition of the mechanism so that we can convert 
 			// locations in later steps.
 			var pos = s.Motions[0].Actor.Base.LocationInWorld(false);
-			s.SimulationGraph.SolvingState.KinematicActor.BaseLocation = pos;
 			// Non-motion sequences still get a base location and current action but are skipped
 			// when setting motion actors.
 			s.SimulationGraph.SolvingState.CurrentAction = s.IsMotion ? s.Motions[0] : s.Actions[0];
+			s.SimulationGraph.SolvingState.KinematicActor.BaseLocation = pos;
 
 			if (!s.IsMotion)
 				continue;

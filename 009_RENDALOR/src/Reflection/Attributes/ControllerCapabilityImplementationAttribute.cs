@@ -7,6 +7,21 @@ namespace RENDALOR.Reflection.Attributes
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ControllerCapabilityImplementationAttribute : Attribute
 	{
+		/// <summary>
+		/// version is a NuGet version range ("3.1" is 3.1 or later); strict marks the
+		/// implementation recommended among those of its capability.
+		/// </summary>
+		public ControllerCapabilityImplementationAttribute(string name, string description, Type applicableControllerType, string version, bool strict, params Type[] supersedes)
+		{
+			Alias = name;
+			Description = description;
+			ControllerType = applicableControllerType;
+			VersionExpression = version;
+			VersionRange = VersionRange.Parse(version);
+			IsRecommended = strict;
+			Supersedes = supersedes;
+		}
+
 		public string Alias { get; }
 
 

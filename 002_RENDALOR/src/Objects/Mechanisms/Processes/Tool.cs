@@ -338,7 +338,7 @@ namespace RENDALOR.Objects.Mechanisms.Processes
         /// A null alias gives the endpoint an empty-named identity.
         /// </summary>
         private static Connection CreateTCP(Reference root, MatrixFrame tcp, string alias = null)
-            => new Connection(root, null, tcp, null, new Identifier(alias ?? string.Empty));
+            => new Connection(root, null, tcp, null, new Identifier(alias ?? string.Empty), true);
 
         private static string GetTCPAlias(string alias)
             => string.IsNullOrEmpty(alias) ? "TCP" : alias + " TCP";

@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RENDALOR.Kinematics;
+using RENDALOR.Kinematics.Solvers.Inverse.Constraints;
+using RENDALOR.Motion;
+using RENDALOR.Motion.Settings.Kinematics;
+using RENDALOR.Spatial;
+using RENDALOR.Units.Angle;
+using Xunit;
+
+namespace RENDALOR.Tests.Core.Objects
+{
+    [Collection("Core session")]
+    public class KinematicsTests
+    {
+        private static readonly double[] Pose = { 0.3, -1.2, 1.5, -0.4, 0.8, 0.2 };
+        private static readonly double[] Seed = { 0.2, -1.1, 1.4, -0.3, 0.7, 0.1 };
+
+        public KinematicsTests() => CoreSession.Start();
+
+        private static JointPositions At(KinematicGraph graph, double[] values) => new JointPositions(graph.ActiveJoints, values, true);
+
+        [Fact]
+        public void ForwardKinematicsReachesTheDHFlangeAndInverseKinematicsReturnsToThePose()
+        {
+            var robot = DHRobot.Place("kinematic robot", CoreSession.At(0, 0, 0), new[] { 0.0 });
+            var graph = new KinematicGraph(robot);
+            // Flange by the DH chain written out: Rz(q1)·D1 · Rz(q2)·D2 · … · Rz(q6)·D6.
+            var expected = MatrixFrame.Identity;
+            for (int i = 0; i < 6; i++)
+                expected = expected.Multiply(MatrixFrame.Identity.RotateAroundZ((rad)Pose[i])).Multiply(DHRobot.Link(i));
+
+            var flange = graph.SolveForwardKinematics<MatrixFrame>(At(graph, Pose), out _);
+            var solution = graph.SolveInverseKinematics(At(graph, Seed), flange, out var res);
+            Assert.True(false, res.ResultingIterations + " " + string.Join(";", res.Alerts.Select(a => a.Message)) + " " + res.ResultingError);
+
+            Assert.True(flange.Equals(expected, 6), flange + " / " + expected);
+            Assert.Equal(Pose, solution.Values, new ToleranceComparer(1e-4));
+        }
+
+        [Fact]
+        public void MechanismConstraintsKeepADisabledJointAtItsSeed()
+        {
+            var robot = DHRobot.Place("constrained robot", CoreSession.At(0, 0, 0), new[] { 0.0 });
+            var graph = new KinematicGraph(robot);
+            var flange = graph.SolveForwardKinematics<MatrixFrame>(At(graph, Pose), out _);
+            MechanismConstraints.Create("first axis off", graph, new List<bool> { false, true, true, true, true, true }, null, null, out var constraints);
+
+            var solution = graph.SolveInverseKinematics(At(graph, Seed), flange, new KinematicSettings("settings", graph, constraints), out _);
+
+            Assert.Equal(Seed[0], solution.Values[0], 9);
+            Assert.NotEqual(Seed[1], solution.Values[1], 3);
+        }
+
+        [Fact]
+        public void TargetConstraintsLetTheFlangeTurnFreelyAboutItsZAxis()
+        {
+            var robot = DHRobot.Place("free robot", CoreSession.At(0, 0, 0), new[] { 0.0 });
+            var graph = new KinematicGraph(robot);
+            var flange = graph.SolveForwardKinematics<MatrixFrame>(At(graph, Pose), out _);
+            var turned = flange.Multiply(MatrixFrame.Identity.RotateAroundZ((rad)1.0));
+            TargetConstraints.Create("free z", Axis.Z, new Angle((rad)(-Math.PI)), new Angle((rad)Math.PI), out var constraints);
+
+            var solution = graph.SolveInverseKinematics(At(graph, Pose), turned, new KinematicSettings("settings", graph, null, constraints), out _);
+
+            Assert.Equal(Pose, solution.Values, new ToleranceComparer(1e-4));
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using RENDALOR.Alerts;
+using RENDALOR.Units;
+using RENDALOR.Units.Angle;
+using RENDALOR.Units.Length;
+using RENDALOR.Units.Mass;
+using RENDALOR.Tests.Core.Objects;
+using Xunit;
+
+namespace RENDALOR.Tests.Core.Units
+{
+    [Collection("Core session")]
+    public class UnitTests
+    {
+        // Measurements read their tolerances from the session settings the client sets up.
+        public UnitTests() => CoreSession.Start();
+
+        [Fact]
+        public void Lengths_convert_and_add_across_units()
+        {
+            // The way a component reads "250 mm" typed into a length input.
+            Assert.True(RENDALOR.Units.Helpers.TryParseUnitizedValue("250 mm", true, out var unitless, out var parsed));
+            Assert.False(unitless);
+            Assert.IsType<mm>(parsed);
+            Assert.Equal(0.25, ((m)(mm)parsed).Value, 9);
+
+            var sum = ((IUnitizedValue)(m)1).Add(parsed);
+            Assert.IsType<m>(sum);
+            Assert.Equal(1.25, sum.Value, 9);
+            var length = new Length((m)1) + (m)(mm)parsed;
+            Assert.Equal(1250, ((mm)length.Value).Value, 9);
+            Assert.Equal(750, ((IUnitizedValue)(mm)1000).Subtract(parsed).Value, 9);
+            Assert.Equal(Math.PI, ((rad)(deg)180).Value, 9);
+        }
+
+        [Fact]
+        public void Units_of_another_kind_are_refused()
+        {
+            Assert.Throws<ArgumentInvalidAlert>(() => ((IUnitizedValue)(m)1).Add((kg)2));
+        }
+    }
+}
