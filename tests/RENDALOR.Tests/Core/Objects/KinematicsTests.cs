@@ -32,11 +32,11 @@ namespace RENDALOR.Tests.Core.Objects
                 expected = expected.Multiply(MatrixFrame.Identity.RotateAroundZ((rad)Pose[i])).Multiply(DHRobot.Link(i));
 
             var flange = graph.SolveForwardKinematics<MatrixFrame>(At(graph, Pose), out _);
-            var solution = graph.SolveInverseKinematics(At(graph, Seed), flange, out var res);
-            Assert.True(false, res.ResultingIterations + " " + string.Join(";", res.Alerts.Select(a => a.Message)) + " " + res.ResultingError);
+            var solution = graph.SolveInverseKinematics(At(graph, Seed), flange, out var results);
 
             Assert.True(flange.Equals(expected, 6), flange + " / " + expected);
             Assert.Equal(Pose, solution.Values, new ToleranceComparer(1e-4));
+            Assert.DoesNotContain(results.Alerts, a => a is RENDALOR.Alerts.Kinematics.PositionOutOfReachAlert);
         }
 
         [Fact]
@@ -54,17 +54,18 @@ namespace RENDALOR.Tests.Core.Objects
         }
 
         [Fact]
-        public void TargetConstraintsLetTheFlangeTurnFreelyAboutItsZAxis()
+        public void TargetConstraintsLetTheFlangeTurnFreelyAboutItsZAxisOnly()
         {
             var robot = DHRobot.Place("free robot", CoreSession.At(0, 0, 0), new[] { 0.0 });
             var graph = new KinematicGraph(robot);
-            var flange = graph.SolveForwardKinematics<MatrixFrame>(At(graph, Pose), out _);
-            var turned = flange.Multiply(MatrixFrame.Identity.RotateAroundZ((rad)1.0));
+            var target = graph.SolveForwardKinematics<MatrixFrame>(At(graph, Pose), out _).Multiply(MatrixFrame.Identity.RotateAroundZ((rad)1.0));
             TargetConstraints.Create("free z", Axis.Z, new Angle((rad)(-Math.PI)), new Angle((rad)Math.PI), out var constraints);
 
-            var solution = graph.SolveInverseKinematics(At(graph, Pose), turned, new KinematicSettings("settings", graph, null, constraints), out _);
+            var solution = graph.SolveInverseKinematics(At(graph, Seed), target, new KinematicSettings("settings", graph, null, constraints), out _);
 
-            Assert.Equal(Pose, solution.Values, new ToleranceComparer(1e-4));
+            var reached = graph.SolveForwardKinematics<MatrixFrame>(solution, out _);
+            Assert.True(reached.Position.Equals(target.Position, 5), reached + " / " + target);
+            Assert.True(reached.Rotation.Z.Equals(target.Rotation.Z, 5), reached + " / " + target);
         }
     }
 }

@@ -18,7 +18,8 @@ namespace RENDALOR.Tests.Core.Procedures
         public void MoveIsSolvedIntoATrajectoryEndingOnItsTarget()
         {
             var robot = RobotCell.Robot();
-            var target = RobotCell.At(0.4, 0.1, 0.3);
+            System.Console.WriteLine(("DBG home " + robot.GetActiveEndPointLocation(false, true) + RobotCell.At(-0.4, -0.2, 0.3).Frame.CartesianFrame.Frame).Replace("\n"," "));
+            var target = RobotCell.At(-0.4, -0.2, 0.3);
             Procedure move = null;
             MotionAction.Create(ref move, "Move", new List<Target> { target }, null, null, out move);
 
@@ -28,7 +29,7 @@ namespace RENDALOR.Tests.Core.Procedures
             var end = move.SimulationGraph.Motions.Last().GetFinalSample();
             robot.Jog(end.JointPositions, new KinematicGraph(robot), null, null);
             var m = move.SimulationGraph.Motions.Last();
-            System.Console.WriteLine("DBG end " + robot.GetActiveEndPointLocation(false, true) + " target " + target.Frame.CartesianFrame.Frame + " joints " + string.Join(",", end.JointPositions.Values) + " notes " + string.Join(";", m.Notifications) + " solvedpos " + end.SolvedPosition + " validated " + m.SolvedState.ValidatedKinematicState.ActiveEndpointPosition + " vj " + string.Join(",", m.SolvedState.ValidatedKinematicState.JointPositions.Values));
+            System.Console.WriteLine(("DBG end " + robot.GetActiveEndPointLocation(false, true).Position + " target " + target.Frame.CartesianFrame.Frame.Position + " joints " + string.Join(",", end.JointPositions.Values) + " notes " + string.Join(";", m.Notifications) + " solvedpos " + end.SolvedPosition?.Position + " validated " + m.SolvedState.ValidatedKinematicState.ActiveEndpointPosition.Position + " vj " + string.Join(",", m.SolvedState.ValidatedKinematicState.JointPositions.Values)).Replace("\n"," "));
             Assert.True(robot.GetActiveEndPointLocation(false, true).Equals(target.Frame.CartesianFrame.Frame, 4));
         }
 

@@ -73,7 +73,8 @@ namespace RENDALOR.Tests.Core.Spatial
         public void Denavit_Hartenberg_frames_place_the_next_joint()
         {
             // Classic: Rz(θ)·Tz(d)·Tx(a)·Rx(α) with θ = α = 90°, d = 0.3 m, a = 0.5 m.
-            DHParameters.ToMatrixFrame((deg)90, (m)0.3, (deg)90, (m)0.5, null, out var frame);
+            DHParameters.ToMatrixFrame((deg)90, (m)0.3, (deg)90, (m)0.5, null, out var classic);
+            var frame = classic;
             Near(0, 0.5, 0.3, frame.Position);
             Near(0, 1, 0, frame.Rotation.X);
             Near(0, 0, 1, frame.Rotation.Y);
@@ -87,9 +88,8 @@ namespace RENDALOR.Tests.Core.Spatial
             Near(0, -1, 0, frame.Rotation.Z);
 
             // A reference carries the frame along: reference · DH.
-            DHParameters.ToMatrixFrame((deg)90, (m)0.3, (deg)90, (m)0.5, null, out var local);
             DHParameters.ToMatrixFrame((deg)90, (m)0.3, (deg)90, (m)0.5, Reference(), out var placed);
-            Assert.True(Reference().Multiply(local).Equals(placed, 9), $"{placed}");
+            Assert.True(Reference().Multiply(classic).Equals(placed, 9), $"{placed}");
         }
 
         private class Tol : System.Collections.Generic.IEqualityComparer<double>

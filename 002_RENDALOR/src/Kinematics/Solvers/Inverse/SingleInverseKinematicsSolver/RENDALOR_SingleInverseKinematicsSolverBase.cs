@@ -793,21 +793,21 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 Vector3D freeAxis = default;
                 rad freeRotation = default;
 
-                if (targetConstraints.AdditionalFreedom.IsXRotationConstrained)
+                if (!targetConstraints.AdditionalFreedom.IsXRotationConstrained)
                 {
                     freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.X, rotationMatrix0, rotationMatrix1);
                     freedom = targetConstraints.AdditionalFreedom.XRotation;
                     freeAxis = freeOrientation.X;
                     freeRotation = rotationMatrix0.Z.OrientedAngle(freeOrientation.Z, freeOrientation.X);
                 }
-                else if (targetConstraints.AdditionalFreedom.IsYRotationConstrained)
+                else if (!targetConstraints.AdditionalFreedom.IsYRotationConstrained)
                 {
                     freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Y, rotationMatrix0, rotationMatrix1);
                     freedom = targetConstraints.AdditionalFreedom.YRotation;
                     freeAxis = freeOrientation.Y;
                     freeRotation = rotationMatrix0.X.OrientedAngle(freeOrientation.X, freeOrientation.Y);
                 }
-                else if (targetConstraints.AdditionalFreedom.IsZRotationConstrained)
+                else if (!targetConstraints.AdditionalFreedom.IsZRotationConstrained)
                 {
                     freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Z, rotationMatrix0, rotationMatrix1);
                     freedom = targetConstraints.AdditionalFreedom.ZRotation;
@@ -868,10 +868,10 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 xRotation -= (rad)(2 * Math.PI);
 
             UnitizedInterval<rad> xFreedom = targetConstraints.AdditionalFreedom.XRotation;
-            // An unconstrained angle, or one inside its interval, rotates the target fully to
-            // match the flange about that axis. Out of range, the rotation is clamped to the
-            // nearest bound.
-            if (targetConstraints.AdditionalFreedom.IsXRotationConstrained &&
+            // An angle inside the axis' interval rotates the target fully to match the flange about
+            // that axis. Out of range, the rotation is clamped to the nearest bound. A locked axis
+            // (no interval) leaves the target as it is.
+            if (!targetConstraints.AdditionalFreedom.IsXRotationConstrained &&
                 !xFreedom.Contains(xRotation, false, false))
             {
                 rotationMatrix0 = rotationMatrix0.Rotate(
@@ -879,7 +879,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                         ? xFreedom.Max
                         : xFreedom.Min)));
             }
-            else
+            else if (!targetConstraints.AdditionalFreedom.IsXRotationConstrained)
             {
                 rotationMatrix0 = rotationMatrix0.Rotate(new RotationMatrix(xAxis, new Angle(xRotation)));
             }
@@ -901,7 +901,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 yRotation -= (rad)(2 * Math.PI);
 
             UnitizedInterval<rad> yFreedom = targetConstraints.AdditionalFreedom.YRotation;
-            if (targetConstraints.AdditionalFreedom.IsYRotationConstrained &&
+            if (!targetConstraints.AdditionalFreedom.IsYRotationConstrained &&
                 !yFreedom.Contains(yRotation, false, false))
             {
                 rotationMatrix0 = rotationMatrix0.Rotate(
@@ -909,7 +909,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                         ? yFreedom.Max
                         : yFreedom.Min)));
             }
-            else
+            else if (!targetConstraints.AdditionalFreedom.IsYRotationConstrained)
             {
                 rotationMatrix0 = rotationMatrix0.Rotate(new RotationMatrix(yAxis, new Angle(yRotation)));
             }
@@ -929,7 +929,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 zRotation -= (rad)(2 * Math.PI);
 
             UnitizedInterval<rad> zFreedom = targetConstraints.AdditionalFreedom.ZRotation;
-            if (targetConstraints.AdditionalFreedom.IsZRotationConstrained &&
+            if (!targetConstraints.AdditionalFreedom.IsZRotationConstrained &&
                 !zFreedom.Contains(zRotation, false, false))
             {
                 rotationMatrix0 = rotationMatrix0.Rotate(
@@ -937,7 +937,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                         ? zFreedom.Max
                         : zFreedom.Min)));
             }
-            else
+            else if (!targetConstraints.AdditionalFreedom.IsZRotationConstrained)
             {
                 rotationMatrix0 = rotationMatrix0.Rotate(new RotationMatrix(zAxis, new Angle(zRotation)));
             }
@@ -977,7 +977,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             // The allowed band is target + [Min, Max]. Inside the band the error is zero. Outside
             // it is the signed distance to the nearer edge. For example, target 100, band [-5, 5]
             // and flange 108 give 105 - 108 = -3.
-            if (targetConstraints.AdditionalFreedom.IsXTranslationConstrained)
+            if (!targetConstraints.AdditionalFreedom.IsXTranslationConstrained)
             {
                 var xt = positionTarget.X + targetConstraints.AdditionalFreedom.XTranslation.Min.Value;
                 var xb = positionTarget.X + targetConstraints.AdditionalFreedom.XTranslation.Max.Value;
@@ -995,7 +995,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 }
             }
 
-            if (targetConstraints.AdditionalFreedom.IsYTranslationConstrained)
+            if (!targetConstraints.AdditionalFreedom.IsYTranslationConstrained)
             {
                 var yt = positionTarget.Y + targetConstraints.AdditionalFreedom.YTranslation.Min.Value;
                 var yb = positionTarget.Y + targetConstraints.AdditionalFreedom.YTranslation.Max.Value;
@@ -1014,7 +1014,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 }
             }
 
-            if (targetConstraints.AdditionalFreedom.IsZTranslationConstrained)
+            if (!targetConstraints.AdditionalFreedom.IsZTranslationConstrained)
             {
                 var zt = positionTarget.Z + targetConstraints.AdditionalFreedom.ZTranslation.Min.Value;
                 var zb = positionTarget.Z + targetConstraints.AdditionalFreedom.ZTranslation.Max.Value;
