@@ -1106,12 +1106,15 @@ namespace RENDALOR.Graphs
         /// <summary>
         /// Used to ensure correct serialization of EdgeStore.
         /// </summary>
+        // Replaced, not populated: the getter hands out a copy of the graph's items.
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         [DataMember(Order = 2)] // must always be after VertexStore
         private List<TEdge> EdgeStore { get => Edges.ToList(); set { if (Equals(EdgeStore, value)) { return; } value.ForEach(e => { if (e != null) { AddEdge(e); } }); OnPropertyChanged(); } }
 
         /// <summary>
         /// Used to ensure correct serialization of VertexStore.
         /// </summary>
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         [DataMember(Order = 1)] // must always be before EdgeStore
         private List<TVertex> VertexStore { get => Vertices.ToList(); set { if (Equals(VertexStore, value)) { return; } foreach (var v in value) { if (v != null) { AddVertex(v); } } OnPropertyChanged(); } }
 

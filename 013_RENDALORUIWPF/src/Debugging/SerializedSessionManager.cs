@@ -1,4 +1,3 @@
-using RENDALOR.UI.Debugging;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,3 @@
-using RENDALOR.CAD;
-using RENDALOR.Control.CAB;
 using Controller = RENDALOR.Control.Controller;
 
 namespace RENDALOR.UI.WPF.ShellModels

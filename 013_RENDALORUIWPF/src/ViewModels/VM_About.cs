@@ -5,7 +5,6 @@ using RENDALOR.UI.ViewModels.Catalogs;
 using RENDALOR.Helpers;
 using Prism.Commands;
 using System.Windows.Forms;
-using RENDALOR.UI.WPF.Extensions;
 using System.Windows;
 using NuGet.Versioning;
 using RENDALOR.UI.WPF.ViewModels.Licensing;

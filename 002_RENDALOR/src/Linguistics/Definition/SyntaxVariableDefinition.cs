@@ -215,13 +215,16 @@ namespace RENDALOR.Linguistics.Definition
 
                 // The first segment is also tried as a conversion, so a plain name that matches a
                 // method converts the value.
-                convertedValue = Helpers.ConvertObjects(
+                // A segment that converts nothing (a plain name or an index) leaves the value as it
+                // is.
+                var result = Helpers.ConvertObjects(
                         components.Last(),
                         components.Length > 1 ? string.Join(".", components.Take(components.Length - 1)) : null,
                         new List<object>() { convertedValue },
                         out var success);
                 if(success)
                 {
+                    convertedValue = result;
                     // On a successful conversion the reported name is always the part before the
                     // first '@', and any earlier index is reset.
                     name = names[0];

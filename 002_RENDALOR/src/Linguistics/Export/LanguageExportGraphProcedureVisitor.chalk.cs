@@ -639,8 +639,9 @@ namespace RENDALOR.Linguistics.Export
                             }
                         }
                         // A null property value counts as a match, so activation continues past
-                        // properties that are unset.
-                        if (edgeValue == null || edgeValue.Equals(edge.Target.Value))
+                        // properties that are unset. Only constraint vertices compare values;
+                        // variables and termini take any value.
+                        if (edgeValue == null || edge.Target.VariableState != RENDALOR_VariableState.Constraint || edgeValue.Equals(edge.Target.Value))
                         {
                             if (edge.Target.Terminus)
                             {

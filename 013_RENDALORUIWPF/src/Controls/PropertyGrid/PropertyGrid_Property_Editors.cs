@@ -12,7 +12,6 @@ using System.Windows.Controls;
 
 using RENDALOR.Helpers;
 using RENDALOR.UI.Controls.PropertyGrid;
-using RENDALOR.UI.WPF.Reflection;
 
 
 

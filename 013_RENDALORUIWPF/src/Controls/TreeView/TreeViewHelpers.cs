@@ -81,6 +81,15 @@ namespace RENDALOR.UI.WPF.Controls.TreeView
             }  
         }
         
+        /// <summary>
+        /// Finds the container of the item through <see cref="Find"/>; false when it has none.
+        /// </summary>
+        public static bool TryGetContainer(this ItemsControl container, object item, out TreeViewItem treeViewItem)
+        {
+            treeViewItem = container.Find(item);
+            return treeViewItem != null;
+        }
+
         // This method finds the item container for the given item by looking recursively at each
         // ItemContainerGenerator, expanding the containers on the way so that their children are generated.
         public static TreeViewItem Find(this ItemsControl container, object item)

@@ -2,9 +2,6 @@ using System;
 using RENDALOR.Alerts;
 using RENDALOR.UI.Interactivity;
 using RENDALOR.UI.ViewModels;
-using RENDALOR.UI.WPF.Resources;
-using RENDALOR.UI.WPF.Shells.Primitives;
-using RENDALOR.UI.WPF.Shells.Primitives.Regions;
 using RENDALOR.UI.Composition;
 using RENDALOR.UI.ShellModels;
 

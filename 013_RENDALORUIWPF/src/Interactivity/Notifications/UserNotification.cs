@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 
-using RENDALOR.Primitives;
 using RENDALOR.UI.Composition;
 using RENDALOR.UI.Interactivity;
 using RENDALOR.UI.Shells;

@@ -9,8 +9,6 @@ using System.Windows;
 
 using RENDALOR.UI.WPF.Views;
 using RENDALOR.UI.ViewModels;
-using RENDALOR.Attributes;
-using RENDALOR.Common.AttachedProperties;
 using RENDALOR.Helpers;
 
 using RENDALOR.Resources;

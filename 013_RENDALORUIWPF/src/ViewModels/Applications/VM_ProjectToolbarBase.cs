@@ -6,7 +6,6 @@ using RENDALOR.UI.Shells;
 using RENDALOR.UI.ViewModels;
 using RENDALOR.Tasks;
 using RENDALOR.UI.Interactivity;
-using RENDALOR.UI.WPF.Interactivity.IOInteractions;
 using RENDALOR.UI.WPF.Runtime;
 using RENDALOR.UI.WPF.ViewModels.Applications.Startup;
 using RENDALOR.UI.WPF.Interactivity.Confirmations;

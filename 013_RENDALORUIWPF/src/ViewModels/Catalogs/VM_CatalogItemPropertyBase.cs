@@ -1,6 +1,5 @@
 using System;
 
-using RENDALOR.Core;
 using RENDALOR.UI.ViewModels;
 
 namespace RENDALOR.UI.WPF.ViewModels.Catalogs

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows;
 
-using RENDALOR.Core;
 using RENDALOR.Helpers;
 using RENDALOR.UI.Composition;
 using RENDALOR.UI.ViewModels;

@@ -13,7 +13,6 @@ using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Controls.PropertyGrid;
 using RENDALOR.UI.Interactivity;
 using RENDALOR.UI.ViewModels;
-using RENDALOR.UI.WPF.Mocks;
 using RENDALOR.Units;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Length;

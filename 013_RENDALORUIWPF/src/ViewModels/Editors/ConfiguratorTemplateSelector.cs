@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using RENDALOR.AssemblyEx;
 using RENDALOR.Runtime;
 using RENDALOR.UI.WPF.Runtime;
 using RENDALOR.UI.WPF.ViewModels.Catalogs;

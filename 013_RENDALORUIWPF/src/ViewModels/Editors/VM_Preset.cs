@@ -2,13 +2,8 @@ using System;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 using RENDALOR.Alerts;
-using RENDALOR.UI.WPF.Extensions;
 using RENDALOR.UI.WPF.Controls.PropertyGrid;
 using RENDALOR.UI.ViewModels;
-using RENDALOR.UI.Collections;
-using RENDALOR.UI.Extensions;
-using RENDALOR.UI.Behaviors;
-using RENDALOR.UI.Behaviors.Collections;
 
 
 namespace RENDALOR.UI.WPF.ViewModels.Editors {

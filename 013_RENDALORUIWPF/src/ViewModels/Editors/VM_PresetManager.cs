@@ -1,12 +1,8 @@
 using System;
-using RENDALOR.UI.WPF.Extensions;
 using RENDALOR.UI.ViewModels;
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.Collections;
 using RENDALOR.UI.WPF.Controls.PropertyGrid;
 using RENDALOR.UI.WPF.ViewModels.Editors.Collections;
-using RENDALOR.UI.Behaviors;
-using RENDALOR.UI.Behaviors.Collections;
 using Attribute = RENDALOR.UI.Attributes.Attribute;
 using static RENDALOR.UI.WPF.ViewModels.Modals.VM_DialogInput;
 using RENDALOR.UI.WPF.Views.Editors;

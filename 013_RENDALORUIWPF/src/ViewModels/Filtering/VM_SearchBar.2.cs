@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using RENDALOR.Collections.Extensions;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 

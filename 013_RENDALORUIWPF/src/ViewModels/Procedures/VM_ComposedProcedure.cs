@@ -1,7 +1,5 @@
 using RENDALOR.Graphs;
 using RENDALOR.Procedures;
-using RENDALOR.Services;
-using RENDALOR.Sessions;
 using RENDALOR.Tasks;
 using System;
 using System.Threading.Tasks;

@@ -1,7 +1,6 @@
 using RENDALOR.Alerts;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Procedures.Solvers;
-using RENDALOR.UI.Helpers;
 using RENDALOR.UI.ViewModels;
 using System;
 using System.Collections.ObjectModel;

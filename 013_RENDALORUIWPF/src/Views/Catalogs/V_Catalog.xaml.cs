@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using RENDALOR.UI.WPF.Helpers;
 using RENDALOR.UI.WPF.ViewModels.Catalogs;
 using System.Windows.Data;
-using RENDALOR.UI.WPF.Views.Notifications;
-using RENDALOR.UI.Constants;
 
 namespace RENDALOR.UI.WPF.Views.Catalogs
 {

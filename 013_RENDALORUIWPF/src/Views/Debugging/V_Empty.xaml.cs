@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using RENDALOR.UI;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Interactivity;
-using RENDALOR.UI.Interactivity.Services;
 
 namespace RENDALOR.UI.WPF.Views.Debugging
 {

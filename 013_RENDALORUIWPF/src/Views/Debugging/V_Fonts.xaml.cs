@@ -5,7 +5,6 @@ using System.Windows.Media;
 using RENDALOR.UI;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Interactivity;
-using RENDALOR.UI.Interactivity.Services;
 
 namespace RENDALOR.UI.WPF.Views.Debugging
 {

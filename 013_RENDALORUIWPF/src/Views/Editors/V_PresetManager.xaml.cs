@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.Collections;
-using RENDALOR.UI.Extensions;
 using RENDALOR.UI.WPF.ViewModels.Editors;
 
 

@@ -1,5 +1,4 @@
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.ViewModels.Licensing;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.ViewModels.Logging;
 using RENDALOR.UI.WPF.Converters;
 using RENDALOR.UI.WPF.ViewModels;
 using System;

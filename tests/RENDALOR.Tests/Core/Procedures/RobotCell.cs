@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RENDALOR.Control;
+using RENDALOR.Motion;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Procedures;
+using RENDALOR.Procedures.Actions;
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
 using RENDALOR.Tests.Core.Objects;
@@ -26,17 +28,43 @@ namespace RENDALOR.Tests.Core.Procedures
 
         public static Target At(double x, double y, double z, string alias = "T") => new Target(Frame(x, y, z), null, alias);
 
-        /// <summary>Assigns the procedures to a controller of the robot and solves the control group alone.</summary>
-        public static Controller Solve(Mechanism robot, params Procedure[] procedures)
+        public static Target Joints(Mechanism robot, params double[] offsets) =>
+            new Target(new JointPositions(robot.ActiveJoints, Home.Select((q, i) => q + (i < offsets.Length ? offsets[i] : 0)).ToArray(), true));
+
+        public static Procedure Move(params Target[] targets)
+        {
+            Procedure move = null;
+            MotionAction.Create(ref move, null, targets.ToList(), null, null, out move);
+            return move;
+        }
+
+        public static Procedure Combine(params Procedure[] procedures)
+        {
+            Procedure combined = null;
+            Procedure.Combine(ref combined, "combined", procedures.ToList(), true, out combined);
+            return combined;
+        }
+
+        /// <summary>Gives the n-th procedure to the n-th robot on one controller and solves the control group alone.</summary>
+        public static Controller Solve(Mechanism[] robots, params Procedure[] procedures)
         {
             Controller controller = null;
-            Controller.Create(ref controller, robot.Identity.Alias + " controller", new List<IControllableObject> { robot }, procedures.ToList(), null, out controller);
+            Controller.Create(ref controller, robots[0].Identity.Alias + " controller", robots.Cast<IControllableObject>().ToList(), procedures.ToList(), null, out controller);
             var group = Session.Current.ControlGroup;
             foreach (var other in group.Controllers.ToList())
                 group.Remove(other);
             group.Add(controller);
             group.Solver.StartSolution();
             return controller;
+        }
+
+        public static Controller Solve(Mechanism robot, Procedure procedure) => Solve(new[] { robot }, procedure);
+
+        /// <summary>Solves, then plays the simulation to its end.</summary>
+        public static void Run(Mechanism robot, Procedure procedure)
+        {
+            Solve(robot, procedure);
+            Session.Current.ControlGroup.Executor.StepTo(procedure.SimulationGraph.Duration);
         }
     }
 }

@@ -1,10 +1,8 @@
-using System.Collections.Generic;
 using System.Linq;
-using RENDALOR.Kinematics;
-using RENDALOR.Motion.Settings;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Tests.Core.Objects;
+using RENDALOR.Units.Time;
 using Xunit;
 
 namespace RENDALOR.Tests.Core.Procedures
@@ -18,32 +16,51 @@ namespace RENDALOR.Tests.Core.Procedures
         public void MoveIsSolvedIntoATrajectoryEndingOnItsTarget()
         {
             var robot = RobotCell.Robot();
-            System.Console.WriteLine(("DBG home " + robot.GetActiveEndPointLocation(false, true) + RobotCell.At(-0.4, -0.2, 0.3).Frame.CartesianFrame.Frame).Replace("\n"," "));
-            var target = RobotCell.At(-0.4, -0.2, 0.3);
-            Procedure move = null;
-            MotionAction.Create(ref move, "Move", new List<Target> { target }, null, null, out move);
+            var move = RobotCell.Move(RobotCell.At(-0.4, -0.2, 0.3));
+
+            RobotCell.Run(robot, move);
+
+            Assert.True(move.IsSolved);
+            Assert.True(robot.GetActiveEndPointLocation(false, true).Equals(RobotCell.Frame(-0.4, -0.2, 0.3), 4));
+        }
+
+        [Fact]
+        public void MoveToJointPositionsEndsTheTrajectoryAtThem()
+        {
+            var robot = RobotCell.Robot();
+            var target = RobotCell.Joints(robot, 0.3, 0, -0.2);
+            var move = RobotCell.Move(target);
 
             RobotCell.Solve(robot, move);
 
-            Assert.True(move.IsSolved);
-            var end = move.SimulationGraph.Motions.Last().GetFinalSample();
-            robot.Jog(end.JointPositions, new KinematicGraph(robot), null, null);
-            var m = move.SimulationGraph.Motions.Last();
-            System.Console.WriteLine(("DBG end " + robot.GetActiveEndPointLocation(false, true).Position + " target " + target.Frame.CartesianFrame.Frame.Position + " joints " + string.Join(",", end.JointPositions.Values) + " notes " + string.Join(";", m.Notifications) + " solvedpos " + end.SolvedPosition?.Position + " validated " + m.SolvedState.ValidatedKinematicState.ActiveEndpointPosition.Position + " vj " + string.Join(",", m.SolvedState.ValidatedKinematicState.JointPositions.Values)).Replace("\n"," "));
-            Assert.True(robot.GetActiveEndPointLocation(false, true).Equals(target.Frame.CartesianFrame.Frame, 4));
+            var end = move.SimulationGraph.Motions.Single().GetFinalSample();
+            Assert.True(move.SimulationGraph.Duration.Value > 0);
+            Assert.Equal(target.Frame.JointFrame.Values, end.JointPositions.Values, new ToleranceComparer(1e-6));
         }
 
         [Fact]
         public void UnreachableTargetIsReportedOutOfReach()
         {
             var robot = RobotCell.Robot();
-            Procedure move = null;
-            MotionAction.Create(ref move, "Move", new List<Target> { RobotCell.At(3, 0, 0.3) }, null, null, out move);
+            var move = RobotCell.Move(RobotCell.At(3, 0, 0.3));
 
             RobotCell.Solve(robot, move);
 
-            var notifications = move.SimulationGraph.Motions.Single().Notifications;
-            Assert.Contains(notifications, a => a is RENDALOR.Alerts.Kinematics.TargetOutOfReachAlert);
+            Assert.Contains(move.SimulationGraph.Motions.Single().Notifications, a => a is RENDALOR.Alerts.PositionOutOfReachAlert);
+        }
+
+        [Fact]
+        public void WaitTimeDelaysTheNextMotionByItsDuration()
+        {
+            var robot = RobotCell.Robot();
+            Procedure wait = null;
+            WaitAction.Wait(ref wait, "Wait", (s)1.5, out wait);
+            var procedure = RobotCell.Combine(RobotCell.Move(RobotCell.Joints(robot, 0.3)), wait, RobotCell.Move(RobotCell.Joints(robot, 0.6)));
+
+            RobotCell.Solve(robot, procedure);
+
+            var motions = procedure.SimulationGraph.Motions;
+            Assert.Equal(motions[0].StartTime.Value + motions[0].Duration.Value + 1.5, motions[1].StartTime.Value, 6);
         }
     }
 }

@@ -1,6 +1,5 @@
 using RENDALOR.Catalogs;
 using RENDALOR.Helpers;
-using RENDALOR.Primitives;
 using RENDALOR.UI.Interactivity;
 using RENDALOR.UI.WPF.Runtime;
 using System;

@@ -9,15 +9,12 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Prism.Commands;
 using RENDALOR.Alerts;
-using RENDALOR.Core.UI;
 using RENDALOR.Helpers;
 using RENDALOR.UI.Shells;
 using RENDALOR.UI.ViewModels;
 using RENDALOR.UI.WPF.Helpers;
 using RENDALOR.UI.WPF.Runtime;
-using RENDALOR.UI.WPF.Runtime.Extensions;
 using RENDALOR.UI.WPF.ViewModels.Filtering;
-using RENDALOR.UI.WPF.ViewModels.Utils;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Newtonsoft.Json;
 

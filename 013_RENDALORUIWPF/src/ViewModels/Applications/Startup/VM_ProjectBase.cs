@@ -6,12 +6,9 @@ using System.Runtime.Serialization;
 using System.Threading.Tasks;
 
 using RENDALOR.Alerts;
-using RENDALOR.Applications;
-using RENDALOR.Generics;
 using RENDALOR.Helpers;
 using RENDALOR.UI;
 using RENDALOR.UI.Interactivity;
-using RENDALOR.UI.Services;
 using RENDALOR.UI.Shells;
 using RENDALOR.UI.ViewModels;
 using RENDALOR.UI.WPF.Interactivity.Confirmations;

@@ -4,7 +4,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using VM.PropertyTools;
 using RENDALOR.Helpers;
 
 namespace RENDALOR.UI.WPF.ViewModels.Applications.Workers

@@ -2,15 +2,6 @@
 
 using System.Windows;
 
-using RENDALOR.Factories.Entities;
-using RENDALOR.Tools.SystemMonitor;
-using RENDALOR.Factories.Hardware;
-using RENDALOR.UI.WPF.Misc;
-using RENDALOR.UI.WPF.ViewModels.Hardware.Vendors.Baumer;
-using RENDALOR.UI.WPF.ViewModels.Hardware.Vendors.ELMO;
-using RENDALOR.UI.WPF.ViewModels.Hardware.Vendors.Microsoft;
-using RENDALOR.UI.WPF.ViewModels.Hardware.Vendors.Pepperl_Fuchs;
-using RENDALOR.Primitives;
 using RENDALOR.Runtime;
 
 using GongSolutions.Wpf.DragDrop;

@@ -1,19 +1,7 @@
 #region Using Directives
 
 
-using RENDALOR.Tools.SystemMonitor;
-using RENDALOR.Factories.Hardware;
-using RENDALOR.UI.WPF.Misc;
-using RENDALOR.UI.WPF.ViewModels.Hardware.Vendors.Baumer;
-using RENDALOR.UI.WPF.ViewModels.Hardware.Vendors.ELMO;
-using RENDALOR.UI.WPF.ViewModels.Hardware.Vendors.Microsoft;
-using RENDALOR.UI.WPF.ViewModels.Hardware.Vendors.Pepperl_Fuchs;
-using RENDALOR.Core;
-using RENDALOR.Primitives;
 using RENDALOR.Runtime;
-using RENDALOR.Tools.Solver;
-using RENDALOR.UI.WPF.ViewModels.Tools.Solver;
-using RENDALOR.UI.WPF.ViewModels.Hardware.Vendors.Techman;
 using Unity.Resolution;
 
 #endregion

@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using RENDALOR;
-using RENDALOR.Attributes;
 using RENDALOR.Control;
-using RENDALOR.Control.Commands;
 using RENDALOR.Control.Subsystems;
-using RENDALOR.Gestures;
 using RENDALOR.Helpers;
 using RENDALOR.Resources;
 using RENDALOR.Runtime;
-using RENDALOR.Runtime.Assemblies;
-using RENDALOR.UI.Extensions;
-using RENDALOR.UI.ViewModels.Behavior.Commands.ComponentActions;
 using Newtonsoft.Json;
 
 namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers

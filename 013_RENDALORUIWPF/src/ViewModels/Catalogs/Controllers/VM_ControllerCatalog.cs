@@ -1,14 +1,10 @@
 using System.Collections.Immutable;
 using Prism.Commands;
 using RENDALOR;
-using RENDALOR.Behavior;
 using RENDALOR.Control.Subsystems;
 using RENDALOR.Helpers;
 using RENDALOR.Runtime;
-using RENDALOR.UI.Behavior.Commands.SubsystemActions;
-using RENDALOR.UI.Services;
 using RENDALOR.UI.ViewModels;
-using RENDALOR.UI.ViewModels.Behavior.Commands.ComponentActions;
 
 namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
 {

@@ -1,6 +1,5 @@
 using RENDALOR.Control;
 using RENDALOR.Control.Subsystems;
-using RENDALOR.Core;
 using RENDALOR.Helpers;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using RENDALOR.Catalogs.Items;
 using RENDALOR.Catalogs.Items.Attributes;
 using RENDALOR.Catalogs.Items.Attributes.Tags;
-using RENDALOR.Core;
 using RENDALOR.UI.Shells;
 using RENDALOR.UI.WPF.ViewModels.Catalogs;
 using RENDALOR.UI.WPF.ViewModels.Editors.Catalogs;

@@ -1,8 +1,3 @@
-using RENDALOR.Interactivity;
-using RENDALOR.UI.WPF.Behaviors;
-using RENDALOR.Primitives;
-using RENDALOR.Primitives.Extensions;
-using RENDALOR.UI.WPF.ViewModels.Interactivity;
 
 namespace RENDALOR.UI.WPF.ViewModels.Editors.Collections
 {

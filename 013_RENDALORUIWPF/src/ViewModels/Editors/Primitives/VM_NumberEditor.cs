@@ -1,5 +1,4 @@
 using System;
-using RENDALOR.Primitives;
 using Prism.Commands;
 
 namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives

@@ -1,4 +1,3 @@
-using RENDALOR.Primitives;
 
 namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
 {

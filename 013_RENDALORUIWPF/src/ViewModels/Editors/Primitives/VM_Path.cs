@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
 using System.IO;
-using RENDALOR.Core;
 using RENDALOR.UI.Shells;
 using Prism.Commands;
 using Microsoft.WindowsAPICodePack.Dialogs;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Collections.Concurrent;
 using System.Windows.Input;
 using System.Windows.Controls;
-using RENDALOR.Core;
 using RENDALOR.Catalogs;
 using RENDALOR.UI.Shells;
 using Prism.Commands;

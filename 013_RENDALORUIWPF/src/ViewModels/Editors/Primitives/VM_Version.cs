@@ -5,7 +5,6 @@ using Prism.Regions;
 using Unity;
 using Xceed.Wpf.Toolkit.PropertyGrid;
 using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
-using RENDALOR.Core;
 using RENDALOR.Catalogs;
 
 namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives

@@ -1,16 +1,11 @@
 using Prism.Commands;
 using RENDALOR.UI;
 using RENDALOR.UI.ViewModels;
-using Computers;
-using Computers.Cameras;
-using RENDALOR.Primitives;
-using RENDALOR.Primitives.Enumerations;
 using RENDALOR.Units;
 using RENDALOR.Units.Helpers;
 
 namespace RENDALOR.UI.WPF.ViewModels.Editors.Runtime
 {
-    using RENDALOR.Systems;
 
     /// <summary>
     /// Adds nothing to VM_EditorBase beyond a public parameterless constructor.

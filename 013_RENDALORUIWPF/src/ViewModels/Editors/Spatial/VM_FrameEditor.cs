@@ -1,4 +1,3 @@
-using RENDALOR.Physical;
 using RENDALOR.Spatial;
 using System;
 using System.ComponentModel;

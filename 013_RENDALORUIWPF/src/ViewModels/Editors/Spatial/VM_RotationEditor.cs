@@ -1,5 +1,4 @@
 using Xceed.Wpf.Toolkit.PropertyGrid;
-using RENDALOR.UI.WPF.ViewModels.PropertyGrid;
 using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 using RENDALOR.Spatial;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using System.Linq;
-using Computers;
-using Computers.Settings;
 using RENDALOR.Units;
 using RENDALOR.UI.ViewModels;
 using RENDALOR.UI.WPF.ViewModels.Editors.Units;

@@ -1,8 +1,5 @@
-using RENDALOR.Primitives;
-using RENDALOR.UI.WPF.ViewModels.Editors.Scrutators;
 using RENDALOR.Units;
 using RENDALOR.Units.Absolute;
-using RENDALOR.Units.Prefixed;
 using System;
 using System.ComponentModel;
 using System.Globalization;

@@ -1,5 +1,4 @@
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.WPF.Modules.Catalogs.Mechanisms;
 
 namespace RENDALOR.UI.WPF.Views.Catalogs.Mechanisms
 {

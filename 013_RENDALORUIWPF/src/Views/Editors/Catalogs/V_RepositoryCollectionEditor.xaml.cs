@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using RENDALOR.Primitives.Extensions.TypeExtensions;
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.Editors;
 using RENDALOR.UI.WPF.Views.Editors.Primitives;
 
 namespace RENDALOR.UI.WPF.Views.Editors.Catalogs

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using RENDALOR.UI.Interaction;
-using RENDALOR.UI.Interactivity.Editors;
-using RENDALOR.UI.Interactivity.Services;
 using RENDALOR.UI.WPF.Controls.PropertyGrid;
 using RENDALOR.UI.Interactivity;
 using RENDALOR.UI.Attributes;

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
-using RENDALOR.UI.Editors;
-using RENDALOR.UI.Views;
 using RENDALOR.UI.Interactivity;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.WPF.Views.Editors.Primitives;

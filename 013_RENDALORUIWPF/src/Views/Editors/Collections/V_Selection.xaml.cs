@@ -1,13 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using RENDALOR.Alerts;
-using RENDALOR.Primitives.Collections;
-using RENDALOR.Primitives.Collections.Interfaces;
-using RENDALOR.Primitives.Collections.Security;
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.Collections;
 using RENDALOR.UI.WPF.Controls.PropertyGrid;
-using RENDALOR.UI.WPF.Extensions;
 using RENDALOR.UI.WPF.ViewModels.Editors.Collections;
 
 

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 
-using RENDALOR.UI.Editors;
-using RENDALOR.UI.Views;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Interactivity.Selections;
 using RENDALOR.UI.WPF.Views.Editors.Primitives;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.WPF.Controls.PropertyGrid;
-using RENDALOR.UI.WPF.Services;
 
 namespace RENDALOR.UI.WPF.Views.Editors.Primitives {
 	[PropertyEditor (typeof (bool))]

@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.WPF.Controls.PropertyGrid;
-using RENDALOR.UI.WPF.Services;
 
 namespace RENDALOR.UI.WPF.Views.Editors.Primitives {
 	[PropertyEditor (typeof(FileInfo), typeof(DirectoryInfo), typeof(Uri))]

@@ -2,10 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using RENDALOR.UI.Editors;
-using RENDALOR.UI.Views;
 using RENDALOR.UI.Attributes;
-using RENDALOR.Primitives.Extensions.TypeExtensions;
 
 namespace RENDALOR.UI.WPF.Views.Editors.Primitives
 {

@@ -1,11 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using RENDALOR.UI.Controls.ElasticTreeControl;
-using RENDALOR.Core;
-using Core.Primitives;
 using System.Windows.Threading;
-using RENDALOR.UI.Services;
 
 namespace RENDALOR.UI.WPF.Views.Motion.Planning
 {

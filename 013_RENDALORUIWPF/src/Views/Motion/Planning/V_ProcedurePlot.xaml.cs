@@ -1,6 +1,3 @@
-using RENDALOR.Core;
-using RENDALOR.UI.ViewModels.Docking;
-using RENDALOR.UI.ViewModels.Motion.Planning;
 using RENDALOR.UI.WPF.Converters;
 using OxyPlot;
 using OxyPlot.Axes;
@@ -13,21 +10,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using CM = System.Windows.Controls.ContextMenu;
-using Core.Primitives;
-using RENDALOR.Core.Channels;
 using Prism.Unity;
-using RENDALOR.UI.ViewModels.Motion;
 using Prism.Events;
-using RENDALOR.UI.Events.ApplicationState;
-using RENDALOR.UI.ApplicationState;
 using RENDALOR.UI.Controls;
 using RENDALOR.UI;
 using OxyPlot.Annotations;
 using System.Windows.Threading;
 using Elasticsivity = RENDALOR.UI.Controls.ElasticTreeControl.Elasticsivity;
-using RENDALOR.Core.Geometry;
-using Core.Primitives.Geometry;
-using Core.Primitives.ControlledStates;
 
 namespace RENDALOR.UI.WPF.Views.Motion.Planning
 {

@@ -2,13 +2,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using RENDALOR.Core;
-using RENDALOR.UI.ApplicationState;
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.Converters;
-using RENDALOR.UI.Events.ApplicationState;
-using RENDALOR.UI.ViewModels.Docking;
-using RENDALOR.UI.ViewModels.Motion.Planning;
 using Prism.Events;
 using CM = System.Windows.Controls.ContextMenu;
 

@@ -170,6 +170,9 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 		{
 			if (active == null)
 				throw new Alerts.ArgumentInvalidAlert("Joint Constraints Creation Failed", "active joints");
+			// A missing bound list keeps the mechanism's own limits.
+			min ??= this.DefaultRange.Select(r => r.Min.Value).ToList();
+			max ??= this.DefaultRange.Select(r => r.Max.Value).ToList();
 			min = min == null ? max.GetSimilarLength(min) : min.GetSimilarLength(max);
 			max = max == null ? min.GetSimilarLength(max) : max.GetSimilarLength(min);
 			if (active.Count != mechanism.DegreesOfFreedom || min.Count != max.Count || min.Count > max.Count)

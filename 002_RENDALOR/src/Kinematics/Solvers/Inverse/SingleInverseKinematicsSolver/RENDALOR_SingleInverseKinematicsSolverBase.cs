@@ -839,7 +839,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 q0 = q0.Conjugate(true);
                 // q and -q are the same rotation. Flipping the sign keeps the error on the
                 // hemisphere the subtraction expects, so the error stays small.
-                if (freeError.Multiply(q0, true).Real > 0)
+                if (freeError.Multiply(q0, true).Real <= 0)
                 {
                     freeError = freeError.Negate();
                 }
@@ -948,7 +948,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             q0 = flange.Rotation;
             q0 = q0.Conjugate(true);
             // Same hemisphere choice as in the single-axis branch.
-            if (error.Multiply(q0, true).Real > 0)
+            if (error.Multiply(q0, true).Real <= 0)
             {
                 error = error.Negate();
             }
@@ -1195,9 +1195,9 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                     instabilityDetectedDisp[i] = true;
                 }
 
-                // A single joint with a sign change is enough to report instability for the whole
-                // iteration.
-                if (firstDeltaSign[i] != lastDeltaSign[i])
+                // A single joint that changes sign while swinging back to its starting magnitude is
+                // enough to report instability for the whole iteration.
+                if (firstDeltaSign[i] != lastDeltaSign[i] && instabilityDetectedDisp[i])
                 {
                     instabilityDetected = true;
                 }

@@ -1,9 +1,6 @@
 using RENDALOR;
-using RENDALOR.Extensions.IList;
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.Extensions.Composite;
 using RENDALOR.UI.ViewModels;
-using RENDALOR.UI.WPF.Extensions.OxyPlot;
 using RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations;
 using RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions.Manipulators;
 using RENDALOR.Units.Time;

@@ -1,5 +1,4 @@
 using RENDALOR.Helpers;
-using RENDALOR.RecipeDocument;
 using RENDALOR.UI.WPF.Runtime;
 using RENDALOR.UI.WPF.Shells;
 using RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels;

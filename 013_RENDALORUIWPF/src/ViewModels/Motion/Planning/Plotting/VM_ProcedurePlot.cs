@@ -12,7 +12,6 @@ using OxyPlot;
 using OxyPlot.Annotations;
 using OxyPlot.Axes;
 using OxyPlot.Series;
-using QuickGraph;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
 using RENDALOR.Alerts;
-using RENDALOR.Extensions;
 using RENDALOR.Helpers;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;

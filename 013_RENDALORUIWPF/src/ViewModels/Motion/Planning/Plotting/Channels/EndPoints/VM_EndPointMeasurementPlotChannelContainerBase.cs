@@ -1,5 +1,3 @@
-using RENDALOR.Procedures.ParameterSets;
-using RENDALOR.Visitors;
 
 namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels.EndPoints
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RENDALOR.Objects.Mechanisms;
-using RENDALOR.Procedures.Delegates;
 
 namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels.EndPoints
 {

@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
 using RENDALOR.Motion.Discretization;
-using RENDALOR.Primitives;
-using RENDALOR.Primitives.Extensions;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.UI.WPF.Runtime;
 using RENDALOR.Units;
 using RENDALOR.Units.Time;
-using RENDALOR.Visitors;
 
 namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels.Joints
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using RENDALOR.Objects.Mechanisms;
-using RENDALOR.Procedures.ParameterSets;
-using RENDALOR.Visitors;
 
 namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels.Joints
 {

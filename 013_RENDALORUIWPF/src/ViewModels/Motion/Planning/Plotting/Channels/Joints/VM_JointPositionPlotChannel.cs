@@ -1,7 +1,5 @@
 using System;
 using RENDALOR.Motion.Discretization;
-using RENDALOR.Primitives;
-using RENDALOR.Primitives.Extensions;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.UI.WPF.Runtime;
 using RENDALOR.Units;
