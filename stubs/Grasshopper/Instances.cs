@@ -8,6 +8,7 @@ using Grasshopper.Kernel;
 namespace Grasshopper
 {
     public delegate void CanvasCreatedEventHandler(GH_Canvas canvas);
+    public delegate void CentralSettingsChangedEventHandler();
 
     public static class Instances
     {
@@ -34,8 +35,8 @@ namespace Grasshopper
         static double _previewPlaneRadius = 4.0;
         static bool _canvasFullNames;
 
-        public static event EventHandler PreviewPlaneRadiusChanged;
-        public static event EventHandler CanvasFullNamesChanged;
+        public static event CentralSettingsChangedEventHandler PreviewPlaneRadiusChanged;
+        public static event CentralSettingsChangedEventHandler CanvasFullNamesChanged;
 
         public static double PreviewPlaneRadius
         {
@@ -44,7 +45,7 @@ namespace Grasshopper
             {
                 if (_previewPlaneRadius == value) return;
                 _previewPlaneRadius = value;
-                PreviewPlaneRadiusChanged?.Invoke(null, EventArgs.Empty);
+                PreviewPlaneRadiusChanged?.Invoke();
             }
         }
 
@@ -55,7 +56,7 @@ namespace Grasshopper
             {
                 if (_canvasFullNames == value) return;
                 _canvasFullNames = value;
-                CanvasFullNamesChanged?.Invoke(null, EventArgs.Empty);
+                CanvasFullNamesChanged?.Invoke();
             }
         }
 

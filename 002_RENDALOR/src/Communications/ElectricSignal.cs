@@ -304,8 +304,8 @@ namespace RENDALOR.Communications
 				// given value.
 				instance.State = new ElectricTension((V)min, (V)min, (V)max);
 				// The passed object becomes Default, so a later change to @default also shows
-				// through Default.
-				instance.Default = @default;
+				// through Default. Inputs pass none and keep the constructor's default.
+				instance.Default = @default ?? instance.Default;
 				// Only new instances are added to the graph, so a reused instance is not added a
 				// second time.
 				Session.Current.CommunicationGraph.AddVertex(instance);

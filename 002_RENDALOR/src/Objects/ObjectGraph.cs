@@ -429,6 +429,8 @@ namespace RENDALOR.Objects
                 return false;
             }
 
+            // The target is located while still attached, in case it is left without a parent.
+            var locationInWorld = offset ?? target.LocationInWorld(false);
             if (TryGetEdge(source, target, out var existingEdge))
                 RemoveEdge(existingEdge);
 
@@ -443,7 +445,7 @@ namespace RENDALOR.Objects
             }
 
             // Otherwise re-establish the default connection of the target to the root.
-            MatrixFrame target_offset = offset ?? target.LocationInWorld(false);
+            MatrixFrame target_offset = locationInWorld;
             edge = new Connection(
                 (Reference)this.Root, target, target_offset,
                 null, null)

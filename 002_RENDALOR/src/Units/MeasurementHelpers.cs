@@ -56,6 +56,11 @@ namespace RENDALOR.Units
                 measurement.Value.Value / measurement.Range.Max.Value;
 
         /// <summary>
+        /// A number of degrees, as an angle in radians.
+        /// </summary>
+        public static Angle.rad deg(this double value) => (Angle.rad)new Angle.deg(value);
+
+        /// <summary>
         /// A number of degrees per second, as an angular speed in radians per second.
         /// </summary>
         public static Speed.rad_s deg_s(this double value) => (Speed.rad_s)new Speed.deg_s(value);

@@ -2,7 +2,6 @@ using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;
-using RENDALOR.Core.Services;
 using RENDALOR.Helpers;
 using RENDALOR.TelteRa.Grasshopper1.Components;
 using RENDALOR.TelteRa.Grasshopper1.Runtime;

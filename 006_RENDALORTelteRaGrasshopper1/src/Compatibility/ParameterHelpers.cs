@@ -198,7 +198,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
             {
                 var enumParameter = toInspect as EnumParameter;
                 name = enumParameter != null ? enumParameter.EnumerationType.Name : toInspect.TypeName;
-                nickname = StringHelpers.ApplyStringConvention(name, CentralSettings.CanvasFullNames ? StringConvention.UpperCamelCase : StringConvention.Abbreviated);
+                nickname = StringHelpers.ApplyStringConvention(name, CentralSettings.CanvasFullNames ? StringConvention.Pascal : StringConvention.Concatenation);
                 return true;
             }
 
@@ -220,10 +220,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
             }
 
             ComponentHelpers.Undecorate(toInspect, out var unport, out var override_);
-            name = StringHelpers.ApplyStringConvention(unport, StringConvention.UpperCamelCase);
+            name = StringHelpers.ApplyStringConvention(unport, StringConvention.Pascal);
             // An override of one character counts as no override, and the nickname then follows
             // the full-names canvas setting.
-            nickname = override_.Length == 1 ? (CentralSettings.CanvasFullNames ? name : StringHelpers.ApplyStringConvention(name, StringConvention.Abbreviated)) : override_;
+            nickname = override_.Length == 1 ? (CentralSettings.CanvasFullNames ? name : StringHelpers.ApplyStringConvention(name, StringConvention.Concatenation)) : override_;
             return true;
         }
 

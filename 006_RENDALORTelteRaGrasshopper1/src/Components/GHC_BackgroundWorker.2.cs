@@ -911,7 +911,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
         protected virtual void InstantiateWorkToggle(GH_Document document = null)
         {
             if (document == null)
-                document = ((RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperSession)((RENDALOR.Runtime.IGlobalSession)RENDALOR.Runtime.Session.Current)).Document;
+                document = ((RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperSession)RENDALOR.Runtime.Session.Current).Document;
 
             if (document == null)
                 return;

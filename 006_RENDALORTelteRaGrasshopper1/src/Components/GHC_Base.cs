@@ -4,12 +4,9 @@ using RENDALOR.Alerts;
 using RENDALOR.Authentication;
 using RENDALOR.Helpers;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility;
-using RENDALOR.TelteRa.Grasshopper1.Interactivity;
 using RENDALOR.TelteRa.Grasshopper1.Runtime;
-using RENDALOR.TelteRa.Grasshopper1.Serialization;
 using RENDALOR.TelteRa.Grasshopper1.UI;
 using RENDALOR.TelteRa.RhinoCommon5.Display.Visuals;
-using RENDALOR.Primitives;
 using RENDALOR.Runtime;
 using RENDALOR.UI.Interactivity;
 using RENDALOR.UI.WPF.Interactivity.Confirmations;
@@ -56,8 +53,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             get => (IsObsolete ? ObsoletePrefix : "") + _name;
             set
             {
-                _name = value?.ApplyStringConvention(StringConvention.Trim)
-                    .ApplyStringConvention(StringConvention.EnsureNoDoubleSpaces);
+                _name = value?.Trim()
+                    .Replace("  ", " ");
                 _name = _name?.Replace(ObsoletePrefix, "");
             }
         }
@@ -69,7 +66,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 // An empty or null nickname falls back to the signature's nickname. The
                 // child-window prefix is stripped because the getter adds it again.
                 _nickname = string.IsNullOrEmpty(value) ? Signature.NickName : value;
-                _nickname = _nickname?.ApplyStringConvention(UseFullNames ? StringConvention.Trim : StringConvention.FirstUpper).Trim();
+                _nickname = _nickname?.ApplyStringConvention(UseFullNames ? StringConvention.Unset : StringConvention.Sentence).Trim();
                 _nickname = _nickname?.Replace(ChildWindowPrefix, "");
             }
         }

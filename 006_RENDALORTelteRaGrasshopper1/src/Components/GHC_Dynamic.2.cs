@@ -309,7 +309,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 else
                     pms = Overload.Outputs;
 
-                var s = pms.First(ps => ps.Label == x);
+                var s = pms.First(ps => ps.Name == x);
 
                 ComponentHelpers.Decorate(
                     param,

@@ -6,14 +6,10 @@ using System.Linq;
 
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
-using Grasshopper.Kernel.Exceptions;
 using Grasshopper.Kernel.Types;
 
 using RENDALOR.Alerts;
-using RENDALOR.Helpers.Library;
-using RENDALOR.TelteRa.Grasshopper1.Extensions;
 using RENDALOR.Reflection;
-using RENDALOR.Runtime.Core;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Components {
     #region Types
@@ -37,12 +33,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components {
                 switch (parameter.Access) {
                     case GH_ParamAccess.item:
                         this.GetItem(io, index, null, out item);
-                        data = GHC_Dynamic.CastOrConvertItem(item, signature, parameter, index, true, _recommendedInputConverters);
+                        data = CastOrConvertItem(item, signature, parameter, index, true, _recommendedInputConverters);
                         break;
                     case GH_ParamAccess.list:
                         list = null;
                         this.GetList(io, index, list, out list);
-                        data = GHC_Dynamic.CastOrConvertList(list, signature, index, true, _recommendedInputConverters);
+                        data = CastOrConvertList(list, signature, index, true, _recommendedInputConverters);
                         break;
                     case GH_ParamAccess.tree:
                         GH_Structure<IGH_Goo> tree;
@@ -54,7 +50,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components {
             catch (Exception error) {
                 // Wraps any read or conversion error so the component reports one uniform input
                 // alert.
-                throw new ArgumentInvalidAlert(Resources.AlertTopics.System, AlertLevel.Error, "Invalid component inputs.", error.Message);
+                throw new ArgumentInvalidAlert(RENDALOR.Resources.AlertTopics.System, AlertLevel.Error, "Invalid component inputs.", error.Message);
             }
 
             // Foreground runs always recompute, so change detection is skipped.

@@ -9,28 +9,12 @@ using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Data;
 using RENDALOR.Alerts;
 using RENDALOR.Runtime.Converters;
-using RENDALOR.Runtime.CommonTypeIdentifications;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility;
-using RENDALOR.TelteRa.Grasshopper1.Documentation;
-using RENDALOR.TelteRa.Grasshopper1.Forms;
 using RENDALOR.Reflection;
-using RENDALOR.Reflection.Exceptions;
-using RENDALOR.UI.Forms;
-using RENDALOR.UI.Interactivity.Builders;
-using RENDALOR.UI.Interactivity.Commands;
-using RENDALOR.UI.Interactivity.Commands.Parameters;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility.Units;
-using RENDALOR.TelteRa.Grasshopper1.Components.Options;
-using RENDALOR.Orchestrators;
-using RENDALOR.Primitives;
-using RENDALOR.UI.InfoBubble;
-using AppearanceUpdateArgs = RENDALOR.UI.InfoBubble.AppearanceUpdateArgs;
-using static RENDALOR.Reflection.Helpers;
 using RENDALOR.UI;
 using Grasshopper.GUI;
-using RENDALOR.TelteRa.Grasshopper1.Components.Interactivity;
 using RENDALOR.Helpers;
-using RENDALOR.Geometry.Io;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Components
 {

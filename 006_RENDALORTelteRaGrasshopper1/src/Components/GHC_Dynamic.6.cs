@@ -25,7 +25,6 @@ using UI = RENDALOR.TelteRa.Grasshopper1.UI;
 using Brep = Rhino.Geometry.Brep;
 using Curve = Rhino.Geometry.Curve;
 using Mesh = Rhino.Geometry.Mesh;
-using Overload = RENDALOR.Reflection.Overload;
 using Point3d = Rhino.Geometry.Point3d;
 using RhinoDoc = Rhino.RhinoDoc;
 using Surface = Rhino.Geometry.Surface;
@@ -70,7 +69,7 @@ protected override void JobInitialization(IGH_DataAccess io)
          {
             _debounceDispatcher.Debounce
             (
-               delay:    _debounceDelay,
+               interval: _debounceDelay,
                action:   (object ignored) =>
                   {
                      // Marks the next pass as the debounced one so it runs straight through
@@ -142,7 +141,7 @@ protected override Task<System.Object> CreateTask(List<Object> arguments)
       {
          // The engine is built inside the task, so its construction also happens off the calling
          // thread.
-         var engine = OverloadExecutionEngineFactory.CreateAsync(this, Overload, arguments.ToArray(), this._hasOutputCoercion);
+         var engine = OverloadExecutionEngineFactory.CreateAsync(this, Overload, arguments.ToArray());
 
          engine.
             ProgressChanged +=
@@ -163,7 +162,7 @@ protected override Func<object> CreateFunction(List<object> arguments)
    return () =>
    {
       var engine =
-         OverloadExecutionEngineFactory.CreateSynchronous2(this, Overload, arguments.ToArray(), this._hasOutputCoercion);
+         OverloadExecutionEngineFactory.CreateSynchronous2(this, Overload, arguments.ToArray());
 
       engine.
          ProgressChanged +=

@@ -11,7 +11,6 @@ using RENDALOR;
 using RENDALOR.Catalogs;
 using RENDALOR.Catalogs.Items;
 using RENDALOR.Helpers;
-using RENDALOR.TelteRa.Grasshopper1.Helpers;
 using RENDALOR.TelteRa.Grasshopper1.Reflection;
 using RENDALOR.TelteRa.Grasshopper1.Runtime;
 using RENDALOR.TelteRa.Grasshopper1.UI;
@@ -76,6 +75,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                             i++;
                         }
                     }
+
+                    // The saved id (after the type) is looked up in the client's catalog of that type.
+                    var catalogs = RENDALOR.Runtime.Client.Instance.Catalogs;
+                    string catalogItemId = catalogInfoComponents.Length > 1 ? catalogInfoComponents[1] : null;
+                    System.Threading.Tasks.Task<CatalogItem> GetProcedureCatalogItem() => catalogs.Procedures.FindAsync(catalogItemId);
+                    System.Threading.Tasks.Task<CatalogItem> GetMechanismCatalogItem() => catalogs.Mechanisms.FindAsync(catalogItemId);
+                    System.Threading.Tasks.Task<CatalogItem> GetControllerCatalogItem() => catalogs.Controllers.FindAsync(catalogItemId);
+                    System.Threading.Tasks.Task<CatalogItem> GetPartCatalogItem() => catalogs.Parts.FindAsync(catalogItemId);
 
                     switch (catalogItemType)
                     {

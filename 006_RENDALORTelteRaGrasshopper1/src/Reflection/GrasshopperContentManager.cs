@@ -3,7 +3,6 @@ using RENDALOR.Helpers;
 using RENDALOR.TelteRa.Grasshopper1.Components;
 using RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders;
 using RENDALOR.TelteRa.Grasshopper1.Components.Utilities;
-using RENDALOR.TelteRa.Grasshopper1.Parameters;
 using RENDALOR.TelteRa.Grasshopper1.Resources;
 using RENDALOR.TelteRa.Grasshopper1.Resources.ComponentIcons;
 using RENDALOR.TelteRa.Grasshopper1.Runtime;

@@ -12,7 +12,7 @@ using RENDALOR.TelteRa.Grasshopper1.Compatibility;
 using RENDALOR.TelteRa.Grasshopper1.Components;
 using RENDALOR.TelteRa.Grasshopper1.Reflection;
 using RENDALOR.TelteRa.Grasshopper1.UI;
-using RENDALOR.TelteRa.Grasshopper1.UI.DisplayHelpers;
+using static RENDALOR.TelteRa.Grasshopper1.UI.DisplayHelpers;
 using RENDALOR.TelteRa.Grasshopper1.UI.WindowMenus;
 using RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends;
 using RENDALOR.TelteRa.Grasshopper1.UI.WPF.Migration.ViewModels;
@@ -20,7 +20,7 @@ using RENDALOR.TelteRa.RhinoCommon5.Compatibility;
 using RENDALOR.TelteRa.RhinoCommon5.Compatibility.Display;
 using RENDALOR.TelteRa.RhinoCommon5.Display;
 using RENDALOR.TelteRa.RhinoCommon5.Display.Visuals;
-using RENDALOR.TelteRa.RhinoCommon5.Serialization.Helpers;
+using static RENDALOR.TelteRa.RhinoCommon5.Serialization.Helpers;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial;
 using RENDALOR.Runtime;
 using RENDALOR.UI.Display;
@@ -413,9 +413,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime
         }
         private static void InitializeToolBar()
         {
-            Instances.ComponentServer.AddCategorySymbolName(Resources.Toolbar.ToolbarName_Main, 'H');
-            Instances.ComponentServer.AddCategoryShortName(Resources.Toolbar.ToolbarName_Main, "RENDALOR");
-            Instances.ComponentServer.AddCategoryIcon(Resources.Toolbar.ToolbarName_Main, Resources.ComponentIcons.ComponentIcons.Toolbar);
+            Instances.ComponentServer.AddCategorySymbolName(Grasshopper1.Resources.Toolbar.ToolbarName_Main, 'H');
+            Instances.ComponentServer.AddCategoryShortName(Grasshopper1.Resources.Toolbar.ToolbarName_Main, "RENDALOR");
+            Instances.ComponentServer.AddCategoryIcon(Grasshopper1.Resources.Toolbar.ToolbarName_Main, Grasshopper1.Resources.ComponentIcons.ComponentIcons.Toolbar);
         }
 
         public static void RefreshToolBar()

@@ -29,7 +29,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime
         /// Order on the toolbar rather than by name alone.
         /// </summary>
         public
-            RENDALOR_DynamicComponentProxy(Reflection.FunctionSuite suite, string category, string subcategory, GH_Exposure exposure)
+            RENDALOR_DynamicComponentProxy(FunctionSuite suite, string category, string subcategory, GH_Exposure exposure)
             :
             base(_dynamicComponentType, suite.Id, ToolbarManager.OrderName(suite.Name, suite.Order), suite.CondensedName, suite.Description, category, subcategory, exposure, suite.IsObsolete)
         {

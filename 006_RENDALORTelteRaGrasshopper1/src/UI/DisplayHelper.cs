@@ -112,6 +112,25 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
         public RectangleF Zone { get; protected set; }
 
         /// <summary>
+        /// A button at (x, y); a null font becomes the standard canvas font at fontSize.
+        /// </summary>
+        public GHUI_Button(GHUI_ButtonMode mode, string alias, string tooltip, float x, float y, float width, float height, string text, Font font, float fontSize, Color background, Color pressedBackground, Color textColor)
+        {
+            Mode = mode;
+            Alias = alias;
+            Tooltip = tooltip;
+            Enabled = true;
+            Width = width;
+            Height = height;
+            Font = font ?? new Font(GrasshopperDisplayHelpers.StandardAdjusted.FontFamily, fontSize);
+            Background = background;
+            PressedBackground = pressedBackground;
+            TextColor = textColor;
+            Location = new PointF(x, y);
+            Text = text;
+        }
+
+        /// <summary>
         /// Occurs when Grasshopper needs to display this object.
         /// </summary>
         /// <param name="channel">Graph associated with the rendering action.</param>

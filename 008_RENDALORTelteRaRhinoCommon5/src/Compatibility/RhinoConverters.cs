@@ -4,9 +4,21 @@ using Rhino;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility
 {
-    using Runtime;
-    using Runtime.Converters;
+    using RENDALOR.Runtime;
+    using RENDALOR.Runtime.Converters;
     using RENDALOR.Units.Length;
+    using um = RENDALOR.Units.Length.Micrometer;
+    using cm = RENDALOR.Units.Length.Centimetre;
+    using km = RENDALOR.Units.Length.Kilometre;
+    using inch = RENDALOR.Units.Length.Inch;
+    using ft = RENDALOR.Units.Length.Foot;
+    using mi = RENDALOR.Units.Length.Mile;
+    using nm = RENDALOR.Units.Length.Nanometer;
+    using dm = RENDALOR.Units.Length.Decimetre;
+    using dam = RENDALOR.Units.Length.Decametre;
+    using hm = RENDALOR.Units.Length.Hectometre;
+    using yd = RENDALOR.Units.Length.Yard;
+    using nmi = RENDALOR.Units.Length.NauticalMile;
 
     /// <summary>
     /// Bridges the host document's model units and the toolkit's metre-based types; every length

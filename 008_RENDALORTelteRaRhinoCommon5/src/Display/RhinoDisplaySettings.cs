@@ -288,7 +288,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display
 
         public bool UpdateContrastingColors()
         {
-            var bg = ApplicationSettings.AppearanceSettings.GetCurrentState().ViewportBackgroundColor;
+            var bg = Rhino.ApplicationSettings.AppearanceSettings.GetCurrentState().ViewportBackgroundColor;
 
             // Colours are recomputed only on the first call or after the viewport background has
             // changed; the return value tells whether anything was updated.

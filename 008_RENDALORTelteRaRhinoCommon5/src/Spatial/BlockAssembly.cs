@@ -8,13 +8,13 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
     using Rhino;
     using Rhino.DocObjects;
     using Rhino.Geometry;
+    using Mesh = Rhino.Geometry.Mesh;
     using RENDALOR.Graphs;
     using RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers;
     using RENDALOR.Objects;
     using RENDALOR.Helpers;
     using RENDALOR.Spatial;
     using RENDALOR.Runtime.Converters;
-    using RENDALOR.Extensions;
 
     [DataContract]
     public class BlockAssembly : GenericGraph
@@ -280,7 +280,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             Reference reference = Reference;
             // The updated reference is built from the new Location but is not assigned back to the
             // Reference property.
-            Reference.Create(ref reference, Identity.Alias, Converter<MatrixFrame, Plane>.To(Location), out Reference updatedReference);
+            Reference.Create(ref reference, Identity.Alias, RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.To(Location), out Reference updatedReference);
             updatedReference.Identity = Identity;
 
             // Returning here skips the document transforms when the planes coincide, leaving

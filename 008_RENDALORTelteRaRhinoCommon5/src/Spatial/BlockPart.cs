@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 using RENDALOR.Catalogs.Items.Attributes.Tags;
 using RENDALOR.Graphs;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers;
-using RENDALOR.Primitives.Converters;
 using RENDALOR.UI.WPF.Controls;
 using Newtonsoft.Json;
 using Rhino;

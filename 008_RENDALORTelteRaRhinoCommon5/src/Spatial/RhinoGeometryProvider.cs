@@ -1,6 +1,5 @@
 #region
 
-using RENDALOR.TelteRa.RhinoCommon5.Primitives;
 using RENDALOR.Spatial;
 
 #endregion

@@ -63,5 +63,34 @@ namespace RENDALOR.Helpers
             }
             return false;
         }
+
+        /// <summary>
+        /// Reads a property of the owner by name, public or not, as TValue; a field of that name is
+        /// read when there is no such property (property is then null).
+        /// </summary>
+        public static TValue GetPropertyValue<TOwner, TValue>(TOwner owner, string name, out PropertyInfo property)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var type = owner?.GetType() ?? typeof(TOwner);
+            property = type.GetProperty(name, flags);
+            if (property != null) return (TValue)property.GetValue(owner);
+            var field = type.GetField(name, flags);
+            return field != null ? (TValue)field.GetValue(owner) : default(TValue);
+        }
+
+        /// <summary>
+        /// The instance method of that name, public or not, declared on the type or one of its base
+        /// types (the instance's type when no type is given); null when there is none.
+        /// </summary>
+        public static MethodInfo GetHiddenMethod(Type type, string name, object instance = null)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (var current = type ?? instance?.GetType(); current != null; current = current.BaseType)
+            {
+                var method = current.GetMethods(flags).FirstOrDefault(m => m.Name == name);
+                if (method != null) return method;
+            }
+            return null;
+        }
     }
 }

@@ -12,7 +12,7 @@ namespace RENDALOR.UI.WPF.Converters
         {
             // Lower case applies unless the parameter is a StringConvention. Null, empty or
             // non-string input gives an empty string.
-            var convention = StringConvention.LowerCase;
+            var convention = StringConvention.Lower;
 
             if (value is string str && !string.IsNullOrEmpty(str))
             {

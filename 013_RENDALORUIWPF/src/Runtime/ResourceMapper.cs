@@ -70,7 +70,7 @@ namespace RENDALOR.UI.WPF.Runtime
             // Tries "My Icon" as "My_Icon" first and then the camel-cased form, in each manager.
             // Dictionary order decides which manager wins when several match.
             var underscored = alias.Replace(' ', '_');
-            var camelCased = alias.ApplyStringConvention(StringConvention.CamelCase);
+            var camelCased = alias.ApplyStringConvention(StringConvention.Camel);
             foreach (var manager in ResourceManagers.Values)
             {
                 retVal = manager.GetObject(underscored) as Bitmap ?? manager.GetObject(camelCased) as Bitmap;

@@ -253,7 +253,7 @@ namespace RENDALOR.UI.WPF.ShellModels
 			}
 		}
 
-		private void Register() => Helpers.StringHelpers.OpenInBrowser("https://account.vendor.example/Account/Register");
-		private void ResetPassword() => Helpers.StringHelpers.OpenInBrowser("https://account.vendor.example/Account/ForgotPassword");
+		private void Register() => RENDALOR.Helpers.StringHelpers.OpenInBrowser("https://account.vendor.example/Account/Register");
+		private void ResetPassword() => RENDALOR.Helpers.StringHelpers.OpenInBrowser("https://account.vendor.example/Account/ForgotPassword");
 	}
 }

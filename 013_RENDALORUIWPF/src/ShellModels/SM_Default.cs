@@ -2,6 +2,7 @@ using System;
 using RENDALOR.UI;
 using RENDALOR.UI.Composition;
 using RENDALOR.UI.ShellModels;
+using RENDALOR.UI.WPF.Reflection;
 using RENDALOR.UI.WPF.Runtime;
 using RENDALOR.UI.WPF.Shells;
 using RENDALOR.Web.User;

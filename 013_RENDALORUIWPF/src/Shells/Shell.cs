@@ -13,7 +13,7 @@ using System.Windows.Threading;
 using RENDALOR.UI.Composition;
 using RENDALOR.UI.ShellModels;
 using RENDALOR.UI.Shells;
-using RENDALOR.UI.WPF.Runtime.UIClient;
+using static RENDALOR.UI.WPF.Runtime.UIClient;
 using Prism.Regions;
 
 namespace RENDALOR.UI.WPF.Shells;
@@ -123,14 +123,14 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
             {
                 if (_parentShell != null)
                 {
-                    ShellService.Unlink(_parentShell, this);
+                    Runtime.UIClient.ShellService.Unlink(_parentShell, this);
                     SetOwner(IntPtr.Zero, false);
                 }
                 _parentShell = value;
                 if (_parentShell is Shell shell)
                 {
                     SetOwner(shell.GetHandle(out _), false);
-                    ShellService.Link(_parentShell, this);
+                    Runtime.UIClient.ShellService.Link(_parentShell, this);
                 }
             }
         }
@@ -164,7 +164,7 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
                 if (_keepOnTop) MoveToTop();
                 else Topmost = false;
                 // Called on every change of the flag, both on and off.
-                ShellService.CloseLinkedShells(this, false);
+                Runtime.UIClient.ShellService.CloseLinkedShells(this, false);
             }
         }
     }
@@ -247,7 +247,7 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
                     .GetRegion("Content"))
                 .ActiveViews.FirstOrDefault();
             if (activeView == null) return null;
-            ShellService.ViewModelRegister.TryGetValue(activeView, out var viewModel);
+            Runtime.UIClient.ShellService.ViewModelRegister.TryGetValue(activeView, out var viewModel);
             return viewModel;
         }
     }
@@ -262,7 +262,7 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
             activeView.DataContext = viewModel;
             // Registering the model as well lets GetRegionViewModel return it later. A view that
             // is not a FrameworkElement gives false.
-            ShellService.ViewModelRegister[activeView] = viewModel;
+            Runtime.UIClient.ShellService.ViewModelRegister[activeView] = viewModel;
             return true;
         });
     }
@@ -382,7 +382,7 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
             var shellModel = DataContext as SM_Base;
             // A model with StaysOpen set is never minimised.
             if (shellModel?.StaysOpen == true) return;
-            ShellService.CloseLinkedShells(this, shellModel == null || !shellModel.KeepHidden);
+            Runtime.UIClient.ShellService.CloseLinkedShells(this, shellModel == null || !shellModel.KeepHidden);
             // Makes OnStateChanged skip its own handling for the state change below.
             _bypassMinimize = true;
             _restoreLocation = new Rect
@@ -552,7 +552,7 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
                 else
                 {
                     Topmost = false;
-                    ShellService.RestoreLinkedShells(this);
+                    Runtime.UIClient.ShellService.RestoreLinkedShells(this);
                 }
         }
         _dispatcher.Invoke(callMinimized);
@@ -567,7 +567,7 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
         {
             var shellModel = DataContext as SM_Base;
             if (shellModel?.StaysOpen == true) return;
-            ShellService.CloseLinkedShells(this, shellModel == null || !shellModel.KeepHidden);
+            Runtime.UIClient.ShellService.CloseLinkedShells(this, shellModel == null || !shellModel.KeepHidden);
             Hide();
             NotifyStateChanged(WindowState.Minimized);
         }
@@ -594,8 +594,8 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
     {
         // Detach from the parent and close linked shells before base raises Closed.
         if (ParentShell != null)
-            ShellService.Unlink(ParentShell, this);
-        ShellService.CloseLinkedShells(this, true);
+            Runtime.UIClient.ShellService.Unlink(ParentShell, this);
+        Runtime.UIClient.ShellService.CloseLinkedShells(this, true);
         base.OnClosed(e);
     }
 

@@ -188,6 +188,13 @@ namespace Grasshopper.Kernel
 
         public IEnumerator<IGH_Param> GetEnumerator() => Input.Concat(Output).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        /// <summary>Removes every parameter; with isolate, their wires are cut too.</summary>
+        public void Clear(bool isolate)
+        {
+            foreach (var p in Input.ToList()) UnregisterInputParameter(p, isolate);
+            foreach (var p in Output.ToList()) UnregisterOutputParameter(p, isolate);
+        }
     }
 
     public class GH_ParamServerEventArgs : EventArgs

@@ -216,6 +216,7 @@ namespace Rhino.Display
         public void Redraw() => DisplayConduit.DrawAll(this);
         public Bitmap CaptureToBitmap() => new Bitmap(Math.Max(1, Size.Width), Math.Max(1, Size.Height));
         public Bitmap CaptureToBitmap(Size size) => new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
+        public Bitmap CaptureToBitmap(Size size, bool grid, bool worldAxes, bool cplaneAxes) => CaptureToBitmap(size);
         public bool Close() => true;
     }
 

@@ -5,6 +5,7 @@ using RENDALOR.Stubs.LicenseServer;
 using Xunit;
 
 namespace RENDALOR.Tests.Framework {
+    [Collection("Core session")]
     public class LicenserTests {
         [Fact]
         public async Task LicenceIsRefusedBySignInServer() {

@@ -149,6 +149,12 @@ namespace RENDALOR.Procedures.Actions {
 
         /// <inheritdoc />
         public override void InitializePlanning(ProcedureSolverBase solver) {
+            // When a mechanism is set, its active end point replaces the configured parent, both
+            // here and again at execution, because the end point can change between planning and
+            // running.
+            if (Settings.Mechanism != null) {
+                Settings.Parent = Settings.Mechanism.ActiveEndPoint.Source as Reference;
+            }
             ObjectGraph graph = Settings.Graph ?? Session.Current.ObjectGraph;
             // Planning fails unless the parent and every child are vertices of the host graph.
             // With an empty child list the All check passes and only the parent is tested.
@@ -156,12 +162,6 @@ namespace RENDALOR.Procedures.Actions {
                 !graph.ContainsVertex(Settings.Parent) ||
                 !Settings.Children.All(graph.ContainsVertex)) {
                 throw new ArgumentInvalidAlert("Object graph action solving failed.", "Some manipulated parts do not belong to the host graph.");
-            }
-            // When a mechanism is set, its active end point replaces the configured parent, both
-            // here and again at execution, because the end point can change between planning and
-            // running.
-            if (Settings.Mechanism != null) {
-                Settings.Parent = Settings.Mechanism.ActiveEndPoint.Source as Reference;
             }
         }
 

@@ -162,8 +162,9 @@ namespace RENDALOR.Procedures.Solvers {
          {
             throw;
          }
-         catch (Exception)
+         catch (Exception dbgE)
          {
+System.Console.WriteLine("DBGX " + dbgE);
             Session.Current.ControlGroup.ControlLock.Lock.ExitWriteLock();
             throw;
          }

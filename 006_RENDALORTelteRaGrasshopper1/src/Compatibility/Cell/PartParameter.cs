@@ -9,13 +9,10 @@ using Grasshopper.Kernel.Types;
 using RENDALOR.Communications;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Parts;
-using RENDALOR.Serializers.Json;
 using RENDALOR.Units;
 using Newtonsoft.Json.Linq;
 using Rhino.Geometry;
 using RENDALOR.UI.Display;
-using RENDALOR.Primitives;
-using RENDALOR.Runtime.Adapters;
 using RENDALOR.TelteRa.RhinoCommon5.Display;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Cell

@@ -6,13 +6,11 @@ using RENDALOR.Communications;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Runtime.Converters;
-using RENDALOR.Serializers;
-using RENDALOR.Serializers.Json;
 using RENDALOR.Spatial;
 using RENDALOR.UI.Display;
 using RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects;
-using RENDALOR.UI.ParameterVisuals;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 using Newtonsoft.Json.Linq;
 using Grasshopper.Kernel;
 using RENDALOR.TelteRa.Grasshopper1.Runtime;
@@ -84,13 +82,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Cell
                     }
                     else if (typeof(TTarget).IsAssignableFrom(typeof(GH_Plane)))
                     {
-                        Plane pln = Converter<MatrixFrame, Plane>.From(vertex.LocationInWorld());
+                        Plane pln = RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.From(vertex.LocationInWorld());
                         result = (TTarget)(object)new GH_Plane(pln);
                         return true;
                     }
                     else if (typeof(TTarget).IsAssignableFrom(typeof(GH_Point)))
                     {
-                        Plane temp = Converter<MatrixFrame, Plane>.From(vertex.LocationInWorld());
+                        Plane temp = RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.From(vertex.LocationInWorld());
                         Point3d loc = temp.Origin;
                         result = (TTarget)(object)new GH_Point(loc);
                         return true;
@@ -100,7 +98,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Cell
                 {
                     if (typeof(TTarget).IsAssignableFrom(typeof(GH_Plane)))
                     {
-                        Plane pln = Converter<MatrixFrame, Plane>.From(joint.LocationInWorld());
+                        Plane pln = RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.From(joint.LocationInWorld());
                         result = (TTarget)(object)new GH_Plane(pln);
                         return true;
                     }
@@ -119,13 +117,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Cell
                     {
                         // A connection is output at its target's world location, not at the
                         // connection itself.
-                        Plane pln = Converter<MatrixFrame, Plane>.From(conn.Target.LocationInWorld());
+                        Plane pln = RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.From(conn.Target.LocationInWorld());
                         result = (TTarget)(object)new GH_Plane(pln);
                         return true;
                     }
                     else if (typeof(TTarget).IsAssignableFrom(typeof(GH_Point)))
                     {
-                        Plane temp = Converter<MatrixFrame, Plane>.From(conn.Target.LocationInWorld());
+                        Plane temp = RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.From(conn.Target.LocationInWorld());
                         Point3d loc = temp.Origin;
                         result = (TTarget)(object)new GH_Point(loc);
                         return true;

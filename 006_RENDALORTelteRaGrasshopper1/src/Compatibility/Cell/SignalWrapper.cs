@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using GH_IO.Serialization;
 using Grasshopper.Kernel.Types;
 using RENDALOR.Communications;
-using RENDALOR.Serializers.Json;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Cell
 {

@@ -47,7 +47,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion
             {
                 // The converter result is checked for null and validity; bad curves are skipped
                 // rather than drawn.
-                curve = Converter<ISectionGeometry, Curve>.From(wrapper.Value);
+                curve = RENDALOR.Runtime.Converters.Converter<ISectionGeometry, Curve>.From(wrapper.Value);
 
                 if(curve is not null && curve.IsValid)
                 {

@@ -20,7 +20,6 @@ using RENDALOR_Action = RENDALOR.Procedures.Actions.Action;
 
 using RhinoObject = Rhino.DocObjects.RhinoObject;
 
-using Grasshopper.Kernel.Geometry;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Programming
 {

@@ -105,7 +105,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Simulation
             switch (Executor.ExecutionState)
             {
                 // NotVisited is shown as running, and the text then depends on Loop.
-                case ProcedureVisitState.NotVisited:
+                case ProcedureVisitState.Running:
                     if (Loop)
                     {
                         state = "Looping...";
@@ -116,7 +116,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Simulation
                     }
                     break;
 
-                case ProcedureVisitState.InProgress:
+                case ProcedureVisitState.Jumping:
                     state = "Jumping to the specified action";
                     break;
 

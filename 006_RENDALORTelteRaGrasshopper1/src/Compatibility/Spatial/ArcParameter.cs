@@ -1,6 +1,6 @@
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
-    using System.Drawing;
-    using System.Linq;
+    using global::System.Drawing;
+    using global::System.Linq;
     using Grasshopper.Kernel;
     using Grasshopper.Kernel.Parameters;
     using RENDALOR.TelteRa.Grasshopper1.Resources;
@@ -15,7 +15,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
     /// </summary>
     public class ArcParameter : Parameter<ArcWrapper, Arc> {
         public ArcParameter() : base(
-            new System.Guid("{3CD33D2C-54BE-4445-83C3-C3FF56D72622}"), true,
+            new global::System.Guid("{3CD33D2C-54BE-4445-83C3-C3FF56D72622}"), true,
             Toolbar.CategoryName_Geometry, GH_Exposure.hidden, NativeIcon) {
         }
 

@@ -1,6 +1,6 @@
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
-    using System.Drawing;
-    using System.Linq;
+    using global::System.Drawing;
+    using global::System.Linq;
     using Grasshopper.Kernel;
     using Grasshopper.Kernel.Parameters;
     using RENDALOR.TelteRa.Grasshopper1.Resources;
@@ -15,7 +15,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
     /// </summary>
     public class BlendParameter : Parameter<BlendWrapper, Blend> {
         public BlendParameter() : base(
-            new System.Guid("{E6B069ED-DFF4-4748-A480-D42515479320}"), true,
+            new global::System.Guid("{E6B069ED-DFF4-4748-A480-D42515479320}"), true,
             Toolbar.CategoryName_Geometry, GH_Exposure.hidden, NativeIcon) {
         }
 

@@ -1,6 +1,6 @@
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
-    using System.Drawing;
-    using System.Linq;
+    using global::System.Drawing;
+    using global::System.Linq;
     using Grasshopper.Kernel;
     using Grasshopper.Kernel.Parameters;
     using RENDALOR.TelteRa.Grasshopper1.Resources;
@@ -15,7 +15,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
     /// </summary>
     public class CircleParameter : Parameter<CircleWrapper, Circle> {
         public CircleParameter() : base(
-            new System.Guid("{42CB0CCA-5D79-488D-8667-494B280E4F59}"), true,
+            new global::System.Guid("{42CB0CCA-5D79-488D-8667-494B280E4F59}"), true,
             Toolbar.CategoryName_Geometry, GH_Exposure.hidden, VectorIcon) {
         }
 

@@ -10,7 +10,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         /// <summary>
         /// Borrows the built-in Grasshopper curve parameter icon, created once for the type.
         /// </summary>
-        private static readonly System.Drawing.Bitmap _nativeIcon = new Grasshopper.Kernel.Parameters.Param_Curve().Icon_24x24;
+        private static readonly global::System.Drawing.Bitmap _nativeIcon = new Grasshopper.Kernel.Parameters.Param_Curve().Icon_24x24;
         /// <summary>
         /// Saved definitions refer to this parameter by its GUID, so it must not change; hidden
         /// exposure keeps it off the toolbar.

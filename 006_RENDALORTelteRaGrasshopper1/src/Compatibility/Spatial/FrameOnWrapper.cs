@@ -95,7 +95,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
             {
                 // The cast throws when the based value is not a MatrixFrame, and that failure
                 // lands in the catch below.
-                Value = Converter<MatrixFrame, Plane>.From((MatrixFrame) GeometryBasedValue.Value);
+                Value = RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.From((MatrixFrame) GeometryBasedValue.Value);
                 return true;
             }
             catch (Exception ex)

@@ -1,4 +1,3 @@
-using System;
 using Grasshopper.Kernel.Types;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion;
 using RENDALOR.Motion.Geometry;

@@ -9,7 +9,7 @@ using RENDALORMesh = RENDALOR.Spatial.Mesh;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 {
-	public class GH_MeshConverter : Runtime.Converters.Converter<RENDALORMesh, GH_Mesh>
+	public class GH_MeshConverter : RENDALOR.Runtime.Converters.Converter<RENDALORMesh, GH_Mesh>
 	{
 		#region Inherited Methods
 
@@ -22,8 +22,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 			var obj = RhinoDoc.ActiveDoc.Objects.Find(mesh.ReferenceID);
 
 			return (obj == null)
-					? Runtime.Converters.Converter<RENDALORMesh, RhinoMesh>.To(mesh.Value)
-					: Runtime.Converters.Converter<RENDALORMesh, RhinoObject>.To(obj);
+					? RENDALOR.Runtime.Converters.Converter<RENDALORMesh, RhinoMesh>.To(mesh.Value)
+					: RENDALOR.Runtime.Converters.Converter<RENDALORMesh, RhinoObject>.To(obj);
 		}
 			
 
@@ -32,7 +32,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 		/// </summary>
 		public override GH_Mesh FromRENDALOR(RENDALORMesh mesh)
 		{
-			return new GH_Mesh(Runtime.Converters.Converter<RENDALORMesh, RhinoMesh>.From(mesh));
+			return new GH_Mesh(RENDALOR.Runtime.Converters.Converter<RENDALORMesh, RhinoMesh>.From(mesh));
 		}
 
 		#endregion

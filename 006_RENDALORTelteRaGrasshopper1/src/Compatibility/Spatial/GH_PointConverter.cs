@@ -10,13 +10,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 	/// Maps between any IPosition and a Grasshopper point through the Vector3D to Point3d
 	/// converter.
 	/// </summary>
-	public class GH_PointConverter : Runtime.Converters.Converter<IPosition, GH_Point>
+	public class GH_PointConverter : RENDALOR.Runtime.Converters.Converter<IPosition, GH_Point>
 	{
 		#region Inherited Methods
 
-		public override IPosition ToRENDALOR(GH_Point point) => Runtime.Converters.Converter<Vector3D, Point3d>.To(point.Value);
+		public override IPosition ToRENDALOR(GH_Point point) => RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.To(point.Value);
 
-		public override GH_Point FromRENDALOR(IPosition point) => new GH_Point(Runtime.Converters.Converter<Vector3D, Point3d>.From(point));
+		public override GH_Point FromRENDALOR(IPosition point) => new GH_Point(RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.From(point));
 
 		#endregion
 	}

@@ -1,4 +1,3 @@
-using System;
 using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using Rhino.Geometry;

@@ -1,5 +1,4 @@
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects;
-using RENDALOR.Primitives;
 using RENDALOR.Spatial;
 using GH_IO.Serialization;
 using Grasshopper.Kernel.Types;

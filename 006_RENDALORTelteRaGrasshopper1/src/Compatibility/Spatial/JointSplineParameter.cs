@@ -1,7 +1,5 @@
 using System.Linq;
 using Grasshopper.Kernel;
-using RENDALOR.TelteRa.Grasshopper1.Resources.Attributes;
-using RENDALOR.TelteRa.Grasshopper1.Resources.Specifications;
 using RENDALOR.Motion.Geometry;
 using RENDALOR.Runtime.Converters;
 using RENDALOR.UI.Display;
@@ -14,7 +12,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
     {
         #region Constructors
         /// <inheritdoc />
-        public JointSplineParameter() : base(new System.Guid("{4C14F199-079B-4050-9FEF-849B3ADA365C}"), true, Resources.Toolbar.CategoryName_Geometry, GH_Exposure.hidden)
+        public JointSplineParameter() : base(new global::System.Guid("{4C14F199-079B-4050-9FEF-849B3ADA365C}"), true, Resources.Toolbar.CategoryName_Geometry, GH_Exposure.hidden)
         {
 
         }

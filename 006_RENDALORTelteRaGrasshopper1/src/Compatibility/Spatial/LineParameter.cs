@@ -53,7 +53,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 			// Every item is cast to LineWrapper, so volatile data of any other type would throw
 			// here.
 			foreach (var wrapper in VolatileData.AllData(true).Cast<LineWrapper>())
-				args.Display.DrawLine(Runtime.Converters.Converter<Line, RhinoLine>.From(wrapper.Value), color, thickness);
+				args.Display.DrawLine(RENDALOR.Runtime.Converters.Converter<Line, RhinoLine>.From(wrapper.Value), color, thickness);
 		}
 
 		#endregion

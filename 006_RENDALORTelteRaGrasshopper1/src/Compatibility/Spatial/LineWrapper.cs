@@ -52,13 +52,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 		{
 			if (result is GH_Line)
 			{
-				result = (TTarget)(object)new GH_Line(Runtime.Converters.Converter<Line, RhinoLine>.From(Value));
+				result = (TTarget)(object)new GH_Line(RENDALOR.Runtime.Converters.Converter<Line, RhinoLine>.From(Value));
 				return true;
 			}
 
 			if (result is GH_Curve)
 			{
-				result = (TTarget)(object)new GH_Curve(Runtime.Converters.Converter<Line, RhinoLine>.From(Value).ToNurbsCurve());
+				result = (TTarget)(object)new GH_Curve(RENDALOR.Runtime.Converters.Converter<Line, RhinoLine>.From(Value).ToNurbsCurve());
 				return true;
 			}
 
@@ -66,13 +66,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 			// than a NURBS curve.
 			if (result is Rhino.Geometry.Curve)
 			{
-				result = (TTarget)(object)new Rhino.Geometry.LineCurve(Runtime.Converters.Converter<Line, RhinoLine>.From(Value));
+				result = (TTarget)(object)new Rhino.Geometry.LineCurve(RENDALOR.Runtime.Converters.Converter<Line, RhinoLine>.From(Value));
 				return true;
 			}
 
 			if (result is RhinoLine)
 			{
-				result = (TTarget)(object)Runtime.Converters.Converter<Line, RhinoLine>.From(Value);
+				result = (TTarget)(object)RENDALOR.Runtime.Converters.Converter<Line, RhinoLine>.From(Value);
 				return true;
 			}
 
@@ -90,7 +90,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 
 		private bool FromRhinoLine(RhinoLine line)
 		{
-			Value = Runtime.Converters.Converter<Line, RhinoLine>.To(line);
+			Value = RENDALOR.Runtime.Converters.Converter<Line, RhinoLine>.To(line);
 			return true;
 		}
 

@@ -23,7 +23,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         /// <summary>
         /// Cached across all instances; looked up only once on Rhino 6 and later.
         /// </summary>
-        private static System.Reflection.MethodInfo _displayPointCloud;
+        private static global::System.Reflection.MethodInfo _displayPointCloud;
 
         public override void DrawViewportWires(IGH_PreviewArgs args)
         {
@@ -35,7 +35,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
             if (_displayPointCloud == null && RhinoApp.Version.Major >= 6)
                 _displayPointCloud =
                     typeof(DisplayPipeline).GetMethod("DrawPointCloud",
-                        new[] { typeof(PointCloud), typeof(int), typeof(System.Drawing.Color) });
+                        new[] { typeof(PointCloud), typeof(int), typeof(global::System.Drawing.Color) });
 
             var color = base.Attributes.Selected ? DisplaySettings.Current.AccentColor : DisplaySettings.Current.StrongColor;
             var size = base.Attributes.Selected ? 3 : 2;
@@ -43,7 +43,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
             var style = Rhino.RhinoApp.ExeVersion > 5 ? (PointStyle)4 : PointStyle.X;
 
             // Normal arrows are half the display's target axes length.
-            var length = Converter<RENDALOR.Units.Length.Length, double>.From(RhinoDisplaySettings.Current.TargetAxesLength) / 2;
+            var length = RENDALOR.Runtime.Converters.Converter<RENDALOR.Units.Length.Length, double>.From(RhinoDisplaySettings.Current.TargetAxesLength) / 2;
 
             // Passing true skips null items in the volatile data.
             foreach (var pWrapper in VolatileData.AllData(true).Cast<PointCloudWrapper>())

@@ -55,37 +55,37 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 		{
 			if (result is GH_Point)
 			{
-				result = (TTarget)(object)new GH_Point(Runtime.Converters.Converter<Vector3D, Point3d>.From(Value));
+				result = (TTarget)(object)new GH_Point(RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.From(Value));
 				return true;
 			}
 
 			if (result is GH_Vector)
 			{
-				result = (TTarget)(object)new GH_Vector(Runtime.Converters.Converter<Vector3D, Vector3d>.From(Value));
+				result = (TTarget)(object)new GH_Vector(RENDALOR.Runtime.Converters.Converter<Vector3D, Vector3d>.From(Value));
 				return true;
 			}
 
 			if (result is GH_Plane)
 			{
-				result = (TTarget)(object)new GH_Plane(new Plane(Runtime.Converters.Converter<Vector3D, Point3d>.From(Value), Vector3d.ZAxis));
+				result = (TTarget)(object)new GH_Plane(new Plane(RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.From(Value), Vector3d.ZAxis));
 				return true;
 			}
 
 			if (result is Vector3d)
 			{
-				result = (TTarget)(object)Runtime.Converters.Converter<Vector3D, Vector3d>.From(Value);
+				result = (TTarget)(object)RENDALOR.Runtime.Converters.Converter<Vector3D, Vector3d>.From(Value);
 				return true;
 			}
 
 			if (result is Plane p0)
 			{
-				result = (TTarget)(object)new Plane(Runtime.Converters.Converter<Vector3D, Point3d>.From(Value), Vector3d.ZAxis);
+				result = (TTarget)(object)new Plane(RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.From(Value), Vector3d.ZAxis);
 				return true;
 			}
 
 			if (result is Point3d)
 			{
-				result = (TTarget)(object)Runtime.Converters.Converter<Vector3D, Point3d>.From(Value);
+				result = (TTarget)(object)RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.From(Value);
 				return true;
 			}
 
@@ -105,13 +105,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 
 		private bool FromRhinoPoint(Point3d point)
 		{
-			Value = Runtime.Converters.Converter<Vector3D, Point3d>.To(point);
+			Value = RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.To(point);
 			return true;
 		}
 
 		private bool FromRhinoVector(Vector3d vector)
 		{
-			Value = Runtime.Converters.Converter<Vector3D, Vector3d>.To(vector);
+			Value = RENDALOR.Runtime.Converters.Converter<Vector3D, Vector3d>.To(vector);
 			return true;
 		}
 
@@ -142,7 +142,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 			// before splitting.
 			@string = @string.Replace("]", "").Replace("[", "").Replace("{", "").Replace("}", "").Replace("(", "").Replace(")", "").Replace("X", "").Replace("Y", "").Replace("Z", "").Replace(":", "");
 			// Empty entries are removed, so runs of separators such as ", " count as one.
-			var components0 = @string.Split(new char[] { ' ', ',', '\t', '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
+			var components0 = @string.Split(new char[] { ' ', ',', '\t', '\n', '\r' }, global::System.StringSplitOptions.RemoveEmptyEntries);
 
 			if (components0.Length != 3) return false;
 
@@ -151,9 +151,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 				// Numbers use the invariant culture, so a comma is never a decimal separator; it
 				// is a separator only.
 				if (double.TryParse(components0[i], NumberStyles.Any, CultureInfo.InvariantCulture, out var component0))
-					components[i] = (scale) ? Runtime.Converters.Converter<Units.Length.m, double>.To(component0).InSystemUnits() : component0;
+					components[i] = (scale) ? RENDALOR.Runtime.Converters.Converter<RENDALOR.Units.Length.m, double>.To(component0).InSystemUnits() : component0;
 				else
-					components[i] = (scale) ? Units.Helpers.MeasurementFromString(components0[i]).InSystemUnits() : Units.Helpers.MeasurementFromString(components0[i]).Value;
+					components[i] = (scale) ? RENDALOR.Units.Helpers.MeasurementFromString(components0[i]).InSystemUnits() : RENDALOR.Units.Helpers.MeasurementFromString(components0[i]).Value;
 			}
 
 			return true;

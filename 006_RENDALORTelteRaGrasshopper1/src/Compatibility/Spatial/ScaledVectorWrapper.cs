@@ -63,13 +63,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 
         private bool FromRhinoVector(Rhino.Geometry.Vector3d vector)
         {
-            Value = Converter<RENDALOR.Spatial.Vector3D, Vector3d>.To(vector);
+            Value = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Vector3D, Vector3d>.To(vector);
             return true;
         }
 
         private bool FromPoint(Rhino.Geometry.Point3d point)
         {
-            Value = Converter<RENDALOR.Spatial.Vector3D, Point3d>.To(point);
+            Value = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Vector3D, Point3d>.To(point);
             return true;
         }
 
@@ -92,7 +92,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
                 // Plain numbers are taken as metres, so "2" becomes 2 m in system units; other
                 // tokens must carry their own unit.
                 if (double.TryParse(vectorComp, NumberStyles.Any, CultureInfo.InvariantCulture, out vectorValue))
-                    vectorComps[i] = Converter<m, double>.To(vectorValue).InSystemUnits();
+                    vectorComps[i] = RENDALOR.Runtime.Converters.Converter<m, double>.To(vectorValue).InSystemUnits();
                 else
                     vectorComps[i] = RENDALOR.Units.Helpers.MeasurementFromString(vectorComp).InSystemUnits();
             }
@@ -106,12 +106,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         {
             if (result is GH_Point)
             {
-                result = (TTarget)(object)new GH_Point(Converter<RENDALOR.Spatial.Vector3D, Point3d>.From(Value));
+                result = (TTarget)(object)new GH_Point(RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Vector3D, Point3d>.From(Value));
                 return true;
             }
             if (result is GH_Vector)
             {
-                result = (TTarget)(object)new GH_Vector(Converter<RENDALOR.Spatial.Vector3D, Vector3d>.From(Value));
+                result = (TTarget)(object)new GH_Vector(RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Vector3D, Vector3d>.From(Value));
                 return true;
             }
             // Any target type other than point or vector goes to the base cast.
@@ -121,10 +121,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
             }
             if (result is Point3d)
             {
-                result = (TTarget)(object)Converter<RENDALOR.Spatial.Vector3D, Point3d>.From(Value);
+                result = (TTarget)(object)RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Vector3D, Point3d>.From(Value);
                 return true;
             }
-            result = (TTarget)(object)Converter<RENDALOR.Spatial.Vector3D, Vector3d>.From(Value);
+            result = (TTarget)(object)RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Vector3D, Vector3d>.From(Value);
             return true;
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using RENDALOR.Helpers;
-using RENDALOR.Primitives;
 using RENDALOR.UI.Display;
 using RENDALOR.Diagnosis;
 using RENDALOR.TelteRa.Grasshopper1.Resources.ParameterIcons;

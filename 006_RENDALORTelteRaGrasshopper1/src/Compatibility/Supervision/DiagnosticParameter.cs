@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using RENDALOR.Helpers;
-using RENDALOR.Primitives;
 using RENDALOR.UI.Display;
 using RENDALOR.Diagnosis;
 using RENDALOR.TelteRa.Grasshopper1.Resources.ParameterIcons;

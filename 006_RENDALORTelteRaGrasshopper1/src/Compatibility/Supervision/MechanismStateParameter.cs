@@ -1,5 +1,5 @@
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Supervision {
-    using System;
+    using global::System;
     using RENDALOR.Objects.Mechanisms;
     using RENDALOR.TelteRa.Grasshopper1.Resources;
     using RENDALOR.TelteRa.Grasshopper1.Resources.ParameterIcons;

@@ -35,6 +35,16 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.System
     {
     }
 
+    /// <summary>
+    /// A parameter offering the members of the given enumeration.
+    /// </summary>
+    public EnumParameter(Type enumerationType)
+      : this()
+    {
+      EnumerationType = enumerationType;
+      AddNamedValues(enumerationType);
+    }
+
     public override string NickName
     {
       get => base.NickName;

@@ -17,6 +17,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.System
         {
         }
 
+        /// <summary>
+        /// A wrapper whose values are members of the given enumeration.
+        /// </summary>
+        public EnumWrapper(Type enumerationType) : this()
+        {
+            EnumerationType = enumerationType;
+        }
+
         internal Type EnumerationType { get; private set; }
 
         public override bool CastFrom(object source)

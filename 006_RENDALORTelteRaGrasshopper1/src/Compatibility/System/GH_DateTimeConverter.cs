@@ -7,7 +7,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.System
     /// <summary>
     /// Converts between DateTime and GH_Time in both directions, keeping the value as it is.
     /// </summary>
-    public class GH_DateTimeConverter : Converter<DateTime, GH_Time>
+    public class GH_DateTimeConverter : RENDALOR.Runtime.Converters.Converter<DateTime, GH_Time>
     {
         public override DateTime ToRENDALOR(GH_Time time)
         {

@@ -1,4 +1,3 @@
-using RENDALOR.Primitives;
 using RENDALOR.Runtime;
 using RENDALOR.Runtime.Converters;
 using Grasshopper.Kernel.Types;

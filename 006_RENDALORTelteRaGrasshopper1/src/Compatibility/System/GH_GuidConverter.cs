@@ -1,5 +1,4 @@
 using System;
-using RENDALOR.Primitives;
 using RENDALOR.Runtime;
 using RENDALOR.Runtime.Converters;
 using Grasshopper.Kernel.Types;
@@ -9,7 +8,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.System
   /// <summary>
   /// Converts between a plain Guid and its Grasshopper wrapper, with no change to the value.
   /// </summary>
-  public class GH_GuidConverter : Converter<Guid, GH_Guid>
+  public class GH_GuidConverter : RENDALOR.Runtime.Converters.Converter<Guid, GH_Guid>
   {
     public override Guid ToRENDALOR(GH_Guid guid) => guid.Value;
 

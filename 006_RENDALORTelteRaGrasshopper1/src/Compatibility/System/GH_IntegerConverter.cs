@@ -1,5 +1,4 @@
 using System;
-using RENDALOR.Primitives;
 using RENDALOR.Runtime;
 using RENDALOR.Runtime.Converters;
 using Grasshopper.Kernel.Types;
@@ -10,7 +9,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.System
   /// Rounds to the nearest integer with banker's rounding, so 2.5 becomes 2; values outside int
   /// range overflow.
   /// </summary>
-  public class GH_IntegerConverter : Converter<int, GH_Number>
+  public class GH_IntegerConverter : RENDALOR.Runtime.Converters.Converter<int, GH_Number>
   {
     public override int ToRENDALOR(GH_Number number) => (int)Math.Round(number.Value);
 

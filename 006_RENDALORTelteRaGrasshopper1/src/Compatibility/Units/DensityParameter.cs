@@ -1,10 +1,10 @@
-using RENDALOR.Units.Density;
+using Measurement.Units.Density2;
 using RENDALOR.TelteRa.Grasshopper1.Resources.ParameterIcons;
 using System;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
 {
-    public class DensityParameter : MeasurementParameter<DensityWrapper, Density, kg_m3>
+    public class DensityParameter : MeasurementParameter<DensityWrapper, Density, KilogramPerCubicMetre>
     {
         /// <summary>
         /// This Guid is the parameter's saved identity, so it must stay fixed and unique.

@@ -4,7 +4,7 @@ using System;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
 {
-    public class ElectricTensionParameter : MeasurementParameter<ElectricTensionWrapper, ElectricTension, V>
+    public class ElectricTensionParameter : MeasurementParameter<ElectricTensionWrapper, ElectricTension, Voltage>
     {
         /// <summary>
         /// This Guid identifies the parameter in saved documents, so keep it unchanged and unique.

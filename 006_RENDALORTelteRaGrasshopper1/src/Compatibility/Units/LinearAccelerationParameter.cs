@@ -3,6 +3,12 @@ using RENDALOR.TelteRa.Grasshopper1.Resources.ParameterIcons;
 using System;
 using RENDALOR.TelteRa.RhinoCommon5.Compatibility;
 using RENDALOR.Units.Length;
+using cm = RENDALOR.Units.Length.Centimetre;
+using ft = RENDALOR.Units.Length.Foot;
+using inch = RENDALOR.Units.Length.Inch;
+using mm_s2 = RENDALOR.Units.Acceleration.MillimetresPerSecondSquared;
+using cm_s2 = RENDALOR.Units.Acceleration.CentimetresPerSecondSquared;
+using ft_s2 = RENDALOR.Units.Acceleration.FootPerSecondSquared;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
 {

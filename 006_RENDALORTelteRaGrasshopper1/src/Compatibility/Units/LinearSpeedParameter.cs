@@ -3,6 +3,12 @@ using RENDALOR.TelteRa.Grasshopper1.Resources.ParameterIcons;
 using System;
 using RENDALOR.TelteRa.RhinoCommon5.Compatibility;
 using RENDALOR.Units.Length;
+using cm = RENDALOR.Units.Length.Centimetre;
+using ft = RENDALOR.Units.Length.Foot;
+using inch = RENDALOR.Units.Length.Inch;
+using mm_s = RENDALOR.Units.Speed.MillimetrePerSecond;
+using cm_s = RENDALOR.Units.Speed.CentimetrePerSecond;
+using ft_s = RENDALOR.Units.Speed.FeetPerSecond;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
 {

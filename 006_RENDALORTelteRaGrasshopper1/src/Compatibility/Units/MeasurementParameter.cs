@@ -48,7 +48,7 @@ public abstract class MeasurementParameter<TWrapper, TMeasurement, TUnit> : GH_P
     protected MeasurementParameter(Guid id, Bitmap icon = null)
         : base(new GH_InstanceDescription(
             WrapperPrototype.TypeName.ApplyStringConvention(StringConvention.Pascal),
-            WrapperPrototype.TypeName.ApplyStringConvention(StringConvention.Title),
+            WrapperPrototype.TypeName.ApplyStringConvention(StringConvention.Start),
             WrapperPrototype.TypeDescription,
             Toolbar.ToolbarName_Parameters,
             ToolbarManager.GetOrderedSubcategoryName(Toolbar.CategoryName_Units)))
@@ -166,7 +166,7 @@ public abstract class MeasurementParameter<TWrapper, TMeasurement, TUnit> : GH_P
                 // The cleaned name is computed before UpdateImpliedName runs, because that call
                 // may clear the stored default.
                 b = CleanNickName(value, null).TrimEnd(' ');
-                a = CleanNickName(CentralSettings.CanvasFullNames ? value : value.ApplyStringConvention(StringConvention.Flat), null);
+                a = CleanNickName(CentralSettings.CanvasFullNames ? value : value.ApplyStringConvention(StringConvention.Concatenation), null);
 
                 IsNickNameImplied = true;
                 // This call can set NickName again; the _isUpdatingImpliedName flag in

@@ -33,7 +33,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
         }
 
         /// <inheritdoc />
-        public override string TypeDescription => typeof(TMeasurement).Name.ApplyStringConvention(StringConvention.PascalCaseSplit).ApplyStringConvention(StringConvention.Sentence).ToSentenceCase().TrimEnd('.') + " measurement.";
+        public override string TypeDescription => typeof(TMeasurement).Name.ApplyStringConvention(StringConvention.Unconcatenate).ApplyStringConvention(StringConvention.Sentence).ToSentenceCase().TrimEnd('.') + " measurement.";
 
         /// <summary>
         /// Whether the value was given with explicit units.
@@ -134,7 +134,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
                 copy.Value = Value.Value;
                 // The copy gets an unbounded range rather than this value's range, so it never
                 // rejects its value.
-                copy.Range = RENDALOR.Units.MeasurementHelpers.CreateRange<TMeasurement>(double.NegativeInfinity, double.PositiveInfinity);
+                copy.Range = (UnitizedInterval<TUnit>)RENDALOR.Units.MeasurementHelpers.CreateRange<TMeasurement>(double.NegativeInfinity, double.PositiveInfinity);
                 result = (T)(object)copy;
 
                 return true;

@@ -7,7 +7,7 @@ using RENDALOR.Units.Pressure;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
 {
-    public class PressureParameter : MeasurementParameter<PressureWrapper, Pressure, Pa>
+    public class PressureParameter : MeasurementParameter<PressureWrapper, Pressure, Pascal>
     {
         /// <summary>
         /// This Guid identifies the parameter in saved definitions and must stay fixed.

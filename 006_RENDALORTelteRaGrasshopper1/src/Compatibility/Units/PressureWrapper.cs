@@ -4,6 +4,6 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
     /// <summary>
     /// Wrapper for pressure values stored in Pa.
     /// </summary>
-    public class PressureWrapper : MeasurementWrapper<Pressure, Pa>
+    public class PressureWrapper : MeasurementWrapper<Pressure, Pascal>
     { }
 }

@@ -7,7 +7,7 @@ using RENDALOR.Units.Temperature;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
 {
-    public class TemperatureParameter : MeasurementParameter<TemperatureWrapper, Temperature, K>
+    public class TemperatureParameter : MeasurementParameter<TemperatureWrapper, Temperature, Kelvin>
     {
         /// <summary>
         /// This Guid identifies the parameter in saved definitions and must stay fixed.

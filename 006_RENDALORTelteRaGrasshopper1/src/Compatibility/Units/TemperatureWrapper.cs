@@ -4,6 +4,6 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
     /// <summary>
     /// Wrapper for temperature values stored in K.
     /// </summary>
-    public class TemperatureWrapper : MeasurementWrapper<Temperature, K>
+    public class TemperatureWrapper : MeasurementWrapper<Temperature, Kelvin>
     { }
 }

@@ -7,7 +7,7 @@ using RENDALOR.Units.Torque;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
 {
-    public class TorqueParameter : MeasurementParameter<TorqueWrapper, Torque, Nm>
+    public class TorqueParameter : MeasurementParameter<TorqueWrapper, Torque, NewtonMeter>
     {
         /// <summary>
         /// This Guid identifies the parameter in saved definitions and must stay fixed.

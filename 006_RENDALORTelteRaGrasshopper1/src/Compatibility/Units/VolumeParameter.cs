@@ -7,7 +7,7 @@ using RENDALOR.Units.Volume;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
 {
-    public class VolumeParameter : MeasurementParameter<VolumeWrapper, Volume, m3>
+    public class VolumeParameter : MeasurementParameter<VolumeWrapper, Volume, CubicMeter>
     {
         /// <summary>
         /// This Guid identifies the parameter in saved definitions and must stay fixed.

@@ -4,6 +4,6 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
     /// <summary>
     /// Wrapper for volume values stored in m3.
     /// </summary>
-    public class VolumeWrapper : MeasurementWrapper<Volume, m3>
+    public class VolumeWrapper : MeasurementWrapper<Volume, CubicMeter>
     { }
 }

@@ -5,6 +5,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.History
 {
     class GHU_DynamicComponentStateChange : GH_ObjectUndoAction
     {
+        public GHU_DynamicComponentStateChange(GHC_Dynamic component) : base(component.InstanceGuid)
+        {
+            OverloadIndex = component.OverloadIndex;
+        }
+
         protected override void Object_Undo(GH_Document doc, IGH_DocumentObject obj)
         {
             if (obj is GHC_Dynamic component)

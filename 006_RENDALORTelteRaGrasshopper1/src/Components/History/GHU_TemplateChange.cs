@@ -5,6 +5,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.History
 {
     class GHU_TemplateChange : GHU_DynamicComponentStateChange
     {
+        public GHU_TemplateChange(GHC_Dynamic component) : base(component)
+        {
+            Template = component.Template;
+        }
+
         protected override void Object_Undo(GH_Document doc, IGH_DocumentObject obj)
         {
             if (obj is GHC_Dynamic component)

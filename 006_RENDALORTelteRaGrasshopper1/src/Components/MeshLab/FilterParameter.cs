@@ -1,4 +1,3 @@
-using RENDALOR.Core;
 using RENDALOR.Reflection;
 using System;
 using System.Collections.Generic;

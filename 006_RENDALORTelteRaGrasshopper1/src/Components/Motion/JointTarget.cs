@@ -3,7 +3,6 @@ using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Special;
 using RENDALOR.Alerts;
-using RENDALOR.Core;
 using RENDALOR.Helpers;
 using RENDALOR.Kinematics;
 using RENDALOR.Kinematics.Solvers.Forward;

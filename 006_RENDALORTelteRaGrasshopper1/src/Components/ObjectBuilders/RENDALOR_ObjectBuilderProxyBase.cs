@@ -5,7 +5,6 @@ using System.Windows;
 using Grasshopper;
 using Grasshopper.Kernel;
 using RENDALOR.Extensibility;
-using RENDALOR.Primitives;
 using RENDALOR.TelteRa.Grasshopper1.Runtime;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;

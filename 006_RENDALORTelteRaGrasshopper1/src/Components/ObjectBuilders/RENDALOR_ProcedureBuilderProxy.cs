@@ -3,8 +3,6 @@ using System.Linq;
 using System.Windows;
 using Grasshopper.Kernel;
 using RENDALOR.TelteRa.Grasshopper1.UI;
-using RENDALOR.UI.Primitives.Filters;
-using RENDALOR.TelteRa.Grasshopper1.Components.WPF;
 using RENDALOR.Extensibility;
 using RENDALOR.UI.Primitives;
 using Grasshopper.Kernel.Special;

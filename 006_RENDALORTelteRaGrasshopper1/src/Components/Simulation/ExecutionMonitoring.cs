@@ -56,8 +56,8 @@ public static class ExecutionMonitoring
     [Licensed]
     public static void GetMechanismJointStates
     (
-        [Default(Default.None)] Solution     solution,
-        [Default(Default.None)] Mechanism    mechanism,
+        [Default(null)] Solution     solution,
+        [Default(null)] Mechanism    mechanism,
                 out             List<string> alias, 
                 out             List<JointType>type, 
                 out             List<MatrixFrame> location,
@@ -133,8 +133,8 @@ public static class ExecutionMonitoring
     [Licensed]
     public static void GetSegmentStates
     (
-        [Default(Default.None)] Solution              solution,
-        [Default(Default.None)] Mechanism             mechanism,
+        [Default(null)] Solution              solution,
+        [Default(null)] Mechanism             mechanism,
                 out             List<string>          alias,
                 out             List<MatrixFrame>     location,
                 out             DataTree<GH_Mesh>     body,
@@ -204,8 +204,8 @@ public static class ExecutionMonitoring
     [Licensed]
     public static void GetConnectionStates
     (
-        [Default(Default.None)] Solution         solution,
-        [Default(Default.None)] Mechanism        mechanism,
+        [Default(null)] Solution         solution,
+        [Default(null)] Mechanism        mechanism,
                 out             List<string>     alias, 
                 out             List<MatrixFrame>location,
                 out             List<bool>       isEndpoint,
@@ -258,8 +258,8 @@ public static class ExecutionMonitoring
     [Licensed]
     public static void GetActiveEndpointState
     (
-        [Default(Default.None)] Solution           solution,
-        [Default(Default.None)] Mechanism          mechanism,
+        [Default(null)] Solution           solution,
+        [Default(null)] Mechanism          mechanism,
                 out             string             alias,
                 out             MotionSpace        space,
                 out             MatrixFrame        location,
@@ -323,8 +323,8 @@ public static class ExecutionMonitoring
     [Licensed]
     public static void GetSignalState
     (
-        [Default(Default.None)] Solution       solution,
-        [Default(Default.None)] ElectricSignal signal,
+        [Default(null)] Solution       solution,
+        [Default(null)] ElectricSignal signal,
                 out             bool            state
     )
     {
@@ -349,8 +349,8 @@ public static class ExecutionMonitoring
     [Licensed]
     public static void GetSignalState
     (
-        [Default(Default.None)] Solution        solution,
-        [Default(Default.None)] ElectricSignal  signal,
+        [Default(null)] Solution        solution,
+        [Default(null)] ElectricSignal  signal,
                 out             ElectricTension tension,
                 out             ElectricTension min,
                 out             ElectricTension max
@@ -377,8 +377,8 @@ public static class ExecutionMonitoring
     [Licensed]
     public static void GetPartState
     (
-        [Default(Default.None)] Solution              solution,
-        [Default(Default.None)] Part                  part,
+        [Default(null)] Solution              solution,
+        [Default(null)] Part                  part,
                 out             MatrixFrame           location,
                 out             List<GH_Mesh>         body,
                 out             List<GH_Material>     color
@@ -430,7 +430,7 @@ public static class ExecutionMonitoring
     [Licensed]
     public static void GetExecutionState
     (
-        [Default(Default.None)] Solution          solution,
+        [Default(null)] Solution          solution,
                 out             Time              duration,
                 out             double            timeRatio,
                 out             bool              isExecuting,
@@ -494,8 +494,8 @@ public static class ExecutionMonitoring
     [Licensed]
     public static void GetProcedureState
     (
-        [Default(Default.None)] Solution          solution,
-        [Default(Default.None)] Procedure         procedure,
+        [Default(null)] Solution          solution,
+        [Default(null)] Procedure         procedure,
                 out             Time              duration,
                 out             List<string>      executed,
                 out             string            executing,
@@ -522,7 +522,7 @@ public static class ExecutionMonitoring
         isWaiting     = executor?.IsBlocked ?? false;
         // A null executor compares as not equal to Completed, so a missing procedure reads as
         // incomplete rather than null.
-        isComplete    = executor?.State == ProcedureVisitState.Completed;
+        isComplete    = executor?.State == ProcedureVisitState.Complete;
         time          = executor?.CurrentVisitTime is { } visitTime ? (Time)visitTime : null;
         // Same ratio as for a whole run, but against this procedure's own duration and visit time,
         // for example 2 s of an 8 s procedure gives 0.25.

@@ -3,7 +3,6 @@ using Grasshopper;
 using Grasshopper.Kernel;
 using RENDALOR.Alerts;
 using RENDALOR.Control;
-using RENDALOR.Core;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility.Cell;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility.Simulation;
 using RENDALOR.TelteRa.Grasshopper1.Resources;

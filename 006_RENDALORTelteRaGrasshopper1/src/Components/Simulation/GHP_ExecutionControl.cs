@@ -41,6 +41,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
 
         internal bool IsBeingUndone { get; set; }
 
+        public GHP_ExecutionControl() : base(new GH_InstanceDescription("Execution Control", "Control", "Controls the execution of the simulated procedures.", Toolbar.ToolbarName_Main, Toolbar.CategoryName_Simulation))
+        {
+            ComponentGuid = Identity;
+            Control = new ExecutionControl();
+        }
+
         public override GH_Exposure Exposure => GH_Exposure.secondary;
         public override Guid ComponentGuid { get; }
         protected override Bitmap Icon => _icon;
@@ -186,7 +192,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
             if (Equals(session.ExecutionControl, this))
                 session.ExecutionControl = null;
 
-            var attributes = m_attributes as GHPA_ExecutionControl;
+            var attributes = Attributes as GHPA_ExecutionControl;
 
             // The child window is closed before the object leaves the document.
             if (attributes?.Shell != null)

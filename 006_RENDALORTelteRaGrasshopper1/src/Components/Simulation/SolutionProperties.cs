@@ -4,7 +4,6 @@ using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
 using RENDALOR.Alerts;
 using RENDALOR.Control;
-using RENDALOR.Core;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Procedures.Executors;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using static GrasshopperDisplayHelpers;
+using static RENDALOR.TelteRa.Grasshopper1.UI.GrasshopperDisplayHelpers;
 
 using GH = Grasshopper;
 using GHG = Grasshopper.GUI;

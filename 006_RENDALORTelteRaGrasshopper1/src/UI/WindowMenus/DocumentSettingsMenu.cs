@@ -7,6 +7,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WindowMenus
 {
     public class DocumentSettingsMenu : MenuItem
     {
+        public DocumentSettingsMenu(GrasshopperSession session)
+          : base(Captions.MainMenu_DocumentSettings, Captions.MainMenu_DocumentSettingsTooltip,
+            onClick: () => ShowDocumentSettings(session)) { }
+
         /// <summary>
         /// Opens the session settings editor modally; returns without showing anything when the
         /// content region is not a VM_DefaultSettingsEditor.

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Grasshopper.Kernel;
-using Grasshopper.UI;
 using RENDALOR.Authentication;
 using RENDALOR.TelteRa.Grasshopper1.Components;
 using RENDALOR.TelteRa.Grasshopper1.Resources;

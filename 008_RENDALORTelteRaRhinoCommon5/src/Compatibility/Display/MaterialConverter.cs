@@ -13,7 +13,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Display
 {
     using System.Drawing;
     using Rhino.Display;
-    using Runtime.Converters;
+    using RENDALOR.Runtime.Converters;
 
     public class MaterialConverter : Converter<RENDALOR.Display.MeshDisplayStyle, Rhino.Display.DisplayMaterial>
     {
@@ -29,13 +29,13 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Display
         {
             return new MeshDisplayStyle(
                 color: System.Drawing.Color.FromArgb(
-                    alpha: Convert.ToByte((1 - material.Transparency) * 255),
+                    alpha: System.Convert.ToByte((1 - material.Transparency) * 255),
                     baseColor: material.Diffuse),
                 ambient: material.Ambient,
                 diffuse: material.Emission,
                 specular: material.Specular,
-                reflection: Convert.ToByte((1 - material.Shine) * 255),
-                shine: Convert.ToByte((1 - material.Shine) * 255),
+                reflection: System.Convert.ToByte((1 - material.Shine) * 255),
+                shine: System.Convert.ToByte((1 - material.Shine) * 255),
                 reserved: 0);
         }
 

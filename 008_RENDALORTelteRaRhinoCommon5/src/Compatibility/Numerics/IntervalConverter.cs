@@ -7,7 +7,7 @@ using RENDALOR.Units.Absolute;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Numerics
 {
     using Rhino.Geometry;
-    using Runtime.Converters;
+    using RENDALOR.Runtime.Converters;
 
     public class IntervalConverter : Converter<AbsoluteInterval, Rhino.Geometry.Interval>
     {
@@ -21,8 +21,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Numerics
         public override AbsoluteInterval ToRENDALOR(Rhino.Geometry.Interval interval)
         {
             return new AbsoluteInterval(
-                minimum: interval.T0,
-                maximum: interval.T1);
+                ts: interval.T0,
+                te: interval.T1);
         }
 
         public override Rhino.Geometry.Interval FromRENDALOR(AbsoluteInterval interval)

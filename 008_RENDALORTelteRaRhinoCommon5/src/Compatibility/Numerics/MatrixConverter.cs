@@ -7,7 +7,7 @@ using RENDALOR.Units.Length;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Numerics
 {
     using Rhino.Geometry;
-    using Runtime.Converters;
+    using RENDALOR.Runtime.Converters;
 
     public class MatrixConverter : Converter<MatrixFrame, Rhino.Geometry.Transform>
     {
@@ -18,15 +18,15 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Numerics
         {
             // Row-major flattening puts the translation at indices 3, 7 and 11. Only those are
             // rescaled to metres; the rotation part stays unitless.
-            double[] data = matrix.ToFloatArray(true).Select(d => Convert.ToDouble(d)).ToArray();
+            double[] data = matrix.ToFloatArray(true).Select(d => System.Convert.ToDouble(d)).ToArray();
 
             data[3] = Converter<m, double>.To(data[3]).Value;
             data[7] = Converter<m, double>.To(data[7]).Value;
             data[11] = Converter<m, double>.To(data[11]).Value;
 
             return new MatrixFrame(
-                data: data,
-                transpose: false);
+                values: data,
+                fromColumnWise: false);
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using Rhino.Geometry;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
     using RENDALOR.Runtime.Converters;
-    using Annotations;
+    using JetBrains.Annotations;
     using RENDALOR.Spatial;
     using RENDALOR.Spatial.Curves;
     using RENDALOR.Units.Length;
@@ -19,12 +19,12 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
         )
         {
             var circle = new Arc(
-                From: Converter<Vector3D, Point3d>.To(arc.StartPoint),
+                start: Converter<Vector3D, Point3d>.To(arc.StartPoint),
                 //Although a 2-point arc will define an infinite number of
                 //spherical arcs, Rhino only checks that angle (not an actual
                 //midpoint).
-                Through: Converter<Vector3D, Point3d>.To(arc.PointAt(0.3)),
-                To: Converter<Vector3D, Point3d>.To(arc.EndPoint)
+                through: Converter<Vector3D, Point3d>.To(arc.PointAt(0.3)),
+                end: Converter<Vector3D, Point3d>.To(arc.EndPoint)
             );
             return circle;
         }

@@ -5,7 +5,7 @@ using Rhino.Geometry;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
     using RENDALOR.Runtime.Converters;
-    using Annotations;
+    using JetBrains.Annotations;
     using RENDALOR.Spatial.Curves;
 
     /// <summary>

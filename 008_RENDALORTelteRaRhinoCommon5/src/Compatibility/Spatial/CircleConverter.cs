@@ -2,9 +2,9 @@ using Rhino.Geometry;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
-    using Runtime;
-    using Runtime.Converters;
-    using Annotations;
+    using RENDALOR.Runtime;
+    using RENDALOR.Runtime.Converters;
+    using JetBrains.Annotations;
     using RENDALOR.Spatial;
     using RENDALOR.Spatial.Curves;
     using RENDALOR.Units.Length;

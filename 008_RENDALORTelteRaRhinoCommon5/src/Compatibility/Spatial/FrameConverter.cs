@@ -2,8 +2,8 @@ using Rhino.Geometry;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
-    using Runtime.Converters;
-    using Annotations;
+    using RENDALOR.Runtime.Converters;
+    using JetBrains.Annotations;
     using RENDALOR.Spatial;
 
     /// <summary>

@@ -11,13 +11,20 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
     using Rhino.Geometry;
     using Motion.Geometry;
-    using Runtime.Converters;
+    using RENDALOR.Runtime.Converters;
     
     public class JointSplineConverter : Converter<IJointSpline, Curve>
     {
 
 
     #region Methods
+        /// <summary>
+        /// A host curve holds no joint values, so only the way out of the toolkit is open.
+        /// </summary>
+        public override bool CanConvertTo => false;
+
+        public override IJointSpline ToRENDALOR(Curve curve) => throw new NotSupportedException();
+
         public override Curve FromRENDALOR(IJointSpline spline)
         {
             QuaternionFrame[] frames = spline.Sample();

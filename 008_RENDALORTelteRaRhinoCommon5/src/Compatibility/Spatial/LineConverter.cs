@@ -8,7 +8,7 @@ using RENDALOR.Units.Length;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
     using Rhino.Geometry;
-    using Runtime.Converters;
+    using RENDALOR.Runtime.Converters;
 
     /// <summary>
     /// Endpoints go through the point converter in both directions, so lengths are rescaled between
@@ -25,8 +25,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
         public override RENDALOR.Spatial.Curves.Line ToRENDALOR(Rhino.Geometry.Line line)
         {
             return new RENDALOR.Spatial.Curves.Line(
-                start: Converter<Vector3D, Point3d>.To(line.From),
-                end: Converter<Vector3D, Point3d>.To(line.To));
+                from: Converter<Vector3D, Point3d>.To(line.From),
+                to: Converter<Vector3D, Point3d>.To(line.To));
         }
 
         public override Rhino.Geometry.Line FromRENDALOR(RENDALOR.Spatial.Curves.Line line)

@@ -13,8 +13,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
     using Rhino.Geometry;
     using Helpers;
-    using Runtime;
-    using Runtime.Converters;
+    using RENDALOR.Runtime;
+    using RENDALOR.Runtime.Converters;
 
     public class MeshConverter : Converter<RENDALOR.Spatial.Mesh, Rhino.Geometry.Mesh>
     {

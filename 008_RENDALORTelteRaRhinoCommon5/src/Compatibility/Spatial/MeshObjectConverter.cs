@@ -6,7 +6,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
     using Rhino.Display;
     using Rhino.Geometry;
     using Rhino.DocObjects;
-    using Runtime.Converters;
+    using RENDALOR.Runtime.Converters;
 
     public class MeshObjectConverter : Converter<RENDALOR.Spatial.Mesh, RhinoObject>
     {
@@ -33,6 +33,14 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 
             return result;
         }
+
+        /// <summary>
+        /// A document object is only made by adding geometry to a document, so only the way into the
+        /// toolkit is open.
+        /// </summary>
+        public override bool CanConvertFrom => false;
+
+        public override RhinoObject FromRENDALOR(RENDALOR.Spatial.Mesh item) => throw new NotSupportedException();
     #endregion
 
     }

@@ -9,7 +9,7 @@ using Rhino.Geometry;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
     using Rhino.Geometry;
-    using Runtime.Converters;
+    using RENDALOR.Runtime.Converters;
     using Motion.Discretization;
 
     public class PathSectionGeometryConverter : Converter<ISectionGeometry, Rhino.Geometry.Curve>

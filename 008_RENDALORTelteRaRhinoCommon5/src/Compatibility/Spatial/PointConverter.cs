@@ -4,10 +4,10 @@ using RENDALOR.Spatial;
 using RENDALOR.Units.Length;
 
 using Rhino.Geometry;
-using RENDALOR.Runtime.Converters;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
+    using RENDALOR.Runtime.Converters;
     public class PointConverter : Converter<Vector3D, Rhino.Geometry.Point3d>
     {
 

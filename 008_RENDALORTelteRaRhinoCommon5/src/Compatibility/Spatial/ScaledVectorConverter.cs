@@ -6,7 +6,7 @@ using RENDALOR.Units.Length;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
     using Rhino.Geometry;
-    using Runtime.Converters;
+    using RENDALOR.Runtime.Converters;
 
     /// <summary>
     /// Scales each component like a point, for vectors that carry a length such as offsets.

@@ -6,7 +6,7 @@ using RENDALOR.Units.Angle;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
     using Rhino.Geometry;
-    using Runtime.Converters;
+    using RENDALOR.Runtime.Converters;
 
     /// <summary>
     /// Components are copied unchanged with no unit scaling, which suits directions. Use the scaled

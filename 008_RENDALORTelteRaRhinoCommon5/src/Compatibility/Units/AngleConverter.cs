@@ -5,11 +5,11 @@ using Rhino.Geometry;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Units
 {
     using RENDALOR.Runtime.Converters;
-    using Annotations;
-    using Runtime;
-    using Angle;
-    using Speed;
-    using Acceleration;
+    using JetBrains.Annotations;
+    using RENDALOR.Runtime;
+    using RENDALOR.Units.Angle;
+    using RENDALOR.Units.Speed;
+    using RENDALOR.Units.Acceleration;
 
     /// <summary>
     /// Angles are passed through unscaled; the host already works in radians.

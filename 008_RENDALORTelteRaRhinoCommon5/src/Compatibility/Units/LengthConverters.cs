@@ -4,11 +4,11 @@ using Rhino.Geometry;
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Units
 {
     using RENDALOR.Runtime.Converters;
-    using Annotations;
-    using Runtime;
-    using Length;
-    using Speed;
-    using Acceleration;
+    using JetBrains.Annotations;
+    using RENDALOR.Runtime;
+    using RENDALOR.Units.Length;
+    using RENDALOR.Units.Speed;
+    using RENDALOR.Units.Acceleration;
 
     /// <summary>
     /// Model-unit values are multiplied by the length factor on the way in and divided on the way

@@ -120,8 +120,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
     public class RhinoReferencedVisualManager : ReferencedVisualManager
     {
         public RhinoReferencedVisualManager(IVisualMapper mapper)
-            : base(mapper)
-        { }
+        { Mapper = mapper; }
         /// <summary>
         /// Only part visuals are refreshed, and only when their cache is built or can be built.
         /// </summary>

@@ -1,5 +1,4 @@
 using RENDALOR.Motion.Settings;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Display;
@@ -11,6 +10,7 @@ using System.Linq;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
 {
+    using RENDALOR.Runtime.Converters;
     [Visual(typeof(Target))]
     public class TargetVisual : LocatedVisual<Target>, IEquatable<IVisual>, IRhinoReferencedVisual
     {

@@ -4,6 +4,7 @@ using RENDALOR.Helpers;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.Runtime;
+using Length = RENDALOR.Units.Length;
 using RENDALOR.Units;
 using Rhino.Display;
 using Rhino.Geometry;
@@ -58,13 +59,13 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
             switch (severity)
             {
                 case AlertLevel.Info:
-                    return Emphasis.Passive;
+                    return Emphasis.Faint;
                 case AlertLevel.Remark:
-                    return Emphasis.Friendly;
+                    return Emphasis.Regular;
                 // Warnings and errors share the same emphasis; only their colour tells them apart.
                 case AlertLevel.Warning:
                 case AlertLevel.Error:
-                    return Emphasis.Important;
+                    return Emphasis.Emphasized;
 
                 default:
                     return Emphasis.None;

@@ -1,4 +1,3 @@
-using RENDALOR.Core;
 using RENDALOR.Helpers;
 using RENDALOR.TelteRa.RhinoCommon5.Display;
 using RENDALOR.UI.Display;

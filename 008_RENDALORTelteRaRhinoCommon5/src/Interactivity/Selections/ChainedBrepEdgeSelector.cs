@@ -1,8 +1,6 @@
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.UI.Interactivity.Selections;
-using RENDALOR.UI.Selections;
 using RENDALOR.Units.Angle;
 using Rhino;
 using Rhino.Geometry;
@@ -13,6 +11,7 @@ using System.Linq;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
 {
+    using RENDALOR.Runtime.Converters;
     public class ChainedBrepEdgeSelector : RhinoSelector
     {
         [Flags]

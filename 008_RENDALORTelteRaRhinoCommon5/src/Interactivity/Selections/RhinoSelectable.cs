@@ -1,7 +1,6 @@
 using RENDALOR.TelteRa.RhinoCommon5.Display;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects;
 using RENDALOR.UI.Interactivity.Selections;
-using RENDALOR.UI.Primitives.Interactivity.Selections;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.Display;

@@ -1,6 +1,4 @@
-using RENDALOR.Core;
 using RENDALOR.TelteRa.RhinoCommon5.Display;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.Interactivity.Selections;
 using RENDALOR.Units.Length;
@@ -14,6 +12,7 @@ using System.Linq;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
 {
+    using RENDALOR.Runtime.Converters;
     /// <summary>
     /// Draws the current selection and the selectable items as an overlay, and can also draw the
     /// objects they come from. It works out a padded bounding box so the view can frame them.

@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects {
     /// <summary>

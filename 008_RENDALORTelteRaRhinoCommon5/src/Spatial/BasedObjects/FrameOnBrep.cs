@@ -1,6 +1,5 @@
 using RENDALOR.Helpers;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using Rhino.DocObjects;
 using Rhino.Geometry;
@@ -9,6 +8,7 @@ using System.Runtime.Serialization;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 {
+	using RENDALOR.Runtime.Converters;
 	[DataContract]
 	public class FrameOnBrep : FrameOn<Brep>, IEquatable<FrameOnBrep>
 	{

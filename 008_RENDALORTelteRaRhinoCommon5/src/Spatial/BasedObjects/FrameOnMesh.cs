@@ -1,14 +1,15 @@
 using RENDALOR.Helpers;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using Rhino.DocObjects;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 using System;
 using System.Runtime.Serialization;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 {
+	using RENDALOR.Runtime.Converters;
 	[DataContract]
 	public class FrameOnMesh : FrameOn<Mesh>, IEquatable<FrameOnMesh>
 	{

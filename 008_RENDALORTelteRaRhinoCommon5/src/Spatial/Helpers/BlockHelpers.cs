@@ -1,4 +1,3 @@
-using RENDALOR.TelteRa.RhinoCommon5.Data.Documents;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.Geometry;

@@ -7,7 +7,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
   using Rhino;
   using Rhino.ApplicationSettings;
   using Rhino.Geometry;
-  using Runtime.Converters;
+  using RENDALOR.Runtime.Converters;
   using Units.Length;
 
   /// <summary>
@@ -86,7 +86,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
       var modelAidState = ModelAidSettings.GetCurrentState();
 
       // snaps for osnaps activated at +/- ~1 mm
-      var snapTolerance = Converter<m, double>.From((m)0.001d);
+      var snapTolerance = RENDALOR.Runtime.Converters.Converter<m, double>.From((m)0.001d);
 
       // Maximum distance 0 means no search limit, so the call always finds a component; the normal
       // output is discarded here.

@@ -9,6 +9,7 @@ using RENDALOR.Units.Angle;
 using RENDALOR.Units.Length;
 using MathNet.Numerics;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 using Rhino.Geometry.Intersect;
 using System;
 using System.Collections.Concurrent;

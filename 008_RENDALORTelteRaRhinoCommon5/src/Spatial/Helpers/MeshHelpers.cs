@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RENDALOR.Alerts;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Units.Length;
 using Rhino;
 using Rhino.ApplicationSettings;
@@ -12,6 +11,7 @@ using Rhino.Runtime;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
 {
+    using RENDALOR.Runtime.Converters;
     /// <summary>
     ///     Contains helper methods for <see cref="Rhino.Geometry.Mesh" />.
     /// </summary>

@@ -1,6 +1,7 @@
 using RENDALOR.Runtime;
 using RENDALOR.Spatial;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 // ReSharper disable StaticMemberInGenericType
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers {

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Units.Length;
 using Rhino.Collections;
 using Rhino.Geometry;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers {
+    using RENDALOR.Runtime.Converters;
     public static class PointHelpers {
         /// <summary>
         /// Returns the points left after culling within proximity. For each kept point,

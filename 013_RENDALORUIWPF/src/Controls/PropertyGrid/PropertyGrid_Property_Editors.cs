@@ -12,6 +12,7 @@ using System.Windows.Controls;
 
 using RENDALOR.Helpers;
 using RENDALOR.UI.Controls.PropertyGrid;
+using RENDALOR.UI.WPF.Reflection;
 
 
 

@@ -167,6 +167,18 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
             base.OnValueChanged();
         }
 
+        /// <summary>
+        /// Copies the bounds chosen in the other range; other filter types are ignored.
+        /// </summary>
+        public override void Merge(VM_CatalogItemPropertyBase other)
+        {
+            if (!(other is VM_CatalogItemMeasurementRange range))
+                return;
+
+            Minimum = range.Minimum;
+            Maximum = range.Maximum;
+        }
+
         public override void Clear()
         {
             SortedValues.Clear();

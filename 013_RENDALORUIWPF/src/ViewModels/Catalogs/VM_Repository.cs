@@ -219,7 +219,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
             // user-added.
             if (!string.IsNullOrEmpty(this.URI))
             {
-                return Runtime.Client.Instance.Catalogs.IsDefaultRepository(this.URI);
+                return RENDALOR.Runtime.Client.Instance.Catalogs.IsDefaultRepository(this.URI);
             }
             return false;
         }

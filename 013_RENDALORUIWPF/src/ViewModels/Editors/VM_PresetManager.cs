@@ -3,8 +3,6 @@ using RENDALOR.UI.ViewModels;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.WPF.Controls.PropertyGrid;
 using RENDALOR.UI.WPF.ViewModels.Editors.Collections;
-using Attribute = RENDALOR.UI.Attributes.Attribute;
-using static RENDALOR.UI.WPF.ViewModels.Modals.VM_DialogInput;
 using RENDALOR.UI.WPF.Views.Editors;
 using RENDALOR.UI.WPF.Views.Editors.Collections;
 

@@ -10,7 +10,7 @@ using RENDALOR.UI.ViewModels;
 using RENDALOR.UI.Shells;
 using RENDALOR.UI.Composition;
 using RENDALOR.UI.ShellModels;
-using RENDALOR.UI.WPF.Runtime.UIClient;
+using static RENDALOR.UI.WPF.Runtime.UIClient;
 using RENDALOR.Extensibility;
 using Prism.Commands;
 using Prism.Regions;

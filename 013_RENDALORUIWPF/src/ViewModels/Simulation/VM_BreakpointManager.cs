@@ -37,9 +37,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation {
         /// Lower bound of the time window already checked, so each breakpoint fires once per
         /// forward pass through its start time.
         /// </summary>
-        private Time.s _lastVisitTime;
+        private RENDALOR.Units.Time.s _lastVisitTime;
         private bool _isBreaking;
-        internal void BreakIfNeeded(Time.s time)
+        internal void BreakIfNeeded(RENDALOR.Units.Time.s time)
         {
             // Guards against re-entry while stopping and stepping, which can call back into this
             // method before the break completes.

@@ -14,7 +14,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
     /// Row view model for one executed action; equality and hashing follow the wrapped model
     /// action, so it compares equal to that action too.
     /// </summary>
-    public class VM_ExecutedAction : VM_Base, IEquatable<Procedures.Actions.Action>, IEquatable<VM_ExecutedAction>
+    public class VM_ExecutedAction : VM_Base, IEquatable<RENDALOR.Procedures.Actions.Action>, IEquatable<VM_ExecutedAction>
     {
         double _searchWeight;
         public double SearchWeight
@@ -51,7 +51,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
             }
         }
 
-        public virtual Procedures.Actions.Action Action { get; }
+        public virtual RENDALOR.Procedures.Actions.Action Action { get; }
 
         public string TypeAlias => Action?.TypeAlias;
 
@@ -125,7 +125,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
         /// Shared with WPF so the notifications collection can be changed off the UI thread.
         /// </summary>
         readonly object _lock = new object();
-        public VM_ExecutedAction(int index, int level, Procedures.Actions.Action action)
+        public VM_ExecutedAction(int index, int level, RENDALOR.Procedures.Actions.Action action)
         {
             Index = index;
             _nestingLevel = level;
@@ -171,9 +171,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
             var otherExecutedAction = other as VM_ExecutedAction;
             // Anything that is not a VM_ExecutedAction is compared as a model action; other types
             // end up compared to null.
-            return otherExecutedAction is null ? Equals(other as Procedures.Actions.Action) : Equals(otherExecutedAction);
+            return otherExecutedAction is null ? Equals(other as RENDALOR.Procedures.Actions.Action) : Equals(otherExecutedAction);
         }
-        public bool Equals(Procedures.Actions.Action other) => Action.Equals(other);
+        public bool Equals(RENDALOR.Procedures.Actions.Action other) => Action.Equals(other);
         public bool Equals(VM_ExecutedAction other) => Action.Equals(other.Action);
         /// <summary>
         /// Relies on the action having an identity; an action without one throws here.

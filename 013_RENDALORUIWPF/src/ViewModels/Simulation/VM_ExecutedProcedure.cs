@@ -24,7 +24,6 @@ using RENDALOR.UI.WPF.Runtime;
 using RENDALOR.UI.WPF.ViewModels.Simulation;
 using Prism.Commands;
 using static RENDALOR.Helpers.DebugHelpers;
-using static RENDALOR.UI.WPF.Internals.WPFHelpers;
 using Action = RENDALOR.Procedures.Actions.Action;
 namespace RENDALOR.UI.WPF.ViewModels.Simulation
 {

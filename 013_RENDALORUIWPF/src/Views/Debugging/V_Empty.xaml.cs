@@ -4,13 +4,14 @@ using System.Windows.Controls;
 using RENDALOR.UI;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Interactivity;
+using RENDALOR.UI.Composition;
 
 namespace RENDALOR.UI.WPF.Views.Debugging
 {
     /// <summary>
     /// Interaction logic for V_Empty.xaml
     /// </summary>
-    [Navigation(nameof(Debuggers.EmptyDebugging))]
+    [Navigation(nameof(View.EmptyDebugging))]
     public partial class V_Empty : UserControl
     {
         public V_Empty() : base()

@@ -5,13 +5,14 @@ using System.Windows.Media;
 using RENDALOR.UI;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Interactivity;
+using RENDALOR.UI.Composition;
 
 namespace RENDALOR.UI.WPF.Views.Debugging
 {
     /// <summary>
     /// Interaction logic for V_Fonts.xaml
     /// </summary>
-    [Navigation(nameof(Debuggers.Fonts))]
+    [Navigation(nameof(View.Fonts))]
     public partial class V_Fonts : UserControl
     {
         public V_Fonts() : base()

@@ -4,13 +4,14 @@ using System.Windows.Controls;
 using RENDALOR.UI;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Interactivity;
+using RENDALOR.UI.Composition;
 
 namespace RENDALOR.UI.WPF.Views.Debugging
 {
     /// <summary>
     /// Interaction logic for V_FunctionBrowser.xaml
     /// </summary>
-    [Navigation(nameof(Debuggers.FunctionBrowser))]
+    [Navigation(nameof(View.FunctionBrowser))]
     public partial class V_FunctionBrowser : UserControl
     {
         public V_FunctionBrowser() : base()

@@ -4,13 +4,14 @@ using System.Windows.Controls;
 using RENDALOR.UI;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Interactivity;
+using RENDALOR.UI.Composition;
 
 namespace RENDALOR.UI.WPF.Views.Debugging
 {
     /// <summary>
     /// Interaction logic for V_Properties.xaml
     /// </summary>
-    [Navigation(nameof(Debuggers.PropertiesDebugging))]
+    [Navigation(nameof(View.PropertiesDebugging))]
     public partial class V_Properties : UserControl
     {
         public V_Properties() : base()

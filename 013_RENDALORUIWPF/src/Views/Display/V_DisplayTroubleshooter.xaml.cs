@@ -4,13 +4,14 @@ using System.Windows.Controls;
 using RENDALOR.UI;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Interactivity;
+using RENDALOR.UI.Composition;
 
 namespace RENDALOR.UI.WPF.Views.Display
 {
     /// <summary>
     /// Interaction logic for V_DisplayTroubleshooter.xaml
     /// </summary>
-    [Navigation(nameof(IDisplayTroubleshooterService.DisplayTroubleshooter))]
+    [Navigation(nameof(View.DisplayTroubleshooter))]
     public partial class V_DisplayTroubleshooter : UserControl
     {
         public V_DisplayTroubleshooter() : base()

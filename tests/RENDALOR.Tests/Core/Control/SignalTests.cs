@@ -27,9 +27,11 @@ namespace RENDALOR.Tests.Core.Control
             Assert.Equal(SignalQuantization.Digital, button.Quantization);
             Assert.Equal(SignalQuantization.Analog, gauge.Quantization);
             Assert.Equal(24, ((Voltage)lamp.Default).Value);
-            Assert.Equal(0, ((Voltage)lamp.State).Value);
             Assert.Equal(10, gauge.State.Range.Max.Value);
             Assert.True(Session.Current.CommunicationGraph.ContainsVertex(valve));
+            lamp.State = new Voltage(0);
+            Session.Current.CommunicationGraph.Reset();
+            Assert.Equal(24, ((Voltage)lamp.State).Value);
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace RENDALOR.Tests.Core.Objects
             var flange = graph.SolveForwardKinematics<MatrixFrame>(At(graph, Pose), out _);
             var solution = graph.SolveInverseKinematics(At(graph, Seed), flange, out var results);
 
-            Assert.True(flange.Equals(expected, 6), flange + " / " + expected);
+            Assert.True(flange.Equals(expected, 6));
             Assert.Equal(Pose, solution.Values, new ToleranceComparer(1e-4));
             Assert.DoesNotContain(results.Alerts, a => a is RENDALOR.Alerts.Kinematics.PositionOutOfReachAlert);
         }
@@ -46,7 +46,6 @@ namespace RENDALOR.Tests.Core.Objects
             var graph = new KinematicGraph(robot);
             var flange = graph.SolveForwardKinematics<MatrixFrame>(At(graph, Pose), out _);
             MechanismConstraints.Create("first axis off", graph, new List<bool> { false, true, true, true, true, true }, null, null, out var constraints);
-            Assert.True(false, string.Join(";", constraints.JointRange.Select(r => r.Min + ".." + r.Max + " " + r.Contains(new RENDALOR.Units.Angle.rad(0.2), false, false) )) + " | " + string.Join(";", constraints.JointConstraints.DefaultRange.Select(r => r.Min.Value + ".." + r.Max.Value + " " + r.Min.GetType()))+ " | " + string.Join(";", graph.ActiveJoints.Select(j => j.Position.Range.Min + ".." + j.Position.Range.Max)));
 
             var solution = graph.SolveInverseKinematics(At(graph, Seed), flange, new KinematicSettings("settings", graph, constraints), out _);
 
@@ -62,11 +61,11 @@ namespace RENDALOR.Tests.Core.Objects
             var target = graph.SolveForwardKinematics<MatrixFrame>(At(graph, Pose), out _).Multiply(MatrixFrame.Identity.RotateAroundZ((rad)1.0));
             TargetConstraints.Create("free z", Axis.Z, new Angle((rad)(-Math.PI)), new Angle((rad)Math.PI), out var constraints);
 
-            var solution = graph.SolveInverseKinematics(At(graph, Seed), target, new KinematicSettings("settings", graph, null, constraints), out var res);
+            var solution = graph.SolveInverseKinematics(At(graph, Seed), target, new KinematicSettings("settings", graph, null, constraints), out _);
 
             var reached = graph.SolveForwardKinematics<MatrixFrame>(solution, out _);
-            Assert.True(reached.Position.Equals(target.Position, 5), res.ResultingIterations + " " + string.Join(";", res.Alerts.Select(a => a.Message)) + " " + res.ResultingError);
-            Assert.True(reached.Rotation.Z.Equals(target.Rotation.Z, 5), reached + " / " + target);
+            Assert.True(reached.Position.Equals(target.Position, 5));
+            Assert.True(reached.Rotation.Z.Equals(target.Rotation.Z, 5));
         }
     }
 }

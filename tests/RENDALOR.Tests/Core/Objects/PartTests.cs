@@ -28,7 +28,8 @@ namespace RENDALOR.Tests.Core.Objects
         public static Part Box(string alias, MatrixFrame frame, double size = 0.2)
         {
             Part part = null;
-            Part.Create(ref part, alias, frame, new List<Mesh> { Mesh.CreateCenterBox(MatrixFrame.Identity, size, size, size) }, null, out var created);
+            // Bodies are drawn in world coordinates, as the host hands them in.
+            Part.Create(ref part, alias, frame, new List<Mesh> { Mesh.CreateCenterBox(frame, size, size, size) }, null, out var created);
             return created;
         }
     }

@@ -21,7 +21,14 @@ namespace RENDALOR.Tests.Core.Procedures
         private static readonly double[] Home = { 0, -Math.PI / 2, Math.PI / 2, -Math.PI / 2, -Math.PI / 2, 0 };
 
         // Home flange: (-0.4869, -0.10915, 0.431859), X = world Y, Z = -world Z.
-        public static Mechanism Robot(string alias = "cell robot") => DHRobot.Place(alias, CoreSession.At(0, 0, 0), Home);
+        public static Mechanism Robot(string alias = "cell robot")
+        {
+            var robot = DHRobot.Place(alias, CoreSession.At(0, 0, 0), Home);
+            // Parts taken by the flange are folded into its body.
+            foreach (var link in robot.Segments)
+                link.Body = new Body();
+            return robot;
+        }
 
         public static MatrixFrame Frame(double x, double y, double z) =>
             new MatrixFrame(new Vector3D(x, y, z), new RotationMatrix(new EulerRotation((rad)Math.PI, (rad)0, (rad)(-Math.PI / 2), Axis.X, Axis.Y, Axis.Z, RotationConvention.Intrinsic)));

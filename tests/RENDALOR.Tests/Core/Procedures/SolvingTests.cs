@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using RENDALOR.Motion.Settings;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Tests.Core.Objects;
@@ -46,7 +48,7 @@ namespace RENDALOR.Tests.Core.Procedures
 
             RobotCell.Solve(robot, move);
 
-            Assert.Contains(move.SimulationGraph.Motions.Single().Notifications, a => a is RENDALOR.Alerts.PositionOutOfReachAlert);
+            Assert.Contains(move.SimulationGraph.Motions.Single().Notifications, a => a is RENDALOR.Alerts.Kinematics.PositionOutOfReachAlert);
         }
 
         [Fact]
@@ -61,6 +63,38 @@ namespace RENDALOR.Tests.Core.Procedures
 
             var motions = procedure.SimulationGraph.Motions;
             Assert.Equal(motions[0].StartTime.Value + motions[0].Duration.Value + 1.5, motions[1].StartTime.Value, 6);
+        }
+    
+        [Fact]
+        public void SyncSettingsMakeTheSynchronizedMotionsOfTwoRobotsLastTheSame()
+        {
+            var near = RobotCell.Robot("sync near");
+            var far = DHRobot.Place("sync far", CoreSession.At(0, 2, 0), null);
+            SyncSettings.Create("together", out var sync);
+            Procedure short_ = null, long_ = null;
+            MotionAction.Create(ref short_, null, new List<Target> { RobotCell.Joints(near, 0.1) }, null, new List<SyncSettings> { sync }, out short_);
+            MotionAction.Create(ref long_, null, new List<Target> { RobotCell.Joints(far, 1.5) }, null, new List<SyncSettings> { sync }, out long_);
+
+            RobotCell.Solve(new[] { near, far }, short_, long_);
+
+            Assert.Equal(long_.SimulationGraph.Duration.Value, short_.SimulationGraph.Duration.Value, 6);
+        }
+
+        [Fact]
+        public void WaitSyncHoldsAProcedureUntilTheOtherReachesTheSync()
+        {
+            var first = RobotCell.Robot("wait first");
+            var second = DHRobot.Place("wait second", CoreSession.At(0, 2, 0), null);
+            SyncSettings.Create("done", out var sync);
+            Procedure firstWait = null, secondWait = null;
+            WaitAction.Wait(ref firstWait, "Wait", sync, out firstWait);
+            WaitAction.Wait(ref secondWait, "Wait", sync, out secondWait);
+            var leading = RobotCell.Combine(RobotCell.Move(RobotCell.Joints(first, 1.5)), firstWait);
+            var waiting = RobotCell.Combine(secondWait, RobotCell.Move(RobotCell.Joints(second, 0.2)));
+
+            RobotCell.Solve(new[] { first, second }, leading, waiting);
+
+            Assert.Equal(leading.SimulationGraph.Motions[0].Duration.Value, waiting.SimulationGraph.Motions[0].StartTime.Value, 6);
         }
     }
 }

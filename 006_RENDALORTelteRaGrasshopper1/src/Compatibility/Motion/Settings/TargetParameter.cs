@@ -1,5 +1,4 @@
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Geometry;
 using RENDALOR.TelteRa.RhinoCommon5.Display;
 using RENDALOR.TelteRa.RhinoCommon5.Display.Visuals;
 using RENDALOR.Motion.Settings;

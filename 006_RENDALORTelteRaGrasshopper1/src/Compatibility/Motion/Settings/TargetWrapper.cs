@@ -2,7 +2,6 @@ using RENDALOR.Motion.Settings;
 using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using Rhino.Geometry;
-using System;
 using GH_Plane = Grasshopper.Kernel.Types.GH_Plane;
 using GH_Point = Grasshopper.Kernel.Types.GH_Point;
 using MatrixFrame = RENDALOR.Spatial.MatrixFrame;

@@ -1,7 +1,6 @@
 using Grasshopper.Kernel;
 using RENDALOR.Extensibility;
 using System.ComponentModel;
-using RENDALOR.TelteRa.Grasshopper1.ParameterAccessors;
 using RENDALOR.TelteRa.Grasshopper1.Runtime;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders.Inputs

@@ -8,7 +8,6 @@ using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Special;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility.Units;
 using RENDALOR.TelteRa.Grasshopper1.UI;
-using RENDALOR.UI.Main.Input.Utils;
 using RENDALOR.Units.Absolute;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders.Inputs

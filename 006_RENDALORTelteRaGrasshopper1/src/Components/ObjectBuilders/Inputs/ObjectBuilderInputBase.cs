@@ -1,6 +1,5 @@
 using Grasshopper;
 using Grasshopper.Kernel;
-using RENDALOR.UI.WPF.Validation;
 using System;
 using System.Drawing;
 using System.Linq;

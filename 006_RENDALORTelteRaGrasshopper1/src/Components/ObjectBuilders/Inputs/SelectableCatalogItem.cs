@@ -1,5 +1,4 @@
 using RENDALOR.Catalogs.Items;
-using RENDALOR.UI.WPF.Validation;
 using System;
 using Grasshopper;
 using Grasshopper.Kernel;

@@ -13,7 +13,6 @@ using RENDALOR.Authentication;
 using RENDALOR.Helpers;
 using RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.Components;
 using RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.ViewModels;
-using RENDALOR.TelteRa.Grasshopper1.UI.WPF.Graphics;
 using RENDALOR.TelteRa.Grasshopper1.Runtime;
 using RENDALOR.UI;
 using RENDALOR.UI.Interactivity;

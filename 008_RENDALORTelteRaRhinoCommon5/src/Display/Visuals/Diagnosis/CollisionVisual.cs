@@ -4,7 +4,6 @@ using RENDALOR.Diagnosis.Collisions;
 using RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects;
 using RENDALOR.Runtime.Converters;
 using RENDALOR.UI.Display;
-using RENDALOR.UI.Display.Visuals;
 using Rhino.Display;
 using Rhino.Geometry;
 
@@ -13,7 +12,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Diagnosis
 	/// <summary>
 	/// Defines a visual representation of a <see cref="CollisionDiagnostic"/> object.
 	/// </summary>
-	[UI.Attributes.Visual(typeof(RENDALOR.Diagnosis.Collisions.CollisionDiagnostic))]
+	[RENDALOR.UI.Attributes.Visual(typeof(RENDALOR.Diagnosis.Collisions.CollisionDiagnostic))]
 	public class CollisionVisual : RhinoVisual<RENDALOR.Diagnosis.Collisions.CollisionDiagnostic>
 	{
 		private List<PartVisual> Colliding { get; set; }

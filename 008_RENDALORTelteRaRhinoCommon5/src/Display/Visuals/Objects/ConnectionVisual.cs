@@ -1,5 +1,4 @@
 using RENDALOR.Objects;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Display;
@@ -10,6 +9,7 @@ using System.Collections.Generic;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
 {
+  using RENDALOR.Runtime.Converters;
   /// <summary>
   /// Draws a connection as a frame, an alias label and a dashed line to its source part, and keeps
   /// following its edge when that edge is replaced.

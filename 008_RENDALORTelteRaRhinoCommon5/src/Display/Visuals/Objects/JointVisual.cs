@@ -9,6 +9,7 @@ using RENDALOR.Units.Length;
 using RENDALOR.Runtime.Converters;
 using Rhino.Display;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 using Rhino.Geometry.Intersect;
 using System;
 using System.Collections.Generic;

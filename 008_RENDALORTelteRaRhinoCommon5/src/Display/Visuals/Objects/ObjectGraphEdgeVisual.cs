@@ -1,7 +1,7 @@
 using RENDALOR.Objects;
 using RENDALOR.Runtime;
 using RENDALOR.UI.Display;
-using QuickGraph;
+using QuikGraph;
 using Rhino.Display;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects

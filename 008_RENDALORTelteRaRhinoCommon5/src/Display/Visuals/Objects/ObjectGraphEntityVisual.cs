@@ -1,6 +1,5 @@
 using RENDALOR.Objects;
 using RENDALOR.Runtime;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.Primitives;
@@ -12,6 +11,7 @@ using System.Linq;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
 {
+    using RENDALOR.Runtime.Converters;
     /// <summary>
     /// Visual for a graph vertex or edge, tracking its world placement and the placement it had
     /// when it was assigned.

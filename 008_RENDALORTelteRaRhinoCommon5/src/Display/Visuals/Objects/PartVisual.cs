@@ -8,7 +8,6 @@ using RENDALOR.UI;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.Shells;
-using RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Helpers;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers;
 using Rhino.Display;
 using Rhino.Geometry;

@@ -1,19 +1,17 @@
 using System;
 using System.Linq;
-using RENDALOR.Attributes;
 using RENDALOR.TelteRa.RhinoCommon5.Display.Visuals;
 using RENDALOR.Objects;
 using RENDALOR.Runtime;
-using RENDALOR.Runtime.Collections;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using RENDALOR.UI.Attributes;
-using RENDALOR.UI.Display.Visuals;
 using Rhino.Display;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
 {
+	using RENDALOR.Runtime.Converters;
 	/// <summary>
 	/// Defines a visual representation of a <see cref="RENDALOR.Objects.Reference"/> object.
 	/// </summary>

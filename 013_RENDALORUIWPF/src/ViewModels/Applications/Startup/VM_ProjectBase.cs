@@ -19,7 +19,6 @@ using Microsoft.VisualBasic.FileIO;
 
 using Newtonsoft.Json;
 
-using ProjectNode = RENDALOR.UI.ViewModels.Applications.Startup.VM_Startup.ProjectNode;
 
 namespace RENDALOR.UI.WPF.ViewModels.Applications.Startup;
 

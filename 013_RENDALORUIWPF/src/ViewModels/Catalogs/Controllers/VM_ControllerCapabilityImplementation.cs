@@ -43,7 +43,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
             {
                 if(this.ImplementationType != value)
                 {
-                    Runtime.Client.Instance.ControllerConfigurationManager.TryGetImplementation(value, out ControllerCapabilityImplementation attribute);
+                    RENDALOR.Runtime.Client.Instance.ControllerConfigurationManager.TryGetImplementation(value, out ControllerCapabilityImplementation attribute);
                     this.Implementation = attribute; // This will raise a PropertyChanged event.
                     this.OnPropertyChanged(nameof(this.ImplementationType));
                 }
@@ -134,7 +134,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
                 while(type == null && !Object.Equals(baseType, _objectType))
                 {
                     var name      = baseType.Name;
-                    var resources = Runtime.Client.Instance.Content;
+                    var resources = RENDALOR.Runtime.Client.Instance.Content;
                     // Two naming conventions are tried per type: "VM_<Name>Configurator" first,
                     // then "<Name>ConfiguratorViewModel". For a type named Arm that means
                     // "VM_ArmConfigurator", then "ArmConfiguratorViewModel".

@@ -1,4 +1,3 @@
-using System.Collections.Immutable;
 using Prism.Commands;
 using RENDALOR;
 using RENDALOR.Control.Subsystems;

@@ -13,7 +13,6 @@ using RENDALOR.UI.WPF.ViewModels.Catalogs;
 using RENDALOR.UI.WPF.ViewModels.Editors.Catalogs;
 using Prism.Commands;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
-using Catalog = RENDALOR.Catalogs.Items.Catalog;
 namespace RENDALOR.UI.WPF.ViewModels.Editors.Catalogs
 {
 	/// <summary>
@@ -38,7 +37,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Catalogs
 			// Providers are the tag vertices whose parents include the provider topic, with
 			// underscores shown as spaces, so "Some_Maker" is offered as "Some Maker".
 			Providers =
-				new ObservableCollection<string>(Runtime.Client.Instance.Catalogs.Tags
+				new ObservableCollection<string>(RENDALOR.Runtime.Client.Instance.Catalogs.Tags
 					.Vertices.Where(t => t.Parents?.Contains(TopicTag.Provider) ?? false)
 					.Select(t => t.Title.Replace("_", " ")));
 

@@ -623,7 +623,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Collections
         /// makes the owning grid notice the change even though the list instance is unchanged. The
         /// scroll position is saved and restored because Update rebuilds the grid.
         /// </summary>
-        protected override void Validate(Shells.IShell shell)
+        protected override void Validate(RENDALOR.UI.Shells.IShell shell)
         {
             if (Collection is IList _list)
                 if (EditedProperty != null)

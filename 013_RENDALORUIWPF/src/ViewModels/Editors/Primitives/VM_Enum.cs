@@ -96,7 +96,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
             {
                 // Keys are the member values cast to int, so members sharing a value keep only the
                 // last name, and a non-int underlying type throws on the cast.
-                this.NamedValues[(int)values.GetValue(i)] = StringHelpers.ApplyStringConvention(names[i], StringConvention.Capital | StringConvention.Spaces);
+                this.NamedValues[(int)values.GetValue(i)] = StringHelpers.ApplyStringConvention(names[i], StringConvention.Start | StringConvention.Unconcatenate);
             }
         }
 

@@ -105,7 +105,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
             for (int i = 0; i < values.Length; i++)
             {
                 // The cast to int throws for enums whose underlying type is not int.
-                this._namedValues[(int)values.GetValue(i)] = StringHelpers.ApplyStringConvention(names[i], StringConvention.Capital | StringConvention.Spaces);
+                this._namedValues[(int)values.GetValue(i)] = StringHelpers.ApplyStringConvention(names[i], StringConvention.Start | StringConvention.Unconcatenate);
             }
 
             this.OnPropertyChanged(nameof(this.NamedValues));

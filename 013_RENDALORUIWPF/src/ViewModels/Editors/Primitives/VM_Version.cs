@@ -14,7 +14,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
         public override object Parse(string input)
         {
             // Input that is not a valid version parses to null rather than throwing.
-            if (Catalogs.Version.TryParse(input, out Catalogs.Version version))
+            if (RENDALOR.Catalogs.Version.TryParse(input, out RENDALOR.Catalogs.Version version))
             {
                 return version;
             }

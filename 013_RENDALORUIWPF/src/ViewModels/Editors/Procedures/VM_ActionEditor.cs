@@ -33,6 +33,14 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Procedures
         }
     }
 
+    /// <summary>
+    /// Editor of one type of action that has no settings of its own.
+    /// </summary>
+    public class VM_ActionEditor<TAction> : VM_ActionEditor
+        where TAction : Action
+    {
+    }
+
     public abstract class VM_ActionEditor<TAction, TSettings> : VM_ActionEditor
         where TAction : class, IAction<TSettings> where TSettings : SettingsBase
     {

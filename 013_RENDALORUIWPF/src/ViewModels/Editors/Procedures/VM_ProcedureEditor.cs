@@ -4,7 +4,7 @@ using System.Windows.Input;
 using RENDALOR.Helpers;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Builders;
-using RENDALOR.UI.WPF.Runtime.UIClient;
+using static RENDALOR.UI.WPF.Runtime.UIClient;
 using RENDALOR.UI.WPF.ViewModels.Catalogs;
 using RENDALOR.UI.WPF.ViewModels.Catalogs.Procedures;
 using RENDALOR.UI.WPF.ViewModels.Editors.Collections;

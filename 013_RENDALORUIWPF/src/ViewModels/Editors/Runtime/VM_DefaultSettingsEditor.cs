@@ -2,7 +2,7 @@ using Prism.Commands;
 using RENDALOR.UI;
 using RENDALOR.UI.ViewModels;
 using RENDALOR.Units;
-using RENDALOR.Units.Helpers;
+using static RENDALOR.Units.Helpers;
 
 namespace RENDALOR.UI.WPF.ViewModels.Editors.Runtime
 {

@@ -11,7 +11,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
     /// </summary>
     public class VM_EulerRotationEditor : VM_VectorEditorBase, IVM_RotationFormalismEditor
     {
-        private static readonly IMeasurement _measurementPrototype = new Units.Angle.Angle(0d);
+        private static readonly IMeasurement _measurementPrototype = new RENDALOR.Units.Angle.Angle(0d);
 
         private string[] _aliases = new string[] { "Z", "Y", "X" };
         public override bool[] IsAbsolute { get; } = new bool[3];

@@ -32,7 +32,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
 
         public override bool[] IsAbsolute { get; } = new bool[3];
 
-        private static readonly IMeasurement _measurementPrototype = new Units.Length.Length(0d);
+        private static readonly IMeasurement _measurementPrototype = new RENDALOR.Units.Length.Length(0d);
         public override IMeasurement GetMeasurementPrototype()
         {
             return _measurementPrototype;

@@ -174,7 +174,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             {
                 // Keys come from the enum's values rather than the loop index, so the dictionary
                 // stays right if values are renumbered.
-                _formalisms[(int)vs.GetValue(i)] = ns[i].ApplyStringConvention(StringConvention.Capitalize);
+                _formalisms[(int)vs.GetValue(i)] = ns[i].ApplyStringConvention(StringConvention.Start);
             }
         }
 

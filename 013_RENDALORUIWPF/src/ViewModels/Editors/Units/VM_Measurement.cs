@@ -105,7 +105,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Units
             bool hasSuffix;
             IUnitizedValue parsed;
 
-            if (!Helpers.TryParseUnitizedValue(input, true, out hasSuffix, out parsed))
+            if (!RENDALOR.Units.Helpers.TryParseUnitizedValue(input, true, out hasSuffix, out parsed))
             {
                 // NaN signals unparsable text to the caller instead of throwing.
                 return double.NaN;

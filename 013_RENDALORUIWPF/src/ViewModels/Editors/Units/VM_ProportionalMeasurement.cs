@@ -205,7 +205,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Units
         {
             // Only a unitless (abs) result counts as a percentage; any other unit, or a failed
             // parse, yields null.
-            if (Helpers.TryParseUnitizedValue(input, true, out var _, out var result))
+            if (RENDALOR.Units.Helpers.TryParseUnitizedValue(input, true, out var _, out var result))
             {
                 if (!(result is RENDALOR.Units.Absolute.abs)) return null;
                 return result.Value;

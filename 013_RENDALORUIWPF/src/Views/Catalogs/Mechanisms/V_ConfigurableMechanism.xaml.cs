@@ -1,4 +1,5 @@
 using RENDALOR.UI.Attributes;
+using static RENDALOR.UI.Composition.View;
 
 namespace RENDALOR.UI.WPF.Views.Catalogs.Mechanisms
 {

@@ -15,7 +15,7 @@ public partial class V_MechanismCatalog : V_CatalogWrapper {
 	/// Stays null until SelectFilteredProperties sets it.
 	/// </summary>
 	private (string Label, string Binding, IValueConverter Converter)[] _filteredProperties;
-	protected override (string Label, string Binding, IValueConverter Converter)[] FilteredProperties => _filteredProperties;
+	protected override (string displayName, string path, IValueConverter converter)[] FilteredProperties => _filteredProperties;
 
 	/// <summary>
 	/// Checks run in order, so a tag list holding both Manipulator and Positioner gets the

@@ -19,7 +19,7 @@ public partial class V_ProcedureCatalog : V_CatalogWrapper {
 	/// <summary>
 	/// One extra filter column, bound straight to Description with no value conversion.
 	/// </summary>
-	protected override (string Label, string Binding, IValueConverter Converter)[] FilteredProperties { get; } =
+	protected override (string displayName, string path, IValueConverter converter)[] FilteredProperties { get; } =
 	[
 		("Description", "Description", _noConverter)
 	];

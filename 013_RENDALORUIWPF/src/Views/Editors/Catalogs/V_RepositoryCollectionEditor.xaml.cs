@@ -3,13 +3,14 @@ using System.Windows.Controls;
 
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.WPF.Views.Editors.Primitives;
+using RENDALOR.UI.Composition;
 
 namespace RENDALOR.UI.WPF.Views.Editors.Catalogs
 {
     /// <summary>
     /// Interaction logic for V_RepositoryCollectionEditor.xaml
     /// </summary>
-    [Navigation(nameof(SubEditors.RepositoryCollectionEditor))]
+    [Navigation(nameof(View.RepositoryCollectionEditor))]
     public partial class V_RepositoryCollectionEditor : UserControl
     {
         public V_RepositoryCollectionEditor() : base()

@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using RENDALOR.UI.Interactivity;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.WPF.Views.Editors.Primitives;
+using RENDALOR.UI.Composition;
+using EditorAttribute = RENDALOR.UI.Attributes.EditorAttribute;
 
 namespace RENDALOR.UI.WPF.Views.Editors.Collections
 {
@@ -14,7 +16,7 @@ namespace RENDALOR.UI.WPF.Views.Editors.Collections
     /// Interaction logic for V_CollectionEditor.xaml
     /// </summary>
     [Editor(typeof(IList))]
-    [Navigation(nameof(SubEditors.CollectionEditor))]
+    [Navigation(nameof(View.CollectionEditor))]
     public partial class V_CollectionEditor : UserControl
     {
         public V_CollectionEditor() : base()

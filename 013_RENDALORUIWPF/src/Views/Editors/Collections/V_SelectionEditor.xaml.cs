@@ -5,6 +5,8 @@ using System.ComponentModel;
 using RENDALOR.UI.Attributes;
 using RENDALOR.UI.Interactivity.Selections;
 using RENDALOR.UI.WPF.Views.Editors.Primitives;
+using RENDALOR.UI.Composition;
+using EditorAttribute = RENDALOR.UI.Attributes.EditorAttribute;
 
 namespace RENDALOR.UI.WPF.Views.Editors.Collections
 {
@@ -12,7 +14,7 @@ namespace RENDALOR.UI.WPF.Views.Editors.Collections
     /// Interaction logic for V_SelectionEditor.xaml
     /// </summary>
     [Editor(typeof(ISelection))]
-    [Navigation(nameof(SubEditors.SelectionEditor))]
+    [Navigation(nameof(View.SelectionEditor))]
     public partial class V_SelectionEditor : UserControl
     {
         public V_SelectionEditor() : base()

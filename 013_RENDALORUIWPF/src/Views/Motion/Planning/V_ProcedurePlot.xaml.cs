@@ -16,7 +16,6 @@ using RENDALOR.UI.Controls;
 using RENDALOR.UI;
 using OxyPlot.Annotations;
 using System.Windows.Threading;
-using Elasticsivity = RENDALOR.UI.Controls.ElasticTreeControl.Elasticsivity;
 
 namespace RENDALOR.UI.WPF.Views.Motion.Planning
 {

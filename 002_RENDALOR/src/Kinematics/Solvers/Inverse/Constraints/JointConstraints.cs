@@ -173,8 +173,8 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 			// A missing bound list keeps the mechanism's own limits.
 			min ??= this.DefaultRange.Select(r => r.Min.Value).ToList();
 			max ??= this.DefaultRange.Select(r => r.Max.Value).ToList();
-			min = min == null ? max.GetSimilarLength(min) : min.GetSimilarLength(max);
-			max = max == null ? min.GetSimilarLength(max) : max.GetSimilarLength(min);
+			min = min == null ? max.GetSimilarLength(min) : max.GetSimilarLength(min);
+			max = max == null ? min.GetSimilarLength(max) : min.GetSimilarLength(max);
 			if (active.Count != mechanism.DegreesOfFreedom || min.Count != max.Count || min.Count > max.Count)
 				throw new Alerts.ArgumentViolationAlert("Joint Constraint Application Failed");
 			// Values are read as metres or radians according to the joint type.

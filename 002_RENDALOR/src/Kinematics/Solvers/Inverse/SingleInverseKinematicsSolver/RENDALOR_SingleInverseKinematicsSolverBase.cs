@@ -483,7 +483,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             }
 
             // Validate target and control
-            if (solvedTarget == null)
+            if (solvedTarget == null && jointTarget == null)
                 throw new ArgumentInvalidAlert("Inverse kinematic solving failed.", "Target.");
 
             // A joint target or non-default target constraints only adds an informational alert

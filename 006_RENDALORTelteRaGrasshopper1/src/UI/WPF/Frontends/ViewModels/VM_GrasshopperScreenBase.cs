@@ -3,7 +3,6 @@ using System.ComponentModel;
 using RENDALOR.TelteRa.Grasshopper1.Components;
 using RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.ViewModels;
 using RENDALOR.TelteRa.RhinoCommon5.Interactivity.Gumballs;
-using RENDALOR.Primitives;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.WPF.ViewModels.Applications;
 

@@ -104,7 +104,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
                 var config = "PlotChannelSelector";
                 // The dialog is shown as modal and owned by the calling shell; the config name
                 // doubles as the window title after case conversion.
-                SelectorShell = (Shell)UIClient.ShellService.Show(config, true, false, config.ApplyStringConvention(StringConvention.CapitalCase).ToStartCase(), null, null, null, true, shell, true, false);
+                SelectorShell = (Shell)UIClient.ShellService.Show(config, true, false, config.ApplyStringConvention(StringConvention.Start).ToStartCase(), null, null, null, true, shell, true, false);
                 // The cast yields null if the region holds another view model; then the plot is
                 // never handed over and the dialog has no channels to work on.
                 Selector = SelectorShell.GetRegionViewModel("Content") as VM_PlotChannelSelector;

@@ -226,7 +226,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
         /// <value>
         /// The duration.
         /// </value>
-        public Time.s Duration => Procedure.Duration;
+        public RENDALOR.Units.Time.s Duration => Procedure.Duration;
 
         private byte _index;
         /// <summary>
@@ -464,7 +464,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
             {
                 // Get all the sequences that didn't start at time 0.
                 var sequences = Procedure.SimulationGraph.Sequences
-                        ?.Where(s => s.StartTime > (Time.s)0d) ?? Enumerable.Empty<RENDALOR.Motion.Planning.Sequence>();
+                        ?.Where(s => s.StartTime > (RENDALOR.Units.Time.s)0d) ?? Enumerable.Empty<RENDALOR.Motion.Planning.Sequence>();
 
                 foreach (var sequence in sequences)
                 {

@@ -12,7 +12,7 @@ using System.Windows.Threading;
 using Grasshopper;
 using Grasshopper.Kernel;
 using RENDALOR.Helpers;
-using RENDALOR.Helpers.AsyncHelpers;
+using static RENDALOR.Helpers.AsyncHelpers;
 using RENDALOR.TelteRa.Grasshopper1.Components;
 using RENDALOR.TelteRa.Grasshopper1.Resources.ComponentIcons;
 using RENDALOR.TelteRa.Grasshopper1.Runtime;

@@ -2,7 +2,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Documentation.ComponentBrowser.Vi
 
 using System;
 using System.Collections.Generic;
-using Grasshopper.Instances;
+using static Grasshopper.Instances;
 using Grasshopper.Kernel;
 using RENDALOR.TelteRa.Grasshopper1.Components.Utilities;
 

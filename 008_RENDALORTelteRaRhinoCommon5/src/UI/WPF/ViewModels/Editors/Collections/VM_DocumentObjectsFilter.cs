@@ -1,5 +1,3 @@
-using RENDALOR.Core;
-using RENDALOR.Primitives;
 using RENDALOR.UI.WPF.ViewModels.Editors.Collections;
 using Rhino;
 using Rhino.Collections;

@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using RENDALOR.UI.Shells;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.Interactivity.Selections;
-using RENDALOR.Core.Geometry;
 using Prism.Regions;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.UI.WPF.ViewModels.Editors.Collections

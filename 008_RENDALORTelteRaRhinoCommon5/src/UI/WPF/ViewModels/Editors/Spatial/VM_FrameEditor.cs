@@ -2,12 +2,10 @@ using RENDALOR.Spatial;
 using RENDALOR.TelteRa.RhinoCommon5.Interactivity.Gumballs;
 using RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.Shells;
 using RENDALOR.UI.WPF.ViewModels.Editors.Spatial;
 using Prism.Regions;
-using RENDALOR.TelteRa.RhinoCommon5.Utilities;
 using Rhino;
 using Rhino.Display;
 using Rhino.Geometry;
@@ -19,6 +17,7 @@ using GetPointData = Rhino.Input.Custom.GetPoint;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.UI.WPF.ViewModels.Editors.Spatial
 {
+    using RENDALOR.Runtime.Converters;
     /// <summary>
     /// View-model for editing a frame held as a MatrixFrame, EulerFrame or QuaternionFrame; picks
     /// and gumball moves are written back in the same representation the edited object already has.

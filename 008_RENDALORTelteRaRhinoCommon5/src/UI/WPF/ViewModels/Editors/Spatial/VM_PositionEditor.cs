@@ -1,7 +1,6 @@
 using RENDALOR.TelteRa.RhinoCommon5.Interactivity.Gumballs;
 using RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.Shells;
 using RENDALOR.UI.WPF.ViewModels.Editors.Spatial;
@@ -16,6 +15,7 @@ using Vector3D = RENDALOR.Spatial.Vector3D;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.UI.WPF.ViewModels.Editors.Spatial
 {
+    using RENDALOR.Runtime.Converters;
     /// <summary>
     /// View-model for editing a point position; scene picks are converted to a Vector3D.
     /// </summary>

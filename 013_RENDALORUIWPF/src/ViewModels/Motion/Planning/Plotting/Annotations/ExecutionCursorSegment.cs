@@ -11,7 +11,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations
     /// </summary>
     public class ExecutionCursorSegment : TimelineAnnotationBase
     {
-        public ExecutionCursorSegment(VM_PlotBase plot) : base((Time.s)0d) =>
+        public ExecutionCursorSegment(VM_PlotBase plot) : base((RENDALOR.Units.Time.s)0d) =>
             IsOverviewSegment = plot is VM_OverviewPlot;
 
         private bool IsOverviewSegment { get; }
@@ -19,7 +19,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations
         public override void Render(IRenderContext renderContext)
         {
             // Nothing is drawn while the marker lies left of the visible time range.
-            if (Time < (Time.s)XAxis.ActualMinimum)
+            if (Time < (RENDALOR.Units.Time.s)XAxis.ActualMinimum)
                 return;
 
             StrokeThickness = Selected ? 3 : 1;
@@ -44,7 +44,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations
             double x = XAxis.Transform(Time.Value);
             // This is stricter than the earlier check, so a marker exactly at the axis minimum
             // gets no line, while the overview arrow is still drawn there.
-            if (Time <= (Time.s)XAxis.ActualMinimum)
+            if (Time <= (RENDALOR.Units.Time.s)XAxis.ActualMinimum)
                 return;
 
             if (x < PlotModel.PlotArea.Left || x > PlotModel.PlotArea.Right)

@@ -9,7 +9,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations
     /// </summary>
     public class SequenceDivider : TimelineAnnotationBase
     {
-        public SequenceDivider(Time.s time) : base(time) { }
+        public SequenceDivider(RENDALOR.Units.Time.s time) : base(time) { }
 
         public OxyColor StrokeFirst { get; set; }
 

@@ -10,7 +10,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations
     /// </summary>
     public class TimeCursor : ShapeAnnotation
     {
-        public Time.s Time { get; set; }
+        public RENDALOR.Units.Time.s Time { get; set; }
 
         public double[] Pattern { get; set; }
 

@@ -15,7 +15,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations
 
         public bool Selected { get; set; }
 
-        public Time.s Time { get; set; }
+        public RENDALOR.Units.Time.s Time { get; set; }
 
         public override OxyRect GetClippingRect() => PlotModel.PlotAndAxisArea;
 

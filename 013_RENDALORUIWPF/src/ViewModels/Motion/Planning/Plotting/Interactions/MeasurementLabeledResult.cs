@@ -32,7 +32,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
                 series.Color);
             // Set last, because the setter calls Update, which needs Series, PlotChannel and
             // Marker already assigned.
-            this.Time = (Units.Time.s)time;
+            this.Time = (RENDALOR.Units.Time.s)time;
         }
 
         private VM_MeasurementPlotChannelBase
@@ -43,7 +43,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
 
         public OxyColor? Color => this.Series.Color;
 
-        public Units.Time.s Time
+        public RENDALOR.Units.Time.s Time
         {
             get => _time;
             internal set

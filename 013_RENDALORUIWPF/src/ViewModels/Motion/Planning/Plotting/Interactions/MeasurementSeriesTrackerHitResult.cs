@@ -36,7 +36,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
         }
 
         #region Time
-        public override Units.Time.s Time
+        public override RENDALOR.Units.Time.s Time
         {
             get => base.Time;
             set
@@ -51,8 +51,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
                         Plot.RemoveAnnotation(item.Marker, true);
                         // Inside the range from 0 to the series' MaxX, the marker follows the
                         // cursor.
-                        if (this.Time >= (Units.Time.s)0d &&
-                            this.Time <= (Units.Time.s)item.Series.MaxX)
+                        if (this.Time >= (RENDALOR.Units.Time.s)0d &&
+                            this.Time <= (RENDALOR.Units.Time.s)item.Series.MaxX)
                         {
                             item.Time = value;
                             // Hidden items still get their time and value updated; only their
@@ -62,9 +62,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
                                 Plot.AddAnnotation(item.Marker);
                             }
                         }
-                        else if (this.Time < (Units.Time.s)0d)
+                        else if (this.Time < (RENDALOR.Units.Time.s)0d)
                         {
-                            item.Time = (Units.Time.s)0d;
+                            item.Time = (RENDALOR.Units.Time.s)0d;
                             if (!item.IsHidden)
                             {
                                 Plot.AddAnnotation(item.Marker);
@@ -72,7 +72,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
                         }
                         else
                         {
-                            item.Time = (Units.Time.s)double.NaN;
+                            item.Time = (RENDALOR.Units.Time.s)double.NaN;
                         }
                     }
                     base.OnPropertyChanged();

@@ -9,17 +9,17 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
     /// </summary>
     public sealed class ProcedureLabeledResult : VM_Base
     {
-        private Units.Time.s _time;
+        private RENDALOR.Units.Time.s _time;
         private bool _isVisible;
         public ProcedureLabeledResult(double time, LineSeries series)
         {
             Series = series;
-            Time = (Units.Time.s)time;
+            Time = (RENDALOR.Units.Time.s)time;
         }
         public string Alias => this.Series.Title;
         public LineSeries Series { get; }
 
-        public Units.Time.s Time
+        public RENDALOR.Units.Time.s Time
         {
             get => _time;
             internal set

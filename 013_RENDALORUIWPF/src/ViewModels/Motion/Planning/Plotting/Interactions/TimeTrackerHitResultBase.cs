@@ -12,7 +12,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
             : RENDALOR.UI.ViewModels.VM_Base
     {
         #region Fields
-        private Units.Time.s _time;
+        private RENDALOR.Units.Time.s _time;
         #endregion
 
         #region Properties
@@ -25,7 +25,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
         =>
                 TimeSpan.FromSeconds(this.Time.Value).ToString(PlotHelpers.TimeSpanFormat);
 
-        public virtual Units.Time.s
+        public virtual RENDALOR.Units.Time.s
                 Time
         {
             get => _time;

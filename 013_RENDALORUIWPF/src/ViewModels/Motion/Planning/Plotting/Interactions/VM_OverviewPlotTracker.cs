@@ -32,11 +32,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions
 
             // Each label already got this time in its constructor, so this only sets the base time
             // and label.
-            this.Time = (Units.Time.s)time;
+            this.Time = (RENDALOR.Units.Time.s)time;
         }
 
         #region Time
-        public override Units.Time.s Time
+        public override RENDALOR.Units.Time.s Time
         {
             get => base.Time;
             set

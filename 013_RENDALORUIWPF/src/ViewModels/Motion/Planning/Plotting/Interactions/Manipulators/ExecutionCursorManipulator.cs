@@ -90,7 +90,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions.Manip
         public override void Completed(OxyMouseEventArgs e)
         {
             base.Completed(e);
-            PlotView.SetCursorType(CursorType.Default);
+            PlotView.SetCursorType(OxyPlot.CursorType.Default);
 
             // Deselecting stops Delta from scrubbing. Clearing IsMouseDown lets hover hit testing
             // resume.

@@ -90,7 +90,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions.Manip
                         else
                         {
                             // Anything else resets the cursor and clears the tooltip.
-                            PlotView.SetCursorType(CursorType.Default);
+                            PlotView.SetCursorType(OxyPlot.CursorType.Default);
                             Plot.ToolTip = null;
                         }
 
