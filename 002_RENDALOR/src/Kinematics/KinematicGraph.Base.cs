@@ -179,7 +179,7 @@ namespace RENDALOR.Kinematics
       Base = clone.Base;
 
       // Add any dependents of all objects that have been moved into group.
-      foreach (var vertex in _vertexMap.Where(v => Vertices.Contains(v.Value)).Select(v => v.Key).ToList()) // Do an initial copy list to allow update on copying of dependents
+      foreach (var vertex in _vertexMap.Where(v => Vertices.Contains(v.Value) && Session.Current.ObjectGraph.ContainsVertex(v.Key)).Select(v => v.Key).ToList()) // Do an initial copy list to allow update on copying of dependents
       {
         // Dependents are looked up on the original vertex (the map key) in the session graph,
         // because the clone is not in the session graph.

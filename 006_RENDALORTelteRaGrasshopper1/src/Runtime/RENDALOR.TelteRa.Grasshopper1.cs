@@ -77,7 +77,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime {
                     instance = (Grasshopper.Kernel.IGH_DocumentObject)RENDALOR.Helpers.New.Instance(Type);
             } catch (System.Exception exception) {
                 System.Guid id = Guid;
-                System.Guid rendaLor_DocumentationProxy = RENDALOR.TelteRa.Grasshopper1.Components.Utilities.RENDALOR_DocumentationProxy.Id;
+                System.Guid rendaLor_DocumentationProxy = RENDALOR.TelteRa.Grasshopper1.RENDALOR_DocumentationProxy.Id;
                 if (!object.Equals((object)id, (object)rendaLor_DocumentationProxy))
                     RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperClient.Notify($"The object {Desc.Name} ({Guid}) failed to instantiate: {exception.Message}.");
             }

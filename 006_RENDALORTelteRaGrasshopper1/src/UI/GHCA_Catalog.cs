@@ -87,7 +87,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
         /// <param name="type">The type.</param>
         /// <param name="tags">The tags.</param>
         /// <exception cref="ArgumentInvalidAlert"></exception>
-        public GHCA_Catalog(GHC_Dynamic component, Type type, IReadOnlyCollection<string> tags) : base(component)
+        public GHCA_Catalog(GHC_Dynamic component, Type type, IReadOnlyCollection<string> tags) : base(component, null)
         {
             // Part is tested first, so a type matching several bases gets the first category in
             // this order; Sensor is never assigned here.

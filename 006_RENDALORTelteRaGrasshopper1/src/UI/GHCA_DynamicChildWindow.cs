@@ -196,7 +196,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
                 // restarting a solution still in progress.
                 if (((GH_ActiveObject)ParentComponent).Phase.Equals(GH_SolutionPhase.Computed))
                 {
-                    ParentComponent.Recompute(false);
+                    ParentComponent.Recompute();
                 }
             }
         }

@@ -83,7 +83,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
             // the owning document.
             Shell = RENDALOR.UI.WPF.Runtime.UIClient.ShellService.Show(ViewAlias,
                 false, false,
-                Owner.Name.ApplyStringConvention(StringConvention.Wordspace).ToStartCase(),
+                Owner.Name.ApplyStringConvention(StringConvention.Unconcatenate).ToStartCase(),
                 Undo, Redo, FocusOnHost, true,
                 null, IsOnMainThread, false);
 

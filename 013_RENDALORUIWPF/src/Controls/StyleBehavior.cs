@@ -36,7 +36,7 @@ namespace RENDALOR.UI.WPF.Controls
         }
     }
 
-    public static class VisualTreeHelpers
+    public static class VisualAncestorHelpers
     {
         /// <summary>
         /// The element itself or its closest visual ancestor of type <typeparamref name="T"/>; null when none.

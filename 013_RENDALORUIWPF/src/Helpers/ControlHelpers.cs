@@ -51,7 +51,7 @@ public static class ControlHelpers
     {
         // Only Control raises MouseDoubleClick; on other elements the property is stored but does
         // nothing.
-        if (!(d is Control c))
+        if (!(d is System.Windows.Controls.Control c))
         {
             return;
         }
@@ -78,7 +78,7 @@ public static class ControlHelpers
 
     private static void OnDoubleClick(object sender, MouseButtonEventArgs e)
     {
-        if (!(sender is Control c))
+        if (!(sender is System.Windows.Controls.Control c))
         {
             return;
         }

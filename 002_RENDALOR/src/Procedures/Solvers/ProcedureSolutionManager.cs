@@ -162,9 +162,8 @@ namespace RENDALOR.Procedures.Solvers {
          {
             throw;
          }
-         catch (Exception dbgE)
+         catch (Exception)
          {
-System.Console.WriteLine("DBGX " + dbgE);
             Session.Current.ControlGroup.ControlLock.Lock.ExitWriteLock();
             throw;
          }

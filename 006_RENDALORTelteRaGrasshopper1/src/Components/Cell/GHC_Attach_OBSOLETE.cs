@@ -8,12 +8,13 @@ using RENDALOR.TelteRa.Grasshopper1.Runtime;
 using RENDALOR.TelteRa.Grasshopper1.UI;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using Rhino.Geometry;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Components.Cell
 {
+    using RENDALOR.Runtime.Converters;
+
     /// <summary>
     /// Kept only so documents saved with this component still load; it is hidden from the toolbar.
     /// </summary>

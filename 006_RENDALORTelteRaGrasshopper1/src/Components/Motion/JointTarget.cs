@@ -63,6 +63,31 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
     public JointTarget([Hidden, Cached(true)] ref JointTarget instance, [Default("")] string alias, Mechanism mechanism, List<double> position, [Rendered] out Target target, out List<Mesh> meshes)
       : this(ref instance, alias, mechanism, position, out target) => meshes = this._actuatedMeshCache.Values.Where(jM => jM != null).SelectMany(jM => jM).ToList();
 
+    /// <summary>
+    /// Worker of the constructors above: the caches of the cached instance are kept, the mechanism
+    /// is (re)read, and the target is previewed at the given positions (clamped to the joint limits
+    /// when asked; the initial positions when none are given), in the base frame when relativeToBase.
+    /// </summary>
+    private JointTarget(ref JointTarget instance, string alias, Mechanism mechanism, List<double> position, bool clamp, bool relativeToBase, out Target target)
+    {
+      if (instance != null)
+      {
+        this._mechanism = instance._mechanism;
+        this._actuatedMeshCache = instance._actuatedMeshCache;
+        this._actuatedPlaneCache = instance._actuatedPlaneCache;
+        this._materialCache = instance._materialCache;
+      }
+
+      this.Alias = alias;
+      this.Mechanism = mechanism;
+      instance = this;
+
+      JointPositions positions = position == null
+        ? new JointPositions(mechanism.InitialJointPositions)
+        : new JointPositions(mechanism.ActiveJoints, position.ToArray(), clamp);
+      target = this.PreviewRobotPosition(positions, alias, relativeToBase ? this.KinematicGraph.BaseLocation : null);
+    }
+
     #endregion Constructors
 
     #region Properties
@@ -345,7 +370,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
             numberSlider.NickName =
               StringHelpers
                 .ApplyStringConvention(j.Identity.Alias,
-                  CentralSettings.CanvasFullNames ? StringConvention.SentenceCase : StringConvention.Abbreviated)
+                  CentralSettings.CanvasFullNames ? StringConvention.Sentence : StringConvention.Concatenation)
                 .Trim();
 
             // Reads the scale byte of the decimal's bit layout, which is its count of digits after

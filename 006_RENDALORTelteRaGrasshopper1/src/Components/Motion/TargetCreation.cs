@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Reflection.Attributes;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 using RENDALOR.Units.Length;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
 {
+    using RENDALOR.Runtime.Converters;
+
     /// <summary>
     /// Entry points for making targets from a curve; the attributes register each overload as a
     /// component in the same function set.
@@ -23,7 +24,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
         public static void FromCurve(
             [Default("Curve")] string alias,
             Rhino.Geometry.Curve curve,
-            [Default(CurveDiscretization.ByApproximateLength)] CurveDiscretization discretization,
+            [Default(CurveDiscretization.ArcsAndLines)] CurveDiscretization discretization,
             [Default(0.001)] Length tolerance,
             [Default(null)] RENDALOR.Objects.Reference reference,
             [Default(true)] bool inWorld,
@@ -40,7 +41,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
         public static void FromCurve(
             [Default("Curve")] string alias,
             Rhino.Geometry.Curve curve,
-            [Default(CurveDiscretization.ByApproximateLength)] CurveDiscretization discretization,
+            [Default(CurveDiscretization.ArcsAndLines)] CurveDiscretization discretization,
             [Default(0.001)] Length tolerance,
             [Default(null)] Rhino.Geometry.GeometryBase guide,
             [Default(Axis.Z)] Axis axis,

@@ -4,12 +4,13 @@ using System.Linq;
 using RENDALOR.Alerts;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Reflection.Attributes;
-using RENDALOR.Runtime.Converters;
 using RENDALOR.Spatial;
 // ReSharper disable PossibleNullReferenceException
 
 namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
 {
+    using RENDALOR.Runtime.Converters;
+
     /// <summary>
     /// Entry points that turn a copy of a target so a chosen axis follows a vector, a curve
     /// tangent, or a mesh or surface normal. The input target is never changed.

@@ -244,7 +244,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
             (Object sender,
              System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(ExecutionControl.TimeRatio))
+            if (e.PropertyName == nameof(Owner.Control.TimeRatio))
             {
                 // Only a real speed difference is applied, which keeps the dashboard echoing back
                 // the owner's own value from recording undo entries or setting the ratio again.

@@ -17,6 +17,22 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
         private double TimeRatio { get; set; }
         private bool TimeRatioChanged { get; }
 
+        /// <summary>
+        /// Records the control's state before a change: a time ratio change when the dashboard
+        /// already shows a new ratio, else a step by shift (1 next, -1 previous) or, with 0, a start,
+        /// stop or loop toggle.
+        /// </summary>
+        public GHU_ExecutionControlChange(GHP_ExecutionControl parameter, int shift = 0) : base(parameter.InstanceGuid)
+        {
+            Control = parameter.Control;
+            Looping = Control.Loop;
+            Started = Control.Executor?.IsExecuting ?? false;
+            Shift = shift;
+            TimeRatio = Control.TimeRatio;
+            var dashboard = (parameter.Attributes as GHPA_ExecutionControl)?.Dashboard;
+            TimeRatioChanged = shift == 0 && dashboard != null && !RENDALOR.Units.Time.Time.Equal(Control.TimeRatio, dashboard.TimeRatio);
+        }
+
         protected override void Object_Undo(GH_Document doc, IGH_DocumentObject obj)
         {
             if (!(obj is GHP_ExecutionControl parameter))

@@ -40,10 +40,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
         /// <param name="output">The output of the command.</param>
         /// <param name="errors">Any errors that occurred during the command execution.</param>
         public static void RunCommand(
-            [Reflection.Attributes.Default] string executable,
+            [RENDALOR.Reflection.Attributes.Default] string executable,
             string command,
-            [Reflection.Attributes.Default] List<string> arguments,
-            [Reflection.Attributes.Default(false)]
+            [RENDALOR.Reflection.Attributes.Default] List<string> arguments,
+            [RENDALOR.Reflection.Attributes.Default(false)]
             bool run,
             out string output,
             out string errors)

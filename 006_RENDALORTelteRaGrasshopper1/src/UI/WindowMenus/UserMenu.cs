@@ -12,7 +12,7 @@ using RENDALOR.TelteRa.Grasshopper1.Runtime;
 using RENDALOR.TelteRa.RhinoCommon5.Display;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.WPF.Runtime;
-using RENDALOR.Web.User;
+using User = RENDALOR.Web.User;
 
 namespace RENDALOR.TelteRa.Grasshopper1.UI.WindowMenus
 {

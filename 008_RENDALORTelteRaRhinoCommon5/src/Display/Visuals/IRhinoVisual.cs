@@ -56,4 +56,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
         /// <returns></returns>
         bool TryRenderMeshes(DisplayPipeline pipeline, DisplayMaterial? material = null);
     }
+
+    /// <summary>
+    /// A Rhino-drawn visual of an object of type <typeparamref name="T"/>.
+    /// </summary>
+    public interface IRhinoVisual<T> : IRhinoVisual, IVisual<T> where T : IIdentifiable
+    {
+    }
 }

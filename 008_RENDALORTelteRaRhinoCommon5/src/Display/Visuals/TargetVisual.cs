@@ -19,7 +19,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
         private Plane _location;
         private List<Plane> _wayPoints;
 
-        public Objects.Reference Reference => Represented?.Frame?.CartesianFrame?.Host;
+        public RENDALOR.Objects.Reference Reference => Represented?.Frame?.CartesianFrame?.Host;
 
         private bool HasWayPoints => Represented?.Waypoints?.Count > 0;
 
@@ -101,7 +101,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
         /// place instead of recomputing them, and only for the reference this target is attached
         /// to.
         /// </summary>
-        public void ReferenceMoved(Objects.Reference reference, Transform? toNewReferenceLocation)
+        public void ReferenceMoved(RENDALOR.Objects.Reference reference, Transform? toNewReferenceLocation)
         {
             if(object.Equals(Reference, reference))
             {

@@ -515,5 +515,26 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
 
             pipeline.Draw3dText(text, color, drawPlane, size, font);
         }
+
+        /// <summary>
+        /// Writes a label beside a frame: the text stands on the frame's diagonal, the given distance
+        /// away from its origin, and a leader line of the given thickness joins it to the origin.
+        /// Distance and size are in metres (the defaults when null) and drawn in document units.
+        /// </summary>
+        public static void DrawRelativeText(this DisplayPipeline pipeline, string text, Plane frame, Color? emphasisColor = null, double? distance = null, double? size = null,
+            TextJustification justification = TextJustification.Centered, bool alignToScreen = true, int thickness = 1)
+        {
+            if (string.IsNullOrEmpty(text)) return;
+
+            var color = emphasisColor ?? DisplaySettings.Current.StrongColor;
+            var offset = (distance ?? DefaultTextDistance.Value) / Compatibility.RhinoConverters.LengthFactor;
+            var height = (size ?? DefaultTextSize.Value) / Compatibility.RhinoConverters.LengthFactor;
+            // The sum of the three unit axes is DiagonalDistanceFactor long.
+            var textFrame = new Plane(frame);
+            textFrame.Origin = frame.Origin + (frame.XAxis + frame.YAxis + frame.ZAxis) * (offset / DiagonalDistanceFactor);
+
+            pipeline.DrawLine(frame.Origin, textFrame.Origin, color, thickness);
+            pipeline.DrawJustified3DText(text, color, textFrame, height, RhinoDisplaySettings.Current.Font.Name, alignToScreen, justification);
+        }
     }
 }

@@ -24,6 +24,11 @@ public class RhinoObjectPicker : GetPoint
     protected internal SelectableRhinoType EligibleType { get; set; }
     protected internal SelectableRhinoType ParentType { get; set; }
 
+    public RhinoObjectPicker(RhinoSelector selector)
+    {
+        Selector = selector;
+    }
+
     protected override void OnMouseMove(
         GetPointMouseEventArgs e)
     {

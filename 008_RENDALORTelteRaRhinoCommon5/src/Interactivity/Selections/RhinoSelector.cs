@@ -1,4 +1,5 @@
 using RENDALOR.TelteRa.RhinoCommon5.Display;
+using RENDALOR.Helpers;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.UI.Display;
 using RENDALOR.UI.Interactivity.Selections;

@@ -136,7 +136,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
 
                 // When nothing valid was found the result is BoundingBox.Empty, never null, so
                 // callers must check IsValid.
-                return box ?? BoundingBox.Empty;
+                return box ?? Rhino.Geometry.BoundingBox.Empty;
             }
 
             if (Selection != null)
@@ -185,7 +185,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
                 }
             }
 
-            return box ?? BoundingBox.Empty;
+            return box ?? Rhino.Geometry.BoundingBox.Empty;
         }
         protected override void PostDrawObjects(DrawEventArgs e)
         {

@@ -97,5 +97,17 @@ namespace RENDALOR.Tests.Core.Procedures
             Assert.Equal(new[] { s1, s2 }, follower.SimulationGraph.Motions.Select(m => m.Sync));
             Assert.All(follower.SimulationGraph.Motions, m => Assert.Same(target, m.Settings.Target));
         }
+    
+        [Fact]
+        public void CustomActionExportsItsQuotedCodeAndSimulatesTheGivenProcedure()
+        {
+            var simulated = Move(RobotCell.At(-0.4, -0.2, 0.3));
+            Procedure custom = null;
+
+            ActionSet.OverrideExportLiteral(ref custom, "Custom", "CALL X", simulated, out custom);
+
+            Assert.Equal("\"CALL X\"", custom.Root.RenderContentOverride.SyntaxString);
+            Assert.Equal(new[] { P(-0.4, -0.2, 0.3) }, Positions(custom));
+        }
     }
 }

@@ -155,7 +155,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects {
 				HashSet<JointVisual> joints;
 				HashSet<ConnectionVisual> connections;
 				GetComponentsVisuals(out segments, out joints, out connections);
-				foreach (var s in segments) s.RefreshLocation(resetCache: resetCache);
+				foreach (var s in segments) s.RefreshLocation(resetClientCache: resetCache);
 
 				// Connections are cleared rather than relocated, so they rebuild from the
 				// segments' new positions.

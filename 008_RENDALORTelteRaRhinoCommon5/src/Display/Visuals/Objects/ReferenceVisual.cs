@@ -125,7 +125,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
 			{
 				VisualHelpers.DrawDashedLine(pipeline, frame.Origin, 
 					Converter<RENDALOR.Spatial.Vector3D, Point3d>.From(parent.LocationInWorld(neutral).Position), size, 
-					emphasisColor: EmphasisColor);
+					color: EmphasisColor);
 			}
 		}
 		private void DrawFrame(DisplayPipeline pipeline, Plane frame, double size)

@@ -23,7 +23,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
   {
     public const string ProcedureVisualPropertiesSet = "80d9d5d7-f714-4e41-a43b-1afaf7c871e0";
 
-    [Function(functionGUID: "c3655e60-5604-443f-9767-e10179eef6a7")]
+    [Function(id: "c3655e60-5604-443f-9767-e10179eef6a7")]
     [FunctionSuite("b90ea0b2-1bf8-418a-828d-0757045bd68e")]
     [FunctionSet(ProcedureVisualPropertiesSet, "Procedure Visual", "ProcedureVisual", "Retrieves the properties of a procedure visual.", 2)]
     public static void GetProperties([Default(null)] ProcedureVisual visual, 

@@ -1,0 +1,37 @@
+using System;
+using System.Reflection;
+using Grasshopper.GUI.Widgets;
+using Grasshopper.Kernel;
+using RENDALOR.Reflection;
+
+namespace RENDALOR.TelteRa.Grasshopper1.Reflection
+{
+    /// <summary>
+    /// Reads an assembly for the content manager and sorts out the Grasshopper types it can publish:
+    /// components, floating parameters and canvas widgets that can be built without arguments.
+    /// </summary>
+    internal sealed class GrasshopperAssemblyContent : AssemblyContent
+    {
+        private readonly GrasshopperContentManager _manager;
+
+        public GrasshopperAssemblyContent(GrasshopperContentManager manager, Assembly assembly) : base(manager, assembly)
+        {
+            _manager = manager;
+        }
+
+        protected override void AnalyzeType(Type type, Attribute[] attributes)
+        {
+            base.AnalyzeType(type, attributes);
+
+            if (!type.IsClass || type.IsAbstract || type.ContainsGenericParameters || type.GetConstructor(Type.EmptyTypes) == null)
+                return;
+
+            if (typeof(GH_Component).IsAssignableFrom(type))
+                _manager.DiscoveredComponentTypes.Add(type);
+            else if (typeof(IGH_Param).IsAssignableFrom(type) && typeof(IGH_FloatingParameter).IsAssignableFrom(type))
+                _manager.DiscoveredFloatingParameterTypes.Add(type);
+            else if (typeof(IGH_Widget).IsAssignableFrom(type))
+                _manager.DiscoveredWidgetTypes.Add(type);
+        }
+    }
+}
