@@ -808,14 +808,15 @@ namespace RENDALOR.Graphs
             var lockHeld = false;
             try
             {
-                // When this thread does not hold the write lock, it takes the lock and skips the
-                // internal checks; when the lock is already held, the internal checks run instead.
+                // When this thread does not hold the write lock, it takes the lock; the internal
+                // checks then run as in the fast path.
                 if (!EdgeLocker.IsWriteLockHeld)
                 {
                     EdgeLocker.EnterWriteLock();
                     lockHeld = true;
                 }
-                else if (TryInternalAddEdge(edge, out var result))
+
+                if (TryInternalAddEdge(edge, out var result))
                 {
                     return result;
                 }

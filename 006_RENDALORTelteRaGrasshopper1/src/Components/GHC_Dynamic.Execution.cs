@@ -72,9 +72,16 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                         values[_overload.ParameterIndex[signature]] = _arguments[i];
                 }
 
+                // Cached parameters get back what the previous run of this iteration left in them.
+                _component.CachedObjects.TryGetValue(_iteration, out var priorObject);
+                var prior = priorObject as Dictionary<ParameterSignature, object>;
+
                 for (int i = 0; i < signatures.Count; i++)
                 {
                     var signature = signatures[i];
+                    if (signature.IsCached && values[i] == null && prior != null && prior.TryGetValue(signature, out var cachedValue))
+                        values[i] = cachedValue;
+
                     if (signature.Equals(_overload.CancellationParameter))
                         values[i] = _isAsync && _component.CancellationTokenSource != null ? _component.CancellationTokenSource.Token : CancellationToken.None;
                     else if (signature.Equals(_overload.ProgressParameter))

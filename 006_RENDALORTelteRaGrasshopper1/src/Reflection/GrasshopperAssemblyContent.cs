@@ -2,15 +2,15 @@ using System;
 using System.Reflection;
 using Grasshopper.GUI.Widgets;
 using Grasshopper.Kernel;
-using RENDALOR.Reflection;
+using RENDALOR.UI.WPF.Reflection;
 
 namespace RENDALOR.TelteRa.Grasshopper1.Reflection
 {
     /// <summary>
-    /// Reads an assembly for the content manager and sorts out the Grasshopper types it can publish:
+    /// Reads an assembly for the content manager (views included) and sorts out the Grasshopper types it can publish:
     /// components, floating parameters and canvas widgets that can be built without arguments.
     /// </summary>
-    internal sealed class GrasshopperAssemblyContent : AssemblyContent
+    internal sealed class GrasshopperAssemblyContent : UIAssemblyContent
     {
         private readonly GrasshopperContentManager _manager;
 

@@ -84,7 +84,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
         {
             // The shell is created hidden. Undo, redo and focus requests from the window are
             // routed back to this object through the callbacks passed here.
-            this.Shell = UIClient.ShellService.Show(ViewAlias, false, false, Title: Owner.Name.ApplyStringConvention(StringConvention.Unconcatenate).ToStartCase(), UndoCallback: Undo, RedoCallback: Redo, FocusOnHost: FocusOnHost, IsTopMost: true, OnMainThread: IsOnMainThread, ClosingAsHidden: false);
+            this.Shell = UIClient.ShellService.Show(ViewAlias, false, false, title: Owner.Name.ApplyStringConvention(StringConvention.Unconcatenate).ToStartCase(), undo: Undo, redo: Redo, focus: FocusOnHost, staysOpen: true, onMainUIThread: IsOnMainThread, keepHidden: false);
             ((RENDALOR.UI.WPF.Shells.Shell)Shell).SetOwner(DisplayHelpers.GrasshopperWindow.Handle, IsOnMainThread);
             ((SM_Base)Shell.DataContext).CanStayOnTop = true;
             // Applied after creation, so the value chosen in the constructor wins over any shell

@@ -309,7 +309,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
         {
             // An identity transform means the assembly sits at world XY, so the copies are stored
             // unmoved and TransformedBoundingBox is left as it is.
-            bool flag = toBogieLocation != Transform.Identity;
+            bool flag = toBogieLocation != Rhino.Geometry.Transform.Identity;
             if (doc == null)
                 doc = RhinoDoc.ActiveDoc;
             Guid?[] guidArray = new Guid?[3]

@@ -92,5 +92,24 @@ namespace RENDALOR.Helpers
             }
             return null;
         }
+
+        /// <summary>
+        /// The type of the items of a collection: an array's element type, or the argument of the
+        /// IEnumerable&lt;T&gt; it implements (isGeneric is then true); object otherwise.
+        /// </summary>
+        public static Type GetItemType(this System.Collections.IEnumerable collection, out bool isGeneric)
+        {
+            var type = collection.GetType();
+            if (type.IsArray)
+            {
+                isGeneric = false;
+                return type.GetElementType();
+            }
+
+            var enumerable = type.GetInterfaces().Concat(new[] { type })
+                .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+            isGeneric = enumerable != null;
+            return enumerable?.GetGenericArguments()[0] ?? typeof(object);
+        }
     }
 }

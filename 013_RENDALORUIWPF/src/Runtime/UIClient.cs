@@ -9,6 +9,7 @@ using RENDALOR.UI.Display;
 using RENDALOR.UI.Interactivity;
 using RENDALOR.UI.Shells;
 using RENDALOR.UI.ViewModels;
+using Prism;
 using Prism.Unity;
 using Prism.Unity.Regions;
 using System;

@@ -218,6 +218,7 @@ namespace Rhino.Display
         public Bitmap CaptureToBitmap(Size size) => new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
         public Bitmap CaptureToBitmap(Size size, bool grid, bool worldAxes, bool cplaneAxes) => CaptureToBitmap(size);
         public bool Close() => true;
+        public Bitmap CaptureToBitmap(Size size, DisplayModeDescription mode) => CaptureToBitmap(size);
     }
 
     /// <summary>

@@ -128,6 +128,13 @@ namespace Rhino.Geometry
             return true;
         }
 
+        /// <summary>A maximum distance of 0 or less sets no limit.</summary>
+        public bool ClosestPoint(Point3d testPoint, out double t, double maximumDistance)
+        {
+            ClosestPoint(testPoint, out t);
+            return maximumDistance <= 0 || PointAt(t).DistanceTo(testPoint) <= maximumDistance;
+        }
+
         public Point3d ClosestPoint(Point3d testPoint)
         {
             ClosestPoint(testPoint, out var t);
@@ -275,6 +282,10 @@ namespace Rhino.Geometry
             var n = Math.Max(2, (int)Math.Ceiling(GetLength() / Math.Max(maximumLength > 0 ? maximumLength : GetLength() / Samples, RhinoMath.SqrtEpsilon)));
             return new PolylineCurve(Enumerable.Range(0, n + 1).Select(i => PointAt(Domain.ParameterAt(i / (double)n))));
         }
+
+        public PolylineCurve ToPolyline(int mainSegmentCount, int subSegmentCount, double maxAngleRadians, double maxChordLengthRatio,
+            double maxAspectRatio, double tolerance, double minEdgeLength, double maxEdgeLength, bool keepStartPoint)
+            => ToPolyline(tolerance, maxAngleRadians, minEdgeLength, maxEdgeLength);
 
         public virtual Curve DuplicateCurve() => (Curve)Duplicate();
 

@@ -25,6 +25,15 @@ namespace Rhino.Geometry
         }
 
         public double DistanceTo(Point3d other) => (this - other).Length;
+
+        /// <summary>Keeps each point that lies farther than the tolerance from every point kept before it.</summary>
+        public static Point3d[] CullDuplicates(System.Collections.Generic.IEnumerable<Point3d> points, double tolerance)
+        {
+            var kept = new System.Collections.Generic.List<Point3d>();
+            foreach (var p in points)
+                if (!kept.Exists(k => k.DistanceTo(p) <= tolerance)) kept.Add(p);
+            return kept.ToArray();
+        }
         public double DistanceToSquared(Point3d other) => (this - other).SquareLength;
 
         public void Transform(Transform xform) => this = xform * this;

@@ -97,8 +97,10 @@ namespace RENDALOR.Motion.Geometry
                     if (!(current.Primitive is ICurve currentCurve) || !(next.Primitive is ICurve nextCurve))
                         continue;
 
-                    current.Primitive.Trim(blend, true, out var exit);
-                    next.Primitive.Trim(blend, false, out var entry);
+                    // A position blend cuts by distance; the orientation blend only acts
+                    // without one.
+                    current.Primitive.Trim(blend, blend, out _, out var exit);
+                    next.Primitive.Trim(blend, blend, out var entry, out _);
 
                     // Without room on either primitive the motions meet at the target.
                     if (exit <= current.EntryStraightSectionPositionParameter || entry >= 1d)

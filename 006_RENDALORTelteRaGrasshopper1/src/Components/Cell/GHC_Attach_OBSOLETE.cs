@@ -186,13 +186,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Cell
 
             // The parent is added first so its connections exist before the optional connection is
             // checked against them.
-            this.Mechanism.AddSubMechanism(parent, null, out _, Persistence.NonPersistent, null);
+            this.Mechanism.AddSubMechanism(parent, null, out _, Persistence.Simulated, null);
             this.Mechanism.EnsureEndPoint();
 
             // A connection that is not on the composite is ignored, and the active end point stays
             // in place.
             if (connection != null && this.Mechanism.Connections.Contains(connection))
-                this.Mechanism.SetActiveEndPoint(connection, Persistence.NonPersistent);
+                this.Mechanism.SetActiveEndPoint(connection, Persistence.Simulated);
 
             MatrixFrame matrix;
             // An unset or invalid plane leaves the matrix null, so the child keeps its own
@@ -216,10 +216,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Cell
             // Read before the attach rewires the graph; only the first incoming edge is kept.
             this.RemovedConnection = (Connection)RENDALOR.Runtime.Session.Current.ObjectGraph.InEdges(child.Base).FirstOrDefault();
 
-            this.Mechanism.AddSubMechanismToEndPoint(child, out _, Persistence.NonPersistent, localmatrix);
+            this.Mechanism.AddSubMechanismToEndPoint(child, out _, Persistence.Simulated, localmatrix);
 
             if (isEndEffector)
-                this.Mechanism.SetEndEffector(child, Persistence.NonPersistent, true);
+                this.Mechanism.SetEndEffector(child, Persistence.Simulated, true);
 
             // Called again because adding the child may change which end point applies.
             Mechanism.EnsureEndPoint();
@@ -262,9 +262,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Cell
             try
             {
                 if (Equals(this.Mechanism.EndEffector, this.Child))
-                    this.Mechanism.RemoveEndEffector(Persistence.NonPersistent);
+                    this.Mechanism.RemoveEndEffector(Persistence.Simulated);
 
-                this.Mechanism.RemoveSubMechanism(this.Child, Persistence.NonPersistent);
+                this.Mechanism.RemoveSubMechanism(this.Child, Persistence.Simulated);
             }
             catch (Exception) { }
 

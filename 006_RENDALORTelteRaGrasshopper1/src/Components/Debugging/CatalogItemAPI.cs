@@ -69,7 +69,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Debugging
 
             const string name = "Snapshot";
 
-            var rhinoView = Rhino.RhinoDoc.ActiveDoc.Views.Find(name, deactivate: false);
+            var rhinoView = Rhino.RhinoDoc.ActiveDoc.Views.Find(name, false);
 
 
 
@@ -78,7 +78,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Debugging
             while (rhinoView is null)
             {
                 Rhino.RhinoDoc.ActiveDoc.Views.Add(name, Rhino.Display.DefinedViewportProjection.Top, new (0, 0, width, height + 32), true);
-                rhinoView = Rhino.RhinoDoc.ActiveDoc.Views.Find(name, deactivate: false); 
+                rhinoView = Rhino.RhinoDoc.ActiveDoc.Views.Find(name, false); 
             }
 
             var viewPort = rhinoView.ActiveViewport;

@@ -16,6 +16,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
         [DataMember] public string Min { get; private set; }
         [DataMember] public string Max { get; private set; }
 
+        protected BoundedNumericParameter(string type, string name, string min, string max, string value) : base(type, name, value)
+        {
+            Min = min;
+            Max = max;
+        }
+
         public override Dictionary<string, string> GetFields()
         {
             var fields = base.GetFields();

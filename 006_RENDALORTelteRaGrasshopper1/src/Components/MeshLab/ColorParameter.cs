@@ -18,6 +18,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
         [DataMember] public byte G { get; private set; }
         [DataMember] public byte B { get; private set; }
 
+        public ColorParameter(string name, byte a, byte r, byte g, byte b) : base("RichColor", name, null)
+        {
+            A = a;
+            R = r;
+            G = g;
+            B = b;
+        }
+
         public override FilterParameter Clone()
         {
             return new ColorParameter(Name, A, R, G, B);

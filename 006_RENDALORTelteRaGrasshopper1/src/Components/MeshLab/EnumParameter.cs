@@ -16,6 +16,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
         /// </summary>
         [DataMember] public List<KeyValuePair<int, string>> Options { get; private set; }
 
+        public EnumParameter(string name, List<KeyValuePair<int, string>> options, int value)
+            : base("RichEnum", name, value.ToString(CultureInfo.InvariantCulture))
+        {
+            Options = options;
+        }
+
         public override FilterParameter Clone()
         {
             return new EnumParameter(Name, Options, int.Parse(Value, CultureInfo.InvariantCulture));

@@ -14,6 +14,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
     [DataContract]
     public abstract class FilterParameter : MLXObjectBase, ICloneable<FilterParameter>
     {
+        protected FilterParameter(string type, string name, string value)
+        {
+            Type = type;
+            Name = name;
+            Value = value;
+        }
+
         public abstract FilterParameter Clone();
         public abstract List<ParameterSignature> GetSignatures();
         [DataMember] public string Type { get; private set; }

@@ -17,6 +17,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
         /// </summary>
         [DataMember] public float[] RowWiseValues { get; private set; }
 
+        public Matrix4Parameter(string name, float[] rowWiseValues) : base("RichMatrix44f", name, null)
+        {
+            RowWiseValues = rowWiseValues;
+        }
+
         public override FilterParameter Clone()
         {
             return new Matrix4Parameter(Name, (float[])RowWiseValues.Clone());
@@ -43,7 +48,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
                     setIndex: -1,
                     attributes: new List<System.Attribute>
                     {
-                        new DefaultAttribute(new MatrixFrame(RowWiseValues.Select(v => (double)v).ToArray(), transpose: false))
+                        new DefaultAttribute(new MatrixFrame(RowWiseValues.Select(v => (double)v).ToArray(), fromColumnWise: false))
                     })
             };
         }

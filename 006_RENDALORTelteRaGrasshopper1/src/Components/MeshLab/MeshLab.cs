@@ -65,7 +65,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             // they are rendered.
             script.Operations.AddRange(operation);
 
-            mlx = script.Render();
+            mlx = script.Render("");
         }
         
         public static void RunScript(

@@ -14,6 +14,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
         [DataMember] public float Y { get; private set; }
         [DataMember] public float Z { get; private set; }
 
+        protected Vector3Parameter(string type, string name, float x, float y, float z) : base(type, name, null)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
         public override Dictionary<string, string> GetFields()
         {
             var fields = base.GetFields();

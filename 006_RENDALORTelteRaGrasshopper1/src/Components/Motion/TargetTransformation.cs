@@ -52,7 +52,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
 
             // The direction is changed to the library vector type before alignment. With project
             // set, the alignment projects the direction, not only rotates.
-            target.AlignAxis(Converter<Spatial.Vector3D, Rhino.Geometry.Vector3d>.To(direction), axis, flip, project);
+            target.AlignAxis(Converter<Spatial.Vector3D, Rhino.Geometry.Vector3d>.To(direction), axis, flip, project, true);
         }
         #endregion
 
@@ -123,7 +123,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
                 Converter<Vector3D, Rhino.Geometry.Point3d>.From(frame.CartesianFrame.LocationInWorld().Position),
                 curve, out point);
 
-            frame.AlignAxis(axis, flip, Converter<Vector3D, Rhino.Geometry.Vector3d>.To(tangent), project);
+            frame.AlignAxis(axis, flip, Converter<Vector3D, Rhino.Geometry.Vector3d>.To(tangent), project, true);
         }
         #endregion
 
@@ -177,7 +177,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
                 Converter<Vector3D, Rhino.Geometry.Point3d>.From(frame.CartesianFrame.LocationInWorld().Position),
                 mesh, out point);
 
-            frame.AlignAxis(axis, flip, Converter<Vector3D, Rhino.Geometry.Vector3d>.To(normal), project);
+            frame.AlignAxis(axis, flip, Converter<Vector3D, Rhino.Geometry.Vector3d>.To(normal), project, true);
         }
         #endregion
 
@@ -229,7 +229,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
                 Converter<Vector3D, Rhino.Geometry.Point3d>.From(frame.CartesianFrame.LocationInWorld().Position),
                 brep, out point);
 
-            frame.AlignAxis(axis, flip, Converter<Vector3D, Rhino.Geometry.Vector3d>.To(normal), project);
+            frame.AlignAxis(axis, flip, Converter<Vector3D, Rhino.Geometry.Vector3d>.To(normal), project, true);
         }
         #endregion
     }

@@ -16,7 +16,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders
     {
         public GHCA_ObjectBuilder(IGH_ObjectBuilder owner)
             :
-            base(owner, "ClusterProcedureBuilder", ownerDoubleClickSupport: true, allowEmptyCanvasDoubleClick: false)
+            base(owner, "ClusterProcedureBuilder")
         {
         }
 
@@ -52,7 +52,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders
             // not from the mouse event arguments.
             if (Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
             {
-                Owner.Edit();
+                ((IGH_ObjectBuilder)Owner).Edit();
                 // Returning Handled stops the base double-click handling, so Control+double-click
                 // only runs Owner.Edit and does not open the window.
                 return GH_ObjectResponse.Handled;

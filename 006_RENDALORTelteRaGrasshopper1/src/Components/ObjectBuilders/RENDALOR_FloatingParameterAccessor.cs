@@ -98,13 +98,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders
                 case SelectableRhinoType.Surface:
                     wrap = _wrapSurface;
                     break;
-                case SelectableRhinoType.Polysurface:
+                case SelectableRhinoType.Volume:
                     wrap = _wrapBrep;
                     break;
                 case SelectableRhinoType.Mesh:
                     wrap = _wrapMesh;
                     break;
-                case SelectableRhinoType.All:
+                case SelectableRhinoType.Anything:
                     wrap = selectable =>
                     {
                         switch (selectable.ReferencedDocumentObjectType)
@@ -136,6 +136,73 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders
         }
 
         #region Getter/setter registration
+
+        /// <summary>
+        /// Special canvas objects are read and written through their own values; a file path
+        /// parameter through its path; a measurement parameter becomes a modifier that turns numbers
+        /// into its unit and back; a geometry parameter goes through a Rhino selection of its kind;
+        /// any other persistent parameter through its persistent data.
+        /// </summary>
+        public RENDALOR_FloatingParameterAccessor(IGH_Param parameter, GHC_Metadata metadata)
+        {
+            Parameter = parameter;
+            Metadata = metadata;
+            EditedType = parameter.Type;
+
+            if (parameter is GH_BooleanToggle || parameter is GH_ButtonObject)
+                EditedType = typeof(bool);
+            else if (parameter is GH_ColourSwatch || parameter is GH_ColourPickerObject)
+                EditedType = typeof(Color);
+            else if (parameter is GH_ImageSampler)
+                EditedType = typeof(string);
+            else if (parameter is GH_ValueList)
+                EditedType = typeof(Choice);
+
+            if (parameter is GH_BooleanToggle || parameter is GH_ButtonObject || parameter is GH_ColourSwatch || parameter is GH_ColourPickerObject
+                || parameter is GH_ImageSampler || parameter is GH_ValueList || parameter is GH_NumberSlider || parameter is GH_DialKnob)
+            {
+                FromSpecialParameter(parameter);
+            }
+            else if (parameter is Param_FilePath)
+            {
+                EditedType = typeof(FileInfo);
+                Getter = GetFilePath;
+                Setter = SetFilePath;
+            }
+            else if (parameter is IMeasurementParameter)
+            {
+                IsConverter = true;
+                Modify = ConvertMeasurement;
+            }
+            else if (TryGetSelectableType(parameter, out var selectableType))
+            {
+                var eligibleTypes = new ObservableCollection<SelectableRhinoType> { selectableType };
+                EditedType = typeof(RhinoSelection);
+                Getter = param => GetRhinoSelection(eligibleTypes, param);
+                Setter = (param, value) => SetRhinoSelection(param.GetType(), param, value);
+            }
+            else if (parameter.GetType().GetProperties().Any(IsPersistentDataProperty))
+            {
+                Getter = CollectValue;
+                Setter = SetPersistentValue;
+            }
+
+            IsEligible = Getter != null && Setter != null;
+        }
+
+        private static bool TryGetSelectableType(IGH_Param parameter, out SelectableRhinoType type)
+        {
+            switch (parameter)
+            {
+                case Param_Point _: type = SelectableRhinoType.Point; return true;
+                case Param_Plane _: type = SelectableRhinoType.Frame; return true;
+                case Param_Curve _: type = SelectableRhinoType.Curve; return true;
+                case Param_Surface _: type = SelectableRhinoType.Surface; return true;
+                case Param_Brep _: type = SelectableRhinoType.Volume; return true;
+                case Param_Mesh _: type = SelectableRhinoType.Mesh; return true;
+                default: type = SelectableRhinoType.Nothing; return false;
+            }
+        }
 
         /// <summary>
         /// Registers the getter and setter for a special canvas control. The setter blocks come

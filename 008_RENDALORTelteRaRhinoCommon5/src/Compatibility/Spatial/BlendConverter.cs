@@ -14,6 +14,14 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
     /// </summary>
     public class BlendConverter : Converter<Blend, Curve>
     {
+        /// <summary>
+        /// The approximation can't be told apart from any other curve, so only the way out of the
+        /// toolkit is open.
+        /// </summary>
+        public override bool CanConvertTo => false;
+
+        public override Blend ToRENDALOR(Curve curve) => throw new NotSupportedException();
+
         public override Curve FromRENDALOR([NotNull] Blend blend)
         {
             var list = new List<Point3d>();

@@ -18,6 +18,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Gumballs {
 
         protected GumballMouseHandler MouseHandler { get; set; }
 
+        public GumballManager() {
+            Gumballs = new HashSet<Gumball>();
+            MouseHandler = new GumballMouseHandler(this);
+        }
+
         /// <summary>
         /// Switches every gumball and mouse handling together, then redraws so the change shows at
         /// once.

@@ -81,7 +81,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
         /// Gets the display.
         /// </summary>
         /// <value>The display.</value>
-        public IAlternateDisplay Display { get { return dx; } protected set { if (!object.Equals(dx, value)) { dx = value; OnPropertyChanged(nameof(Display)); } } }
+        public IAlternateDisplay Display { get { return dx; } protected set { if (!object.Equals(dx, value)) { dx = value; OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Display))); } } }
 
         /// <summary>
         /// Watching starts switched on for new instances and is one of the serialized members.
@@ -92,7 +92,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
         /// </summary>
         /// <value><c>true</c> if document should be checked; otherwise, <c>false</c>.</value>
         [System.Runtime.Serialization.DataMember]
-        public bool Watch { get { return dy; } set { if (dy != value) { dy = value; OnPropertyChanged(nameof(Watch)); } } }
+        public bool Watch { get { return dy; } set { if (dy != value) { dy = value; OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Watch))); } } }
         #endregion
         #region methods
 

@@ -68,7 +68,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 		{
 			// Equal when both lie on the same parent and have the same parameters, whatever their
 			// cached values.
-			return SharesParentWith(other) && Parameters.ContentEquals(other?.Parameters);
+			return SharesParentWith(other) && Parameters.ContentEquals<double>(other?.Parameters);
 		}
 	};
 }

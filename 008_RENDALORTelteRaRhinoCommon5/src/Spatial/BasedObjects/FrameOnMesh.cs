@@ -63,7 +63,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 		public bool Equals(FrameOnMesh other)
 		{
 			// Same parent plus equal parameters means equal, regardless of cached values.
-			return SharesParentWith(other) && Parameters.ContentEquals(other?.Parameters);
+			return SharesParentWith(other) && Parameters.ContentEquals<double>(other?.Parameters);
 		}
 	};
 }

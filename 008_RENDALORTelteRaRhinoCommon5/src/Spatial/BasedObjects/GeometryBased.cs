@@ -144,7 +144,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 
 			md.Color? finalColor = (!IsEligible) ? (md.Color?)null : DisplaySettings.Current.SelectableColor;
 
-			DisplayHelpers.Draw(pipeline, Value as GeometryBase, IsHovered, finalColor: finalColor);
+			DisplayHelpers.Draw(pipeline, Value as GeometryBase, IsHovered, defaultColor: finalColor);
 		}
 
 		/// <summary>

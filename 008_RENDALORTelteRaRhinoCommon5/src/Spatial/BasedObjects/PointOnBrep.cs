@@ -31,7 +31,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
         public PointOnBrep(Brep parent, Point3d point, Guid? parentIdentity = null, 
             bool useSnaps = true) : base(parent, parentIdentity)
         {
-            _parameters = ClosestPoint(parent, point, out _, useSnaps);
+            _parameters = Helpers.BrepHelpers.ClosestPoint(parent, point, out _, useSnaps);
         }
 
         public PointOnBrep(Brep parent, Guid? parentIdentity = null,
@@ -101,7 +101,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 
         public virtual Vector3d GetNormal()
         {
-            return GetNormal(Parent, Value.Location);
+            return Helpers.BrepHelpers.GetNormal(Parent, Value.Location);
         }
 
         public override bool Equals(RENDALOR.UI.Interactivity.Selections.ISelectable other)
@@ -116,7 +116,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
         public bool Equals(PointOnBrep other)
         {
             return SharesParentWith(other) ?
-                Parameters.ContentEquals(other?.Parameters) : false;
+                Parameters.ContentEquals<double>(other?.Parameters) : false;
         }
     }
 }

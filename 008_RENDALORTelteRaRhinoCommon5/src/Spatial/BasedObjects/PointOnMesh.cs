@@ -32,7 +32,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
             bool useSnaps = true) : base(parent, parentIdentity)
         {
             // Snapping may return a vertex or edge layout instead of a face layout.
-            _parameters = ClosestPoint(parent, point, out MeshPoint meshPoint, useSnaps);
+            _parameters = Helpers.MeshHelpers.ClosestPoint(parent, point, out MeshPoint meshPoint, useSnaps);
         }
 
         public PointOnMesh(Mesh parent, Guid? parentIdentity = null,
@@ -121,7 +121,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
         public bool Equals(PointOnMesh other)
         {
             return SharesParentWith(other) ?
-                Parameters.ContentEquals(other?.Parameters) : false;
+                Parameters.ContentEquals<double>(other?.Parameters) : false;
         }
     }
 }

@@ -773,7 +773,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
             {
                 result.Append(ToPolyline(originalCurve.ToNurbsCurve(), tolerance));
             }
-            else if (discretization == CurveDiscretization.Arcs)
+            else if (discretization == CurveDiscretization.ArcsAndLines)
             {
                 Curve[] segments = originalCurve.DuplicateSegments();
 

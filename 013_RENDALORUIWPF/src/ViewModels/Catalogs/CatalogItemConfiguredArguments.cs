@@ -11,6 +11,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
     /// <seealso cref="Events.Arguments" />
     public class CatalogItemConfiguredArguments : Arguments
     {
+        public CatalogItemConfiguredArguments(ICataloguable item)
+        {
+            Item = item;
+        }
+
         /// <summary>
         /// Gets or sets the item.
         /// </summary>

@@ -2,6 +2,7 @@ using RENDALOR.Catalogs;
 using RENDALOR.Catalogs.Items;
 using RENDALOR.Events;
 using System;
+using RENDALOR.UI.ViewModels.Catalogs;
 
 namespace RENDALOR.UI.WPF.ViewModels.Catalogs
 {
@@ -11,6 +12,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
     /// <seealso cref="Events.Arguments" />
     public class CatalogItemSelectionArguments : Arguments
     {
+        public CatalogItemSelectionArguments(VM_CatalogItem item, string[] tags, Exception exception)
+        {
+            Item = item?.CatalogItem;
+            Tags = tags;
+            Exception = exception;
+        }
+
         /// <summary>
         /// Gets or sets the item.
         /// </summary>

@@ -120,7 +120,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
                 if (String.IsNullOrEmpty(Unit))
                 {
                     // The first value sets the unit; an absolute suffix maps to an empty unit.
-                    Unit = value.Suffix != Absolute.abs.Suffix ? value.Suffix : String.Empty;
+                    Unit = value.Suffix != RENDALOR.Units.Absolute.abs.Suffix ? value.Suffix : String.Empty;
                 }
 
                 // Any value whose text does not parse as an int, such as 1.5, switches the range

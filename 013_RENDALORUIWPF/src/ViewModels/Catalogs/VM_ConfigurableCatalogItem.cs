@@ -497,7 +497,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
             {
                 // Alerts are forwarded as they are, and any other exception is wrapped as an error
                 // alert, so a failing subscriber never propagates out of Validate.
-                Notify(new AlertNotification(e is Alert exception ? exception : new Alert(Resources.AlertTopics.System, level: AlertLevel.Error, summary: "Catalog item configuration failed", message: e.Message, innerException: e.InnerException)));
+                Notify(new AlertNotification(e is Alert exception ? exception : new Alert(RENDALOR.Resources.AlertTopics.System, severity: AlertLevel.Error, title: "Catalog item configuration failed", message: e.Message, innerException: e.InnerException)));
             }
         }
         /// <summary>
@@ -573,7 +573,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
             if (Catalog.SelectedInstance != null)
             {
                 // The collection is reinitialized from the new selection, with cleanup enabled.
-                Instances.Initialize(Catalog.SelectedInstance, cleanup: true);
+                Instances.Initialize(Catalog.SelectedInstance, invalidate: true);
             }
             // The editor is dropped so that ShowEditor binds a fresh editor to the new selection.
             Editor = null;

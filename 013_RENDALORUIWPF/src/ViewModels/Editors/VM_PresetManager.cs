@@ -16,7 +16,7 @@ public class VM_PresetManager : VM_Base {
 
   #region Construction ∔
 
-  public VM_PresetManager() : base(null) { }
+  public VM_PresetManager() { }
 
   #endregion
   }

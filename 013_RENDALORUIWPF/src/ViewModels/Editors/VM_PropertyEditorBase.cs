@@ -224,7 +224,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors
             if (EditorRegister == null || !EditorRegister.TryGetViewAlias(PropertyType, out var alias))
                 return;
 
-            ExtendedEditorShell = ShellService.Show(alias, parent: shell, title: Name);
+            ExtendedEditorShell = WPF.Runtime.UIClient.ShellService.Show(alias, parent: shell, title: Name);
             ExtendedEditor = ExtendedEditorShell?.GetRegionViewModel();
             if (ExtendedEditor is VM_EditorBase editor)
                 editor.ParentPropertyEditor = this;

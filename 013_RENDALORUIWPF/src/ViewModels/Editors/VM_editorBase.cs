@@ -522,7 +522,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors
             if (viewModelKey != null)
             {
                 object viewModel = null;
-                ShellService.ViewModelRegister.
+                WPF.Runtime.UIClient.ShellService.ViewModelRegister.
                     TryGetValue(viewModelKey, out viewModel);
                 VM_EditorBase editorViewModel = viewModel as VM_EditorBase;
 

@@ -471,7 +471,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
          // Picking the action that is already current advances by a single step instead of
          // seeking.
          if (Procedure.Executor.IsCurrent(toExecute.Action) && SimulationDashboard.CanStep) {
-            SimulationDashboard.Step();
+            SimulationDashboard.Step(null, true);
             return;
          }
          try {

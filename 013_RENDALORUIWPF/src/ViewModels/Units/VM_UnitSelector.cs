@@ -173,7 +173,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Units
 				// list.
 				UnitPrototypes[proto.Suffix] = proto;
 
-				var prefix = string.IsNullOrEmpty(editedItemAlias) ? "Value" : editedItemAlias.ApplyStringConvention();
+				var prefix = string.IsNullOrEmpty(editedItemAlias) ? "Value" : editedItemAlias.ApplyStringConvention(StringConvention.Sentence);
 
 				// A null suffix is listed under the empty key, which matches no prototype.
 				_units.Add(new KeyValuePair<string, string>(proto.Suffix ?? "", $"{prefix} expressed in {proto.Suffix}"));
@@ -194,7 +194,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Units
 			var defaultUnitSuffix = measurement.Value.Suffix;
 
 			// A configured default unit type overrides the unit the measurement currently carries.
-			if (Runtime.DefaultSettings.Current.Measurements.TryGetDefaultUnitType(type, out var defaultUnitType))
+			if (RENDALOR.Runtime.DefaultSettings.Current.Measurements.TryGetDefaultUnitType(type, out var defaultUnitType))
 			{
 				var defaultUnit = (IUnitizedValue)New.Instance(defaultUnitType);
 				defaultUnitSuffix = defaultUnit.Suffix;

@@ -88,9 +88,9 @@ namespace RENDALOR.UI.WPF.Views.Catalogs
                 // Items sort by descending weight, then provider, then title; property sorts
                 // appended later only break ties after these three.
                 CatalogViewModel.SelectableContentView.SortDescriptions.Clear();
-                CatalogViewModel.SelectableContentView.SortDescriptions.Add(new SortDescription(nameof(VM_MinimalCatalogItem.SortingWeight), ListSortDirection.Descending));
-                CatalogViewModel.SelectableContentView.SortDescriptions.Add(new SortDescription(nameof(VM_MinimalCatalogItem.Provider), ListSortDirection.Ascending));
-                CatalogViewModel.SelectableContentView.SortDescriptions.Add(new SortDescription(nameof(VM_MinimalCatalogItem.Title), ListSortDirection.Ascending));
+                CatalogViewModel.SelectableContentView.SortDescriptions.Add(new SortDescription(nameof(VM_ExtendedCatalogItem.SortingWeight), ListSortDirection.Descending));
+                CatalogViewModel.SelectableContentView.SortDescriptions.Add(new SortDescription(nameof(VM_ExtendedCatalogItem.Provider), ListSortDirection.Ascending));
+                CatalogViewModel.SelectableContentView.SortDescriptions.Add(new SortDescription(nameof(VM_ExtendedCatalogItem.Title), ListSortDirection.Ascending));
                 if (!string.IsNullOrEmpty(ProviderDisplayName))
                 {
                     Catalog.RenameColumn(1, ProviderDisplayName);

@@ -107,7 +107,7 @@ namespace RENDALOR.Tests.Core.Procedures
             ActionSet.OverrideExportLiteral(ref custom, "Custom", "CALL X", simulated, out custom);
 
             Assert.Equal("\"CALL X\"", custom.Root.RenderContentOverride.SyntaxString);
-            Assert.Equal(new[] { P(-0.4, -0.2, 0.3) }, Positions(custom));
+            Assert.Equal(new[] { P(-0.4, -0.2, 0.3) }, Positions(RobotCell.Combine(custom)));
         }
     }
 }

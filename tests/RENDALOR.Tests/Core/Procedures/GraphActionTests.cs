@@ -3,6 +3,7 @@ using System.Linq;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Objects.Mechanisms.Processes;
+using RENDALOR.Motion.Settings;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
@@ -131,6 +132,27 @@ namespace RENDALOR.Tests.Core.Procedures
 
             Assert.True(tool.GetActiveEndPointLocation(false, true).Position.Equals(new Vector3D(-0.4869, -0.10915, 0.331859), 6));
             Assert.False(robot.GetActiveEndPointLocation(false, true).Position.Equals(new Vector3D(-0.4869, -0.10915, 0.331859), 3));
+        }
+    
+        [Fact]
+        public void TransferHandsThePartFromOneRobotToTheOther()
+        {
+            var giver = RobotCell.Robot("giving robot");
+            var taker = RobotCell.Robot("taking robot", 2);
+            var block = CoreSession.Box("transferred block", RobotCell.Frame(-0.4869, -0.10915, 0.3));
+            SyncSettings.Create("handover", out var handover);
+            Procedure take = null, release = null, takeOver = null, giverWait = null, takerWait = null;
+            GraspingAPI.Take(ref take, "Take", giver, block, null, out take);
+            GraspingAPI.Transfer(ref release, ref takeOver, "Transfer", giver, taker, block, null, null, out release, out takeOver);
+            WaitAction.Wait(ref giverWait, "Wait", handover, out giverWait);
+            WaitAction.Wait(ref takerWait, "Wait", handover, out takerWait);
+            var giving = RobotCell.Combine(take, RobotCell.Move(RobotCell.Joints(giver, 0.5)), giverWait, release, RobotCell.Move(RobotCell.Joints(giver, 0.8)));
+            var taking = RobotCell.Combine(takerWait, takeOver, RobotCell.Move(RobotCell.Joints(taker, 0.3)));
+
+            RobotCell.Solve(new[] { giver, taker }, giving, taking);
+            RENDALOR.Runtime.Session.Current.ControlGroup.Executor.StepTo(giving.SimulationGraph.Duration);
+
+            Assert.Same(Flange(taker), RENDALOR.Runtime.Session.Current.ObjectGraph.InEdges(block).Single().Source);
         }
     }
 }

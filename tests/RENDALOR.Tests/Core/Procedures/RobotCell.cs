@@ -21,9 +21,9 @@ namespace RENDALOR.Tests.Core.Procedures
         private static readonly double[] Home = { 0, -Math.PI / 2, Math.PI / 2, -Math.PI / 2, -Math.PI / 2, 0 };
 
         // Home flange: (-0.4869, -0.10915, 0.431859), X = world Y, Z = -world Z.
-        public static Mechanism Robot(string alias = "cell robot")
+        public static Mechanism Robot(string alias = "cell robot", double y = 0)
         {
-            var robot = DHRobot.Place(alias, CoreSession.At(0, 0, 0), Home);
+            var robot = DHRobot.Place(alias, CoreSession.At(0, y, 0), Home);
             // Parts taken by the flange are folded into its body.
             foreach (var link in robot.Segments)
                 link.Body = new Body();

@@ -1,7 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using RENDALOR.Kinematics.Solvers.Inverse.Constraints;
 using RENDALOR.Motion.Settings;
+using RENDALOR.Motion.Settings.Kinematics;
 using RENDALOR.Procedures;
+using RENDALOR.Spatial;
+using RENDALOR.Units.Length;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Tests.Core.Objects;
 using RENDALOR.Units.Time;
@@ -69,7 +73,7 @@ namespace RENDALOR.Tests.Core.Procedures
         public void SyncSettingsMakeTheSynchronizedMotionsOfTwoRobotsLastTheSame()
         {
             var near = RobotCell.Robot("sync near");
-            var far = DHRobot.Place("sync far", CoreSession.At(0, 2, 0), null);
+            var far = RobotCell.Robot("sync far", 2);
             SyncSettings.Create("together", out var sync);
             Procedure short_ = null, long_ = null;
             MotionAction.Create(ref short_, null, new List<Target> { RobotCell.Joints(near, 0.1) }, null, new List<SyncSettings> { sync }, out short_);
@@ -84,7 +88,7 @@ namespace RENDALOR.Tests.Core.Procedures
         public void WaitSyncHoldsAProcedureUntilTheOtherReachesTheSync()
         {
             var first = RobotCell.Robot("wait first");
-            var second = DHRobot.Place("wait second", CoreSession.At(0, 2, 0), null);
+            var second = RobotCell.Robot("wait second", 2);
             SyncSettings.Create("done", out var sync);
             Procedure firstWait = null, secondWait = null;
             WaitAction.Wait(ref firstWait, "Wait", sync, out firstWait);
@@ -95,6 +99,36 @@ namespace RENDALOR.Tests.Core.Procedures
             RobotCell.Solve(new[] { first, second }, leading, waiting);
 
             Assert.Equal(leading.SimulationGraph.Motions[0].Duration.Value, waiting.SimulationGraph.Motions[0].StartTime.Value, 6);
+        }
+
+        [Fact]
+        public void BlendSettingsRoundTheCornerBeforeTheTarget()
+        {
+            var robot = RobotCell.Robot("blend robot");
+            BlendSettings.Create("corner", (m)0.03, null, out var blend);
+            Procedure move = null;
+            MotionAction.Create(ref move, null, new List<Target> { RobotCell.At(-0.4, -0.2, 0.3), RobotCell.At(-0.5, -0.2, 0.3) }, new List<MotionSettings> { new MotionSettings { BlendSettings = blend } }, null, out move);
+
+            RobotCell.Solve(robot, move);
+
+            var corner = move.SimulationGraph.Motions[0].GetFinalSample().SolvedPosition.Position.DistanceTo(new Vector3D(-0.4, -0.2, 0.3)).Value;
+            Assert.InRange(corner, 0.005, 0.03);
+        }
+    
+        [Fact]
+        public void KinematicSettingsKeepADisabledJointWhereItStarts()
+        {
+            var robot = RobotCell.Robot("locked robot");
+            MechanismConstraints.Create("wrist locked", robot, new List<bool> { true, true, true, true, true, false }, null, null, out var constraints);
+            KinematicSettings.Create("locked", robot, constraints, null, out var kinematics);
+            Procedure move = null;
+            MotionAction.Create(ref move, null, new List<Target> { RobotCell.At(-0.4, -0.2, 0.3) }, new List<MotionSettings> { new MotionSettings { KinematicSettings = kinematics } }, null, out move);
+
+            RobotCell.Solve(robot, move);
+
+            var end = move.SimulationGraph.Motions[0].GetFinalSample().JointPositions.Values;
+            Assert.Equal(0, end[5], 5);
+            Assert.NotEqual(0, end[0], 3);
         }
     }
 }

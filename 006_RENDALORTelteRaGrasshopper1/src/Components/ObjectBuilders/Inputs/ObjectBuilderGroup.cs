@@ -34,6 +34,20 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders.Inputs
         public bool IsInput => AsBuilderInput != null;
         public bool IsCategory => !IsInput;
 
+        /// <summary>
+        /// Reads a group of the builder's document: its title and description, and the inputs and
+        /// nested groups it holds.
+        /// </summary>
+        public ObjectBuilderGroup(IGH_ObjectBuilder builder, GH_Document document, GH_Group group)
+        {
+            Builder = builder;
+            Group = group;
+            Elements = new List<IObjectBuilderElement>();
+            NestedGroups = new List<ObjectBuilderGroup>();
+            Boundary = group.Attributes?.Bounds ?? RectangleF.Empty;
+            Analyze(document);
+        }
+
         public override string ToString()
         {
             var typeName = AsBuilderInput != null ? $" ({AsBuilderInput})" : string.Empty;

@@ -14,7 +14,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
     public class VM_ControllerCatalog : VM_Catalog
     {
         public VM_ControllerCatalog()
-            : base(Runtime.Client.Instance.Catalogs.Controllers)
+            : base(RENDALOR.Runtime.Client.Instance.Catalogs.Controllers)
         {
         }
     }

@@ -628,7 +628,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Collections
             if (Collection is IList _list)
                 if (EditedProperty != null)
                 {
-                    GetParent(EditedProperty, out PropertyGrid ancestorPropertyGrid, out PropertyItem _);
+                    EditedProperty.GetParent(out PropertyGrid ancestorPropertyGrid, out PropertyItem _);
                     if (ancestorPropertyGrid != null)
                     {
                         EditedProperty.PropertyDescriptor.SetValue(ParentPropertyEditor.EditedParent, _list);

@@ -294,7 +294,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Collections
                 IList<ISelectable> selected = Selection
                    .Select(
                         Items.Select(i => UnwrapItem(i) as ISelectable).ToList(), 
-                        shouldThrow: false)
+                        store: false)
                    .ToList();
 
                 // The list is replaced only after the pick returns, so a pick that throws leaves

@@ -219,9 +219,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Procedures
                 // The catalog shell is created once and reused for later additions.
                 _shell = (WPF.Shells.Shell)ShellService.Show(
                     "ProcedureCatalog",
-                    allowDock: true,
-                    setAsDefault: false,
-                    title: "ProcedureCatalog".ApplyStringConvention(StringConvention.StartCase).ToStartCase());
+                    dialog: false,
+                    title: "ProcedureCatalog".ApplyStringConvention(StringConvention.Start).ToStartCase());
             }
 
             var catalog = (VM_Catalog) _shell.GetRegionViewModel("Content");

@@ -25,7 +25,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             IsAbsolute = new[] { true, true, true, false };
             RotationEditor = rotationEditor;
             var q = RotationEditor.AsQuaternion;
-            EditedObject = new Vector3D(ref q);
+            EditedObject = new Vector3D(q);
         }
 
         private VM_RotationEditor RotationEditor { get; }

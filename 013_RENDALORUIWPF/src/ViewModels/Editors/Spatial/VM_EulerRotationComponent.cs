@@ -77,7 +77,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             {
                 // Keys are the enum's integer values, so SelectedAxis can cast a key straight back
                 // to Axis.
-                _axes[(int)axisValues.GetValue(i)] = axisNames[i].ApplyStringConvention(StringConvention.LooseCase);
+                _axes[(int)axisValues.GetValue(i)] = axisNames[i].ApplyStringConvention(StringConvention.Unset);
             }
         }
 

@@ -45,7 +45,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
         {
             // Values are read as radians, the same unit GetValues produces with InSystemUnits, so
             // a read followed by a write keeps the angles unchanged.
-            EulerRotation result = new EulerRotation((rad)values[0], (rad)values[1], (rad)values[2], Axis.Z, Axis.Y, Axis.X, RotationConvention.Relative);
+            EulerRotation result = new EulerRotation((rad)values[0], (rad)values[1], (rad)values[2], Axis.Z, Axis.Y, Axis.X, RotationConvention.Intrinsic);
 
             // The edited value's current type picks the result type, so editing never swaps a
             // matrix or quaternion for an Euler rotation.
@@ -54,7 +54,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             if (((CustomPropertyItem)base.PropertyItem).Value is Quaternion)
             { return new Quaternion(result); }
             if (((CustomPropertyItem)base.PropertyItem).Value is Vector3D)
-            { return new Vector3D(ref result); }
+            { return new Vector3D(result); }
 
             return result;
         }

@@ -53,7 +53,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             {
                 // Matching works only while the lowercase form of a display name equals the enum
                 // member name; a mismatch returns the default pair and leaves nothing selected.
-                return Formalisms.FirstOrDefault(kv => kv.Value.ApplyStringConvention(StringConvention.Lowercase).Equals(EditionFormalism.ToString()));
+                return Formalisms.FirstOrDefault(kv => kv.Value.ApplyStringConvention(StringConvention.Lower).Equals(EditionFormalism.ToString()));
             }
             set
             {
@@ -227,9 +227,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             {
                 Quaternion q = ore.GetQuaternion();
                 if (EditedObject is Quaternion) EditedObject = q;
-                else if (EditedObject is RotationMatrix) EditedObject = new RotationMatrix(ref q);
+                else if (EditedObject is RotationMatrix) EditedObject = new RotationMatrix(q);
                 else if (EditedObject is EulerRotation) EditedObject = new EulerRotation(q, Axis.Z, Axis.Y, Axis.X);
-                else if (EditedObject is Vector3D) EditedObject = new Vector3D(ref q);
+                else if (EditedObject is Vector3D) EditedObject = new Vector3D(q);
             }
         }
 

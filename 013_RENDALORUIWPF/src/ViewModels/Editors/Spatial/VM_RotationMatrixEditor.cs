@@ -40,7 +40,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             Quaternion q = RotationEditor.AsQuaternion;
             // Starts from the parent's quaternion, so it shows the same rotation as any other
             // formalism.
-            EditedObject = new RotationMatrix(ref q);
+            EditedObject = new RotationMatrix(q);
         }
         #endregion
 

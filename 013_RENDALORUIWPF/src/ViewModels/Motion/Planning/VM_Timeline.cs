@@ -651,6 +651,39 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning
         }
 
         /// <summary>
+        /// Exports the overview and every procedure plot as PNG images: the overview under the file name the
+        /// user picks, the procedure plots beside it with their number appended.
+        /// </summary>
+        private void Export()
+        {
+            try
+            {
+                var dialog = new Microsoft.Win32.SaveFileDialog { Filter = "PNG image|*.png", DefaultExt = ".png", FileName = "timeline" };
+                if (dialog.ShowDialog() != true)
+                    return;
+
+                var directory = System.IO.Path.GetDirectoryName(dialog.FileName);
+                var name = System.IO.Path.GetFileNameWithoutExtension(dialog.FileName);
+                ExportPlot(OverviewPlot.PlotModel, dialog.FileName);
+                for (var i = 0; i < ProcedurePlots.Count; i++)
+                    ExportPlot(ProcedurePlots[i].PlotModel, System.IO.Path.Combine(directory, $"{name}_{i + 1}.png"));
+            }
+            catch (Exception ex)
+            { DebugHelpers.WriteLine(GetType(), ex.ToString()); }
+
+            // Plots keep the size they are shown at; one never shown yet gets 1200 by 400 pixels.
+            void ExportPlot(OxyPlot.PlotModel model, string path)
+            {
+                using (var stream = System.IO.File.Create(path))
+                    new OxyPlot.SkiaSharp.PngExporter
+                    {
+                        Width = model.Width > 0 ? (int)model.Width : 1200,
+                        Height = model.Height > 0 ? (int)model.Height : 400
+                    }.Export(model, stream);
+            }
+        }
+
+        /// <summary>
         /// Horizontally pans the plot with the given delta.
         /// </summary>
         /// <param name="delta">The horizontal change.</param>

@@ -22,7 +22,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.Components
 		IGrasshopperCommand,
 		IAsyncCommand
 		where TFrontend : VM_GrasshopperFrontendBase
-		where TFrontendObject : UI.ViewModels.VM_Base
+		where TFrontendObject : RENDALOR.UI.ViewModels.VM_Base
 	{
 		#region Declarations
 		/// <summary>
@@ -153,7 +153,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.Components
 			document.SolutionEnd -= OnSolutionComplete;
 			document.SolutionEnd += OnSolutionComplete;
 
-			await UIClient.RunOnMainThread(
+			UIClient.RunOnMainThread(
 				() =>
 				{
 					Component.ExpireSolution(true);

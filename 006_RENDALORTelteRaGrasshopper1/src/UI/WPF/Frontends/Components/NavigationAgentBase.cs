@@ -6,13 +6,13 @@ using System.ComponentModel;
 namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.Components
 {
 	/// <summary>
-	/// Subscribes to <see cref="UI.WPF.ViewModels.INavigationAwareExtended.OnNavigatedFromAction"/> and 
-	/// <see cref="UI.WPF.ViewModels.INavigationAwareExtended.OnNavigatedToAction"/>.
+	/// Subscribes to <see cref="RENDALOR.UI.WPF.ViewModels.INavigationAwareExtended.OnNavigatedFromAction"/> and 
+	/// <see cref="RENDALOR.UI.WPF.ViewModels.INavigationAwareExtended.OnNavigatedToAction"/>.
 	/// </summary>
 	public abstract class NavigationAgentBase<TFrontend, TFrontendObject> : 
 		FrontendAgentBase<TFrontend, TFrontendObject>
 		where TFrontend : VM_GrasshopperFrontendBase
-		where TFrontendObject : class, INotifyPropertyChanged, UI.WPF.ViewModels.INavigationAwareExtended
+		where TFrontendObject : class, INotifyPropertyChanged, RENDALOR.UI.WPF.ViewModels.INavigationAwareExtended
 	{
 		#region Constructors
 		protected NavigationAgentBase(TFrontend frontend) : base(frontend) { }
@@ -25,7 +25,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.Components
 		/// </summary>
 		protected override void UnsubscribeFromFrontend(INotifyPropertyChanged frontend)
 		{
-			if (frontend is UI.WPF.ViewModels.INavigationAwareExtended navAware)
+			if (frontend is RENDALOR.UI.WPF.ViewModels.INavigationAwareExtended navAware)
 			{
 				navAware.OnNavigatedFromAction = null;
 				navAware.OnNavigatedToAction = null;
@@ -39,12 +39,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.Components
 			// Reassigned before base subscription so the base picks up the IsShown handler.
 			FrontendChangeHandlers = new()
 			{
-				{ nameof(UI.WPF.ViewModels.INavigationAwareExtended.IsShown), _ => true }
+				{ nameof(RENDALOR.UI.WPF.ViewModels.INavigationAwareExtended.IsShown), _ => true }
 			};
 
 			base.SubscribeToFrontend(frontend);
 
-			if (frontend is UI.WPF.ViewModels.INavigationAwareExtended navAware)
+			if (frontend is RENDALOR.UI.WPF.ViewModels.INavigationAwareExtended navAware)
 			{
 				// Leaving and entering the page both expire the component, so it re-solves with
 				// the current page state.

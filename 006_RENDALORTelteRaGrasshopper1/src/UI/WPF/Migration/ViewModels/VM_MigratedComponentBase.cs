@@ -165,6 +165,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Migration.ViewModels
             }
         }
 
+        /// <summary>
+        /// True when the component names the component that replaces it.
+        /// </summary>
+        public bool HasMigrationOverride => this.MigrationOverride.HasValue && this.MigrationOverride.Value != Guid.Empty;
+
         public override string ToString() => this.Name;
 
         /// <summary>

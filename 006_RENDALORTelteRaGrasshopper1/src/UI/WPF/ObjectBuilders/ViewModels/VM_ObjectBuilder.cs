@@ -237,6 +237,18 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.ObjectBuilders.ViewModels
             }
         }
 
+        /// <summary>
+        /// A category inside another category becomes a bag of its own, held by the parent as one
+        /// property named after the category.
+        /// </summary>
+        private PropertyBag AddAsNestedCategory(PropertyBag parent, string categoryAlias, int? categoryOrder, ObjectBuilderGroup group)
+        {
+            var category = new PropertyBag();
+            var property = new RENDALOR.Extensibility.ExtensionProperty(typeof(PropertyBag), categoryAlias, group.Description, group.Order, null, categoryOrder);
+            parent.ExtensionProperties[property] = category;
+            return category;
+        }
+
         private void AddInput(PropertyBag category, string categoryAlias, int? categoryOrder, ObjectBuilderInputBase input)
         {
             input.Category = categoryAlias;

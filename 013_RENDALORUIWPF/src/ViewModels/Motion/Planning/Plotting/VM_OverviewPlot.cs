@@ -58,12 +58,12 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
         public double TotalHeight => PlotModel.PlotMargins.Top + Timeline.ProcedureCount * (ProcedureHeight);
         public override bool IsCached =>
             Timeline.ProcedurePlots.All(p => p.IsCached);
-        public override void Refresh(bool rebuildDataCache = true) {
+        public override void Refresh(bool rebuildDataCache = true, bool redistributeVerticalAxes = false) {
             // Skipped while the timeline is still being built or initialised, so adding procedures
             // during setup does not refresh once per procedure.
             if(Timeline._isConstructing || Timeline._isInitializing)
                 return;
-            base.Refresh(rebuildDataCache);
+            base.Refresh(rebuildDataCache, redistributeVerticalAxes);
             // Raised after the base refresh so the bound height follows a changed procedure count.
             OnPropertyChanged(nameof(TotalHeight));
         }

@@ -34,7 +34,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
             // axis is not a VerticalAxis in any case.
             AddAxis(axis: TimeAxis, redistributeVerticalAxes: false);
             ExecutionCursor = new ExecutionCursorSegment(plot: this) { HitTolerance = ExecutionCursorHitTolerance };
-            PlotHelpers.ApplyExecutionCursorStyle(selectableArea: ExecutionCursor);
+            PlotHelpers.ApplyExecutionCursorStyle(annotation: ExecutionCursor);
             AddAnnotation(ExecutionCursor);
             PlotController = InitializePlotController();
         }
@@ -93,10 +93,12 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
 
         #region Instance Events
 
-        public virtual void Refresh(bool rebuildDataCache = true) {
+        public virtual void Refresh(bool rebuildDataCache = true, bool redistributeVerticalAxes = false) {
             // Skips redrawing while the timeline is still being built or initialized, so bulk
             // setup does not trigger repeated invalidation.
             if (!Timeline._isConstructing && !Timeline._isInitializing) {
+                if (redistributeVerticalAxes)
+                    DistributeVerticalAxesHeight();
                 PlotModel.InvalidatePlot(rebuildDataCache);
             }
         }
@@ -111,7 +113,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
 
         protected virtual LinearAxis CreateTimeAxis() {
             LinearAxis linearAxis = new LinearAxis { Title = "Time", Unit = "hh:mm:ss" };
-            PlotHelpers.ApplyTimeAxisStyle(axis: linearAxis, timeDuration: Timeline.Duration);
+            PlotHelpers.ApplyTimeAxisStyle(axis: linearAxis, endTime: Timeline.Duration);
             return linearAxis;
         }
 
@@ -122,7 +124,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
             TimeAxis.Minimum = 0d;
             // The maximum comes from a helper rather than the raw duration, so a zero or tiny
             // duration still gives the axis a usable range.
-            TimeAxis.AbsoluteMaximum = PlotHelpers.GetSafeMinimumDuration(trackTimeDuration: Timeline.Duration);
+            TimeAxis.AbsoluteMaximum = PlotHelpers.GetSafeMinimumDuration(duration: Timeline.Duration);
             TimeAxis.Maximum = TimeAxis.AbsoluteMaximum;
         }
 
@@ -410,7 +412,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
                 factor = factor < 0.1 ? 0.1 : factor;
                 // Zooms around the time under the mouse by converting the screen X to data units.
                 // The timeline applies it, so every plot sharing the timeline zooms together.
-                Timeline.HorizontalZoom(relativeScale: factor, x: TimeAxis.InverseTransform(e.Position.X));
+                Timeline.HorizontalZoom(scale: factor, x: TimeAxis.InverseTransform(e.Position.X));
                 // Only the view changed, so the data cache is not rebuilt.
                 PlotModel.InvalidatePlot(updateData: false);
                 e.Handled = true;
@@ -418,7 +420,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
             void VerticalZoom(IPlotView view, OxyMouseWheelEventArgs e) {
                 // With Shift held, only the vertical axis under the pointer zooms. If the pointer
                 // is over no axis, the event is left unhandled.
-                view.ActualModel.GetAxesFromPoint(point: e.Position, xaxis: out _, yaxis: out Axis? yAxis);
+                view.ActualModel.GetAxesFromPoint(pt: e.Position, xaxis: out _, yaxis: out Axis? yAxis);
                 if (yAxis is null) {
                     return;
                 }
@@ -446,42 +448,42 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
                     // Each manipulator is created lazily on first use and then reused. It is bound
                     // to the first view that triggers it.
                     if (multiSeriesHoverManipulator is null) {
-                        multiSeriesHoverManipulator = new HoverManipulator(plotView: view, vmPlot: this);
+                        multiSeriesHoverManipulator = new HoverManipulator(plotView: view, plot: this);
                     }
-                    controller.AddHoverManipulator(view: view, manipulator: multiSeriesHoverManipulator, e: args);
+                    controller.AddHoverManipulator(view: view, manipulator: multiSeriesHoverManipulator, args: args);
                 })
             );
             // The right button pans.
             controller.BindMouseDown(
-                button: OxyMouseButton.Right,
+                mouseButton: OxyMouseButton.Right,
                 command: new DelegatePlotCommand<OxyMouseDownEventArgs>((view, _, args) => {
                     IsMouseDown = true;
                     if (multiPlotPanManipulator is null) {
-                        multiPlotPanManipulator = new PanningManipulator(plotView: view, vmPlot: this);
+                        multiPlotPanManipulator = new PanningManipulator(plotView: view, plot: this);
                     }
-                    controller.AddMouseManipulator(view: view, manipulator: multiPlotPanManipulator, e: args);
+                    controller.AddMouseManipulator(view: view, manipulator: multiPlotPanManipulator, args: args);
                 })
             );
             controller.BindMouseDown(
-                button: OxyMouseButton.Left,
+                mouseButton: OxyMouseButton.Left,
                 command: new DelegatePlotCommand<OxyMouseDownEventArgs>((view, _, args) => {
                     IsMouseDown = true;
                     OxyRect plotArea = view.ActualModel.PlotArea;
                     // The cursor's time is converted to a screen X so the hit test works in pixels
                     // against ExecutionCursorHitTolerance.
-                    double executionCursorScreenPointX = TimeAxis.Transform(value: Timeline.ExecutionCursor.Time.Value);
+                    double executionCursorScreenPointX = TimeAxis.Transform(x: Timeline.ExecutionCursor.Time.Value);
                     // Execution cursor has priority
                     if (Timeline.ExecutionCursor.IsSelectable && plotArea.Contains(p: args.Position) && Math.Abs(executionCursorScreenPointX - args.Position.X) < ExecutionCursorHitTolerance) {
                         if (executionCursorManipulator is null) {
-                            executionCursorManipulator = new ExecutionCursorManipulator(plotView: view, vmPlot: this);
+                            executionCursorManipulator = new ExecutionCursorManipulator(plotView: view, plot: this);
                         }
-                        controller.AddMouseManipulator(view: view, manipulator: executionCursorManipulator, e: args);
+                        controller.AddMouseManipulator(view: view, manipulator: executionCursorManipulator, args: args);
                     }
                     else {
                         if (multiSeriesTrackerMouseManipulator is null) {
-                            multiSeriesTrackerMouseManipulator = new MultiSeriesTrackerMouseManipulator(plotView: view, vmPlot: this);
+                            multiSeriesTrackerMouseManipulator = new MultiSeriesTrackerMouseManipulator(plotView: view, plot: this);
                         }
-                        controller.AddMouseManipulator(view: view, manipulator: multiSeriesTrackerMouseManipulator, e: args);
+                        controller.AddMouseManipulator(view: view, manipulator: multiSeriesTrackerMouseManipulator, args: args);
                     }
                 })
             );

@@ -12,6 +12,7 @@ using OxyPlot;
 using OxyPlot.Annotations;
 using OxyPlot.Axes;
 using OxyPlot.Series;
+using QuikGraph;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -315,7 +316,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
                     case VM_PlotChannelContainerBase container: ShowChannels(container.NestedChannels); continue;
                     case VM_MeasurementPlotChannelBase measurementChannel: ShowMeasurementChannel(measurementChannel); measurementChannel.Cache(); continue;
                     case VM_AlertPlotChannel alertChannel: ShowAlertChannel(alertChannel); alertChannel.Cache(); continue;
-                    default: if (channel.IsPlotted) channel.ToggleSeriesVisibility(PlanningStage.Simulated, visibility: true); continue;
+                    default: if (channel.IsPlotted) channel.ToggleSeriesVisibility(PlanningStage.Simulated, value: true); continue;
                 }
             }
         }
@@ -493,7 +494,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
             // measurement type in this plot.
             var axis = new VerticalAxis(measurementType, TimeAxis, AxisHeight, AxisPosition.Left)
             {
-                Title = measurementType.ApplyStringConvention(StringConvention.Add_Spaces),
+                Title = measurementType.ApplyStringConvention(StringConvention.Unconcatenate),
                 Unit = unitPrototype?.Suffix,
                 MinimumRange = channel.MinimumRange
             };
@@ -546,6 +547,23 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
                 }
 
             }
+        }
+
+        /// <summary>
+        /// Shows the range [min, max] on the axis, widened about its middle to the minimum range when narrower.
+        /// </summary>
+        private static void ScaleAxisToFitSeries(Axis axis, double min, double max, double minimumRange)
+        {
+            if (double.IsNaN(min) || double.IsNaN(max) || double.IsInfinity(min) || double.IsInfinity(max))
+                return;
+
+            if (max - min < minimumRange)
+            {
+                var middle = (min + max) / 2;
+                min = middle - minimumRange / 2;
+                max = middle + minimumRange / 2;
+            }
+            axis.Zoom(min, max);
         }
 
         protected override void DistributeVerticalAxesHeight()
@@ -773,7 +791,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
             // OverviewSeries and OverviewAnnotations are never cleared here, so creating series
             // again after this call adds to these lists rather than replacing them.
             foreach (var series in OverviewSeries)
-                Timeline.OverviewPlot.RemoveSeries(series, redistributeVerticalAxes: true);
+                Timeline.OverviewPlot.RemoveSeries(series, removeEmptyAxes: true);
 
             Timeline.OverviewPlot.RemoveAnnotations(OverviewAnnotations);
         }
@@ -807,12 +825,12 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
                         // Make the timeline cursor temporarily unselectable
                         Timeline.ExecutionCursor.IsSelectable = false;
                         // Do the operation
-                        Timeline.ExecuteAt((Time.s)TimeAxis.InverseTransform(args.Position.X));
+                        Timeline.ExecuteAt((RENDALOR.Units.Time.s)TimeAxis.InverseTransform(args.Position.X));
                     }
                     finally
                     {
                         // Make the timeline cursor selectable again
-                        _ = Task.Run(async () => 
+                        Task.Run(async () => 
                         {
                             await Task.Delay(TASK_DELAY);
                             Timeline.ExecutionCursor.IsSelectable = true;

@@ -1,6 +1,17 @@
 namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
     using OxyPlot.Axes;
     public class VerticalAxis : LinearAxis {
+        /// <summary>
+        /// A vertical axis under the given key, beside the time axis of its plot, with the height it asks for; it
+        /// starts with no annotations.
+        /// </summary>
+        public VerticalAxis(string key, LinearAxis timeAxis, double height, AxisPosition position) {
+            this.Key = key;
+            this.DesiredHeight = height;
+            this.Position = position;
+            this.Annotations = new System.Collections.Generic.List<OxyPlot.Annotations.Annotation>();
+        }
+
         public event System.EventHandler Expired;
         protected internal virtual void NotifyExpiration() {
             // Raised with null event arguments.

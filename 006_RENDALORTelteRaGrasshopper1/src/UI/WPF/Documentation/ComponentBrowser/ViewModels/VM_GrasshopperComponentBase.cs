@@ -206,6 +206,23 @@ public abstract partial class VM_GrasshopperComponentBase
 		return ComparableDescription.Contains( inputLower );
 	}
 
+	/// <summary>
+	/// Selects the instances of this component on the active canvas and brings the first into view.
+	/// </summary>
+	private void ShowInGrasshopper()
+	{
+		var document = Grasshopper.Instances.ActiveCanvas?.Document;
+		if( document == null || Proxy == null ) return;
+
+		var instances = document.Objects.Where( o => o.ComponentGuid == Proxy.Guid ).ToList();
+		foreach( var instance in instances )
+			instance.Attributes.Selected = true;
+
+		var first = instances.FirstOrDefault();
+		if( first != null )
+			RENDALOR.TelteRa.Grasshopper1.UI.DisplayHelpers.Focus( first.Attributes.Pivot, first.Attributes.Bounds );
+	}
+
 	private void HideInGrasshopper()
 	{
 		// Nothing to close when no info windows were opened.

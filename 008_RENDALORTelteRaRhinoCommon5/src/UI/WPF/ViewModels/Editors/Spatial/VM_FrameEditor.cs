@@ -11,6 +11,7 @@ using Rhino.Display;
 using Rhino.Geometry;
 using Rhino.UI.Gumball;
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using GetPointData = Rhino.Input.Custom.GetPoint;
@@ -32,6 +33,22 @@ namespace RENDALOR.TelteRa.RhinoCommon5.UI.WPF.ViewModels.Editors.Spatial
         private bool _wasItemJustSelected = false;
 
         #endregion Fields
+
+        #region Constructors
+
+        /// <summary>
+        /// One frame is picked, on a brep or a mesh; moving a gumball moves the edited frame.
+        /// </summary>
+        public VM_FrameEditor()
+        {
+            Gumballs = new GumballManager();
+            Gumballs.GumballMoved += OnGumballMoved;
+            Selection = new RhinoSelection(new RhinoSelector(
+                new ObservableCollection<SelectableRhinoType> { SelectableRhinoType.Frame }, maximum: 1,
+                parentTypes: new ObservableCollection<SelectableRhinoType> { SelectableRhinoType.Volume, SelectableRhinoType.Mesh }));
+        }
+
+        #endregion Constructors
 
         #region Properties
 
@@ -104,7 +121,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.UI.WPF.ViewModels.Editors.Spatial
                     // Copied into a local because the RotationMatrix constructor takes the
                     // quaternion by ref.
                     Numerics.Quaternion rotation = quaternionFrame.Rotation;
-                    frame = new MatrixFrame(quaternionFrame.Position, new RotationMatrix(ref rotation));
+                    frame = new MatrixFrame(quaternionFrame.Position, new RotationMatrix(rotation));
                 }
             }
 

@@ -8,6 +8,7 @@ using Prism.Regions;
 using Rhino;
 using Rhino.Geometry;
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using GetPointData = Rhino.Input.Custom.GetPoint;
@@ -30,6 +31,20 @@ namespace RENDALOR.TelteRa.RhinoCommon5.UI.WPF.ViewModels.Editors.Spatial
         private bool _wasItemJustSelected = false;
 
         #endregion Fields
+
+        #region Constructors
+
+        /// <summary>
+        /// One point is picked, on a curve, a brep or a mesh.
+        /// </summary>
+        public VM_PositionEditor()
+        {
+            _selection = new RhinoSelection(new RhinoSelector(
+                new ObservableCollection<SelectableRhinoType> { SelectableRhinoType.Point }, maximum: 1,
+                parentTypes: new ObservableCollection<SelectableRhinoType> { SelectableRhinoType.Curve, SelectableRhinoType.Volume, SelectableRhinoType.Mesh }));
+        }
+
+        #endregion Constructors
 
         #region Properties
 

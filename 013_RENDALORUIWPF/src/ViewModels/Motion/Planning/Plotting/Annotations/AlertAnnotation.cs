@@ -17,6 +17,20 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations
         private OxyColor Background { get; }
         private OxyColor Border { get; }
 
+        /// <summary>
+        /// The marker of an alert at a time, coloured by the alert's severity.
+        /// </summary>
+        public AlertAnnotation(Alert alert, s time) : base(time)
+        {
+            Alert = alert;
+            PlotHelpers.EnsurePlotStylingResources();
+            var color = alert?.Severity >= AlertLevel.Error ? PlotHelpers._errorColor
+                      : alert?.Severity >= AlertLevel.Warning ? PlotHelpers._warningColor
+                      : PlotHelpers._infoColor;
+            Background = color ?? OxyColors.Gray;
+            Border = Background;
+        }
+
         protected override HitTestResult HitTestOverride(HitTestArguments args)
         {
             try

@@ -10,6 +10,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations
     /// </summary>
     public class TimeCursor : ShapeAnnotation
     {
+        public TimeCursor(RENDALOR.Units.Time.s time)
+        {
+            Time = time;
+        }
+
         public RENDALOR.Units.Time.s Time { get; set; }
 
         public double[] Pattern { get; set; }

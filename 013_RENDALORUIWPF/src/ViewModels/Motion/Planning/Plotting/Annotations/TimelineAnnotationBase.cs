@@ -11,6 +11,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Annotations
     /// </summary>
     public abstract class TimelineAnnotationBase : ShapeAnnotation
     {
+        protected TimelineAnnotationBase(RENDALOR.Units.Time.s time)
+        {
+            Time = time;
+        }
+
         public int HitTolerance { get; set; }
 
         public bool Selected { get; set; }

@@ -119,6 +119,28 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
             _previousInfo = PopulateAlertSeries(infos, InfoSeries, 1, ref _previousInfo, x);
         }
 
+        /// <summary>
+        /// Draws the level as a line while alerts of its kind go on: a first alert opens the line at x, the next
+        /// sample extends it, and a sample without alerts closes it there and breaks the line. Returns the
+        /// last point of an open line, null when the line is closed.
+        /// </summary>
+        private static DataPoint? PopulateAlertSeries(List<Alert> alerts, LineSeries series, double level, ref DataPoint? previous, double x)
+        {
+            if (alerts.Count > 0)
+            {
+                var point = new DataPoint(x, level);
+                series.Points.Add(point);
+                return point;
+            }
+
+            if (previous.HasValue)
+            {
+                series.Points.Add(new DataPoint(x, level));
+                series.Points.Add(DataPoint.Undefined);
+            }
+            return null;
+        }
+
         public void AddAlert(Alert alert, double time)
         {
             var annotation = WrapAlert(alert, time);

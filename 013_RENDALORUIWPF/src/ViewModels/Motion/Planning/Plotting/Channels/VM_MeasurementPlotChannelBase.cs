@@ -34,7 +34,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
         /// Mirrors the simulated series colour, keeping its alpha, and falls back to the base
         /// colour until that series exists.
         /// </summary>
-        public sealed override Color? Color => SimulatedSeries?.Color is { } c ? Color.FromArgb(c.A, c.R, c.G, c.B) : base.Color;
+        public sealed override Color? Color => SimulatedSeries?.Color is { } c ? System.Windows.Media.Color.FromArgb(c.A, c.R, c.G, c.B) : base.Color;
         /// <summary>
         /// True emphasises this channel at full opacity and thickness 2, false fades it to opacity
         /// 60, and null restores the normal look.

@@ -61,7 +61,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Interactions.Manip
         {
             base.Completed(e);
 
-            base.View.SetCursorType(CursorType.Default);
+            base.View.SetCursorType(OxyPlot.CursorType.Default);
 
             Plot.IsMouseDown = false;
             e.Handled = true;
