@@ -198,8 +198,9 @@ namespace RENDALOR.Kinematics
             if (_vertexMap == null)
                 return base.ContainsVertex(vertex) ? vertex : null;
 
+            // A vertex of this graph stands for itself.
             if (!_vertexMap.TryGetValue(vertex, out var regular))
-                return null;
+                return base.ContainsVertex(vertex) ? vertex : null;
             // A mapped vertex absent from the history was not merged and needs no offset.
             if (!_vertexHistory.TryGetValue(regular, out var v))
                 return regular;

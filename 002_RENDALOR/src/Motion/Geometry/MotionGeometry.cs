@@ -53,6 +53,12 @@ namespace RENDALOR.Motion.Geometry
         public MatrixFrame ActorBasePosition { get; internal set; }
 
         /// <summary>
+        /// Where the reference stands at a parameter of the motion, when the motion's group moves
+        /// it; otherwise null and the reference is taken where it is.
+        /// </summary>
+        internal System.Func<double, MatrixFrame> ReferenceLocator { get; set; }
+
+        /// <summary>
         /// The section blending the preceding motion into this one, if any.
         /// </summary>
         public IPrimitiveSectionGeometry EntryBlendSection { get; internal set; }
@@ -118,7 +124,7 @@ namespace RENDALOR.Motion.Geometry
         {
             actorBasePosition = ActorBasePosition;
             reference = Reference;
-            programmedReferencePosition = Reference?.LocationInWorld(neutral);
+            programmedReferencePosition = ReferenceLocator?.Invoke(parameter) ?? Reference?.LocationInWorld(neutral);
 
             var frame = GetFrame(parameter, onPrimitive);
 

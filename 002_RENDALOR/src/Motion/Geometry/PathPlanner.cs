@@ -39,6 +39,12 @@ namespace RENDALOR.Motion.Geometry
             KinematicGraph kinematicGraph, TargetSolvingSettings settings, CancellationToken token,
             ProcedureSolvingProgress progress, bool resolvePathDiscontinuityFromSolvedTimeline = false)
         {
+            if (sequences.Count(s => s.IsMotion) > 1)
+            {
+                PlanTargetsTogether(initialStates, sequences, kinematicGraph, token, progress);
+                return;
+            }
+
             for (var i = 0; i < sequences.Count; i++)
             {
                 var sequence = sequences[i];
@@ -164,10 +170,72 @@ namespace RENDALOR.Motion.Geometry
             return new Target(waypoints, new CompositeFrame(new ReferencedFrame(world), jointPositions));
         }
 
-        private static CompositeFrame PlanTarget(MotionAction motion, KinematicGraph kinematicGraph, CompositeFrame previous,
-            JointPositions seed)
+        /// <summary>
+        /// Solves the targets of coordinated sequences step by step: the n-th motions of all
+        /// sequences are solved together under the kinematic settings coordinating them, after
+        /// their target resolvers are resolved against the targets of the others.
+        /// </summary>
+        private static void PlanTargetsTogether(List<CompositeFrame> initialStates, List<Sequence> sequences,
+            KinematicGraph kinematicGraph, CancellationToken token, ProcedureSolvingProgress progress)
         {
-            var solvedSettings = motion.Settings.Clone(true);
+            var previous = initialStates.ToList();
+            var count = sequences.Where(s => s.IsMotion).Min(s => s.Motions.Count);
+
+            for (var j = 0; j < count; j++)
+            {
+                token.ThrowIfCancellationRequested();
+
+                var motions = sequences.Select(s => s.IsMotion ? s.Motions[j] : null).ToList();
+                foreach (var motion in motions.Where(m => m != null))
+                    motion.SolvedSettings = motion.Settings.Clone(true);
+
+                var inverseSettings = motions.First(m => m != null).SolvedSettings.KinematicSettings.ToInverseSolverSettings(kinematicGraph);
+                for (var i = 0; i < motions.Count; i++)
+                {
+                    if (motions[i] != null)
+                        inverseSettings.AssignTarget(motions[i].KinematicActor.Identity, previous[i].JointFrame, motions[i].SolvedSettings.Target);
+                }
+
+                inverseSettings.ResolveTargets();
+                var startJointPositions = inverseSettings.InitialJointPositions;
+                kinematicGraph.SolveInverseKinematics(inverseSettings, out var inverseResults);
+
+                for (var i = 0; i < motions.Count; i++)
+                {
+                    if (motions[i] != null)
+                        previous[i] = PlanTarget(motions[i], kinematicGraph, previous[i], null, inverseResults, p => LocateInGroup(kinematicGraph, startJointPositions, motions, p));
+                }
+            }
+
+            var motionCount = count * sequences.Count(s => s.IsMotion);
+            progress?.ReportPreliminarySolvingCompletion(motionCount);
+            progress?.ReportPrimitiveMotionGeometryCreation(motionCount);
+        }
+
+        /// <summary>
+        /// The forward solution of a coordinated group at a parameter of its motions: joint
+        /// motions are taken along their splines, the other mechanisms where they start.
+        /// </summary>
+        private static ForwardGalnoFenesults LocateInGroup(KinematicGraph kinematicGraph, JointPositions start, List<MotionAction> motions, double parameter)
+        {
+            var jointPositions = start.Clone();
+
+            foreach (var motion in motions.Where(m => m?.Geometry?.Primitive is JointSpline))
+                jointPositions = kinematicGraph.UpdateJointPosition(jointPositions, ((JointSpline)motion.Geometry.Primitive).PositionAt(parameter), motion.KinematicActor);
+
+            kinematicGraph.ForwardSolver.Solve<MatrixFrame>(new ForwardSolverSettings(kinematicGraph, jointPositions, null, true), out var results);
+            return results;
+        }
+
+        /// <summary>
+        /// Solves the target of a motion and lays out its primitive. Given the results of a
+        /// coordinated solve, the target is taken as solved there, and a reference moved by the
+        /// group is taken where the group puts it.
+        /// </summary>
+        private static CompositeFrame PlanTarget(MotionAction motion, KinematicGraph kinematicGraph, CompositeFrame previous,
+            JointPositions seed, InverseGalnoFenesults groupInverseResults = null, System.Func<double, ForwardGalnoFenesults> groupForwardResults = null)
+        {
+            var solvedSettings = groupInverseResults == null ? motion.Settings.Clone(true) : motion.SolvedSettings;
             motion.SolvedSettings = solvedSettings;
 
             var actor = motion.KinematicActor ?? kinematicGraph;
@@ -177,11 +245,27 @@ namespace RENDALOR.Motion.Geometry
             var worldTarget = GetTargetInWorld(actor, new Dictionary<KinematicGraph, Target> { [actor] = target },
                 out var basePosition, out var reference, out var referencePosition, out _, out _);
 
-            // The target is solved under the kinematic constraints, from the joint positions the
-            // preceding motion ends at.
-            var inverseSettings = kinematicSettings.ToInverseSolverSettings(kinematicGraph).GetInverseSolverSettings(actor);
-            inverseSettings.AssignTarget(actor.Identity, seed, worldTarget);
-            actor.SolveInverseKinematics(inverseSettings, out var inverseResults);
+            var inverseResults = groupInverseResults;
+            var startReferencePosition = referencePosition;
+            System.Func<double, MatrixFrame> referenceLocator = null;
+
+            if (inverseResults == null)
+            {
+                // The target is solved under the kinematic constraints, from the joint positions
+                // the preceding motion ends at.
+                var inverseSettings = kinematicSettings.ToInverseSolverSettings(kinematicGraph).GetInverseSolverSettings(actor);
+                inverseSettings.AssignTarget(actor.Identity, seed, worldTarget);
+                actor.SolveInverseKinematics(inverseSettings, out inverseResults);
+            }
+            else if (reference != null && kinematicGraph.IsReferenceMovable(reference))
+            {
+                // The reference moves with the group: the path is laid out in it from where it
+                // starts to where the solved group puts it.
+                referenceLocator = p => kinematicGraph.LocationFromForwardSolver(reference, groupForwardResults(p));
+                startReferencePosition = referenceLocator(0d);
+                referencePosition = referenceLocator(1d);
+                worldTarget = new Target(new CompositeFrame(new ReferencedFrame(referencePosition.Multiply(target.Frame.CartesianFrame.Frame)), target.Frame.JointFrame));
+            }
 
             var jointPositions = inverseResults.GetJointPositions(actor);
             var alerts = inverseResults.GetAlertsFor(actor) ?? new List<Alert>();
@@ -216,7 +300,7 @@ namespace RENDALOR.Motion.Geometry
 
                 if (referencePosition != null)
                 {
-                    start = start.RelativeTo(referencePosition);
+                    start = start.RelativeTo(startReferencePosition);
                     endPoint = endPoint.RelativeTo(referencePosition);
                 }
 
@@ -237,7 +321,7 @@ namespace RENDALOR.Motion.Geometry
                 }
             }
 
-            motion.Geometry = new MotionGeometry(primitive, reference);
+            motion.Geometry = new MotionGeometry(primitive, reference) { ReferenceLocator = referenceLocator };
 
             return new CompositeFrame(new ReferencedFrame(GetEndPoint(actor, forwardResults)), jointPositions);
         }

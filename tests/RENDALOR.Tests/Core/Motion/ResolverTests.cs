@@ -9,6 +9,7 @@ using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Spatial;
 using RENDALOR.Tests.Core.Objects;
+using RENDALOR.Tests.Core.Procedures;
 using RENDALOR.Units;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Length;
@@ -26,22 +27,7 @@ namespace RENDALOR.Tests.Core.Motion
 
         /// <summary>A turntable turning about world Z, with a workpiece 0.3 m off its axis.</summary>
         private static Mechanism Turntable(string alias, out Part workpiece) =>
-            Positioner(alias, JointType.Revolute, new Angle((rad)0, (rad)(-2 * Math.PI), (rad)(2 * Math.PI)), new MatrixFrame(), out workpiece);
-
-        /// <summary>A single-axis positioner at (2, 0, 0), its axis along the Z of the given frame.</summary>
-        private static Mechanism Positioner(string alias, JointType type, IJointPosition range, MatrixFrame axisFrame, out Part workpiece)
-        {
-            var stand = new Part(new Identifier(alias + " stand"), new Body());
-            var table = new Part(new Identifier(alias + " table"), new Body());
-            var axis = new Joint(new Identifier(alias + " axis"), type, stand, axisFrame, table, axisFrame, range, speed: null);
-            var face = new Connection(table, null, CoreSession.At(0, 0, 0.5), null, new Identifier(alias + " face"), true);
-            var preset = new Mechanism(new Identifier(alias), new IObjectGraphEntity[] { stand, table, axis, face });
-            Mechanism.PlacePositioner(ref preset, alias, CoreSession.At(2, 0, 0), new[] { 0.0 }, null, out var positioner);
-            workpiece = CoreSession.Box(alias + " workpiece", CoreSession.At(2.3, 0, 0.6));
-            Part attached = null; IObjectGraphEdge prior = null, old = null;
-            Part.Attach(ref attached, ref prior, ref old, table, workpiece, workpiece.LocationInWorld(), true, out _, out _);
-            return positioner;
-        }
+            RobotCell.Positioner(alias, CoreSession.At(2, 0, 0), JointType.Revolute, new Angle((rad)0, (rad)(-2 * Math.PI), (rad)(2 * Math.PI)), new MatrixFrame(), out workpiece);
 
         [Fact]
         public void AlignedToFrameTurnsThePositionerToBringItsTargetOntoTheFrame()
@@ -100,7 +86,7 @@ namespace RENDALOR.Tests.Core.Motion
         [Fact]
         public void OffsetMovesATrackToTheAxisPointAtTheDistanceFromTheCoordinatedTarget()
         {
-            var track = Positioner("offset track", JointType.Prismatic, new Length((m)0, (m)0, (m)2), new MatrixFrame(new Vector3D(), new RotationMatrix(new EulerRotation((rad)0, (rad)(Math.PI / 2), (rad)0, Axis.X, Axis.Y, Axis.Z, RotationConvention.Intrinsic))), out _);
+            var track = RobotCell.Positioner("offset track", CoreSession.At(2, 0, 0), JointType.Prismatic, new Length((m)0, (m)0, (m)2), new MatrixFrame(new Vector3D(), new RotationMatrix(new EulerRotation((rad)0, (rad)(Math.PI / 2), (rad)0, Axis.X, Axis.Y, Axis.Z, RotationConvention.Intrinsic))), out _);
             TargetResolver.CreateOffset("offset", (m)0.5, true, out var resolver);
 
             Coordinated("offset", resolver, _ => new Target(CoreSession.At(2.6, 0, 0.3), null, "fixed"), track);

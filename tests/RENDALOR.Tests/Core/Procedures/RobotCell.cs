@@ -6,6 +6,8 @@ using RENDALOR.Motion;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
+using RENDALOR.Objects.Parts;
+using RENDALOR.Units;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Runtime;
@@ -28,6 +30,21 @@ namespace RENDALOR.Tests.Core.Procedures
             foreach (var link in robot.Segments)
                 link.Body = new Body();
             return robot;
+        }
+
+        /// <summary>A single-axis positioner, its axis along the Z of the given frame, with a workpiece 0.3 m off its axis.</summary>
+        public static Mechanism Positioner(string alias, MatrixFrame location, JointType type, IJointPosition range, MatrixFrame axisFrame, out Part workpiece)
+        {
+            var stand = new Part(new Identifier(alias + " stand"), new Body());
+            var table = new Part(new Identifier(alias + " table"), new Body());
+            var axis = new Joint(new Identifier(alias + " axis"), type, stand, axisFrame, table, axisFrame, range, speed: null);
+            var face = new Connection(table, null, CoreSession.At(0, 0, 0.5), null, new Identifier(alias + " face"), true);
+            var preset = new Mechanism(new Identifier(alias), new IObjectGraphEntity[] { stand, table, axis, face });
+            Mechanism.PlacePositioner(ref preset, alias, location, new[] { 0.0 }, null, out var positioner);
+            workpiece = CoreSession.Box(alias + " workpiece", location.Multiply(CoreSession.At(0.3, 0, 0.6)));
+            Part attached = null; IObjectGraphEdge prior = null, old = null;
+            Part.Attach(ref attached, ref prior, ref old, table, workpiece, workpiece.LocationInWorld(), true, out _, out _);
+            return positioner;
         }
 
         public static MatrixFrame Frame(double x, double y, double z) =>

@@ -130,5 +130,27 @@ namespace RENDALOR.Tests.Core.Procedures
             Assert.Equal(0, end[5], 5);
             Assert.NotEqual(0, end[0], 3);
         }
+    
+        [Fact]
+        public void CompositeKinematicSettingsSolveARobotAndAResolvedTurntableTogether()
+        {
+            var robot = RobotCell.Robot("coordinated robot");
+            var turntable = RobotCell.Positioner("coordinated turntable", CoreSession.At(-0.75, -0.1, -0.3), RENDALOR.Objects.JointType.Revolute,
+                new RENDALOR.Units.Angle.Angle((RENDALOR.Units.Angle.rad)0, (RENDALOR.Units.Angle.rad)(-6.2), (RENDALOR.Units.Angle.rad)6.2), MatrixFrame.Identity, out var workpiece);
+            KinematicSettings.Create("coordinated", new KinematicSettings("turntable", turntable), new List<KinematicSettings> { new KinematicSettings("robot", robot) }, out var composite);
+            var settings = new List<MotionSettings> { new MotionSettings { KinematicSettings = composite } };
+            SyncSettings.Create("together", out var sync);
+            TargetResolver.CreateAligned("diagonal", new Vector3D(1, 1, 0), Axis.X, false, false, true, out var resolver);
+            Procedure robotMove = null, turntableMove = null;
+            MotionAction.Create(ref robotMove, null, new List<Target> { new Target(RobotCell.Frame(0, 0, 0.05), workpiece, "on workpiece") }, settings, new List<SyncSettings> { sync }, out robotMove);
+            MotionAction.Create(ref turntableMove, "turn", robotMove, resolver, settings[0], out turntableMove);
+
+            RobotCell.Solve(new[] { turntable, robot }, turntableMove, robotMove);
+
+            Assert.Equal(-System.Math.PI / 4, turntableMove.SimulationGraph.Motions[0].GetFinalSample().JointPositions.Values[0], 3);
+            var end = robotMove.SimulationGraph.Motions[0].GetFinalSample().SolvedPosition.Position;
+            System.Console.WriteLine("DBG validated " + robotMove.SimulationGraph.Motions[0].SolvedState.ValidatedKinematicState.ActiveEndpointPosition.Position + " tt " + string.Join(",", turntableMove.SimulationGraph.Motions[0].SolvedState.ValidatedKinematicState.JointPositions.Values) + " samples " + robotMove.SimulationGraph.Motions[0].Timeline.KeySamples.Length + " first " + robotMove.SimulationGraph.Motions[0].Timeline.KeySamples[0].SolvedPosition.Position + " ref " + robotMove.SimulationGraph.Motions[0].GetFinalSample().ProgrammedReferencePosition?.Position);
+            Assert.True(end.Equals(new Vector3D(-0.75 + 0.3 * System.Math.Sqrt(0.5), -0.1 - 0.3 * System.Math.Sqrt(0.5), 0.35), 3), end.ToString());
+        }
     }
 }
