@@ -1,7 +1,6 @@
 using RENDALOR.Procedures;
 using System.Runtime.Serialization;
 using RENDALOR.Control.Subsystems.Procedures;
-using RENDALOR.Values;
 using RENDALOR.Helpers;
 
 using RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers;

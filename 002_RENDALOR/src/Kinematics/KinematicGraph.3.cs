@@ -126,7 +126,7 @@ namespace RENDALOR.Kinematics
                     MatrixFrame offset = null;
 
                     // Translated the edge for purposes of visualization
-                    if (!ContainsVertex(source) && _vertexHistory.TryGetValue(source, out source)) offset = _vertexOffsets[edge.Source];
+                    if (!ContainsVertex(source) && _vertexHistory.TryGetValue(source, out var merged)) { source = merged; offset = _vertexOffsets[edge.Source]; }
 
                     var clone = ((IGraphConnection<IObjectGraphVertex, IObjectGraphEdge>)edge).CloneEdgeTo(source, graph.Base, true);
                     if (offset != null) clone.LocationOnSource = clone.LocationOnSource.Multiply(offset);

@@ -203,7 +203,7 @@ namespace RENDALOR.Motion.Geometry
                 for (var i = 0; i < motions.Count; i++)
                 {
                     if (motions[i] != null)
-                        previous[i] = PlanTarget(motions[i], kinematicGraph, previous[i], null, inverseResults, p => LocateInGroup(kinematicGraph, startJointPositions, motions, p));
+                        previous[i] = PlanTarget(motions[i], kinematicGraph, previous[i], null, inverseResults, p => LocateInGroup(kinematicGraph, startJointPositions, inverseResults.JointPositions, motions, p));
                 }
             }
 
@@ -213,15 +213,19 @@ namespace RENDALOR.Motion.Geometry
         }
 
         /// <summary>
-        /// The forward solution of a coordinated group at a parameter of its motions: joint
-        /// motions are taken along their splines, the other mechanisms where they start.
+        /// The forward solution of a coordinated group at a parameter of its motions: at the start
+        /// and the end as solved, in between with joint motions taken along their splines and the
+        /// other mechanisms where they start.
         /// </summary>
-        private static ForwardGalnoFenesults LocateInGroup(KinematicGraph kinematicGraph, JointPositions start, List<MotionAction> motions, double parameter)
+        private static ForwardGalnoFenesults LocateInGroup(KinematicGraph kinematicGraph, JointPositions start, JointPositions end, List<MotionAction> motions, double parameter)
         {
-            var jointPositions = start.Clone();
+            var jointPositions = parameter >= 1d ? end.Clone() : start.Clone();
 
-            foreach (var motion in motions.Where(m => m?.Geometry?.Primitive is JointSpline))
-                jointPositions = kinematicGraph.UpdateJointPosition(jointPositions, ((JointSpline)motion.Geometry.Primitive).PositionAt(parameter), motion.KinematicActor);
+            if (parameter > 0d && parameter < 1d)
+            {
+                foreach (var motion in motions.Where(m => m?.Geometry?.Primitive is JointSpline))
+                    jointPositions = kinematicGraph.UpdateJointPosition(jointPositions, ((JointSpline)motion.Geometry.Primitive).PositionAt(parameter), motion.KinematicActor);
+            }
 
             kinematicGraph.ForwardSolver.Solve<MatrixFrame>(new ForwardSolverSettings(kinematicGraph, jointPositions, null, true), out var results);
             return results;

@@ -149,7 +149,6 @@ namespace RENDALOR.Tests.Core.Procedures
 
             Assert.Equal(-System.Math.PI / 4, turntableMove.SimulationGraph.Motions[0].GetFinalSample().JointPositions.Values[0], 3);
             var end = robotMove.SimulationGraph.Motions[0].GetFinalSample().SolvedPosition.Position;
-            System.Console.WriteLine("DBG validated " + robotMove.SimulationGraph.Motions[0].SolvedState.ValidatedKinematicState.ActiveEndpointPosition.Position + " tt " + string.Join(",", turntableMove.SimulationGraph.Motions[0].SolvedState.ValidatedKinematicState.JointPositions.Values) + " samples " + robotMove.SimulationGraph.Motions[0].Timeline.KeySamples.Length + " first " + robotMove.SimulationGraph.Motions[0].Timeline.KeySamples[0].SolvedPosition.Position + " ref " + robotMove.SimulationGraph.Motions[0].GetFinalSample().ProgrammedReferencePosition?.Position);
             Assert.True(end.Equals(new Vector3D(-0.75 + 0.3 * System.Math.Sqrt(0.5), -0.1 - 0.3 * System.Math.Sqrt(0.5), 0.35), 3), end.ToString());
         }
     }

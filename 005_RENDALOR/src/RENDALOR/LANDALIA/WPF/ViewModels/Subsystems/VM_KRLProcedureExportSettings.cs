@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using RENDALOR.Control.Subsystems.Procedures;
 using RENDALOR.LANDALIA.Control.Subsystems.Procedures;
 using RENDALOR.Procedures;
 using RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers;
