@@ -1,0 +1,61 @@
+using System;
+using RENDALOR.Spatial;
+using RENDALOR.TelteRa.RhinoCommon5.Compatibility;
+using RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial;
+using RENDALOR.TelteRa.RhinoCommon5.Compatibility.Units;
+using RENDALOR.Tests.Core.Objects;
+using Xunit;
+using Doc = Rhino.RhinoDoc;
+using FrameConversion = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.MatrixFrame, Rhino.Geometry.Plane>;
+using MeshConversion = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Mesh, Rhino.Geometry.Mesh>;
+
+namespace RENDALOR.Tests.Rhino
+{
+    /// <summary>Conversions between the core's spatial types and Rhino geometry, in a millimetre document.</summary>
+    [Collection("Core session")]
+    public class ConverterTests : IDisposable
+    {
+        public ConverterTests()
+        {
+            CoreSession.Start();
+            new MeterConverter(); new PointConverter(); new VectorConverter(); new FrameConverter(); new MeshConverter();
+            Doc.ActiveDoc.ModelUnitSystem = global::Rhino.UnitSystem.Millimeters;
+            RhinoConverters.ResetUnitConversionCache();
+        }
+
+        public void Dispose()
+        {
+            Doc.ActiveDoc.ModelUnitSystem = global::Rhino.UnitSystem.Meters;
+            RhinoConverters.ResetUnitConversionCache();
+        }
+
+        [Fact]
+        public void FrameBecomesAPlaneInDocumentUnitsAndComesBack()
+        {
+            var frame = new MatrixFrame(new Vector3D(1, 2, 3), new Vector3D(0, 1, 1));
+
+            var plane = FrameConversion.From(frame);
+
+            Assert.Equal(new global::Rhino.Geometry.Point3d(1000, 2000, 3000), plane.Origin);
+            Assert.Equal(0, plane.ZAxis.X, 9);
+            Assert.Equal(plane.ZAxis.Y, plane.ZAxis.Z, 9);
+            Assert.True(FrameConversion.To(plane).Equals(frame, 9));
+        }
+
+        [Fact]
+        public void MeshKeepsItsVerticesAndFacesBothWays()
+        {
+            var mesh = Mesh.CreateCenterBox(new MatrixFrame(new Vector3D(1, 2, 3), RotationMatrix.Identity), 0.2, 0.2, 0.2);
+
+            var rhino = MeshConversion.From(mesh);
+            var back = MeshConversion.To(rhino);
+
+            Assert.Equal(8, rhino.Vertices.Count);
+            Assert.Equal(12, rhino.Faces.Count);
+            Assert.Equal(900, rhino.GetBoundingBox(true).Min.X, 6);
+            Assert.Equal(12, back.Faces.Faces.Length);
+            for (var i = 0; i < 8; i++)
+                Assert.True(back.Vertices[i].Equals(mesh.Vertices[i], 9));
+        }
+    }
+}
