@@ -1,7 +1,6 @@
 using Grasshopper.Kernel;
 using RENDALOR.Reflection.Attributes;
 using RENDALOR.UI.WPF;
-using QuickGraph;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using System;
@@ -16,14 +15,13 @@ namespace RENDALOR.TelteRa.Grasshopper1
         public RENDALOR_DocumentationProxy() :
             base(
                     type: null,
-                    featureId: Id,
-                    tbOrder: UI.ToolbarManager.OrderName("Documentation", 00),
-                    tbTitle: "Documentation",
-                    tbDescription: "Look for components and read their documentation.\nDrop this component on an existing one to access its documentation.",
-                    tbSuite: RENDALOR.TelteRa.Grasshopper1.Resources.Toolbar.ToolbarName_Main,
-                    tbSet: RENDALOR.TelteRa.Grasshopper1.Resources.Toolbar.CategoryName_Documentation,
-                    exposure: GH_Exposure.primary,
-                    isAdvanced: false)
+                    identity: Id,
+                    name: UI.ToolbarManager.OrderName("Documentation", 00),
+                    nickname: "Documentation",
+                    description: "Look for components and read their documentation.\nDrop this component on an existing one to access its documentation.",
+                    category: RENDALOR.TelteRa.Grasshopper1.Resources.Toolbar.ToolbarName_Main,
+                    subcategory: RENDALOR.TelteRa.Grasshopper1.Resources.Toolbar.CategoryName_Documentation,
+                    exposure: GH_Exposure.primary)
         { }
 
         public override IGH_DocumentObject CreateInstance()
@@ -55,7 +53,7 @@ namespace RENDALOR.TelteRa.Grasshopper1
 
             // A placeholder object is returned, because the proxy only opens the browser and adds
             // no working component.
-            return new GHC_Dummy();
+            return new Components.GHC_Dummy();
         }
     }
 }

@@ -23,6 +23,12 @@ namespace RENDALOR.Graphs
         /// WHAT: ActionMapping is temporarily added as metadata.
         /// </summary>
         [EnumDescription("removable")]
-        Removable
+        Removable,
+
+        /// <summary>
+        /// WHAT: ActionMapping is supplied from outside and only referenced here; displays skip it.
+        /// </summary>
+        [EnumDescription("supply")]
+        Supply
     }
 }

@@ -173,6 +173,35 @@ namespace RENDALOR.Helpers
             return previous[second.Length];
         }
 
+        /// <summary>
+        /// A name made of the text's allowed characters only (any where allowedChars is null), each
+        /// other character dropped or put as the replacement, cut to maxLength; the fallback where
+        /// nothing is left; a number appended, counting from firstIndex, while the name is among the
+        /// existing ones (compared with or without regard to case).
+        /// </summary>
+        public static string EnsureIsSafeAndUnique(string text, string fallback, string allowedChars, int maxLength, IEnumerable<string> existing, string replacement = null, int firstIndex = 0, bool caseSensitive = true)
+        {
+            var safe = new StringBuilder();
+            foreach (var c in text ?? string.Empty)
+            {
+                if (allowedChars == null || allowedChars.IndexOf(c) >= 0) safe.Append(c);
+                else if (replacement != null) safe.Append(replacement);
+            }
+            var name = safe.ToString();
+            if (name.Length == 0) name = fallback ?? string.Empty;
+            if (name.Length > maxLength) name = name.Substring(0, maxLength);
+
+            var comparer = caseSensitive ? StringComparer.InvariantCulture : StringComparer.InvariantCultureIgnoreCase;
+            var taken = new HashSet<string>(existing ?? Enumerable.Empty<string>(), comparer);
+            var unique = name;
+            for (var index = firstIndex; taken.Contains(unique); index++)
+            {
+                var suffix = index.ToString(CultureInfo.InvariantCulture);
+                unique = (name.Length + suffix.Length > maxLength ? name.Substring(0, Math.Max(0, maxLength - suffix.Length)) : name) + suffix;
+            }
+            return unique;
+        }
+
         public static void OpenInBrowser(string url)
         {
             Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });

@@ -229,11 +229,13 @@ namespace RENDALOR.Objects.Mechanisms
 			else
 				added.LocationOnTarget = offset.Inverse();
 
+			// A simulated replacement is recorded whether or not the session graph is maintained,
+			// as RemoveSubMechanism does, so a reset puts the original connection back.
+			if (persistence == Persistence.Simulated)
+				RegisterSimulatedEdgeReplacement (connection, added, true);
+
 			if (MaintainSessionGraph)
 			{
-				if (persistence == Persistence.Simulated)
-					RegisterSimulatedEdgeReplacement (connection, added, true);
-
 				var newConnectionIdentity = added.Identity;
 				var oldConnectionIdentity = connection.Identity;
 
@@ -262,6 +264,19 @@ namespace RENDALOR.Objects.Mechanisms
 
 			if (MaintainSessionGraph)
 				Session.Current.ObjectGraph.ExpireChildCaches (added.Target);
+			else if (Session.Current.ObjectGraph.ContainsEdge (connection))
+			{
+				// The session graph follows the replacement, as RemoveSubMechanism disconnects the
+				// base there; its former parents are dropped last, so a reset restores them first.
+				var parents = Session.Current.ObjectGraph.InEdges (mechanism.Base).ToList();
+				Session.Current.ObjectGraph.ReplaceEdge (connection, added);
+				foreach (var parent in parents)
+				{
+					Session.Current.ObjectGraph.RemoveEdge (parent);
+					if (persistence == Persistence.Simulated)
+						Session.Current.ObjectGraph.SimulationUndoStack.Push (new EdgeRemoval (Session.Current.ObjectGraph, parent));
+				}
+			}
 
 			return true;
 		}

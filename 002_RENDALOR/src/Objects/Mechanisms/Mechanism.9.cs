@@ -116,13 +116,13 @@ namespace RENDALOR.Objects.Mechanisms
         /// <summary>
         /// Returns a value indicting whether this mechanism is in the active RENDALOR session.
         /// </summary>
-        /// <param name="simpleCheck">A value indicating whether the "in session" determination should be performed
-        /// using a check of all vertices and edges; otherwise only the first vertex is checked.</param>
+        /// <param name="simpleCheck">A value indicating whether only the first vertex is checked; otherwise
+        /// the "in session" determination is performed using a check of all vertices and edges.</param>
         public bool IsInSession(bool simpleCheck = true) => !IsBeingDisposed && (
             (VertexCount > 0 & simpleCheck)
-            ? Vertices.All(v => Session.Current.ObjectGraph.ContainsVertex(v))
-              && Edges.All(e => Session.Current.ObjectGraph.ContainsEdge(e))
-            : Session.Current.ObjectGraph.ContainsVertex(Vertices.ElementAt(0)));
+            ? Session.Current.ObjectGraph.ContainsVertex(Vertices.ElementAt(0))
+            : Vertices.All(v => Session.Current.ObjectGraph.ContainsVertex(v))
+              && Edges.All(e => Session.Current.ObjectGraph.ContainsEdge(e)));
 
         #endregion
 

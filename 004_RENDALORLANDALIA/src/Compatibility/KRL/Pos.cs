@@ -50,7 +50,7 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
         /// </summary>
         /// <param name="frame">The matrix frame.</param>
         public Pos(MatrixFrame frame)
-            : this(new EulerFrame(frame.Position, new EulerRotation(frame.Rotation, RENDALOR.Spatial.Axis.Z, RENDALOR.Spatial.Axis.Y, RENDALOR.Spatial.Axis.X)))
+            : this(frame == null ? null : new EulerFrame(frame.Position, new EulerRotation(frame.Rotation, RENDALOR.Spatial.Axis.Z, RENDALOR.Spatial.Axis.Y, RENDALOR.Spatial.Axis.X)))
         {
         }
 

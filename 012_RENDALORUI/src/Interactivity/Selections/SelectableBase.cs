@@ -11,6 +11,21 @@ namespace RENDALOR.UI.Interactivity.Selections
     {
         private bool _isSelected;
 
+        protected SelectableBase()
+        {
+        }
+
+        /// <summary>
+        /// Starts with the given states as they are; the selection state set here does not clear
+        /// the eligibility.
+        /// </summary>
+        protected SelectableBase(bool isEligible, bool isHovered = false, bool isSelected = false)
+        {
+            _isSelected = isSelected;
+            IsEligible = isEligible;
+            IsHovered = isHovered;
+        }
+
         public abstract bool Equals(ISelectable other);
 
         [DataMember]

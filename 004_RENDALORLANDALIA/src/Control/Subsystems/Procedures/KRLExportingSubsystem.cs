@@ -1,10 +1,14 @@
 using RENDALOR.Alerts;
 using RENDALOR.Control.Subsystems.Procedures;
+using RENDALOR.Linguistics;
 using RENDALOR.Linguistics.Definition;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Procedures;
+using RENDALOR.Resources;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Runtime.Serialization;
 
@@ -17,6 +21,25 @@ namespace RENDALOR.LANDALIA.Control.Subsystems.Procedures
     public abstract class KRLExportingSubsystem : ProcedureExportingSubsystem
     {
         #region Construction
+        /// <summary>
+        /// The KRL language definitions ship inside this assembly as JSON; they are installed,
+        /// compressed as the language manager reads them, in a folder beside the assembly, and
+        /// that folder is searched for languages.
+        /// </summary>
+        static KRLExportingSubsystem()
+        {
+            var assembly = typeof(KRLExportingSubsystem).Assembly;
+            var folder = Path.Combine(Path.GetDirectoryName(assembly.Location), "Languages");
+            Directory.CreateDirectory(folder);
+            foreach (var resource in assembly.GetManifestResourceNames().Where(n => n.EndsWith(".json")))
+            {
+                using (var source = assembly.GetManifestResourceStream(resource))
+                using (var target = new GZipStream(File.Create(Path.Combine(folder, Path.GetFileNameWithoutExtension(resource) + "." + FileExt.Language)), CompressionMode.Compress))
+                    source.CopyTo(target);
+            }
+            LanguageManager.Instance.AddSearchDirectory(folder);
+        }
+
         protected KRLExportingSubsystem(string version) : base(new LanguageIdentifier("KRL", "LANDALIA", version))
         { }
 

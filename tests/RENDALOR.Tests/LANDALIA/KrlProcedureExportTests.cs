@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using RENDALOR.Control;
+using RENDALOR.Control.Subsystems.Procedures;
+using RENDALOR.LANDALIA.Control;
+using RENDALOR.LANDALIA.Control.Subsystems.Procedures;
+using RENDALOR.Motion;
+using RENDALOR.Motion.Settings;
+using RENDALOR.Objects;
+using RENDALOR.Procedures;
+using RENDALOR.Procedures.Actions;
+using RENDALOR.Runtime;
+using RENDALOR.Simulation;
+using RENDALOR.Tests.Core.Objects;
+using RENDALOR.Tests.Core.Procedures;
+using Xunit;
+
+namespace RENDALOR.Tests.LANDALIA {
+    [Collection("Core session")]
+    public class KrlProcedureExportTests {
+        public KrlProcedureExportTests() {
+            CoreSession.Start();
+            // Done by the extension loader when the add-in loads this part.
+            //X
+        }
+
+        private static double[] Values(string line, params string[] names) =>
+            names.Select(n => double.Parse(Regex.Match(line, @"[{,]\s*" + n + @"\s+(-?[\d.E-]+)").Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+
+        [Fact]
+        public void JointAndLinearMovesExportAsPtpAndLinLines() {
+            var robot = RobotCell.Robot("krl robot");
+            Procedure move = null;
+            MotionAction.Create(ref move, "krl", new List<Target> { RobotCell.Joints(robot, 0.1, 0.2), RobotCell.At(-0.4, -0.2, 0.3) },
+                new List<MotionSettings> { new MotionSettings(MotionSpace.Joint, null, null, null), new MotionSettings(MotionSpace.Cartesian, null, null, null) },
+                null, out move);
+            Controller controller = new KRC4();
+            Controller.Create(ref controller, "krc4", new List<IControllableObject> { robot }, new List<Procedure> { move }, null, out controller);
+            var group = Session.Current.ControlGroup;
+            foreach (var other in group.Controllers.ToList())
+                group.Remove(other);
+            group.Add(controller);
+            group.Solver.StartSolution();
+            controller.SubsystemManager.Add(new KRL8ExportingSubsystem(), true, typeof(IProcedureExportingSubsystem));
+            var destination = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+            Controller.Export(controller, new Solution(group), destination, true, CancellationToken.None, null, out var files);
+
+            var src = File.ReadAllLines(files.Single(f => f.EndsWith("krl.src"))).Where(l => l.Length > 0).ToArray();
+            var dat = File.ReadAllLines(files.Single(f => f.EndsWith("krl.dat")));
+            Assert.Equal(new[] { "DEF krl()", "END" }, new[] { src[0], src[3] });
+            Assert.StartsWith("PTP {", src[1]);
+            Assert.StartsWith("LIN {", src[2]);
+            Assert.Equal(new[] { "DEFDAT krl", "ENDDAT" }, dat);
+            var home = new[] { 0, -90.0, 90, -90, -90, 0 };
+            var axes = home.Select((q, i) => q + (i == 0 ? 0.1 : i == 1 ? 0.2 : 0) * 180 / Math.PI).ToArray();
+            Assert.Equal(axes, Values(src[1], "A1", "A2", "A3", "A4", "A5", "A6"), new ToleranceComparer(1e-4));
+            // The target's tool points down with its X along world Y: A 90, B 0, C ±180 in KRL's Z-Y-X angles.
+            Assert.Equal(new[] { -400.0, -200, 300, 90, 0 }, Values(src[2], "X", "Y", "Z", "A", "B"), new ToleranceComparer(1e-4));
+            Assert.Equal(180, Math.Abs(Values(src[2], "C")[0]), 4);
+        }
+    }
+}
