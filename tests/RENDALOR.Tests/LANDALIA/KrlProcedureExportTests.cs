@@ -26,7 +26,7 @@ namespace RENDALOR.Tests.LANDALIA {
         public KrlProcedureExportTests() {
             CoreSession.Start();
             // Done by the extension loader when the add-in loads this part.
-            //X
+            Client.Instance.Content.Register(typeof(KRC4).Assembly);
         }
 
         private static double[] Values(string line, params string[] names) =>
