@@ -2,8 +2,8 @@ using System;
 using System.Net;
 using System.Threading.Tasks;
 using RENDALOR.Control;
-using RENDALOR.Runtime;
 using RENDALOR.Stubs.URController;
+using RENDALOR.Tests.Core.Objects;
 using RENDALOR.UniversalRobots.Control;
 using RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE;
 using Xunit;
@@ -13,6 +13,7 @@ namespace RENDALOR.Tests.UniversalRobots
     /// <summary>
     /// Runs against the controller stand-in on 127.0.0.1 (the code's dashboard and RTDE ports).
     /// </summary>
+    [Collection("Core session")]
     public class URControllerTests
     {
         private static async Task Until(Func<bool> condition)
@@ -25,8 +26,7 @@ namespace RENDALOR.Tests.UniversalRobots
         public async Task RtdeStreamsJointPositionsAndToolPose()
         {
             // The received tool pose is referenced to the running session's world.
-            if (Client.Instance?.ActiveSession == null)
-                new Client(ClientBootSettings.Minimal).Start();
+            CoreSession.Start();
             using var controller = new URControllerStandIn(IPAddress.Loopback)
             {
                 JointPositions = new[] { 0.1, -1.2, 1.3, -0.4, 1.5, 0.6 },

@@ -82,7 +82,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Client.Compatibility
 
         bool CanLoad()
         {
-            DebugHelpers.WriteLine(typeof(ClientLoader), memberName: "CanLoad");
+            DebugHelpers.WriteLine(typeof(ClientLoader), caller: "CanLoad");
 
             var rhinoPluginID = new Guid(AssemblyResources.GUID_RhinoPlugin);
 

@@ -5,7 +5,12 @@ using RENDALOR.Reflection.Attributes;
 using RENDALOR.UniversalRobots.Control;
 using RENDALOR.Units.Time;
 using Newtonsoft.Json;
+using RENDALOR.Linguistics;
+using RENDALOR.Resources;
 using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Runtime.Serialization;
 
 namespace RENDALOR.UniversalRobots.Control.Subsystems.Procedures
@@ -95,6 +100,25 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Procedures
     [DataContract]
     public abstract class URScriptExportingSubsystem : ProcedureExportingSubsystem
     {
+        /// <summary>
+        /// The URScript language definitions ship inside this assembly as JSON; they are
+        /// installed, compressed as the language manager reads them, in a folder beside the
+        /// assembly, and that folder is searched for languages.
+        /// </summary>
+        static URScriptExportingSubsystem()
+        {
+            var assembly = typeof(URScriptExportingSubsystem).Assembly;
+            var folder = Path.Combine(Path.GetDirectoryName(assembly.Location), "Languages");
+            Directory.CreateDirectory(folder);
+            foreach (var resource in assembly.GetManifestResourceNames().Where(n => n.EndsWith(".json")))
+            {
+                using (var source = assembly.GetManifestResourceStream(resource))
+                using (var target = new GZipStream(File.Create(Path.Combine(folder, Path.GetFileNameWithoutExtension(resource) + "." + FileExt.Language)), CompressionMode.Compress))
+                    source.CopyTo(target);
+            }
+            LanguageManager.Instance.AddSearchDirectory(folder);
+        }
+
         public URScriptExportingSubsystem(string version) 
             : base(new Linguistics.Definition.LanguageIdentifier("URScript", "UniversalRobots", version)) { }
 

@@ -161,9 +161,11 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
                 return;
 
             _handler.StreamingState = RTDE_STREAMING_STATE.Starting;
+            // The wait is set up before the request is sent, so a quick reply is not missed.
+            var confirmed = _handler.AwaitStreamingMessage((s)1d);
             await framingStrategy.WriteAsync(Client!, serializer.Serialize(new Message(MessageType.Start)));
             // Waits up to one second for the controller to confirm streaming.
-            await _handler.AwaitStreamingMessage((s)1d);
+            await confirmed;
         }
 
         public override void Stop(bool closeConnection = false)
