@@ -93,6 +93,20 @@ namespace RENDALOR.Helpers
         /// </summary>
         public static string SerializeDefaultJson(object value) => JsonConvert.SerializeObject(value);
 
+        /// <summary>
+        /// Compresses a text with gzip, in UTF-8 unless another encoding is given.
+        /// </summary>
+        public static byte[] Zip(string text, Encoding encoding)
+        {
+            var bytes = (encoding ?? Encoding.UTF8).GetBytes(text);
+            using (var output = new MemoryStream())
+            {
+                using (var zip = new GZipStream(output, CompressionMode.Compress))
+                    zip.Write(bytes, 0, bytes.Length);
+                return output.ToArray();
+            }
+        }
+
         public static byte[] SerializeJsonAndCompress(this object value)
         {
             var json = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value, Settings));

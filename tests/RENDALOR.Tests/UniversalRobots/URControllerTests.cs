@@ -1,25 +1,59 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Threading.Tasks;
 using RENDALOR.Control;
+using RENDALOR.Control.Subsystems.Procedures;
 using RENDALOR.Stubs.URController;
 using RENDALOR.Tests.Core.Objects;
 using RENDALOR.UniversalRobots.Control;
 using RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE;
+using RENDALOR.UniversalRobots.Control.Subsystems.Dashboard;
 using Xunit;
 
 namespace RENDALOR.Tests.UniversalRobots
 {
     /// <summary>
-    /// Runs against the controller stand-in on 127.0.0.1 (the code's dashboard and RTDE ports).
+    /// Runs against the controller stand-in on 127.0.0.1 (the code's dashboard and RTDE ports) and,
+    /// for the upload, the SSH server that the test run starts on 127.0.0.1 with this account.
     /// </summary>
     [Collection("Core session")]
     public class URControllerTests
     {
+        private const string SshUser = "urcontroller", SshPassword = "urcontroller";
+
         private static async Task Until(Func<bool> condition)
         {
             for (var i = 0; i < 100 && !condition(); i++)
                 await Task.Delay(50);
+        }
+
+        [Fact]
+        public async Task UploadLandsScriptAndProjectThenDashboardLoadsAndPlays()
+        {
+            using var controller = new URControllerStandIn(IPAddress.Loopback);
+            var local = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ur-export-" + Guid.NewGuid().ToString("N"))).FullName;
+            var remote = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ur-programs-" + Guid.NewGuid().ToString("N"))).FullName;
+            Process.Start("chmod", $"777 {remote}")!.WaitForExit();
+            const string script = "def pick():\n  movej([0, -1.57, 1.57, 0, 0, 0], a=1.4, v=1.05)\nend\n";
+            File.WriteAllText(Path.Combine(local, "pick.script"), script);
+
+            var dashboard = new DashboardManager3_3_0();
+            Assert.True(dashboard.TrySetNetworkIdentity("127.0.0.1"));
+            dashboard.TrySetCredentials(new NetworkCredential(SshUser, SshPassword));
+            var exported = new ProcedureExportResult(local, true);
+            exported.Paths.Add(Path.Combine(local, "pick.script"));
+
+            Assert.True(await dashboard.TryLoadProcedureAsync(exported, new ProcedureLoadingSettings(remote), autoRun: true));
+
+            Assert.Equal(script, File.ReadAllText(Path.Combine(remote, "pick.script")));
+            using (var project = new GZipStream(File.OpenRead(Path.Combine(remote, "pick.urp")), CompressionMode.Decompress))
+                Assert.Contains($"<file resolves-to=\"file\">{Path.Combine(remote, "pick.script")}</file>", new StreamReader(project).ReadToEnd());
+            await Until(() => controller.Commands.Count >= 3);
+            Assert.Equal(new[] { "stop", "load " + Path.Combine(remote, "pick.urp"), "play" }, controller.Commands);
+            Assert.Equal("PLAYING", controller.ProgramState);
         }
 
         [Fact]
