@@ -114,6 +114,13 @@ namespace RENDALOR.UI.Interactivity
         }
 
         /// <summary>
+        /// Copies the options, with none selected.
+        /// </summary>
+        public Choice(IDictionary options) : this(options, null)
+        {
+        }
+
+        /// <summary>
         /// Accepts a non-generic dictionary, copying each entry under object keys before the
         /// selection is set.
         /// </summary>

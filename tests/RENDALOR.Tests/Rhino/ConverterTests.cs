@@ -8,6 +8,7 @@ using Xunit;
 using Doc = Rhino.RhinoDoc;
 using FrameConversion = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.MatrixFrame, Rhino.Geometry.Plane>;
 using MeshConversion = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Mesh, Rhino.Geometry.Mesh>;
+using ArcConversion = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Curves.Arc, Rhino.Geometry.Arc>;
 
 namespace RENDALOR.Tests.Rhino
 {
@@ -18,7 +19,7 @@ namespace RENDALOR.Tests.Rhino
         public ConverterTests()
         {
             CoreSession.Start();
-            new MeterConverter(); new PointConverter(); new VectorConverter(); new FrameConverter(); new MeshConverter();
+            new MeterConverter(); new PointConverter(); new VectorConverter(); new FrameConverter(); new MeshConverter(); new ArcConverter();
             Doc.ActiveDoc.ModelUnitSystem = global::Rhino.UnitSystem.Millimeters;
             RhinoConverters.ResetUnitConversionCache();
         }
@@ -56,6 +57,22 @@ namespace RENDALOR.Tests.Rhino
             Assert.Equal(12, back.Faces.Faces.Length);
             for (var i = 0; i < 8; i++)
                 Assert.True(back.Vertices[i].Equals(mesh.Vertices[i], 9));
+        }
+
+        [Fact]
+        public void ArcKeepsItsCircleAndEndsBothWays()
+        {
+            var arc = new RENDALOR.Spatial.Curves.Arc(new Vector3D(1, 0, 0), new Vector3D(0, 1, 0), new Vector3D(-1, 0, 0));
+
+            var rhino = ArcConversion.From(arc);
+            var back = ArcConversion.To(rhino);
+
+            Assert.Equal(1000, rhino.Radius, 6);
+            Assert.Equal(Math.PI, rhino.Angle, 6);
+            Assert.Equal(1, back.Radius.Value, 9);
+            Assert.True(back.PositionAtStart.Equals(arc.PositionAtStart, 9));
+            Assert.True(back.PositionAtEnd.Equals(arc.PositionAtEnd, 9));
+            Assert.True(back.PositionAt(0.5).Equals(new Vector3D(0, 1, 0), 9));
         }
     }
 }

@@ -68,7 +68,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
             // Snap radius of 1 mm converted into the model's working units.
             var distanceFilter = Converter<m, double>.From((m)0.001);
 
-            // The result layout depends on the branch: a vertex index followed by four face
+            // The result layout depends on the branch: a face index followed by four face
             // weights, an edge parameter, or a single index; GetNormal reads it by array length.
             if (meshPoint.FaceIndex > -1)
             {
@@ -87,11 +87,12 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                     var vertex = faceVertices[vertexIndex];
 
                     result.Add(new List<int> {face.A, face.B, face.C, face.D}[vertexIndex]);
-                    // Far from the nearest vertex the four face weights follow the vertex index;
+                    // Far from the nearest vertex the face index and its four weights replace it;
                     // within the radius only the index is kept and meshPoint is moved onto that
                     // vertex.
                     if (vertex.DistanceTo(point) > distanceFilter)
                     {
+                        result[0] = meshPoint.FaceIndex;
                         result.Add(meshPoint.T[0]);
                         result.Add(meshPoint.T[1]);
                         result.Add(meshPoint.T[2]);
