@@ -1,9 +1,20 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
+using RENDALOR.Motion;
+using RENDALOR.Motion.Settings;
+using RENDALOR.Objects;
+using RENDALOR.Procedures;
+using RENDALOR.Procedures.Actions;
+using RENDALOR.Runtime;
+using RENDALOR.Tests.Core.Procedures;
+using RENDALOR.Simulation;
 using RENDALOR.Control;
 using RENDALOR.Control.Subsystems.Procedures;
 using RENDALOR.Stubs.URController;
@@ -54,6 +65,34 @@ namespace RENDALOR.Tests.UniversalRobots
             await Until(() => controller.Commands.Count >= 3);
             Assert.Equal(new[] { "stop", "load " + Path.Combine(remote, "pick.urp"), "play" }, controller.Commands);
             Assert.Equal("PLAYING", controller.ProgramState);
+        }
+
+        [Fact]
+        public void UploadFromAFolderThroughTheControllerLandsItsScript()
+        {
+            CoreSession.Start();
+            using var standIn = new URControllerStandIn(IPAddress.Loopback);
+            var local = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ur-folder-" + Guid.NewGuid().ToString("N"))).FullName;
+            var remote = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ur-programs-" + Guid.NewGuid().ToString("N"))).FullName;
+            Process.Start("chmod", $"777 {remote}")!.WaitForExit();
+            File.WriteAllText(Path.Combine(local, "place.script"), "def place():\nend\n");
+            var dashboard = new DashboardManager3_3_0();
+            dashboard.TrySetNetworkIdentity("127.0.0.1");
+            dashboard.TrySetCredentials(new NetworkCredential(SshUser, SshPassword));
+            Procedure move = null;
+            MotionAction.Create(ref move, "place", new List<Target> { RobotCell.At(-0.4, -0.1, 0.3) }, null, null, out move);
+            Controller controller = new CB3();
+            Controller.Create(ref controller, "cb3", new List<IControllableObject> { RobotCell.Robot("ur robot") }, new List<Procedure> { move }, null, out controller);
+            var group = Session.Current.ControlGroup;
+            foreach (var other in group.Controllers.ToList())
+                group.Remove(other);
+            group.Add(controller);
+            group.Solver.StartSolution();
+            controller.SubsystemManager.Add(dashboard, true, typeof(ILoadingCapableSubsystem));
+
+            Controller.Upload(controller, new Solution(group), local, remote, false, false, true, CancellationToken.None, null);
+
+            Assert.True(File.Exists(Path.Combine(remote, "place.script")));
         }
 
         [Fact]

@@ -21,6 +21,8 @@ namespace RENDALOR.Control.Subsystems.Procedures
         {
             RootPath = rootPath;
             Success = success;
+            // A result made from a path stands for the files found there.
+            Paths.Add(rootPath);
         }
 
         /// <summary>
