@@ -33,7 +33,8 @@ static class Program
         // The editor's canvas raises CanvasCreated; the add-in registers its components once the editor is shown.
         var editor = new GH_DocumentEditor();
         editor.Show();
-        for (var i = 0; i < 200 && Instances.ComponentServer.ObjectProxies.Count == 0; i++)
+        var hostObjects = Instances.ComponentServer.ObjectProxies.Count;
+        for (var i = 0; i < 200 && Instances.ComponentServer.ObjectProxies.Count == hostObjects; i++)
         {
             Application.DoEvents();
             Thread.Sleep(50);
@@ -43,7 +44,7 @@ static class Program
         Console.WriteLine($"Components offered: {proxies.Count}");
         foreach (var p in proxies.OrderBy(p => p.Desc.Category).ThenBy(p => Clean(p.Desc.SubCategory)).ThenBy(p => p.Desc.Name))
             Console.WriteLine($"  {p.Desc.Category} / {Clean(p.Desc.SubCategory)} / {p.Desc.Name} {p.Guid:B}{(p.Exposure == GH_Exposure.hidden ? " (hidden)" : "")}");
-        if (proxies.Count == 0)
+        if (proxies.Count == hostObjects)
         {
             Console.WriteLine("No components were registered: nothing to place.");
             editor.Close();

@@ -8,7 +8,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Reflection
 {
     /// <summary>
     /// Reads an assembly for the content manager (views included) and sorts out the Grasshopper types it can publish:
-    /// components, floating parameters and canvas widgets that can be built without arguments.
+    /// components, floating parameters, the parameters handed to the parameter mapper and canvas widgets that can be built without arguments.
     /// </summary>
     internal sealed class GrasshopperAssemblyContent : UIAssemblyContent
     {
@@ -30,6 +30,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Reflection
                 _manager.DiscoveredComponentTypes.Add(type);
             else if (typeof(IGH_Param).IsAssignableFrom(type) && typeof(IGH_FloatingParameter).IsAssignableFrom(type))
                 _manager.DiscoveredFloatingParameterTypes.Add(type);
+            else if (typeof(IGH_Param).IsAssignableFrom(type))
+                Runtime.GrasshopperClient.Parameters.DiscoveredParameterTypes.Add(type);
             else if (typeof(IGH_Widget).IsAssignableFrom(type))
                 _manager.DiscoveredWidgetTypes.Add(type);
         }

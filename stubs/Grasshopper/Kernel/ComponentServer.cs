@@ -90,6 +90,12 @@ namespace Grasshopper.Kernel
         readonly Dictionary<string, string> _categoryShortNames = new Dictionary<string, string>();
         readonly Dictionary<string, char> _categorySymbols = new Dictionary<string, char>();
 
+        /// <summary>The host's own objects (its parameters, panels, toggles…) are registered before any add-in's.</summary>
+        public GH_ComponentServer()
+        {
+            LoadAssembly(typeof(GH_ComponentServer).Assembly);
+        }
+
         public List<IGH_ObjectProxy> ObjectProxies => _proxies.ToList();
         public List<GH_AssemblyInfo> Libraries => _libraries.ToList();
 
