@@ -132,7 +132,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                     // Elements try a cast before a converter, which is the reverse of the
                     // single-item order. Parallel writes to the shared recommendation map rely on
                     // it being concurrent.
-                    if(CastItem(item, elementType, index, isInput, recommendedConverters, out var cast))
+                    if(CastItem(item, elementType, index, isInput, recommendedConverters, out var cast) && (cast == null || elementType.IsInstanceOfType(cast)))
                     {
                         converted[j] = cast;
                         return;

@@ -138,8 +138,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime
             base.LoadDependencies();
 
             Content.Register(Assembly.GetAssembly(typeof(RENDALOR.Geometry.Import.IMeshable)));
-            Content.Register(Assembly.GetAssembly(typeof(GrasshopperClient)));
+            // The Rhino part first: a converter registered later replaces one for the same type, and
+            // Grasshopper's parameters need this part's converters (a frame to a GH_Plane, not a Plane).
             Content.Register(Assembly.GetAssembly(typeof(RhinoVisualMapper)));
+            Content.Register(Assembly.GetAssembly(typeof(GrasshopperClient)));
         }
 
         public override void InitializeDefaultSession()

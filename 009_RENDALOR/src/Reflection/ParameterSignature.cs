@@ -144,7 +144,7 @@ namespace RENDALOR.Reflection
             IsArray = type?.IsArray == true;
             ElementType = IsArray ? type.GetElementType()
                 : type != null && type != typeof(string) && typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && type.IsGenericType ? type.GetGenericArguments()[0] : null;
-            IsCollection = !IsArray && ElementType != null;
+            IsCollection = ElementType != null;
             CachedAttribute = Attributes?.OfType<CachedAttribute>().FirstOrDefault();
             DefaultAttribute = Attributes?.OfType<DefaultAttribute>().FirstOrDefault();
             Default = DefaultAttribute?.Value;

@@ -71,8 +71,9 @@ namespace Grasshopper.Kernel
         {
             get
             {
+                // A parameter on a document by itself floats; one not yet placed anywhere is of no kind.
                 var parent = Attributes?.Parent;
-                if (parent == null) return GH_ParamKind.floating;
+                if (parent == null) return OnPingDocument() != null ? GH_ParamKind.floating : GH_ParamKind.unknown;
                 if (parent.DocObject is IGH_Component component)
                 {
                     if (component.Params.IsInputParam(this)) return GH_ParamKind.input;

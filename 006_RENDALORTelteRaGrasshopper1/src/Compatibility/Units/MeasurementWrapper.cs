@@ -86,6 +86,29 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
             return dup;
         }
 
+        /// <inheritdoc/>
+        public override bool CastFrom(object source)
+        {
+            switch (source)
+            {
+                // Numbers are taken in the system unit, text as a number with or without units.
+                case GH_Number ghNumber:
+                    return FromDouble(ghNumber.Value);
+                case GH_Integer ghInteger:
+                    return FromDouble(ghInteger.Value);
+                case double @double:
+                    return FromDouble(@double);
+                case int @int:
+                    return FromDouble(@int);
+                case GH_String ghString:
+                    return FromString(ghString.Value);
+                case string @string:
+                    return FromString(@string);
+                default:
+                    return base.CastFrom(source);
+            }
+        }
+
         /// <summary>
         /// The value of the underlying measurement will always be in the system units. Here it is converted from the given double explicity. As such this method will always return true.
         /// </summary>
