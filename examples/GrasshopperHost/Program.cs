@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Grasshopper;
 using Grasshopper.GUI;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Special;
 
 static class Program
 {
@@ -51,33 +50,20 @@ static class Program
             return 1;
         }
 
-        // Denavit Hartenberg frame -> robot location and target; target -> Move (a procedure); robot and procedure ->
-        // controller -> Solve -> Export Procedure. Toggles and a panel give the values a user would type in.
+        // A frame from Denavit-Hartenberg values -> a target at it -> a move to the target, and the execution state
+        // of the monitor, which is licensed. Numbers give the values a user would type in.
         var doc = Instances.DocumentServer.AddNewDocument();
-        var dh = Place(doc, "{3B6D71E3-31C4-48FB-9406-1BA60015A674}", "Denavit Hartenberg");
-        var robot = Place(doc, "{5A448CC9-661A-4EEC-A88B-323F08DC9CD5}", "Robot");
+        var frame = Place(doc, "{3B6D71E3-31C4-48FB-9406-1BA60015A674}", "Frame");
         var target = Place(doc, "{368CCE5F-D7E8-4A40-B53A-6AE623149F0C}", "Target");
         var move = Place(doc, "{94AD082F-0C7D-4745-995F-BEA3740AC70D}", "Move");
-        var controller = Place(doc, "{3DDCFE09-EF01-4987-8AA3-53D1AF55245B}", "Controller");
-        var solve = Place(doc, "{CE1F4B84-CB99-4D34-B312-CE38A14C2FB7}", "Solve");
-        var export = Place(doc, "{0EB76AAF-045C-4C3C-87BC-CA7DDFE16B5F}", "Export Procedure");
-        var on = new GH_BooleanToggle { Value = true };
-        var folder = new GH_Panel { UserText = Path.Combine(Path.GetTempPath(), "RENDALOR-export") };
-        doc.AddObject(on, false);
-        doc.AddObject(folder, false);
-        Wire(dh, "frame", robot, "location");
-        Wire(dh, "frame", target, "frame");
+        var monitor = Place(doc, "{8B13F1A3-45B4-4F36-BE06-7F719BEEA9F8}", "Monitor");
+        ((IGH_InitCodeAware)monitor)?.SetInitCode("execution");
+        Wire(Number(doc, 0.4), frame, "Tx1");
+        Wire(Number(doc, 0.3), frame, "Tz2");
+        Wire(frame, "frame", target, "frame");
         Wire(target, "target", move, "target");
-        Wire(robot, "mechanism", controller, "mechanism");
-        Wire(move, "action", controller, "procedure");
-        Wire(controller, "controller", solve, "controller");
-        Wire(on, solve, "solve");
-        Wire(controller, "controller", export, "controller");
-        Wire(solve, "solution", export, "solution");
-        Wire(folder, export, "destination");
-        Wire(on, export, "export");
 
-        // Solve and export run in the background; the editor's message loop runs while they finish.
+        // The components solve in the background; the editor's message loop runs while they finish.
         doc.NewSolution(false);
         for (var i = 0; i < 100; i++) { Application.DoEvents(); Thread.Sleep(50); }
 
@@ -115,6 +101,14 @@ static class Program
         var source = Find(from.Params.Output, output);
         if (source == null) Console.WriteLine($"{from.Name} has no output '{output}'.");
         else Wire(source, to, input);
+    }
+
+    static IGH_Param Number(GH_Document doc, double value)
+    {
+        var number = new Grasshopper.Kernel.Parameters.Param_Number();
+        number.SetPersistentData(value);
+        doc.AddObject(number, false);
+        return number;
     }
 
     static void Wire(IGH_Param source, IGH_Component to, string input)

@@ -137,8 +137,10 @@ namespace RENDALOR.Reflection
         private ParameterSignature(bool isCloned, Type type, string name, string docString, int order, IEnumerable<Attribute> attributes, bool isRefParam)
             : base(name, name, docString, order)
         {
-            Type = type;
-            IsRefParameter = isRefParam;
+            // A ref parameter is described by the type it refers to.
+            Type = type?.IsByRef == true ? type.GetElementType() : type;
+            IsRefParameter = isRefParam || type?.IsByRef == true;
+            type = Type;
             Attributes = attributes?.ToList();
             IsEnum = type?.IsEnum == true;
             IsArray = type?.IsArray == true;

@@ -1,25 +1,28 @@
+using System.Linq;
 using GH_IO.Serialization;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility.Units;
-using RENDALOR.Tests.Core.Objects;
-using RENDALOR.Units.Angle;
 using Xunit;
 
 namespace RENDALOR.Tests.Grasshopper
 {
-    // Parameters register with GrasshopperClient (a WPF UIClient) when made, so the value's wrapper is saved directly.
     [Collection("Core session")]
     public class ParameterIOTests
     {
-        public ParameterIOTests() => CoreSession.Start();
-
         [Fact]
         public void ParameterValueIsWrittenAndReadBackThroughGhIo()
         {
-            var chunk = new GH_Chunk("Item");
-            Assert.True(new AngleWrapper { Value = new Angle((rad)1.25) }.Write(chunk));
+            AddIn.Load();
+            var read = AddIn.Run(() =>
+            {
+                var written = new AngleParameter();
+                written.SetPersistentData(1.25);
+                var chunk = new GH_Chunk("Parameter");
+                Assert.True(written.Write(chunk));
 
-            var read = new AngleWrapper();
-            Assert.True(read.Read(chunk));
+                var parameter = new AngleParameter();
+                Assert.True(parameter.Read(chunk));
+                return parameter.PersistentData.AllData(true).Cast<AngleWrapper>().Single();
+            });
 
             Assert.Equal(1.25, read.Value.ToDouble(), 9);
         }

@@ -1,0 +1,78 @@
+using System.Linq;
+using Grasshopper;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Parameters;
+using RENDALOR.Motion.Settings;
+using RENDALOR.Procedures;
+using RENDALOR.TelteRa.Grasshopper1.Compatibility;
+using Xunit;
+
+namespace RENDALOR.Tests.Grasshopper
+{
+    [Collection("Core session")]
+    public class AddInTests
+    {
+        private const string Frame = "{3B6D71E3-31C4-48FB-9406-1BA60015A674}", Target = "{368CCE5F-D7E8-4A40-B53A-6AE623149F0C}", Monitor = "{8B13F1A3-45B4-4F36-BE06-7F719BEEA9F8}";
+
+        [Fact]
+        public void AddInLoadsThroughItsClientLoaderAndOffersItsComponents()
+        {
+            Assert.True(AddIn.Load());
+
+            var offered = Instances.ComponentServer.ObjectProxies.Where(p => p.Desc.Category.StartsWith("RENDALOR")).Select(p => p.Desc.Name.Replace("\u200B", "")).ToList();
+            Assert.Equal(115, offered.Count);
+            // The core's functions and the Grasshopper part's own components and parameters.
+            Assert.Subset(offered.ToHashSet(), new[] { "Move", "Target", "Solve", "Export Procedure", "Optimize Mesh", "Controller" }.ToHashSet());
+        }
+
+        [Fact]
+        public void FrameTargetAndMoveSolveToTheFrameGiven()
+        {
+            AddIn.Load();
+            var (target, move) = AddIn.Run(() =>
+            {
+            var doc = Instances.DocumentServer.AddNewDocument();
+            var frame = AddIn.Place(doc, Frame);
+            var target = AddIn.Place(doc, Target);
+            var move = AddIn.Place(doc, AddIn.Move);
+            foreach (var (input, value) in new[] { ("Tx1", 0.4), ("Tz2", 0.3) })
+            {
+                var number = new Param_Number();
+                number.SetPersistentData(value);
+                doc.AddObject(number, false);
+                AddIn.Input(frame, input).AddSource(number);
+            }
+            AddIn.Input(target, "Frame").AddSource(frame.Params.Output[0]);
+            AddIn.Input(move, "Target").AddSource(target.Params.Output[0]);
+
+            doc.NewSolution(false);
+            return (target, move);
+            });
+            AddIn.Until(() => !move.Params.Output[0].VolatileData.IsEmpty);
+
+            var made = (Target)((IWrapper)target.Params.Output[0].VolatileData.AllData(true).Single()).Wrapped;
+            var position = made.Frame.CartesianFrame.LocationInWorld().Position;
+            Assert.Equal(new[] { 0.4, 0, 0.3 }, new[] { position.X, position.Y, position.Z });
+            var procedure = (Procedure)((IWrapper)move.Params.Output[0].VolatileData.AllData(true).Single()).Wrapped;
+            Procedure.GetAllTargets(procedure, out var targets);
+            Assert.Equal(made, targets.Single());
+        }
+
+        [Fact]
+        public void LicensedExecutionStateReportsTheMissingLicence()
+        {
+            AddIn.Load();
+            var monitor = AddIn.Run(() =>
+            {
+                var doc = Instances.DocumentServer.AddNewDocument();
+                var placed = AddIn.Place(doc, Monitor);
+                ((IGH_InitCodeAware)placed).SetInitCode("execution");
+                doc.NewSolution(false);
+                return placed;
+            });
+            AddIn.Until(() => monitor.RuntimeMessages(GH_RuntimeMessageLevel.Error).Any());
+
+            Assert.Contains(monitor.RuntimeMessages(GH_RuntimeMessageLevel.Error), m => m.Contains("License not found."));
+        }
+    }
+}
