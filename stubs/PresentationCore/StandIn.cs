@@ -1,3 +1,4 @@
+// Part of the WPF stand-in (see PresentationCore.g.cs): registers the dependency properties its types declare.
 namespace System.Windows
 {
     // Registers the dependency properties that the stand-in's types declare, with the CLR type's default value.
