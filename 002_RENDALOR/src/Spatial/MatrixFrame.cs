@@ -273,7 +273,8 @@ namespace RENDALOR.Spatial
 
         #region AxisAngle Functions
 
-        [FunctionSuite("a5886f51-51cb-41db-bc90-63f01e6f159b")]
+        [FunctionSuite("a5886f51-51cb-41db-bc90-63f01e6f159b", "Decompose Frame", "Decompose",
+            "Decomposes a frame into data expressed in a specified transformation formalism.", -1, "Decompose Frame")]
         [Function("8ffb0740-1e50-4fec-b9fa-0cb5be1922c6", "Axis-angle Frame", "Axis-angle Frame", order: 0)]
         [FunctionSet("20cce4d4-6ea1-49d0-b94a-fe5f3dee1038", "Axis-angle Frame", "Axis-angle Frame",
             "Converts a matrix frame to a frame with a rotation specified as an axis-angle rotation.", 1)]

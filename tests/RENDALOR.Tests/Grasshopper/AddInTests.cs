@@ -4,6 +4,7 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Procedures;
+using RENDALOR.Spatial;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility;
 using Xunit;
 
@@ -12,7 +13,7 @@ namespace RENDALOR.Tests.Grasshopper
     [Collection("Core session")]
     public class AddInTests
     {
-        private const string Frame = "{3B6D71E3-31C4-48FB-9406-1BA60015A674}", Target = "{368CCE5F-D7E8-4A40-B53A-6AE623149F0C}", Monitor = "{8B13F1A3-45B4-4F36-BE06-7F719BEEA9F8}";
+        private const string Frame = "{3B6D71E3-31C4-48FB-9406-1BA60015A674}", Target = "{368CCE5F-D7E8-4A40-B53A-6AE623149F0C}", Monitor = "{8B13F1A3-45B4-4F36-BE06-7F719BEEA9F8}", DecomposeFrame = "{a5886f51-51cb-41db-bc90-63f01e6f159b}";
 
         [Fact]
         public void AddInLoadsThroughItsClientLoaderAndOffersItsComponents()
@@ -22,19 +23,20 @@ namespace RENDALOR.Tests.Grasshopper
             var offered = Instances.ComponentServer.ObjectProxies.Where(p => p.Desc.Category.StartsWith("RENDALOR")).Select(p => p.Desc.Name.Replace("\u200B", "")).ToList();
             Assert.Equal(115, offered.Count);
             // The core's functions and the Grasshopper part's own components and parameters.
-            Assert.Subset(offered.ToHashSet(), new[] { "Move", "Target", "Solve", "Export Procedure", "Optimize Mesh", "Controller" }.ToHashSet());
+            Assert.Subset(offered.ToHashSet(), new[] { "Move", "Target", "Solve", "Export Procedure", "Optimize Mesh", "Controller", "Decompose Frame" }.ToHashSet());
         }
 
         [Fact]
         public void FrameTargetAndMoveSolveToTheFrameGiven()
         {
             AddIn.Load();
-            var (target, move) = AddIn.Run(() =>
+            var (target, move, decompose) = AddIn.Run(() =>
             {
             var doc = Instances.DocumentServer.AddNewDocument();
             var frame = AddIn.Place(doc, Frame);
             var target = AddIn.Place(doc, Target);
             var move = AddIn.Place(doc, AddIn.Move);
+            var decompose = AddIn.Place(doc, DecomposeFrame);
             foreach (var (input, value) in new[] { ("Tx1", 0.4), ("Tz2", 0.3) })
             {
                 var number = new Param_Number();
@@ -44,11 +46,12 @@ namespace RENDALOR.Tests.Grasshopper
             }
             AddIn.Input(target, "Frame").AddSource(frame.Params.Output[0]);
             AddIn.Input(move, "Target").AddSource(target.Params.Output[0]);
+            AddIn.Input(decompose, "Frame").AddSource(frame.Params.Output[0]);
 
             doc.NewSolution(false);
-            return (target, move);
+            return (target, move, decompose);
             });
-            AddIn.Until(() => !move.Params.Output[0].VolatileData.IsEmpty);
+            AddIn.Until(() => !move.Params.Output[0].VolatileData.IsEmpty && !decompose.Params.Output[0].VolatileData.IsEmpty);
 
             var made = (Target)((IWrapper)target.Params.Output[0].VolatileData.AllData(true).Single()).Wrapped;
             var position = made.Frame.CartesianFrame.LocationInWorld().Position;
@@ -56,6 +59,9 @@ namespace RENDALOR.Tests.Grasshopper
             var procedure = (Procedure)((IWrapper)move.Params.Output[0].VolatileData.AllData(true).Single()).Wrapped;
             Procedure.GetAllTargets(procedure, out var targets);
             Assert.Equal(made, targets.Single());
+            // Decompose Frame gives back the origin of the frame it is given.
+            var origin = (Vector3D)((IWrapper)decompose.Params.Output[0].VolatileData.AllData(true).Single()).Wrapped;
+            Assert.Equal(new[] { 0.4, 0, 0.3 }, new[] { origin.X, origin.Y, origin.Z });
         }
 
         [Fact]
