@@ -140,17 +140,18 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
 
                 Parameters.Sync();
 
+                FunctionSuite state;
+
+                // The saved overload is created first, so the saved inputs are read into its parameters.
+                if (GrasshopperContentManager.ParentSuites.TryGetValue(overloadId, out state))
+                {
+                    CreateComponent(state, true, overloadId);
+                }
+
                 bool success = base.Read(reader);
 
                 if (success)
                 {
-                    FunctionSuite state;
-
-                    if (GrasshopperContentManager.ParentSuites.TryGetValue(overloadId, out state))
-                    {
-                        CreateComponent(state, true, overloadId);
-                    }
-
                     RenameParameters();
                     Parameters.Adjust(this);
                 }

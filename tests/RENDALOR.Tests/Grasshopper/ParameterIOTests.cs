@@ -1,5 +1,8 @@
+using System;
 using System.Linq;
 using GH_IO.Serialization;
+using Grasshopper;
+using Grasshopper.Kernel;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility.Units;
 using Xunit;
 
@@ -8,6 +11,8 @@ namespace RENDALOR.Tests.Grasshopper
     [Collection("Core session")]
     public class ParameterIOTests
     {
+        private const string Wait = "{DED04210-9A8C-46A9-AD79-3CA9DB873E2B}";
+
         [Fact]
         public void ParameterValueIsWrittenAndReadBackThroughGhIo()
         {
@@ -25,6 +30,31 @@ namespace RENDALOR.Tests.Grasshopper
             });
 
             Assert.Equal(1.25, read.Value.ToDouble(), 9);
+        }
+
+        [Fact]
+        public void ComponentReopensWithItsTemplateAndTypedInValue()
+        {
+            AddIn.Load();
+            var wait = AddIn.Run(() =>
+            {
+                var written = (IGH_Component)Instances.ComponentServer.EmitObject(new Guid(Wait));
+                ((IGH_InitCodeAware)written).SetInitCode("time");
+                ((TimeParameter)AddIn.Input(written, "Duration")).SetPersistentData(1.5);
+                var archive = new GH_Archive();
+                Assert.True(archive.AppendObject(written, "Wait"));
+
+                var doc = Instances.DocumentServer.AddNewDocument();
+                var reopened = AddIn.Place(doc, Wait);
+                Assert.True(archive.ExtractObject(reopened, "Wait"));
+                doc.NewSolution(false);
+                return reopened;
+            });
+            AddIn.Until(() => !wait.Params.Output[0].VolatileData.IsEmpty);
+
+            var duration = AddIn.Input(wait, "Duration").VolatileData.AllData(true).Cast<TimeWrapper>().Single();
+            Assert.Equal(1.5, duration.Value.ToDouble(), 9);
+            Assert.Equal("Wait (Procedure)", wait.Params.Output[0].VolatileData.AllData(true).Single().ToString());
         }
     }
 }
