@@ -86,7 +86,8 @@ namespace Prism.Regions
         }
 
         /// <summary>
-        /// Creates the regions of the named controls that have none yet, then lets every region look for its manager.
+        /// Creates the regions of the named controls that have none yet, then lets every region look for its manager;
+        /// controls of another thread are left to their own.
         /// </summary>
         public static void UpdateRegions()
         {
@@ -119,7 +120,7 @@ namespace Prism.Regions
 
         private static void TryCreateRegion(DependencyObject host)
         {
-            if (host.GetValue(HostedRegionProperty) != null || !ServiceLocator.IsLocationProviderSet)
+            if (!host.CheckAccess() || host.GetValue(HostedRegionProperty) != null || !ServiceLocator.IsLocationProviderSet)
                 return;
 
             var regionName = GetRegionName(host);
@@ -163,6 +164,9 @@ namespace Prism.Regions
                 Regions[regionName].RequestNavigate(source);
         }
 
+        /// <summary>
+        /// A lookup by name first updates the regions, so that a region declared in XAML has joined its manager.
+        /// </summary>
         private class RegionCollection : IRegionCollection
         {
             private readonly IRegionManager _regionManager;
@@ -179,6 +183,7 @@ namespace Prism.Regions
             {
                 get
                 {
+                    UpdateRegions();
                     var region = _regions.FirstOrDefault(r => r.Name == regionName);
                     if (region == null)
                         throw new KeyNotFoundException($"The region manager does not contain the region {regionName}.");
@@ -192,7 +197,7 @@ namespace Prism.Regions
                     throw new ArgumentNullException(nameof(region));
                 if (region.Name == null)
                     throw new InvalidOperationException("A region without a name cannot be added to a region manager.");
-                if (ContainsRegionWithName(region.Name))
+                if (_regions.Any(r => r.Name == region.Name))
                     throw new ArgumentException($"The region {region.Name} is already registered in this region manager.");
 
                 _regions.Add(region);
@@ -215,6 +220,7 @@ namespace Prism.Regions
 
             public bool ContainsRegionWithName(string regionName)
             {
+                UpdateRegions();
                 return _regions.Any(r => r.Name == regionName);
             }
 

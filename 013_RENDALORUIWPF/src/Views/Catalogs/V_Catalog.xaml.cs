@@ -15,6 +15,13 @@ namespace RENDALOR.UI.WPF.Views.Catalogs
     {
         public DataGrid DataGrid { get; private set; }
 
+        public V_Catalog()
+        {
+            InitializeComponent();
+            // The grid the column methods act on is the one the XAML names catalogContent.
+            DataGrid = catalogContent;
+        }
+
         // ---------
         // Methods.
         // ---------

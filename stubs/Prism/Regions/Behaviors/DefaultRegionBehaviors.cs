@@ -223,15 +223,14 @@ namespace Prism.Regions.Behaviors
 
         private void TryRegisterRegion()
         {
-            if (string.IsNullOrEmpty(Region.Name))
+            if (string.IsNullOrEmpty(Region.Name) || !HostControl.CheckAccess())
                 return;
 
             var regionManager = FindRegionManager(HostControl);
             if (Equals(regionManager, _attachedRegionManager))
                 return;
 
-            if (_attachedRegionManager != null && _attachedRegionManager.Regions.ContainsRegionWithName(Region.Name))
-                _attachedRegionManager.Regions.Remove(Region.Name);
+            _attachedRegionManager?.Regions.Remove(Region.Name);
             _attachedRegionManager = null;
 
             if (regionManager != null)
