@@ -20,6 +20,7 @@ namespace RENDALOR.Tests.Rhino
         {
             CoreSession.Start();
             new MeterConverter(); new PointConverter(); new VectorConverter();
+            Doc.ActiveDoc.ModelUnitSystem = global::Rhino.UnitSystem.Meters;
             RhinoConverters.ResetUnitConversionCache();
             var doc = Doc.ActiveDoc;
             var box = new BoundingBox(new Point3d(0, 0, 0), new Point3d(1, 1, 1));
