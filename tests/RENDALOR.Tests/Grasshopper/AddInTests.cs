@@ -2,10 +2,15 @@ using System.Linq;
 using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
+using Grasshopper.Kernel.Types;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Procedures;
 using RENDALOR.Spatial;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility;
+using RENDALOR.TelteRa.RhinoCommon5.Compatibility;
+using RENDALOR.Units.Angle;
+using Rhino;
+using Rhino.Geometry;
 using Xunit;
 
 namespace RENDALOR.Tests.Grasshopper
@@ -62,6 +67,37 @@ namespace RENDALOR.Tests.Grasshopper
             // Decompose Frame gives back the origin of the frame it is given.
             var origin = (Vector3D)((IWrapper)decompose.Params.Output[0].VolatileData.AllData(true).Single()).Wrapped;
             Assert.Equal(new[] { 0.4, 0, 0.3 }, new[] { origin.X, origin.Y, origin.Z });
+        }
+
+        [Fact]
+        public void QuarterTurnPlaneInAMillimetreDocumentDecomposesToAQuarterTurn()
+        {
+            AddIn.Load();
+            var decompose = AddIn.Run(() =>
+            {
+                RhinoDoc.ActiveDoc.ModelUnitSystem = UnitSystem.Millimeters;
+                RhinoConverters.ResetUnitConversionCache();
+                var doc = Instances.DocumentServer.AddNewDocument();
+                var placed = AddIn.Place(doc, DecomposeFrame);
+                var plane = new Param_Plane();
+                plane.SetPersistentData(new GH_Plane(new Plane(new Point3d(400, 0, 300), Vector3d.YAxis, -Vector3d.XAxis)));
+                doc.AddObject(plane, false);
+                AddIn.Input(placed, "Frame").AddSource(plane);
+                doc.NewSolution(false);
+                return placed;
+            });
+            try
+            {
+                AddIn.Until(() => !decompose.Params.Output[2].VolatileData.IsEmpty);
+                // A plane's axes are directions: the document's length unit leaves them unit long.
+                var angle = (Angle)((IWrapper)decompose.Params.Output[2].VolatileData.AllData(true).Single()).Wrapped;
+                Assert.Equal(System.Math.PI / 2, angle.Value.Value, 9);
+            }
+            finally
+            {
+                RhinoDoc.ActiveDoc.ModelUnitSystem = UnitSystem.Meters;
+                RhinoConverters.ResetUnitConversionCache();
+            }
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using RENDALOR.Spatial;
 using RENDALOR.TelteRa.RhinoCommon5.Compatibility;
 using RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial;
@@ -20,9 +19,7 @@ namespace RENDALOR.Tests.Rhino
         public ConverterTests()
         {
             CoreSession.Start();
-            // The first converter made for a pair of types stays the shared one, and the add-in's load makes the scaled
-            // vector converter before the plain one: a frame's axes are directions, so the plain one is put in place.
-            new MeterConverter(); new PointConverter(); Share(new VectorConverter()); new FrameConverter(); new MeshConverter(); new ArcConverter();
+            new MeterConverter(); new PointConverter(); new VectorConverter(); new FrameConverter(); new MeshConverter(); new ArcConverter();
             Doc.ActiveDoc.ModelUnitSystem = global::Rhino.UnitSystem.Millimeters;
             RhinoConverters.ResetUnitConversionCache();
         }
@@ -32,9 +29,6 @@ namespace RENDALOR.Tests.Rhino
             Doc.ActiveDoc.ModelUnitSystem = global::Rhino.UnitSystem.Meters;
             RhinoConverters.ResetUnitConversionCache();
         }
-
-        private static void Share<TRendalor, T>(RENDALOR.Runtime.Converters.Converter<TRendalor, T> converter) =>
-            typeof(RENDALOR.Runtime.Converters.Converter<TRendalor, T>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, converter);
 
         [Fact]
         public void FrameBecomesAPlaneInDocumentUnitsAndComesBack()
