@@ -24,7 +24,7 @@ namespace RENDALOR.Communication.Framing
                 throw new ArgumentNullException("Pipeline.Writer", "Pipeline Writer cannot be null.");
 
             await pipeline.Writer.WriteAsync(message, cancel);
-            if (message.Span[message.Length - 1] != Separator)
+            if (message.Length == 0 || message.Span[message.Length - 1] != Separator)
                 await pipeline.Writer.WriteAsync(_separatorArray, cancel);
         }
 
