@@ -69,7 +69,10 @@ namespace RENDALOR.Communication.Messaging.Messages
             unchecked
             {
                 var hashCode = (Header != null ? Header.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (Payload == null ? 1 : EqualityComparer<TPayload>.Default.GetHashCode(Payload));
+                hashCode = (hashCode * 397) ^ (Payload == null ? 1
+                    : Payload is IList list
+                        ? list.Cast<object>().Aggregate(17, (h, e) => unchecked(h * 31 + (e?.GetHashCode() ?? 0)))
+                        : EqualityComparer<TPayload>.Default.GetHashCode(Payload));
                 return hashCode;
             }
         }
