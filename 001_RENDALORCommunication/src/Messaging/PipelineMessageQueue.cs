@@ -27,6 +27,8 @@ namespace RENDALOR.Communication.Messaging
         /// </summary>
         private bool _isRunning;
 
+        private Task _loop = Task.CompletedTask;
+
         private readonly IFramingStrategy? _framingStrategy;
         protected IReader Reader;
 
@@ -114,18 +116,35 @@ namespace RENDALOR.Communication.Messaging
 
         public override void Start()
         {
-            // Start is a no-op while a loop is running; Stop followed at once by Start may return
-            // here before the old loop has exited.
-            if (_isRunning)
+            // Start is a no-op while a loop is running and not cancelled; after Stop the new loop
+            // waits for the old loop to exit.
+            if (_isRunning && !Cancel.IsCancellationRequested)
             {
                 return;
             }
 
+            if (_framingStrategy != null && Reader is not IReadPipeline)
+            {
+                throw new ArgumentInvalidAlert("Framing strategies can only be applied to IReadPipelines.", nameof(Reader));
+            }
+
+            var previous = _loop;
+
             // A fresh source is needed because a cancelled token cannot be reset for a new run.
             Cancel = new CancellationTokenSource();
+            // The new channel is in place before Start returns, so reads after Start never meet
+            // the channel the old loop completes.
+            InitializeChannel();
             // Exceptions from the loop, including the checks below, are not seen by the caller of
             // Start.
-            AsyncHelpers.FireAndForget(RunContinuousMessageSplitting(Cancel.Token));
+            _loop = RunAfterAsync(previous, _channel, Cancel.Token);
+            AsyncHelpers.FireAndForget(_loop);
+        }
+
+        private async Task RunAfterAsync(Task previous, Channel<ReadOnlySequence<byte>> channel, CancellationToken cancel)
+        {
+            await Task.WhenAny(previous).ConfigureAwait(false);
+            await RunContinuousMessageSplitting(channel, cancel).ConfigureAwait(false);
         }
 
         public override void Stop()
@@ -135,14 +154,9 @@ namespace RENDALOR.Communication.Messaging
             Cancel?.Cancel();
         }
 
-        private async Task RunContinuousMessageSplitting(CancellationToken cancel)
+        private async Task RunContinuousMessageSplitting(Channel<ReadOnlySequence<byte>> channel, CancellationToken cancel)
         {
             _isRunning = true;
-            InitializeChannel();
-            if (_channel == null)
-            {
-                throw new ArgumentNullException(nameof(_channel), "Channel could not be initialized.");
-            }
 
             // Framed reads need the pipeline interface; unframed reads use IReader.ReadAsync
             // directly.
@@ -172,7 +186,7 @@ namespace RENDALOR.Communication.Messaging
                     {
                         // With the Wait strategy on a bounded channel this await blocks until
                         // space frees, so a full queue slows reading.
-                        await _channel.Writer.WriteAsync(data, cancel).ConfigureAwait(false);
+                        await channel.Writer.WriteAsync(data, cancel).ConfigureAwait(false);
                     }
                 }
             }
@@ -184,7 +198,7 @@ namespace RENDALOR.Communication.Messaging
             {
                 // Completing signals consumers that no more messages follow; a later write to this
                 // channel would fail, which is why each Start initializes the channel again.
-                _channel.Writer.Complete();
+                channel.Writer.Complete();
                 _isRunning = false;
             }
         }

@@ -60,6 +60,20 @@ namespace RENDALOR.Tests.Communication
         }
 
         [Fact]
+        public async Task MessageQueueRestartedRightAfterStopKeepsDelivering()
+        {
+            var pipeline = new FramingTests.MemoryPipeline();
+            using var queue = new PipelineMessageQueue(pipeline, new ByteSeparator(10));
+            queue.Start();
+            queue.Stop();
+            queue.Start();
+
+            await pipeline.FeedAsync(Encoding.ASCII.GetBytes("go\n"));
+
+            Assert.Equal("go", Encoding.ASCII.GetString((await Within(queue.ReadAsync().AsTask())).ToArray()));
+        }
+
+        [Fact]
         public async Task NamedPipeFrameArrivesWholeAtServer()
         {
             var name = "rendalor-test-" + Guid.NewGuid().ToString("N");
