@@ -130,13 +130,12 @@ namespace RENDALOR.Communication.Pipelines
 
             if (framingStrategy is null)
             {
-                // No copy is made because deserialization finishes before the next read reuses the
-                // memory.
-                read = await pipeline.ReadAllBytesAsync(false, cancel);
+                // A copy is made because the pipe memory is released once the read advances.
+                read = await pipeline.ReadAllBytesAsync(true, cancel);
             }
             else
             {
-                read = await framingStrategy.ReadAsync(pipeline, false, cancel);
+                read = await framingStrategy.ReadAsync(pipeline, true, cancel);
             }
 
             TItem item = serializer.Deserialize<TItem>(read);
