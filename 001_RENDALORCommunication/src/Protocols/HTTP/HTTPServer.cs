@@ -85,7 +85,7 @@ public class HTTPServer : IFrameReader, IDisposable
 
     private static string GetChecksum(byte[] received)
     {
-        return Convert.ToBase64String(ChecksumGenerator.ComputeHash(received));
+        lock (ChecksumGenerator) return Convert.ToBase64String(ChecksumGenerator.ComputeHash(received));
     }
 
     protected virtual void Dispose(bool disposing)
