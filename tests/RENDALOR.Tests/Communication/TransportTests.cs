@@ -206,6 +206,30 @@ namespace RENDALOR.Tests.Communication
         }
 
         [Fact]
+        public async Task WebSocketClientConnectsAgainAfterDisconnect()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                using var client = new WebSocketClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+                foreach (var text in new[] { "first", "second" })
+                {
+                    var serving = EchoOneWebSocketMessage(listener);
+                    await client.ConnectAsync();
+                    await client.WriteAsync(Encoding.ASCII.GetBytes(text), default);
+                    Assert.Equal(text, Encoding.ASCII.GetString((await Within(client.ReadAsync(default).AsTask())).ToArray()));
+                    client.Disconnect();
+                    await Within(serving);
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public async Task HttpRequestBodyArrivesWholeAndIsAnsweredThroughItsContext()
         {
             var prefix = $"http://127.0.0.1:{FreeTcpPort()}/";

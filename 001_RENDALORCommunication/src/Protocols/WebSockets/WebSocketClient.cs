@@ -11,7 +11,8 @@ namespace RENDALOR.Communication.Protocols.WebSockets
 {
     public class WebSocketClient : IConnection, IDisposable, IFrameReader, IReader, IWriter
     {
-        private readonly ClientWebSocket _websocket;
+        private ClientWebSocket _websocket;
+        private readonly ICredentials _credentials;
         private readonly Uri _uri;
         private const int ReceiveChunkSize = 1024;
         private const int SendChunkSize = 1024;
@@ -24,6 +25,7 @@ namespace RENDALOR.Communication.Protocols.WebSockets
         public WebSocketClient(string uri, ICredentials credentials = null)
         {
             _uri = new Uri(uri);
+            _credentials = credentials;
             _websocket = new ClientWebSocket();
             if (credentials != null)
             {
@@ -44,6 +46,17 @@ namespace RENDALOR.Communication.Protocols.WebSockets
             // A fresh source is needed because Disconnect cancels the previous one, and a
             // cancelled source stays cancelled.
             Cancel = new CancellationTokenSource();
+            // A socket that has connected once cannot connect again, so once it is closing,
+            // closed or aborted a new one takes its place.
+            if (_websocket.State != WebSocketState.None && IsWebSocketDisconnected(_websocket))
+            {
+                _websocket.Dispose();
+                _websocket = new ClientWebSocket();
+                if (_credentials != null)
+                {
+                    _websocket.Options.Credentials = _credentials;
+                }
+            }
             // Skips the connect call when the socket is already open or still connecting.
             if (IsWebSocketDisconnected(_websocket))
             {
@@ -56,7 +69,8 @@ namespace RENDALOR.Communication.Protocols.WebSockets
         {
             Logger?.Log(DisconnectingAlert);
 
-            _websocket?.CloseAsync(WebSocketCloseStatus.NormalClosure, "Disconnected.", Cancel.Token).ConfigureAwait(false).GetAwaiter().GetResult();
+            if (_websocket != null && IsWebSocketConnected(_websocket))
+                _websocket.CloseAsync(WebSocketCloseStatus.NormalClosure, "Disconnected.", Cancel.Token).ConfigureAwait(false).GetAwaiter().GetResult();
             // Cancelled only after the close so the close handshake runs with a live token; this
             // also stops any send still using this token.
             Cancel.Cancel();
