@@ -49,10 +49,9 @@ namespace RENDALOR.Catalogs
         protected override bool Serialize(string path, CatalogItem item, ICataloguable payload = null)
         {
             var cell = payload as Cell;
-            // When a cell is given, it is written to this cache's own folder, so the path argument
-            // is used only for item-only saves.
+            // When a cell is given, it is written together with the item at the given path.
             return payload == null ? base.Serialize(path, item) :
-                   base.Serialize(URI.OriginalString, item, cell);
+                   base.Serialize(path, item, cell);
         }
         /// <summary>
         /// Returns null when the stored payload is not a Cell or not assignable to T.

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using RENDALOR.Catalogs;
 using RENDALOR.Catalogs.Items;
 using RENDALOR.Catalogs.Repositories;
+using RENDALOR.Objects.Cells;
 using RENDALOR.Resources;
 using Xunit;
 
@@ -46,6 +47,21 @@ namespace RENDALOR.Tests.Framework {
                 Assert.Equal("two finger gripper", listed.Title);
                 var gripper = Assert.IsType<Gripper>(await catalog.RetrieveAsync(item.Id));
                 Assert.Equal(2, gripper.Fingers);
+            } finally {
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public async Task CellStoredInCacheLoadsBackFromIt() {
+            var folder = Path.Combine(Path.GetTempPath(), "rendalor-catalog-" + Guid.NewGuid().ToString("N"));
+            try {
+                var cache = new CellRepositoryCache("cells", folder);
+                var item = new CellCatalogItem("work cell");
+                Assert.True(await cache.StoreAsync(item, new Cell("work cell")));
+
+                var cell = Assert.IsType<Cell>(await cache.LoadAsync(item.Id));
+                Assert.Equal("work cell", cell.Identity.Alias);
             } finally {
                 if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
