@@ -41,9 +41,8 @@ namespace RENDALOR.Catalogs
                 return base.Serialize(path, item);
             var mech = payload as Mechanism;
             var memento = Serialization.Helpers.InitializeMechanismSerialization(mech);
-            // The mechanism goes to this cache's own folder, and the path argument is ignored
-            // whenever a payload is present.
-            var success = base.Serialize(URI.OriginalString, item, memento);
+            // The mechanism goes to the given path.
+            var success = base.Serialize(path, item, memento);
             // Runs after the write whatever its result, so the preparation is always undone; an
             // exception from the write would skip this call.
             Serialization.Helpers.TerminateMechanismSerialization(memento);
