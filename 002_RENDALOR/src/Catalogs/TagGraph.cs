@@ -9,7 +9,7 @@ namespace RENDALOR.Catalogs
     [DataContract]
     public class TagGraph : Graph<Tag, TagRelation, TagGraph>, ITagGraph
     {
-        private readonly Dictionary<string, Tag> _tagStore = new Dictionary<string, Tag>();
+        private Dictionary<string, Tag> _tagStore = new Dictionary<string, Tag>();
 
         public TagGraph()
         {
@@ -34,6 +34,7 @@ namespace RENDALOR.Catalogs
                 // Runs on deserialization. Keys already in the store are skipped, and an entry is
                 // stored only if AddVertex accepts its tag, so the store and the vertices stay in
                 // step.
+                if (_tagStore == null) _tagStore = new Dictionary<string, Tag>();
                 if (Equals(_tagStore, value)) return;
                 foreach (var item in value)
                 {
@@ -81,6 +82,7 @@ namespace RENDALOR.Catalogs
 
             foreach (var tag in tags)
             {
+                if (!_tagStore.ContainsKey(tag.Title)) _tagStore.Add(tag.Title, tag);
                 // A tag with parents is linked by an edge from each parent; a tag without parents
                 // hangs from the default root.
                 if (tag.Parents != null && tag.Parents.Any())
@@ -153,6 +155,7 @@ namespace RENDALOR.Catalogs
             if (tag.Parents == null || tag.Parents.Any() == false) return null;
             foreach (var parentTag in tag.Parents)
             {
+                res.Add(new TagRelation(parentTag, tag));
                 var fetchedParents = RecursiveFetchParentEdges(parentTag);
                 if (fetchedParents != null) res.AddRange(fetchedParents);
             }
