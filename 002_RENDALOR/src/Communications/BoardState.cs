@@ -128,10 +128,16 @@ namespace RENDALOR.Communications
             // Get the list of known state values.
             var commState = this.ChildStates.ToList();
 
-            // Pairs child states with bus targets by position, so the result depends on the graph
+            // Pairs child states with connected sockets by position, so the result depends on the graph
             // returning buses in the same order as when the state was built.
             var externalNodes = graph.GetAllBuses(item)
+                                     .Where(t => t.Target != item && !t.Protocol.IsCompatibleWith(InternalProtocol.Instance))
                                      .Select(b => b.Target)
+                                     .Union(
+                                         graph.GetAllBuses(item)
+                                              .Where(t => t.Source != item && !t.Protocol.IsCompatibleWith(InternalProtocol.Instance))
+                                              .Select(b => b.Source)
+                                     )
                                      .ToList();
 
             if (externalNodes is null) return false;
