@@ -233,9 +233,10 @@ namespace RENDALOR.Communications
         {
             // StopCommunication clears or cancels this source, which ends the loop; the token
             // passed to ReadAsync also lets a pending read stop waiting.
-            while(_cancelCommunications != null && !_cancelCommunications.IsCancellationRequested)
+            var cancel = _cancelCommunications;
+            while(cancel != null && !cancel.IsCancellationRequested)
             {
-                var message = await ReadAsync(_cancelCommunications.Token).ConfigureAwait(false);
+                var message = await ReadAsync(cancel.Token).ConfigureAwait(false);
                 // Each message is handled before the next read, so a slow handler delays every
                 // later message.
                 await HandleMessageAsync(message).ConfigureAwait(false);
