@@ -157,7 +157,7 @@ namespace RENDALOR.Communications
                 // first edge running the other way is taken, whatever its protocol.
                 var mirrorEdge = Edges.FirstOrDefault(e => e.Source == edge.Target && e.Target == edge.Source);
 
-                if (mirrorEdge != null && allIncomingBuses.Count(e => e.Target == edge.Source) == 1)
+                if (mirrorEdge != null && GetAllBuses(edge.Source).Count(e => e.Target == edge.Source) == 1)
                     edge.Source.MessageQueue.Stop();
 
                 if (mirrorEdge != null)
