@@ -31,8 +31,8 @@ namespace RENDALOR.Communications
             if (recipientSocket != null)
             {
 
-                var path = graph.GetShortestPath(from, recipientSocket, Header.Protocol).ToList();
-                if (path == null)
+                var path = graph.GetShortestPath(from, recipientSocket, Header.Protocol)?.ToList();
+                if (path == null || path.Count == 0)
                 {
                     throw new CommunicationAlert(AlertLevel.Error, "Communication graph error", $"Couldn't find a valid path between {from.Identity.Alias} and the recipient of the message: {Header.Recipient}");
                 }
