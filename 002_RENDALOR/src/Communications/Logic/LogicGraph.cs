@@ -173,7 +173,7 @@ namespace RENDALOR.Communications.Logic
             else if (!upstream.Any() && downstream.Any())
             {
                 //replace downstream for upstream edges if no upstream edges exist
-                if (GetEdges(edgeToRemove.Source).Count(e => e.Target == edgeToRemove.Source) <= 1)
+                if (GetEdges(edgeToRemove.Source).Count(e => e.Source == edgeToRemove.Source) <= 1)
                     foreach (var e in downstream)
                     {
                         base.RemoveEdge(e); //remove edge to be replaced
