@@ -194,7 +194,7 @@ namespace RENDALOR.Communications
         /// <summary>
         /// A non-null CancelCommunications marks the loop as running, so a second call does
         /// nothing. The token source must exist before the loop is fired, because ReadContinuously
-        /// dereferences it on every pass.
+        /// takes it once when it starts.
         /// </summary>
         public virtual void StartCommunication()
         {
@@ -226,9 +226,11 @@ namespace RENDALOR.Communications
         /// </summary>
         public virtual async Task ReadContinuously()
         {
-            while (!CancelCommunications.IsCancellationRequested)
+            CancellationTokenSource cancel = CancelCommunications;
+
+            while (cancel != null && !cancel.IsCancellationRequested)
             {
-                object message = await ReadAsync(CancelCommunications.Token).ConfigureAwait(false);
+                object message = await ReadAsync(cancel.Token).ConfigureAwait(false);
 
                 await HandleMessageAsync(message).ConfigureAwait(false);
             }
