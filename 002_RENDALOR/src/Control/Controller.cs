@@ -324,7 +324,7 @@ namespace RENDALOR.Control
             [Default(null)]List<Procedure> procedure, [Default(DeclarationMode.Inline)]DeclarationMode mode,
             string destination, bool export, [Hidden] CancellationToken cancel,
             [Hidden] BackgroundProgress progress)
-            => Export(controller, solution, procedure, DeclarationMode.Inline,
+            => Export(controller, solution, procedure, mode,
                 destination, export, cancel, progress, out _);
         #endregion
 
