@@ -166,8 +166,8 @@ namespace RENDALOR.Control
         public override bool IsSimilarTo(IState other)
         {
             if (other is ControllerState state)
-                return ((MechanicalState == null && state.MechanicalState == null) || MechanicalState.SequenceEqual(state.MechanicalState))
-                && (ProcedureStates == null && state.ProcedureStates == null || ProcedureStates.SequenceEqual(state.ProcedureStates))
+                return ((MechanicalState == null && state.MechanicalState == null) || (MechanicalState != null && state.MechanicalState != null && MechanicalState.SequenceEqual(state.MechanicalState)))
+                && (ProcedureStates == null && state.ProcedureStates == null || ProcedureStates != null && state.ProcedureStates != null && ProcedureStates.SequenceEqual(state.ProcedureStates))
                 && Equals(CommunicationState, state.CommunicationState) && base.IsSimilarTo(other);
             return false;
         }
