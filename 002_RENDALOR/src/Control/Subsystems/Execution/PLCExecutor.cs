@@ -213,11 +213,12 @@ namespace RENDALOR.Control.Subsystems.Execution
         }
 
         /// <summary>
-        /// Throws when no PLC is assigned, since PLC is null then.
+        /// Leaves the clock alone when no PLC or clock is assigned.
         /// </summary>
         protected override void Dispose(bool disposeManagedResources)
         {
-            PLC.Clock.Triggered -= OnTick;
+            if (!(PLC?.Clock is null))
+                PLC.Clock.Triggered -= OnTick;
 
             base.Dispose(disposeManagedResources);
         }
