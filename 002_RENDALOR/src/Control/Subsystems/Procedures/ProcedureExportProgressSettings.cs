@@ -78,9 +78,9 @@ namespace RENDALOR.Control.Subsystems.Procedures
 
         public static void ReportUploadComplete(BackgroundProgress progress)
         {
-            // Dividing by 1.05 recovers the window before the upload share, so 105 reports 100.
+            // The upload share is the window less the pre-upload part, so 105 reports 5.
             if (progress != null)
-                progress.ReportProgress(progress.Window / (1 + UploadWindowFactor));
+                progress.ReportProgress(progress.Window * UploadWindowFactor / (1 + UploadWindowFactor));
         }
     }
 }
