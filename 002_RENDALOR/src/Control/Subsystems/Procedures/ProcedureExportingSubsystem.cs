@@ -136,6 +136,8 @@ namespace RENDALOR.Control.Subsystems.Procedures
                     i++;
                 }
 
+                var allSettings = new Dictionary<Procedure, ProcedureExportSettingsBase>(settingsDictionary);
+
                 foreach (Procedure procedure in procedureList)
                 {
                     var settings = settingsDictionary[procedure];
@@ -146,11 +148,11 @@ namespace RENDALOR.Control.Subsystems.Procedures
                         continue;
 
                     // A child is matched to its parent first by identity, then by the actor of the
-                    // first motion in each simulation graph. Both lookups read settingsDictionary,
-                    // so a parent that has already been nested under another procedure can no
-                    // longer be found.
-                    var parentSettings = settingsDictionary.FirstOrDefault(kvp => kvp.Key.Identity.Equals(settings.Parent.Identity)).Value
-                        ?? settingsDictionary.FirstOrDefault(kvp => kvp.Key.SimulationGraph?.Motions[0]?.Actor?.Equals((IIdentifiable)settings.Parent.SimulationGraph?.Motions[0]?.Actor) ?? false).Value;
+                    // first motion in each simulation graph. Both lookups read a copy taken before
+                    // nesting, so a parent that has already been nested under another procedure
+                    // can still be found.
+                    var parentSettings = allSettings.FirstOrDefault(kvp => kvp.Key.Identity.Equals(settings.Parent.Identity)).Value
+                        ?? allSettings.FirstOrDefault(kvp => kvp.Key.SimulationGraph?.Motions[0]?.Actor?.Equals((IIdentifiable)settings.Parent.SimulationGraph?.Motions[0]?.Actor) ?? false).Value;
 
                     // A parent that is not being exported in the same call is an error, not a
                     // reason to skip the child.
