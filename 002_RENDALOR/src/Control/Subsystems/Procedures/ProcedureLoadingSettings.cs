@@ -213,7 +213,20 @@ namespace RENDALOR.Control.Subsystems.Procedures
             return other != null &&
                    (ReferenceEquals(this, other) || (Identity.Equals(other.Identity) &&
                     string.Equals(RootPath, other.RootPath, StringComparison.OrdinalIgnoreCase) &&
-                    EqualityComparer<Dictionary<string, string>>.Default.Equals(PathOverrides, other.PathOverrides)));
+                    OverridesEqual(PathOverrides, other.PathOverrides)));
+        }
+
+        private static bool OverridesEqual(Dictionary<string, string> a, Dictionary<string, string> b)
+        {
+            if (ReferenceEquals(a, b)) return true;
+            if (a == null || b == null || a.Count != b.Count) return false;
+            foreach (var pair in a)
+            {
+                if (!b.TryGetValue(pair.Key, out var value) || !string.Equals(pair.Value, value, StringComparison.Ordinal))
+                    return false;
+            }
+
+            return true;
         }
 
         /// <summary>Returns a hash code for this instance.</summary>
