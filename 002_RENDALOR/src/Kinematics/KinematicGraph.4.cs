@@ -70,11 +70,12 @@ namespace RENDALOR.Kinematics
 
                     // Removal has to come first here, because AddEdge would otherwise leave two
                     // active end points on the source.
+                    var previousEdge = mechanism.ActiveEndPoint;
                     mechanism.RemoveEdge(mechanism.ActiveEndPoint);
                     mechanism.AddEdge(newEdge);
-                    // By this point ActiveEndPoint may already refer to the new edge. In that case
-                    // the lookup finds nothing to replace.
-                    UpdateEdgeMap(mechanism.ActiveEndPoint, newEdge);
+                    // By this point ActiveEndPoint may already refer to the new edge, so the edge
+                    // taken before removal is used for the lookup.
+                    UpdateEdgeMap(previousEdge, newEdge);
                 }
 
                 UpdateActiveEndPoint();
@@ -173,9 +174,9 @@ namespace RENDALOR.Kinematics
 
             if (checkSourceHistory)
             {
-                // The offset is multiplied on the right here, the reverse of the left-side order
-                // used in the joint update above.
-                newEdge.LocationOnSource = newEdge.LocationOnSource.Multiply(_vertexOffsets[edge.Source]);
+                // The offset is multiplied on the left here, the same order used in the joint
+                // update above.
+                newEdge.LocationOnSource = _vertexOffsets[edge.Source].Multiply(newEdge.LocationOnSource);
             }
 
             if (checkTargetHistory)
