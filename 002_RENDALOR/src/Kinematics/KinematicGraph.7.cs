@@ -218,9 +218,11 @@ namespace RENDALOR.Kinematics
             {
                 foreach (KinematicGraph kinematic in MechanicalGroups)
                 {
-                    location = kinematic.LocateInBase(vertex);
+                    MatrixFrame groupLocation = kinematic.LocateInBase(vertex);
 
-                    if (location == null) continue;
+                    if (groupLocation == null) continue;
+
+                    location = groupLocation;
 
                     // A sub-mechanism with its own base location is placed through that frame and
                     // then expressed relative to this base; without one, its base vertex is
@@ -315,10 +317,10 @@ namespace RENDALOR.Kinematics
         {
             if (frame == null) return null;
 
-            if (frame.Host.IsWorld) return frame.Frame;
+            if (frame.Host?.IsWorld == true) return frame.Frame;
 
             // Frames hosted outside this graph are located on their own.
-            if (!base.ContainsVertex((IObjectGraphVertex)frame.Host)) return frame.LocationInWorld(false);
+            if (frame.Host != null && !base.ContainsVertex((IObjectGraphVertex)frame.Host)) return frame.LocationInWorld(false);
 
             MatrixFrame location = LocateInBase(frame);
 
