@@ -115,7 +115,9 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
             IObjectGraphEdge endPoint1 = primaryMechanism.OrderedEdges.FirstOrDefault(edge => edge is Connection connection && connection.IsEndPoint);
             // If no end-point connection exists or it has no frame, atEndpoint stays the default
             // dual quaternion.
-            skeletonFrames.TryGetValue(endPoint1, out DualQuaternion atEndpoint);
+            DualQuaternion atEndpoint = default;
+            if (endPoint1 != null)
+                skeletonFrames.TryGetValue(endPoint1, out atEndpoint);
 
             galnoFenesults = new ForwardGalnoFenesults(primaryMechanism, atEndpoint, skeletonFrames,
                 jointPositionsDictionaryOverwall, virtualJointPositionsDictionaryOverwall, null,
