@@ -157,9 +157,8 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 			{
 				if (Equals(_xRotation, value))
 					return;
-				// Goes through SetOrientationFreedom, which clears the other two rotations, so
-				// setting one rotation leaves only that axis free.
-				SetOrientationFreedom(Axis.X, value);
+				// Assigns only this axis, so the other two rotations keep their ranges.
+				_xRotation = value;
 				OnPropertyChanged(nameof(IsXRotationConstrained));
 				OnPropertyChanged(nameof(IsOrientationFixed));
 				OnPropertyChanged(nameof(IsDefault));
@@ -178,7 +177,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 			{
 				if (Equals(_yRotation, value))
 					return;
-				SetOrientationFreedom(Axis.Y, value);
+				_yRotation = value;
 				OnPropertyChanged(nameof(IsYRotationConstrained));
 				OnPropertyChanged(nameof(IsOrientationFixed));
 				OnPropertyChanged(nameof(IsDefault));
@@ -197,7 +196,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 			{
 				if (Equals(_zRotation, value))
 					return;
-				SetOrientationFreedom(Axis.Z, value);
+				_zRotation = value;
 				OnPropertyChanged(nameof(IsZRotationConstrained));
 				OnPropertyChanged(nameof(IsOrientationFixed));
 				OnPropertyChanged(nameof(IsDefault));
