@@ -216,7 +216,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
             {
                 return false;
             }
-            return ReferenceEquals(this, other) || (Equals(MovingJoints, other.MovingJoints) && Identity.Equals(other.Identity) && ConfigurationStep == other.ConfigurationStep && ClampRevoluteJoint == other.ClampRevoluteJoint);
+            return ReferenceEquals(this, other) || ((ReferenceEquals(MovingJoints, other.MovingJoints) || (MovingJoints != null && other.MovingJoints != null && MovingJoints.SequenceEqual(other.MovingJoints))) && Identity.Equals(other.Identity) && ConfigurationStep == other.ConfigurationStep && ClampRevoluteJoint == other.ClampRevoluteJoint);
         }
         public override bool Equals(object obj)
         {
@@ -226,8 +226,8 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
         {
             unchecked
             {
-                int hashCode = base.GetHashCode();
-                hashCode = (hashCode * 397) ^ (MovingJoints != null ? MovingJoints.GetHashCode() : 0);
+                int hashCode = Identity.GetHashCode();
+                hashCode = (hashCode * 397) ^ (MovingJoints != null ? MovingJoints.Aggregate(0, (hash, joint) => (hash * 31) ^ joint.GetHashCode()) : 0);
                 hashCode = (hashCode * 397) ^ ConfigurationStep.GetHashCode();
                 hashCode = (hashCode * 397) ^ ClampRevoluteJoint.GetHashCode();
                 return hashCode;
