@@ -216,10 +216,10 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 		public override int GetHashCode()
 		{
 			unchecked {
-				var hashCode = base.GetHashCode();
-				hashCode = (hashCode*397) ^ (DefaultRange != null ? DefaultRange.GetHashCode() : 0);
-				hashCode = (hashCode*397) ^ (Range != null ? Range.GetHashCode() : 0);
-				hashCode = (hashCode*397) ^ (Clamp != null ? Clamp.GetHashCode() : 0);
+				var hashCode = Identity.GetHashCode();
+				hashCode = (hashCode*397) ^ (DefaultRange != null ? DefaultRange.Aggregate(0, (h, r) => unchecked(h*397 ^ (r != null ? r.GetHashCode() : 0))) : 0);
+				hashCode = (hashCode*397) ^ (Range != null ? Range.Aggregate(0, (h, r) => unchecked(h*397 ^ (r != null ? r.GetHashCode() : 0))) : 0);
+				hashCode = (hashCode*397) ^ (Clamp != null ? Clamp.Aggregate(0, (h, c) => unchecked(h*397 ^ c.GetHashCode())) : 0);
 				return hashCode;
 			}
 		}
