@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using RENDALOR.Numerics;
 using RENDALOR.Objects;
@@ -110,9 +111,30 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
             // Inner constraints are compared by value through JointConstraints.Equals.
             if (!Equals(this._jointConstraints, other._jointConstraints))
                 return false;
-            if (!Equals(JointClamp, other.JointClamp))
+            if (!ArrayEquals(JointClamp, other.JointClamp))
                 return false;
-            return Equals(JointRange, other.JointRange);
+            return ArrayEquals(JointRange, other.JointRange);
+        }
+
+        private static bool ArrayEquals<T>(T[] left, T[] right)
+        {
+            if (ReferenceEquals(left, right))
+                return true;
+            if (left == null || right == null)
+                return false;
+            return left.SequenceEqual(right);
+        }
+
+        private static int ArrayHash<T>(T[] array)
+        {
+            if (array == null)
+                return 0;
+            unchecked {
+                var hash = 17;
+                foreach (var item in array)
+                    hash = hash*31 + (item != null ? item.GetHashCode() : 0);
+                return hash;
+            }
         }
 
         public override bool Equals(object obj)
@@ -123,10 +145,10 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
         public override int GetHashCode()
         {
             unchecked {
-                var hashCode = base.GetHashCode();
+                var hashCode = Identity.GetHashCode();
                 hashCode = (hashCode*397) ^ (this._jointConstraints != null ? this._jointConstraints.GetHashCode() : 0);
-                hashCode = (hashCode*397) ^ (JointClamp != null ? JointClamp.GetHashCode() : 0);
-                hashCode = (hashCode*397) ^ (JointRange != null ? JointRange.GetHashCode() : 0);
+                hashCode = (hashCode*397) ^ ArrayHash(JointClamp);
+                hashCode = (hashCode*397) ^ ArrayHash(JointRange);
                 return hashCode;
             }
         }
