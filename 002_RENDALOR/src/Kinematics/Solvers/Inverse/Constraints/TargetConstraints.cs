@@ -183,7 +183,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
         {
             // The freedom is cloned rather than shared, so editing the clone's ranges leaves the
             // source untouched.
-            additionalFreedom = (CartesianConstraints) clonee.AdditionalFreedom.Clone();
+            additionalFreedom = (CartesianConstraints) clonee.AdditionalFreedom?.Clone();
             isPositionFree = clonee.IsPositionFree;
             isOrientationFree = clonee.IsOrientationFree;
         }
@@ -244,7 +244,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
         /// the two flags hold. Otherwise it needs both flag checks false and
         /// AdditionalFreedom.IsDefault true.
         /// </summary>
-        public bool IsDefault => !IsOrientationFree && !IsOrientationFree && AdditionalFreedom?.IsDefault == true || AdditionalFreedom == null;
+        public bool IsDefault => !IsPositionFree && !IsOrientationFree && AdditionalFreedom?.IsDefault == true || AdditionalFreedom == null;
 
         public override SettingsBase Clone() => new TargetConstraints(this);
 
