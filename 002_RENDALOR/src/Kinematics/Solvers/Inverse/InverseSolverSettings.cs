@@ -545,7 +545,8 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
 
 		/// <summary>
 		/// Checked against the group graph, because a host that is fixed for this mechanism can
-		/// still move with another member. A host that stays fixed leaves SolvedTarget unchanged.
+		/// still move with another member. A host that stays fixed gives its world location times
+		/// InitialTarget.
 		/// </summary>
 		internal virtual void ValidateSolvedTarget(KinematicGraph mechanicalGroupKinematicGraph)
 		{
@@ -558,6 +559,10 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
 			if (mechanicalGroupKinematicGraph.IsReferenceMovable(TargetHost))
 			{
 				SolvedTarget = null;
+			}
+			else
+			{
+				SolvedTarget = new QuaternionFrame(TargetHost.LocationInWorld(false).Multiply(new MatrixFrame(InitialTarget)));
 			}
 		}
 
