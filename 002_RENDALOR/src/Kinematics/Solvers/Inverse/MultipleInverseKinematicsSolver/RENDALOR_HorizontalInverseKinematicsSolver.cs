@@ -192,6 +192,9 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                         secondarySettings.SecondariesSolverSettings[0].SolvedTarget = GetSecondaryTarget(solverSettings, secondarySettings.SecondariesSolverSettings[0], primarySettings, primaryResults);
                         secondaryKinematicGraph.InverseSolver.Solve(settings, out secondaryResults);
                     }
+
+                    else
+                        secondaryKinematicGraph.InverseSolver.Solve(settings, out secondaryResults);
                 }
 
                 secondaryResultsList.Add(secondaryResults);
@@ -268,7 +271,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                     var compositeRoot = new MatrixFrame(staticMechanism.BaseLocation);
 
 
-                    var compositeHost = new MatrixFrame(new QuaternionFrame(solverSettings.RootFrame)).Multiply(relativeLocation);
+                    var compositeHost = new MatrixFrame(new QuaternionFrame()).Multiply(relativeLocation);
 
                     rootFrame = new DualQuaternion(new MatrixFrame(new QuaternionFrame(compositeRoot.Multiply(staticMechanism.GetActiveEndPointLocation(false, false)))));
 
