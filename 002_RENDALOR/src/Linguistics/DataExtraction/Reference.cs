@@ -183,18 +183,14 @@ namespace RENDALOR.Linguistics.DataExtraction
             }
 
             /// <summary>
-            /// Alias and FrameInActorBase are left out of the hash but checked in Equals, so equal
+            /// Only the creator is hashed, since references sharing a creator are equal, so equal
             /// objects still hash alike.
             /// </summary>
             public override int GetHashCode()
             {
                 unchecked
                 {
-                    return ((((Creator is null ? 0 : Creator.GetHashCode()) * 397
-                              ^ OnRobot.GetHashCode()) * 397
-                             ^ IsExternallyMoved.GetHashCode()) * 397
-                            ^ (Holder is null ? 0 : Holder.GetHashCode())) * 397
-                           ^ (Frame is null ? 0 : Frame.GetHashCode());
+                    return Creator is null ? 0 : Creator.GetHashCode();
                 }
             }
         #endregion
