@@ -139,15 +139,17 @@ namespace RENDALOR.Linguistics.DataExtraction
                 {
                     int hashCode = 1728857777;
 
-                    hashCode = hashCode * -1521134295 + EqualityComparer<Identifier>.Default.GetHashCode(this.Identity);
+                    hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.Identity.Alias);
 
                     hashCode = hashCode * -1521134295 + EqualityComparer<object>.Default.GetHashCode(this.Creator);
                     hashCode = hashCode * -1521134295 + EqualityComparer<MatrixFrame>.Default.GetHashCode(this.FrameInReference);
                     hashCode = hashCode * -1521134295 + EqualityComparer<MatrixFrame>.Default.GetHashCode(this.FrameInWorld);
                     hashCode = hashCode * -1521134295 + EqualityComparer<MatrixFrame>.Default.GetHashCode(this.FrameInBase);
-                    // The default comparer hashes the array by reference while Equals compares
-                    // elements, so equal targets with distinct arrays can hash differently.
-                    hashCode = hashCode * -1521134295 + EqualityComparer<RENDALOR.Units.IJointPosition[]>.Default.GetHashCode(this.MappedJointPositions);
+                    // Joint positions are hashed element by element, matching the element
+                    // comparison in Equals.
+                    if (this.MappedJointPositions != null)
+                        foreach (var jointPosition in this.MappedJointPositions)
+                            hashCode = hashCode * -1521134295 + EqualityComparer<RENDALOR.Units.IJointPosition>.Default.GetHashCode(jointPosition);
                     return hashCode;
                 }
             }
