@@ -55,11 +55,11 @@ namespace RENDALOR.Linguistics.Definition
                 // Joins inherited names with the variable and validation-variable keys of both
                 // templates; a name appearing in several places is listed once per place.
                 return
-                    base.AvailableVariableNames
-                    .Concat(InitializationTemplate.Template.Variables?.Keys ?? Enumerable.Empty<string>())
-                    .Concat(DeclarationTemplate.Template.Variables?.Keys ?? Enumerable.Empty<string>())
-                    .Concat(InitializationTemplate.Template.ValidationVariables?.Keys ?? Enumerable.Empty<string>())
-                    .Concat(DeclarationTemplate.Template.ValidationVariables?.Keys ?? Enumerable.Empty<string>())
+                    (base.AvailableVariableNames ?? Enumerable.Empty<string>())
+                    .Concat(InitializationTemplate?.Template?.Variables?.Keys ?? Enumerable.Empty<string>())
+                    .Concat(DeclarationTemplate?.Template?.Variables?.Keys ?? Enumerable.Empty<string>())
+                    .Concat(InitializationTemplate?.Template?.ValidationVariables?.Keys ?? Enumerable.Empty<string>())
+                    .Concat(DeclarationTemplate?.Template?.ValidationVariables?.Keys ?? Enumerable.Empty<string>())
                     .ToList();
             }
         }
