@@ -197,7 +197,7 @@ namespace RENDALOR.Linguistics.Definition
 
         internal static object ApplyInlineVariableMethods(string varName, object originalValue, out string name, out int componentIndex)
         {
-            name = varName;
+            name = varName.Split('@')[0].Trim();
             componentIndex = -1;
 
             //check if this variable has a registerd method invoke to convert the target type
