@@ -190,7 +190,7 @@ namespace RENDALOR.Linguistics.Export
 
         internal bool IsMultiline(LanguageExportGraph exportGraph)
         {
-            return exportGraph.OutVertices(this).Any(b => b.IsMultiline(exportGraph));
+            return exportGraph.OutVertices(this).Any(b => b.NewLine || (b.Value?.Contains("\n") ?? false) || b.IsMultiline(exportGraph));
         }
 
         internal CodeBlock Append(CodeBlock input, LanguageExportGraph exportGraph)
