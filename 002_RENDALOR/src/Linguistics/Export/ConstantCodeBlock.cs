@@ -54,8 +54,9 @@ namespace RENDALOR.Linguistics.Export {
             }
             set {
                 base.Value = value;
-                // Assigning drops any pending merge, but _builder is kept, so a later Merge
-                // appends to it rather than to the new value.
+                // Assigning drops any pending merge and its builder, so a later Merge appends to
+                // the new value.
+                _builder = null;
                 _isComposed = false;
                 OnPropertyChanged(nameof(Value));
             }
@@ -128,7 +129,7 @@ namespace RENDALOR.Linguistics.Export {
         internal CodeBlock Merge(ConstantCodeBlock value) {
             // Passes the other block's bare text and its flag separately, so its trailing break is
             // not doubled.
-            return Merge(value.RenderText(null), value.NewLine);
+            return Merge(value.Value, value.NewLine);
         }
     }
 
