@@ -412,14 +412,13 @@ namespace RENDALOR.Linguistics.Export
                 _lastKnownPositions = Settings.Children
                     .Select(c => c.SimulationGraph.Motions[0].Actor.InitialJointPositions)
                     .ToArray();
-                // Index 0 is always the main mechanism. Children already present as its
-                // sub-mechanisms are left out, so _subGraphs[i + 1] lines up with
-                // Settings.Children[i] only when none were left out.
+                // Index 0 is always the main mechanism, so _subGraphs[i + 1] lines up with
+                // Settings.Children[i]. Children already present as its sub-mechanisms are left
+                // out when the graphs are combined.
                 _subGraphs = new List<KinematicGraph> {motion.KinematicActor}
                     .Concat(
                         Settings.Children
                             .Select(c => c.SimulationGraph.Motions[0].KinematicActor)
-                            .Where(g => !motion.KinematicActor.SubMechanisms.ContainsKey(g))
                     )
                     .ToArray();
             }
@@ -431,6 +430,7 @@ namespace RENDALOR.Linguistics.Export
             // The combined graph is rebuilt only when nothing has been merged yet or a
             // sub-mechanism changed; otherwise the last combined graph is reused.
             var isNotSameGraph = _lastMergedKinematicGraph == null || !_subGraphs[0].Equals(motion.KinematicActor);
+            _subGraphs[0] = motion.KinematicActor;
 
             CompositeFrame arcFrame = motion.SolvedSettings.Target.Waypoints?.SingleOrDefault();
             var solveWaypoint = (arcFrame != null);
@@ -465,6 +465,7 @@ namespace RENDALOR.Linguistics.Export
                         _sequenceIndices[i] = j;
                         _lastKnownPositions[i] = Helpers.GetJointPositions(@event);
                         isNotSameGraph = isNotSameGraph || !_subGraphs[i + 1].Equals(@event.KinematicActor);
+                        _subGraphs[i + 1] = @event.KinematicActor;
                         break;
                     }
                 }
@@ -507,11 +508,12 @@ namespace RENDALOR.Linguistics.Export
             {
                 // Each previous child position is moved halfway toward its new one as an arc
                 // waypoint estimate. For example, a joint at 10 that is moving to 30 becomes 20.
-                // This changes the copied array entries themselves.
+                // Each array entry is replaced by a new position object holding the midpoint.
                 for (var q = 0; q < previousPositions.Length; q++)
                 {
-                    JointPositions k = previousPositions[q];
+                    JointPositions k = new JointPositions(_subGraphs[q + 1].ActiveJoints, previousPositions[q].Values.ToArray(), false);
                     k.InterpolateValues(0.5, k, _lastKnownPositions[q], false);
+                    previousPositions[q] = k;
                 }
 
                 // The waypoint joint values are widened with the child midpoints so they fit the
