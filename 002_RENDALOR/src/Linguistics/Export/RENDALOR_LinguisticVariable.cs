@@ -191,9 +191,9 @@ namespace RENDALOR.Linguistics.Export
 
             foreach ( var varSob in subVariables )
             {
-                // For list values this single read is overwritten below; it only stands for
-                // non-list values.
-                v = varSob.PropertyKey?.GetValue( value );
+                // For list values this single read is skipped and replaced below; it only stands
+                // for non-list values.
+                v = all != null ? null : varSob.PropertyKey?.GetValue( value );
 
                 // When the value is a list, the sub-property is read from each element into an
                 // array typed after the sub-variable's Type. For a list of 3 items that gives a
