@@ -65,11 +65,13 @@ namespace RENDALOR.Linguistics.Grammar {
                 }
 
                 if (block != null) {
+                    if (collections.Count > 0) {
+                        collections.Add(CodeBlock.FromString(ArraySeparator, false));
+                    }
                     collections.Add(block);
-                    // Every non-null block is followed by a separator, so the output also ends
-                    // with one. For example, "a" and "b" with "," become a, b, then a trailing
+                    // A separator goes between consecutive non-null blocks, so the output does not
+                    // end with one. For example, "a" and "b" with "," become a, b with no trailing
                     // comma.
-                    collections.Add(CodeBlock.FromString(ArraySeparator, false));
                 }
             }
 
