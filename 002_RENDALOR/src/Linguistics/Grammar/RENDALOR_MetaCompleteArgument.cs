@@ -125,6 +125,7 @@ namespace RENDALOR.Linguistics.Grammar
                 // flag in the higher level CheckStateChanged function (since that only applies to one cycle of the dictionary)
                 // So we need to check that inline here.
                 bool changed = false;
+                bool appended = false;
                 for (int j = 0; j < data.Count; j++)
                 {
                     var code = RenderDataToCodeBlock(graph, new List<object> {data[j]}, declarationMode,
@@ -134,9 +135,10 @@ namespace RENDALOR.Linguistics.Grammar
                         // Each element's render refreshes StateChanged, so the results are OR-ed
                         // together. If no element renders, the flag ends up false.
                         changed |= StateChanged;
-                        if (j > 0)
+                        if (appended)
                             block.Append(ArraySeparator ?? String.Empty, graph);
                         block.Append(code, graph);
+                        appended = true;
                     }
                 }
 
@@ -192,7 +194,7 @@ namespace RENDALOR.Linguistics.Grammar
                 if (data.Count > 0)
                 {
                     var block = ConvertData(data, dataType, graph, declarationMode, hostFunction, propertyChain);
-                    if (index > -1)
+                    if (index > -1 && block != null)
                         AssignIndex(block, index);
                     // In the non-array path this list is ArgumentData itself, so the stored values
                     // are emptied once rendered. The array path passes a fresh one-element list,
