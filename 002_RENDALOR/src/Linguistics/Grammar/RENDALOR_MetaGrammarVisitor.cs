@@ -82,9 +82,9 @@ namespace RENDALOR.Linguistics.Grammar
 
         public override string VisitArrayArgument(RENDALOR_MetagrammarParser.ArrayArgumentContext context)
         {
-            // With no separator clause the null-conditional passes null to Visit, so the separator
-            // comes from visiting a null tree.
-            var arrayArg = new RENDALOR_MetaArrayArgument { ArraySeparator = Visit(context.arrayArgSeparator()?.str()) };
+            // With no separator clause the separator is left null.
+            var separatorStr = context.arrayArgSeparator()?.str();
+            var arrayArg = new RENDALOR_MetaArrayArgument { ArraySeparator = separatorStr == null ? null : Visit(separatorStr) };
             _curArgumentStack.Push(arrayArg);
             var argList = context.arg();
             for (var argInd = 0; argInd < argList.Length; argInd++)
