@@ -872,6 +872,8 @@ namespace RENDALOR.Linguistics
 						methodData.RemoveRange(lastParam + 1, arrayLength - 1);
 						methodData[lastParam] = array;
 					}
+					else if (arrayLength == 0)
+						methodData.Add(Array.CreateInstance(param.ParameterType.GetElementType(), 0));
 				}
 
 				// The first fitting overload wins; the order comes from GetRuntimeMethods, so an
