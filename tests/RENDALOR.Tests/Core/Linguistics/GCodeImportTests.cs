@@ -54,6 +54,21 @@ namespace RENDALOR.Tests.Core.Linguistics
         }
 
         [Fact]
+        public void ToolLengthOffsetIsAppliedOnceAcrossRelativeMoves()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".nc");
+            File.WriteAllText(path, "G21 G90\nH10\nG0 X0 Y0 Z5\nG91\nG1 Z1 F600\nG1 Z1\n");
+
+            GCodeVisitor.Parse(path, null, 1.0, null, out List<CodeLine> _, out List<Target> targets);
+
+            var heights = targets.Select(t => t.Frame.CartesianFrame.LocationInWorld(false).Position.Z).ToList();
+            Assert.Equal(3, heights.Count);
+            Assert.Equal(0.015, heights[0], 9);
+            Assert.Equal(0.016, heights[1], 9);
+            Assert.Equal(0.017, heights[2], 9);
+        }
+
+        [Fact]
         public void ReplacementRulesRewriteMatchingLines()
         {
             GCodeVisitor.Parse(Program(), null, 1.0, null, out List<CodeLine> lines, out _);

@@ -743,7 +743,7 @@ namespace RENDALOR.Linguistics.Import.GCode
                     break;
                 case "Z":
                     // Apply scaling and offset
-                    newValue = value * ZScaleFactor * UnitScalingFactor + ZOffset;
+                    newValue = value * ZScaleFactor * UnitScalingFactor + (IsMotionRelative ? 0 : ZOffset);
                     IsMoving = true;
                     TargetState[letter] = (IsMotionRelative ? TargetState[letter] : 0) + newValue;
                     break;
