@@ -63,13 +63,13 @@ namespace RENDALOR.Logic
         }
 
         /// <inheritdoc/>
-        public virtual bool AssignVariableValue(string symbol, double value) => this.A.AssignVariableValue(symbol, value) || this.B.AssignVariableValue(symbol, value);
+        public virtual bool AssignVariableValue(string symbol, double value) => this.A.AssignVariableValue(symbol, value) | this.B.AssignVariableValue(symbol, value);
 
         /// <inheritdoc/>
-        public virtual bool AssignVariableValue(string symbol, IUnitizedValue value) => this.A.AssignVariableValue(symbol, value) || this.B.AssignVariableValue(symbol, value);
+        public virtual bool AssignVariableValue(string symbol, IUnitizedValue value) => this.A.AssignVariableValue(symbol, value) | this.B.AssignVariableValue(symbol, value);
 
         /// <inheritdoc/>
-        public virtual bool AssignVariableValue(string symbol, Number value) => this.A.AssignVariableValue(symbol, value) || this.B.AssignVariableValue(symbol, value);
+        public virtual bool AssignVariableValue(string symbol, Number value) => this.A.AssignVariableValue(symbol, value) | this.B.AssignVariableValue(symbol, value);
 
 
         /// <summary>
