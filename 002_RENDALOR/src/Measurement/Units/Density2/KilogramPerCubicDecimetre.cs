@@ -183,7 +183,7 @@ public string ToString(int decimalPlaces)
 IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
 {
     if (addend is IDensity)
-        return (IUnitizedValue)ReassignClone(Value + addend.Value);
+        return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() + addend.InSystemUnits()));
     // IDensity is tested first, so a density that also implements IAbsolute never takes this
     // branch. Other absolute values are summed in system units and converted back to kg/dm3.
     if (addend is IAbsolute)
@@ -195,7 +195,7 @@ IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
 IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
 {
 	if (subtrahend is IDensity)
-		return (IUnitizedValue)ReassignClone(Value - subtrahend.Value);
+		return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
 	if (subtrahend is IAbsolute)
 		return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
 	throw new RENDALOR.Alerts.ArgumentInvalidAlert("Incompatible units.", $"{subtrahend} cannot be subtracted from {this}.");
