@@ -223,7 +223,7 @@ public string ToString(int decimalPlaces)
 IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
 {
     if (addend is IDensity)
-        return (IUnitizedValue)ReassignClone(Value + addend.Value);
+        return (IUnitizedValue)ReassignClone(Value + ConvertFromSystemUnit(addend.InSystemUnits()));
     // IDensity is tested first, so a density that also implements IAbsolute never takes this
     // branch. Other absolute values are summed in system units.
     if (addend is IAbsolute)
@@ -235,7 +235,7 @@ IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
 IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
 {
 	if (subtrahend is IDensity)
-		return (IUnitizedValue)ReassignClone(Value - subtrahend.Value);
+		return (IUnitizedValue)ReassignClone(Value - ConvertFromSystemUnit(subtrahend.InSystemUnits()));
 	if (subtrahend is IAbsolute)
 		return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
 	throw new RENDALOR.Alerts.ArgumentInvalidAlert("Incompatible units.", $"{subtrahend} cannot be subtracted from {this}.");
