@@ -145,7 +145,7 @@ namespace RENDALOR.Motion.Geometry
                 if (PositionAtStart.Equals(PositionAtEnd)) to = 0;
 
                 from = ParameterAt(settings.PositionBlend);
-                if (from.Equals(0d)) to = 0;
+                if (from.Equals(1d)) from = 0;
 
                 to = ParameterAt(settings.OrientationBlend);
                 if (from.Equals(0d)) from = 0;
