@@ -276,7 +276,7 @@ namespace RENDALOR.Motion.Geometry {
         // Each joint needs ceil(|travel| / threshold) steps, so no step moves a joint further than
         // its threshold. Example: 1.0 rad of travel at 0.2 rad gives 5 steps, and 0.12 m at 0.05 m
         // gives 3. The largest count across joints wins, and there are never fewer than 5 steps.
-        int jointSampleCount = Math.Abs((int)Math.Ceiling(Displacement[j] / threshold));
+        int jointSampleCount = Math.Abs((int)Math.Ceiling(Math.Abs(Displacement[j]) / threshold));
         if(jointSampleCount > sampleCount) {
           sampleCount = jointSampleCount;
         }
