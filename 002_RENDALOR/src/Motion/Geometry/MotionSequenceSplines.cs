@@ -450,13 +450,13 @@ namespace RENDALOR.Motion.Geometry
                             dfip1[r] = 0;
                         }
                         // The known end speeds are moved onto the right-hand side of the first and
-                        // last rows. With a single interior knot, only the first-row term is
-                        // applied.
+                        // last rows. With a single interior knot, both terms are applied to the
+                        // one row.
                         if (r == 0)
                         {
-                            dfip1[r] = dfip1[r] - h[r + 1] * u;
+                            dfip1[r] = dfip1[r] - h[r + 2] * u;
                         }
-                        else if (r == e - 1)
+                        if (r == e - 1)
                         {
                             dfip1[r] = dfip1[r] - h[e] * o;
                         }
