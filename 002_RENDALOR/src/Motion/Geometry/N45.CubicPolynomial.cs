@@ -29,19 +29,19 @@ namespace RENDALOR.Motion.Geometry
         }
 
         [DataMember]
-        private double StartPosition { get; }
+        private double StartPosition { get; set; }
 
         [DataMember]
-        private double EndPosition { get; }
+        private double EndPosition { get; set; }
 
         [DataMember]
-        internal Time.s Duration { get; }
+        internal Time.s Duration { get; private set; }
 
         [DataMember]
-        private double StartSpeed { get; }
+        private double StartSpeed { get; set; }
 
         [DataMember]
-        private double EndSpeed { get; }
+        private double EndSpeed { get; set; }
 
         /// <summary>
         ///     Gets the polynomial interpolation coefficients.
@@ -141,9 +141,8 @@ namespace RENDALOR.Motion.Geometry
                 t = this.Duration.Value;
             }
 
-            // Equal end positions return a constant even when the end slopes are non-zero, so the
-            // slopes are ignored here.
-            if (StartPosition.Equals(EndPosition))
+            // Equal end positions with zero end slopes return a constant.
+            if (StartPosition.Equals(EndPosition) && StartSpeed.Equals(0.0) && EndSpeed.Equals(0.0))
             {
                 return this.StartPosition;
             }
