@@ -98,7 +98,7 @@ namespace RENDALOR.Motion
       var index = 0;
       foreach (var position in measurements)
       {
-        JointTypes[index] = position is Angle ? JointType.Revolute : JointType.Prismatic;
+        JointTypes[index] = position is TAngular ? JointType.Revolute : JointType.Prismatic;
         Values[index] = position.ToDouble();
         Minimum[index] = position.Range.Min.Value;
         Maximum[index] = position.Range.Max.Value;
