@@ -43,7 +43,7 @@ namespace RENDALOR.Motion.Planning
             if (!Validation.Helpers.ValidateIndex("ActionIndex", ActionIndex, other.ActionIndex, out validationExceptions)) exceptions.AddRange(validationExceptions);
             if (!InitialSettings.Validate("InitialSettings", other.InitialSettings, testTolerances, out validationExceptions)) exceptions.AddRange(validationExceptions);
             if (!SolvedSettings.Validate("SolvedSettings", other.SolvedSettings, testTolerances, out validationExceptions)) exceptions.AddRange(validationExceptions);
-            else if (validationExceptions.Any()) return exceptions.Count == 0;
+            else if (validationExceptions.Any()) exceptions.AddRange(validationExceptions);
             if (!TargetState.Validate("TargetState", other.TargetState, testTolerances, out validationExceptions)) exceptions.AddRange(validationExceptions);
             if (!GeometryState.Validate("GeometryState", other.GeometryState, testTolerances, out validationExceptions)) exceptions.AddRange(validationExceptions);
             if (!TrajectoryState.Validate("TrajectoryState", other.TrajectoryState, testTolerances, out validationExceptions)) exceptions.AddRange(validationExceptions);
