@@ -246,7 +246,7 @@ public class MotionTimeline : Timeline
       if (!hasUpperBound)
       {
          interpolatedParameter = TrajectorySamples!.Last().Parameter;
-         subsequent = null;
+         subsequent ??= TrajectorySamples!.Last();
       }
 
       var parameter = subsequent!.Parameter;
@@ -286,6 +286,7 @@ public class MotionTimeline : Timeline
 
    private MechanismState _lastEmittedState;
    private Sample _lastEmittedSample;
+   private Sample _lastStateSample;
 
    private s _lastSampledTime = -1;
    private s _lastStateTime = -1;
@@ -303,7 +304,7 @@ public class MotionTimeline : Timeline
       {
          if (_lastEmittedState.IsValid)
          {
-            sample = _lastEmittedSample;
+            sample = _lastStateSample;
             return _lastEmittedState;
          }
       }
@@ -312,6 +313,7 @@ public class MotionTimeline : Timeline
       _lastEmittedState = new MechanismState(Motion.Actor!, Motion.SolvedSettings.Target.Frame
          .CartesianFrame?.Host, sample, Motion.SolvedSettings.Space);
       _lastStateTime = time;
+      _lastStateSample = sample;
       return _lastEmittedState;
    }
 

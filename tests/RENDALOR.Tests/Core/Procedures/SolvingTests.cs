@@ -45,6 +45,22 @@ namespace RENDALOR.Tests.Core.Procedures
         }
 
         [Fact]
+        public void StateAtGivesTheSampleOfItsOwnTimeAfterASampleAtAnotherTime()
+        {
+            var robot = RobotCell.Robot("sampled robot");
+            var move = RobotCell.Move(RobotCell.Joints(robot, 0.3));
+            RobotCell.Solve(robot, move);
+            var timeline = move.SimulationGraph.Motions.Single().Timeline;
+            var half = (s)(timeline.Duration.Value / 2);
+
+            timeline.StateAt(half, out _);
+            timeline.SampleAt((s)(timeline.Duration.Value / 4));
+            timeline.StateAt(half, out var sample);
+
+            Assert.Equal(half.Value, sample.Time.Value, 9);
+        }
+
+        [Fact]
         public void UnreachableTargetIsReportedOutOfReach()
         {
             var robot = RobotCell.Robot();
