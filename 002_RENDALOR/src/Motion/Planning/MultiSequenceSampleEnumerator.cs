@@ -70,8 +70,12 @@ namespace RENDALOR.Motion.Planning
             previous = _previousSamples;
             // On the first call nothing has been read yet, so one extra step fills current before
             // the step that fills next.
-            if (_currentSamples == null)
-                MoveNext();
+            if (_currentSamples == null && !MoveNext())
+            {
+                current = null;
+                next = null;
+                return false;
+            }
             current = _currentSamples;
             var result = MoveNext();
             next = _currentSamples;
