@@ -93,7 +93,7 @@ namespace RENDALOR.Motion.Planning.Settings
                 if (checkCompletenessAtEveryIteration && IsBufferComplete(buffer))
                 {
                     brokenByCompletionCheck = true;
-                    break;
+                    return buffer;
                 }
             }
 
