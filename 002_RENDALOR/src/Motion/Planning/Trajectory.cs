@@ -311,7 +311,7 @@ namespace RENDALOR.Motion.Planning
                 if (i == 0)
                 {
                     // The known start speed is moved to the right-hand side of the first equation.
-                    rightHandSide[i] = rightHandSide[i] - initialSpeed * durations[1];
+                    rightHandSide[i] = rightHandSide[i] - initialSpeed * durations[2];
                 }
 
                 if (i == pointsNumber - 1)
