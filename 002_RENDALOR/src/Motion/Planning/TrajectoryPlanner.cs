@@ -52,10 +52,10 @@ namespace RENDALOR.Motion.Planning
                 allSequencesSamples.Select(cs => cs.Select(s => s.AdmissibleMotionState as MotionState).ToArray()).ToList();
 
 
-            // initStates is built from every motion sequence, static ones included, so its count
-            // can differ from the solver's sample lists.
+            // initStates is built from the non-static sequences only, so it matches the solver's
+            // sample lists by index.
             var initStates = firstMotionSolved
-                ? motionSequences.Select(ms => ms.Motions[0].Timeline.TrajectorySamples[0].SolvedMotionState)
+                ? nonStaticSequences.Select(ms => ms.Motions[0].Timeline.TrajectorySamples[0].SolvedMotionState)
                     .ToList()
                 : null;
             TrajectorySolver.SolveCoordinatedSamples(allSequencesSamples, allSamplesStates, out var allSolvedStates,
@@ -80,11 +80,11 @@ namespace RENDALOR.Motion.Planning
             }
 
             // A second solve runs only when imposed durations are found; it reuses the same
-            // samples and starting states but passes no initial states.
+            // samples, starting states and initial states.
             if (MotionSequenceTimeline.ComputeImposedDurations(sequences, lastTrajState, out var imposedDurations, trajectory))
             {
                 TrajectorySolver.SolveCoordinatedSamples(allSequencesSamples, allSamplesStates, out allSolvedStates,
-                    out lastTrajState, null, imposedDurations);
+                    out lastTrajState, initStates, imposedDurations);
 
                 TrajectorySolver.ApplyResults(allSequencesSamples, allSolvedStates);
                 // The second pass repeats the first pass's steps without reporting progress, so
