@@ -298,11 +298,11 @@ namespace RENDALOR.Motion.Planning
             var result = new double[jointCount];
             for (var i = 0; i < jointCount; i++)
             {
-                // A joint with no motion in the next interval keeps the preceding mean speed, and
+                // A joint with no motion in the next interval must be at rest at this sample, and
                 // the braking calculation is skipped.
                 if (nextKeyPoint.JointDisplacements[i].Equals(0d))
                 {
-                    result[i] = precedingLocalSpeed[i];
+                    result[i] = 0d;
                     continue;
                 }
 

@@ -45,6 +45,17 @@ namespace RENDALOR.Tests.Core.Procedures
         }
 
         [Fact]
+        public void JointThatStaysStillInTheNextMoveStopsAtTheTargetBeforeIt()
+        {
+            var robot = RobotCell.Robot("stopping robot");
+            var move = RobotCell.Move(RobotCell.Joints(robot, 0.3), RobotCell.Joints(robot, 0.3, 0.3));
+
+            RobotCell.Solve(robot, move);
+
+            Assert.Equal(0, move.SimulationGraph.Motions[0].GetFinalSample().SolvedMotionState.JointSpeeds.Values[0], 6);
+        }
+
+        [Fact]
         public void StateAtGivesTheSampleOfItsOwnTimeAfterASampleAtAnotherTime()
         {
             var robot = RobotCell.Robot("sampled robot");
