@@ -131,7 +131,7 @@ namespace RENDALOR.Motion.Settings.Kinematics
                 var hashCode = base.GetHashCode();
                 hashCode = (hashCode * 397) ^ SolvingStrategy.GetHashCode();
                 hashCode = (hashCode * 397) ^ (PrimaryConstraints != null ? PrimaryConstraints.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (SecondariesConstraints != null ? SecondariesConstraints.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (SecondariesConstraints != null ? SecondariesConstraints.Aggregate(0, (acc, sC) => acc + (sC != null ? sC.GetHashCode() : 0)) : 0);
                 return hashCode;
             }
         }
