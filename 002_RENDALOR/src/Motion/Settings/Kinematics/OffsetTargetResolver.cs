@@ -111,7 +111,7 @@ namespace RENDALOR.Motion.Settings.Kinematics
 
 			// With no Reference set, the target's own frame is the reference, so Offset is applied
 			// relative to the target itself.
-			var reference = this.Reference ?? target.Frame.CartesianFrame.Frame;
+			var reference = this.Reference ?? target.Frame.CartesianFrame?.Frame;
 			if (target.Frame.CartesianFrame != null && target.Frame.CartesianFrame.IsValid)
 			{
 				target.Frame.CartesianFrame.Frame = target.Frame.CartesianFrame.Frame.Relocate(reference, reference.Multiply(this.Offset));
