@@ -185,6 +185,8 @@ namespace RENDALOR.Motion.Settings
 
 			MatrixFrame _lastPos = null;
 			var _filteredTargets = new HashSet<Target>();
+			if (target.Count == 1)
+				_filteredTargets.Add(_current);
 			for (var i = 1; i < target.Count; i++)
 			{
 				_current = target[i];
@@ -526,7 +528,9 @@ namespace RENDALOR.Motion.Settings
 
 			// Only targets with a valid Cartesian frame contribute, and the result takes the host
 			// of the first of them.
-			var frames = targets.Where(t => t.Frame?.CartesianFrame.IsValid ?? false).Select(t => t.Frame.CartesianFrame).ToArray();
+			var frames = targets.Where(t => t.Frame?.CartesianFrame?.IsValid ?? false).Select(t => t.Frame.CartesianFrame).ToArray();
+			if (frames.Length < 1)
+				return null;
 			var host = frames[0].Host;
 			var position = Vector3D.Average(frames.Select(t => t.Frame.Position).ToArray());
 			var rotation = Quaternion.Average(frames.Select(t => new Quaternion(t.Frame.Rotation)).ToArray());
@@ -588,7 +592,7 @@ namespace RENDALOR.Motion.Settings
 			unchecked
 			{
 				var hashCode = base.GetHashCode();
-				hashCode = (hashCode * 397) ^ (Waypoints != null ? Waypoints.GetHashCode() : 0);
+				hashCode = (hashCode * 397) ^ (Waypoints != null ? Waypoints.Count : 0);
 				hashCode = (hashCode * 397) ^ (Frame != null ? Frame.GetHashCode() : 0);
 				hashCode = (hashCode * 397) ^ (Configuration != null ? Configuration.GetHashCode() : 0);
 				return hashCode;

@@ -60,6 +60,18 @@ namespace RENDALOR.Tests.Core.Motion
         }
 
         [Fact]
+        public void FilterKeepsASingleTarget()
+        {
+            var targets = new List<Target> { At(1) };
+
+            Target.Filter(targets, (m)0.01, (rad)0, out var remaining, out var discarded, out var mask);
+
+            Assert.Equal(targets, remaining);
+            Assert.Empty(discarded);
+            Assert.Equal(new[] { true }, mask);
+        }
+
+        [Fact]
         public void SetPropertiesGivesAWaypointThatMakesTheTargetAnArc()
         {
             Target.SetProperties(At(1), "arc", CoreSession.At(0.5, 0.5, 0), CoreSession.At(0, 1, 0), null, out var arc);
