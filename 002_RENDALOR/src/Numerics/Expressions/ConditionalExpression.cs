@@ -95,11 +95,10 @@ namespace RENDALOR.Numerics.Expressions
         }
 
         /// <summary>
-        /// Collects variables from BaseValue, Alternative and the comparator's own A and B, not
-        /// from this class's A and B, so variables used only in those compared operands are not
-        /// listed.
+        /// Collects variables from BaseValue, Alternative and this class's compared operands A
+        /// and B.
         /// </summary>
-        internal override List<Variable> Variables => BaseValue.Variables.Concat(Alternative.Variables).Concat(Comparator.A.Variables).Concat(Comparator.B.Variables).ToList();
+        internal override List<Variable> Variables => BaseValue.Variables.Concat(Alternative.Variables).Concat(A.Variables).Concat(B.Variables).ToList();
 
         #endregion
 
