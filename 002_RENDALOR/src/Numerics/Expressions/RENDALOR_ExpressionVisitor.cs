@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using RENDALOR.Logic;
 using Antlr4.Runtime.Misc;
@@ -185,8 +186,8 @@ namespace RENDALOR.Numerics.Expressions
             [NotNull] RENDALOR_ExpressionGrammarParser.ScientificNotationContext context)
         {
             // Commas are read as decimal points, and a leading "0" is added so text such as ".5"
-            // or ",5" parses as 0.5; parsing still follows the current culture.
-            return new Number(double.Parse("0" + context.GetText().Replace(',', '.')));
+            // or ",5" parses as 0.5; parsing uses the invariant culture.
+            return new Number(double.Parse("0" + context.GetText().Replace(',', '.'), CultureInfo.InvariantCulture));
         }
 
         public override Expression VisitVariable([NotNull] RENDALOR_ExpressionGrammarParser.VariableContext context)
@@ -197,7 +198,7 @@ namespace RENDALOR.Numerics.Expressions
 
         public override Expression VisitNum([NotNull] RENDALOR_ExpressionGrammarParser.NumContext context)
         {
-            return new Number(double.Parse("0" + context.GetText().Replace(',', '.')));
+            return new Number(double.Parse("0" + context.GetText().Replace(',', '.'), CultureInfo.InvariantCulture));
         }
 
         public override Expression VisitSqrt([NotNull] RENDALOR_ExpressionGrammarParser.SqrtContext context)

@@ -19,6 +19,25 @@ namespace RENDALOR.Tests.Core.Numerics
         }
 
         [Fact]
+        public void Decimal_point_is_read_alike_in_every_culture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                var container = new ExpressionContainer { ExpressionText = "0.5*x+1.25" };
+                container.EvaluateSyntax();
+
+                Assert.True(container.Expression.AssignVariableValue("x", 2));
+                Assert.Equal(2.25, container.Expression.Evaluate().Value, 9);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void Malformed_expression_is_reported()
         {
             var container = new ExpressionContainer { ExpressionText = "2*(x+" };
