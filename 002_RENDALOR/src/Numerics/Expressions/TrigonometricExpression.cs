@@ -36,7 +36,7 @@ namespace RENDALOR.Numerics.Expressions {
             }
         }
 
-        internal override List<Variable> Variables => BaseValue.Variables;
+        internal override List<Variable> Variables => BaseValue?.Variables ?? new List<Variable>();
 
         /// <summary>Evaluates the expression.</summary>
         /// <returns>Evaluation result.</returns>
