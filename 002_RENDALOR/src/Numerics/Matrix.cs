@@ -57,7 +57,7 @@ namespace RENDALOR.Numerics
         /// Create a matrix from the array of the source matrix values.
         /// </summary>
         /// <param name="matrix">The source matrix.</param>
-        public Matrix(Matrix matrix) : this(matrix.RowCount, matrix.ColumnCount, matrix.Values) { }
+        public Matrix(Matrix matrix) : this(matrix.RowCount, matrix.ColumnCount, matrix.ToColumnMajorArray()) { }
 
         /// <summary>
         /// The array of the values in this matrix.
