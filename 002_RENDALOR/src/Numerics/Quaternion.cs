@@ -119,11 +119,11 @@ namespace RENDALOR.Numerics
 			double z = 0.0;
 			double s = 0.0;
 
-			// A trace above 2.9999 is snapped to the exact identity instead of being computed from
-			// near-zero differences.
-			if (m00 + m11 + m22 > 2.9999)
+			// A trace of 3 or more is taken as the exact identity instead of being computed from
+			// zero differences.
+			if (m00 + m11 + m22 >= 3)
 			{
-				// trace close to 3 means the identity rotation: w = 1, x = y = z = 0
+				// trace of 3 means the identity rotation: w = 1, x = y = z = 0
 				tr = 1;
 				x = 0;
 				y = 0;
@@ -509,32 +509,33 @@ namespace RENDALOR.Numerics
 		public Quaternion Log(double @base)
 		{
 			// This applies the change-of-base rule ln(q) / ln(base).
-			return Ln().Divide(Math.Log(@base));
+			return Ln().Divide(Math.Log(@base), false);
 		}
 
 		public Quaternion Ln()
 		{
-			var log = Normalize();
+			var log = new Quaternion(0.0, X, Y, Z);
 
-			log = log.Multiply(Phi);
+			log = log.Multiply(Phi, false);
 
-			return log.Add(Math.Log(Length));
+			return log.Add(Math.Log(Length), false);
 		}
 
 		public Quaternion Exp()
 		{
 			var square = 0.0;
-			var exp = new Quaternion(0.0, X, Y, Z);
+			var exp = new Quaternion(0.0, X, Y, Z, false);
 
 			if (exp.Norm > 0.0)
 			{
 				square = Math.Sqrt(exp.Norm);
-				exp = Normalize();
-				exp = exp.Multiply(Math.Sin(square));
-				exp = exp.Add(Math.Cos(square));
+				exp = exp.Normalize();
+				exp = exp.Multiply(Math.Sin(square), false);
 			}
 
-			return exp.Multiply(Math.Exp(Real));
+			exp = exp.Add(Math.Cos(square), false);
+
+			return exp.Multiply(Math.Exp(Real), false);
 		}
 
 		/// <summary>
@@ -671,7 +672,7 @@ namespace RENDALOR.Numerics
 
 					for (var i = 1; i < quaternions.Length; i++)
 					{
-						average = average.Interpolate(quaternions[i], ((1 / i) + 1));
+						average = average.Interpolate(quaternions[i], (1.0 / (i + 1)));
 					}
 				}
 			}
@@ -918,21 +919,21 @@ namespace RENDALOR.Numerics
 		public Quaternion Power(double power)
 		{
 			Quaternion exponential;
-			// The angle Phi is scaled by the power around the unit direction of the whole
-			// quaternion.
+			// The angle Phi is scaled by the power around the unit direction of the vector
+			// part.
 			var scalar = power * Phi;
-			exponential = Normalize();
-			exponential = exponential.Multiply(Math.Sin(scalar));
-			exponential = exponential.Add(Math.Cos(scalar));
+			exponential = new Quaternion(0.0, X, Y, Z);
+			exponential = exponential.Multiply(Math.Sin(scalar), false);
+			exponential = exponential.Add(Math.Cos(scalar), false);
 
-			return exponential.Multiply(Math.Pow(Real, power));
+			return exponential.Multiply(Math.Pow(Length, power), false);
 		}
 
 		public Quaternion Power(in Quaternion power)
 		{
 			var quaternion = power;
 			var logQuat = Ln();
-			quaternion = quaternion.Multiply(logQuat);
+			quaternion = quaternion.Multiply(logQuat, false);
 
 			return quaternion.Exp();
 		}

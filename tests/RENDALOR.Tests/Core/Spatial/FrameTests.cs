@@ -92,6 +92,18 @@ namespace RENDALOR.Tests.Core.Spatial
             Assert.True(Reference().Multiply(classic).Equals(placed, 9), $"{placed}");
         }
 
+        [Fact]
+        public void Rotations_are_averaged_and_small_turns_kept_through_quaternions()
+        {
+            // No turn and a quarter turn about Z average to an eighth turn.
+            var average = MatrixFrame.Average(MatrixFrame.Identity, MatrixFrame.Identity.RotateAroundZ((rad)(Math.PI / 2)));
+            Near(Math.Sqrt(0.5), Math.Sqrt(0.5), 0, average.Rotation.X);
+
+            // A turn of 0.005 rad is kept when the rotation becomes a quaternion.
+            var small = new RENDALOR.Numerics.Quaternion(MatrixFrame.Identity.RotateAroundZ((rad)0.005).Rotation);
+            Assert.Equal(0.005, 2 * Math.Asin(small.Z), 9);
+        }
+
         private class Tol : System.Collections.Generic.IEqualityComparer<double>
         {
             public bool Equals(double a, double b) => Math.Abs(a - b) < 1e-9;
