@@ -71,8 +71,8 @@ namespace RENDALOR.Numerics
         {
             get
             {
-                // The L1 and L2 norms are cached on first read and never reset, so writing through
-                // the indexer after a read leaves a stale norm.
+                // The L1 and L2 norms are cached on first read and reset when the indexer writes
+                // an entry.
                 if (!_isL1NormComputed)
                 {
                     var values = Values;
@@ -82,7 +82,7 @@ namespace RENDALOR.Numerics
                     {
                         value = values[valueIndex];
                         // Adds onto _l1Norm itself, which relies on it starting at 0 from the
-                        // constructors.
+                        // constructors and the indexer.
                         _l1Norm += Math.Abs(value);
                     }
 
@@ -125,7 +125,13 @@ namespace RENDALOR.Numerics
         public double this[int i]
         {
             get => Values[i];
-            set => Values[i] = value;
+            set
+            {
+                Values[i] = value;
+                _isL1NormComputed = false;
+                _isL2NormComputed = false;
+                _l1Norm = 0;
+            }
         }
 
         public double At(int index)
