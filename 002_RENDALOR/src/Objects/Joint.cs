@@ -633,7 +633,7 @@ namespace RENDALOR.Objects
         /// <returns>A <see cref="MatrixFrame"/> instance.</returns>
         public MatrixFrame LocationWithRespectTo(IObjectGraphVertex reference, ObjectGraph graph, bool neutral = false)
         {
-            return LocationIn(graph).RelativeTo(((ILocatable)reference).LocationIn(graph, neutral));
+            return LocationIn(graph, neutral).RelativeTo(((ILocatable)reference).LocationIn(graph, neutral));
         }
 
         /// <summary>
@@ -643,16 +643,19 @@ namespace RENDALOR.Objects
         /// <returns>A <see cref="MatrixFrame"/> instance.</returns>
         public MatrixFrame LocationInWorld(bool neutral = false)
         {
-            // Returns the cached world location whatever the neutral flag, so the first call
-            // decides which pose is cached until ExpireCache.
-            if (_neutralLocationInWorld != null)
+            // Only the neutral world location is cached until ExpireCache; the actual pose is
+            // computed on every call.
+            if (neutral && _neutralLocationInWorld != null)
             {
                 return _neutralLocationInWorld;
             }
 
             var location = LocationIn(RuntimeSession.Current.ObjectGraph, neutral);
 
-            _neutralLocationInWorld = location;
+            if (neutral)
+            {
+                _neutralLocationInWorld = location;
+            }
 
             return location;
         }

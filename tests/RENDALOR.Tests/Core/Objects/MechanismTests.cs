@@ -85,6 +85,19 @@ namespace RENDALOR.Tests.Core.Objects
         }
 
         [Fact]
+        public void JointGivesItsActualWorldFrameAfterItsNeutralOne()
+        {
+            var robot = DHRobot.Place("turned robot", CoreSession.At(0, 0, 0), new[] { 0.5, 0.5, 0, 0, 0, 0 });
+            var joint = robot.ActiveJoints[2];
+
+            var neutral = joint.LocationInWorld(true);
+            var actual = joint.LocationInWorld(false);
+
+            Assert.True(actual.Equals(joint.LocationIn(Session.Current.ObjectGraph, false), 9));
+            Assert.False(actual.Equals(neutral, 3));
+        }
+
+        [Fact]
         public void RelocateMechanismMovesTheWholeRobot()
         {
             var robot = DHRobot.Place("moved robot", CoreSession.At(0, 0, 0), new[] { 0.0 });
