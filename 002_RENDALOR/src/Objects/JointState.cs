@@ -86,11 +86,11 @@ namespace RENDALOR.Objects
         public static void GetProperties([Default] JointState state, out string position, out string velocity,
             out string acceleration, out List<Alert> notification)
         {
-            // Only a null state yields null strings; a null Position, Velocity or Acceleration on
-            // a non-null state throws.
-            position = state?.Position.ToString();
-            velocity = state?.Velocity.ToString();
-            acceleration = state?.Acceleration.ToString();
+            // A null state, or a null Position, Velocity or Acceleration on it, yields a null
+            // string.
+            position = state?.Position?.ToString();
+            velocity = state?.Velocity?.ToString();
+            acceleration = state?.Acceleration?.ToString();
             notification = state?.Notifications;
         }
 
