@@ -226,7 +226,9 @@ namespace RENDALOR.Objects.Mechanisms
 				// If the old parent is no longer inside the mechanism, the old edge is reinstated
 				// through the part in the session graph; otherwise it replaces the new edge within
 				// the mechanism.
-				if(!assembly.ContainsVertex(removedConnection.Source))
+				if (removedConnection == null)
+					Session.Current.ObjectGraph.RemoveEdge(newConnection);
+				else if(!assembly.ContainsVertex(removedConnection.Source))
 				{
 					iterator = child;
 					Parts.Part.ReinstateEdge(ref iterator, ref newConnection, ref removedConnection);
