@@ -127,7 +127,7 @@ namespace RENDALOR.Objects.Mechanisms
             mechanism.MaintainSessionGraph = MaintainSessionGraph;
             base.Clone(mechanism, ref vertices, ref edges);
 
-            return Clone(ref vertices, ref edges, ref subMechanisms, retainGuid, host);
+            return Clone(ref vertices, ref edges, ref subMechanisms, retainGuid, host ?? mechanism);
         }
 
         protected virtual Mechanism Clone(ref Dictionary<IObjectGraphVertex, IObjectGraphVertex> vertices,
