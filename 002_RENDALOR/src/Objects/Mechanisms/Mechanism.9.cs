@@ -118,8 +118,8 @@ namespace RENDALOR.Objects.Mechanisms
         /// </summary>
         /// <param name="simpleCheck">A value indicating whether only the first vertex is checked; otherwise
         /// the "in session" determination is performed using a check of all vertices and edges.</param>
-        public bool IsInSession(bool simpleCheck = true) => !IsBeingDisposed && (
-            (VertexCount > 0 & simpleCheck)
+        public bool IsInSession(bool simpleCheck = true) => !IsBeingDisposed && VertexCount > 0 && (
+            simpleCheck
             ? Session.Current.ObjectGraph.ContainsVertex(Vertices.ElementAt(0))
             : Vertices.All(v => Session.Current.ObjectGraph.ContainsVertex(v))
               && Edges.All(e => Session.Current.ObjectGraph.ContainsEdge(e)));
