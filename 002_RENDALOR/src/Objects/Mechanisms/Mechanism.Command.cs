@@ -195,9 +195,9 @@ namespace RENDALOR.Objects.Mechanisms
         /// <param name="mechanism">A new instance of this part.</param>
         public static void Clone([Cached(true)][Hidden]ref Mechanism cloned, [Cached(true)][Hidden]ref Mechanism clone, Mechanism instance, [Rendered]out Mechanism mechanism)
         {
-            // A new copy is made only on the first run or when the source is still the one cloned
+            // A new copy is made only on the first run or when the source differs from the one cloned
             // before; otherwise the cached copy is added again.
-            if (clone == null || Equals(cloned, instance))
+            if (clone == null || !Equals(cloned, instance))
             {
                 cloned = instance;
                 clone = (Mechanism)instance.Clone();
