@@ -38,9 +38,9 @@ namespace RENDALOR.Objects.Mechanisms.Processes
         [JsonConstructor]
         private ToolState(Mechanism source, Connection activeEndPoint, ReferencedFrame endPointPosition = default, MeterPerSecond positionSpeed = default, RadiansPerSecond orientationVelocity = default, MeterPerSecondSquared linearAcceleration = default, RadianPerSecondSquared orientationAcceleration = default, IEnumerable<Alert> notifications = null, DateTime? timestamp = null) : base(source as Tool, null, notifications, timestamp)
         {
-            // The active end point is read from the source tool at construction, not from the
-            // activeEndPoint argument.
-            this.activeEndPoint = Source?.ActiveEndPoint;
+            // The active end point is taken from the activeEndPoint argument, or read from the
+            // source tool when that argument is null.
+            this.activeEndPoint = Source is null ? null : activeEndPoint ?? Source.ActiveEndPoint;
             this.endPointPosition = endPointPosition;
             this.positionSpeed = positionSpeed;
             this.orientationVelocity = orientationVelocity;
