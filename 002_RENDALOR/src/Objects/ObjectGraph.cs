@@ -96,7 +96,7 @@ namespace RENDALOR.Objects
                         // this edge. A child left with no parent gets a default connection to Root
                         // at its current, non-neutral location, so it stays where it was.
                         if (outEdge.Target is Placeholder // Placeholder vertices are not reconnected.
-                            || InEdges(outEdge.Target).Count() > 0) // The object is still linked to at least one parent.
+                            || InEdges(outEdge.Target).Count() > 1) // The object is still linked to at least one parent.
                         {
                             // Remove the parent edge.
                             RemoveEdge(outEdge);
@@ -460,9 +460,10 @@ namespace RENDALOR.Objects
             // undo it. A permanent change is recorded nowhere.
             if (persistence == Persistence.Simulated)
                 RegisterSimulatedEdgeReplacement(existingEdge, newEdge);
-            this.AddEdge(newEdge);
+            bool success = existingEdge == null || RemoveEdge(existingEdge);
+            success &= this.AddEdge(newEdge);
             newEdge.ExpireCache();
-            return true;
+            return success;
         }
 
         public void RegisterSimulatedEdgeReplacement(IObjectGraphEdge existingEdge,

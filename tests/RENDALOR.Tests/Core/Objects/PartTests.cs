@@ -65,6 +65,35 @@ namespace RENDALOR.Tests.Core.Objects
         }
 
         [Fact]
+        public void ConnectMovesTheChildOffItsFormerParent()
+        {
+            var table = CoreSession.Box("former parent", CoreSession.At(2, 2, 0));
+            var other = CoreSession.Box("new parent", CoreSession.At(3, 2, 0));
+            var child = CoreSession.Box("moved child", CoreSession.At(2, 2, 1));
+            Part attached = null; IObjectGraphEdge prior = null, old = null;
+            Part.Attach(ref attached, ref prior, ref old, table, child, CoreSession.At(2, 2, 1), true, out _, out _);
+
+            Assert.True(Session.Current.ObjectGraph.Connect(other, child, out var edge));
+
+            Assert.Same(edge, Session.Current.ObjectGraph.InEdges(child).Single());
+            Assert.True(child.LocationInWorld().Equals(CoreSession.At(2, 2, 1), 9));
+        }
+
+        [Fact]
+        public void RemovingTheParentLeavesTheChildOnTheRootWhereItWas()
+        {
+            var parent = CoreSession.Box("removed parent", CoreSession.At(4, 0, 0));
+            var child = CoreSession.Box("orphaned child", CoreSession.At(4, 0, 1));
+            Part attached = null; IObjectGraphEdge prior = null, old = null;
+            Part.Attach(ref attached, ref prior, ref old, parent, child, CoreSession.At(4, 0, 1), true, out _, out _);
+
+            Session.Current.ObjectGraph.RemoveVertex(parent);
+
+            Assert.Same(Session.Current.ObjectGraph.Root, Session.Current.ObjectGraph.InEdges(child).Single().Source);
+            Assert.True(child.LocationInWorld().Equals(CoreSession.At(4, 0, 1), 9));
+        }
+
+        [Fact]
         public void CloneAndRelocateLeavesTheOriginalInPlace()
         {
             var original = CoreSession.Box("original", CoreSession.At(0, 0, 1));
