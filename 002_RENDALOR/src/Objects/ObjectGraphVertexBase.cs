@@ -153,9 +153,8 @@ namespace RENDALOR.Objects
         /// <returns>Location of vertex with respect to the supplied reference frame.</returns>
         public MatrixFrame LocationWithRespectTo(IObjectGraphVertex reference, ObjectGraph graph, bool neutral = false)
         {
-            // This vertex is located without the neutral flag. Only the reference vertex's
-            // location honours it.
-            return LocationIn(graph).RelativeTo(reference.LocationIn(graph, neutral));
+            // This vertex and the reference vertex are both located honouring the neutral flag.
+            return LocationIn(graph, neutral).RelativeTo(reference.LocationIn(graph, neutral));
         }
 
         /// <summary>
