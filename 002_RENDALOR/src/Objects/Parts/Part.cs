@@ -139,6 +139,7 @@ namespace RENDALOR.Objects.Parts
                 part = instance;
                 part.Identity.Alias = alias;
                 part.Body = b;
+                part.Mass = mass;
                 Session.Current.ObjectGraph.ExpireFrom(part);
             }
             
