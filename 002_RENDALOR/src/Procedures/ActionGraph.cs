@@ -195,9 +195,9 @@ namespace RENDALOR.Procedures
         public void ReplaceReferences(Reference reference, MotionAction motionAction)
         {
             // Only the Cartesian part of the target frame is rebuilt. A target without a Cartesian
-            // frame is left as it is, and the method returns without an error. Settings and Target
-            // are dereferenced without null checks.
-            if (motionAction.Settings.Target.Frame.CartesianFrame is null)
+            // frame is left as it is, and the method returns without an error. Missing Settings or
+            // Target are treated the same way.
+            if (motionAction.Settings?.Target?.Frame?.CartesianFrame is null)
                 return;
 
             var frame = motionAction.Settings.Target.Frame;
@@ -229,8 +229,7 @@ namespace RENDALOR.Procedures
 
             // The filter is lazy and only runs in the loop below. With overwrite, every action
             // with settings is picked, even one already using this mechanism. Without overwrite,
-            // only actions whose actor is null or differs from the mechanism are picked, so any
-            // other actor is replaced as well.
+            // only actions whose actor is null are picked, so existing actors are kept.
             var motionActions = Vertices.OfType<MotionAction>().Where(ma =>
             {
                 // checks whether the ActionGraph.Mechanism should be overwritten
@@ -241,16 +240,15 @@ namespace RENDALOR.Procedures
                 if (ma.Actor is null)
                     return true;
 
-                // Uses reference comparison, not Equals, so an equal but separate mechanism
-                // instance is still reassigned.
-                return ma.Actor != mechanism;
+                // An action that already has an actor keeps it.
+                return false;
             });
 
             foreach (var ma in motionActions)
             {
                 ma.Actor = mechanism;
 
-                if (!fixSettings)
+                if (!fixSettings || ma.Settings is null)
                     continue;
 
                 // Missing speed and acceleration settings come from the global defaults before
