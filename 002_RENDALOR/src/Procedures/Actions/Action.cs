@@ -235,6 +235,7 @@ namespace RENDALOR.Procedures.Actions
             _preRenderContent = clonee.PreRenderContent?.Clone();
             _renderContentOverride = clonee.RenderContentOverride?.Clone();
             _postRenderContent = clonee.PostRenderContent?.Clone();
+            _description = clonee._description;
         }
 
         #endregion
