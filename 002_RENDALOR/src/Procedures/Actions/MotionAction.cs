@@ -201,7 +201,7 @@ namespace RENDALOR.Procedures.Actions
                 {
                     // The fast path reuses the action at the same position. It is only tried when
                     // the new and previous lists have the same length.
-                    int match = (numberOfTargets == mots.Count && motionSetting.Equals(mots[i])) ? i : -1;
+                    int match = (numberOfTargets == mots.Count && !usedIndices.Contains(i) && motionSetting.Equals(mots[i])) ? i : -1;
 
                     if (match < 0)
                     {
@@ -297,7 +297,8 @@ namespace RENDALOR.Procedures.Actions
 
                 // List.IndexOf uses the settings' Equals, so this matches by value, not by
                 // reference.
-                idx = previousSettings.IndexOf(currentSettings, startIndex, length);
+                length = Math.Min(length, previousSettings.Count - startIndex);
+                idx = length > 0 ? previousSettings.IndexOf(currentSettings, startIndex, length) : -1;
             }
 
             return idx;
@@ -613,6 +614,7 @@ namespace RENDALOR.Procedures.Actions
             Actor = clonee.Actor;
             _processSettings = clonee.ProcessSettings;
             _solvedSettings = clonee.SolvedSettings;
+            Timeline = clonee.Timeline;
             KinematicGraph = clonee.KinematicGraph;
             _state = clonee.SolvedState;
             _geometry = clonee.Geometry;
