@@ -188,7 +188,7 @@ namespace RENDALOR.Procedures.Actions {
                     // A non-null Offset tells Connect to place the child at that frame. An offset
                     // passed to Execute takes precedence over the stored one for this run only and
                     // is never written back to Settings.
-                    success &= og.Connect(Settings.Parent, child, out IObjectGraphEdge newEdge, Settings.Offset != null, Persistence.Simulated, offsetOverride ?? Settings.Offset);
+                    success &= og.Connect(Settings.Parent, child, out IObjectGraphEdge newEdge, (offsetOverride ?? Settings.Offset) != null, Persistence.Simulated, offsetOverride ?? Settings.Offset);
                     // When no edge was created there is nothing to re-parent and no notification
                     // is sent, but a false result from Connect has already cleared success for the
                     // whole action.
