@@ -40,11 +40,11 @@ namespace RENDALOR.Procedures.Actions
         protected TriggerActionSettings(TriggerActionSettings clonee)
             : base(clonee)
         {
-            // Both EventBuilder and TriggerTarget of the source must be non-null, because the
-            // null-conditional only covers a null source. The Clone result is cast back to
+            // EventBuilder and TriggerTarget of the source may be null; the null-conditionals
+            // cover a null source as well as null members. The Clone result is cast back to
             // Trigger.Handler.
-            _eventBuilder = clonee?.EventBuilder.Clone();
-            _triggerTarget = (Trigger.Handler)clonee?.TriggerTarget.Clone();
+            _eventBuilder = clonee?.EventBuilder?.Clone();
+            _triggerTarget = (Trigger.Handler)clonee?.TriggerTarget?.Clone();
         }
 
         /// <summary>
