@@ -110,6 +110,13 @@ namespace RENDALOR.Procedures.Actions
                 //	No valid change? No-go
                 if (exception != null && !string.IsNullOrEmpty(_expression)) throw exception;
 
+                // Empty text leaves no comparator to take a symbol from.
+                if (_comparator == null || string.IsNullOrEmpty(_expression))
+                {
+                    _signalSymbol = null;
+                    return;
+                }
+
                 // Both sides together must hold exactly one variable entry. "x>0" gives "x", while
                 // an expression with none or two fails here.
                 _signalSymbol = _comparator.A.Variables.Concat(_comparator.B.Variables).Single().Symbol;
