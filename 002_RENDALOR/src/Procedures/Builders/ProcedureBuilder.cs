@@ -157,6 +157,7 @@ namespace RENDALOR.Procedures.Builders
             // behind.
             var result = await TryBuildProcedureAsync(cancel, progress).ConfigureAwait(false);
             if (!result) ResetBuild();
+            else RebuildRequired = false;
 
             return result;
         }
