@@ -231,7 +231,7 @@ namespace RENDALOR.Procedures.Executors
                 _caughtExecutionSteps[controllerId] = !wasFinished;
                 // Group progress is raised only after every awaited controller has reported since
                 // the last round; silent controllers skip this gate and trigger progress at once.
-                if (!_awaitedExecutionSteps.All(s => _caughtExecutionSteps.ContainsKey(s.Key))) return;
+                if (!_awaitedExecutionSteps.All(s => !s.Value || (_caughtExecutionSteps.TryGetValue(s.Key, out bool caught) && caught))) return;
             }
 
             OnExecutionProgressed();
@@ -239,8 +239,8 @@ namespace RENDALOR.Procedures.Executors
 
         private void OnExecutionProgressed()
         {
-            // Clears the caught flags to start a new round; keys remain, so the gate above only
-            // checks that a key exists.
+            // Clears the caught flags to start a new round; keys remain, so the gate above
+            // checks the flag values.
             foreach (KeyValuePair<Identifier, bool> step in _caughtExecutionSteps)
             {
                 _caughtExecutionSteps[step.Key] = false;
@@ -269,19 +269,19 @@ namespace RENDALOR.Procedures.Executors
 
         /// <summary>
         /// Throws when any controller's executor or its procedures are missing from the cached
-        /// sets; a controller whose executor is not a procedure executor fails the first check,
-        /// since null is never stored in the set.
+        /// sets; a controller whose executor is not a procedure executor is skipped, since it is
+        /// never stored in the set.
         /// </summary>
         protected void TestCacheIntegrity()
         {
             foreach (Controller controller in _controllers)
             {
                 IProcedureExecutingSubsystem procedureExecutor = controller.Executor as IProcedureExecutingSubsystem;
+                if (procedureExecutor == null) continue;
                 if (!_procedureExecutors.Contains(procedureExecutor))
                 {
                     throw new Alert(AlertTopics.Simulation, AlertLevel.Error, "Control group executor cache mismatch", $"The controller executor cache was not updated properly. Missing procedure executor: {controller.Executor}");
                 }
-                if (procedureExecutor == null) continue;
                 foreach (Procedure procedure in procedureExecutor.Procedures)
                 {
                     if (!_procedures.Contains(procedure))
@@ -462,6 +462,7 @@ namespace RENDALOR.Procedures.Executors
                 {
                     if (!direction || Loop)
                     {
+                        _isStepping = false;
                         ResetExecution();
                     }
                     return false;
@@ -602,6 +603,8 @@ namespace RENDALOR.Procedures.Executors
                 }
                 else
                 {
+                    // A StartTime above zero is reached through the reset's own StepTo call.
+                    if (StartTime != null && (s)StartTime > 0) _isStepping = false;
                     ResetExecution();
                 }
 

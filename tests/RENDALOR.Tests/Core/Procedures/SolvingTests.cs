@@ -72,6 +72,28 @@ namespace RENDALOR.Tests.Core.Procedures
         }
 
         [Fact]
+        public void SteppingToZeroGoesToTheStartTime()
+        {
+            var robot = RobotCell.Robot("start time robot");
+            var move = RobotCell.Move(RobotCell.Joints(robot, 0.5));
+            RobotCell.Run(robot, move);
+            var executor = RENDALOR.Runtime.Session.Current.ControlGroup.Executor;
+            var start = (s)(move.SimulationGraph.Duration.Value / 2);
+
+            try
+            {
+                executor.StartTime = start;
+                executor.StepTo((s)0);
+            }
+            finally
+            {
+                executor.StartTime = null;
+            }
+
+            Assert.Equal(start.Value, executor.ExecutionTime.Value, 6);
+        }
+
+        [Fact]
         public void UnreachableTargetIsReportedOutOfReach()
         {
             var robot = RobotCell.Robot();
