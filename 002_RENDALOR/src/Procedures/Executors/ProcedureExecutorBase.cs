@@ -676,8 +676,8 @@ namespace RENDALOR.Procedures.Executors
                         // Silent mode suppresses intermediate notifications. A single progress
                         // notification is sent after the jump.
                         IsSilent = true;
-                        while (StepNext()) { }
-                        completed = true;
+                        while (!object.Equals(CurrentAction, lastAction) && StepNext()) { }
+                        completed = object.Equals(CurrentAction, lastAction);
                     }
                     finally
                     {
@@ -768,6 +768,7 @@ namespace RENDALOR.Procedures.Executors
                 {
                     _interruptAction = null;
                     CurrentAction = _interruptedAction;
+                    return;
                 }
                 State = ProcedureVisitState.Complete;
                 return;

@@ -72,6 +72,18 @@ namespace RENDALOR.Tests.Core.Procedures
         }
 
         [Fact]
+        public void SteppingPastTheEndAgainKeepsTheRobotOnTheLastTarget()
+        {
+            var robot = RobotCell.Robot("past end robot");
+            var move = RobotCell.Move(RobotCell.At(-0.4, -0.2, 0.3));
+            RobotCell.Run(robot, move);
+
+            RENDALOR.Runtime.Session.Current.ControlGroup.Executor.StepTo(move.SimulationGraph.Duration + (s)1);
+
+            Assert.True(robot.GetActiveEndPointLocation(false, true).Equals(RobotCell.Frame(-0.4, -0.2, 0.3), 4));
+        }
+
+        [Fact]
         public void SteppingToZeroGoesToTheStartTime()
         {
             var robot = RobotCell.Robot("start time robot");
