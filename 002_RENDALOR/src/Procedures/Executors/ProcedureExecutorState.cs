@@ -70,10 +70,10 @@ namespace RENDALOR.Procedures.Executors
             IsInterruptionRequested = executor.IsInterruptionRequested;
 
             ActorState = executor.ActorState;
-            // With no actor state on the executor, the actor is only asked for its current state;
-            // the result is not stored, so ActorState stays null here.
+            // With no actor state on the executor, the actor is asked for its current state and
+            // that state is stored as ActorState.
             if (ActorState == null && executor.SimulationGraph.Actor is INotifyStateChanged notifier)
-                notifier.GetCurrentState();
+                ActorState = notifier.GetCurrentState() as IMechanismState;
 
             // Assigned through the field to skip the change notification raised by the property
             // setter during construction.
