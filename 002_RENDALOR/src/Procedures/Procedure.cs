@@ -576,9 +576,9 @@ namespace RENDALOR.Procedures
 
 		public void Solve(Motion.Planning.Settings.SolvingSettings settings)
 		{
-			if (SimulationGraph is null)
+			if (!IsSolved)
 			{
-				// A solver is created only when no simulation graph exists yet. SimulationGraph
+				// A solver is created only when the procedure is not solved yet. SimulationGraph
 				// must be set after solving, because it is read below.
 				Solver = settings.CreateSolver(procedures: this);
 				Solver.Solve();
