@@ -83,9 +83,12 @@ namespace RENDALOR.Procedures
                 return;
 
             // Procedures are matched by identity, so adding one with an existing identity replaces
-            // it, and its executor is disposed.
+            // it, and the executor of a replaced other instance is disposed.
             Procedure conflictingProcedure = Procedures.FirstOrDefault(p => p.Identity.Equals(procedure.Identity));
-            Remove(conflictingProcedure);
+            if (procedure == conflictingProcedure)
+                Procedures.Remove(conflictingProcedure);
+            else
+                Remove(conflictingProcedure);
             // Actor assignment and the graph update are skipped only when the same instance is
             // re-added to the same actor.
             if (procedure != conflictingProcedure || procedure.Actor != assignee)
