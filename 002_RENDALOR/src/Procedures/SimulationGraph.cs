@@ -652,7 +652,8 @@ namespace RENDALOR.Procedures
             // this graph. Equality, not identity, selects the matching sets.
             foreach (ActionSet vertex in Procedure.SimulationGraph.Vertices.OfType<ActionSet>().Where(v => v.Equals(root)))
             {
-                Procedure.SimulationGraph.Structure.TryGetValue(vertex, out var v);
+                if (!Procedure.SimulationGraph.Structure.TryGetValue(vertex, out var v) || v is null)
+                    continue;
                 foreach (Action action in v)
                 {
                     if (action is ActionSet start)
