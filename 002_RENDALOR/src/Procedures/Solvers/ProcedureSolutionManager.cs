@@ -93,7 +93,7 @@ namespace RENDALOR.Procedures.Solvers {
          var hash = GetProcedureGroupHashSum(procedures);
          // When the procedure set is unchanged, the existing solver is kept so that CreateSolver
          // can reuse it.
-         if (hash == _procedureGroupHash)
+         if (hash == _procedureGroupHash && Procedures != null)
             return true;
 
          _procedureGroupHash = hash;
