@@ -28,6 +28,7 @@ namespace RENDALOR.Procedures.Solvers
         private Sequence _lastSolvedSequence;
         private MotionAction _precedingMotion;
         private Action _lastExecutedAction;
+        private readonly object _solveLock = new object();
 
         protected bool IsBeingDisposed;
 
@@ -132,10 +133,13 @@ namespace RENDALOR.Procedures.Solvers
         {
             // Reentrant calls return at once; the flag is cleared in the finally block even on
             // cancellation.
-            if (IsSolving) return;
+            lock (_solveLock)
+            {
+                if (IsSolving) return;
+                IsSolving = true;
+            }
             try
             {
-                IsSolving = true;
                 // On the first pass the executor is reset, the simulation root is marked complete
                 // and executor progress is subscribed, with unsubscribing first to avoid duplicate
                 // handlers.
@@ -322,6 +326,10 @@ namespace RENDALOR.Procedures.Solvers
                 if (sequenceTerminated || endOfSimulationGraph || maxMotionsReached)
                     break;
             }
+
+            if (maxMotionsReached && !endOfSimulationGraph)
+                endOfSimulationGraph = this.Procedure.SimulationGraph.OutEdges(succeedingAction)
+                    ?.FirstOrDefault(e => e.IsExecutable) is null;
 
             var d = new Sequence(this.Procedure.SimulationGraph,
                 precedingMotion, sequenceActions);
