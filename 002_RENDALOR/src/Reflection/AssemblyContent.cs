@@ -67,10 +67,15 @@ namespace RENDALOR.Reflection
             {
                 types = Assembly.GetTypes();
             }
+            catch (ReflectionTypeLoadException typeLoadException)
+            {
+                // Types that loaded are still indexed; those that failed to load are skipped.
+                types = typeLoadException.Types.Where(t => t != null).ToArray();
+            }
             catch (Exception)
             {
-                // If any type fails to load, nothing from this assembly is indexed and the loader
-                // is never notified.
+                // If the types cannot be read at all, nothing from this assembly is indexed and
+                // the loader is never notified.
                 return;
             }
 
