@@ -761,17 +761,24 @@ namespace RENDALOR.Reflection
 
                                 break;
                             case FunctionSetAttribute setAttribute:
-                                // A set that declares a parent links the current identifier into
-                                // that parent set. It then clears identifier, so any outer suite
-                                // or set attribute for this function adds no further child.
+                                // A set that declares a parent is stored with the current
+                                // identifier as its child and is linked into that parent set. It
+                                // then clears identifier, so any outer suite or set attribute for
+                                // this function adds no further child.
                                 if (setAttribute.Parent.HasValue)
                                 {
+                                    var declaredSet = AddOrUpdateHierarchicalFunctionSignature(setAttribute, sets, SetConstructor);
+
+                                    if (identifier != null)
+                                    {
+                                        AddOrUpdateChildrenCache(declaredSet, setIds, identifier);
+                                    }
                                     // The parent set is looked up or created from an attribute
                                     // built from its Id alone. Its other details come only from
                                     // wherever that set is declared in full.
                                     var parentSet = AddOrUpdateHierarchicalFunctionSignature(new FunctionSetAttribute(setAttribute.Parent.ToString()), sets, SetConstructor);
 
-                                    AddOrUpdateChildrenCache(parentSet, setIds, identifier);
+                                    AddOrUpdateChildrenCache(parentSet, setIds, declaredSet);
 
                                     identifier = null;
 
