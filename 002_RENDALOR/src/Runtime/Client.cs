@@ -400,7 +400,8 @@ namespace RENDALOR.Runtime
                 if (DefaultSession == null || ActiveSession == DefaultSession)
                     throw new InvalidOperationException("Cannot remove the active session. Activate another session before removing.");
 
-                ActivateSession(DefaultSession.Identity.GUID);
+                if (!ActivateSession(DefaultSession.Identity.GUID))
+                    throw new InvalidOperationException("Cannot remove the active session. Activate another session before removing.");
             }
 
             // The session is disposed even if TryRemove fails because another thread removed it
