@@ -119,14 +119,19 @@ public class DefaultSettings : SettingsBase, IEquatable<DefaultSettings>
     }
 
     /// <summary>
-    /// Copy constructor. The ParallelOptions object is taken over as is, and the registered
+    /// Copy constructor. The ParallelOptions values are copied into a new object, and the registered
     /// settings are added as the same instances, so the copy and the original share them. Only
     /// Measurements is cloned.
     /// </summary>
     protected DefaultSettings(DefaultSettings clonee)
         : base(clonee, false)
     {
-        _parallelOptions = clonee.ParallelOptions;
+        _parallelOptions = new ParallelOptions
+        {
+            MaxDegreeOfParallelism = clonee.ParallelOptions.MaxDegreeOfParallelism,
+            TaskScheduler = clonee.ParallelOptions.TaskScheduler,
+            CancellationToken = clonee.ParallelOptions.CancellationToken
+        };
         // This runs after _parallelOptions is assigned, so the setter writes the thread limit into
         // those options. If the source value is null, the setter returns early and
         // MaxDegreeOfParallelism is left unchanged.
