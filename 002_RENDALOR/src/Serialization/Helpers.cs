@@ -114,6 +114,7 @@ namespace RENDALOR.Serialization
                 return;
             }
             ExtractFilenameFromPath(path, ref name, ref extension);
+            if (!string.IsNullOrEmpty(Path.GetExtension(path))) path = Path.GetDirectoryName(path);
             success = SerializationHelpers.SerializeJson(name, path, obj, extension);
         }
 
@@ -133,6 +134,7 @@ namespace RENDALOR.Serialization
                 return;
             }
             ExtractFilenameFromPath(path, ref name, ref extension);
+            if (!string.IsNullOrEmpty(Path.GetExtension(path))) path = Path.GetDirectoryName(path);
             success = SerializationHelpers.SerializeJsonAndCompress(name, path, obj, extension);
         }
 
@@ -175,7 +177,7 @@ namespace RENDALOR.Serialization
             if (!string.IsNullOrEmpty(Path.GetExtension(path)))
             {
                 name = Path.GetFileNameWithoutExtension(path);
-                extension = Path.GetExtension(path);
+                extension = Path.GetExtension(path).TrimStart('.');
             }
         }
         private static string EnsureName(string name, object obj)
@@ -302,7 +304,8 @@ namespace RENDALOR.Serialization
 
             if (System.IO.File.Exists(tag.IllustrationPath.OriginalString))
             {
-                System.IO.File.Copy(tag.IllustrationPath.OriginalString, iconOutputPath, overwrite: true);
+                if (!string.Equals(System.IO.Path.GetFullPath(tag.IllustrationPath.OriginalString), System.IO.Path.GetFullPath(iconOutputPath), StringComparison.OrdinalIgnoreCase))
+                    System.IO.File.Copy(tag.IllustrationPath.OriginalString, iconOutputPath, overwrite: true);
                 tag.IllustrationPath = new Uri(iconOutputPath);
 
                 System.GC.Collect();
