@@ -80,8 +80,8 @@ namespace RENDALOR.Serialization
             info.CallingType = configuration[0];
             info.Name = configuration[1];
             info.IsConstructor = bool.Parse(configuration[2]);
-            // An empty argument field splits into one empty string, not an empty list.
-            info.ArgumentTypes = configuration[3].Split('#').ToList();
+            // An empty argument field gives an empty list.
+            info.ArgumentTypes = configuration[3].Length == 0 ? new List<string>() : configuration[3].Split('#').ToList();
             return info;
         }
     }
