@@ -67,18 +67,18 @@ namespace RENDALOR.Simulation.Export
                 // In Table mode each context gets its own row; a new context closes the current
                 // row first.
                 if (context != _lastExportedData?.context)
-                    StartNewLine(startColumn);
+                    StartNewLine(_lastExportedData?.columnIndex ?? 0);
 
-                if (startColumn > 0)
+                if (startColumn > 0 || !_onLineStart)
                 {
                     // Start on the right column
-                    int missingDataInstances = startColumn - (_lastExportedData?.columnIndex ?? 0);
+                    int missingDataInstances = _onLineStart ? startColumn : startColumn - (_lastExportedData?.columnIndex ?? 0);
 
-                    // A negative gap means this column was already written for the current row, so
+                    // A gap of zero or less means this column was already written for the current row, so
                     // a new row is opened and padded from its first column.
-                    if (missingDataInstances < 0)
+                    if (missingDataInstances <= 0)
                     {
-                        StartNewLine(startColumn);
+                        StartNewLine(_lastExportedData?.columnIndex ?? 0);
                         // After the new row the padding runs from column zero, so every column
                         // before startColumn gets a separator.
                         missingDataInstances = startColumn;
@@ -87,8 +87,9 @@ namespace RENDALOR.Simulation.Export
                     for (int i = 0; i < missingDataInstances; i++)
                     {
                         // A composite formatter fills one column per sub-formatter, so it is
-                        // skipped with as many separators as it has formatters.
-                        var composite = DataFormatters[i] as CompositeDataFormatter;
+                        // skipped with as many separators as it has formatters. The column written
+                        // last on an open row already holds its values and takes one separator.
+                        var composite = _onLineStart || i > 0 ? DataFormatters[startColumn - missingDataInstances + i] as CompositeDataFormatter : null;
                         if (composite != null)
                             RenderedProcedure.Append(Repeat(Separator, composite.Formatters.Count));
                         else
@@ -104,7 +105,7 @@ namespace RENDALOR.Simulation.Export
                     RenderedProcedure.Append(Separator);
             }
             base.Append(data, context);
-            _onLineStart = false;
+            _onLineStart = Mode != Structure.Table && data is EndOfLine;
             _lastExportedData = (data, context, startColumn);
 
             // Writing the last formatter's value ends the row at once, so the next Append always
@@ -135,10 +136,10 @@ namespace RENDALOR.Simulation.Export
 
                     // Pads the rest of the row from columnIndex to the end so every row has the
                     // same separator count; the last plain column adds none since no field follows
-                    // it.
+                    // it. The column at columnIndex was written last, so it takes one separator.
                     while (lastMissing < DataFormatters.Count)
                     {
-                        var composite = DataFormatters[lastMissing] as CompositeDataFormatter;
+                        var composite = lastMissing > columnIndex ? DataFormatters[lastMissing] as CompositeDataFormatter : null;
                         if (composite != null)
                             RenderedProcedure.Append(Repeat(Separator, composite.Formatters.Count));
                         else if (lastMissing < DataFormatters.Count - 1)
@@ -165,7 +166,7 @@ namespace RENDALOR.Simulation.Export
 
             var folder = Path.GetDirectoryName(Destination);
 
-            if (!Directory.Exists(folder))
+            if (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
         }
 
