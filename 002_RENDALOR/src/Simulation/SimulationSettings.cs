@@ -71,19 +71,19 @@ namespace RENDALOR.Simulation
 
         public bool Equals(SimulationSettings other)
         {
-            // Null is never equal; otherwise a match on the same instance, on Identity or on
-            // TimeStep alone makes two settings equal.
+            // Null is never equal; otherwise a match on the same instance, or on both Identity
+            // and TimeStep, makes two settings equal.
             return ReferenceEquals(other, null)
                 ? false
                 : ReferenceEquals(this, other)
-                  || Identity.Equals(other.Identity)
-                  || Object.Equals(TimeStep, other.TimeStep);
+                  || (Identity.Equals(other.Identity)
+                  && Object.Equals(TimeStep, other.TimeStep));
         }
 
         public override int GetHashCode()
         {
-            // Multiplication binds first, so this is (base hash * 397) XOR the time step hash.
-            return base.GetHashCode() * 397 ^ TimeStep.GetHashCode();
+            // Multiplication binds first, so this is (identity hash * 397) XOR the time step hash.
+            return Identity.GetHashCode() * 397 ^ TimeStep.GetHashCode();
         }
 
         #endregion methods
