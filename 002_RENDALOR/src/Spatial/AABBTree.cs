@@ -123,7 +123,7 @@ namespace RENDALOR.Spatial
                 IndexList.Add((indexList < 0 ? -indexList - 1 : indexList + nodeListOffset) + 1);
             }
 
-            if (rootIndex == 0)
+            if (rootIndex < 0)
             {
                 if (nodeListOffset != -1)
                 {
@@ -541,7 +541,10 @@ namespace RENDALOR.Spatial
                 if (intersectOne?.GetResultOnB(Ray) is Intersection0DIn1D intersectToUse &&
                     (Length.m)intersectToUse.Parameter < Distance && intersectToUse.Parameter >= 0)
                 {
-                    Distance = (Length.m)intersectToUse.Parameter;
+                    if (!FindAll)
+                    {
+                        Distance = (Length.m)intersectToUse.Parameter;
+                    }
                     Nearest = faceIndex; //note! this is not preserving multi-mesh
                     if (FindAll)
                     {
@@ -593,7 +596,7 @@ namespace RENDALOR.Spatial
         {
             Length.m minSquare = (Length.m)(minimumDistance.Value * minimumDistance.Value);
             Length.m maxSquare = (Length.m)(maximumDistance.Value * maximumDistance.Value);
-            MinimumDistanceTraversal minimumTraversal = new MinimumDistanceTraversal(this, otherTree, relativeTransformation, minSquare, maxSquare);
+            MinimumDistanceTraversal minimumTraversal = new MinimumDistanceTraversal(this, otherTree, relativeTransformation, (Length.m)double.MaxValue, maxSquare) { MinimumSquareDistance = minSquare };
             Traverse(_rootIndex, otherTree._rootIndex, 0, minimumTraversal);
             return minimumTraversal.Distance <= minimumDistance;
         }

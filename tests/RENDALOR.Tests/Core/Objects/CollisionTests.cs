@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using RENDALOR.Diagnosis.Collisions;
 using RENDALOR.Objects.Parts;
+using RENDALOR.Spatial;
+using RENDALOR.Units.Length;
 using Xunit;
 
 namespace RENDALOR.Tests.Core.Objects
@@ -23,6 +25,35 @@ namespace RENDALOR.Tests.Core.Objects
             var found = Assert.IsType<CollisionDiagnostic>(touching.DiagnoseState(null, null));
             Assert.Equal(new[] { overlapping }, found.Colliding[a]);
             Assert.Null(separate.DiagnoseState(null, null));
+        }
+
+        [Fact]
+        public void ThresholdReportsOnlyPartsCloserThanIt()
+        {
+            var a = CoreSession.Box("a-threshold", CoreSession.At(10, 0, 5));
+            var near = CoreSession.Box("near", CoreSession.At(10.3, 0, 5));
+            var far = CoreSession.Box("far", CoreSession.At(12, 0, 5));
+
+            CollisionDiagnosis.Create("within", new List<Part> { a }, new List<Part> { near }, (Length)(m)0.5, true, out var within);
+            CollisionDiagnosis.Create("beyond", new List<Part> { a }, new List<Part> { far }, (Length)(m)0.5, true, out var beyond);
+
+            Assert.IsType<CollisionDiagnostic>(within.DiagnoseState(null, null));
+            Assert.Null(beyond.DiagnoseState(null, null));
+        }
+
+        [Fact]
+        public void PlateOfTwoFacesIsCheckedAgainstABoxAboveIt()
+        {
+            var plateMesh = new Mesh(
+                new[] { new Vector3D(39.5, -0.5, 0), new Vector3D(40.5, -0.5, 0), new Vector3D(40.5, 0.5, 0), new Vector3D(39.5, 0.5, 0) },
+                new[] { new MeshFace(0, 1, 2), new MeshFace(0, 2, 3) });
+            Part instance = null;
+            Part.Create(ref instance, "plate", CoreSession.At(40, 0, 0), new List<Mesh> { plateMesh }, null, out var plate);
+            var above = CoreSession.Box("above", CoreSession.At(40, 0, 0.3));
+
+            CollisionDiagnosis.Create("plate", new List<Part> { plate }, new List<Part> { above }, (Length)(m)0.5, true, out var diagnosis);
+
+            Assert.IsType<CollisionDiagnostic>(diagnosis.DiagnoseState(null, null));
         }
     }
 }
