@@ -49,7 +49,7 @@ namespace RENDALOR.Spatial
     public AxisAlignedBox(Vector3D center, double width, double height, double depth)
       : this(width, height, depth)
     {
-      Translate(center);
+      Translate(new Vector3D(center.X - 0.5 * width, center.Y - 0.5 * height, center.Z - 0.5 * depth));
     }
 
     protected AxisAlignedBox(AxisAlignedBox clonee)
