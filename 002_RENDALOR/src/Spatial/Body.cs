@@ -450,7 +450,7 @@ namespace RENDALOR.Spatial
             //NeutralTrees are relative to our own body, not the others, to make better use
             //of cached trees, so we must translate the transform appropriately
 
-            return a.MinimumDistance(b, out int[] _, double.MaxValue, body.Location.RelativeTo(Location));
+            return a.MinimumDistance(b, out int[] _, double.MaxValue, relativeTransformation ?? body.Location.RelativeTo(Location));
         }
 
         public Vector3D ClosestPoint(Vector3D point, out Length.m distance)
@@ -463,6 +463,7 @@ namespace RENDALOR.Spatial
             {
                 // The tree is in the body's own frame, so Location is passed in to return a point
                 // and distance in world coordinates.
+                EnsureTree(thisFidelity.Value);
                 NeutralTreeLevels[(int)thisFidelity.Value].NearestFace(point, out distance, out closestPoint, false, double.MaxValue, Location);
                 return closestPoint;
             }
@@ -609,12 +610,13 @@ namespace RENDALOR.Spatial
             if (!force && Volumetric?.Count > 0)
                 return;
 
-            if (LowestResolution == null)
+            IReadOnlyList<Mesh> source = LowResolution?.Count > 0 ? LowResolution : HighResolution?.Count > 0 ? HighResolution : null;
+            if (source == null)
                 return;
 
             List<Mesh> volumetrics = new List<Mesh>();
 
-            foreach (Mesh m in LowestResolution)
+            foreach (Mesh m in source)
             {
                 try
                 {
@@ -632,6 +634,7 @@ namespace RENDALOR.Spatial
             }
 
             DetailLevels[VolumetricIndex] = volumetrics;
+            NeutralTreeLevels[VolumetricIndex] = null;
         }
 
         #region Clone methods
