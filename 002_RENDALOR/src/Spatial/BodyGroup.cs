@@ -75,16 +75,18 @@ namespace RENDALOR.Spatial
                 var body = pair.Key;
                 var relativeLocation = pair.Value;
 
-                // Members whose mesh list at this level is null add nothing here, and the lazy
-                // getters of those members are not called.
-                if (body.DetailLevels[i] == null)
+                // Each member's lazy getter builds its mesh list at this level if needed; a member
+                // whose list is still null adds nothing here.
+                var memberMeshes = level == RepresentationLevel.Volumetric ? body.Volumetric
+                    : level == RepresentationLevel.Low ? body.LowResolution : body.HighResolution;
+                if (memberMeshes == null)
                     continue;
 
                 // Each member mesh is moved by its stored offset combined with the group's
                 // Location, expressed relative to the member's own Location.
                 var transformation = relativeLocation.Multiply(Location).RelativeTo(body.Location);
 
-                DetailLevels[i].AddRange(body.DetailLevels[i].Select(m => m.Transform(transformation)));
+                DetailLevels[i].AddRange(memberMeshes.Select(m => m.Transform(transformation)));
             }
 
             EnsureTree(level);
