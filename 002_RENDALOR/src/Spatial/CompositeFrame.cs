@@ -76,8 +76,9 @@ namespace RENDALOR.Spatial
 
             // True as soon as any joint differs from the joint at the same index in "to"; e.g. {0,
             // 90, 0} against {0, 45, 0} gives true. An empty "from" gives false.
-            return from.JointFrame.Values.Where((value, nJoint) => 
-                !value.Equals(to.JointFrame.Values[nJoint])).Any();
+            var toValues = to.JointFrame?.Values;
+            return from.JointFrame != null && from.JointFrame.Values.Where((value, nJoint) => 
+                toValues == null || nJoint >= toValues.Count() || !value.Equals(toValues[nJoint])).Any();
         }
 
         public void AlignAxis(Axis axis, bool flip, Vector3D direction, bool project, bool isDirectionInWorld)
