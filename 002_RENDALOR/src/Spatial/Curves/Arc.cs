@@ -264,11 +264,11 @@ namespace RENDALOR.Spatial.Curves
         }
         public static void At(Arc arc, Length length, out IPosition position)
         {
-            position = arc.PositionAt(length.Value);
+            position = arc.PositionAt((m) length);
         }
         public static void At(Arc arc, RENDALOR.Units.Angle.Angle angle, out MatrixFrame rotation)
         {
-            rotation = new MatrixFrame(Vector3D.Default, new RotationMatrix(arc.RotationAt(angle.Value)));
+            rotation = new MatrixFrame(Vector3D.Default, new RotationMatrix(arc.RotationAt((rad) angle)));
         }
         public static void At(Arc arc, Length length, out double t)
         {
@@ -554,8 +554,8 @@ namespace RENDALOR.Spatial.Curves
 
                 // Through point at 0.1 lies inside the kept portion as long as the cut is past
                 // 0.1.
-                return new Arc(PositionAtStart, PositionAt(0.1), PositionAt(position),
-                               RotationAtStart, RotationAt(orientation));
+                return new Arc(PositionAtStart, PositionAt(0.1), PositionAt(parameter),
+                               RotationAtStart, RotationAt(parameter));
             }
 
             position = ParameterAtArcDistance(false, (m) settings.PositionBlend);
@@ -564,8 +564,8 @@ namespace RENDALOR.Spatial.Curves
             parameter = System.Math.Max(position, orientation);
 
             // Through point at 0.9 lies inside the kept portion as long as the cut is before 0.9.
-            return new Arc(PositionAt(position), PositionAt(0.9), PositionAtEnd,
-                           RotationAt(orientation), RotationAtEnd);
+            return new Arc(PositionAt(parameter), PositionAt(0.9), PositionAtEnd,
+                           RotationAt(parameter), RotationAtEnd);
         }
     }
 }
