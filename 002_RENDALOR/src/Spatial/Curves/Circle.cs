@@ -201,7 +201,7 @@ public partial struct Circle : ISpatialObject, ISpatialObject1D, IIntersectable<
   /// </param>
   /// <param name="position"> Output position. </param>
   public static void At(Circle circle, Length length, out IPosition position) =>
-    position = circle.PositionAt(length.Value);
+    position = circle.PositionAt((m)length);
 
   /// <summary>
   ///   Retrieves the orientation of a <see cref="Circle" /> at <paramref name="angle" /> [0..<see cref="Circle.Rotation" />].
@@ -217,7 +217,7 @@ public partial struct Circle : ISpatialObject, ISpatialObject1D, IIntersectable<
     // Only the orientation is meaningful here; the position is left at Vector3D.Default, not the
     // point on the circle.
     var position = Vector3D.Default;
-    var frame = new RotationMatrix(circle.RotationAt(angle.Value));
+    var frame = new RotationMatrix(circle.RotationAt((rad)angle));
 
     rotation = new MatrixFrame(position, frame);
   }
