@@ -58,7 +58,7 @@ namespace RENDALOR.Spatial.Curves
         /// <param name="strict">If <see langword="true" />, ensures that <paramref name="distance" /> is within [0, Length].</param>
         public Vector3D PositionAt(Metre distance, bool strict)
         {
-            return strict is false ? PositionAt(ParameterAt(distance), false) : PositionAt(ParameterAt(distance));
+            return strict is false ? PositionAt(ParameterAt(distance, false), false) : PositionAt(ParameterAt(distance));
         }
 
         /// <summary>
@@ -415,7 +415,7 @@ namespace RENDALOR.Spatial.Curves
         /// <param name="position">Resolved position.</param>
         public static void At(Line line, Length length, out IPosition position)
         {
-            position = (IPosition)line.PositionAt(length.Value);
+            position = (IPosition)line.PositionAt((Metre)length);
         }
 
         /// <summary>
@@ -428,7 +428,7 @@ namespace RENDALOR.Spatial.Curves
         {
             rotation = new MatrixFrame(
                 Vector3D.Default,
-                new RotationMatrix(line.RotationAt(angle.Value))
+                new RotationMatrix(line.RotationAt((rad)angle))
             );
         }
 
