@@ -242,7 +242,7 @@ namespace RENDALOR.Spatial.Curves
         public double ParameterAt(rad distance) => Reparametrize(Host.ParameterAt(RotationFromHostStart + distance));
 
         public double Reparametrize(Vector3D point) => Reparametrize(Host.Reparametrize(point));
-        public TrimmedCurve Reparametrize(ICurve other) => new TrimmedCurve(Host, StartParameter + Reparametrize(other.PositionAtStart), StartParameter + Reparametrize(other.PositionAtEnd));
+        public TrimmedCurve Reparametrize(ICurve other) => new TrimmedCurve(Host, StartParameter + _parameterLength * Reparametrize(other.PositionAtStart), StartParameter + _parameterLength * Reparametrize(other.PositionAtEnd));
 
         public Vector3D Pull(Vector3D point) => PositionAt(Reparametrize(point));
 
@@ -274,10 +274,9 @@ namespace RENDALOR.Spatial.Curves
         private double Reparametrize(double parameter) => (ClampParameter(parameter) - StartParameter) / _parameterLength;
 
         /// <summary>
-        /// The bounds are passed reversed, and the constructor reorders them, so the same parameter
-        /// range is kept on the flipped host.
+        /// The bounds are mirrored onto the flipped host, so the same segment of the host is kept.
         /// </summary>
-        public ICurve Flip(bool transformRotation) => new TrimmedCurve(Host.Flip(transformRotation), EndParameter, StartParameter);
+        public ICurve Flip(bool transformRotation) => new TrimmedCurve(Host.Flip(transformRotation), 1d - EndParameter, 1d - StartParameter);
 
         /// <summary>
         /// Relocates the host and keeps the same parameter range on it.
