@@ -223,7 +223,7 @@ namespace RENDALOR.Spatial
                     }
                     else if (Precision.AlmostEqual(r23, -1.0, Absolute.DefaultEpsilon))
                     {
-                        FirstAngle = -Math.Atan2(-r31, r11);
+                        FirstAngle = -Math.Atan2(r31, r11);
                         SecondAngle = -Math.PI / 2.0;
                         ThirdAngle = 0.0;
                     }
@@ -334,7 +334,7 @@ namespace RENDALOR.Spatial
                     }
                     else if (Precision.AlmostEqual(r22, -1.0, Absolute.DefaultEpsilon))
                     {
-                        FirstAngle = -Math.Atan2(r13, r33);
+                        FirstAngle = -Math.Atan2(-r13, r33);
                         SecondAngle = Math.PI;
                         ThirdAngle = 0.0;
                     }
