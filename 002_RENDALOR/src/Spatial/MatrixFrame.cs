@@ -254,7 +254,8 @@ namespace RENDALOR.Spatial
             var heading = new Vector3D(ax.ToDouble(), ay.ToDouble(), az.ToDouble());
 
             frame = new MatrixFrame((Vector3D?)origin ?? Vector3D.Default,
-                new RotationMatrix(heading.Normalize(), heading.Magnitude.Radian()));
+                new RotationMatrix(Vector3D.Default.Equals(heading) ? Vector3D.ZAxis : heading.Normalize(),
+                    heading.Magnitude.Radian()));
 
             if (reference != null)
             {
@@ -295,7 +296,7 @@ namespace RENDALOR.Spatial
             // come back in the same form Create takes.
             var heading = new Vector3D(rotation);
 
-            axis = heading.Normalize();
+            axis = Vector3D.Default.Equals(heading) ? Vector3D.ZAxis : heading.Normalize();
 
             angle = (Angle)(rad)heading.Magnitude;
         }
@@ -807,6 +808,8 @@ namespace RENDALOR.Spatial
                 ExpireValues();
 
                 _rotation = value;
+
+                _isDeterminantComputed = false;
 
                 // Only the three axis columns are rebuilt here. The origin column keeps its
                 // current values.
