@@ -133,7 +133,7 @@ namespace RENDALOR.Spatial
             var comparator = new object();
             // second is materialised once so each parallel worker can enumerate it without
             // re-running the source.
-            var secondList = second.ToList();
+            var secondList = second?.ToList();
             var closestInFirst = new Vector3D();
             var closestInSecond = new Vector3D();
 
@@ -1144,7 +1144,7 @@ namespace RENDALOR.Spatial
             {
                 // The fallback copy exists only when the sequence holds a single mesh; an empty
                 // sequence gives null.
-                return returnSelfOnFailure ? meshes.SingleOrDefault()?.Clone() : null;
+                return returnSelfOnFailure && !meshes.Skip(1).Any() ? meshes.SingleOrDefault()?.Clone() : null;
             }
         }
 
