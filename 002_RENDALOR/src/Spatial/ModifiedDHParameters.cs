@@ -47,13 +47,12 @@ namespace RENDALOR.Spatial
         }
         public ModifiedDHParameters(MatrixFrame frame)
         {
-            // Acos returns 0 to π only, so a tilt sign is lost, and a dot product drifting past ±1
-            // gives NaN, which makes IsValid false.
-            Rx1 = Math.Acos(Vector3D.DotProduct(in Vector3D.ZAxis, frame.Rotation.Z));
+            // Atan2 keeps the sign of the tilt over the full range -π to π.
+            Rx1 = Math.Atan2(-Vector3D.DotProduct(in Vector3D.YAxis, frame.Rotation.Z), Vector3D.DotProduct(in Vector3D.ZAxis, frame.Rotation.Z));
             Tx1 = Vector3D.DotProduct(frame.Position, in Vector3D.XAxis);
 
-            // Rz2 is also read through Acos, so it is likewise limited to 0 to π.
-            Rz2 = Math.Acos(Vector3D.DotProduct(in Vector3D.XAxis, frame.Rotation.X));
+            // Rz2 is also read through Atan2, so it likewise covers -π to π.
+            Rz2 = Math.Atan2(-Vector3D.DotProduct(in Vector3D.XAxis, frame.Rotation.Y), Vector3D.DotProduct(in Vector3D.XAxis, frame.Rotation.X));
             // Tz2 is the position measured along the frame's own Z axis, while Tx1 is measured
             // along the fixed X axis.
             Tz2 = Vector3D.DotProduct(frame.Position, frame.Rotation.Z);
