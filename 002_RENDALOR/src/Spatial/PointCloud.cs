@@ -163,19 +163,19 @@ namespace RENDALOR.Spatial
         public PointCloud Relocate(MatrixFrame reference, MatrixFrame target) => Transform(target.Multiply(reference.Inverse()));
 
         public PointCloud Rotate(RotationMatrix rotation)
-            => new PointCloud(this.Vertices.Rotate(rotation), this.Normals?.Rotate(rotation), null);
+            => new PointCloud(this.Vertices.Rotate(rotation), this.Normals?.Rotate(rotation), this.Colors?.Colors.Clone() as Color[]);
 
         public PointCloud Rotate(MatrixFrame frame, rad angle)
-            => new PointCloud(this.Vertices.Rotate(frame, angle), this.Normals?.Rotate(frame, angle), null);
+            => new PointCloud(this.Vertices.Rotate(frame, angle), this.Normals?.Rotate(frame, angle), this.Colors?.Colors.Clone() as Color[]);
 
         public PointCloud Translate(Vector3D vector)
-             => new PointCloud(this.Vertices.Translate(vector), this.Normals?.Vertices, null);
+             => new PointCloud(this.Vertices.Translate(vector), this.Normals?.Vertices, this.Colors?.Colors.Clone() as Color[]);
 
         public PointCloud Translate(MatrixFrame frame, m distance)
-            => new PointCloud(this.Vertices.Translate(frame, distance), this.Normals?.Vertices, null);
+            => new PointCloud(this.Vertices.Translate(frame, distance), this.Normals?.Vertices, this.Colors?.Colors.Clone() as Color[]);
 
         public PointCloud Transform(MatrixFrame transformation)
-            => new PointCloud(this.Vertices.Transform(transformation), this.Normals?.Rotate(transformation.Rotation), null);
+            => new PointCloud(this.Vertices.Transform(transformation), this.Normals?.Rotate(transformation.Rotation), this.Colors?.Colors.Clone() as Color[]);
 
 
         #endregion Relocation/Transform/Translation/Rotation
@@ -236,7 +236,7 @@ namespace RENDALOR.Spatial
                     {
                         // A shared single color accepts no index above zero.
                         if (index > 0) { throw new ArgumentOutOfRangeException("There is only a single color specified. Setting an index greater than 0 is an undefined behavior."); }
-                        else           { return; }
+                        else           { this.Colors[0] = value; return; }
                     }
 
                     this.Colors[index] = value;
