@@ -434,7 +434,10 @@ namespace RENDALOR.Spatial
 
         public QuaternionFrame Translate(QuaternionFrame frame, Metre distance)
         {
-            return Transform(new QuaternionFrame(new Vector3D(distance.Value * frame.Rotation.Z), Numerics.Quaternion.Unit, normalize: false));
+            var axis = frame.Rotation.Multiply(new RENDALOR.Numerics.Quaternion(0.0, 0.0, 0.0, 1.0, false), false)
+                .Multiply(frame.Rotation.Conjugate(false), false);
+
+            return Transform(new QuaternionFrame(new Vector3D(distance.Value * axis.X, distance.Value * axis.Y, distance.Value * axis.Z), Numerics.Quaternion.Unit, normalize: false));
         }
 
         public QuaternionFrame TranslateAlongZ(Metre distance)
