@@ -114,7 +114,7 @@ namespace RENDALOR.Spatial
             {
                 // The line parameter decides the result. Hits outside [0, 1] lie beyond the
                 // segment's end points and give Invalid, the same as no hit at all.
-                double parameter = ((Intersection0DIn1D)intersection.EventB).Parameter;
+                double parameter = (intersection.EventB as Intersection0DIn1D)?.Parameter ?? 0;
                 if (parameter < 0 || parameter > 1)
                 {
                     closestPoint = Vector3D.Invalid;
@@ -458,7 +458,8 @@ namespace RENDALOR.Spatial
                     // clipped against this triangle.
                     Vector3D start = (Vector3D)Frame.Intersect(new Line(other.Vertices[i], other.Vertices[(i + 2) % 3])).First().Result;
                     Vector3D end = (Vector3D)Frame.Intersect(new Line(other.Vertices[i], other.Vertices[(i + 1) % 3])).First().Result;
-                    foreach (Intersection result in Intersect(new Line(start, end)))
+                    Intersection result = IntersectCoplanarSegment(new Line(start, end));
+                    if (result != null)
                     {
                         result.A = this;
                         result.B = other;
@@ -481,7 +482,8 @@ namespace RENDALOR.Spatial
             {
                 foreach (Intersection intr in edges[i].Intersect(segment))
                 {
-                    if (intr.Result is Vector3D v)
+                    if (intr.Result is Vector3D v &&
+                        until.All(p => p.SquaredDistanceTo(v) > (Length.m)Length.Length.DefaultEpsilonSquared))
                     {
                         until.Add(v);
                     }
@@ -500,8 +502,8 @@ namespace RENDALOR.Spatial
                     until.Add(segment.PositionAtEnd);
                 }
             }
-            // When the segment meets the edges three or more times, for example at a vertex shared
-            // by two edges, the count is above 2 and null is returned.
+            // A crossing within DefaultEpsilon of one already collected, for example at a vertex
+            // shared by two edges, is counted once.
             List<Vector3D> contains = until.ToList();
             if (contains.Count == 1)
             {
