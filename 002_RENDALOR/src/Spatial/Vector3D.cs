@@ -363,8 +363,8 @@ namespace RENDALOR.Spatial
             // array is stored as given and must have at least three elements.
             _values = values ?? Default.values;
             _areValuesSet = true;
-            // X, Y and Z are readonly copies taken here, so later writes through the indexer
-            // change only the cached array and never these fields.
+            // X, Y and Z are readonly copies taken here; a write through the indexer rebuilds
+            // the whole vector.
             X = _values[0];
             Y = _values[1];
             Z = _values[2];
@@ -462,13 +462,13 @@ namespace RENDALOR.Spatial
         /// <returns>The angle between <code><b>this</b></code> and the given vector with respect to a rotation axis in range <code>[0; 2 * PI] (in rads) </code>.</returns>
         public rad OrientedAngle(in Vector3D vector, in Vector3D axis)
         {
-            // The sign of vector against this × axis picks the side of the plane. On the positive
+            // The sign of vector against axis × this picks the side of the plane. On the positive
             // side the angle is kept, otherwise it is mirrored to 2*PI minus the angle.
-            var crossProduct = CrossProduct(this, axis).Normalize();
+            var crossProduct = CrossProduct(axis, this).Normalize();
 
-            // Math.Sign returns an int, so only a strictly positive dot product keeps the direct
-            // angle, and zero falls through to the mirrored branch.
-            if (Absolute.GreaterThan(System.Math.Sign(DotProduct(crossProduct, vector)), 0))
+            // Math.Sign returns an int, so a positive or zero dot product keeps the direct
+            // angle, and only a negative one falls through to the mirrored branch.
+            if (System.Math.Sign(DotProduct(crossProduct, vector)) >= 0)
             {
                 return Angle(vector);
             }
@@ -875,11 +875,15 @@ namespace RENDALOR.Spatial
         public double this[int i]
         {
             // The indexer goes through values, which fills the cache on first use. On a copy of
-            // the struct, a write stays in that copy's array, and X, Y and Z keep their old
-            // values.
+            // the struct, a write changes only that copy.
             get => values[i];
-            // Writing here does not reset the cached norms, which are derived from X, Y and Z.
-            set => values[i] = value;
+            // Writing here rebuilds the vector, so X, Y, Z and the cached norms follow the new value.
+            set
+            {
+                var newValues = (double[])values.Clone();
+                newValues[i] = value;
+                this = new Vector3D(newValues);
+            }
         }
         #endregion
 
