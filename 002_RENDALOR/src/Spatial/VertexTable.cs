@@ -109,8 +109,8 @@ namespace RENDALOR.Spatial
         /// sequential x, y, z collection of double values).
         /// </summary>
         [DataMember]
-        private double[] JoinedVertices => _joinedVertices ?? (Vertices != null ?
-            _joinedVertices = Join(Vertices) : null);
+        private double[] JoinedVertices => Vertices != null ?
+            _joinedVertices = Join(Vertices) : null;
 
         /// <summary>
         /// Gets or sets vertex at <paramref name="index"/>.
