@@ -103,7 +103,13 @@ namespace RENDALOR.Timing
 			_lastTick = _start;
 			_run = true;
 			//Prepare for (re-)start of the clock 
-			if (IsRunning) return; //Nothing happens (this should never be encountered)
+			if (IsRunning && !_cancellationToken.IsCancellationRequested) return; //Nothing happens (this should never be encountered)
+			//A stopped run that is still finishing is awaited before the clock starts again
+			if (IsRunning)
+			{
+				try { _timerThread.Wait(); }
+				catch (AggregateException) { }
+			}
 			//A clock whose step is <= 0 can't tick
 			if (Interval <= 0) return;
 			_cancellationSource = new CancellationTokenSource();
