@@ -275,7 +275,7 @@ namespace RENDALOR.Units.Angle
             // branch.
             if (addend is IAngle)
             {
-                return ReassignClone(_value + ((IAngle)addend).Value);
+                return ReassignClone(_value + ConvertFromSystemUnit(((IAngle)addend).InSystemUnits()));
             }
 
             if (addend is IAbsolute)
@@ -299,7 +299,7 @@ namespace RENDALOR.Units.Angle
             // Same branch order as Add. IAngle wins over IAbsolute.
             if (subtrahend is IAngle)
             {
-                return ReassignClone(_value - ((IAngle)subtrahend).Value);
+                return ReassignClone(_value - ConvertFromSystemUnit(((IAngle)subtrahend).InSystemUnits()));
             }
 
             if (subtrahend is IAbsolute)
