@@ -233,11 +233,11 @@ namespace RENDALOR.Units.Electrical
 
         IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
         {
-            // IElectricCurrent addends are summed by raw Value. IAbsolute addends are summed in
-            // system units and converted back. Any other unit throws.
+            // IElectricCurrent and IAbsolute addends are summed in system units and converted
+            // back. Any other unit throws.
             if (addend is IElectricCurrent)
             {
-                return (IUnitizedValue)ReassignClone(Value + addend.Value);
+                return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() + addend.InSystemUnits()));
             }
             else if (addend is IAbsolute)
             {
@@ -251,11 +251,11 @@ namespace RENDALOR.Units.Electrical
 
         IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
         {
-            // Same dispatch as Add: a current by raw Value, an absolute through system units,
+            // Same dispatch as Add: a current or an absolute through system units,
             // anything else throws.
             if (subtrahend is IElectricCurrent)
             {
-                return (IUnitizedValue)ReassignClone(Value - subtrahend.Value);
+                return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
             }
             else if (subtrahend is IAbsolute)
             {
