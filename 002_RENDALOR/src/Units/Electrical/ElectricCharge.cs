@@ -253,7 +253,7 @@ namespace RENDALOR.Units.Electrical
 
 		public static bool operator !=(ElectricCharge object1, ElectricCharge object2)
 		{
-			return !((object)object1 != null ? object1.Equals(object2) : true);
+			return !(object1 == object2);
 		}
 
 
