@@ -559,9 +559,9 @@ namespace RENDALOR.Units.Electrical
                 return ReassignClone(Value + addend.Value);
             }
 
-            // Any other non-absolute value is added in system units and converted back. A null
-            // addend gets past both type tests and throws NullReferenceException here.
-            return ReassignClone(ConvertFromSystemUnit(InSystemUnits() + addend.InSystemUnits()));
+            // Any other non-absolute value belongs to a different category and is rejected as
+            // incompatible.
+            throw new ArgumentInvalidAlert("Incompatible units.", $"{addend} cannot be added to {this}.");
         }
 
 
