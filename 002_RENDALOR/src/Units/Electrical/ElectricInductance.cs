@@ -139,7 +139,7 @@ namespace RENDALOR.Units.Electrical
         public static bool operator !=(ElectricInductance object1, ElectricInductance object2)
         {
             // Both null gives false; a null left side with a non-null right side gives true.
-            return !(object1?.Equals(object2) ?? true);
+            return !(object1 == object2);
         }
 
         /// <summary>
