@@ -318,8 +318,8 @@ namespace RENDALOR.Units.Electrical {
         /// <exception cref="ArgumentInvalidAlert">Incompatible units.</exception>
         IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend) {
             // The IElectricPower check comes first, so a value implementing both interfaces takes
-            // this branch and its raw Value is added without unit conversion.
-            if (addend is IElectricPower) return ReassignClone(Value + (double)addend.Value);
+            // this branch and is added after conversion through system units.
+            if (addend is IElectricPower) return ReassignClone(Value + ConvertFromSystemUnit(addend.InSystemUnits()));
             // Absolute values are combined in system units and converted back, so the result stays
             // in watts.
             if (addend is IAbsolute) return ReassignClone(ConvertFromSystemUnit(InSystemUnits() + addend.InSystemUnits()));
@@ -334,7 +334,7 @@ namespace RENDALOR.Units.Electrical {
         /// <returns>The difference as a new instance.</returns>
         /// <exception cref="ArgumentInvalidAlert">Incompatible units.</exception>
         IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend) {
-            if (subtrahend is IElectricPower) return ReassignClone(Value - (double)subtrahend.Value);
+            if (subtrahend is IElectricPower) return ReassignClone(Value - ConvertFromSystemUnit(subtrahend.InSystemUnits()));
             if (subtrahend is IAbsolute) return ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
             throw new ArgumentInvalidAlert("Incompatible units.", string.Format("{0} cannot be subtracted from {1}.", subtrahend, this));
         }
