@@ -173,7 +173,7 @@ namespace RENDALOR.Units.Energy
         public static bool operator ==(Energy object1, Energy object2) => object1 is null ? object2 is null : object1.Equals(object2);
 
         public static bool operator !=(Energy object1, Energy object2) => 
-            !(!(object1 is null) ? object1.Equals(object2) : true);
+            !(object1 == object2);
         
         /// <summary>
         /// Tolerance-aware equality. The difference (Value minus object2, in system units) is
