@@ -539,7 +539,7 @@ namespace RENDALOR.Units.Frequency
         }
         public static bool operator !=(Frequency object1, Frequency object2)
         {
-            return !((!ReferenceEquals(null, object1)) ? object1.Equals(object2) : true);
+            return !((!ReferenceEquals(null, object1)) ? object1.Equals(object2) : ReferenceEquals(null, object2));
         }
 
         public static bool operator ==(Frequency object1, Hz object2)
