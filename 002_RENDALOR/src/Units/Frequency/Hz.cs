@@ -353,12 +353,12 @@ namespace RENDALOR.Units.Frequency
         /// <returns>Result of the addition.</returns>
         Unitized Unitized.Add(Unitized addend)
         {
-            // IFrequency is tested before IAbsolute, so a frequency addend adds its Value as is.
-            // Only IAbsolute values go through system units. Any other unit throws
-            // ArgumentInvalidAlert.
+            // IFrequency is tested before IAbsolute, so a frequency addend is converted through
+            // system units before adding. IAbsolute values also go through system units. Any other
+            // unit throws ArgumentInvalidAlert.
             if (addend is IFrequency asSelf)
             {
-                return ReassignClone(Value + asSelf.Value);
+                return ReassignClone(Value + ConvertFromSystemUnit(asSelf.InSystemUnits()));
             }
             if (addend is IAbsolute)
             {
@@ -378,11 +378,11 @@ namespace RENDALOR.Units.Frequency
         /// <returns>Result of the subtraction.</returns>
         Unitized Unitized.Subtract(Unitized subtrahend)
         {
-            // Same order as Add: IFrequency first with raw Values, then IAbsolute through system
-            // units, and otherwise ArgumentInvalidAlert.
+            // Same order as Add: IFrequency first converted through system units, then IAbsolute
+            // through system units, and otherwise ArgumentInvalidAlert.
             if (subtrahend is IFrequency asSelf)
             {
-                return ReassignClone(Value - asSelf.Value);
+                return ReassignClone(Value - ConvertFromSystemUnit(asSelf.InSystemUnits()));
             }
             if (subtrahend is IAbsolute)
             {
