@@ -107,7 +107,7 @@ namespace RENDALOR.Units.Mass
 
         public static bool LessThanOrEqual(double a, double b)
         {
-            return !LessThan(a, b) ? true : Equal(a, b);
+            return LessThan(a, b) ? true : Equal(a, b);
         }
 
         public static bool GreaterThan(double a, double b)
@@ -118,7 +118,7 @@ namespace RENDALOR.Units.Mass
 
         public static bool GreaterThanOrEqual(double a, double b)
         {
-            return !GreaterThan(a, b) ? true : Equal(a, b);
+            return GreaterThan(a, b) ? true : Equal(a, b);
         }
 
         
@@ -149,7 +149,7 @@ namespace RENDALOR.Units.Mass
 
         public static bool LessThanOrEqual(Kilogram a, Kilogram b)
         {
-            return !LessThan(a, b) ? true : Equal(a, b);
+            return LessThan(a, b) ? true : Equal(a, b);
         }
 
         public static bool GreaterThan(Kilogram a, Kilogram b)
@@ -159,7 +159,7 @@ namespace RENDALOR.Units.Mass
 
         public static bool GreaterThanOrEqual(Kilogram a, Kilogram b)
         {
-            return !GreaterThan(a, b) ? true : Equal(a, b);
+            return GreaterThan(a, b) ? true : Equal(a, b);
         }
 
         #endregion
@@ -191,7 +191,7 @@ namespace RENDALOR.Units.Mass
 
         public static bool LessThanOrEqual(Kilogram a, Kilogram b, double toleranceOverride)
         {
-            return !LessThan(a, b, toleranceOverride) ? true : Equal(a, b, toleranceOverride);
+            return LessThan(a, b, toleranceOverride) ? true : Equal(a, b, toleranceOverride);
         }
 
         public static bool GreaterThan(Kilogram a, Kilogram b, double toleranceOverride)
@@ -201,7 +201,7 @@ namespace RENDALOR.Units.Mass
 
         public static bool GreaterThanOrEqual(Kilogram a, Kilogram b, double toleranceOverride)
         {
-            return !GreaterThan(a, b, toleranceOverride) ? true : Equal(a, b, toleranceOverride);
+            return GreaterThan(a, b, toleranceOverride) ? true : Equal(a, b, toleranceOverride);
         }
 
         #endregion
