@@ -264,13 +264,13 @@ namespace RENDALOR.Units
         #region "Operators"
         public static bool operator ==(Measurement<TBaseUnit, TSelf> object1, TBaseUnit object2)
         {
-            // Equality with a bare value means the value lies inside Tolerance, with both ends
-            // included. A measurement without a tolerance throws here.
-            return (object1 is null ? object2.Equals((IUnitizedValue)null) : object1.Tolerance.Contains(object2, true, true));
+            // Equality with a bare value means the difference from it lies inside Tolerance, with
+            // both ends included. A measurement without a tolerance throws here.
+            return (object1 is null ? object2.Equals((IUnitizedValue)null) : object1.Tolerance.Contains((TBaseUnit)object2.ReassignClone(object1.Value.InSystemUnits() - object2.InSystemUnits()), true, true));
         }
         public static bool operator !=(Measurement<TBaseUnit, TSelf> object1, TBaseUnit object2)
         {
-            return !object2.Equals((IUnitizedValue)(object1 is null ? (TBaseUnit?)null : object1.Value));
+            return !(object1 == object2);
         }
         public static bool operator >(Measurement<TBaseUnit, TSelf> object1, TBaseUnit object2)
         {
