@@ -112,7 +112,16 @@ namespace RENDALOR.Units
 
             return Identity.Equals(other.Identity) &&
                    Equals(Tolerances, other.Tolerances) &&
-                   Equals(DefaultUnits, other.DefaultUnits);
+                   DefaultUnitsEqual(DefaultUnits, other.DefaultUnits);
+        }
+
+        private static bool DefaultUnitsEqual(Dictionary<Type, Type> a, Dictionary<Type, Type> b)
+        {
+            if (ReferenceEquals(a, b)) return true;
+            if (a == null || b == null || a.Count != b.Count) return false;
+            foreach (var kvp in a)
+                if (!b.TryGetValue(kvp.Key, out var v) || v != kvp.Value) return false;
+            return true;
         }
 
         private Dictionary<Type, Type> _defaultUnits;
