@@ -177,7 +177,7 @@ namespace RENDALOR.Units.Pressure
         IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
         {
             if (addend is IPressure)
-                return ReassignClone(Value + addend.Value);
+                return ReassignClone(Value + ConvertFromSystemUnit(addend.InSystemUnits()));
 
             // Absolute values are combined in system units, then converted back to megapascals.
             if (addend is IAbsolute)
@@ -190,7 +190,7 @@ namespace RENDALOR.Units.Pressure
         IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
         {
             if (subtrahend is IPressure)
-                return ReassignClone(Value - subtrahend.Value);
+                return ReassignClone(Value - ConvertFromSystemUnit(subtrahend.InSystemUnits()));
 
             if (subtrahend is IAbsolute)
                 return ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
