@@ -55,7 +55,7 @@ namespace RENDALOR.Units
 
             var valueMatch = object.Equals(Factor, other.Factor);
 
-            var measureMatch = Measurement == null || Measurement.ToDouble().Equals(other.Measurement?.ToDouble());
+            var measureMatch = Measurement == null ? other.Measurement == null : Measurement.ToDouble().Equals(other.Measurement?.ToDouble());
 
             return valueMatch & measureMatch;
         }
@@ -91,7 +91,7 @@ namespace RENDALOR.Units
                 return tMeasurement;
             }
 
-            tMeasurement.Value = ((T)tMeasurement.ReassignClone(measurement.ToDouble() * Factor.Value)).Value;
+            tMeasurement.Value = ((TMeasurement)tMeasurement.ReassignClone(measurement.ToDouble() * Factor.Value)).Value;
 
             return tMeasurement;
         }
@@ -103,7 +103,7 @@ namespace RENDALOR.Units
             if (Factor != null)
                 factor = Factor.Value;
 
-            return new ProportionalMeasurement<T>((T)Measurement.Clone())
+            return new ProportionalMeasurement<T>((T)Measurement?.Clone())
             {
                 Factor = factor
             };
