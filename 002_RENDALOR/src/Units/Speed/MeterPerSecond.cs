@@ -457,7 +457,7 @@ namespace RENDALOR.Units.Speed
 		{
 			if (addend is ILinearSpeed)
 			{
-				return ((IUnitizedValue)ReassignClone(Value + addend.Value));
+				return ((IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() + addend.InSystemUnits())));
 			}
 			if (addend is IAbsolute)
 			{
@@ -474,7 +474,7 @@ namespace RENDALOR.Units.Speed
 		{
 			if (subtrahend is ILinearSpeed)
 			{
-				return ((IUnitizedValue)ReassignClone(Value - subtrahend.Value));
+				return ((IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits())));
 			}
 			if (subtrahend is IAbsolute)
 			{
