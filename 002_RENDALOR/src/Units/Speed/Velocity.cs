@@ -270,7 +270,7 @@ namespace RENDALOR.Units.Speed
         {
             if (addend is ILinearSpeed)
             {
-                return ReassignClone(Value + addend.Value);
+                return ReassignClone(ConvertFromSystemUnit(InSystemUnits() + addend.InSystemUnits()));
             }
             else if (addend is RENDALOR.Units.Absolute.IAbsolute)
             {
@@ -292,7 +292,7 @@ namespace RENDALOR.Units.Speed
         {
             if (subtrahend is ILinearSpeed)
             {
-                return ReassignClone(Value - subtrahend.Value);
+                return ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
             }
             else if (subtrahend is RENDALOR.Units.Absolute.IAbsolute)
             {
@@ -790,7 +790,7 @@ namespace RENDALOR.Units.Speed
         {
             if (addend is ILinearSpeed)
             {
-                return ReassignClone(Value + addend.Value);
+                return ReassignClone(ConvertFromSystemUnit(InSystemUnits() + addend.InSystemUnits()));
             }
             else if (addend is RENDALOR.Units.Absolute.IAbsolute)
             {
@@ -808,7 +808,7 @@ namespace RENDALOR.Units.Speed
         {
             if (subtrahend is ILinearSpeed)
             {
-                return ReassignClone(Value - subtrahend.Value);
+                return ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
             }
             else if (subtrahend is RENDALOR.Units.Absolute.IAbsolute)
             {

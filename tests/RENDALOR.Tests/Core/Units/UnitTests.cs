@@ -4,6 +4,7 @@ using RENDALOR.Units;
 using RENDALOR.Units.Angle;
 using RENDALOR.Units.Length;
 using RENDALOR.Units.Mass;
+using RENDALOR.Units.Speed;
 using RENDALOR.Tests.Core.Objects;
 using Xunit;
 
@@ -31,6 +32,15 @@ namespace RENDALOR.Tests.Core.Units
             Assert.Equal(1250, ((mm)length.Value).Value, 9);
             Assert.Equal(750, ((IUnitizedValue)(mm)1000).Subtract(parsed).Value, 9);
             Assert.Equal(Math.PI, ((rad)(deg)180).Value, 9);
+        }
+
+        [Fact]
+        public void Linear_speeds_add_and_subtract_across_units()
+        {
+            var sum = ((IUnitizedValue)new MillimetrePerSecond(500)).Add(new CentimetrePerSecond(25));
+            Assert.IsType<MillimetrePerSecond>(sum);
+            Assert.Equal(750, sum.Value, 9);
+            Assert.Equal(50, ((IUnitizedValue)new CentimetrePerSecond(100)).Subtract(new MillimetrePerSecond(500)).Value, 9);
         }
 
         [Fact]
