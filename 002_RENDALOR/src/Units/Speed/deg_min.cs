@@ -41,7 +41,7 @@ namespace RENDALOR.Units.Speed {
 		/// </summary> 
 		/// <param name="measurement">The measurement to clone.</param>
 		public deg_min(IAngularSpeed measurement) {
-			// The source goes through system units: 1 rot/s is 2π and becomes 6 deg_min. A null
+			// The source goes through system units: 1 rot/s is 2π and becomes 21600 deg_min. A null
 			// measurement throws at InSystemUnits.
 			Value = ConvertFromSystemUnit(measurement.InSystemUnits());
 		}
@@ -92,9 +92,9 @@ namespace RENDALOR.Units.Speed {
 		/// <param name="value">The value to convert.</param>
 		/// <returns>Converted value as a double.</returns>
 		public static double ConvertToSystemUnit(double value) {
-			// 0.017453292519943295 is π/180. With the factor 60 on top, 1 °/min gives about 1.0472
-			// in system units and 6 °/min gives 2π.
-			return value*0.017453292519943295*60.0;
+			// 0.017453292519943295 is π/180. With the division by 60 on top, 1 °/min gives about
+			// 0.00029089 in system units and 21600 °/min gives 2π.
+			return value*0.017453292519943295/60.0;
 		}
 		/// <summary>
 		/// Converts a value from the experiment's base unit space.
@@ -103,8 +103,8 @@ namespace RENDALOR.Units.Speed {
 		/// <returns>Converted value as a double.</returns>
 		public static double ConvertFromSystemUnit(double value) {
 			// Undoes both factors of ConvertToSystemUnit one after the other: 2π divided by π/180
-			// is 360, and 360 / 60 gives 6.
-			return value/0.017453292519943295/60.0;
+			// is 360, and 360 × 60 gives 21600.
+			return value/0.017453292519943295*60.0;
 		}
 		/// <summary>
 		/// Converts a value to the experiment's base unit space, using an instance rather than static method.
@@ -156,7 +156,7 @@ namespace RENDALOR.Units.Speed {
 		/// </summary>
 		/// <param name="measurement">The measurement to convert.</param>
 		public static explicit operator rot_s(deg_min measurement){
-			// 6 °/min is 2π in system units, which gives exactly 1 rot/s.
+			// 21600 °/min is 2π in system units, which gives 1 rot/s.
 			return new rot_s(rot_s.ConvertFromSystemUnit(measurement.InSystemUnits()));
 		}
 		/// <summary>
@@ -164,7 +164,7 @@ namespace RENDALOR.Units.Speed {
 		/// </summary>
 		/// <param name="measurement">The measurement to convert.</param>
 		public static explicit operator rad_min(deg_min measurement){
-			// 180 °/min is 60π in system units, and 60π / 60 gives π ≈ 3.1416 rad_min.
+			// 180 °/min is π/60 in system units, which is π ≈ 3.1416 rad_min.
 			return new rad_min(rad_min.ConvertFromSystemUnit(measurement.InSystemUnits()));
 		}
 		/// <summary>
@@ -256,7 +256,7 @@ namespace RENDALOR.Units.Speed {
 					throw new Alerts.ArgumentInvalidAlert("Incompatible units.", string.Format("{0} cannot be added to {1}.", addend, this));
 				}
 			}
-			// 6 °/min plus 1 rot/s is 2π + 2π = 4π in system units, which comes back as 12 °/min.
+			// 6 °/min plus 1 rot/s is π/1800 + 2π in system units, which comes back as 21606 °/min.
 			return ReassignClone(ConvertFromSystemUnit(InSystemUnits()+addend.InSystemUnits()));
 		}
 		IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend) {
@@ -456,7 +456,7 @@ namespace RENDALOR.Units.Speed {
 		/// <para>Equality comparison is performed with Math.Net's precision library FloatingPointEpsilon support to account for double value drift and noise. Lesss and greater comparison have no margin for error however, so they will give results based on double internal binary.</para>
 		/// </remarks>
 		public bool Equals(IAngularSpeed value){
-			// The other speed is converted into °/min first, so 1 rot/s equals 6 °/min here.
+			// The other speed is converted into °/min first, so 1 rot/s equals 21600 °/min here.
 			return Equals(ConvertFromSystemUnit(value.InSystemUnits()));
 		}
 		/// <summary>

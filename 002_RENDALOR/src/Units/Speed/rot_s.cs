@@ -43,7 +43,7 @@ namespace RENDALOR.Units.Speed {
 		/// <param name="measurement">The measurement to clone.</param>
 		public rot_s(IAngularSpeed measurement) {
 			// The source is read through system units, so any IAngularSpeed converts in: a deg_min
-			// of 6 is 2π in system units and becomes 1 rot/s. A null measurement throws at
+			// of 21600 is 2π in system units and becomes 1 rot/s. A null measurement throws at
 			// InSystemUnits.
 			Value = ConvertFromSystemUnit(measurement.InSystemUnits());
 		}
@@ -158,7 +158,7 @@ namespace RENDALOR.Units.Speed {
 		/// </summary>
 		/// <param name="measurement">The measurement to convert.</param>
 		public static explicit operator deg_min(rot_s measurement){
-			// 1 rot/s becomes 2π in system units, which comes out as 6 deg_min.
+			// 1 rot/s becomes 2π in system units, which comes out as 21600 deg_min.
 			return new deg_min(deg_min.ConvertFromSystemUnit(measurement.InSystemUnits()));
 		}
 		/// <summary>
@@ -259,8 +259,8 @@ namespace RENDALOR.Units.Speed {
 					throw new Alerts.ArgumentInvalidAlert("Incompatible units.", string.Format("{0} cannot be added to {1}.", addend, this));
 				}
 			}
-			// With mixed units, 1 rot/s plus 6 deg_min is 2π + 2π in system units, returned as 2
-			// rot/s.
+			// With mixed units, 1 rot/s plus 21600 deg_min is 2π + 2π in system units, returned as
+			// 2 rot/s.
 			return ReassignClone(ConvertFromSystemUnit(InSystemUnits()+addend.InSystemUnits()));
 		}
 		IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend) {
@@ -461,8 +461,8 @@ namespace RENDALOR.Units.Speed {
 		/// <para>Equality comparison is performed with Math.Net's precision library FloatingPointEpsilon support to account for double value drift and noise. Lesss and greater comparison have no margin for error however, so they will give results based on double internal binary.</para>
 		/// </remarks>
 		public bool Equals(IAngularSpeed value){
-			// The other speed is brought into rot/s before the tolerant comparison, so 6 deg_min
-			// equals 1 rot/s.
+			// The other speed is brought into rot/s before the tolerant comparison, so 21600
+			// deg_min equals 1 rot/s.
 			return Equals(ConvertFromSystemUnit(value.InSystemUnits()));
 		}
 		/// <summary>

@@ -35,6 +35,13 @@ namespace RENDALOR.Tests.Core.Units
         }
 
         [Fact]
+        public void Degrees_per_minute_convert_to_rotations_per_second()
+        {
+            // One turn per second is 360 degrees per second, or 21600 degrees per minute.
+            Assert.Equal(1, ((rot_s)(deg_min)21600).Value, 9);
+        }
+
+        [Fact]
         public void Linear_speeds_add_and_subtract_across_units()
         {
             var sum = ((IUnitizedValue)new MillimetrePerSecond(500)).Add(new CentimetrePerSecond(25));
