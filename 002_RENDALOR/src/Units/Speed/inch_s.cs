@@ -288,7 +288,7 @@ namespace RENDALOR.Units.Speed
 		{
 			if (addend is ILinearSpeed)
 			{
-				return ((IUnitizedValue)ReassignClone(Value + addend.Value));
+				return ((IUnitizedValue)ReassignClone(Value + ConvertFromSystemUnit(addend.InSystemUnits())));
 			}
 			if (addend is IAbsolute)
 			{
@@ -304,7 +304,7 @@ namespace RENDALOR.Units.Speed
 		{
 			if (subtrahend is ILinearSpeed)
 			{
-				return ((IUnitizedValue)ReassignClone(Value - subtrahend.Value));
+				return ((IUnitizedValue)ReassignClone(Value - ConvertFromSystemUnit(subtrahend.InSystemUnits())));
 			}
 			if (subtrahend is IAbsolute)
 			{
