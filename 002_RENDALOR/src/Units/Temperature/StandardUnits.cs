@@ -258,11 +258,10 @@ namespace RENDALOR.Units.Temperature
 
 		IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
 		{
-			// Through this interface temperatures are summed as kelvin and the total is converted
-			// back, so 10 °C + 10 °C gives (283.15 + 283.15) - 273.15 = 293.15 °C, while
-			// Add(Celsius) gives 20 °C. ITemperature is tested before IAbsolute, so a type
-			// implementing both takes this path.
-			if (addend is ITemperature) return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(this.InSystemUnits() + addend.InSystemUnits()));
+			// Through this interface the addend is converted to Celsius and the Celsius numbers are
+			// summed, so 10 °C + 10 °C gives 20 °C, as Add(Celsius) does. ITemperature is tested
+			// before IAbsolute, so a type implementing both takes this path.
+			if (addend is ITemperature) return (IUnitizedValue)ReassignClone(this.Value + ConvertFromSystemUnit(addend.InSystemUnits()));
 			// An absolute quantity is added to the Celsius number as is, with no conversion: 10 °C
 			// plus 5 gives 15 °C.
 			if (addend is RENDALOR.Units.Absolute.IAbsolute) return (IUnitizedValue)ReassignClone(this.Value + addend.Value);
@@ -271,9 +270,9 @@ namespace RENDALOR.Units.Temperature
 
 		IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
 		{
-			// Both sides go to kelvin first. For example, 30 °C - 10 °C gives 20 K, which is
-			// returned as 20 - 273.15 = -253.15 °C.
-			if (subtrahend is ITemperature) return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(this.InSystemUnits() - subtrahend.InSystemUnits()));
+			// The subtrahend is converted to Celsius first. For example, 30 °C - 10 °C gives 20 °C,
+			// as Subtract(Celsius) does.
+			if (subtrahend is ITemperature) return (IUnitizedValue)ReassignClone(this.Value - ConvertFromSystemUnit(subtrahend.InSystemUnits()));
 			if (subtrahend is RENDALOR.Units.Absolute.IAbsolute) return (IUnitizedValue)ReassignClone(this.Value - subtrahend.Value);
 			else { throw new ArgumentInvalidAlert("Incompatible units.", string.Format("{0} cannot be subtracted from {1}.", subtrahend, this)); }
 		}
@@ -394,16 +393,16 @@ namespace RENDALOR.Units.Temperature
 
 		IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
 		{
-			// The sum is taken in kelvin and converted back, so 0 °F + 0 °F gives about 459.67 °F,
-			// while Add(Fahrenheit) gives 0 °F.
-			if (addend is ITemperature) return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(this.InSystemUnits() + addend.InSystemUnits()));
+			// The addend is converted to Fahrenheit and the numbers are summed, so 0 °F + 0 °F
+			// gives about 0 °F, as Add(Fahrenheit) does.
+			if (addend is ITemperature) return (IUnitizedValue)ReassignClone(this.Value + ConvertFromSystemUnit(addend.InSystemUnits()));
 			if (addend is RENDALOR.Units.Absolute.IAbsolute) return (IUnitizedValue)ReassignClone(this.Value + addend.Value);
 			else { throw new ArgumentInvalidAlert("Incompatible units.", string.Format("{0} cannot be added to {1}.", addend, this)); }
 		}
 
 		IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
 		{
-			if (subtrahend is ITemperature) return (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(this.InSystemUnits() - subtrahend.InSystemUnits()));
+			if (subtrahend is ITemperature) return (IUnitizedValue)ReassignClone(this.Value - ConvertFromSystemUnit(subtrahend.InSystemUnits()));
 			if (subtrahend is RENDALOR.Units.Absolute.IAbsolute) return (IUnitizedValue)ReassignClone(this.Value - subtrahend.Value);
 			else { throw new ArgumentInvalidAlert("Incompatible units.", string.Format("{0} cannot be subtracted from {1}.", subtrahend, this)); }
 		}

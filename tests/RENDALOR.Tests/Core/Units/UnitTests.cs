@@ -5,6 +5,7 @@ using RENDALOR.Units.Angle;
 using RENDALOR.Units.Length;
 using RENDALOR.Units.Mass;
 using RENDALOR.Units.Speed;
+using RENDALOR.Units.Temperature;
 using RENDALOR.Tests.Core.Objects;
 using Xunit;
 
@@ -48,6 +49,13 @@ namespace RENDALOR.Tests.Core.Units
             Assert.IsType<MillimetrePerSecond>(sum);
             Assert.Equal(750, sum.Value, 9);
             Assert.Equal(50, ((IUnitizedValue)new CentimetrePerSecond(100)).Subtract(new MillimetrePerSecond(500)).Value, 9);
+        }
+
+        [Fact]
+        public void Celsius_values_add_and_subtract_as_plain_degrees()
+        {
+            Assert.Equal(20, ((IUnitizedValue)(Celsius)10).Add((Celsius)10).Value, 9);
+            Assert.Equal(20, ((IUnitizedValue)(Celsius)30).Subtract((Celsius)10).Value, 9);
         }
 
         [Fact]
