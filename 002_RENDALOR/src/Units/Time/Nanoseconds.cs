@@ -571,7 +571,7 @@ namespace RENDALOR.Units.Time
         /// <returns>A signed integer indicating the result: <code>-1</code> if this instance is less than <paramref name="other"/>, <code>0</code> if this instance is equal to <paramref name="other"/> and <code>1</code> if this instance is greater than <paramref name="other"/>.</returns>
         public int CompareTo(Nanoseconds other)
         {
-            // Boxes to ITime so the comparison goes through seconds, like any other time.
+            // Boxes to ITime so the comparison runs in nanoseconds.
             return CompareTo((ITime)other);
         }
 
@@ -582,9 +582,9 @@ namespace RENDALOR.Units.Time
         /// <returns>A signed integer indicating the result: <code>-1</code> if this instance is less than <paramref name="other"/>, <code>0</code> if this instance is equal to <paramref name="other"/> and <code>1</code> if this instance is greater than <paramref name="other"/>.</returns>
         public int CompareTo(ITime other)
         {
-            // The tolerance is applied to both values in seconds. Results within
-            // Time.DefaultEpsilon seconds compare as 0.
-            return Precision.CompareTo(InSystemUnits(), other.InSystemUnits(), Time.DefaultEpsilon);
+            // The tolerance is applied to both values in nanoseconds, as in Equals. Results within
+            // Time.DefaultEpsilon nanoseconds compare as 0.
+            return Precision.CompareTo(Value, ConvertFromSystemUnit(other.InSystemUnits()), Time.DefaultEpsilon);
         }
     }
 }
