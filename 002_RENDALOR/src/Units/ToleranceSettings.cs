@@ -107,7 +107,17 @@ namespace RENDALOR.Units
             if (ReferenceEquals(this, other)) return true;
 
             return Identity.Equals(other.Identity) &&
-                   Equals(Register, other.Register);
+                   RegisterEquals(other.Register);
+        }
+
+        private bool RegisterEquals(Dictionary<Type, IUnitizedValue> otherRegister)
+        {
+            if (Register.Count != otherRegister.Count) return false;
+
+            foreach (var kvp in Register)
+                if (!otherRegister.TryGetValue(kvp.Key, out var value) || !Equals(kvp.Value, value)) return false;
+
+            return true;
         }
     }
 }
