@@ -266,7 +266,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
 
         public override int GetHashCode()
         {
-            var hashCode = base.GetHashCode();
+            var hashCode = Identity.GetHashCode();
 
             // Multiply-by-397 and xor combining; overflow wraps in the default unchecked context.
             hashCode = (hashCode * 397) ^ IsPositionFree.GetHashCode();
