@@ -29,9 +29,9 @@ namespace RENDALOR.Numerics.Expressions
             
         }
         /// <summary>
-        /// Throws if no operand has been set, as after the parameterless constructor.
+        /// Empty if no operand has been set, as after the parameterless constructor.
         /// </summary>
-        internal override List<Variable> Variables => BaseValue.Variables;
+        internal override List<Variable> Variables => BaseValue?.Variables ?? new List<Variable>();
         /// <summary>
         /// Clone method prdoucing a deep copy of the value. Creates a deep copy to avoid null assingment of set values.
         /// </summary>
