@@ -101,10 +101,12 @@ namespace RENDALOR.Linguistics.Grammar {
                     StateChanged |= temp.StateChanged;
                 }
                 if (!string.IsNullOrEmpty(s)) {
-                    sb.Append(s);
                     // Appends the separator block itself, not the ArraySeparator string, so the
-                    // text comes from CodeBlock's ToString.
-                    sb.Append(CodeBlock.FromString(ArraySeparator, false));
+                    // text comes from CodeBlock's ToString. It goes only between values.
+                    if (sb.Length > 0) {
+                        sb.Append(CodeBlock.FromString(ArraySeparator, false));
+                    }
+                    sb.Append(s);
                 }
           }
 
