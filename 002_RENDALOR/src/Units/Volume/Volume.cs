@@ -279,7 +279,7 @@ namespace RENDALOR.Units.Volume
         }
         public static bool operator !=(Volume object1, Volume object2)
         {
-            return !((object)object1 != null ? object1.Equals((object)object2) : true);
+            return !((object)object1 != null ? object1.Equals((object)object2) : (object)object2 == null);
         }
         /// <summary>
         /// A null Volume never equals a CubicMeter. The difference Value minus object2 is tested
