@@ -593,9 +593,9 @@ namespace RENDALOR.Units.Electrical
                 return ReassignClone(Value - subtrahend.Value);
             }
 
-            // Any other non-absolute value is subtracted in system units. A null subtrahend throws
-            // NullReferenceException here.
-            return ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
+            // Any other non-absolute value belongs to a different category and is rejected as
+            // incompatible.
+            throw new ArgumentInvalidAlert("Incompatible units.", $"{subtrahend} cannot be subtracted from {this}.");
         }
 
 
