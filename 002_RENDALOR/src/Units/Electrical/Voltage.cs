@@ -437,9 +437,7 @@ namespace RENDALOR.Units.Electrical
         /// </returns>
         IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend) =>
             !(addend is IElectricTension)
-            ? addend is IAbsolute
             ? throw new ArgumentInvalidAlert("Incompatible units.", $"{addend} cannot be added to {this}.")
-            : (IUnitizedValue)ReassignClone(Value + addend.Value)
             : (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() + addend.InSystemUnits()));
 
         /// <summary>
@@ -453,9 +451,7 @@ namespace RENDALOR.Units.Electrical
         /// </returns>
         IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend) =>
             !(subtrahend is IElectricTension)
-            ? subtrahend is IAbsolute
             ? throw new ArgumentInvalidAlert("Incompatible units.", $"{subtrahend} cannot be subtracted from {this}.")
-            : (IUnitizedValue)ReassignClone(Value - subtrahend.Value)
             : (IUnitizedValue)ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
 
         /// <summary>
