@@ -328,10 +328,8 @@ namespace RENDALOR.Units.Electrical
                 throw new Alerts.ArgumentInvalidAlert("Incompatible units.",$"{addend} cannot be added to {this}.");
             }
             else {
-                // Any other unit, including a plain unitless value, contributes its raw Value with
-                // no conversion, so 5 plus a value of 2 gives 7 in ohm-metres. A null addend
-                // throws NullReferenceException here when Value is read.
-                return ReassignClone(Value + addend.Value);
+                // Any other unit belongs to a different category and is rejected as incompatible.
+                throw new Alerts.ArgumentInvalidAlert("Incompatible units.",$"{addend} cannot be added to {this}.");
             }
         }
         /// <summary>
@@ -342,8 +340,7 @@ namespace RENDALOR.Units.Electrical
         IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
         {
             // The branch order matches Add: resistivities first, absolute units rejected, and
-            // everything else taken by raw number. A null subtrahend falls through to the last
-            // branch.
+            // everything else rejected too. A null subtrahend falls through to the last branch.
             if (subtrahend is IElectricResistivity) {
                 // The result is this minus the subtrahend, computed in system units. For example,
                 // 5 minus a resistivity of 42 gives -37.
@@ -355,9 +352,8 @@ namespace RENDALOR.Units.Electrical
                 throw new Alerts.ArgumentInvalidAlert("Incompatible units.", $"{subtrahend} cannot be subtracted from {this}.");
             }
             else {
-                // Raw Value subtraction with no conversion, so 5 minus a unitless 2 gives 3 in
-                // ohm-metres. A null subtrahend throws NullReferenceException when Value is read.
-                return ReassignClone(Value - subtrahend.Value);
+                // Any other unit belongs to a different category and cannot be subtracted.
+                throw new Alerts.ArgumentInvalidAlert("Incompatible units.", $"{subtrahend} cannot be subtracted from {this}.");
             }
         }
 
