@@ -288,14 +288,10 @@ namespace RENDALOR.Units.Speed
         IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
         {
             // The ILinearSpeed test comes first, so a speed is added in m/s and the result is
-            // turned back into mph. A value that is neither a speed nor IAbsolute has its raw
-            // Value added as if it were already mph. A null addend fails both tests and throws
-            // NullReferenceException when its Value is read.
+            // turned back into mph. Any other value, including null, throws.
             return addend is ILinearSpeed measurement
                 ? ReassignClone(ConvertFromSystemUnit(InSystemUnits() + measurement.InSystemUnits()))
-                : addend is IAbsolute
-                ? throw new Alerts.ArgumentInvalidAlert("Incompatible units.", $"{addend} cannot be added to {this}.")
-                : ReassignClone(Value + addend.Value);
+                : throw new Alerts.ArgumentInvalidAlert("Incompatible units.", $"{addend} cannot be added to {this}.");
         }
 
         /// <summary>
@@ -308,13 +304,11 @@ namespace RENDALOR.Units.Speed
         /// (i.e you can only perform temperature subtractions with other temperature measurements)</exception>
         IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
         {
-            // This follows the same rules and order as Add. A speed is subtracted in m/s, an
-            // IAbsolute throws, and any other value has its raw Value subtracted as mph.
+            // This follows the same rules and order as Add. A speed is subtracted in m/s, and any
+            // other value throws.
             return subtrahend is ILinearSpeed measurement
                 ? ReassignClone(ConvertFromSystemUnit(InSystemUnits() - measurement.InSystemUnits()))
-                : subtrahend is IAbsolute
-                ? throw new Alerts.ArgumentInvalidAlert("Incompatible units.", $"{subtrahend} cannot be subtracted from {this}.")
-                : ReassignClone(Value - subtrahend.Value);
+                : throw new Alerts.ArgumentInvalidAlert("Incompatible units.", $"{subtrahend} cannot be subtracted from {this}.");
         }
 
         /// <summary>
