@@ -563,7 +563,7 @@ namespace RENDALOR.Units.Time
         /// <returns>A signed integer indicating the result: <code>-1</code> if this instance is less than <paramref name="other"/>, <code>0</code> if this instance is equal to <paramref name="other"/> and <code>1</code> if this instance is greater than <paramref name="other"/>.</returns>
         public int CompareTo(Milliseconds other)
         {
-            // Boxes to ITime so the comparison runs in seconds.
+            // Boxes to ITime so the comparison runs in milliseconds.
             return CompareTo((ITime)other);
         }
 
@@ -574,9 +574,9 @@ namespace RENDALOR.Units.Time
         /// <returns>A signed integer indicating the result: <code>-1</code> if this instance is less than <paramref name="other"/>, <code>0</code> if this instance is equal to <paramref name="other"/> and <code>1</code> if this instance is greater than <paramref name="other"/>.</returns>
         public int CompareTo(ITime other)
         {
-            // The tolerance is applied to both values in seconds. Results within
-            // Time.DefaultEpsilon seconds compare as 0.
-            return Precision.CompareTo(InSystemUnits(), other.InSystemUnits(), Time.DefaultEpsilon);
+            // The other time is converted into milliseconds first. Results within
+            // Time.DefaultEpsilon milliseconds compare as 0.
+            return Precision.CompareTo(Value, ConvertFromSystemUnit(other.InSystemUnits()), Time.DefaultEpsilon);
         }
     }
 }
