@@ -41,8 +41,8 @@ namespace RENDALOR.Units.Speed {
 		/// </summary> 
 		/// <param name="measurement">The measurement to clone.</param>
 		public rad_min(IAngularSpeed measurement) {
-			// The measurement is read through system units: 1 rot/s is 2π, and 2π / 60 gives about
-			// 0.10472 rad_min. A null measurement throws at InSystemUnits.
+			// The measurement is read through system units: 1 rot/s is 2π, and 2π × 60 gives about
+			// 376.99 rad_min. A null measurement throws at InSystemUnits.
 			Value = ConvertFromSystemUnit(measurement.InSystemUnits());
 		}
 
@@ -92,9 +92,9 @@ namespace RENDALOR.Units.Speed {
 		/// <param name="value">The value to convert.</param>
 		/// <returns>Converted value as a double.</returns>
 		public static double ConvertToSystemUnit(double value) {
-			// 1 rad/min gives 60 in system units and 2 gives 120. This must remain the exact
+			// 60 rad/min gives 1 in system units and 120 gives 2. This must remain the exact
 			// inverse of ConvertFromSystemUnit.
-			return value*60.0;
+			return value/60.0;
 		}
 		/// <summary>
 		/// Converts a value from the experiment's base unit space.
@@ -102,8 +102,8 @@ namespace RENDALOR.Units.Speed {
 		/// <param name="value">The value to convert.</param>
 		/// <returns>Converted value as a double.</returns>
 		public static double ConvertFromSystemUnit(double value) {
-			// Reverses the factor: 120 gives 2 and 60 gives 1.
-			return value/60.0;
+			// Reverses the factor: 2 gives 120 and 1 gives 60.
+			return value*60.0;
 		}
 		/// <summary>
 		/// Converts a value to the experiment's base unit space, using an instance rather than static method.
@@ -153,7 +153,7 @@ namespace RENDALOR.Units.Speed {
 		/// </summary>
 		/// <param name="measurement">The measurement to convert.</param>
 		public static explicit operator rot_s(rad_min measurement){
-			// 1 rad/min is 60 in system units, and 60 / 2π gives about 9.549 rot/s.
+			// 1 rad/min is 1/60 in system units, and (1/60) / 2π gives about 0.0026526 rot/s.
 			return new rot_s(rot_s.ConvertFromSystemUnit(measurement.InSystemUnits()));
 		}
 		/// <summary>
@@ -161,7 +161,7 @@ namespace RENDALOR.Units.Speed {
 		/// </summary>
 		/// <param name="measurement">The measurement to convert.</param>
 		public static explicit operator deg_min(rad_min measurement){
-			// 1 rad/min is 60 in system units, which comes out as about 57.296 deg_min.
+			// 1 rad/min is 1/60 in system units, which comes out as about 57.296 deg_min.
 			return new deg_min(deg_min.ConvertFromSystemUnit(measurement.InSystemUnits()));
 		}
 		/// <summary>
@@ -251,8 +251,8 @@ namespace RENDALOR.Units.Speed {
 					throw new Alerts.ArgumentInvalidAlert("Incompatible units.", string.Format("{0} cannot be added to {1}.", addend, this));
 				}
 			}
-			// 1 rad/min plus 6 deg_min is 60 + 2π ≈ 66.283 in system units, returned as about
-			// 1.1047 rad/min.
+			// 1 rad/min plus 6 deg_min is 1/60 + π/1800 ≈ 0.018412 in system units, returned as
+			// about 1.1047 rad/min.
 			return ReassignClone(ConvertFromSystemUnit(InSystemUnits()+addend.InSystemUnits()));
 		}
 		IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend) {
@@ -454,7 +454,7 @@ namespace RENDALOR.Units.Speed {
 		/// </remarks>
 		public bool Equals(IAngularSpeed value){
 			// The other speed is converted into rad/min first, so 1 rot/s compares equal to about
-			// 0.10472 rad/min.
+			// 376.99 rad/min.
 			return Equals(ConvertFromSystemUnit(value.InSystemUnits()));
 		}
 		/// <summary>

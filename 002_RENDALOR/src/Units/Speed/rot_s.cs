@@ -166,7 +166,7 @@ namespace RENDALOR.Units.Speed {
 		/// </summary>
 		/// <param name="measurement">The measurement to convert.</param>
 		public static explicit operator rad_min(rot_s measurement){
-			// 1 rot/s becomes 2π in system units, and 2π / 60 ≈ 0.10472 rad_min.
+			// 1 rot/s becomes 2π in system units, and 2π × 60 ≈ 376.99 rad_min.
 			return new rad_min(rad_min.ConvertFromSystemUnit(measurement.InSystemUnits()));
 		}
 		/// <summary>
