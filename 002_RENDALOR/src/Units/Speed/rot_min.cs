@@ -29,11 +29,11 @@ namespace RENDALOR.Units.Speed
         public Type CategoryType => _categroyType;
 
         /// <summary>
-        /// Values scale by 120 into system units and back, so 2 rot/min gives 240 and 240 gives 2
+        /// Values scale by 2π/60 into system units and back, so 60 rot/min gives 2π and 2π gives 60
         /// again. Every cross-unit path below relies on this pair staying exact inverses.
         /// </summary>
-        public static double ConvertToSystemUnit(double value) => value * 120;
-        public static double ConvertFromSystemUnit(double value) => value / 120;
+        public static double ConvertToSystemUnit(double value) => value * 2.0 * Math.PI / 60.0;
+        public static double ConvertFromSystemUnit(double value) => value * 60.0 / (2.0 * Math.PI);
 
         public double ConvertToSystemUnitFromInstance(double value) => ConvertToSystemUnit(value);
 
@@ -71,8 +71,8 @@ namespace RENDALOR.Units.Speed
 
         /// <summary>
         /// The IAngularSpeed arm is tested first, so a type implementing both interfaces is
-        /// converted. For example, 1 rot/min plus a speed of 120 system units gives (120 + 120) /
-        /// 120 = 2. An IAbsolute addend is taken as plain rot/min.
+        /// converted. For example, 1 rot/min plus a speed of 2π/60 system units gives 2 rot/min.
+        /// An IAbsolute addend is taken as plain rot/min.
         /// </summary>
         IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend) => addend switch
         {
