@@ -19,9 +19,9 @@ namespace RENDALOR.Objects.Mechanisms.Processes
         /// </summary>
         public static void GetProperties([Reflection.Attributes.Default] ToolState state, out Spatial.MatrixFrame absolutePosition, out Spatial.MatrixFrame relativePosition, out Reference reference, out LinearSpeed positionSpeed, out LinearAcceleration positionAcceleration, out AngularSpeed orientationVelocity, out AngularAcceleration orientationAcceleration, out List<Alert> notification)
         {
-            absolutePosition = state?.EndPointPosition.LocationInWorld(false);
-            relativePosition = state?.EndPointPosition.Frame;
-            reference = state?.EndPointPosition.Host;
+            absolutePosition = state?.EndPointPosition?.LocationInWorld(false);
+            relativePosition = state?.EndPointPosition?.Frame;
+            reference = state?.EndPointPosition?.Host;
 
             positionSpeed = state?.PositionSpeed;
             positionAcceleration = state?.LinearAcceleration;
