@@ -98,7 +98,7 @@ namespace RENDALOR.Procedures.Actions
                         int index = -1;
                         // When the counts match, the move at the same position is tried first
                         // before searching.
-                        if (numTargets == sequenceMotionSettings.Count && mSettings.Equals(sequenceMotionSettings[i]))
+                        if (numTargets == sequenceMotionSettings.Count && !used.Contains(i) && mSettings.Equals(sequenceMotionSettings[i]))
                         {
                             index = i;
                         }
