@@ -45,9 +45,9 @@ namespace RENDALOR.Procedures.Actions
             mechanism = clonee.Mechanism;
             mirrored = clonee.Mirrored;
             // Only the offset is copied; graph, parent, mechanism and the children array are
-            // shared with the clonee, so changing an element of Children affects both. The
-            // clonee's Offset must not be null here.
-            offset = clonee.Offset.Clone();
+            // shared with the clonee, so changing an element of Children affects both. A null
+            // Offset stays null.
+            offset = clonee.Offset?.Clone();
         }
 
         /// <summary>
