@@ -73,13 +73,12 @@ namespace RENDALOR.Spatial
 
         public DHParameters(MatrixFrame frame)
         {
-            // Acos only gives 0 to π, so the sign of the angle is lost, and a dot product slightly
-            // outside [-1, 1] from rounding gives NaN, which IsValid reports.
-            this.zm = Math.Acos(Vector3D.DotProduct(Vector3D.XAxis, frame.Rotation.X));
+            // Atan2 keeps the sign of the angle over the full range -π to π.
+            this.zm = Math.Atan2(Vector3D.DotProduct(Vector3D.YAxis, frame.Rotation.X), Vector3D.DotProduct(Vector3D.XAxis, frame.Rotation.X));
             // Tz1 is the position's length along world Z.
             this.zn = Vector3D.DotProduct(frame.Position, Vector3D.ZAxis);
-            // Rx2 is the angle between world Z and the frame's Z axis, again unsigned.
-            this.zo = Math.Acos(Vector3D.DotProduct(Vector3D.ZAxis, frame.Rotation.Z));
+            // Rx2 is the tilt of the frame's Z axis from world Z, again signed.
+            this.zo = Math.Atan2(Vector3D.DotProduct(Vector3D.ZAxis, frame.Rotation.Y), Vector3D.DotProduct(Vector3D.ZAxis, frame.Rotation.Z));
             // Tx2 is measured along the frame's own X axis, not world X, so it differs from Tz1's
             // reference.
             this.zp = Vector3D.DotProduct(frame.Position, frame.Rotation.X);
