@@ -140,11 +140,11 @@ namespace RENDALOR.Units
 
         public bool Contains(T t, out bool afterStart, out bool beforeEnd, bool strictAtStart = true, bool strictAtEnd = true)
         {
-            // Bounds are tested against T0 and T1 as stored, not against Min and Max. When T1 is
-            // below T0, no value passes both tests. Both out flags are set even when the result is
+            // Bounds are tested against Min and Max, so the order of T0 and T1 does not matter.
+            // Both out flags are set even when the result is
             // false, so a caller can tell which side the value fell on.
-            afterStart = strictAtStart ? t.GreaterThan(T0) : t.GreaterThanOrEqual(T0);
-            beforeEnd = strictAtEnd ? t.LessThan(T1) : t.LessThanOrEqual(T1);
+            afterStart = strictAtStart ? t.GreaterThan(Min) : t.GreaterThanOrEqual(Min);
+            beforeEnd = strictAtEnd ? t.LessThan(Max) : t.LessThanOrEqual(Max);
             // Clamp relies on afterStart from this call to choose between Min and Max.
             return afterStart && beforeEnd;
         }

@@ -59,6 +59,15 @@ namespace RENDALOR.Tests.Core.Units
         }
 
         [Fact]
+        public void Interval_given_high_end_first_keeps_values_between_its_ends()
+        {
+            var range = new UnitizedInterval<rad>(new rad(1), new rad(-1));
+            Assert.True(range.Contains(new rad(0.5)));
+            Assert.Equal(0.5, range.Clamp(new rad(0.5)).Value, 9);
+            Assert.Equal(1, range.Clamp(new rad(2)).Value, 9);
+        }
+
+        [Fact]
         public void Units_of_another_kind_are_refused()
         {
             Assert.Throws<ArgumentInvalidAlert>(() => ((IUnitizedValue)(m)1).Add((kg)2));
