@@ -215,10 +215,10 @@ namespace RENDALOR.Units.Volume
         public int CompareTo(MicroLitre other) => CompareTo((IVolume)other);
 
         /// <summary>
-        /// Compares in system units, so the same epsilon covers a far wider span of microlitres
-        /// than in Equals(double). CompareTo can return 0 where Equals reports a difference.
+        /// Compares in microlitres, so the epsilon covers the same span of microlitres as in
+        /// Equals(double). CompareTo returns 0 where Equals reports no difference.
         /// </summary>
-        public int CompareTo(IVolume other) => Precision.CompareTo(InSystemUnits(), other.InSystemUnits(), Volume.DefaultEpsilon);
+        public int CompareTo(IVolume other) => Precision.CompareTo(Value, ConvertFromSystemUnit(other.InSystemUnits()), Volume.DefaultEpsilon);
 
         private static readonly Type _categoryType = typeof(IVolume);
     }
