@@ -218,10 +218,9 @@ namespace RENDALOR.Utilities
             // members with distance 0.
             signature = signature ?? new List<Type>();
             // Only members declared on this type are searched; inherited ones are not candidates.
-            // The name argument is never used, so any declared method, including private and
-            // special-name ones, can win.
+            // For methods, only those with the given name are candidates.
             List<MethodBase> correspondingMethods =
-                isConstructor ? type.GetTypeInfo().DeclaredConstructors.Cast<MethodBase>().ToList() : type.GetTypeInfo().DeclaredMethods.Cast<MethodBase>().ToList();
+                isConstructor ? type.GetTypeInfo().DeclaredConstructors.Cast<MethodBase>().ToList() : type.GetTypeInfo().DeclaredMethods.Where(m => m.Name == name).Cast<MethodBase>().ToList();
 
             if (correspondingMethods.Any())
             {
@@ -272,13 +271,15 @@ namespace RENDALOR.Utilities
         {
             foreach (var prop in typeof(T).GetRuntimeProperties())
             {
+                if (!prop.CanRead || !prop.CanWrite || prop.GetIndexParameters().Length > 0)
+                    continue;
                 var primaryValue = prop.GetValue(primary);
                 var secondaryValue = prop.GetValue(secondary);
                 // A property is overwritten when the primary value is null or, for value types,
                 // equals a fresh default instance. So 0, false or a default struct set on purpose
                 // are still replaced by the secondary value. Properties come from typeof(T), not
-                // the runtime type, and include non-public ones; a property without a getter or
-                // setter throws.
+                // the runtime type, and include non-public ones; properties without a getter or
+                // setter, and indexers, are skipped.
                 if (primaryValue == null || prop.PropertyType.GetTypeInfo().IsValueType && primaryValue.Equals(New.Instance(prop.PropertyType)))
                     prop.SetValue(primary, secondaryValue);
             }
@@ -353,9 +354,9 @@ namespace RENDALOR.Utilities
                 return true;
             }
             var methodsTo = to.GetTypeInfo().DeclaredMethods;
-            // Conversions declared on the target type are checked only by return type; their
-            // parameter is not compared with the from type.
-            if (methodsTo.Any(m => IsCastOperator(m) && to.GetTypeInfo().IsAssignableFrom(m.ReturnType.GetTypeInfo())))
+            // Conversions declared on the target type are checked by return type and by their
+            // parameter accepting the from type.
+            if (methodsTo.Any(m => IsCastOperator(m) && to.GetTypeInfo().IsAssignableFrom(m.ReturnType.GetTypeInfo()) && m.GetParameters()[0].ParameterType.GetTypeInfo().IsAssignableFrom(from.GetTypeInfo())))
                 return true;
             return false;
         }
