@@ -128,20 +128,14 @@ namespace RENDALOR.Geometry.Import.Collada
                 if(geometryMeshes == null)
                     continue;
 
-                if (doUnitScale)
-                {
-                    for (int i = 0; i < geometryMeshes.Count; i++)
-                    {
-                        geometryMeshes[i].Vertices.ScaleSelf(unit);
-                    }
-                }
-
                 var instanceMatrix = nodes?.FirstOrDefault(c => c.instance_geometry?.FirstOrDefault(x => geometry.id.Equals(x.url.Trim('#'))) != null)?.Items?.OfType<matrix>().FirstOrDefault()?.ToRENDALOR();
                 var associatedFrame = instanceMatrix != null ? _frame.Multiply(instanceMatrix) : _frame;
 
                 for (int i = 0; i < geometryMeshes.Count; i++)
                 {
                     geometryMeshes[i].TransformSelf(associatedFrame);
+                    if (doUnitScale)
+                        geometryMeshes[i].Vertices.ScaleSelf(unit);
                     yield return geometryMeshes[i];
                 }
             }
