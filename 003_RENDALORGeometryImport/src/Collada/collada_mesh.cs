@@ -52,7 +52,8 @@ namespace RENDALOR.Geometry.Import.Collada
                 var meshFaces = new List<MeshFace>(0);
                 // Primitive material symbol maps to a material id, then to an effect id, then to a
                 // style; any missing link leaves the style at its default.
-                var style = materialTargetbyMaterialSource.TryGetValue(triangles.material, out var materialTarget) &&
+                var style = triangles.material != null &&
+                            materialTargetbyMaterialSource.TryGetValue(triangles.material, out var materialTarget) &&
                             effectIDByMaterialID.TryGetValue(materialTarget.Trim('#'), out var effectID) &&
                             effectByEffectID.TryGetValue(effectID, out var s) 
                                 ? s

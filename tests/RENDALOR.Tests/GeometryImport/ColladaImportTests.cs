@@ -22,14 +22,22 @@ namespace RENDALOR.Tests.GeometryImport {
 
         [Fact]
         public void NodeTranslationIsScaledToMetersWithTheVertices() {
-            var collada = COLLADA.FromText(
-                "<COLLADA xmlns=\"http://www.collada.org/2005/11/COLLADASchema\" version=\"1.4.1\"><asset><unit meter=\"0.001\"/><up_axis>Z_UP</up_axis></asset>" +
-                "<library_geometries><geometry id=\"cube\"><mesh><source id=\"p\"><float_array id=\"pa\" count=\"24\">" + MeshImportTests.Corners("") + "</float_array></source>" +
-                "<vertices id=\"v\"><input semantic=\"POSITION\" source=\"#p\"/></vertices><triangles material=\"m\" count=\"12\"><input semantic=\"VERTEX\" source=\"#v\" offset=\"0\"/>" +
-                "<p>" + string.Join(" ", MeshImportTests.Triangles) + "</p></triangles></mesh></geometry></library_geometries>" +
-                "<library_visual_scenes><visual_scene id=\"s\"><node id=\"n\"><matrix>1 0 0 1000 0 1 0 0 0 0 1 0 0 0 0 1</matrix><instance_geometry url=\"#cube\"/></node></visual_scene></library_visual_scenes></COLLADA>");
+            var collada = COLLADA.FromText(Cube("<unit meter=\"0.001\"/>", " material=\"m\"",
+                "<library_visual_scenes><visual_scene id=\"s\"><node id=\"n\"><matrix>1 0 0 1000 0 1 0 0 0 0 1 0 0 0 0 1</matrix><instance_geometry url=\"#cube\"/></node></visual_scene></library_visual_scenes>"));
             var mesh = Assert.Single(collada.GetMeshes());
             Assert.Equal(1.001, mesh.Vertices.Vertices[7].X, 9);
+        }
+
+        static string Cube(string unit, string material, string scenes) =>
+            "<COLLADA xmlns=\"http://www.collada.org/2005/11/COLLADASchema\" version=\"1.4.1\"><asset>" + unit + "<up_axis>Z_UP</up_axis></asset>" +
+            "<library_geometries><geometry id=\"cube\"><mesh><source id=\"p\"><float_array id=\"pa\" count=\"24\">" + MeshImportTests.Corners("") + "</float_array></source>" +
+            "<vertices id=\"v\"><input semantic=\"POSITION\" source=\"#p\"/></vertices><triangles" + material + " count=\"12\"><input semantic=\"VERTEX\" source=\"#v\" offset=\"0\"/>" +
+            "<p>" + string.Join(" ", MeshImportTests.Triangles) + "</p></triangles></mesh></geometry></library_geometries>" + scenes + "</COLLADA>";
+
+        [Fact]
+        public void TrianglesWithoutAMaterialStillGiveTheirMesh() {
+            var collada = COLLADA.FromText(Cube("", "", ""));
+            Assert.Equal(12, Assert.Single(collada.GetMeshes()).Faces.Faces.Length);
         }
     }
 }
