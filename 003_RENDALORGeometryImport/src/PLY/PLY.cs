@@ -120,7 +120,7 @@ namespace RENDALOR.Geometry.Import.PLY
 
                             if (isASCII)
                             {
-                                string[] splitValues = Encoding.UTF8.GetString(ReadTo(reader, 10)).Split(' ');
+                                string[] splitValues = Encoding.UTF8.GetString(ReadTo(reader, 10)).Trim().Split(' ');
 
                                 if (splitValues.Length != e.Properties.Count)
                                 {

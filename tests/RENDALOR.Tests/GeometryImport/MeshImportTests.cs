@@ -88,6 +88,14 @@ namespace RENDALOR.Tests.GeometryImport {
         }
 
         [Fact]
+        public void PlyLinesEndingInASpaceStillGiveTheirPoints() {
+            var path = Write(".ply", "ply\nformat ascii 1.0\nelement vertex 8\nproperty float x\nproperty float y\nproperty float z\nend_header\n" +
+                Corners("").Replace("\n", " \n"));
+            PlyReader.Create(path, 1.0, false, out var cloud);
+            Assert.Equal(8, cloud.Vertices.Vertices.Length);
+        }
+
+        [Fact]
         public void WavefrontFileGivesTheCube() {
             var path = Write(".obj", "# cube\n" + Corners("v ") +
                 string.Concat(Enumerable.Range(0, 12).Select(t => "f " + string.Join(" ", Triangles.Skip(3 * t).Take(3).Select(i => i + 1)) + "\n")));
