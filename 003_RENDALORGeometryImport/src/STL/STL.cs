@@ -47,7 +47,7 @@ namespace RENDALOR.Geometry.Import.STL
     {
         public static List<Mesh> GetMeshes(string path)
         {
-            using (FileStream fileStream = new FileStream(path, FileMode.Open))
+            using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 if (fileStream is null)
                 { throw new ArgumentNullException("Null stream reader whilst trying to read " + path + " as a binary STL file."); }
@@ -132,11 +132,25 @@ namespace RENDALOR.Geometry.Import.STL
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
             { return false; }
 
-            using (FileStream fileStream = new FileStream(path, FileMode.Open))
+            using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 byte[] buffer = new byte[6];
                 fileStream.Read(buffer, 0, 6);
-                return Encoding.ASCII.GetString(buffer).ToLower().Equals("solid ");
+                if (!Encoding.ASCII.GetString(buffer).ToLower().Equals("solid "))
+                { return false; }
+
+                //A binary header may also begin with "solid ", so check whether the length matches a binary triangle count
+                if (fileStream.Length >= 84)
+                {
+                    byte[] countBuffer = new byte[4];
+                    fileStream.Position = 80;
+                    fileStream.Read(countBuffer, 0, 4);
+                    uint triCount = BitConverter.ToUInt32(countBuffer, 0);
+                    if (fileStream.Length == 84 + (long)triCount * 50)
+                    { return false; }
+                }
+
+                return true;
             }
         }
 
@@ -165,9 +179,9 @@ namespace RENDALOR.Geometry.Import.STL
                     {
                         //vertex geometry
                         var coordinates = line.Split(EmptyCharArray, StringSplitOptions.RemoveEmptyEntries);
-                        double x = double.Parse(coordinates[1], NumberStyles.Any);
-                        double y = double.Parse(coordinates[2], NumberStyles.Any);
-                        double z = double.Parse(coordinates[3], NumberStyles.Any);
+                        double x = double.Parse(coordinates[1], NumberStyles.Any, CultureInfo.InvariantCulture);
+                        double y = double.Parse(coordinates[2], NumberStyles.Any, CultureInfo.InvariantCulture);
+                        double z = double.Parse(coordinates[3], NumberStyles.Any, CultureInfo.InvariantCulture);
 
                         Vector3D position = new Vector3D(x, y, z);
                         //Cache index of vertex for facet

@@ -78,6 +78,14 @@ namespace RENDALOR.Tests.GeometryImport {
         }
 
         [Fact]
+        public void BinaryStlWhoseHeaderStartsWithSolidIsReadAsBinary() {
+            var content = BinaryStl();
+            Encoding.ASCII.GetBytes("solid ").CopyTo(content, 0);
+            var mesh = Assert.Single(StlReader.GetMeshes(Write(".stl", content)));
+            Assert.Equal(12, mesh.Faces.Faces.Length);
+        }
+
+        [Fact]
         public void PlyFileGivesItsVertexElementsAsPoints() {
             var path = Write(".ply", "ply\nformat ascii 1.0\nelement vertex 8\nproperty float x\nproperty float y\nproperty float z\n" +
                 "element face 12\nproperty list uchar int vertex_indices\nend_header\n" + Corners("") +
