@@ -96,8 +96,7 @@ namespace RENDALOR.Geometry.Import.Wavefront
                             string materialName = ReadMaterialValue(line);
                             if (!String.IsNullOrEmpty(materialName)) { materials.TryGetValue(materialName, out activeMaterial); }
 
-                            //the vertices and faces get appended to indexes, so we need to "delete" all previous faces or vertices!
-                            vertices.Clear();
+                            //face indexes refer to all vertices of the file, so only the previous faces get "deleted"!
                             faces.Clear();
                         }
                         else if (!line.StartsWith("vt") && !line.StartsWith("vn"))
@@ -117,7 +116,7 @@ namespace RENDALOR.Geometry.Import.Wavefront
                             {
                                 //face: f 1 2 3 4
                                 var values = line.Substring(2).Split(separator, StringSplitOptions.RemoveEmptyEntries);
-                                int[] vertexIndices = new int[3];
+                                int[] vertexIndices = new int[values.Length];
 
                                 for (int i=0; i < values.Length; i++)
                                 {
@@ -134,7 +133,8 @@ namespace RENDALOR.Geometry.Import.Wavefront
                                     { vertexIndices[i] = index - 1; }
                                 }
 
-                                faces.Add(new MeshFace(vertexIndices[0], vertexIndices[1], vertexIndices[2]));
+                                for (int i = 1; i + 1 < vertexIndices.Length; i++)
+                                { faces.Add(new MeshFace(vertexIndices[0], vertexIndices[i], vertexIndices[i + 1])); }
                             }
                         }
                     }
@@ -256,7 +256,7 @@ namespace RENDALOR.Geometry.Import.Wavefront
                             else if (line.StartsWith("Ns"))
                             {
                                 //e.g. Ns 50.24
-                                displayStyle.Gloss = System.Convert.ToByte(255.0f * float.Parse(ReadMaterialValue(line), NumberStyles.Any));
+                                displayStyle.Gloss = System.Convert.ToByte(Math.Min(255.0f, Math.Max(0.0f, float.Parse(ReadMaterialValue(line), NumberStyles.Any))));
                             }
                             //texture maps
                             else if (line.StartsWith("map_Ka") || line.StartsWith("map_Kd") || line.StartsWith("map_Ks"))
@@ -268,7 +268,9 @@ namespace RENDALOR.Geometry.Import.Wavefront
                             {
                                 //NOTE: d 0.0 is 100% transparent, d 1.0 is 100% opaque
                                 //d 0.88
-                                alpha = float.Parse(ReadMaterialValue(line), CultureInfo.InvariantCulture);
+                                //Tr is the inverse of d
+                                float value = float.Parse(ReadMaterialValue(line), CultureInfo.InvariantCulture);
+                                alpha = line.StartsWith("Tr") ? 1.0f - value : value;
                                 SetAlphaForMaterial(displayStyle, alpha);
                             }
                         }

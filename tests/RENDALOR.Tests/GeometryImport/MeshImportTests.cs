@@ -113,6 +113,15 @@ namespace RENDALOR.Tests.GeometryImport {
         }
 
         [Fact]
+        public void WavefrontQuadsAfterAMaterialLineUseTheVerticesAboveIt() {
+            var path = Write(".obj", Corners("v ") + "usemtl cube\n" +
+                "f 1 3 4 2\nf 5 6 8 7\nf 1 2 6 5\nf 3 7 8 4\nf 1 5 7 3\nf 2 4 8 6\n");
+            var mesh = Assert.Single(new WavefrontReader().GetMeshes(path));
+            Assert.Equal(8, mesh.Vertices.Vertices.Length);
+            Assert.Equal(12, mesh.Faces.Faces.Length);
+        }
+
+        [Fact]
         public void CsbFileGivesTheCubeOfItsLeafNode() {
             var mesh = Assert.Single(Assert.Single(CsbReader.GetMeshes(Write(".csb", Csb()))));
             Assert.Equal(8, mesh.Vertices.Vertices.Length);
