@@ -80,7 +80,7 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
                 return true;
             }
 
-            if (other is null)
+            if (other is null || other.GetType() != GetType())
             {
                 return false;
             }
@@ -100,7 +100,7 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
         /// </returns>
         public override bool Equals(object obj)
         {
-            // Any Axis-derived argument, including an AxisE6, is compared on the six joints alone.
+            // An Axis argument of the same runtime type is compared on the six joints.
             // Any other type casts to null and gives false.
             return Equals(obj as Axis);
         }
