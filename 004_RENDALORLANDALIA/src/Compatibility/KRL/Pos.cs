@@ -92,7 +92,7 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
             // target's joints.
             _turn = CreateTurn(motionAction?.SolvedSettings?.Target?.Frame?.JointFrame?.Values);
 
-            if (TurnBits == null)
+            if (TurnBits == null || TurnBits.Length == 0)
             {
                 _turn = CreateTurn(motionAction?.SolvedState?.TransitionalKinematicState?.JointPositions?.Values);
             }
