@@ -38,9 +38,9 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
             foreach (var p in _creator.SynchronizedProcedures)
             {
                 // Procedures that are not extended, that lack a "RoboTeamIndex" entry, or that
-                // hold a negative one are skipped. Indices can therefore be shorter than
+                // hold one below 1 are skipped. Indices can therefore be shorter than
                 // SynchronizedProcedures, and duplicate team numbers are kept.
-                if (!p.IsExtended || !p.ExtensionProperties.TryGetValue("RoboTeamIndex", out int i) || i < 0)
+                if (!p.IsExtended || !p.ExtensionProperties.TryGetValue("RoboTeamIndex", out int i) || i < 1)
                 {
                     continue;
                 }
@@ -84,7 +84,7 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
         {
             // The flags are one-based: team n sets flags[n - 1], and the array length equals the
             // largest team number. For example, [1, 3] gives [true, false, true].
-            var flags = new bool[indices.Max()];
+            var flags = new bool[indices.DefaultIfEmpty().Max()];
 
             foreach (var index in indices)
             {
@@ -121,6 +121,6 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
         public override bool Equals(object obj) => Equals(obj as SyncGroup);
 
         /// <inheritdoc />
-        public override int GetHashCode() => Indices?.GetHashCode() ?? 0;
+        public override int GetHashCode() => Indices?.Aggregate(17, (h, x) => unchecked(h * 31 + x)) ?? 0;
     }
 }
