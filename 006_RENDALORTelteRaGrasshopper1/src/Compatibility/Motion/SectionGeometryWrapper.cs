@@ -20,7 +20,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion
         }
 
         /// <summary>
-        /// The runtime type of the result already passed in chooses the branch. Branches whose type
+        /// The requested target type chooses the branch. Branches whose type
         /// check fails fall through to the base cast.
         /// </summary>
         public override bool CastTo<TTarget>(ref TTarget result)
@@ -29,7 +29,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion
 
             // An invalid converted curve returns false without trying the base cast. A valid one
             // is turned into NURBS form.
-            if (result is GH_Curve)
+            if (typeof(GH_Curve).IsAssignableFrom(typeof(TTarget)))
             {
                 RhinoCurve curve = Converter<ISectionGeometry, RhinoCurve>.From(Value);
 
@@ -41,7 +41,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion
 
                 return false;
             }
-            else if (result is RhinoCurve)
+            else if (typeof(RhinoCurve).IsAssignableFrom(typeof(TTarget)))
             {
                 geometry = Value;
 
@@ -55,7 +55,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion
 
                 return false;
             }
-            else if (result is JointSplineWrapper)
+            else if (typeof(JointSplineWrapper).IsAssignableFrom(typeof(TTarget)))
             {
                 // Only section geometry that is itself a joint spline converts, so no geometry is
                 // rebuilt.
@@ -71,7 +71,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion
                     return true;
                 }
             }
-            else if (result is CurveWrapper)
+            else if (typeof(CurveWrapper).IsAssignableFrom(typeof(TTarget)))
             {
                 ICurve curve = Value as ICurve;
 
@@ -85,7 +85,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion
                     return true;
                 }
             }
-            else if (result is LineWrapper)
+            else if (typeof(LineWrapper).IsAssignableFrom(typeof(TTarget)))
             {
                 Line line = Value as Line;
 
@@ -99,7 +99,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion
                     return true;
                 }
             }
-            else if (result is ArcWrapper)
+            else if (typeof(ArcWrapper).IsAssignableFrom(typeof(TTarget)))
             {
                 // Arc is written in full to pick the curve type from this library, not the Rhino
                 // type.
