@@ -36,9 +36,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Motion.Settings {
                 var dialog = new LinearSpeedParameter();
                 var wrapper = new LinearSpeedWrapper();
 
-                // The number must both cast to a linear speed and be accepted by the throwaway
-                // speed parameter before it is taken as a speed.
-                if (wrapper.CastFrom(source) && dialog.AddVolatileData(new Grasshopper.Kernel.Data.GH_Path(0), 0, wrapper)) {
+                // The number must cast to a linear speed before it is added to the throwaway
+                // speed parameter and taken as a speed.
+                if (wrapper.CastFrom(source)) {
+                    dialog.AddVolatileData(new Grasshopper.Kernel.Data.GH_Path(0), 0, wrapper);
                     dialog.SelectedUnit = dialog.DefaultUnit;
 
                     // Only the position speed comes from the number; every other speed limit keeps
