@@ -285,9 +285,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
                 if ( value == null ) return;
                 var signatureParam = parameter as IParameter;
 
-                // List and tree access store the default as persistent data; item access stores it
-                // through the signature interface further down.
-                if ( parameter.Access != GH_ParamAccess.item )
+                // List and tree access, and parameters without the signature interface, store the
+                // default as persistent data; other item access stores it through the signature
+                // interface further down.
+                if ( parameter.Access != GH_ParamAccess.item || signatureParam == null )
                 {
                     if ( parameter is Param_String stringParam )
                     {
@@ -341,8 +342,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
                 {
                     result = value;
                 }
-                // Reaching here with a parameter that does not implement IParameter makes
-                // signatureParam null and throws.
+                // Only parameters that implement IParameter reach here.
                 signatureParam.SetDefaultValue( result );
             }
             catch ( Exception )

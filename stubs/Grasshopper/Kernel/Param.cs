@@ -409,6 +409,7 @@ namespace Grasshopper.Kernel
 
         public void SetPersistentData(IEnumerable values)
         {
+            if (values is string) values = new object[] { values }; // one text value, not its characters
             _persistent.Clear();
             if (values == null) return;
             foreach (var value in values)
