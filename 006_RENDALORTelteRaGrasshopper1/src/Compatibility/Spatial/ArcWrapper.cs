@@ -68,11 +68,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
         }
 
         /// <summary>
-        /// The checks test the incoming value of result, so the target must already hold an
-        /// instance of the requested type, not null, for a branch to match.
+        /// The checks test the requested target type, so the incoming value of result may be
+        /// null.
         /// </summary>
         public override bool CastTo<TTarget>(ref TTarget result) {
-            if (result is GH_Arc) {
+            if (typeof(TTarget).IsAssignableFrom(typeof(GH_Arc))) {
                 result = (TTarget) (object) new GH_Arc(Converter<Arc, RhinoArc>.From(this.Value));
                 return true;
             }
@@ -84,14 +84,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
 
             // The arc is turned into a NURBS curve because GH_Curve holds a curve, not an arc
             // struct.
-            if (result is GH_Curve) {
+            if (typeof(TTarget).IsAssignableFrom(typeof(GH_Curve))) {
                 var arc = Converter<Arc, RhinoArc>.From(this.Value);
                 result = (TTarget) (object) new GH_Curve((RhinoCurve) arc.ToNurbsCurve());
                 return true;
             }
 
-            if (result is RhinoCurve) {
-                result = (TTarget) (object) Converter<Arc, RhinoArc>.From(this.Value);
+            if (typeof(TTarget).IsAssignableFrom(typeof(RhinoCurve))) {
+                result = (TTarget) (object) Converter<Arc, RhinoArc>.From(this.Value).ToNurbsCurve();
                 return true;
             }
 
