@@ -53,13 +53,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
 
         public override bool CastTo<TTarget>(ref TTarget result) {
             // The converted curve is rebuilt as NURBS before being put into GH_Curve.
-            if (result is GH_Curve) {
+            if (typeof(TTarget) == typeof(GH_Curve)) {
                 var curve = Converter<Blend, RhinoCurve>.From(this.Value);
                 result = (TTarget) (object) new GH_Curve(curve.ToNurbsCurve());
                 return true;
             }
 
-            if (result is RhinoCurve) {
+            if (typeof(TTarget) == typeof(RhinoCurve)) {
                 result = (TTarget) (object) Converter<Blend, RhinoCurve>.From(this.Value);
                 return true;
             }
