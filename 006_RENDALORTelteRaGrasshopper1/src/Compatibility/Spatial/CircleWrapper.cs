@@ -70,10 +70,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
         }
 
         /// <summary>
-        /// As with arcs, matching depends on result already holding an instance of the target type.
+        /// Matching is on the requested target type, or on an instance already held in result.
         /// </summary>
         public override bool CastTo<TTarget>(ref TTarget result) {
-            if (result is GH_Circle) {
+            if (result is GH_Circle || typeof(TTarget) == typeof(GH_Circle)) {
                 result = (TTarget) (object) new GH_Circle(Converter<Circle, RhinoCircle>.From(this.Value));
                 return true;
             }
@@ -84,14 +84,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial {
             }
 
             // GH_Curve needs a curve, so the circle is turned into a NURBS curve first.
-            if (result is GH_Curve) {
+            if (result is GH_Curve || typeof(TTarget) == typeof(GH_Curve)) {
                 var circle = Converter<Circle, RhinoCircle>.From(this.Value);
                 result = (TTarget) (object) new GH_Curve(circle.ToNurbsCurve());
                 return true;
             }
 
-            if (result is RhinoCurve) {
-                result = (TTarget) (object) Converter<Circle, RhinoCircle>.From(this.Value);
+            if (result is RhinoCurve || typeof(TTarget) == typeof(RhinoCurve)) {
+                result = (TTarget) (object) Converter<Circle, RhinoCircle>.From(this.Value).ToNurbsCurve();
                 return true;
             }
 
