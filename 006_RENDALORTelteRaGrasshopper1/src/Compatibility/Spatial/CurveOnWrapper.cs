@@ -78,7 +78,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         /// Creates a duplicate of this CurveOnWrapper instance.
         /// </summary>
         /// <returns>A duplicate </returns>
-        public IGH_Goo Duplicate() => new CurveOnWrapper(this);
+        public override IGH_Goo Duplicate() => new CurveOnWrapper(this);
 
         /// <summary>
         /// Attempts to remove cached values and reload them from the GeometryBasedValue.
@@ -119,7 +119,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         /// </summary>
         /// <param name="writer"></param>
         /// <returns></returns>
-        public new bool Write(GH_IWriter writer)
+        public override bool Write(GH_IWriter writer)
         {
             // The standard curve data is written before the extra payload, so it survives a
             // failure in serialization.
