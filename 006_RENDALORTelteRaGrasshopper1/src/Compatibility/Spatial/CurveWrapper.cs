@@ -105,35 +105,36 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         }
 
         /// <summary>
-        /// Dispatch is on the runtime type of the instance already held in result, not on TTarget
-        /// alone.
+        /// Dispatch is on TTarget or on the runtime type of the instance already held in result,
+        /// so a null result still selects the requested target. Line, arc and circle goo are only
+        /// given for a curve of that kind; any other curve falls to the base cast.
         /// </summary>
         public override bool CastTo<TTarget>(ref TTarget result)
         {
             switch (result)
             {
-                case GH_Curve _:
+                case var _ when result is GH_Curve || typeof(TTarget) == typeof(GH_Curve):
                     result = (TTarget)(object) new GH_Curve(Converter<ICurve, Rhino.Geometry.Curve>.From(Value));
                     break;
-                case Rhino.Geometry.Curve _:
+                case var _ when result is Rhino.Geometry.Curve || typeof(TTarget) == typeof(Rhino.Geometry.Curve):
                     result = (TTarget)(object) Converter<ICurve, Rhino.Geometry.Curve>.From(Value);
                     break;
 
-                case GH_Line _:
+                case var _ when (result is GH_Line || typeof(TTarget) == typeof(GH_Line)) && Value is Line:
                     result = (TTarget)(object) new GH_Line(Converter<Line, Rhino.Geometry.Line>.From(Value));
                     break;
                 case Rhino.Geometry.Line _:
                     result = (TTarget)(object) Converter<Line, Rhino.Geometry.Line>.From(Value);
                     break;
 
-                case GH_Arc _:
+                case var _ when (result is GH_Arc || typeof(TTarget) == typeof(GH_Arc)) && Value is Arc:
                     result = (TTarget)(object) new GH_Arc(Converter<Arc, Rhino.Geometry.Arc>.From(Value));
                     break;
                 case Rhino.Geometry.Arc _:
                     result = (TTarget)(object) Converter<Arc, Rhino.Geometry.Arc>.From(Value);
                     break;
 
-                case GH_Circle _:
+                case var _ when (result is GH_Circle || typeof(TTarget) == typeof(GH_Circle)) && Value is Circle:
                     result = (TTarget)(object) new GH_Circle(Converter<Circle, Rhino.Geometry.Circle>.From(Value));
                     break;
                 case Rhino.Geometry.Circle _:
