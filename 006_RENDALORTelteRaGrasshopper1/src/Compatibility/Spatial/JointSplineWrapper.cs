@@ -63,16 +63,15 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         /// </summary>
         public override bool CastTo<TTarget>(ref TTarget result)
         {
-            // The match is on the current value of result, so a null result never matches and
-            // falls to the base cast.
-            switch (result)
+            // The match is on the requested target type, so a null result is still handled.
+            switch (typeof(TTarget))
             {
-                case GH_Curve _:
+                case var t when t == typeof(GH_Curve):
                     // The curve is converted to NURBS here, whereas the Curve case returns the
                     // converter output directly.
                     result = (TTarget) (object) new GH_Curve(Converter<IJointSpline, Curve>.From(Value).ToNurbsCurve());
                     return true;
-                case Curve _:
+                case var t when t == typeof(Curve):
                     result = (TTarget) (object) Converter<IJointSpline, Curve>.From(Value);
                     return true;
                 default:
