@@ -45,18 +45,17 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 		}
 
 		/// <summary>
-		/// Dispatches on the runtime type of the incoming result, so a caller must pass a non-null
-		/// instance of the wanted type for a match.
+		/// Dispatches on the requested target type, so the incoming result may be null.
 		/// </summary>
 		public override bool CastTo<TTarget>(ref TTarget result)
 		{
-			if (result is GH_Line)
+			if (typeof(TTarget).IsAssignableFrom(typeof(GH_Line)))
 			{
 				result = (TTarget)(object)new GH_Line(RENDALOR.Runtime.Converters.Converter<Line, RhinoLine>.From(Value));
 				return true;
 			}
 
-			if (result is GH_Curve)
+			if (typeof(TTarget).IsAssignableFrom(typeof(GH_Curve)))
 			{
 				result = (TTarget)(object)new GH_Curve(RENDALOR.Runtime.Converters.Converter<Line, RhinoLine>.From(Value).ToNurbsCurve());
 				return true;
@@ -64,7 +63,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 
 			// This check comes after GH_Curve so a curve target is filled with a LineCurve rather
 			// than a NURBS curve.
-			if (result is Rhino.Geometry.Curve)
+			if (typeof(TTarget).IsAssignableFrom(typeof(Rhino.Geometry.LineCurve)))
 			{
 				result = (TTarget)(object)new Rhino.Geometry.LineCurve(RENDALOR.Runtime.Converters.Converter<Line, RhinoLine>.From(Value));
 				return true;
