@@ -77,7 +77,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         /// Creates a duplicate of this SurfaceOnWrapper instance.
         /// </summary>
         /// <returns>A duplicate </returns>
-        public IGH_Goo Duplicate() => new SurfaceOnWrapper(this);
+        public override IGH_Goo Duplicate() => new SurfaceOnWrapper(this);
 
         /// <summary>
         /// Attempts to remove cached values and reload them from the GeometryBasedValue.
@@ -118,7 +118,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         /// </summary>
         /// <param name="writer"></param>
         /// <returns></returns>
-        public new bool Write(GH_IWriter writer)
+        public override bool Write(GH_IWriter writer)
         {
             // The base brep is written first and stands alone if the extra payload fails.
             var result = base.Write(writer);
