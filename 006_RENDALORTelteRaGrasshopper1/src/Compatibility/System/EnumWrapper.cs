@@ -76,6 +76,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.System
         {
             // Needs EnumerationType to be set already, and numbers outside the defined members are
             // still accepted.
+            if (EnumerationType == null) return false;
             Value = (Enum)Enum.ToObject(EnumerationType, integer);
             return true;
         }
@@ -84,6 +85,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.System
         {
             // Only numeric text is accepted, for example "2" but not a member name.
             if (!long.TryParse(str, out var longResult)) return false;
+            if (EnumerationType == null) return false;
 
             Value = (Enum)Enum.ToObject(EnumerationType, longResult);
             return true;
@@ -127,10 +129,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.System
                     result = legacyResult;
                 }
 
-                // Without a known enum type this throws, and the catch then returns true when a
+                // Without a known enum type this fails, and true is then returned only when a
                 // 64-bit value was found.
-                FromInteger(result);
-                return true;
+                return FromInteger(result) || found;
             }
             catch
             {
