@@ -147,10 +147,11 @@ public abstract class MeasurementParameter<TWrapper, TMeasurement, TUnit> : GH_P
             {
                 _ = IsNickNameImplied;
                 string a, b;
-                // A non-input parameter keeps its name and only refreshes the layout of driving
+                // A non-input parameter takes the name as given and refreshes the layout of driving
                 // sliders and the implied names of connected inputs.
                 if (Kind != GH_ParamKind.input)
                 {
+                    base.NickName = value;
                     foreach (var slider in Sources.OfType<GH_NumberSlider>().Where(p => p.Kind == GH_ParamKind.input))
                         slider.Attributes?.ExpireLayout();
 
@@ -370,24 +371,34 @@ public abstract class MeasurementParameter<TWrapper, TMeasurement, TUnit> : GH_P
                 // Cluster hooks, parameters of this same type and generic object parameters are
                 // skipped here, so their values keep their incoming units and are not rescaled.
                 if (source is GH_ClusterInputHook)
+                {
+                    i += source.VolatileDataCount;
                     continue;
+                }
 
                 if (source is MeasurementParameter<TWrapper, TMeasurement, TUnit>)
+                {
+                    i += source.VolatileDataCount;
                     continue;
+                }
 
                 if (source is Param_GenericObject)
+                {
+                    i += source.VolatileDataCount;
                     continue;
+                }
 
                 for (var j = 0; j < source.VolatileDataCount; j++)
                 {
-                    // The index i advances only over values of sources that are not skipped, so it
-                    // assumes the flattened volatile list lists those values in source order; a
-                    // skipped source that contributes values would shift every later match.
+                    // The index i advances over the values of every source, skipped or not, so it
+                    // assumes the flattened volatile list lists those values in source order.
                     var wrapper = wrappers[i];
-                    // A null entry continues without incrementing i, so the following value is
-                    // read from the same index again.
+                    // A null entry is passed over, and i still advances to the following value.
                     if (wrapper is null)
+                    {
+                        i++;
                         continue;
+                    }
 
                     var measurementWrapper = (MeasurementWrapper<TMeasurement, TUnit>)wrapper;
                     // A unit helper already present means the value arrived tagged with its own
