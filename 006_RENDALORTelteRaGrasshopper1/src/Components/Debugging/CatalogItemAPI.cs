@@ -110,8 +110,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Debugging
 
 
             // Collapses doubled backslashes that can come from directory strings, e.g. "C:\\\\out"
-            // becomes "C:\\out".
-            var filename = Path.Combine(directory, alias + ".png").Replace("\\\\", "\\");
+            // becomes "C:\\out"; a leading network-share prefix is kept.
+            var filename = Path.Combine(directory, alias + ".png");
+            filename = filename.StartsWith("\\\\")
+                ? "\\\\" + filename.Substring(2).Replace("\\\\", "\\")
+                : filename.Replace("\\\\", "\\");
 
             // The PNG is encoded to memory first, then written in one call; FileMode.Create
             // overwrites an existing file with the same alias.
