@@ -298,12 +298,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 {
                     inputsChanged = true;
                 }
-                else if (!Worker.IsCompleted)
+                else if (!Worker.IsCompleted && !inputsChanged)
                 {
                     // If we're still calculating, spit out
                     SetOutputs(io, Results?.Count > io.Iteration ? Results[io.Iteration] : default(TResult));
-                    // While the worker is still running, the solve returns early, so no job is
-                    // rebuilt and the running tasks are not cancelled.
+                    // While the worker is still running and no input changed, the solve returns
+                    // early, so no job is rebuilt and the running tasks are not cancelled.
                     return;
                 }
             }
@@ -342,9 +342,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
 
                 AddJob(InputData[io.Iteration].Select(kv => kv.Value).ToList(), io.Iteration);
 
-                // Results is cleared and then given one entry, so this path keeps a single result
-                // that lines up with iteration 0.
-                Results.Clear();
+                // Results is padded up to this iteration, so the added result lines up with
+                // io.Iteration.
+                while (Results.Count < io.Iteration)
+                    Results.Add(default(TResult));
 
                 TResult t = default(TResult);
 
@@ -559,6 +560,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             // remarks do not stay next to new results.
             ClearRuntimeMessages();
 
+            // The queues are trimmed before the worker is created, so the worker only runs the
+            // remaining jobs.
+            CleanJobQueue();
+
             if (Functions.Count > 0)
                 Worker = InitializeFunctions();
             else if (Tasks.Count > 0)
@@ -567,9 +572,6 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             if (Worker == null)
                 return;
 
-            // The queues are trimmed only after the worker is created; the worker has already
-            // captured the jobs it will run.
-            CleanJobQueue();
             Stopwatch timer = Stopwatch.StartNew();
             TResult[] results; 
             try
