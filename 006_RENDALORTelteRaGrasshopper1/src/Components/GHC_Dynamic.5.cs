@@ -81,8 +81,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                         var t = a.GetType();
 
                         // Takes the element type from an array or from the first generic argument;
-                        // a non-generic, non-array enumerable has no such argument and fails here.
-                        var e = t.IsArray ? t.GetElementType() : t.GenericTypeArguments[0];
+                        // a non-generic, non-array enumerable has no such argument and is treated as holding objects.
+                        var e = t.IsArray ? t.GetElementType() : t.GenericTypeArguments.Length > 0 ? t.GenericTypeArguments[0] : typeof(object);
 
                         // Elements from outside the RENDALOR assemblies, going to a parameter that
                         // is not a wrapper type, are already in a form Grasshopper can handle and
