@@ -109,9 +109,9 @@ protected override void BeforeWork()
             Where(visualizedIteration => visualizedIteration != null).
             SelectMany(visualizedIteration => visualizedIteration.Values) )
       {
-         // A null inner dictionary stops the whole removal, not just this iteration.
+         // A null inner dictionary is skipped; the remaining iterations are still removed.
          if (visualizedIterationDicts == null)
-            return;
+            continue;
 
          foreach ( var result in visualizedIterationDicts )
             displayManager.Remove(result);
