@@ -418,19 +418,18 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             {
             FunctionSet best = null;
 
-            var length = int.MinValue;
+            var length = int.MaxValue;
             foreach (var candidate in Templates)
                 {
                 if (
                     family.Equals(candidate.Name, StringComparison.InvariantCultureIgnoreCase) ||
                     candidate.Name.ToLowerInvariant().Contains(family))
                     {
-                    // Among matches, the one whose name exceeds the typed word by the most
-                    // characters wins. An exact name match scores 0, so any longer name that
-                    // contains the word outranks it; for "arc", "arcthreepoint" (10) beats "arc"
-                    // (0).
+                    // Among matches, the one whose name exceeds the typed word by the fewest
+                    // characters wins. An exact name match scores 0, so it outranks any longer name
+                    // that contains the word; for "arc", "arc" (0) beats "arcthreepoint" (10).
                     var templateLength = candidate.Name.Length - family.Length;
-                    if (templateLength <= length) continue;
+                    if (templateLength >= length) continue;
 
                     best = candidate;
                     length = candidate.Name.Length - family.Length;

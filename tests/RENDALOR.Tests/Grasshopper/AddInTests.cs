@@ -18,7 +18,7 @@ namespace RENDALOR.Tests.Grasshopper
     [Collection("Core session")]
     public class AddInTests
     {
-        private const string Frame = "{3B6D71E3-31C4-48FB-9406-1BA60015A674}", Target = "{368CCE5F-D7E8-4A40-B53A-6AE623149F0C}", Monitor = "{8B13F1A3-45B4-4F36-BE06-7F719BEEA9F8}", DecomposeFrame = "{a5886f51-51cb-41db-bc90-63f01e6f159b}";
+        private const string Frame = "{3B6D71E3-31C4-48FB-9406-1BA60015A674}", Target = "{368CCE5F-D7E8-4A40-B53A-6AE623149F0C}", Monitor = "{8B13F1A3-45B4-4F36-BE06-7F719BEEA9F8}", DecomposeFrame = "{a5886f51-51cb-41db-bc90-63f01e6f159b}", Relocate = "{EEA9B0A4-5FFD-4A8C-9825-6BBB101D0C39}";
 
         [Fact]
         public void AddInLoadsThroughItsClientLoaderAndOffersItsComponents()
@@ -98,6 +98,21 @@ namespace RENDALOR.Tests.Grasshopper
                 RhinoDoc.ActiveDoc.ModelUnitSystem = UnitSystem.Meters;
                 RhinoConverters.ResetUnitConversionCache();
             }
+        }
+
+        [Fact]
+        public void TypedInWordLoadsTheTemplateItNamesMostClosely()
+        {
+            AddIn.Load();
+            var message = AddIn.Run(() =>
+            {
+                var relocate = AddIn.Place(Instances.DocumentServer.AddNewDocument(), Relocate);
+                ((IGH_InitCodeAware)relocate).SetInitCode("relocate");
+                return relocate.Message;
+            });
+
+            // Relocate Part, the second of Relocate Mechanism, Relocate Part and Clone And Relocate Part.
+            Assert.Equal("Template 2/3", message);
         }
 
         [Fact]
