@@ -176,14 +176,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
         /// <param name="index">The zero-based index of the input parameter.</param>
         /// <param name="prior">The previous value of the input parameter to compare against.</param>
         /// <param name="data">When this method returns, contains the new input value read from the data access interface.</param>
-        /// <returns>true if the new input value equals the prior value; otherwise, false.</returns>
+        /// <returns>true if the new input value differs from the prior value; otherwise, false.</returns>
         protected virtual bool ReadAndCompareInput<T>(IGH_DataAccess io, IGH_Param parameter, int index, T prior, out T data)
         {
             // A missing item falls back to default(T) and does not raise an error.
             this.GetItem(io, index, default(T)!, out T input, true, false, true);
             data = input;
             // Equals accepts nulls, so a null prior and a null input compare as equal.
-            return Equals(prior, data);
+            return !Equals(prior, data);
         }
 
         /// <summary>
