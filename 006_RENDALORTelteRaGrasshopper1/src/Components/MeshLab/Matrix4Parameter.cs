@@ -71,9 +71,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             for (int i = 0; i < RowWiseValues.Length; i++)
             {
                 var v = RowWiseValues[i];
-                // Entries are formatted with the current culture, unlike the invariant parse in
+                // Entries are formatted with the invariant culture, matching the invariant parse in
                 // SetValue.
-                builder.Append(string.Format(" val{0}=\"{1}\"", i, v));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, " val{0}=\"{1}\"", i, v));
             }
             builder.Append(end);
             return builder.ToString().TrimEnd();
