@@ -302,7 +302,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
                 
                 if (newMesh?.Geometry is Mesh asMesh)
                 {
-                    meshes2.Add(asMesh);
+                    meshes2.Add(asMesh.DuplicateMesh());
                 }
                 
                 var tempGeometry = newCloud == null ? null : newCloud.Geometry;
@@ -530,7 +530,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
 
                         if (!defaultValue.Contains(percentSign))
                         {
-                            throw new NotSupportedException();
+                            isUnknown = true;
+                            break;
                         }
 
                         // "inf%" has no number, so it is taken as the top of the 0 to 100 range.
@@ -579,7 +580,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
                             .Select(v => float.Parse(v.Trim(), System.Globalization.CultureInfo.InvariantCulture))
                             .ToArray();
 
-                        parameter = new DirectionParameter(alias, pData[0], pData[1], pData[2]);
+                        parameter = new PositionParameter(alias, pData[0], pData[1], pData[2]);
                     }
                     else if (type == typeof(StringParameter))
                     {
