@@ -25,11 +25,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
         {
             var fields = base.GetFields();
             fields.Remove("Value".ToLowerInvariant());
-            // Components are written with the current culture, unlike the invariant parse in
+            // Components are written with the invariant culture, matching the invariant parse in
             // SetValue.
-            fields.Add("X".ToLowerInvariant(), X.ToString());
-            fields.Add("Y".ToLowerInvariant(), Y.ToString());
-            fields.Add("Z".ToLowerInvariant(), Z.ToString());
+            fields.Add("X".ToLowerInvariant(), X.ToString(CultureInfo.InvariantCulture));
+            fields.Add("Y".ToLowerInvariant(), Y.ToString(CultureInfo.InvariantCulture));
+            fields.Add("Z".ToLowerInvariant(), Z.ToString(CultureInfo.InvariantCulture));
             return fields;
         }
         /// <summary>
