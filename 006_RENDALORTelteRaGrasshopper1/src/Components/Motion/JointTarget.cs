@@ -329,9 +329,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
             // aborts the whole command.
             if (!document.AddObject(merger, false, int.MaxValue)) return;
 
-            // Trims the merge down to exactly one input per active joint.
+            // Trims or grows the merge to exactly one input per active joint.
             if (merger.Params.Input.Count > count)
               merger.Params.Input.RemoveRange(count, merger.Params.Input.Count - count);
+            while (merger.Params.Input.Count < count)
+              merger.Params.RegisterInputParam(merge.CreateParameter(GH_ParameterSide.Input, merger.Params.Input.Count));
 
             merge.VariableParameterMaintenance();
             merger.Params.OnParametersChanged();
