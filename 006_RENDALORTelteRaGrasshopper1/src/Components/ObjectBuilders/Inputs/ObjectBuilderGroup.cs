@@ -83,9 +83,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders.Inputs
                         continue;
                     }
 
-                    // An empty nested category is dropped. A non-empty one falls through and is
-                    // still filtered by the containment check below.
+                    // An empty nested category is dropped. A non-empty one becomes its own element.
                     if (grp.Elements.Count <= 0) continue;
+                    Elements.Add(grp);
+                    continue;
                 }
 
                 var isContainedInAnotherGroup = false;
