@@ -630,8 +630,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders
 
             foreach (var selectable in selection.OfType<IRhinoSelectable>())
             {
-                // The wrapper result is dynamic, so a null result here fails at IsGeometryLoaded.
+                // The wrapper result is dynamic; objects that have no wrapper are skipped.
                 dynamic goo = wrap(selectable);
+
+                if (goo == null)
+                    continue;
                 var wrapper = goo as IGH_GeometryBasedWrapper;
 
                 if (wrapper != null)
