@@ -55,7 +55,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 // Reuses the first old parameter that is similar and agrees on having a default;
                 // its wires survive, and its default, names and description are refreshed.
                 var newParameterIndex = keepSimilarParameters
-                    ? oldPs.Signature.Parameters.FirstOrDefault(p => p.IsSimilarTo(parameter) && p.HasDefault.Equals(parameter.HasDefault))
+                    ? oldPs.Signature.Parameters.FirstOrDefault(p => oldPs.Parameters.ContainsKey(p) && p.IsSimilarTo(parameter) && p.HasDefault.Equals(parameter.HasDefault))
                     : null;
 
                 IGH_Param newParameter;
