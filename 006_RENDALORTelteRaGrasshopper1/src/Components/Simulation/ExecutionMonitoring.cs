@@ -289,9 +289,9 @@ public static class ExecutionMonitoring
             sample = procedure ?.Executor?.CurrentMotionSample;
         }
 
-        // ActiveEndPoint is dereferenced without a null check, so a mechanism with no active
-        // endpoint throws here. A null mechanism gives a null alias.
-        alias                    = mechanism ?.ActiveEndPoint.ToString();
+        // A mechanism with no active endpoint gives a null alias. A null mechanism gives a null
+        // alias.
+        alias                    = mechanism ?.ActiveEndPoint?.ToString();
         // With no sample the motion space falls back to the enum's zero value rather than null,
         // because MotionSpace is a value type.
         space                    = sample    ?.MotionSpace ?? 0;
