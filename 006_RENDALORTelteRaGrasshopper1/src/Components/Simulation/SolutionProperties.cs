@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using RENDALOR.Spatial;
 using RENDALOR.Objects;
 using RENDALOR.Objects.Mechanisms;
@@ -129,10 +130,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
                         positionDisplacement.Add(new RENDALOR.Units.Length.Length((RENDALOR.Units.Length.m)0d));
                         orientationDisplacement.Add(new Angle((RENDALOR.Units.Angle.rad)0d));
 
-                        // These calls take no path, so the empty lists are appended without
-                        // reference to the branch index used above.
-                        jointDisplacement.AddRange(new List<GH_Number>());
-                        notifications.AddRange(new List<string>());
+                        // The empty lists are appended at this action's path, so branches
+                        // stay aligned with the branch index used above.
+                        jointDisplacement.AddRange(new List<GH_Number>(), path);
+                        notifications.AddRange(new List<string>(), path);
                     }
 
                     branch++;
@@ -291,7 +292,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
                             debug.Add(sample.Time == (RENDALOR.Units.Time.s)0d || sample.Time == action.Duration ? action.ToString() : string.Empty);
                             // Time is absolute within the procedure: the action's start plus the
                             // sample's offset, in the time unit's raw value.
-                            debug.Add((action.StartTime + sample.Time).Value.ToString());
+                            debug.Add((action.StartTime + sample.Time).Value.ToString(CultureInfo.InvariantCulture));
 
                             if (actorBasePosition)
                                 debug.AddRange(GetValues(sample.ActorBasePosition, scale, decimalPlaces, anglesInDegrees, angleDecimalPlaces));
@@ -305,11 +306,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
                             if (solvedRelativePosition)
                                 debug.AddRange(GetValues(sample.SolvedRelativePosition, scale, decimalPlaces, anglesInDegrees, angleDecimalPlaces));
 
-                            // Linear speed and acceleration are multiplied by scale, while
-                            // positions are divided by it, so the two kinds of columns use scale
-                            // in opposite directions.
+                            // Linear speed and acceleration are divided by scale, like
+                            // positions, so both kinds of columns use scale in the same
+                            // direction.
                             if (positionSpeed)
-                                debug.Add(Math.Round(sample.SolvedMotionState.PositionSpeed.Value * scale, decimalPlaces).ToString());
+                                debug.Add(Math.Round(sample.SolvedMotionState.PositionSpeed.Value / scale, decimalPlaces).ToString(CultureInfo.InvariantCulture));
 
                             if (orientationSpeed)
                             {
@@ -321,11 +322,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
                                 if (anglesInDegrees)
                                     value = ((RENDALOR.Units.Speed.deg_s)(RENDALOR.Units.Speed.rad_s)value).Value;
 
-                                debug.Add(Math.Round(value, angleDecimalPlaces).ToString());
+                                debug.Add(Math.Round(value, angleDecimalPlaces).ToString(CultureInfo.InvariantCulture));
                             }
 
                             if (positionAcceleration)
-                                debug.Add(Math.Round(sample.SolvedMotionState.PositionAcceleration.Value * scale, decimalPlaces).ToString());
+                                debug.Add(Math.Round(sample.SolvedMotionState.PositionAcceleration.Value / scale, decimalPlaces).ToString(CultureInfo.InvariantCulture));
 
                             if (orientationAcceleration)
                             {
@@ -335,7 +336,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
                                 if (anglesInDegrees)
                                     value = ((RENDALOR.Units.Acceleration.deg_s2)(RENDALOR.Units.Acceleration.rad_s2)value).Value;
 
-                                debug.Add(Math.Round(value, angleDecimalPlaces).ToString());
+                                debug.Add(Math.Round(value, angleDecimalPlaces).ToString(CultureInfo.InvariantCulture));
                             }
 
                             if (jointPosition)
@@ -361,8 +362,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
                 if (File.Exists(filePath))
                     File.Delete(filePath);
 
-                // Numbers use the current culture's ToString, so a comma decimal separator would
-                // clash with the comma field separator.
+                // Numbers use the invariant culture, so the decimal separator never clashes with
+                // the comma field separator.
                 File.WriteAllText(filePath, line.ToString());
 
                 csv.Add(filePath);
@@ -390,9 +391,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
         {
             return new List<string>()
             {
-                Math.Round(position.X / scale, decimalPlaces).ToString(),
-                Math.Round(position.Y / scale, decimalPlaces).ToString(),
-                Math.Round(position.Z / scale, decimalPlaces).ToString()
+                Math.Round(position.X / scale, decimalPlaces).ToString(CultureInfo.InvariantCulture),
+                Math.Round(position.Y / scale, decimalPlaces).ToString(CultureInfo.InvariantCulture),
+                Math.Round(position.Z / scale, decimalPlaces).ToString(CultureInfo.InvariantCulture)
             };
         }
 
@@ -422,9 +423,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
 
                 // Angles are never divided by scale, whatever unit they end up in.
                 if (isAngle)
-                    values.Add(Math.Round(value, angleDecimalPlaces).ToString());
+                    values.Add(Math.Round(value, angleDecimalPlaces).ToString(CultureInfo.InvariantCulture));
                 else
-                    values.Add(Math.Round(value / scale, decimalPlaces).ToString());
+                    values.Add(Math.Round(value / scale, decimalPlaces).ToString(CultureInfo.InvariantCulture));
 
                 i++;
             }
