@@ -133,9 +133,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
 
     public static class Log
     {
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<VM_EventLogger, System.ComponentModel.PropertyChangedEventHandler> handlers =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<VM_EventLogger, System.ComponentModel.PropertyChangedEventHandler>();
         public static void Event(
             [Hidden] RENDALOR.UI.WPF.ViewModels.Editors.VM_EditorBase viewModel,
-            [Hidden][Cached(true)]object previouslyMonitored,
+            [Hidden][Cached(false)]ref object previouslyMonitored,
             object emitter,
             out System.Collections.Generic.IList<object> log)
         {
@@ -157,9 +159,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
                 var previousMonitor = previouslyMonitored as System.ComponentModel.INotifyPropertyChanged;
                 if (previousMonitor != null)
                 {
-                    // This lambda is a new delegate, not the one subscribed earlier, so removing
-                    // it leaves the earlier handler attached.
-                    previousMonitor.PropertyChanged -= (s, e) => { OnPropertyChanged(s, e, logVM); };
+                    // The handler this log recorded when the earlier object was subscribed is
+                    // removed.
+                    System.ComponentModel.PropertyChangedEventHandler previousHandler;
+                    if (handlers.TryGetValue(logVM, out previousHandler))
+                    {
+                        previousMonitor.PropertyChanged -= previousHandler;
+                        handlers.Remove(logVM);
+                    }
                 }
             }
 
@@ -174,11 +181,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
             var monitor = emitter as System.ComponentModel.INotifyPropertyChanged;
             if (monitor != null)
             {
-                // A handler is attached only when the emitter differs from the cached previous
-                // object, so repeated runs with the same emitter do not stack handlers.
-                if (!System.Object.Equals(monitor, previouslyMonitored))
+                // A handler is attached only when this log has no recorded handler, so
+                // repeated runs with the same emitter do not stack handlers.
+                System.ComponentModel.PropertyChangedEventHandler existingHandler;
+                if (!handlers.TryGetValue(logVM, out existingHandler))
                 {
-                  monitor.PropertyChanged += (s, e) => { OnPropertyChanged(s, e, logVM); };
+                  System.ComponentModel.PropertyChangedEventHandler handler = (s, e) => { OnPropertyChanged(s, e, logVM); };
+                  handlers.Add(logVM, handler);
+                  monitor.PropertyChanged += handler;
                   previouslyMonitored = monitor;
                 }
             }
@@ -186,11 +196,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
 
         private static void OnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e, VM_EventLogger vm)
         {
-            // The property is read by reflection from its name, so a change event with no matching
-            // public property would throw here.
-            var value = sender.GetType()
+            // The property is read by reflection from its name; a change event with no name or no
+            // matching public property logs no value.
+            var value = string.IsNullOrEmpty(e.PropertyName) ? null : sender.GetType()
                 .GetProperty(e.PropertyName)
-                .GetValue(sender);
+                ?.GetValue(sender);
 
             // Each entry carries a local time stamp with milliseconds, for example "14:03:07.125
             // Width=10".
