@@ -240,13 +240,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
                 // Data is null on the final end-of-stream event, so AppendLine adds one empty line
                 // at the end.
                 outputB.AppendLine(args.Data);
-                sb.AppendLine(args.Data);
+                lock (sb) sb.AppendLine(args.Data);
             }
 
             void We(object sender, DataReceivedEventArgs args)
             {
                 errorsB.AppendLine(args.Data);
-                sb.AppendLine(args.Data);
+                lock (sb) sb.AppendLine(args.Data);
             }
 
             pr.OutputDataReceived += Wd;
