@@ -276,7 +276,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime
 
         /// <summary>
         /// Returns true once the handler has been placed at the front of the event's invocation
-        /// list. Returns false when a backing field exists but currently holds no delegate.
+        /// list. Returns false when no backing field is found or it currently holds nothing.
         /// </summary>
         private static bool TryInjectHandler(object instance, string eventName, EventHandler toInject)
         {
@@ -292,14 +292,15 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime
                     return true;
                 }
             }
-            else
+            if (value is object)
             {
                 // Special handling of private event fields via reflection.
                 // The event field is actually a linked list of unknown type.
                 PropertyInfo propertyInfo = typeof(Component).GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly | BindingFlags.ExactBinding, null, typeof(EventHandlerList), Type.EmptyTypes, null);
                 EventHandlerList eventHandlerList = (EventHandlerList)propertyInfo.GetValue(instance, BindingFlags.Default, null, null, System.Globalization.CultureInfo.InvariantCulture);
 
-                eventHandlerList[value] = InjectHandler(eventHandlerList[value], toInject);
+                // With no handler attached yet, the injected one becomes the whole list.
+                eventHandlerList[value] = eventHandlerList[value] is Delegate attached ? InjectHandler(attached, toInject) : toInject;
                 return true;
             }
             return false;
