@@ -314,8 +314,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime
         {
             base.DoRedraw();
 
-            // Re-solves the active canvas document, which need not be this session's document.
-            Instances.ActiveCanvas.Document.NewSolution(false);
+            // Re-solves this session's document, if it has one.
+            Document?.NewSolution(false);
         }
 
         public
@@ -372,9 +372,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime
                 (disposeManagedResources)
             {
                 // Detaches both handlers so the document and the settings no longer hold a
-                // reference to a disposed session. Document must be non-null here, so disposing a
-                // session that was never initialized throws.
-                Document.ContextChanged -= OnDocumentContextChanged;
+                // reference to a disposed session. A session that was never initialized has no
+                // document to detach from.
+                if (Document != null)
+                {
+                    Document.ContextChanged -= OnDocumentContextChanged;
+                }
 
                 CentralSettings.PreviewPlaneRadiusChanged -= OnPlaneSizeChanged;
 
