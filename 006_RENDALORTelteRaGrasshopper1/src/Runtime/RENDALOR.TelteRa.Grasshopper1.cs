@@ -145,6 +145,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime {
         }
 
         public override bool Read(GH_IO.Serialization.GH_IReader reader) {
+            bool success = base.Read(reader);
             try {
                 byte[] data = reader.GetByteArray(SerializedKey);
                 if (data != null) {
@@ -156,7 +157,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime {
                 }
             } catch (System.Exception) {
             }
-            return !false;
+            return success;
         }
     }
 }

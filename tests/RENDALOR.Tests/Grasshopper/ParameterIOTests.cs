@@ -4,6 +4,7 @@ using GH_IO.Serialization;
 using Grasshopper;
 using Grasshopper.Kernel;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility.Units;
+using RENDALOR.TelteRa.Grasshopper1.Runtime;
 using Xunit;
 
 namespace RENDALOR.Tests.Grasshopper
@@ -55,6 +56,26 @@ namespace RENDALOR.Tests.Grasshopper
             var duration = AddIn.Input(wait, "Duration").VolatileData.AllData(true).Cast<TimeWrapper>().Single();
             Assert.Equal(1.5, duration.Value.ToDouble(), 9);
             Assert.Equal("Wait (Procedure)", wait.Params.Output[0].VolatileData.AllData(true).Single().ToString());
+        }
+
+        [Fact]
+        public void SessionSettingsReopenWithTheirIdentityAndMetadata()
+        {
+            AddIn.Load();
+            var (written, reopened) = AddIn.Run(() =>
+            {
+                var saved = new SessionSettingsSurrogate();
+                saved.Data["cell"] = "welding";
+                var archive = new GH_Archive();
+                Assert.True(archive.AppendObject(saved, "Settings"));
+
+                var read = new SessionSettingsSurrogate();
+                Assert.True(archive.ExtractObject(read, "Settings"));
+                return (saved, read);
+            });
+
+            Assert.Equal(written.InstanceGuid, reopened.InstanceGuid);
+            Assert.Equal("welding", reopened.Data["cell"]);
         }
     }
 }
