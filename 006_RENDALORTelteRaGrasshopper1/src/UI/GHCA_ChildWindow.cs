@@ -141,9 +141,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
             {
                 var owner = (IGH_DocumentObject)Owner;
                 var undoServer = owner.OnPingDocument().UndoServer;
-                // Undo is repeated until the document's undo count reaches zero. One request
-                // rewinds every recorded step, not just the latest one.
-                while (undoServer.UndoCount > 0) { undoServer.PerformUndo(); }
+                // One request undoes only the latest recorded step, if any.
+                if (undoServer.UndoCount > 0) { undoServer.PerformUndo(); }
             }
             catch (Exception e) { GrasshopperClient.Notify($"undo operation failed: {e}"); }
         }
@@ -156,9 +155,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
             {
                 var owner = (IGH_DocumentObject)Owner;
                 var undoServer = owner.OnPingDocument().UndoServer;
-                // Redo is repeated until the redo count reaches zero, replaying every undone step
-                // in one request.
-                while (undoServer.RedoCount > 0) { undoServer.PerformRedo(); }
+                // One request replays only the most recently undone step, if any.
+                if (undoServer.RedoCount > 0) { undoServer.PerformRedo(); }
             }
             catch (Exception e) { GrasshopperClient.Notify($"redo operation failed: {e}"); }
         }
