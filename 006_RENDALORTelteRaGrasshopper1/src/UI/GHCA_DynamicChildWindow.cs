@@ -113,24 +113,23 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
         {
             // The cast throws if the shell raises this event with any other argument type.
             var args = (RENDALOR.UI.WPF.Shells.Shell.ShellStateEventArgs)e;
-            if (args.State != System.Windows.WindowState.Minimized)
-            {
-                var navigationAware = ViewModel as INavigationAware;
+            // Minimizing or hiding navigates the view model away; restoring navigates it back.
+            var navigationAware = ViewModel as INavigationAware;
+            if (args.State == System.Windows.WindowState.Minimized)
                 navigationAware?.OnNavigatedFrom(null);
-            }
+            else
+                navigationAware?.OnNavigatedTo(null);
         }
 
         /// <inheritdoc />
         public override void OnViewModelSet(object oldViewModel)
         {
-            // Handlers are removed before being added so the old editor never carries them twice,
+            // Handlers are removed from the old editor so it no longer triggers recompute or reset,
             // however often this runs.
             if (oldViewModel is VM_EditorBase old)
             {
                 old.EditionConfirmed -= OnEditionConfirmed;
                 old.EditionCanceled -= OnEditionCanceled;
-                old.EditionConfirmed += OnEditionConfirmed;
-                old.EditionCanceled += OnEditionCanceled;
             }
 
             var newEditor = ViewModel as VM_EditorBase;
