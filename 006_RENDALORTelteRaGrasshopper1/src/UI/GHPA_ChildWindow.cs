@@ -134,10 +134,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
         {
             try
             {
-                // This drains the document's whole undo stack rather than a single step; failures
+                // This undoes a single step of the document's undo stack; failures
                 // are only reported, never rethrown.
                 var undoServer = Owner.OnPingDocument().UndoServer;
-                while (undoServer.UndoCount > 0) undoServer.PerformUndo();
+                if (undoServer.UndoCount > 0) undoServer.PerformUndo();
             }
             catch (Exception ex)
             {
@@ -151,7 +151,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
             try
             {
                 var undoServer = Owner.OnPingDocument().UndoServer;
-                // Redo takes just one step, unlike Undo.
+                // Redo takes just one step, like Undo.
                 if (undoServer.RedoCount > 0)
                     undoServer.PerformRedo();
             }
@@ -189,8 +189,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
         /// <inheritdoc />
         public override GH_ObjectResponse RespondToMouseDoubleClick(GH_Canvas sender, GH_CanvasMouseEvent e)
         {
-            // Shell is not null-checked here, unlike ShowWindow, so a window never initialized
-            // throws on double click.
+            // A window never initialized is created here on first double click, as in ShowWindow.
+            if (Shell is null) InitializeWindow();
             Shell.Show();
             return GH_ObjectResponse.Handled;
         }
