@@ -19,8 +19,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.ViewModels
 		#region // Declarations ---------------------------------------------------------
 
 		/// <summary>
-		/// Cached on first use and never reset, so it keeps returning the view model seen first
-		/// even after a different frontend is activated.
+		/// Holds the view model returned by the last GetInstance call; it is refreshed on every
+		/// call and never used as a cache.
 		/// </summary>
 		private static VM_GrasshopperFrontendBase _instance;
 		private ApplicationSettingsBase _settings;
@@ -55,11 +55,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.ViewModels
 		#region // Methods  --------------------------------------------------------------
 
 		/// <summary>
-		/// Returns null while no frontend is active, and the null is not cached, so a later call
-		/// retries.
+		/// Returns null while no frontend is active; nothing is cached, so each call reads the
+		/// current frontend.
 		/// </summary>
 		public static VM_GrasshopperFrontendBase GetInstance()
-			=> _instance ?? (_instance = GrasshopperClient.Instance.Frontends.FrontendViewModel);
+			=> _instance = GrasshopperClient.Instance.Frontends.FrontendViewModel;
 
 		public ApplicationSettingsBase Settings
 		{
