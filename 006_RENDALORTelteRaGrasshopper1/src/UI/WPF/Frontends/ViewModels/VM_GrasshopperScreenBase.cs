@@ -130,9 +130,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.ViewModels
         /// </summary>
         public virtual void UnlockComponent( bool? forceUnlock = null )
         {
-            // With no explicit argument the remembered state decides: a remembered true unlocks,
-            // false restores false, and null leaves the component untouched.
-            forceUnlock ??= _wasComponentLocked;
+            // With no explicit argument the remembered state decides: a remembered false unlocks,
+            // true restores true, and null leaves the component untouched.
+            forceUnlock ??= !_wasComponentLocked;
 
             if( forceUnlock == true ) {
                 Component.Locked = false;
