@@ -80,9 +80,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.ViewModels
 
             if( propagateToParent && Parent is IAlternateDisplayProvider parent ) {
                 // The parent gets the opposite state, so enabling this display disables the
-                // parent's. The parent receives refresh as !refresh and always propagates further
+                // parent's. The parent receives the same refresh and always propagates further
                 // up, so a chain of screens alternates on and off.
-                parent.ToggleDisplay( !enable, !refresh, true, true );
+                parent.ToggleDisplay( !enable, true, true, refresh );
             }
 
             Display.Enabled = enable;
