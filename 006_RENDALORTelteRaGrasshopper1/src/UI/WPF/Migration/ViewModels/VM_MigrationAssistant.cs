@@ -57,6 +57,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Migration.ViewModels
                 _groupSimilarOperations = value;
 
                 OnPropertyChanged(nameof(GroupSimilarOperations));
+
+                OperationsView?.Refresh();
             }
         }
 
@@ -95,8 +97,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Migration.ViewModels
             }
 
             OperationsView = CollectionViewSource.GetDefaultView(Operations);
-            // The filter only reruns when the view is refreshed, so changing
-            // GroupSimilarOperations later does not update the list by itself.
+            // The filter only reruns when the view is refreshed, which the
+            // GroupSimilarOperations setter does when the value changes.
             OperationsView.Filter = o => Filter((VM_MigrationOperation)o);
         }
 
