@@ -97,9 +97,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WindowMenus
 
             set
             {
-                // Hiding also refreshes the toolbar; restoring relies only on the exposure reset.
+                // Both hiding and restoring refresh the toolbar.
                 if (!value)
+                {
                     ShowIconlessComponents();
+                    GrasshopperClient.RefreshToolBar();
+                }
                 else
                 {
                     HideIconlessComponents();
