@@ -109,7 +109,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WindowMenus
                                          // Cached licence checks are cleared and the document
                                          // re-solved only for a real, loaded document that is not
                                          // closing.
-                                         if (!GrasshopperSession.Current.IsPlaceholder &&
+                                         if (GrasshopperSession.Current?.IsPlaceholder == false &&
                                              document != null &&
                                              document.Context != GH_DocumentContext.Unloaded &&
                                              document.Context != GH_DocumentContext.Close
