@@ -9,6 +9,7 @@ using Doc = Rhino.RhinoDoc;
 using FrameConversion = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.MatrixFrame, Rhino.Geometry.Plane>;
 using MeshConversion = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Mesh, Rhino.Geometry.Mesh>;
 using ArcConversion = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Curves.Arc, Rhino.Geometry.Arc>;
+using MaterialConversion = RENDALOR.Runtime.Converters.Converter<RENDALOR.Display.MeshDisplayStyle, Rhino.Display.DisplayMaterial>;
 
 namespace RENDALOR.Tests.Rhino
 {
@@ -19,7 +20,7 @@ namespace RENDALOR.Tests.Rhino
         public ConverterTests()
         {
             CoreSession.Start();
-            new MeterConverter(); new PointConverter(); new VectorConverter(); new FrameConverter(); new MeshConverter(); new ArcConverter();
+            new MeterConverter(); new PointConverter(); new VectorConverter(); new FrameConverter(); new MeshConverter(); new ArcConverter(); new RENDALOR.TelteRa.RhinoCommon5.Compatibility.Display.MaterialConverter();
             Doc.ActiveDoc.ModelUnitSystem = global::Rhino.UnitSystem.Millimeters;
             RhinoConverters.ResetUnitConversionCache();
         }
@@ -73,6 +74,19 @@ namespace RENDALOR.Tests.Rhino
             Assert.True(back.PositionAtStart.Equals(arc.PositionAtStart, 9));
             Assert.True(back.PositionAtEnd.Equals(arc.PositionAtEnd, 9));
             Assert.True(back.PositionAt(0.5).Equals(new Vector3D(0, 1, 0), 9));
+        }
+
+        [Fact]
+        public void StyleWithoutColourIsDrawnOpaqueInTheDefaultPartColour()
+        {
+            // The display settings are the ones the add-in registers when it starts.
+            RENDALOR.Tests.Grasshopper.AddIn.Load();
+            var style = new RENDALOR.Display.MeshDisplayStyle(System.Drawing.Color.Empty);
+
+            var material = MaterialConversion.From(style);
+
+            Assert.Equal(RENDALOR.UI.Display.DisplaySettings.Current.DefaultPartColor.ToArgb(), material.Diffuse.ToArgb());
+            Assert.Equal(0, material.Transparency, 9);
         }
     }
 }

@@ -42,8 +42,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Display
         public override Rhino.Display.DisplayMaterial FromRENDALOR(MeshDisplayStyle material)
         {
             Color color = material.Color;
-            // An empty colour falls back to the default part colour, but transparency is still
-            // taken from the original colour's alpha.
+            // An empty colour falls back to the default part colour, and transparency is taken
+            // from the resulting colour's alpha.
             if(Equals(color, Color.Empty))
             {
                 color = disp.Current.DefaultPartColor;
@@ -55,7 +55,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Display
                 ambient: material.AmbientColor,
                 emission: material.EmissiveColor,
                 shine: 1 -(material.Gloss / 255d),
-                transparency: 1 - (material.Color.A / 255d));
+                transparency: 1 - (color.A / 255d));
         }
     #endregion
 
