@@ -81,6 +81,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
                     mesh.Append(current);
 
                     RENDALOR.Spatial.Mesh converted = Converter<RENDALOR.Spatial.Mesh, Mesh>.To(current);
+                    if(converted is null) { continue; }
                     converted.DisplayStyle = Converter<RENDALOR.Display.MeshDisplayStyle, Rhino.Display.DisplayMaterial>.To(materialSimilar[i]);
                     result.Add(converted);
                 }
