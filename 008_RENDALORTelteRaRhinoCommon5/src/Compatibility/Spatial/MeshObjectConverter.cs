@@ -22,6 +22,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
             if(item.ObjectType != ObjectType.Mesh) { return null; }
 
             RENDALOR.Spatial.Mesh result = Converter<RENDALOR.Spatial.Mesh, Rhino.Geometry.Mesh>.To((Rhino.Geometry.Mesh)item.Geometry);
+            if (result == null) { return null; }
 
             DisplayMaterial material = RhinoDisplaySettings.Current.DefaultMaterial;
             Material itemMaterial = item.GetMaterial(true);
