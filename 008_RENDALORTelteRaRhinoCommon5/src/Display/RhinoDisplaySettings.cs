@@ -327,7 +327,18 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display
 
         public override bool Equals(DisplaySettings other)
         {
-            return other is RhinoDisplaySettings otherRhino && Equals(Materials, otherRhino.Materials) && base.Equals(other);
+            return other is RhinoDisplaySettings otherRhino && MaterialsEqual(Materials, otherRhino.Materials) && base.Equals(other);
+        }
+
+        private static bool MaterialsEqual(Dictionary<string, DisplayMaterial> a, Dictionary<string, DisplayMaterial> b)
+        {
+            if (ReferenceEquals(a, b)) return true;
+            if (a == null || b == null || a.Count != b.Count) return false;
+            foreach (var kvp in a)
+            {
+                if (!b.TryGetValue(kvp.Key, out var value) || !Equals(kvp.Value, value)) return false;
+            }
+            return true;
         }
 
         public override int GetHashCode()
@@ -335,8 +346,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display
             unchecked
             {
                 var hashCode = base.GetHashCode();
-                // The ?? applies to the whole XOR expression because it binds more loosely than ^.
-                hashCode = (hashCode * 397) ^ Materials?.GetHashCode() ?? 0;
+                // Only the number of materials is hashed, so settings with equal material maps hash alike.
+                hashCode = (hashCode * 397) ^ (Materials?.Count ?? 0);
                 return hashCode;
             }
         }
