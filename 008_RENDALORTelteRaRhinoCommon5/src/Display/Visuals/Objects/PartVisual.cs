@@ -222,7 +222,10 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
                     {
                         ThreadSafeTransform(ActuatedBody, toInitialLocation, MeshCacheLock, InitialLocation);
                     }
-                    LastActuatedPosition = InitialLocation;
+                    else
+                    {
+                        LastActuatedPosition = InitialLocation;
+                    }
                     meshesPosition = LastActuatedPosition;
                     Location = Converter<RENDALOR.Spatial.MatrixFrame, Plane>.From(Represented.LocationInWorld(false));
                     // A null transform asks the children to re-place themselves after the reset.
