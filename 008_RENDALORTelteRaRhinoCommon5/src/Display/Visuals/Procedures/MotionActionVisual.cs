@@ -203,6 +203,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 									   .Select(waypoint => Converter<RENDALOR.Spatial.MatrixFrame, Plane>.From(waypoint.CartesianFrame.LocationInWorld()))
 									   .ToList();
 				cacheCompletedSuccesfully &= HasWayPlanes;
+
+				if (Target.Frame?.CartesianFrame == null) return false;
+
+				Location = Converter<RENDALOR.Spatial.MatrixFrame, Plane>.From(Target.Frame.CartesianFrame.LocationInWorld());
+				cacheCompletedSuccesfully &= Location != default;
 			}
 			else if (Target is RENDALOR.Motion.Settings.Kinematics.TargetResolver && Target.Frame?.CartesianFrame == null)
 			{
@@ -320,12 +325,15 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			// LOCATION
 			var transformedLocation = Location;
 			transformedLocation.Transform(toNewReferenceLocation);
+			Location = transformedLocation;
 
 			// WAYPOINTS
 			if (HasWayPlanes)
-				foreach (var waypoint in WayPlanes)
+				for (var i = 0; i < WayPlanes.Count; i++)
 				{
+					var waypoint = WayPlanes[i];
 					waypoint.Transform(toNewReferenceLocation);
+					WayPlanes[i] = waypoint;
 				}
 
 			// PROGRAMMED TRACE
@@ -634,7 +642,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			{
 				// The referenced visual is cached first so that this motion's cache reads the
 				// reference's current location.
-				IsCached = referencedVisual.EnsureCache();
+				referencedVisual.EnsureCache();
 			}
 
 			return base.EnsureCache();
