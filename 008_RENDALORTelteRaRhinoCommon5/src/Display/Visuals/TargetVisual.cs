@@ -76,7 +76,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
                     && ref_visual is IRhinoLocatedVisual ref_located
                     && ((IRhinoVisual)ref_located).IsCached == false
                     && ((IRhinoVisual)ref_located).IsCacheUpdating == false)
-                        IsCached = ((IRhinoVisual)ref_located).EnsureCache();
+                        ((IRhinoVisual)ref_located).EnsureCache();
             }
             return base.EnsureCache();                  // update location if need be.
         }
