@@ -91,7 +91,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
                 end = curve.DuplicateCurve();
                 locations = new[] { end.PointAtEnd };
                 parameters = new[] { end.Domain.T1 };
-                heads.AddRange(Arrow(ref end, frame, headSize, gapSize));
+                heads.AddRange(Arrow(ref end, frame, headSize, gapSize, closeHeads));
                 tails.Add(end);
                 return curve;
             }
@@ -104,7 +104,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
                 for (iterator = 0; iterator < split.Length; iterator++)
                 {
                     piece = split[iterator];
-                    heads.AddRange(Arrow(ref piece, frame, headSize, gapSize));
+                    heads.AddRange(Arrow(ref piece, frame, headSize, gapSize, closeHeads));
                     tails.Add(piece);
                 }
                 return curve;
