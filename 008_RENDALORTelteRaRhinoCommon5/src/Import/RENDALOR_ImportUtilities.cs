@@ -36,6 +36,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Import
 
             #region Model importation
 
+            if (clearLayers)
+            {
+                ClearLayers();
+            }
+
             RhinoApp.RunScript($"_-Import \"{path}\" _Enter", echo: true);
 
             // Relies on the scripted import leaving the imported objects selected. The list is
@@ -47,11 +52,6 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Import
                 if (inst is null)
                 {
                     continue;
-                }
-
-                if (clearLayers)
-                {
-                    ClearLayers();
                 }
 
                 #region Block explosion
@@ -158,7 +158,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Import
                     {
                         Mesh[] meshes = Mesh.CreateFromBrep((Brep)g, parameters);
 
-                        for (int j = 0; j < meshes.Length; j++)
+                        for (int j = 0; meshes is object && j < meshes.Length; j++)
                         {
                             Mesh mesh = meshes[j];
 
