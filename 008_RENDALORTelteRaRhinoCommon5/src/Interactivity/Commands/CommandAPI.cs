@@ -295,7 +295,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Commands
 
             // Clearing the document selection before GetMultiple discards any preselected objects.
             // The redraw makes the cleared highlight visible before prompting.
-            if (clearOnEntry)
+            if (clearOnEntry && !enablePreSelection)
             {
                 // Unselect all objects
                 RhinoDoc.ActiveDoc?.Objects.UnselectAll();
