@@ -115,6 +115,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
             {
                 // Chained edges are released before eligibility is recomputed, so FilterEdges runs
                 // once on the final selection.
+                // The chain is walked twice from the picked edge, once for each side of it.
+                DeselectContinuousEdge(item);
                 DeselectContinuousEdge(item);
                 FilterEdges();
             }
