@@ -154,6 +154,7 @@ public class RhinoObjectPicker : GetPoint
             }
 
             var _proximities = new Dictionary<Guid, double>();
+            var nearestProximity = double.MaxValue;
             foreach(var parentObject in parentObjects)
             {
                 // Parents rejected by the selector's filter are never ray-tested and cannot be
@@ -203,8 +204,12 @@ public class RhinoObjectPicker : GetPoint
 
                     proximity = distance;
                     // This overwrites the cursor location that the sub-object factories below
-                    // read. It is updated whenever a mesh scores better within the current parent,
-                    // and parents are visited one after another.
+                    // read. It is updated only when the hit scores at least as well as every hit
+                    // so far, so it ends on the parent that is chosen below.
+                    if(distance > nearestProximity)
+                        continue;
+
+                    nearestProximity = distance;
                     CursorLocationInWorld = point;
                 }
 
