@@ -104,10 +104,10 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
 
             BoundingBox? box = null;
 
-            // Parent geometry only sets the box when more than one parent is tracked. In that case
-            // it replaces the selection and eligibles entirely, and with a single parent it falls
+            // Parent geometry sets the box whenever at least one parent is tracked. In that case
+            // it replaces the selection and eligibles entirely, and with no parents it falls
             // back to the items.
-            if (includeParents && ParentIdentities?.Count > 1)
+            if (includeParents && ParentIdentities?.Count > 0)
             {
                 // The cache is refilled from the active document on every call. Ids that are no
                 // longer found keep their last cached geometry rather than being removed.
