@@ -47,10 +47,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects {
             parent.ClosestPoint(point, out var result, out var i, out _, out _, 0.0, out _);
             BrepEdge edge = null;
             switch (i.ComponentIndexType) {
-                // A vertex hit leaves edge null, so the edge lookup after the switch throws
-                // instead of raising an alert.
+                // A vertex hit does not identify a single edge, so an alert is raised.
                 case ComponentIndexType.BrepVertex:
-                    break;
+                    throw new ArgumentInvalidAlert("Curve on brep creation failed.", "component type");
                 case ComponentIndexType.BrepTrim:
                     throw new ArgumentInvalidAlert("Curve on brep creation failed.", "component type");
                 case ComponentIndexType.BrepEdge:
