@@ -231,7 +231,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             }
             private set
             {
-                if (!object.Equals(_reference, value))
+                // A rebuilt reference carries the same identity as the one it replaces, so only the
+                // instance tells them apart.
+                if (!object.ReferenceEquals(_reference, value))
                 {
                     _reference = value;
 
@@ -278,10 +280,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             Location = newLocation;
 
             Reference reference = Reference;
-            // The updated reference is built from the new Location but is not assigned back to the
+            // The updated reference is built from the new Location and assigned back to the
             // Reference property.
             Reference.Create(ref reference, Identity.Alias, RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.To(Location), out Reference updatedReference);
             updatedReference.Identity = Identity;
+            Reference = updatedReference;
 
             // Returning here skips the document transforms when the planes coincide, leaving
             // document objects untouched.
