@@ -82,10 +82,10 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                                 ExplodeBlockRecursively(subBlock, exploded, ref explodedBlocks, doc, transform, new List<string>(exploded.Names ?? new List<string>()) {subBlock.InstanceDefinition.Name}, new List<int>(exploded.Indices ?? new List<int>()) {j}, maxNesting, maxBranches, bake, docToBakeTo, wrapper);
                             }
                             else
-                                break;
+                                continue;
                         }
                         else
-                            break;
+                            continue;
                     }
                 }
                 else
@@ -117,9 +117,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                         geometry.Transform(transform);
                     }
                     var attributes = block.Attributes.Duplicate();
-                    // Pieces go to docToBakeTo when it is given, otherwise to doc, with a copy of
+                    // When bake is set, pieces go to docToBakeTo when it is given, otherwise to doc, with a copy of
                     // the block's attributes.
-                    var rhinoId = (docToBakeTo ?? doc).Objects.Add(geometry, attributes);
+                    var rhinoId = bake ? (docToBakeTo ?? doc).Objects.Add(geometry, attributes) : Guid.Empty;
                     if(rhinoId != Guid.Empty)
                         explodedBlocks.Add(new ExplodedBlock(block.Id, rhinoId, geometry, names, transform, indices));
                     else

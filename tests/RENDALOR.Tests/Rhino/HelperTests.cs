@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Xunit;
+using Doc = Rhino.RhinoDoc;
+
+namespace RENDALOR.Tests.Rhino
+{
+    /// <summary>Geometry helpers that the block and selection components rest on.</summary>
+    [Collection("Core session")]
+    public class HelperTests
+    {
+        [Fact]
+        public void ExplodingABlockWithoutBakingAddsNothingToTheDocument()
+        {
+            var doc = Doc.ActiveDoc;
+            var definition = doc.InstanceDefinitions.Add(System.Guid.NewGuid().ToString(), "", Point3d.Origin,
+                new GeometryBase[] { new LineCurve(new Point3d(0, 0, 0), new Point3d(1, 0, 0)), new LineCurve(new Point3d(1, 0, 0), new Point3d(1, 1, 0)) });
+            var id = doc.Objects.AddInstanceObject(definition, Transform.Identity);
+            var count = doc.Objects.Count;
+            var exploded = new List<BlockHelpers.ExplodedBlock>();
+            try
+            {
+                ((InstanceObject)doc.Objects.Find(id)).ExplodeBlockRecursively(null, ref exploded, doc, null, new List<string>(), new List<int>());
+
+                Assert.Equal(count, doc.Objects.Count);
+                Assert.Equal(2, exploded.Count);
+                Assert.All(exploded, e => Assert.Null(e.RhinoObjectId));
+            }
+            finally
+            {
+                doc.Objects.Delete(id, true);
+            }
+        }
+    }
+}
