@@ -260,6 +260,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
 
             var faceNormal = brepFace.NormalAt(u, v);
 
+            if (brepFace.OrientationIsReversed) faceNormal.Reverse();
+
             // Normals already within 0.1 of a collected one are skipped, so two faces meeting
             // tangentially are not counted twice in the sum.
             if (possibleNormals.Any(n => n.IsSimilarTo(faceNormal, orientationTolerance)))
