@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using RENDALOR.TelteRa.RhinoCommon5.Compatibility.Units;
 using RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers;
+using RENDALOR.Units.Angle;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Xunit;
@@ -32,6 +34,16 @@ namespace RENDALOR.Tests.Rhino
             {
                 doc.Objects.Delete(id, true);
             }
+        }
+
+        [Fact]
+        public void LinesMeetingInLineAreTangentContinuous()
+        {
+            new RadianConverter(); new AngleConverter();
+            var a = new LineCurve(new Point3d(0, 0, 0), new Point3d(1, 0, 0));
+            var b = new LineCurve(new Point3d(1, 0, 0), new Point3d(2, 0, 0));
+
+            Assert.True(a.IsContinuous(b, out _, out _, out _, null, new Angle((rad)0.0174533)));
         }
     }
 }

@@ -87,8 +87,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
             isPositionContinuous = (positionTolerance is null
                                     || minDistance <= RENDALOR.Runtime.Converters.Converter<Length, double>.From(positionTolerance));
 
-            // Without a tangency tolerance, tangency is treated as met. When there is one, a pair
-            // that fails the check is never set back to true, so it stays false.
+            // Without a tangency tolerance, tangency is treated as met. When there is one, the
+            // nearest pair of ends decides it.
             isTangencyContinuous = (tangencyTolerance is null);
 
             double angle;
@@ -123,6 +123,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                             isTangencyContinuous = false;
                             break;
                         }
+
+                        isTangencyContinuous = true;
+                        break;
                     }
                 }
             }
@@ -236,6 +239,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
 
             List<Curve> segments = trace.RecursiveExplode();
             int count = 0;
+            double totalLength = segments.Sum(s => s.GetLength()),
+                lengthBefore = 0.0;
 
             while (count < segments.Count)
             {
@@ -247,16 +252,29 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                     end;
 
                 // With the domain normalized to [0, 1], parameter 0.5 is the middle of the segment
-                // and rotation grows linearly along it. The rotation restarts from entry on every
-                // segment.
+                // and rotation grows linearly along it. Each segment continues the rotation from
+                // where the previous one ended, in proportion to its length.
                 current.Normalize(0.0, 1.0);
+
+                double segmentLength = current.GetLength();
+                Plane segmentEntry = Plane.Unset;
+                double segmentAngle = 0.0;
+
+                if (isSeedBound)
+                {
+                    segmentEntry = entry.Value;
+                    segmentEntry.Rotate(secondaryRotationIncrement * lengthBefore / totalLength, axis, segmentEntry.Origin);
+                    segmentAngle = secondaryRotationIncrement * segmentLength / totalLength;
+                }
+
+                lengthBefore += segmentLength;
 
                 // Only the first segment gets a start target, because each later segment starts
                 // where the previous one ended.
                 if (count == 0)
                 {
                     start = isSeedBound
-                        ? PlaneAtNormalizedParameter(current, current.Domain.T0, secondaryRotationIncrement, axis, entry.Value)
+                        ? PlaneAtNormalizedParameter(current, current.Domain.T0, segmentAngle, axis, segmentEntry)
                         : new Plane(current.PointAtStart, -Vector3d.ZAxis);
                 }
 
@@ -264,12 +282,12 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                 if (current.IsArc())
                 {
                     middle = isSeedBound
-                        ? PlaneAtNormalizedParameter(current, 0.5, secondaryRotationIncrement, axis, entry.Value)
+                        ? PlaneAtNormalizedParameter(current, 0.5, segmentAngle, axis, segmentEntry)
                         : new Plane(current.PointAt(0.5), -Vector3d.ZAxis);
                 }
 
                 end = isSeedBound
-                    ? PlaneAtNormalizedParameter(current, current.Domain.T1, secondaryRotationIncrement, axis, entry.Value)
+                    ? PlaneAtNormalizedParameter(current, current.Domain.T1, segmentAngle, axis, segmentEntry)
                     : new Plane(current.PointAtEnd, -Vector3d.ZAxis);
 
                 if (isUsingSurfaceGuide)
@@ -716,9 +734,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
 
                     for (int i = 1; i < segmentCount; i++)
                     {
-                        // The parameters are i·step from zero. This matches the arc's domain only
-                        // when the domain starts at 0.
-                        t.Add(i * step);
+                        // The parameters are i·step from the start of the arc's domain.
+                        t.Add(arc.Domain.Min + i * step);
                     }
 
                     t.Add(arc.Domain.Max);
@@ -922,9 +939,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                 }
                 else
                 {
-                    // When no biarc can be solved, the whole section is added, not the trimmed
-                    // piece, so some spans may appear again.
-                    pts.Add(section);
+                    // When no biarc can be solved, the trimmed piece is added as it is.
+                    pts.Add(crv);
                 }
 
                 n++;
