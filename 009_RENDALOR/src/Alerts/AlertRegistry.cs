@@ -33,21 +33,19 @@ namespace RENDALOR.Alerts
         /// </summary>
         public void Add(Alert alert, [CallerMemberName]string originMethodName = "")
         {
-            List<Alert> errors = new List<Alert>();
+            List<Alert> errors = GetOrAdd(originMethodName, _ => new List<Alert>());
 
-            if (ContainsKey(originMethodName))
+            lock (errors)
             {
-                errors = this[originMethodName];
+                errors.Add(alert);
             }
-
-            errors.Add(alert);
 
             if (MaximumSeverity < alert.Severity)
             {
                 MaximumSeverity = alert.Severity;
             }
 
-            // Reassigning the key stores the new list when the method had no entry yet.
+            // Reassigning the key keeps the entry pointing at the list just updated.
             this[originMethodName] = errors;
         }
 
