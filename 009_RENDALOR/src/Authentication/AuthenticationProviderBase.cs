@@ -276,11 +276,11 @@ namespace RENDALOR.Authentication
                     UpdateCurrentUser(refreshedUser);
                 }
 
-                _isRefreshingTask.Start();
             }
             finally
             {
                 _isRefreshing     = false;
+                _isRefreshingTask?.Start();
                 _isRefreshingTask = null;
             }
         }
