@@ -46,9 +46,9 @@ namespace RENDALOR.Authentication
             }
 
             var url = "DeviceAuth/Get/" + key;
-            // This source is local and never linked to the caller's token, so polling runs for the
-            // full three minutes regardless of cancel.
-            var source = new CancellationTokenSource();
+            // This source is linked to the caller's token, so polling stops after three minutes or
+            // when cancel is requested.
+            var source = CancellationTokenSource.CreateLinkedTokenSource(cancel);
             source.CancelAfter(TimeSpan.FromMinutes(3));
             // Polls every 200 ms until the server answers OK; any other status is treated as not
             // yet confirmed.
@@ -62,6 +62,7 @@ namespace RENDALOR.Authentication
                 }
                 await Task.Delay(200).ConfigureAwait(false);
             }
+            cancel.ThrowIfCancellationRequested();
             // Reached only when three minutes pass without an OK reply.
             throw new TimeoutException("Authentication was not successful due to timeout.");
         }
