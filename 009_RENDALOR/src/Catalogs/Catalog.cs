@@ -167,18 +167,22 @@ namespace RENDALOR.Catalogs {
                     if (ItemCache.TryGetValue(id, out exists) && exists.Version < item.Version) {
                         // This assignment happens before the version is taken out of the list, so
                         // it stores the newest version that includes the removed item, and the
-                        // next line removes the entry anyway.
+                        // entry is set again below.
                         ItemCache[id] = newest;
                     }
 
                     versioned.Remove(item.Version);
                 }
 
-                // The placeholder and the whole version list are dropped even when other versions
-                // remain in the list, so removing any one version takes the id out of the catalog.
-                ItemCache.TryRemove(id, out TItem _);
+                // The placeholder and the version list are dropped only when no versions remain;
+                // otherwise the placeholder is refreshed from the newest remaining version.
+                if (versioned.Count > 0) {
+                    ItemCache[id] = (TItem)((InfoItem)versioned.Values[versioned.Count - 1]).Clone();
+                } else {
+                    ItemCache.TryRemove(id, out TItem _);
 
-                VersionedItems.TryRemove(id, out SortedList<Version, TItem> _);
+                    VersionedItems.TryRemove(id, out SortedList<Version, TItem> _);
+                }
             }
 
             // Raised even when the id was not known to the catalog, so listeners can receive
@@ -347,8 +351,8 @@ namespace RENDALOR.Catalogs {
 
                 // Remove all items sourced from the repository
                 foreach (var item in repository.Items.OfType<TItem>()) {
-                    // Each Remove drops the whole id, so items sharing an id with another
-                    // repository's items disappear from the catalog as well.
+                    // Each Remove drops only the matching version, so other versions of the
+                    // same id remain in the catalog.
                     this.Remove(item);
                 }
 
@@ -392,14 +396,17 @@ namespace RENDALOR.Catalogs {
                 }
 
                 case NotifyCollectionChangedAction.Reset: {
-                    // Reset only removes the items the sender itself enumerates and then re-adds
-                    // nothing. A sender that is not an IEnumerable<TItem> is ignored.
+                    // Reset removes the items the sender itself enumerates and then adds them
+                    // again. A sender that is not an IEnumerable<TItem> is ignored.
                     var rebased = sender as IEnumerable<TItem>;
                     if (rebased == null)
                         return;
 
                     foreach (var i in rebased) {
                         this.Remove(i);
+                    }
+                    foreach (var i in rebased) {
+                        this.Add(i);
                     }
                     return;
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using RENDALOR.Catalogs;
 using RENDALOR.Catalogs.Items;
@@ -49,6 +50,28 @@ namespace RENDALOR.Tests.Framework {
                 Assert.Equal(2, gripper.Fingers);
             } finally {
                 if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public async Task ItemStaysListedWhileAnotherRepositoryHoldsAVersion() {
+            var folders = new[] { Path.GetTempPath(), Path.GetTempPath() }.Select(t => Path.Combine(t, "rendalor-catalog-" + Guid.NewGuid().ToString("N"))).ToArray();
+            try {
+                var first = new GripperItem("two finger gripper") { Version = new RENDALOR.Catalogs.Version(1, 0) };
+                var second = new GripperItem("two finger gripper") { Identity = first.Identity, Version = new RENDALOR.Catalogs.Version(2, 0) };
+                var older = new GripperCache(folders[0]);
+                var newer = new GripperCache(folders[1]);
+                Assert.True(await older.StoreAsync(first, new Gripper { Fingers = 2 }, false, false));
+                Assert.True(await newer.StoreAsync(second, new Gripper { Fingers = 3 }, false, false));
+                var catalog = new GripperCatalog(older, newer);
+
+                catalog.Remove(newer);
+
+                var listed = Assert.Single(catalog.Items);
+                Assert.Equal(new RENDALOR.Catalogs.Version(1, 0), listed.Version);
+            } finally {
+                foreach (var folder in folders)
+                    if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
         }
 
