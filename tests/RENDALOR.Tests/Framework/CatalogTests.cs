@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using RENDALOR.Catalogs;
+using RENDALOR.Catalogs.Extensions;
 using RENDALOR.Catalogs.Items;
 using RENDALOR.Catalogs.Repositories;
 using RENDALOR.Objects.Cells;
@@ -72,6 +73,21 @@ namespace RENDALOR.Tests.Framework {
             } finally {
                 foreach (var folder in folders)
                     if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ExtensionFilesArePreparedUnderLib() {
+            var file = Path.Combine(Path.GetTempPath(), "rendalor-extension-" + Guid.NewGuid().ToString("N") + ".dll");
+            File.WriteAllText(file, "payload");
+            string folder = null;
+            try {
+                folder = new Extension(new[] { file }).PrepareFiles();
+
+                Assert.True(File.Exists(Path.Combine(folder, "lib", Path.GetFileName(file))));
+            } finally {
+                File.Delete(file);
+                if (folder != null && Directory.Exists(folder)) Directory.Delete(folder, true);
             }
         }
 

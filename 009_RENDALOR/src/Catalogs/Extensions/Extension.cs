@@ -159,25 +159,26 @@ namespace RENDALOR.Catalogs.Extensions
         /// </returns>
         public string PrepareFiles(string directory)
         {
-            // A target that already ends in "lib" is cut back to its parent so files go to dir/lib
-            // and not dir/lib/lib. For example, "C:\tmp\x\lib" becomes "C:\tmp\x". TrimEnd takes a
-            // set of characters, so any trailing run of 'l', 'i' or 'b' is removed.
-            if (directory.EndsWith(LibSuffix))
-                directory = directory.TrimEnd(LibSuffix.ToCharArray()).TrimEnd(Path.DirectorySeparatorChar);
+            // A target whose last folder is "lib" is cut back to its parent so files go to dir/lib
+            // and not dir/lib/lib. For example, "C:\tmp\x\lib" becomes "C:\tmp\x".
+            if (Path.GetFileName(directory) == LibSuffix)
+                directory = Path.GetDirectoryName(directory);
 
             // With no RootDirectory, each payload file is flattened to its bare file name under
             // lib.
             if (string.IsNullOrEmpty(RootDirectory))
             {
-                // File.Copy does not create folders, so directory\lib must already exist. Existing
+                // File.Copy does not create folders, so directory\lib is created first. Existing
                 // files are overwritten.
+                Directory.CreateDirectory(Path.Combine(directory, LibSuffix));
                 foreach (var file in PayloadFiles)
                     File.Copy(file, Path.Combine(directory, LibSuffix, Path.GetFileName(file)), true);
 
                 // Clients are copied in parallel, each into lib\<key>, so the key must be usable
-                // as a folder name and that folder must exist.
+                // as a folder name; that folder is created first.
                 Parallel.ForEach(ClientSpecificFiles, client =>
                 {
+                    Directory.CreateDirectory(Path.Combine(directory, LibSuffix, client.Key));
                     foreach (var file in client.Value)
                         File.Copy(file, Path.Combine(directory, LibSuffix, client.Key, Path.GetFileName(file)), true);
                 });
@@ -187,7 +188,9 @@ namespace RENDALOR.Catalogs.Extensions
 
             // RootDirectory must be an absolute path, or the Uri constructor throws
             // UriFormatException.
-            var rootUri = new Uri(RootDirectory);
+            var rootUri = new Uri(RootDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) || RootDirectory.EndsWith(Path.AltDirectorySeparatorChar.ToString())
+                ? RootDirectory
+                : RootDirectory + Path.DirectorySeparatorChar);
 
             foreach (var file in PayloadFiles)
             {
@@ -200,24 +203,26 @@ namespace RENDALOR.Catalogs.Extensions
                 {
                     // MakeRelativeUri returns an escaped path with forward slashes, and unescaping
                     // turns it back into the file name. For example, root "C:/src/" and file
-                    // "C:/src/lib/a b.dll" give "lib/a b.dll". If the root has no trailing
-                    // separator, its last folder stays in the result: root "C:/src" gives
-                    // "src/lib/a b.dll".
+                    // "C:/src/lib/a b.dll" give "lib/a b.dll". The root is given a trailing
+                    // separator first, so root "C:/src" also gives "lib/a b.dll".
                     fileName = Uri.UnescapeDataString(rootUri.MakeRelativeUri(new Uri(file)).OriginalString);
                 }
 
-                // The check ignores case and matches any name that begins with "lib". For example,
-                // "library/x.dll" also counts and is copied without the extra lib folder.
-                var isLib = fileName.StartsWith(LibSuffix, StringComparison.OrdinalIgnoreCase);
+                // The check ignores case and matches names whose first folder is "lib". For example,
+                // "library/x.dll" does not count and is copied under the lib folder.
+                var isLib = fileName.StartsWith(LibSuffix + "/", StringComparison.OrdinalIgnoreCase)
+                    || fileName.StartsWith(LibSuffix + "\\", StringComparison.OrdinalIgnoreCase);
 
                 // For a rooted file, Path.Combine returns that file path unchanged, so the source
                 // is the file itself. Only relative files are resolved against RootDirectory.
-                File.Copy(Path.Combine(RootDirectory, file), Path.Combine(directory, isLib ? string.Empty : LibSuffix, fileName), true);
+                var target = Path.Combine(directory, isLib ? string.Empty : LibSuffix, fileName);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(Path.Combine(RootDirectory, file), target, true);
             }
 
             // Client files are handled like payload files, but the client key is inserted as a
-            // folder. For names that do not start with lib the target is lib\<key>\<name>; for
-            // names that do, it is <key>\<name> directly under directory.
+            // folder. For names that do not start with a lib folder the target is lib\<key>\<name>;
+            // for names that do, it is <key>\<name> directly under directory.
             Parallel.ForEach(ClientSpecificFiles, client =>
             {
                 foreach (var file in client.Value)
@@ -230,9 +235,12 @@ namespace RENDALOR.Catalogs.Extensions
                         fileName = Uri.UnescapeDataString(rootUri.MakeRelativeUri(new Uri(file)).OriginalString);
                     }
 
-                    var isLib = fileName.StartsWith(LibSuffix, StringComparison.OrdinalIgnoreCase);
+                    var isLib = fileName.StartsWith(LibSuffix + "/", StringComparison.OrdinalIgnoreCase)
+                        || fileName.StartsWith(LibSuffix + "\\", StringComparison.OrdinalIgnoreCase);
 
-                    File.Copy(Path.Combine(RootDirectory, file), Path.Combine(directory, isLib ? string.Empty : LibSuffix, client.Key, fileName), true);
+                    var target = Path.Combine(directory, isLib ? string.Empty : LibSuffix, client.Key, fileName);
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(Path.Combine(RootDirectory, file), target, true);
                 }
             });
 
