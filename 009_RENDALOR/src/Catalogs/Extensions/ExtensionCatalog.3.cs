@@ -60,7 +60,7 @@ namespace RENDALOR.Catalogs.Extensions
 
             // The relative path of the file's directory against the base path is recreated under
             // the root directory, with forward slashes turned into backslashes.
-            Uri uri = new Uri(basePath, dirUrl).MakeRelativeUri(basePath);
+            Uri uri = basePath.MakeRelativeUri(new Uri(basePath, dirUrl + Path.DirectorySeparatorChar));
             string routePath = Path.Combine(rootDirectory, uri.ToString()).Replace("/", "\\");
 
             try
