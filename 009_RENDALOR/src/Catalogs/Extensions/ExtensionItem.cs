@@ -288,11 +288,17 @@ namespace RENDALOR.Catalogs.Extensions
 		/// <summary>
 		/// Walks dependencies depth-first and adds this item only after all of its dependencies, so
 		/// the set lists dependencies before the items that need them. The Contains check stops the
-		/// walk at items already collected, which also ends recursion on a cycle.
+		/// walk at items already collected, and items already on the current path are skipped,
+		/// which ends recursion on a cycle.
 		/// </summary>
 		internal void CollectDependencies(ref HashSet<ExtensionItem> dependencies)
 		{
-			if(dependencies.Contains(this))
+			CollectDependencies(ref dependencies, new HashSet<ExtensionItem>());
+		}
+
+		private void CollectDependencies(ref HashSet<ExtensionItem> dependencies, HashSet<ExtensionItem> visiting)
+		{
+			if(dependencies.Contains(this) || !visiting.Add(this))
 			{
 				return;
 			}
@@ -300,7 +306,7 @@ namespace RENDALOR.Catalogs.Extensions
 			{
 				foreach(var dependency in Dependencies)
 				{
-					dependency.CollectDependencies(ref dependencies);
+					dependency.CollectDependencies(ref dependencies, visiting);
 				}
 			}
 			dependencies.Add(this);
