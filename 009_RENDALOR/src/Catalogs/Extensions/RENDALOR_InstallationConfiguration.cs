@@ -118,7 +118,7 @@ namespace RENDALOR.Catalogs.Extensions
 
                     if (nuspecPath is { } && new PackageFolderReader(nuspecPath) is { } reader && (ExtensionItem)reader.NuspecReader is { } extension)
                     {
-                        extension.Files = reader.GetFiles(nuspecPath).ToList();
+                        extension.Files = reader.GetFiles().Select(f => $"{Folders.Extensions}/{xtensionId}/{Path.GetFileName(nuspecPath)}/{f}").ToList();
                         changed = true;
                         extension.InstalledVersion = extension.Version;
                         Add(extension);
