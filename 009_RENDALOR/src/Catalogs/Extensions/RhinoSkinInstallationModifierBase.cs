@@ -85,14 +85,14 @@ namespace RENDALOR.Catalogs.Extensions
                     await RunSkinInstaller("-u", skinName, skinPath, shortcutDirectory);
                 }
                 var shortcutPath = Path.Combine(shortcutDirectory, ShortcutName + ".lnk");
-                // The shortcut path is also checked after install, so any existing .lnk with
-                // ShortcutName in that folder is deleted then as well.
+                // The shortcut path is checked only on uninstall, so the .lnk created on install
+                // is kept.
                 if (!install && File.Exists(skinPath))
                 {
                     File.Delete(skinPath);
                     await ExtensionCatalog.Logger.LogAsync(LogLevel.Information, $"Deleted skin file.");
                 }
-                if (File.Exists(shortcutPath))
+                if (!install && File.Exists(shortcutPath))
                 {
                     File.Delete(shortcutPath);
                     await ExtensionCatalog.Logger.LogAsync(LogLevel.Information, $"Deleted desktop shortcut file.");
@@ -122,9 +122,9 @@ namespace RENDALOR.Catalogs.Extensions
                 .OrderByDescending(v => Version.Parse(Path.GetFileName(v)))
                 .First(), SkinId + ".dll");
             var copyPath = Path.ChangeExtension(path, ".rhs");
-            // Any existing .rhs copy is removed first, so on install it is always recopied from
-            // the .dll and on uninstall the result is always null.
-            if (File.Exists(copyPath))
+            // On install any existing .rhs copy is removed first, so it is always recopied from
+            // the .dll; on uninstall an existing copy is returned as is.
+            if (createIfMissing && File.Exists(copyPath))
             {
                 File.Delete(copyPath);
             }
