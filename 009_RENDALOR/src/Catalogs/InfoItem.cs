@@ -168,7 +168,9 @@ namespace RENDALOR.Catalogs
             // Searches the icon folder under this item's Id for any file whose name contains the
             // last URI segment and takes the last match; the out path is null when nothing
             // matches.
-            path = Directory.EnumerateFiles(Path.Combine(RENDALOR_InstallationPaths.GetIconDirectory(), this.Id), $"*{this.IllustrationPath.Segments[this.IllustrationPath.Segments.Length-1]}*", SearchOption.AllDirectories).LastOrDefault();
+            string iconDir = Path.Combine(RENDALOR_InstallationPaths.GetIconDirectory(), this.Id);
+            if (!Directory.Exists(iconDir)) { path = null; return false; }
+            path = Directory.EnumerateFiles(iconDir, $"*{this.IllustrationPath.Segments[this.IllustrationPath.Segments.Length-1]}*", SearchOption.AllDirectories).LastOrDefault();
             return FileExistsAndHasData(path);
         }
 
@@ -189,8 +191,10 @@ namespace RENDALOR.Catalogs
             if (string.IsNullOrEmpty(Path.GetExtension(this.IllustrationPath.OriginalString)))
                 return false;
 
-            // cachePath is whatever the lookup returned, which is null when no file matched, in
-            // which case TryCacheIllustration returns false.
+            // When the lookup matched no file, the cache path is built under this item's icon
+            // folder from the last URI segment.
+            if (string.IsNullOrEmpty(cachePath))
+                cachePath = Path.Combine(RENDALOR_InstallationPaths.GetIconDirectory(), this.Id, this.IllustrationPath.Segments[this.IllustrationPath.Segments.Length-1]);
             return _isIllustrationCached = TryCacheIllustration(repository, cachePath);
         }
 
