@@ -199,9 +199,9 @@ namespace RENDALOR.Catalogs.Items
         {
             if (IsIllustrationPackaged(out string packagePath))
             {
-                // AbsolutePath leaves out the fragment, so the reader opens the package file
+                // LocalPath leaves out the fragment, so the reader opens the package file
                 // itself and not the entry inside it.
-                using (PackageArchiveReader reader = new PackageArchiveReader(IllustrationPath.AbsolutePath))
+                using (PackageArchiveReader reader = new PackageArchiveReader(IllustrationPath.LocalPath))
                 {
                     reader.ExtractFile(packagePath, cachePath, null);
                 }
@@ -375,7 +375,7 @@ namespace RENDALOR.Catalogs.Items
                                                     IllustrationPath = string.IsNullOrEmpty(existingItem.IconUrl?.OriginalString) ? null : new Uri(existingItem.IconUrl.OriginalString),
                                                     Authors = existingItem.Authors?.ToList() ?? new System.Collections.Generic.List<string>(),
                                                     Owners = existingItem.Owners?.ToList() ?? new System.Collections.Generic.List<string>(),
-                                                    TagTitles = existingItem.Tags?.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).ConcatUnique(existingItem.PackageTypes.Select(p => p.Name)).ToList() ?? new System.Collections.Generic.List<string>(),
+                                                    TagTitles = (existingItem.Tags?.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries) ?? new string[0]).ConcatUnique(existingItem.PackageTypes.Select(p => p.Name)).ToList(),
                                                     RequiresLicenseAcceptance = existingItem.RequireLicenseAcceptance
                                                 };
         }
