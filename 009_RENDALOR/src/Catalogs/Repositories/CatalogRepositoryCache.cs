@@ -118,6 +118,7 @@ namespace RENDALOR.Catalogs.Repositories
             var versionDirectory = Path.Combine(id, version);
             if (!Directory.Exists(versionDirectory) || overwrite)
             {
+                var stored = false;
                 try
                 {
                     Directory.CreateDirectory(versionDirectory);
@@ -135,6 +136,7 @@ namespace RENDALOR.Catalogs.Repositories
                             File.Move(path, Path.Combine(versionDirectory, Path.GetFileName(path)));
                         }
                         Add(item as TItem, true);
+                        stored = true;
                     }
                     else return false;
                 }
@@ -144,10 +146,9 @@ namespace RENDALOR.Catalogs.Repositories
                 }
                 finally
                 {
-                    // Runs even when storing failed, so every folder other than the target version
-                    // folder under this id is deleted, including a previous version that was still
-                    // intact.
-                    var directories = Directory.EnumerateDirectories(id).Where(directory => !string.Equals(directory, versionDirectory, StringComparison.OrdinalIgnoreCase)).GetEnumerator();
+                    // Once storing succeeded, every folder other than the target version folder
+                    // under this id is deleted; after a failed store the other folders are kept.
+                    var directories = Directory.EnumerateDirectories(id).Where(directory => stored && !string.Equals(directory, versionDirectory, StringComparison.OrdinalIgnoreCase)).GetEnumerator();
                     try
                     {
                         while (directories.MoveNext()) Directory.Delete(directories.Current, true);
