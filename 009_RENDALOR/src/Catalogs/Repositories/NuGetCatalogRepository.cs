@@ -364,7 +364,7 @@ namespace RENDALOR.Catalogs.Repositories
             // Setup failures are swallowed, so _enumerator may still be null after this call. The
             // later use then throws and goes through the retry path.
             if (!IsSetupComplete)
-                await SetupAsync(cancel: cancel);
+                await SetupAsync(null, _includePrerelease.GetValueOrDefault(), _resultsPerPage ?? 20, cancel);
 
             // This flag is a plain bool with no lock, so two callers that check it at the same
             // moment can both start an update.
@@ -511,9 +511,11 @@ namespace RENDALOR.Catalogs.Repositories
 
             IPackageSearchMetadata searchMetadata;
 
-            // A single result is taken as it is, without checking it against versionRange.
+            // A single result is taken only if it satisfies versionRange, when one is given.
             if (metadata.Count == 1)
-                searchMetadata = metadata[0];
+                searchMetadata = versionRange == null || versionRange.Satisfies(metadata[0].Identity.Version)
+                    ? metadata[0]
+                    : null;
 
             else
             {
@@ -666,8 +668,11 @@ namespace RENDALOR.Catalogs.Repositories
             CancellationToken? cancel = null)
         {
             id = id?.ToLowerInvariant();
-            // found may be null. The calls that follow pass it along unchecked.
+            // found may be null, in which case there is nothing to load.
             CatalogItem found = await FindAsync(id, null, cancel).ConfigureAwait(false);
+
+            if (found == null)
+                return null;
 
             if (!await EnsureAccessAsync().ConfigureAwait(false))
                 return null;
