@@ -294,10 +294,9 @@ namespace RENDALOR.Catalogs.Repositories
             else
                 ItemCache[id] = item;
             item.Repository = this;
-            // The cast requires the item to be a TItem; a CatalogItem of another type passed to
-            // the public Add throws here after it has already been cached.
+            // The event carries the cached item as is, whatever its CatalogItem subtype.
             ItemsChanged?.Invoke(Items, new NotifyCollectionChangedEventArgs(
-                NotifyCollectionChangedAction.Add, (TItem) item));
+                NotifyCollectionChangedAction.Add, item));
         }
 
         void IRepository.Remove(IEnumerable<CatalogItem> items)
@@ -324,7 +323,7 @@ namespace RENDALOR.Catalogs.Repositories
             // Removing an absent id is not an error; the Remove event is still raised for it.
             ItemCache.TryRemove(id, out var _);
             ItemsChanged?.Invoke(Items, new NotifyCollectionChangedEventArgs(
-                NotifyCollectionChangedAction.Remove, (TItem) item));
+                NotifyCollectionChangedAction.Remove, item));
         }
 
         public virtual void Clear()
