@@ -55,13 +55,29 @@ namespace RENDALOR.Catalogs
         }
 
         /// <summary>
-        /// JSON is deserialized through this constructor. Negative components make System.Version
-        /// throw ArgumentOutOfRangeException.
+        /// JSON is deserialized through this constructor. A patch or revision of -1 is read as an
+        /// undefined part, as a two- or three-part System.Version reports it; other negative
+        /// components make System.Version throw ArgumentOutOfRangeException.
         /// </summary>
         [JsonConstructor]
         public Version(int major, int minor, int patch, int revision, IEnumerable<string> releaseLabels)
-            : this(new System.Version(major, minor, patch, revision), releaseLabels)
+            : this(CreateSystemVersion(major, minor, patch, revision), releaseLabels)
         {
+        }
+
+        private static System.Version CreateSystemVersion(int major, int minor, int patch, int revision)
+        {
+            if (patch == -1 && revision == -1)
+            {
+                return new System.Version(major, minor);
+            }
+
+            if (revision == -1)
+            {
+                return new System.Version(major, minor, patch);
+            }
+
+            return new System.Version(major, minor, patch, revision);
         }
 
         protected Version(System.Version version, string releaseLabel = null)
@@ -187,11 +203,20 @@ namespace RENDALOR.Catalogs
         {
             var release = string.Empty;
 
-            // The part count is clamped to 1..4 because System.Version.ToString rejects counts
-            // outside the parts it has.
+            // The part count is clamped to 1..4 and to the parts that are defined, because
+            // System.Version.ToString rejects counts outside the parts it has.
             if (partCount > 4)
             {
                 partCount = 4;
+            }
+
+            if (partCount > 2 && Patch < 0)
+            {
+                partCount = 2;
+            }
+            else if (partCount > 3 && Revision < 0)
+            {
+                partCount = 3;
             }
 
             if (IsPrerelease)
@@ -298,9 +323,9 @@ namespace RENDALOR.Catalogs
 
             value = value.Trim();
 
-            // Only the text between the first and second hyphen becomes the label: "1.0-beta-2"
-            // gives labels ["beta"].
-            var parts = value.Split(new[] { '-' });
+            // All text after the first hyphen becomes the label: "1.0-beta-2"
+            // gives labels ["beta-2"].
+            var parts = value.Split(new[] { '-' }, 2);
             if (parts.Length == 0)
             {
                 return false;
