@@ -67,8 +67,8 @@ namespace RENDALOR.Extensibility {
         [OnDeserialized] private void OnDeserialized(StreamingContext context)
         {
             // Deserialization fills the field without an owner, so it has to be rebound here. Null
-            // or empty managers are skipped.
-            if (IsExtended)
+            // managers are skipped.
+            if (_extensionProperties != null)
                 _extensionProperties.Extended = this;
         }
 
