@@ -56,7 +56,8 @@ namespace RENDALOR.Extensibility
 				this._extended = value;
 				// Registers the shared provider for this instance so TypeDescriptor queries on it
 				// return the extension properties.
-				TypeDescriptor.AddProvider(ExtendedTypeDescriptionProvider.Instance, this._extended);
+				if (this._extended != null)
+					TypeDescriptor.AddProvider(ExtendedTypeDescriptionProvider.Instance, this._extended);
 				this.Descriptor = new ExtendedTypeDescriptor(this._extended);
 				// Existing keys are repointed at this manager whenever the host changes.
 				if (this.Dictionary.Count > 0)
