@@ -74,7 +74,7 @@ public static class DocumentationHelpers {
         if (memberType != null)
             memberName = memberType.FullName;
         else
-            memberName = member.DeclaringType?.FullName + "." + member.Name;
+            memberName = member.DeclaringType?.FullName?.Replace('+', '.') + "." + member.Name;
 
         switch (member.MemberType) {
             case MemberTypes.NestedType:
@@ -113,7 +113,7 @@ public static class DocumentationHelpers {
         if (string.IsNullOrEmpty(memberName))
             return null;
 
-        return string.Format("{0}:{1}", memberPrefix, GetTypeName(member.DeclaringType, memberName));
+        return string.Format("{0}:{1}", memberPrefix, memberName);
 
     }
 
