@@ -267,10 +267,9 @@ namespace RENDALOR.Reflection
         private const string _xctk = " Xceed.Wpf.Toolkit, Version=3.8.0.0, Culture=neutral, PublicKeyToken=3e4669d2f30244f4";
         internal void InjectClassAttributes(IExtensible extended)
         {
-            if (_isXCTKAvailable)
+            if (_isXCTKAvailable && EnsureCategoryOrderType())
             {
-                // Before the first successful EnsureCategoryOrderType call the type field is still
-                // null, so IsInstanceOfType here throws whenever Attributes holds any item.
+                // The type field is resolved by EnsureCategoryOrderType before the lookup below.
                 var attribute = Attributes?.FirstOrDefault(a => _categoryOrderAttributeType.IsInstanceOfType(a));
                 if (attribute != null)
                 {
@@ -281,7 +280,7 @@ namespace RENDALOR.Reflection
         }
         internal void RemoveInjectedClassAttributes(IExtensible extended)
         {
-            if (_isXCTKAvailable)
+            if (_isXCTKAvailable && EnsureCategoryOrderType())
             {
                 // Same lookup as InjectClassAttributes, so the attribute removed is the one that
                 // call added.
