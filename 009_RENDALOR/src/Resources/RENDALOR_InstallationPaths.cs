@@ -20,8 +20,9 @@ namespace RENDALOR.Resources
 					else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
 						_sharedInstallationFolder = "/usr/share";
 					else if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
-						_sharedInstallationFolder = Environment.GetEnvironmentVariable("ProgramData");
-					// On any other platform, or if the variable is unset, the base stays null and
+						_sharedInstallationFolder = Environment.GetEnvironmentVariable("ProgramData")
+							?? Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+					// On any other platform the base stays null and
 					// Path.Combine throws ArgumentNullException.
 					_sharedInstallationFolder = Path.Combine(_sharedInstallationFolder, _rendalorDirectoryName);
 				}
@@ -39,7 +40,8 @@ namespace RENDALOR.Resources
 					else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
 						_userInstallationFolder = Environment.GetEnvironmentVariable("HOME") + "/.local/share";
 					else if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
-						_userInstallationFolder = Environment.GetEnvironmentVariable("LocalAppData");
+						_userInstallationFolder = Environment.GetEnvironmentVariable("LocalAppData")
+							?? Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 					_userInstallationFolder = Path.Combine(_userInstallationFolder, _rendalorDirectoryName);
 				}
 				return _userInstallationFolder;
