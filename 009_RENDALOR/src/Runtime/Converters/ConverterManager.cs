@@ -111,7 +111,7 @@ namespace RENDALOR.Runtime.Converters
 			bool result = false;
 
 			Type previous = null;
-			Type type = from ?? item.GetType();
+			Type type = from ?? item?.GetType();
 
 			// The loop walks up the base types until it reaches null, so a registered converter
 			// for object can catch any class.
