@@ -80,7 +80,7 @@ namespace RENDALOR.Web.Content
                 numResults++;
                 // Tags are split on spaces and commas and lowercased, so "Foo, bar" becomes
                 // {"foo","bar"}.
-                var tags = result.Tags.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(t => t.ToLower()).ToHashSet();
+                var tags = (result.Tags ?? string.Empty).Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(t => t.ToLower()).ToHashSet();
                 // Results with no tags pass even when a type filter is set; only tagged results
                 // must contain a filter title, compared case-insensitively.
                 if (tags.Count > 0 && continuationToken.SearchFilters?.PackageTypes?.Count() > 0)
