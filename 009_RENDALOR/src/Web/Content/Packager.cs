@@ -37,7 +37,7 @@ namespace RENDALOR.Web.Content
                         // A drive segment like "C:" gets a trailing separator, because
                         // Path.Combine would otherwise join "C:" and the next part as a
                         // drive-relative path.
-                        directories.Add(directory.Contains(":") ? directory + Path.DirectorySeparatorChar : directory);
+                        directories.Add(directory.Contains(":") ? directory + Path.DirectorySeparatorChar : directory.Length == 0 && directories.Count == 0 ? Path.DirectorySeparatorChar.ToString() : directory);
                         if (versions.Contains(directory))
                             break;
                     }
