@@ -82,10 +82,15 @@ namespace RENDALOR.Streaming.Providers {
                 if (value == _inWorld)
                     return;
 
-                _inWorld = value;
-                // This setter clears the cache without taking the write lock, unlike the Frame and
-                // Reference setters.
-                _target  = null;
+                try {
+                    _targetLock.EnterWriteLock();
+                    _inWorld = value;
+                    // This setter clears the cache under the write lock, like the Frame and
+                    // Reference setters.
+                    _target  = null;
+                } finally {
+                    _targetLock.ExitWriteLock();
+                }
             }
         }
 
@@ -95,19 +100,20 @@ namespace RENDALOR.Streaming.Providers {
         public Target GetTarget() {
             // A cached target is returned without locking; a target is built only after the cache
             // has been cleared.
-            if (_target != null)
-                return _target;
+            var target = _target;
+            if (target != null)
+                return target;
 
             try {
                 _targetLock.EnterWriteLock();
                 // The target is built from the public properties, so it reflects the latest frame,
                 // reference and world flag.
-                _target = new Target(new CompositeFrame(new ReferencedFrame(Reference, Frame, InWorld)));
+                target = _target = new Target(new CompositeFrame(new ReferencedFrame(Reference, Frame, InWorld)));
             } finally {
                 _targetLock.ExitWriteLock();
             }
 
-            return _target;
+            return target;
         }
 
         #endregion Target Provider
