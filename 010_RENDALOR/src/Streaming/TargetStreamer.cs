@@ -330,9 +330,11 @@ namespace RENDALOR.Streaming
                 spline = new JointSpline(Mechanism, currentJointPositions, desiredJointPositions);
                 length = spline.Length;
 
-                // The step is scaled by spline length over the delay times the position speed. For
-                // example, length 0.4 with delay 0.2 and speed 0.1 gives 0.4 / 0.2 * 0.1 = 0.2.
-                timeFactor = length.Value / delay.ToDouble() * MotionSettings.SpeedSettings.PositionSpeed.ToDouble();
+                // The step is the fraction of the spline covered in one delay at the position
+                // speed, capped at 1. For example, speed 0.1 with delay 0.2 over length 0.4 gives
+                // 0.1 * 0.2 / 0.4 = 0.05.
+                timeFactor = MotionSettings.SpeedSettings.PositionSpeed.ToDouble() * delay.ToDouble() / length.Value;
+                if (!(timeFactor < 1)) timeFactor = 1;
 
                 return spline.PositionAt(timeFactor);
             }
