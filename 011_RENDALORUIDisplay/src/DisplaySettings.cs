@@ -76,7 +76,7 @@ namespace RENDALOR.UI.Display
             this.ZAxisColor = Color.DodgerBlue;
 
             // Takes the value just stored for MediumColor, so that assignment has to come first.
-            this.InformationColor = MediumColor;
+            this.InformationColor = this.Colors[_mediumColorAlias];
             this.RemarkColor = Color.LightSkyBlue;
             this.WarningColor = Color.Orange;
             this.ErrorColor = Color.Red;
@@ -153,8 +153,8 @@ namespace RENDALOR.UI.Display
         }
 
         /// <summary>
-        /// Copy constructor used by Clone. _isInitialized is never set here, so the copied colours
-        /// go only into Colors and nothing is recorded in CustomColors.
+        /// Copy constructor used by Clone. _isInitialized is set only after the copy, so the copied
+        /// colours go only into Colors, and CustomColors is copied separately.
         /// </summary>
         protected DisplaySettings(DisplaySettings clonee)
         {
@@ -166,6 +166,8 @@ namespace RENDALOR.UI.Display
             // stores it under the same key.
             foreach (KeyValuePair<string, Color> kvp in clonee.Colors)
                 this.SetColor(kvp.Key, kvp.Value, Brightness.Regular, true);
+            this._customColors = clonee.CustomColors == null ? null : new Dictionary<string, Color>(clonee.CustomColors, StringComparer.OrdinalIgnoreCase);
+            this._isInitialized = true;
         }
 
         /// <summary>
@@ -186,11 +188,17 @@ namespace RENDALOR.UI.Display
                 if (object.Equals(this._customColors, value))
                     return;
 
-                // Keys from the previous custom set are removed first. A key missing from the new
-                // set therefore has no entry left in Colors, not even its default.
+                // Keys from the previous custom set are reset first, to their built-in default
+                // where one exists and otherwise removed from Colors.
                 if (this.CustomColors != null)
+                {
+                    Dictionary<string, Color> defaults = new DisplaySettings().Colors;
                     foreach (var v in this.CustomColors.Keys)
-                        this.Colors.Remove(v);
+                        if (defaults.TryGetValue(v, out Color d))
+                            this.Colors[v] = d;
+                        else
+                            this.Colors.Remove(v);
+                }
 
                 // The copy restores case-insensitive keys, which a deserialized dictionary would
                 // not otherwise have. Null is allowed and simply clears the custom set.
@@ -247,8 +255,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._informationColor = null;
-                this.OnPropertyChanged(nameof(this.InformationColor));
                 this.SetColor(_informationColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.InformationColor));
             }
         }
 
@@ -264,8 +272,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._remarkColor = null;
-                this.OnPropertyChanged(nameof(this.RemarkColor));
                 this.SetColor(_remarkColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.RemarkColor));
             }
         }
 
@@ -281,8 +289,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._warningColor = null;
-                this.OnPropertyChanged(nameof(this.WarningColor));
                 this.SetColor(_warningColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.WarningColor));
             }
         }
 
@@ -298,8 +306,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._errorColor = null;
-                this.OnPropertyChanged(nameof(this.ErrorColor));
                 this.SetColor(_errorColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.ErrorColor));
             }
         }
 
@@ -315,8 +323,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._exceptionColor = null;
-                this.OnPropertyChanged(nameof(this.ExceptionColor));
                 this.SetColor(_exceptionColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.ExceptionColor));
             }
         }
 
@@ -397,8 +405,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._faintColor = null;
-                this.OnPropertyChanged(nameof(this.FaintColor));
                 this.SetColor(_faintColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.FaintColor));
             }
         }
 
@@ -414,8 +422,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._mediumColor = null;
-                this.OnPropertyChanged(nameof(this.MediumColor));
                 this.SetColor(_mediumColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.MediumColor));
             }
         }
 
@@ -431,8 +439,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._strongColor = null;
-                this.OnPropertyChanged(nameof(this.StrongColor));
                 this.SetColor(_strongColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.StrongColor));
             }
         }
 
@@ -448,8 +456,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._defaultPartColor = null;
-                this.OnPropertyChanged(nameof(this.DefaultPartColor));
                 this.SetColor(_defaultPartColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.DefaultPartColor));
             }
         }
 
@@ -485,8 +493,8 @@ namespace RENDALOR.UI.Display
             set
             {
                 this._selectableColor = null;
-                this.OnPropertyChanged(nameof(this.SelectableColor));
                 this.SetColor(_selectableColorAlias, value, Brightness.Regular, true);
+                this.OnPropertyChanged(nameof(this.SelectableColor));
             }
         }
 
@@ -554,7 +562,11 @@ namespace RENDALOR.UI.Display
             {
                 this.Colors[str] = color;
                 if (this._isInitialized)
+                {
+                    if (this._customColors == null)
+                        this._customColors = new Dictionary<string, Color>(StringComparer.OrdinalIgnoreCase);
                     this.CustomColors[str] = color;
+                }
             }
         }
 
@@ -570,7 +582,7 @@ namespace RENDALOR.UI.Display
             if (other == null)
                 return false;
 
-            return ReferenceEquals(this, other) || (this.Identity.Equals(other.Identity) && (Equals(this.Colors, other.Colors) && (Equals(this.DrawVisuals, other.DrawVisuals) && Equals(this.TargetAxesLength, other.TargetAxesLength))));
+            return ReferenceEquals(this, other) || (this.Identity.Equals(other.Identity) && ((this.Colors.Count == other.Colors.Count && !this.Colors.Except(other.Colors).Any()) && (Equals(this.DrawVisuals, other.DrawVisuals) && Equals(this.TargetAxesLength, other.TargetAxesLength))));
         }
     }
 }
