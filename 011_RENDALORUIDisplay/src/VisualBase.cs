@@ -65,10 +65,10 @@ namespace RENDALOR.UI.Display
             return otherId == null ? Equals(Represented, other?.Represented) : Equals(Represented.Identity, otherId.Identity);
         }
         /// <summary>
-        /// Hashes the represented object, not its Identity, so two visuals equal by Identity can
-        /// still hash differently.
+        /// Hashes the Identity of the represented object, so two visuals equal by Identity
+        /// hash the same.
         /// </summary>
-        public override int GetHashCode() => Represented?.GetHashCode() ?? 0;
+        public override int GetHashCode() => Represented == null ? 0 : ((object)Represented.Identity)?.GetHashCode() ?? 0;
 
         #endregion
     }
