@@ -62,7 +62,7 @@ namespace RENDALOR.UI.Display {
             foreach (var obj in Cache.Keys.ToList())
                 Remove(obj);
             // The referenced-visual register is emptied only after every cached visual has gone.
-            ReferencedVisuals.Register.Clear();
+            ReferencedVisuals?.Register.Clear();
         }
 
         public virtual void InvokeRendered() => Rendered?.Invoke(this, null);

@@ -50,6 +50,18 @@ namespace RENDALOR.Tests.UI {
             Assert.False(mapper.TryGetVisual(other, out _));
         }
 
+        [Fact]
+        public void ClearingAMapperRemovesItsVisuals() {
+            Assert.True(VisualMapperBase.Register(typeof(ShapeVisual), new[] { typeof(Shape) }));
+            var mapper = new VisualMapper();
+            var shape = new Shape();
+            Assert.True(mapper.Add(shape, false));
+
+            mapper.Clear();
+
+            Assert.False(mapper.TryGetVisual(shape, out _));
+        }
+
         public class Other : IIdentifiable {
             public Identifier Identity => null;
             public bool Equals(IIdentifiable other) => ReferenceEquals(this, other);
