@@ -69,7 +69,7 @@ namespace RENDALOR.UI.Attributes
             var values = new List<object>(Properties.Count);
 
             foreach (var property in Properties)
-                values.Add(property.GetValue(@object));
+                values.Add(property?.GetValue(@object));
 
             Values = values;
         }
@@ -77,6 +77,10 @@ namespace RENDALOR.UI.Attributes
         public bool Validate(object @object)
         {
             RefreshValues(@object);
+
+            // Without values, passes only when no properties are required.
+            if (Values == null)
+                return PropertyNames.Count < 1;
 
             // Fails when any value is null or an empty list or array; other values count as
             // filled.
