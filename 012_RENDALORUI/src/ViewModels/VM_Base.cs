@@ -82,10 +82,9 @@ namespace RENDALOR.UI.ViewModels {
                     continue;
                   }
                 }
-                // A null slot is filled from the incoming list at the same index. This assumes the
-                // incoming list is at least as long as the existing one, otherwise the indexer
-                // throws.
-                if (list.Count > 0 && xlist[idx] == null) {
+                // A null slot is filled from the incoming list at the same index, when the incoming
+                // list has an item at that index.
+                if (idx < list.Count && xlist[idx] == null) {
                   xlist[idx] = list[idx];
                 }
               }
