@@ -11,7 +11,7 @@ namespace RENDALOR.UI.WPF.Controls
 
         public static readonly DependencyProperty InputBindingsProperty =
             DependencyProperty.RegisterAttached("InputBindings", typeof(InputBindingCollection), typeof(Attach),
-                new FrameworkPropertyMetadata(new InputBindingCollection(),
+                new FrameworkPropertyMetadata((object)null,
                     (sender, e) =>
                     {
                         // Only UI elements have input bindings, so other targets are ignored.
@@ -20,13 +20,13 @@ namespace RENDALOR.UI.WPF.Controls
                         // Replaces the element's bindings rather than merging, so earlier bindings
                         // are lost.
                         element.InputBindings.Clear();
-                        // The shared default collection is one instance for every element, so
-                        // bindings added to it appear everywhere.
-                        element.InputBindings.AddRange((InputBindingCollection)e.NewValue);
+                        // A cleared value has no collection to copy.
+                        if (e.NewValue is InputBindingCollection bindings)
+                            element.InputBindings.AddRange(bindings);
                     }));
 
         public static InputBindingCollection GetInputBindings(UIElement element) =>
-            (InputBindingCollection)element.GetValue(InputBindingsProperty);
+            (InputBindingCollection)element.GetValue(InputBindingsProperty) ?? element.InputBindings;
 
         public static void SetInputBindings(UIElement element, InputBindingCollection inputBindings) =>
             element.SetValue(InputBindingsProperty, inputBindings);
