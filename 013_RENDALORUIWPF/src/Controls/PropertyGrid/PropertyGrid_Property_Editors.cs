@@ -261,9 +261,9 @@ namespace RENDALOR.UI.WPF.Controls.PropertyGrid
 					var property = parent as PropertyItem;
 					if(property != null)
 					{
-						// After the loop this holds the outermost PropertyItem, the one directly
-						// under the grid.
-						parentProperty = property;
+						// After the loop this holds the closest PropertyItem above the edited
+						// property.
+						parentProperty = parentProperty ?? property;
 						parent		   = property.ParentElement;
 					}
 					else
