@@ -13,14 +13,14 @@ namespace RENDALOR.UI.WPF.Converters
     {
         /// <summary>
         /// Returns true when the count is greater than the parameter. With no parameter the count
-        /// is never taken and stays 0, so the result is always false.
+        /// is compared with 0.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             int items_count = 0;
             int? comparee = null;
 
-            if (parameter != null)
+            if (parameter != null || value != null)
             {
                 String str = parameter as String;
 
