@@ -24,9 +24,9 @@ namespace RENDALOR.UI.WPF.Converters
 
             if (string.IsNullOrEmpty(path)) return new Image();
 
-            // Needs an absolute path or address, since a relative one makes this constructor
-            // throw.
-            var src = new Uri(path);
+            // Needs an absolute path or address; a relative one or other text gives null.
+            Uri src;
+            if (!Uri.TryCreate(path, UriKind.Absolute, out src)) return null;
 
             object retVal;
 
