@@ -24,7 +24,7 @@ namespace RENDALOR.UI.WPF.Converters
                 {
                     arg1 = fltvalue;
                 } // if
-                else
+                else if (!(value is String))
                     arg1 = System.Convert.ToDouble(value);
             } // if
 
