@@ -22,9 +22,9 @@ namespace RENDALOR.UI.WPF.Helpers
             if (expression != null)
             {
                 var val = expression.Evaluate().Value;
-                // Written in invariant culture, but the parses below use the current culture, so
-                // the decimal separator can differ.
-                toParse = val.ToString(CultureInfo.InvariantCulture);
+                // Written in the current culture, matching the parses below, so the decimal
+                // separator agrees.
+                toParse = val.ToString(CultureInfo.CurrentCulture);
             }
 
             #region Type Evaluation
