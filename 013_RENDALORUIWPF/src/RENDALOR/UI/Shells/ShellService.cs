@@ -314,9 +314,23 @@ namespace RENDALOR.UI.Shells
 
                     if (redo != null)
                         model.RedoAction = redo;
+
+                    if (staysOpen)
+                        model.StaysOpen = true;
                 }
 
                 shell = newShell;
+
+                // Showing is queued so it runs inside the dispatcher loop started below, through
+                // IShell as on the main thread. A dialog takes precedence, and open is ignored once
+                // dialog is true.
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                {
+                    if (dialog)
+                        ((IShell)newShell).ShowDialog();
+                    else if (open)
+                        ((IShell)newShell).Show();
+                }));
 
                 // This blocks and pumps messages for the window until shutdown. The shell is
                 // published before it, so the waiting loop can finish.
