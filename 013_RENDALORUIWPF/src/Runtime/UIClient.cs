@@ -690,10 +690,9 @@ namespace RENDALOR.UI.WPF.Runtime
                     application.DispatcherUnhandledException += OnException;
                 });
 
-                // Success requires a merged dictionary whose Source matches the URI, ignoring
-                // case. A dictionary loaded without a Source therefore reports false even though
-                // it was merged.
-                if (application.Resources.MergedDictionaries.Any(rd => rd.Source?.OriginalString.Equals(resourceLocation.OriginalString, StringComparison.InvariantCultureIgnoreCase) ?? false))
+                // Success requires the loaded dictionary to be merged, or a merged dictionary whose
+                // Source matches the URI, ignoring case.
+                if (application.Resources.MergedDictionaries.Contains(componentResource) || application.Resources.MergedDictionaries.Any(rd => rd.Source?.OriginalString.Equals(resourceLocation.OriginalString, StringComparison.InvariantCultureIgnoreCase) ?? false))
                 {
                     isSuccess = true;
                 }
