@@ -244,7 +244,7 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
             // Returns null when there is no active view or no registered model for it.
             var activeView =
                 ((Region)((IRegionManagerAware)DataContext).RegionManager
-                    .GetRegion("Content"))
+                    .GetRegion(regionName))
                 .ActiveViews.FirstOrDefault();
             if (activeView == null) return null;
             Runtime.UIClient.ShellService.ViewModelRegister.TryGetValue(activeView, out var viewModel);
@@ -257,7 +257,7 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
         return _dispatcher.Invoke(() =>
         {
             if (((Region)((IRegionManagerAware)DataContext).RegionManager
-                    .GetRegion("Content"))
+                    .GetRegion(regionName))
                 .ActiveViews.FirstOrDefault() is not FrameworkElement activeView) return false;
             activeView.DataContext = viewModel;
             // Registering the model as well lets GetRegionViewModel return it later. A view that
@@ -435,16 +435,16 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
     }
 
     /// <summary>
-    /// A hint of true maximises and false restores. Without a hint, the choice follows the current
-    /// WindowState.
+    /// A hint of true maximises and false restores. Without a hint, the choice follows
+    /// IsMaximized.
     /// </summary>
     public void ToggleFullScreen(bool? hint = null)
     {
-        var isMaximized = WindowState == WindowState.Maximized;
+        var isMaximized = IsMaximized;
         if (hint != null)
             isMaximized = !hint.Value;
 
-        // Any state other than Maximized leads to Maximize.
+        // Only a window that Maximize has maximised is restored.
         if (!isMaximized) Maximize();
         else Restore();
     }
@@ -518,6 +518,7 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
         void callMinimized()
         {
             MimicParentState = true;
+            if (WindowState == WindowState.Minimized) WindowState = WindowState.Normal;
             if (restorePosition)
             {
                 Left = _restoreLocation.X;
