@@ -12,6 +12,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Presets
 		public const string Extension = "preset";
 
 		/// <summary>Gets a set of metadata associated with this preset.</summary>
+		[DataMember]
 		public Dictionary<string, object> Metadata { get; } = new Dictionary<string, object>();
 
 		/// <summary>Initializes a new instance of the <see cref="Preset"/> class.</summary>
@@ -43,6 +44,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Presets
 		private bool isFavorite;
 
 		/// <summary>Gets or sets user notes.</summary>
+		[DataMember]
 		public string Notes
 		{
 			get => notes;
@@ -58,6 +60,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Presets
 		}
 
 		/// <summary>Gets or sets a value indicating whether you consider that preset to be a personal favorite.</summary>
+		[DataMember]
 		public bool IsFavorite
 		{
 			get => isFavorite;
