@@ -18,9 +18,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Presets
 
 			Path = path;
 			newSubFolders = new ObservableCollection<VM_PresetFolder>();
-			// Recurses through the whole subtree eagerly. Unlike file loading below, a directory
-			// that cannot be listed throws here and aborts construction.
-			foreach (var item in Directory.EnumerateDirectories(Path)) newSubFolders.Add(new VM_PresetFolder(item));
+			// Recurses through the whole subtree eagerly. Like file loading below, a sub-directory
+			// that cannot be listed is logged and skipped.
+			foreach (var item in Directory.EnumerateDirectories(Path)) try
+					{
+						newSubFolders.Add(new VM_PresetFolder(item));
+					}
+					catch (UnauthorizedAccessException axe) { DebugHelpers.WriteLine(typeof(VM_PresetManager), $"The preset folder could not be loaded.\n{axe.Message}"); }
 			SubFolders = newSubFolders;
 
 			var newPresets = new ObservableCollection<VM_Preset>();
