@@ -49,11 +49,10 @@ public abstract class VM_ProjectBase : VM_Base
     [JsonConstructor]
     public VM_ProjectBase(string path)
     {
-        // UpdateDirectoryPath runs before name is set, so ProjectFilePath is built with a null
-        // Name here, e.g. "C:\P\.project". Derived overrides also run before the derived
-        // constructor body.
-        UpdateDirectoryPath(path);
+        // The name is set before UpdateDirectoryPath so ProjectFilePath is built with it. Derived
+        // overrides also run before the derived constructor body.
         this.name = Path.GetFileNameWithoutExtension(path);
+        UpdateDirectoryPath(path);
 
         // IllustrationPath is always null at this point in the constructor, so the default banner
         // is always "<DirectoryPath>\<Name>.png".
@@ -72,10 +71,11 @@ public abstract class VM_ProjectBase : VM_Base
     public VM_ProjectBase(VM_ProjectCreationSettings creationSettings)
         : this(creationSettings.DirectoryPath)
     {
-        // The creation settings override the name taken from the folder path, but ProjectFilePath
-        // still reflects the name that was current when UpdateDirectoryPath ran.
+        // The creation settings override the name taken from the folder path, so the
+        // directory-related properties are updated again with that name.
         this.name = creationSettings.Name;
         this.description = creationSettings.Description;
+        UpdateDirectoryPath(creationSettings.DirectoryPath);
     }
 
     /// <summary>
