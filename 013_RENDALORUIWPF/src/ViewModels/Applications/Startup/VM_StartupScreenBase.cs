@@ -76,6 +76,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Startup
                 SelectProjectsDirectory);
             _returnTitle = "back";
             _returnTooltip = "Return to previous screen";
+            _returnCommand = new DelegateCommand<IShell>(Return);
             _collectionTitle = "Open Recent";
             _toolbarTitle = "Get Started";
         }
