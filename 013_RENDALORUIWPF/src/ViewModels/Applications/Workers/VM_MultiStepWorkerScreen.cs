@@ -93,10 +93,12 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Workers
                     // the exception leaves this method.
                     cancel.ThrowIfCancellationRequested();
                     var res = step.IsAsync ? await step.ExecuteAsync(cancel): step.Execute();
-                    // A failed step or rejected predicate does not stop the loop; later steps
-                    // still run. The predicate is skipped when the step itself returned false. For
-                    // results true, false, true, all three run and the method returns false.
+                    // A failed step or rejected predicate stops the loop; later steps
+                    // do not run. The predicate is skipped when the step itself returned false. For
+                    // results true, false, true, the first two run and the method returns false.
                     canContinue &= res && canContinuePredicate(step);
+                    if (!canContinue)
+                        break;
                 }
                 // With no steps this returns true.
                 return canContinue;
