@@ -336,7 +336,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Workers
 
         State = WorkerState.InProgress;
 
-        Action();
+        AsyncHelpers.RunSync(Action);
 
         //
         // Wait (in 200ms intervals) until the confirmation button has been clicked.
@@ -416,8 +416,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Workers
           //
           // Wait (in 200ms intervals) until the confirmation button has been clicked.
           if (RequiresUserConfirmation)
+          {
             while (!cancel.IsCancellationRequested && !IsConfirmed)
               await Task.Delay(200);
+            cancel.ThrowIfCancellationRequested();
+          }
 
           // Runs on the Task.Run thread, so the property change is raised off the calling thread.
           CanConfirm = true;
@@ -431,7 +434,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Workers
             // before the delegate starts, or when the delegate ends by throwing an
             // OperationCanceledException tied to that token.
             State = WorkerState.Complete;
-            OnCancel();
+            OnCancel?.Invoke();
           }
           else if (t.IsFaulted)
             throw t.Exception;
