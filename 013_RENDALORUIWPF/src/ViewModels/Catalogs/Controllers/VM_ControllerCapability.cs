@@ -34,7 +34,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
       _isEnabled = isEnabled;
       // Resolves the saved selection against the implementations rebuilt from CapabilityType; if
       // nothing equal is found, the selection stays null.
-      _selectedImplementation = Implementations.FirstOrDefault(i => i.Equals(selectedImplementation));
+      _selectedImplementation = Implementations?.FirstOrDefault(i => i.Equals(selectedImplementation));
     }
 
     public VM_ControllerCapability(VM_ControllerConfigurator controllerConfigurator, ControllerCapability capability)
