@@ -100,13 +100,14 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
         {
             // A new set, rather than clearing the old one, makes the setter raise change
             // notifications and gives a new default view.
-            Capabilities = new HashSet<VM_ControllerCapability>();
+            var newCapabilities = new HashSet<VM_ControllerCapability>();
 
             // Category match ignores case with invariant culture, unlike the exact, case-sensitive
             // rank lookup in GetCategoryOrder.
             foreach (var capability in ControllerConfigurator.Capabilities.Values.Where(c => String.Equals(Name, c.Capability.Attribute.Category, StringComparison.InvariantCultureIgnoreCase)))
-                Capabilities.Add(capability);
+                newCapabilities.Add(capability);
 
+            Capabilities = newCapabilities;
             SortedCapabilities = CollectionViewSource.GetDefaultView(Capabilities);
             // Sort is by a property named "Order" on each capability item; the name is only
             // borrowed from this class. Refresh builds a new set, so GetDefaultView yields a fresh
