@@ -433,7 +433,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
 
 		private List<Type> GetMappedCapabilities(ControllerCapabilityImplementation implementation)
 		{
-			return Capabilities?.Values.Where(c => c.SelectedImplementation.Equals(implementation)).Select(capability => capability.CapabilityType).ToList();
+			return Capabilities?.Values.Where(c => c.SelectedImplementation != null && Equals(c.SelectedImplementation.Implementation, implementation)).Select(capability => capability.CapabilityType).ToList();
 		}
 
 		private void RefreshConfigurators(HashSet<VM_ControllerCapability> serializableCapabilities = null)
