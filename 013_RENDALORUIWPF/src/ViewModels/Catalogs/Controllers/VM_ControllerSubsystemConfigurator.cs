@@ -98,6 +98,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
             if (!IsComplete)
                 return;
             Subsystem = CreateSubsystemInstance();
+            if (Subsystem is null)
+                return;
             // Controller must be set by now, and CapabilityTypes must be non-null because ToArray
             // is called on it.
             Controller.SubsystemManager.Add(Subsystem, true, CapabilityTypes.ToArray());
