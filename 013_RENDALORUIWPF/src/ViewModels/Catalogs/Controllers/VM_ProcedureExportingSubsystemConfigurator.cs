@@ -133,6 +133,9 @@ public class VM_ProcedureExportingSubsystemConfigurator
       {
          // Placement follows each entry's Parent; a parent must itself be in the dictionary for
          // its children to be shown under a listed entry.
+         if (procedureWithParentVM.Value.Parent is not null && !existingProcedureSettings.ContainsValue(procedureWithParentVM.Value.Parent))
+            procedureWithParentVM.Value.Parent = null;
+
          if (procedureWithParentVM.Value.Parent is null)
             ProcedureSettings.Add(procedureWithParentVM.Value);
          else
@@ -181,11 +184,22 @@ public class VM_ProcedureExportingSubsystemConfigurator
          foreach (var procedure in e.NewItems.OfType<Procedure>())
             ProcedureSettings.Add(Wrap(procedure, procedureManager.Procedures.IndexOf(procedure), GetExistingSettingsFor(procedure)));
 
-      // Only top-level entries are searched, and the match depends on how the view model compares
-      // with a Procedure.
+      // Top-level and nested entries are searched by procedure identity; children of a removed
+      // entry move to the top level.
       if (e.Action == NotifyCollectionChangedAction.Remove && e.OldItems?.Count > 0)
          foreach (var procedure in e.OldItems.OfType<Procedure>())
-            ProcedureSettings.Remove(ProcedureSettings.FirstOrDefault(p => p.Equals(procedure)));
+         {
+            var removed = ProcedureSettings.Concat(ProcedureSettings.SelectMany(p => p.Children))
+               .FirstOrDefault(p => Equals(p.Procedure?.Identity, procedure.Identity));
+
+            if (removed is null)
+               continue;
+
+            foreach (var child in removed.Children.ToList())
+               MoveProcedureSettings(child, null);
+
+            ClearSettingsParent(removed);
+         }
 
       // Raised by hand because the collection instance is unchanged, so the ProcedureSettings
       // setter does not fire.
