@@ -253,7 +253,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
 				// result is added to Content. A lookup can therefore grow the list.
 				var found = AsyncHelpers.RunSync(() => Catalog.FindAsync(id));
 				if(found is not null)
-					AddItem(found, out match);
+					lock(_lock)
+						AddItem(found, out match);
 			}
 
 			return match is not null;
@@ -397,8 +398,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
 
 			item.SortingWeight = weight;
 
-			if(weight > MaxItemWeight)
-				MaxItemWeight = weight;
+			lock(_lock)
+				if(weight > MaxItemWeight)
+					MaxItemWeight = weight;
 		}
 
 		public void SetSelection(CatalogItem item, ICataloguable instance = null, bool validate = true) => SetSelection(item.Id, instance, validate);
