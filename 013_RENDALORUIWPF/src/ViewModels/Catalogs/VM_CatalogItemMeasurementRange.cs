@@ -182,6 +182,14 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
         public override void Clear()
         {
             SortedValues.Clear();
+            _minimum = null;
+            _maximum = null;
+            Unit = null;
+            Precision = 0;
+            OnPropertyChanged(nameof(Minimum));
+            OnPropertyChanged(nameof(Maximum));
+            OnPropertyChanged(nameof(AbsoluteMinimum));
+            OnPropertyChanged(nameof(AbsoluteMaximum));
             base.Clear();
         }
 
