@@ -14,6 +14,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
     {
         private HashSet<object> Values { get; } = new HashSet<object>();
 
+        private Dictionary<object, VM_CatalogItemOption> OptionsByValue { get; } =
+            new Dictionary<object, VM_CatalogItemOption>();
+
         public ObservableCollection<VM_CatalogItemOption> Options { get; } =
             new ObservableCollection<VM_CatalogItemOption>();
 
@@ -38,6 +41,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
 
             var option = new VM_CatalogItemOption(value, true);
             Options.Add(option);
+            OptionsByValue[value] = option;
             option.PropertyChanged += OnOptionPropertyChanged;
         }
 
@@ -50,6 +54,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
 
             Options.Clear();
             Values.Clear();
+            OptionsByValue.Clear();
 
             base.Clear();
         }
@@ -60,12 +65,14 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
         }
 
         /// <summary>
-        /// Eligibility checks only membership in Values, not whether the matching option is
+        /// Eligibility requires that the value has an option and that this option is
         /// selected.
         /// </summary>
         protected override bool IsValueEligible(object value)
         {
-            return Values.Contains(value);
+            return value != null
+                && OptionsByValue.TryGetValue(value, out var option)
+                && option.IsSelected;
         }
 
         public void Dispose()
