@@ -166,7 +166,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
             var configurator = Configurators[e];
             // The source instance may hold fewer configurators than there are items; missing
             // entries count as null and keep the local configurator.
-            var item = e < c.Configurators.Count ? c.Configurators[e] : null;
+            var item = c.Configurators != null && e < c.Configurators.Count ? c.Configurators[e] : null;
 
             if (item != null)
             {
@@ -178,6 +178,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
                {
                   // Adopts the source's configurator instance itself rather than a copy.
                   configurator = item;
+                  Configurators[e] = configurator;
                }
             }
 
@@ -391,7 +392,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
          var hasConfigurator = configurator != null;
 
          // -- Resolve the region view, unless the configurator is already displayed.
-         if ((oldView == null || !hasConfigurator) && UIClient.ConfiguratorRegister.TryGetViewAlias(SelectedItem.GetType(), out var viewRegister))
+         if ((oldView == null || !hasConfigurator || !Equals(oldView.DataContext, configurator)) && UIClient.ConfiguratorRegister.TryGetViewAlias(SelectedItem.GetType(), out var viewRegister))
          {
             // Other views are snapshotted so that, after RemoveAll and navigation, they can be
             // re-added and remain findable by Remove.
