@@ -440,8 +440,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
                 // than the current selection.
                 if (Editor == null || !Equals(Editor.EditedObject, Catalog.SelectedInstance))
                 {
-                    // The view model is looked up from the view that was active before the
-                    // navigation request below, not from the editor view it navigates to.
+                    // The view model is looked up again after the navigation request below, from
+                    // the editor view it navigates to.
                     if (ShellService.ViewModelRegister.TryGetValue(region.ActiveViews.First(), out object viewModel))
                     {
                         if (Catalog.SelectedInstance != null)
@@ -449,6 +449,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
                             if (EditorRegister.TryGetViewAlias(Catalog.SelectedInstance.GetType(), out string viewAlias))
                             {
                                 RegionManager.RequestNavigate("ConfigurableItemView", viewAlias);
+                                ShellService.ViewModelRegister.TryGetValue(region.ActiveViews.First(), out viewModel);
                                 // Only a view model that is an editor is adopted. Otherwise Editor
                                 // and ActiveViewIndex keep their previous values.
                                 if (viewModel is VM_EditorBase editor)
@@ -580,8 +581,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
             if (NavigateToConfiguratorOnSelection)
             {
                 ShowConfigurators();
+                return;
             }
-            // Subscribers are notified after any navigation triggered by the selection.
+            // Without navigation, subscribers are notified directly.
             Validate();
         }
         #endregion
