@@ -223,6 +223,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
                 item.IsPartRepository = true;
             if (isProcedureRepo)
                 item.IsProcedureRepository = true;
+            if (isSensorRepo)
+                item.IsSensorRepository = true;
 
             // Unlike the flags, IsEnabled is overwritten on every call, so the last source merged
             // for a URI decides it.
@@ -285,6 +287,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
             // goes into the list.
             NewRepository = null; // flush
 
+            if (value.URI != null)
+                MergedRepositories[value.URI] = value;
             AddItem(value);
             // A new blank entry is created each time, so the item just added is never edited
             // through the form.
@@ -300,7 +304,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
                 c =>
             {
                 if (c.IsConfirmed)
+                {
+                    // RemoveIndex removes through the filtered, sorted view, so the index is taken
+                    // from that view.
                     RemoveIndex(ItemsView.IndexOf(item));
+                    if (item.URI != null)
+                        MergedRepositories.Remove(item.URI);
+                }
             });
         }
 
