@@ -193,9 +193,20 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Catalogs
 			var titleAndProvider = EditedCatalogItem.Title.Split(' ');
 			var provider = titleAndProvider[0];
 			var model = titleAndProvider.Length > 1 ? string.Join(" ", titleAndProvider.Skip(1)) : string.Empty;
+			var title = EditedCatalogItem.Title;
+			var matchedProvider = Providers
+				.Where(p => title.StartsWith(p, StringComparison.InvariantCultureIgnoreCase)
+					&& (title.Length == p.Length || title[p.Length] == ' '))
+				.OrderByDescending(p => p.Length)
+				.FirstOrDefault();
+			if (matchedProvider != null)
+			{
+				provider = matchedProvider;
+				model = title.Length > matchedProvider.Length ? title.Substring(matchedProvider.Length + 1) : string.Empty;
+			}
 
-			// Matched case-insensitively against the known providers; an unknown first word leaves
-			// Provider null, and that word is lost from Model.
+			// Matched case-insensitively against the known providers; a title that starts with no
+			// known provider leaves Provider null, and its first word is lost from Model.
 			Provider = Providers.FirstOrDefault(p => string.Equals(provider, p, StringComparison.InvariantCultureIgnoreCase));
 			Model = model;
 			Description = EditedCatalogItem.Description;
