@@ -91,8 +91,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Collections
         {
             if (!_isValueBeingSet)
             {
-                // Only a change of this editor's own property reloads the choice.
-                if (e.PropertyName.Equals(PropertyItem.PropertyName))
+                // Only a change of this editor's own property, or of all properties, reloads the choice.
+                if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName.Equals(PropertyItem.PropertyName))
                 {
                     Choice = (IChoice)PropertyItem.PropertyDescriptor.GetValue(EditedParent);
                 }
