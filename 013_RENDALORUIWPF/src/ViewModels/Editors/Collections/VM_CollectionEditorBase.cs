@@ -318,9 +318,16 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Collections
             if (!MonitorCollectionChanges)
                 return;
 
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+                Wrap();
+
             if (e.NewItems != null)
                 foreach (var oldItem in e.NewItems)
-                    AddItem(WrapItem(oldItem));
+                {
+                    var wrappedItem = WrapItem(oldItem);
+                    if (wrappedItem != null)
+                        AddItem(wrappedItem);
+                }
 
             if (e.OldItems != null)
                 foreach (var oldItem in e.OldItems)
@@ -364,7 +371,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Collections
         }
 
         /// <summary>
-        /// Objects that are not a T wrap to null, and the caller adds that null. Subscribing is
+        /// Objects that are not a T wrap to null; Wrap adds that null, outside additions skip it. Subscribing is
         /// done as detach-then-attach so a second wrap does not double the handler.
         /// </summary>
         protected virtual T WrapItem(object item)
@@ -409,6 +416,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Collections
         /// </summary>
         protected virtual Func<object> GetConstructor()
         {
+            if (ItemType == null)
+                return null;
+
             var parameterlessConstructor = ItemType.GetConstructor(Type.EmptyTypes);
 
             if (ItemType == typeof(string))
@@ -573,7 +583,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Collections
                 if (Items.IndexOf(SelectedItem) > -1)
                     Items[Items.IndexOf(SelectedItem)] = (T)editor.EditedObject;
                 else if (editor.EditedObject.GetType().IsClass)
-                    Items[Items.IndexOf(SelectedItem)] = (T)editor.EditedObject;
+                    Items.Add((T)editor.EditedObject);
                 // Reassigning SelectedItem re-runs OnSelectedItemChanged, which reinitializes the
                 // nested editor with the new instance.
                 SelectedItem = (T)editor.EditedObject;
