@@ -46,10 +46,10 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
         {
             get
             {
-                // Matches the stored text against the lower-cased display name; First throws when
-                // no name matches.
+                // Matches the stored text against the lower-cased display name, ignoring spaces;
+                // First throws when no name matches.
                 if (!String.IsNullOrEmpty(this.Value))
-                    return this.NamedValues.First(kv => StringHelpers.ApplyStringConvention(kv.Value, StringConvention.Lower).Equals(this.Value, StringComparison.OrdinalIgnoreCase));
+                    return this.NamedValues.First(kv => StringHelpers.ApplyStringConvention(kv.Value, StringConvention.Lower).Replace(" ", String.Empty).Equals(this.Value.Replace(" ", String.Empty), StringComparison.OrdinalIgnoreCase));
                 return new KeyValuePair<int, string>();
             }
             set
