@@ -67,9 +67,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
             {
                 if (!Object.Equals(this.SelectedValue, value))
                 {
-                    // Parses the display name case-insensitively against the enum type taken from
+                    // Converts the selected numeric key into a value of the enum type taken from
                     // the edited object.
-                    this.EditedObject = Enum.Parse(this.EnumerationType, value.Value, true);
+                    this.EditedObject = Enum.ToObject(this.EnumerationType, value.Key);
                     // Clears keyboard focus once a choice has been made.
                     Keyboard.ClearFocus();
                     OnPropertyChanged(nameof(this.SelectedValue));
