@@ -43,15 +43,17 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
         private dynamic NumericValue => ((CustomPropertyItem)PropertyItem)?.Value;
 
         /// <summary>
-        /// The check uses the promoted type, so it cannot wrap. A byte at 0 gives -1, which is
-        /// below 0, so decrease is disabled. Types missing from Ranges can never step.
+        /// The check compares the value with its bound directly, so it cannot wrap. A byte at 0 is
+        /// not above 0, so decrease is disabled. Types missing from Ranges can never step.
         /// </summary>
         public bool CanDecrease 
             => IsEditable && Ranges.TryGetValue(PropertyType, out object[] boundaries) && 
-                              NumericValue - 1 >= boundaries[0];
+                              NumericValue > boundaries[0];
         public bool CanIncrease 
             => IsEditable && Ranges.TryGetValue(PropertyType, out object[] boundaries) && 
-                              NumericValue + 1 <= boundaries[1];
+                              NumericValue < boundaries[1];
+
+        private dynamic StepValue => NumericValue is ulong ? Convert.ToUInt64(Step) : Step;
 
         public DelegateCommand DecreaseCommand { get; }
         public DelegateCommand IncreaseCommand { get; }
@@ -62,13 +64,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
             // text and Parse to come back as PropertyType. For example, byte 5 plus 1 gives int 6,
             // which is parsed back to byte 6.
             if (CanDecrease)
-                SetValue(Parse((NumericValue - Step).ToString()));
+                SetValue(Parse((NumericValue - StepValue).ToString()));
         }
 
         private void Increase()
         {
             if (CanIncrease)
-                SetValue(Parse((NumericValue + Step).ToString()));
+                SetValue(Parse((NumericValue + StepValue).ToString()));
         }
 
         public override void SetValue(object value)
