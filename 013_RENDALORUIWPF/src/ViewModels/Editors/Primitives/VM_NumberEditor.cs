@@ -51,7 +51,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
                     {
                         // Checks a step of one even though Decrease subtracts Step, so a larger
                         // Step can still leave the range.
-                        return NumericValue - 1 >= value[0];
+                        return NumericValue >= (dynamic)value[0] + 1;
                     }
                 }
 
@@ -67,7 +67,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
                 {
                     if (VM_Number.Ranges.TryGetValue(PropertyType, out var value))
                     {
-                        return NumericValue + 1 <= value[1];
+                        return NumericValue <= (dynamic)value[1] - 1;
                     }
                 }
 
