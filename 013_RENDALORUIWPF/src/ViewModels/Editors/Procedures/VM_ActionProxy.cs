@@ -49,12 +49,14 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Procedures {
             // Builder and action are cloned and each child is cloned recursively, but the parent
             // is shared with the clonee, not copied.
             Builder = (ProcedureBuilder)clonee.Builder?.Clone();
-            _action = clonee.Action.Clone();
+            _action = clonee.Action?.Clone();
             
             ObservableCollection<VM_ActionProxy> childrenList = new ObservableCollection<VM_ActionProxy>();
             if (clonee.Children != null) {
                 foreach (var child in clonee.Children) {
-                    childrenList.Add(child.Clone());
+                    var childClone = child.Clone();
+                    childClone.Parent = this;
+                    childrenList.Add(childClone);
                 }
             }
             _children = childrenList;
@@ -80,7 +82,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Procedures {
         {
             get => IsBuilder 
                 ? Builder?.Identity.Alias
-                : Action.ToString().Split(':')[0].TrimEnd(' ');
+                : Action?.ToString().Split(':')[0].TrimEnd(' ');
             set {
                 var old = Alias;
                 if (string.Equals(old, value, StringComparison.Ordinal)) return;
@@ -94,10 +96,10 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Procedures {
         
         public string? Description {
             get {
-                var items = Action.ToString().Split(':');
+                var items = Action?.ToString().Split(':');
                 // Only the segment after the first ':' is returned, so "a:b:c" yields "b" and
                 // drops "c".
-                return items.Length >= 2 ? items[1].TrimStart(' ') : null; 
+                return items?.Length >= 2 ? items[1].TrimStart(' ') : null; 
             }
         }
 
