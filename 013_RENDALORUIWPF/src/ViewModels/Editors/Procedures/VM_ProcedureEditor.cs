@@ -189,6 +189,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Procedures
         {
             return () =>
             {
+                _builderType = null;
                 SelectProcedureBuilderFromCatalog();
 
                 // A null builder type means no catalog item was picked, so nothing is constructed.
@@ -285,10 +286,10 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Procedures
             SelectedItem.Parent.Children.RemoveAt(index);
             // Selects the next sibling, or the new last one if the removed item was last. Example:
             // removing index 2 of 3 selects index 1. With no siblings left, the parent is
-            // selected.
+            // selected, unless it is the hidden root, in which case nothing is selected.
             SelectedItem = SelectedItem.Parent.Children.Count > 0
                 ? SelectedItem.Parent.Children[index >= SelectedItem.Parent.Children.Count ? SelectedItem.Parent.Children.Count - 1 : index]
-                : SelectedItem.Parent;
+                : (SelectedItem.Parent == Root ? null : SelectedItem.Parent);
         }
 
         protected virtual void MoveSelectionUp()
