@@ -42,9 +42,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
         public override object CreateFromValues(double[] values)
         {
             var angle = values[3];
-            // The axis is scaled by the angle, so axis (0,0,1) with angle 0.5 gives (0,0,0.5).
-            return new Vector3D(values[0] * angle, values[1] * angle,
-                values[2] * angle);
+            var length = Math.Sqrt(values[0] * values[0] + values[1] * values[1] + values[2] * values[2]);
+            var scale = length > 0d ? angle / length : 0d;
+            // The unit axis is scaled by the angle, so axis (0,0,1) with angle 0.5 gives (0,0,0.5).
+            return new Vector3D(values[0] * scale, values[1] * scale,
+                values[2] * scale);
         }
 
         public override double[] GetValues()
