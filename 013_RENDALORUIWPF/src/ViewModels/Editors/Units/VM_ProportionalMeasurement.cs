@@ -100,7 +100,10 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Units
                     }
                     else if (string.IsNullOrEmpty(value))
                     {
-                        ((IProportionalMeasurement) PropertyItem.Value).Factor = null;
+                        var clone = ((IProportionalMeasurement) PropertyItem.Value).Clone();
+                        clone.Factor = null;
+                        PropertyItem.Value = clone;
+                        OnPropertyChanged(nameof(IsValueEditable));
                     }
                     else
                     {
@@ -154,7 +157,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Units
             // Stored value divided by the conversion ratio gives the number in the selected unit,
             // shown with at most five decimals.
             var u = v.Measurement.ToDouble() / UnitSelector.ConversionRatio;
-            return u.ToString("0.#####");
+            return u.ToString("0.#####", CultureInfo.InvariantCulture);
         }
 
         public override void SetValue(object value)
