@@ -464,6 +464,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors
                         Type editedType = edited.GetType();
                         string viewAlias;
                         EditorRegister.TryGetViewAlias(editedType, out viewAlias);
+                        if (viewAlias == null)
+                        {
+                            SetNestedEditorContext(editorRegion, edited);
+                            return;
+                        }
                         view = Client.Instance.Container.Resolve(typeof(object), viewAlias);
                         // A new view is registered under the GUID name so GetView finds it on the
                         // next visit.
@@ -486,6 +491,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors
                     Type editedType = edited.GetType();
                     string viewAlias;
                     EditorRegister.TryGetViewAlias(editedType, out viewAlias);
+                    if (viewAlias == null)
+                    {
+                        SetNestedEditorContext(editorRegion, edited);
+                        return;
+                    }
                     editorRegion.RequestNavigate(viewAlias);
                     editorRefreshRequired = true;
                 }
