@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 
 namespace RENDALOR.UI.WPF.ViewModels.Filtering
@@ -57,7 +58,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Filtering
         protected override String GetVisibleInputString(String rawInput)
         {
             if (!String.IsNullOrEmpty(rawInput))
-                return MatchedTokens.Values.Aggregate(rawInput, (current, token) => current.Replace(token, String.Empty));
+                return MatchedTokens.Values.Aggregate(rawInput, (current, token) => Regex.Replace(current, $"(?<=^|{Regex.Escape(Separator.ToString())}){Regex.Escape(token)}(?={Regex.Escape(Separator.ToString())}|$)", String.Empty));
             return String.Empty;
         }
 
@@ -75,14 +76,15 @@ namespace RENDALOR.UI.WPF.ViewModels.Filtering
                 var token_ = token;
                 // The first item that equals the token wins; later equal items are never matched.
                 var match  = ComparableObjects.ToList().FirstOrDefault(e => e.Equals(token_));
-                // Every non-empty token goes into UnmatchedTokens first, then RemoveToken takes a
-                // matched one out again.
+                // Every non-empty token goes into UnmatchedTokens first, then a matched one is
+                // taken out again.
                 if (!String.IsNullOrEmpty(token_) && !UnmatchedTokens.Contains(token_))
                     UnmatchedTokens.Add(token_);
 
                 if (match != null)
                 {
                     AddMatch(token_, match);
+                    UnmatchedTokens.Remove(token_);
                     continue;
                 }
             }
@@ -114,7 +116,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Filtering
             // Removes the matched word from the raw text so it is not parsed again as a typed
             // token.
             if (!String.IsNullOrEmpty(_rawInput) && _rawInput.Contains(token))
-                _rawInput = _rawInput.Replace(token, "");
+                _rawInput = Regex.Replace(_rawInput, $"(?<=^|{Regex.Escape(Separator.ToString())}){Regex.Escape(token)}(?={Regex.Escape(Separator.ToString())}|$)", "");
 
             base.AddToken(token);
             Matched.Add(match);
