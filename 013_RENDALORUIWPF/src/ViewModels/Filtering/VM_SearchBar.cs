@@ -115,7 +115,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Filtering
         /// <summary>
         /// A list of unique words, from VM_SearchBar.Input, split by the <see cref="Separator"/>
         /// </summary>
-        public ObservableCollection<string> Tokens { get; }
+        public ObservableCollection<string> Tokens => _tokens ?? (_tokens = new ObservableCollection<string>());
+        private ObservableCollection<string> _tokens;
 
         /// <summary>
         /// The view of the Bindable <see cref="Tokens"/> <see cref="ObservableCollection{T}"/>
@@ -128,7 +129,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Filtering
 
         public VM_SearchBar()
         {
-            Tokens = new ObservableCollection<string>();
+            _tokens = new ObservableCollection<string>();
             // TokensView is the default view over the same collection, so sorting or filtering it
             // is shared with every other binding to Tokens.
             TokensView = CollectionViewSource.GetDefaultView(Tokens);
@@ -167,11 +168,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Filtering
         protected virtual string GetSerializableInputString()
         {
             var serializableInput = Input;
-            if (Tokens?.Count > 0)
+            var inputWords = (serializableInput ?? string.Empty).Split(Separator);
+            var missingTokens = Tokens?.Where(t => !inputWords.Contains(t)).ToList();
+            if (missingTokens?.Count > 0)
             {
-                // The tokens are appended straight after Input with no Separator between them, so
-                // a restored value goes back through Input and is parsed again from that text.
-                serializableInput += string.Join(Separator + "", Tokens);
+                // Tokens not already present in Input are placed before it, each followed by the
+                // Separator, so a restored value goes back through Input and is parsed again from that text.
+                serializableInput = string.Join(Separator + "", missingTokens) + Separator + serializableInput;
             }
             return serializableInput;
         }
