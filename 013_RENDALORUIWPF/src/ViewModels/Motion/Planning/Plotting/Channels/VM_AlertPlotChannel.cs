@@ -77,9 +77,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
             var timeOffset = 0d;
             foreach (var a in Plot.Procedure.SimulationGraph.Vertices.OfType<IKnownDurationAction>())
             {
-                // The offset restarts for every action, so after the loop it holds the time of the
-                // last sample of the last motion action, or 0 if that action is not a motion.
-                timeOffset = 0;
+                // The offset is updated by every motion sample, so after the loop it holds the time
+                // of the last sample of the last motion action, or 0 if there is no motion action.
                 if (a is not MotionAction motion)
                     continue;
 
@@ -111,11 +110,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
             var warnings = notifications.Where((alert) => alert.Severity == AlertLevel.Warning).ToList();
             var infos = notifications.Where((alert) => alert.Severity == AlertLevel.Info).ToList();
 
-            // Each level draws at its own height: 4 for errors, 3 for warnings and 1 for
+            // Each level draws at its own height: 3 for errors, 2 for warnings and 1 for
             // information. The returned point is stored as the new previous point for the next
             // sample.
-            _previousError = PopulateAlertSeries(errors, ErrorSeries, 4, ref _previousError, x);
-            _previousWarning = PopulateAlertSeries(warnings, WarningSeries, 3, ref _previousWarning, x);
+            _previousError = PopulateAlertSeries(errors, ErrorSeries, 3, ref _previousError, x);
+            _previousWarning = PopulateAlertSeries(warnings, WarningSeries, 2, ref _previousWarning, x);
             _previousInfo = PopulateAlertSeries(infos, InfoSeries, 1, ref _previousInfo, x);
         }
 
@@ -168,7 +167,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
             var hasInfos = InfoSeries.Points.Count > 0;
 
             Axis.Annotations.RemoveAll((a) => a is LineAnnotation {Type: LineAnnotationType.Horizontal});
-            // The guide lines use keys 1 to 3 rather than the series heights. The axis range below
+            // The guide lines use keys 1 to 3, matching the series heights. The axis range below
             // is taken from the first and last keys in insertion order, so they must be added in
             // ascending order.
             var channels = new Dictionary<double, OxyColor>(3);
