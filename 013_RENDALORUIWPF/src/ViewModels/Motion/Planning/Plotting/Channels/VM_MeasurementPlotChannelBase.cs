@@ -44,7 +44,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
             switch (state)
             {
                 case true:
-                    IsFainted = true;
+                    IsFainted = false;
                     SimulatedSeries.Color = SimulatedSeries.Color.ToOpacity(255);
                     SimulatedSeries.StrokeThickness = 2;
                     // Only in the isolated state does the monitored series take on the simulated
@@ -52,7 +52,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
                     MonitoredSeries.Color = SimulatedSeries.Color;
                     break;
                 case false:
-                    IsFainted = false;
+                    IsFainted = true;
                     SimulatedSeries.Color = SimulatedSeries.Color.ToOpacity(60);
                     SimulatedSeries.StrokeThickness = 1;
                     break;
@@ -106,6 +106,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
             MonitoredSeries?.Points.Clear();
             SimulatedDataPointsSI?.Clear();
             MonitoredDataPointsSI?.Clear();
+            _hasYRange = false;
+            _minimumYSi = 0;
+            _maximumYSi = 0;
         }
         public void AddSimulatedDataPoint(double x, double y, bool lastPoint = false) => AddDataPoint(true, x, y, lastPoint);
         public void AddMonitoredDataPoint(double x, double y, bool lastPoint = false) => AddDataPoint(false, x, y, lastPoint);
@@ -122,8 +125,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
 
             // Minimum and maximum track every incoming point, including skipped ones, and are held
             // in SI so MinimumY and MaximumY convert on read.
-            if (y < _minimumYSi) _minimumYSi = y;
-            if (y > _maximumYSi) _maximumYSi = y;
+            if (!_hasYRange || y < _minimumYSi) _minimumYSi = y;
+            if (!_hasYRange || y > _maximumYSi) _maximumYSi = y;
+            _hasYRange = true;
 
             DataPoint lastPoint = series.Points.Count > 0 ? series.Points[series.Points.Count - 1] : DataPoint.Undefined;
             var lastSkippedPoint = isSimulated ? _lastSkippedSimulatedDataPointSI : _lastSkippedMonitoredDataPointSI;
@@ -172,6 +176,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
             // Resume after skipped points
             if (lastSkippedPoint != null)
             {
+                points.Add(lastSkippedPoint.Value);
+                series.Points.Add(new DataPoint(lastSkippedPoint.Value.X, Convert(lastSkippedPoint.Value.Y)));
                 points.Add(pointSi);
                 series.Points.Add(pointU);
 
@@ -195,6 +201,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting.Channels
 
         private double _maximumYSi;
         private double _minimumYSi;
+        private bool _hasYRange;
         private DataPoint? _lastSkippedSimulatedDataPointSI;
         private DataPoint? _lastSkippedMonitoredDataPointSI;
         private VM_UnitSelector? _unitSelector;
