@@ -73,6 +73,11 @@ public static partial class PlotHelpers
         // remains, so a failed lookup is retried on the next call.
         if (_areResourcesCached)
         {
+            if (_availableSeriesColors.Count < 1)
+            {
+                _availableSeriesColors = DisplaySettings.Current.GetContrastingColors(50);
+            }
+
             return true;
         }
 
