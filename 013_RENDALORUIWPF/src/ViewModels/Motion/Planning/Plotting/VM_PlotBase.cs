@@ -150,6 +150,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
             if (axis is VerticalAxis verticalAxis) {
                 RemoveAnnotations(verticalAxis.Annotations);
                 if (redistributeVerticalAxes) {
+                    PlotModel.Axes.Remove(axis);
                     DistributeVerticalAxesHeight();
                 }
             }
@@ -313,8 +314,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
             _layer0InsertionIndex = 0;
             _layer1InsertionIndex = 0;
             _layer2InsertionIndex = 0;
-            // An index stays 0 when its layer is empty, which differs from the cumulative counters
-            // in AddAnnotation; an empty layer gets no offset from the layers below it.
+            // An empty layer takes the index of the layer below it afterwards, matching the
+            // cumulative counters in AddAnnotation.
             for (int i = 0; i < PlotModel.Annotations.Count; i++) {
                 Annotation annotation = PlotModel.Annotations[i];
                 string? tag = annotation.Tag as string;
@@ -334,6 +335,10 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
                     _layer2InsertionIndex = i + 1;
                 }
             }
+            _baseLayer1InsertionIndex = Math.Max(_baseLayer1InsertionIndex, _baseLayer2InsertionIndex);
+            _layer0InsertionIndex = Math.Max(_layer0InsertionIndex, _baseLayer1InsertionIndex);
+            _layer1InsertionIndex = Math.Max(_layer1InsertionIndex, _layer0InsertionIndex);
+            _layer2InsertionIndex = Math.Max(_layer2InsertionIndex, _layer1InsertionIndex);
         }
 
         #region Interactions - UI Parameters
