@@ -163,11 +163,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
         
         public void DragOver(IDropInfo dropInfo)
         {
-            // Drops are accepted only onto an item of a list other than the plot's own channel
-            // collection, and only as a copy.
+            // Drops are accepted only onto an item or an empty list other than the plot's own
+            // channel collection, and only as a copy.
             if (dropInfo.Data is VM_PlotChannelBase &&
                !object.Equals(dropInfo.TargetCollection, Plot.Channels) &&
-               dropInfo.TargetItem is VM_PlotChannelBase)
+               (dropInfo.TargetItem == null || dropInfo.TargetItem is VM_PlotChannelBase))
             {
                 dropInfo.DropTargetAdorner = DropTargetAdorners.Highlight;
                 dropInfo.Effects = DragDropEffects.Copy;
