@@ -448,7 +448,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
             {
                 // Unsubscribing keeps a hidden channel's shared unit selector from triggering
                 // rescaling of this plot.
-                if (measurementChannel.UnitSelector != null)
+                if (measurementChannel.UnitSelector != null
+                    && !ShownMeasurementChannels.Any(c => !ReferenceEquals(c, measurementChannel) && Equals(c.UnitSelector, measurementChannel.UnitSelector)))
                     measurementChannel.UnitSelector.UnitChanged -= _axisUnitChangedHandler;
 
                 ShownMeasurementChannels.Remove(measurementChannel);
@@ -644,9 +645,18 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
             // Hide and dispose each channel
             foreach (var channel in Channels.ToList()) 
             {
-                HideChannel(channel);
+                HideChannelTree(channel);
                 channel.Dispose();            
             }
+        }
+
+        private void HideChannelTree(VM_PlotChannelBase channel)
+        {
+            if (channel is VM_PlotChannelContainerBase container)
+                foreach (var nested in container.NestedChannels.ToList())
+                    HideChannelTree(nested);
+
+            HideChannel(channel);
         }
 
         internal void ClearCache()
