@@ -56,9 +56,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
             {
                 if (!Object.Equals(this.SelectedValue, value))
                 {
-                    // Parse lower-cases the display name before parsing it case-insensitively, so
-                    // it must map back to a member name.
-                    this.SetValue(Parse(value.Value));
+                    // The numeric key is converted back to the enum value, since the spaced
+                    // display name is no member name that Parse could read.
+                    this.SetValue(Enum.ToObject(this.EnumerationType, value.Key));
                     OnPropertyChanged(nameof(this.SelectedValue));
                 }
             }
