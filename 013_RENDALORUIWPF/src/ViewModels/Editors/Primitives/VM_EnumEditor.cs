@@ -57,9 +57,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
             {
                 if (this.EditedObject != null)
                 {
-                    // FirstOrDefault yields a default pair (key 0, null name) when no display name
-                    // matches the object's text.
-                    return this._namedValues.FirstOrDefault(kv => StringHelpers.ApplyStringConvention(kv.Value, StringConvention.Lower).Equals(this.EditedObject.ToString(), StringComparison.OrdinalIgnoreCase));
+                    // Spaces are ignored in the match; FirstOrDefault yields a default pair (key 0,
+                    // null name) when no display name matches the object's text.
+                    return this._namedValues.FirstOrDefault(kv => StringHelpers.ApplyStringConvention(kv.Value, StringConvention.Lower).Replace(" ", String.Empty).Equals(this.EditedObject.ToString(), StringComparison.OrdinalIgnoreCase));
                 }
                 return new KeyValuePair<int, string>();
             }
