@@ -75,6 +75,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
             }
         }
 
+        private dynamic StepValue => NumericValue is ulong ? Convert.ToUInt64(Step) : Step;
+
         public DelegateCommand DecreaseCommand { get; }
 
         public DelegateCommand IncreaseCommand { get; }
@@ -90,13 +92,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Primitives
         private void Decrease()
         {
             if (CanDecrease)
-                SetValue(Parse((NumericValue - Step).ToString()));
+                SetValue(Parse((NumericValue - StepValue).ToString()));
         }
 
         private void Increase()
         {
             if (CanIncrease)
-                SetValue(Parse((NumericValue + Step).ToString()));
+                SetValue(Parse((NumericValue + StepValue).ToString()));
         }
 
         public string Value => EditedObject?.ToString();
