@@ -51,10 +51,10 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display
         #region Clone Constructor
 
         /// <summary>
-        /// Font, sample flag, shine and the material map are copied; each material entry is shared
-        /// with the source, not duplicated.
+        /// The colours are copied by the base, and font, sample flag, shine and the material map
+        /// here; each material entry is shared with the source, not duplicated.
         /// </summary>
-        protected RhinoDisplaySettings(RhinoDisplaySettings clonee)
+        protected RhinoDisplaySettings(RhinoDisplaySettings clonee) : base(clonee)
         {
             Font = clonee.Font;
             _showSamples = clonee.ShowSamples;
