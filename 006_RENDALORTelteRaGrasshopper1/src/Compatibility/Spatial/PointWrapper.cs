@@ -53,19 +53,19 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 		/// </summary>
 		public override bool CastTo<TTarget>(ref TTarget result)
 		{
-			if (result is GH_Point)
+			if (typeof(TTarget) == typeof(GH_Point))
 			{
 				result = (TTarget)(object)new GH_Point(RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.From(Value));
 				return true;
 			}
 
-			if (result is GH_Vector)
+			if (typeof(TTarget) == typeof(GH_Vector))
 			{
 				result = (TTarget)(object)new GH_Vector(RENDALOR.Runtime.Converters.Converter<Vector3D, Vector3d>.From(Value));
 				return true;
 			}
 
-			if (result is GH_Plane)
+			if (typeof(TTarget) == typeof(GH_Plane))
 			{
 				result = (TTarget)(object)new GH_Plane(new Plane(RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.From(Value), Vector3d.ZAxis));
 				return true;
