@@ -104,12 +104,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 
         public override bool CastTo<TTarget>(ref TTarget result)
         {
-            if (result is GH_Point)
+            if (typeof(TTarget) == typeof(GH_Point))
             {
                 result = (TTarget)(object)new GH_Point(RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Vector3D, Point3d>.From(Value));
                 return true;
             }
-            if (result is GH_Vector)
+            if (typeof(TTarget) == typeof(GH_Vector))
             {
                 result = (TTarget)(object)new GH_Vector(RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.Vector3D, Vector3d>.From(Value));
                 return true;
