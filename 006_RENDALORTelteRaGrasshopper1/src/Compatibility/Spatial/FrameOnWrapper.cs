@@ -83,7 +83,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         /// Creates a duplicate of this FrameOnWrapper instance.
         /// </summary>
         /// <returns>A duplicate </returns>
-        public IGH_Goo Duplicate() => new FrameOnWrapper(this);
+        public override IGH_Goo Duplicate() => new FrameOnWrapper(this);
 
         /// <summary>
         /// Attempts to remove cached values and reload them from the GeometryBasedValue.
@@ -124,7 +124,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
         /// </summary>
         /// <param name="writer"></param>
         /// <returns></returns>
-        public new bool Write(GH_IWriter writer)
+        public override bool Write(GH_IWriter writer)
         {
             // The base plane is written first, so a failure in the extra payload still leaves the
             // plain plane stored.
