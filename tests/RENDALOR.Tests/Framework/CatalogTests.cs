@@ -11,6 +11,7 @@ using RENDALOR.Resources;
 using Xunit;
 
 namespace RENDALOR.Tests.Framework {
+    [Collection("Core session")]
     public class CatalogTests {
         public class Gripper : ICataloguable {
             public int Fingers { get; set; }

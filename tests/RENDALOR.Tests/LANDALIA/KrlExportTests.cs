@@ -10,6 +10,7 @@ using Xunit;
 using KrlHelpers = RENDALOR.LANDALIA.Helpers.Linguistics;
 
 namespace RENDALOR.Tests.LANDALIA {
+    [Collection("Core session")]
     public class KrlExportTests {
         [Fact]
         public void ExportWithoutProceduresWritesNothing() {
