@@ -500,6 +500,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning
                     ExecutionCursor.AddSegment(plot.ExecutionCursor);
 
                     OnPropertyChanged(nameof(ProcedureCount));
+                    OnPropertyChanged(nameof(HasNoProcedure));
                     UnitSelectorsView.Refresh();
                     UpdateDuration();
 
@@ -526,6 +527,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning
                     {
                         OverviewPlot.RemoveProcedure(target);
                         ExecutionCursor.RemoveSegment(target.ExecutionCursor);
+                        if (Equals(_activeProcedurePlot, target))
+                        {
+                            _activeProcedurePlot = null;
+                            OnPropertyChanged(nameof(ActiveProcedurePlot));
+                        }
                     }
                 }
 
@@ -573,6 +579,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning
                 finally
                 {
                     IsCaching = false;
+                    if (ActiveProcedurePlot == null)
+                        ActiveProcedurePlot = ProcedurePlots.FirstOrDefault();
                 }
             });
         }
