@@ -53,13 +53,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
                             as VM_ExecutedActionSetBase;
                     actions.Add(subActionSet);
                     // Unlocked sets appear expanded, so later siblings are pushed back by the
-                    // subset's direct child count. Locked sets show as one item and do not push.
+                    // number of items shown within the subset. Locked sets show as one item and do not push.
                     // For example, with parent index 0, a first child unlocked set with 3 actions
                     // gets 1, and the next sibling gets 1 + 1 + 3 = 5.
                     if (!subSet.Locked)
                     {
                         // add count of sub actions so item ids remain correct
-                        index += subActionSet.Actions.Count;
+                        index += CountShownDescendants(subActionSet);
                     }
 
                     continue;
@@ -73,6 +73,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
         }
 
         private ActionSet Set { get; }
+
+        private static int CountShownDescendants(VM_ExecutedActionSetBase set)
+            => set.Actions.Sum(a => 1 + (a is VM_ExecutedActionSetBase s && !s.Set.Locked ? CountShownDescendants(s) : 0));
         
         /// <summary>
         /// Gets a collection of <see cref="VM_ExecutedAction"/> items in the <see cref="ActionSet"/>.
