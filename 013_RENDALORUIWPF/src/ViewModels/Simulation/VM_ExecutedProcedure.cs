@@ -346,11 +346,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
             cancel?.ThrowIfCancellationRequested();
             OnPropertyChanged(nameof(Alias));
             RefreshActionsProgress();
-            // The current action is cleared and then stepped to again, so the executor is moved
-            // back to it and the new wrapper, not the stale one, is marked executing.
+            // The current action is cleared and then set again, moving the executor back to it
+            // only if it is elsewhere, so the new wrapper, not the stale one, is marked executing.
             var currentAction = CurrentAction;
             CurrentAction = null;
-            if (currentAction != null)
+            if (currentAction != null && Procedure.Executor.IsCurrent(currentAction.Action))
+               CurrentAction = WrappedActions.TryGetValue(currentAction.Action, out var rewrapped) ? rewrapped : null;
+            else if (currentAction != null)
                SetExecutedAction(currentAction);
             cancel?.ThrowIfCancellationRequested();
             // Search, breakpoints and alerts are built last because they take this instance and
