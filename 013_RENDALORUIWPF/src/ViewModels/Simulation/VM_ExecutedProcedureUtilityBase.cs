@@ -77,7 +77,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
                 { Procedure.FutureActionsView.MoveCurrentToPosition(SelectedAction.Index - currentIndex - 1); }
 
                 // Past list positions follow action index minus one.
-                if (currentIndex <  SelectedAction.Index)
+                if (currentIndex >  SelectedAction.Index)
                 { Procedure.PastActionsView.MoveCurrentToPosition(SelectedAction.Index - 1); }
             }
             catch (Exception e)
