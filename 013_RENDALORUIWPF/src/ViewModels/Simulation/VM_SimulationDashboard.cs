@@ -1179,10 +1179,20 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
                 else
                     Task.Run(() =>
                     {
-                        // If StepTo throws on the worker, the exception is lost in the task and
-                        // _isStepping stays true, so later steps are ignored.
-                        Executor.StepTo(action, procedure);
-                        _isStepping = false;
+                        // If StepTo throws on the worker, the exception is logged and _isStepping
+                        // is still cleared, so later steps are not ignored.
+                        try
+                        {
+                            Executor.StepTo(action, procedure);
+                        }
+                        catch (Exception e)
+                        {
+                            DebugHelpers.WriteLine(typeof(VM_SimulationDashboard), e.ToString(), nameof(StepTo));
+                        }
+                        finally
+                        {
+                            _isStepping = false;
+                        }
                     });
             }
             catch (Exception exception)
@@ -1225,8 +1235,18 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
                 else
                     Task.Run(() =>
                     {
-                        Executor.StepTo(time, action, procedure, null);
-                        _isStepping = false;
+                        try
+                        {
+                            Executor.StepTo(time, action, procedure, null);
+                        }
+                        catch (Exception e)
+                        {
+                            DebugHelpers.WriteLine(typeof(VM_SimulationDashboard), e.ToString(), nameof(StepTo));
+                        }
+                        finally
+                        {
+                            _isStepping = false;
+                        }
                     });
             }
             catch (Exception exception)
