@@ -105,7 +105,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Units
 
 				// Only a suffix present in UnitPrototypes raises the unit change, so a default or
 				// unknown key updates the property but leaves ConversionRatio as it was.
-				if (UnitPrototypes.TryGetValue(_selectedUnit.Key, out var proto))
+				if (_selectedUnit.Key != null && UnitPrototypes.TryGetValue(_selectedUnit.Key, out var proto))
 					OnSelectedUnitChanged(proto);
 			}
 		}
@@ -137,7 +137,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Units
 			if (IsUnitless)
 				return false;
 
-			return UnitPrototypes.TryGetValue(_selectedUnit.Key, out unit);
+			return _selectedUnit.Key != null && UnitPrototypes.TryGetValue(_selectedUnit.Key, out unit);
 		}
 
 		public virtual void OnSelectedUnitChanged(IUnitizedValue proto)
@@ -171,7 +171,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Units
 
 				// Units sharing a suffix overwrite each other here while both still appear in the
 				// list.
-				UnitPrototypes[proto.Suffix] = proto;
+				if (proto.Suffix != null)
+					UnitPrototypes[proto.Suffix] = proto;
 
 				var prefix = string.IsNullOrEmpty(editedItemAlias) ? "Value" : editedItemAlias.ApplyStringConvention(StringConvention.Sentence);
 
@@ -201,7 +202,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Units
 			}
 
 			// First throws if the default suffix is not among the listed units.
-			selectedUnit = Units.First(u => u.Key.Equals(defaultUnitSuffix));
+			selectedUnit = Units.First(u => u.Key.Equals(defaultUnitSuffix ?? ""));
 			return true;
 		}
 
