@@ -51,6 +51,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Wizards
                     if (_selectedStep != null) _selectedStep.Completed -= OnCompletedStep;
 
                     _selectedStep = value;
+                    _selectedIndex = Steps.IndexOf(value);
                     OnPropertyChanged();
 
                     // subscribe to completion and initialize the selected step
