@@ -143,9 +143,11 @@ namespace RENDALOR.UI.WPF.Views.Catalogs
 
         protected virtual void UnregisterFilteredProperties()
         {
-            if (FilteredProperties != null)
+            // Nothing is registered yet on the first call, when the grid holds only its built-in
+            // columns.
+            if (FilteredProperties != null && Catalog.DataGrid.Columns.Count > _defaultColumnCount)
             {
-                for (int i = FilteredProperties.Length - 1; i >= _defaultColumnCount; i--)
+                for (int i = FilteredProperties.Length - 1; i >= 0; i--)
                 {
                     int columnIndex = _defaultColumnCount + i;
                     Catalog.RemoveColumn(columnIndex);
