@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using RENDALOR.Control;
 using RENDALOR.Control.Subsystems.Procedures;
+using RENDALOR.Helpers;
 using RENDALOR.Motion;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
@@ -63,6 +64,18 @@ namespace RENDALOR.Tests.UniversalRobots
             var pose = Values(script[2], "movel(p[");
             Assert.Equal(new[] { -0.4, -0.2, 0.3 }, pose.Take(3), new ToleranceComparer(1e-4));
             Assert.Equal(new[] { Math.PI / Math.Sqrt(2), Math.PI / Math.Sqrt(2), 0 }, pose.Skip(3).Select(Math.Abs), new ToleranceComparer(1e-4));
+        }
+
+        [Fact]
+        public void SettingsReloadWithTheirProcessMoveOptionAndDifferByIt()
+        {
+            var saved = new ProcedureExportSettings(null);
+            var loaded = SerializationHelpers.DeserializeCompressedJson<ProcedureExportSettings>(saved.SerializeJsonAndCompress());
+
+            Assert.True(loaded.UseProcessMove);
+            Assert.Equal(saved, loaded);
+            loaded.UseProcessMove = false;
+            Assert.NotEqual(saved, loaded);
         }
     }
 }

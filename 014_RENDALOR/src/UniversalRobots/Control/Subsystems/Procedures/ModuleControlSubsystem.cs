@@ -37,6 +37,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Procedures
         }
 
         private bool useProcessMove = true;
+        [DataMember]
         public bool UseProcessMove
         {
             get { return useProcessMove; }
@@ -69,7 +70,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Procedures
 
         public override SettingsBase Clone() => new ProcedureExportSettings(this);
 
-        public override bool Equals(ProcedureExportSettingsBase other) => other is ProcedureExportSettings procSetEq && base.Equals(procSetEq);
+        public override bool Equals(ProcedureExportSettingsBase other) => other is ProcedureExportSettings procSetEq && base.Equals(procSetEq) && UseProcessMove == procSetEq.UseProcessMove;
 
         public override int GetHashCode() => base.GetHashCode();
     }
