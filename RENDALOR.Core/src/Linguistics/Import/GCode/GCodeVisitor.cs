@@ -302,14 +302,14 @@ namespace RENDALOR.Linguistics.Import.GCode
             ReplacementRule[] ruleArray = rule?.Where(r => r != null).OrderBy(r => r.IsModifier).ToArray();
             // Null or empty-after-filtering lists are treated differently: a null rule list skips
             // the rule loop entirely, while an empty array runs it with no iterations.
-            bool isCustodyMade = ruleArray != null;
+            bool hasRules = ruleArray != null;
             // Containment checks stay off while vertices are added one by one and are switched
             // back on only after every line is processed.
             procedure = new Procedure() { IsContainmentCheckEnabled = false };
             foreach (CodeLine line in instruction)
             {
                 bool isInterpreted = false;
-                if (isCustodyMade)
+                if (hasRules)
                 {
                     for (int i = 0; i < ruleArray.Length; ++i)
                     {
@@ -349,10 +349,10 @@ namespace RENDALOR.Linguistics.Import.GCode
                     continue;
                 }
 
-                WaitInstruction i2 = line as WaitInstruction;
-                if (i2 != null)
+                WaitInstruction waitInstruction = line as WaitInstruction;
+                if (waitInstruction != null)
                 {
-                    procedure.AddDefaultRootLinkedVertex(new WaitTimeAction(i2.Time), false);
+                    procedure.AddDefaultRootLinkedVertex(new WaitTimeAction(waitInstruction.Time), false);
                     continue;
                 }
             }
