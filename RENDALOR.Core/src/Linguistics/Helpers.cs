@@ -878,8 +878,7 @@ namespace RENDALOR.Linguistics
 
 				// The first fitting overload wins; the order comes from GetRuntimeMethods, so an
 				// earlier compatible overload hides later ones.
-				var instance = m.Invoke(methodGenerator, methodData.ToArray());
-				return instance;
+				return m.Invoke(methodGenerator, methodData.ToArray());
 			}
 
 
