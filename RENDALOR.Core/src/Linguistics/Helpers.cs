@@ -956,47 +956,47 @@ namespace RENDALOR.Linguistics
 		internal static LanguageGraphVertex SharedTier1Ancestor(this LanguageGraph graph, LanguageGraphVertex vertexA, LanguageGraphVertex vertexB,
 		                                                        out List<LanguageGraphEdge> tier1Edge)
 		{
-			if (graph.TryGetInEdges(vertexA, out var eA))
+			if (graph.TryGetInEdges(vertexA, out var inEdgesA))
 			{
-				foreach (LanguageGraphEdge eI in eA.Where(e => e.InUse))
+				foreach (LanguageGraphEdge edgeA in inEdgesA.Where(e => e.InUse))
 				{
-					if (!graph.TryGetInEdges(vertexB, out var eB)) continue;
+					if (!graph.TryGetInEdges(vertexB, out var inEdgesB)) continue;
 
-					foreach (LanguageGraphEdge i in eB.Where(e => e.InUse))
+					foreach (LanguageGraphEdge edgeB in inEdgesB.Where(e => e.InUse))
 					{
-						var depths = eI.Depth;
+						var depthA = edgeA.Depth;
 						// Edges at equal depth cannot give a tier-1 relation, so that pair is
 						// skipped.
-						if (eI.Depth == i.Depth) continue;
+						if (edgeA.Depth == edgeB.Depth) continue;
 
 						LanguageGraphVertex[] concurrency = new LanguageGraphVertex[2];
 
-						tier1Edge = new List<LanguageGraphEdge> {eI, i};
+						tier1Edge = new List<LanguageGraphEdge> {edgeA, edgeB};
 
 						// The deeper edge's source becomes the reference; if the shallower source
 						// has no in-edges it is the root and the reference is returned directly.
-						if (eI.Depth > i.Depth)
+						if (edgeA.Depth > edgeB.Depth)
 						{
-							concurrency[0] = eI.Source;
-							if (graph.IsInEdgesEmpty(concurrency[1] = i.Source)) return concurrency[0];
+							concurrency[0] = edgeA.Source;
+							if (graph.IsInEdgesEmpty(concurrency[1] = edgeB.Source)) return concurrency[0];
 						}
 						else
 						{
-							concurrency[0] = i.Source;
-							if (graph.IsInEdgesEmpty(concurrency[1] = eI.Source)) return concurrency[0];
+							concurrency[0] = edgeB.Source;
+							if (graph.IsInEdgesEmpty(concurrency[1] = edgeA.Source)) return concurrency[0];
 						}
 
 						// The edge whose second source sits no deeper than the first edge's depth
 						// is taken as the tier-1 edge; otherwise the roles swap and the first
 						// edge's source becomes the candidate.
-						if (graph.InEdge(concurrency[1], 0).Depth <= depths)
+						if (graph.InEdge(concurrency[1], 0).Depth <= depthA)
 						{
-							tier1Edge = new List<LanguageGraphEdge> {eI};
+							tier1Edge = new List<LanguageGraphEdge> {edgeA};
 						}
 						else
 						{
-							tier1Edge = new List<LanguageGraphEdge> {i};
-							concurrency[1] = eI.Source;
+							tier1Edge = new List<LanguageGraphEdge> {edgeB};
+							concurrency[1] = edgeA.Source;
 						}
 
 						var concurrent = graph.InEdge(concurrency[1], 0).Source;
@@ -1017,13 +1017,13 @@ namespace RENDALOR.Linguistics
 
 		internal static int UsedEntryEdges(this IEnumerable<LanguageGraphVertex> options, LanguageGraph graph)
 		{
-			int es = 0;
-			foreach (LanguageGraphVertex ve in options)
+			int count = 0;
+			foreach (LanguageGraphVertex vertex in options)
 			{
-				if (graph.TryGetInEdges(ve, out var e)) es += e.Count(q => q.InUse);
+				if (graph.TryGetInEdges(vertex, out var inEdges)) count += inEdges.Count(e => e.InUse);
 			}
 
-			return es;
+			return count;
 		}
 
 		internal static void RecursivelySetLanguage(this IHAL_MetaSyntaxArgument arg, MachineLanguage language)
