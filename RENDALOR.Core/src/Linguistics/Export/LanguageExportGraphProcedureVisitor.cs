@@ -634,7 +634,7 @@ namespace RENDALOR.Linguistics.Export
                                     // A boxed enum never Equals a boxed long, so enum property
                                     // values are converted to Int64 before being compared with the
                                     // vertex value.
-                                    edgeValue = (long)Convert.ToInt64(edgeValue);
+                                    edgeValue = Convert.ToInt64(edgeValue);
                                 }
                             }
                         }
