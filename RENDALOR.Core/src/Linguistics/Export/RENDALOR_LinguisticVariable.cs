@@ -189,11 +189,11 @@ namespace RENDALOR.Linguistics.Export
 
             var all = value as System.Collections.IList;
 
-            foreach ( var varSob in subVariables )
+            foreach ( var subVariable in subVariables )
             {
                 // For list values this single read is skipped and replaced below; it only stands
                 // for non-list values.
-                v = all != null ? null : varSob.PropertyKey?.GetValue( value );
+                v = all != null ? null : subVariable.PropertyKey?.GetValue( value );
 
                 // When the value is a list, the sub-property is read from each element into an
                 // array typed after the sub-variable's Type. For a list of 3 items that gives a
@@ -201,7 +201,7 @@ namespace RENDALOR.Linguistics.Export
                 if ( all != null )
                 {
                     var varList =
-                        System.Activator.CreateInstance( varSob.Type.MakeArrayType(), all.Count );
+                        System.Activator.CreateInstance( subVariable.Type.MakeArrayType(), all.Count );
 
                     var list = (System.Collections.IList) varList;
                     for ( var i = 0; i < list.Count; i++ )
@@ -209,14 +209,14 @@ namespace RENDALOR.Linguistics.Export
                         var varObj = all[i];
                         if ( varObj != null )
                         {
-                            list[i] = varSob.PropertyKey?.GetValue( varObj );
+                            list[i] = subVariable.PropertyKey?.GetValue( varObj );
                         }
                     }
 
                     v = varList;
                 }
 
-                PopulateVariables( v, varSob );
+                PopulateVariables( v, subVariable );
             }
 
             // Runs after every recursive level, so the identifier list never keeps null or empty
