@@ -270,7 +270,7 @@ namespace RENDALOR.Linguistics.Grammar
 		{
 			// A true entry marks an argument for removal, and the list stays parallel to
 			// Arguments.
-			var preserve = new List<bool>(Arguments.Count);
+			var toRemove = new List<bool>(Arguments.Count);
 			IHAL_MetaSyntaxArgument last = null;
 
 			foreach (var current in Arguments)
@@ -280,19 +280,19 @@ namespace RENDALOR.Linguistics.Grammar
 					if (current is RENDALOR_MetaSyntaxString current_string)
 					{
 						last_string.Text += current_string.Text;
-						preserve.Add(true);
+						toRemove.Add(true);
 						continue;
 					}
 				}
 
-				preserve.Add(false);
+				toRemove.Add(false);
 				last = current;
 			}
 
 			// Removing from the back keeps the remaining indices valid.
-			for (var i = preserve.Count - 1; i >= 0; i--)
+			for (var i = toRemove.Count - 1; i >= 0; i--)
 			{
-				if (preserve[i])
+				if (toRemove[i])
 					Arguments.RemoveAt(i);
 			}
 		}
