@@ -43,11 +43,11 @@ namespace RENDALOR.Linguistics.Export
 
                 Variables[dataType] = new List<RENDALOR_LinguisticVariable>();
 
-                var presets = dataType.SyntaxMaps.SelectMany(castable => castable.Presets);
+                var presets = dataType.SyntaxMaps.SelectMany(map => map.Presets);
 
-                foreach (var castable in presets)
+                foreach (var preset in presets)
                 {
-                    Variables[dataType].Add(new RENDALOR_LinguisticVariable(dataType, castable.Value, castable.Key));
+                    Variables[dataType].Add(new RENDALOR_LinguisticVariable(dataType, preset.Value, preset.Key));
                 }
             }
         }
