@@ -497,12 +497,11 @@ namespace RENDALOR.Linguistics.Export
             // The combined joint order is the main mechanism's joints followed by each child's
             // joints in Settings.Children order. For example, 6 main values and two children of 1
             // value each give 8 values.
-            var position = new JointPositions(
+            motion.SolvedSettings.Target.Frame.JointFrame = new JointPositions(
                 _lastMergedKinematicGraph.ActiveJoints,
                 (motion.SolvedSettings.Target?.Frame?.JointFrame ?? motion.SolvedState.TransitionalKinematicState.JointPositions).Values.Concat(_lastKnownPositions.SelectMany(p => p.Values)).ToArray(),
                 false
             );
-            motion.SolvedSettings.Target.Frame.JointFrame = position;
 
             if (solveWaypoint)
             {
