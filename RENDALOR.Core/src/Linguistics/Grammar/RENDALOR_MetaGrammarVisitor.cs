@@ -68,8 +68,7 @@ namespace RENDALOR.Linguistics.Grammar
             var argList = context.arg();
             for (var argInd = 0; argInd < argList.Length; argInd++)
             {
-                var curContext = argList[argInd];
-                Visit(curContext);
+                Visit(argList[argInd]);
                 // Each child visit is expected to leave exactly one argument on the stack.
                 swappableArg.Values.Add(_curArgumentStack.Pop());
             }
@@ -89,8 +88,7 @@ namespace RENDALOR.Linguistics.Grammar
             var argList = context.arg();
             for (var argInd = 0; argInd < argList.Length; argInd++)
             {
-                var curContext = argList[argInd];
-                Visit(curContext);
+                Visit(argList[argInd]);
                 arrayArg.Values.Add(_curArgumentStack.Pop());
             }
             if (_curArgumentStack.Count == 1)
@@ -109,8 +107,7 @@ namespace RENDALOR.Linguistics.Grammar
             var argList = context.arg();
             for (var argInd = 0; argInd < argList.Length; argInd++)
             {
-                var curContext = argList[argInd];
-                Visit(curContext);
+                Visit(argList[argInd]);
                 groupArg.Values.Add(_curArgumentStack.Pop());
             }
             if (_curArgumentStack.Count == 1)
