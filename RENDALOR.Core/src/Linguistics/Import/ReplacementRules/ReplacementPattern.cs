@@ -59,8 +59,8 @@ namespace RENDALOR.Linguistics.Import.ReplacementRules
         /// </summary>
         private string Interpret(GCodeInstruction instruction)
         {
-            List<Exception> Output = new List<Exception>();
-            StringBuilder Builder = new StringBuilder();
+            List<Exception> errors = new List<Exception>();
+            StringBuilder builder = new StringBuilder();
             foreach (var codeSection in QuoteSplitter.Matches(Pattern))
             {
                 string line = codeSection.ToString();
@@ -69,7 +69,7 @@ namespace RENDALOR.Linguistics.Import.ReplacementRules
                 {
                     // Trimming removes every leading and trailing quote, so a section can never
                     // keep its own quote characters.
-                    Builder.Append(line.Trim('\"'));
+                    builder.Append(line.Trim('\"'));
                     continue;
                 }
 
@@ -84,29 +84,29 @@ namespace RENDALOR.Linguistics.Import.ReplacementRules
                     if (instruction.Arguments.TryGetValue(commandCode, out var value))
                         line = line.Replace(matchValue, value.ToString());
                     else
-                        Output.Add(new Exception($"Argument {commandCode} not found."));
+                        errors.Add(new Exception($"Argument {commandCode} not found."));
                 }
 
                 // Evaluate
-                var _Expression = ExpressionContainer.SafelyParse(line, out Exception e, true);
+                var expression = ExpressionContainer.SafelyParse(line, out Exception e, true);
 
-                if (_Expression == null)
+                if (expression == null)
                 {
                     // A parse error is kept only when nothing has failed yet, so once a missing
                     // argument is recorded, later parse errors are not added.
-                    if (Output.Count == 0)
-                        Output.Add(e);
+                    if (errors.Count == 0)
+                        errors.Add(e);
                     continue;
                 }
 
-                Builder.Append(_Expression.Evaluate().Value);
+                builder.Append(expression.Evaluate().Value);
                 continue;
             }
 
-            if (Output.Count > 0)
-                throw new Alert(AlertTopics.Linguistics, AlertLevel.Error, $"Error interpreting line {instruction.Index}", $"The instruction could not be fully interpreted. Please see inner exceptions for details.", new AggregateException(Output));
+            if (errors.Count > 0)
+                throw new Alert(AlertTopics.Linguistics, AlertLevel.Error, $"Error interpreting line {instruction.Index}", $"The instruction could not be fully interpreted. Please see inner exceptions for details.", new AggregateException(errors));
 
-            return Builder.ToString();
+            return builder.ToString();
         }
 
         /// <summary>
