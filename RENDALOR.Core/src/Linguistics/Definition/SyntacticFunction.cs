@@ -36,7 +36,7 @@ namespace RENDALOR.Linguistics.Definition
 		internal virtual List<string> AvailableVariableNames =>
 			Syntax.Template?.Variables?.Keys.Concat(Syntax.Template?.ValidationVariables?.Keys ?? Enumerable.Empty<string>()).ToList();
 
-		public override string ToString() => (string) Identity.Alias;
+		public override string ToString() => Identity.Alias;
 
 		public virtual SyntacticFunction Clone() => new SyntacticFunction(this);
 
