@@ -57,9 +57,9 @@ namespace RENDALOR.Linguistics.Grammar {
             var collections = new List<CodeBlock>();
             foreach (IHAL_MetaSyntaxArgument arg in Values) {
                 CodeBlock block = arg.RenderToCodeBlock(graph, declarationMode, hostFunction, propertyChain);
-                if (arg is IHAL_StateChangeMetaSyntaxArgument temp) {
-                    StateChanged |= temp.StateChanged;
-                    if (temp.StateChanged) {
+                if (arg is IHAL_StateChangeMetaSyntaxArgument stateChangeArg) {
+                    StateChanged |= stateChangeArg.StateChanged;
+                    if (stateChangeArg.StateChanged) {
                         IsStateChange = true;
                     }
                 }
@@ -96,9 +96,9 @@ namespace RENDALOR.Linguistics.Grammar {
             var sb = new StringBuilder();
             foreach (IHAL_MetaSyntaxArgument arg in Values) {
                 string s = arg.RenderToString(declarationMode);
-                if (arg is IHAL_StateChangeMetaSyntaxArgument temp) {
+                if (arg is IHAL_StateChangeMetaSyntaxArgument stateChangeArg) {
                     IsStateChange = true;
-                    StateChanged |= temp.StateChanged;
+                    StateChanged |= stateChangeArg.StateChanged;
                 }
                 if (!string.IsNullOrEmpty(s)) {
                     // Appends the separator block itself, not the ArraySeparator string, so the
