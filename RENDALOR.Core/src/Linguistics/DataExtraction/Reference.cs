@@ -3,7 +3,7 @@ using JetBrains.Annotations;
 namespace RENDALOR.Linguistics.DataExtraction
 {
     using ExtendedObjects = Objects.Reference;
-    using KinematicsGraph = Kinematics.KinematicGraph;
+    using KinematicGraph = Kinematics.KinematicGraph;
     using MatrixFrame = Spatial.MatrixFrame;
 
     /// <summary>
@@ -15,7 +15,7 @@ namespace RENDALOR.Linguistics.DataExtraction
     {
         public readonly ExtendedObjects Creator;
         bool onRobot, isExternallyMoved;
-        KinematicsGraph holder;
+        KinematicGraph holder;
         MatrixFrame frame;
         MatrixFrame frameInActorBase;
 
@@ -110,7 +110,7 @@ namespace RENDALOR.Linguistics.DataExtraction
             }
 
             [NotNull]
-            public KinematicsGraph Holder
+            public KinematicGraph Holder
             {
                 get => holder;
 
