@@ -5,7 +5,7 @@ using JetBrains.Annotations;
 
 namespace RENDALOR.Linguistics.DataExtraction
 {
-    using JointsPosition        = RENDALOR.Motion.JointPositions;
+    using JointPositions        = RENDALOR.Motion.JointPositions;
     using MatrixFrame           = RENDALOR.Spatial.MatrixFrame;
     using ExtendedObjects       = Objects.Reference;
     using ReferencedFrame       = RENDALOR.Spatial.ReferencedFrame;
@@ -93,7 +93,7 @@ namespace RENDALOR.Linguistics.DataExtraction
                 FrameInWorld    = fullSolutionState.ActiveEndpointPosition;
                 FrameInBase     = fullSolutionState.ActiveEndpointPosition.RelativeTo(fullSolutionState.ActorBasePosition);
 
-                JointsPosition waypointTargetState = fullSolutionState.JointPositions;
+                JointPositions waypointTargetState = fullSolutionState.JointPositions;
                 // Joint values fall back first to the transitional state, then to the solved
                 // target's joint frame when the count differs from the actor's degrees of freedom.
                 if (waypointTargetState == null)
