@@ -899,8 +899,8 @@ namespace RENDALOR.Linguistics
 			// in-use entry edges do not form a complete pattern.
 			List<LanguageGraphEdge> allEgressEdges;
 			List<LanguageGraphVertex> container;
-			int                     i;
-			HashSet<LanguageGraphVertex>       list;
+			int                     allowedRepeats;
+			HashSet<LanguageGraphVertex>       distinctSources;
 			bool                    isValid;
 			
 			// Walks backwards so RemoveAt on the current index never shifts an entry still to be
@@ -915,26 +915,26 @@ namespace RENDALOR.Linguistics
 				if (container.Count > 1)
 				{
 					allEgressEdges = container.SelectMany(v => graph.InEdges(v).Where(e => e.InUse)).ToList();
-					list           = new HashSet<LanguageGraphVertex>();
-					i              = 0;
+					distinctSources = new HashSet<LanguageGraphVertex>();
+					allowedRepeats  = 0;
 
 					foreach (LanguageGraphVertex source in allEgressEdges.Select(e => e.Source))
 					{
-						if (!list.Contains(source))
+						if (!distinctSources.Contains(source))
 						{
-							list.Add(source);
+							distinctSources.Add(source);
 							continue;
 						}
 
 						Type baseType = source.TypeOverride?.BaseType ?? source.Type?.BaseType;
-						if (source.RequiresMethodInvoke || baseType == typeof(Enum)) i++;
+						if (source.RequiresMethodInvoke || baseType == typeof(Enum)) allowedRepeats++;
 					}
 
 					// A subset is kept when no in-use entry edge shares a source, or when every
 					// repeated source needs a method call or has an enum type; two sources
 					// repeated without that mark make the counts differ and drop the subset.
-					isValid = allEgressEdges.Count == list.Count
-					       || allEgressEdges.Count == list.Count + i;
+					isValid = allEgressEdges.Count == distinctSources.Count
+					       || allEgressEdges.Count == distinctSources.Count + allowedRepeats;
 				}
 
 				if (!isValid)
