@@ -19,5 +19,5 @@ global using Watts = RENDALOR.Units.Electrical.W;
 global using ElectricFieldStrength = RENDALOR.Units.Electrical.V_m;
 global using Capacitance = RENDALOR.Units.Electrical.F;
 global using ElectricChargeValue = RENDALOR.Units.Electrical.C;
-global using Current2 = RENDALOR.Units.Electrical.A;
+global using Ampere = RENDALOR.Units.Electrical.A;
 global using DegreePerSecondSquared = RENDALOR.Units.Acceleration.deg_s2;

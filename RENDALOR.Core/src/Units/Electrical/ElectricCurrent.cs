@@ -8,13 +8,13 @@ namespace RENDALOR.Units.Electrical
     /// serialization.
     /// </summary>
     [DataContract]
-    public class ElectricCurrent : Measurement<Current2, ElectricCurrent>
+    public class ElectricCurrent : Measurement<Ampere, ElectricCurrent>
     {
         public static readonly double DefaultEpsilon;
 
         public static readonly double DefaultEpsilonSquared;
 
-        public static readonly UnitizedInterval<Current2> EpsilonTolerance;
+        public static readonly UnitizedInterval<Ampere> EpsilonTolerance;
 
         private static readonly Type _compatibilityInterface;
 
@@ -24,12 +24,12 @@ namespace RENDALOR.Units.Electrical
             // 1E-06 squared is 1E-12.
             DefaultEpsilonSquared = DefaultEpsilon * DefaultEpsilon;
             // This is a fixed band of ±1E-06. It is separate from the per-instance Tolerance.
-            EpsilonTolerance = new UnitizedInterval<Current2>(new Current2(0.0 - DefaultEpsilon), (Current2)DefaultEpsilon);
+            EpsilonTolerance = new UnitizedInterval<Ampere>(new Ampere(0.0 - DefaultEpsilon), (Ampere)DefaultEpsilon);
             _compatibilityInterface = typeof(IElectricCurrent);
         }
 
         public ElectricCurrent()
-            : this(default(Current2))
+            : this(default(Ampere))
         {
         }
 
@@ -37,16 +37,16 @@ namespace RENDALOR.Units.Electrical
         /// Only the value in system units is carried over, and a null argument throws.
         /// </summary>
         public ElectricCurrent(IElectricCurrent value)
-            : this((Current2)value.InSystemUnits())
+            : this((Ampere)value.InSystemUnits())
         {
         }
 
-        public ElectricCurrent(Current2 value)
+        public ElectricCurrent(Ampere value)
             : base(value)
         {
         }
 
-        public ElectricCurrent(Current2 value, Current2 min, Current2 max)
+        public ElectricCurrent(Ampere value, Ampere min, Ampere max)
             : base(value, min, max)
         {
         }
@@ -57,7 +57,7 @@ namespace RENDALOR.Units.Electrical
         }
 
         [DataMember]
-        public override UnitizedInterval<Current2> Tolerance
+        public override UnitizedInterval<Ampere> Tolerance
         {
             get
             {
@@ -65,11 +65,11 @@ namespace RENDALOR.Units.Electrical
                 // Equals or a comparison can trigger this lookup.
                 if (_tolerance == null)
                 {
-                    Current2 toleranceValue = ToleranceSettings.Get<ElectricCurrent, Current2>();
+                    Ampere toleranceValue = ToleranceSettings.Get<ElectricCurrent, Ampere>();
                     // The band is symmetric around zero: a configured tolerance of 0.01 gives the
                     // interval from -0.01 to 0.01, and an instance's value is later tested by
                     // whether its difference from another value falls inside it.
-                    _tolerance = new UnitizedInterval<Current2>(new Current2(0.0 - toleranceValue.InSystemUnits()), (Current2)toleranceValue.InSystemUnits());
+                    _tolerance = new UnitizedInterval<Ampere>(new Ampere(0.0 - toleranceValue.InSystemUnits()), (Ampere)toleranceValue.InSystemUnits());
                 }
                 return _tolerance;
             }
@@ -86,7 +86,7 @@ namespace RENDALOR.Units.Electrical
             ElectricCurrent electricCurrent = new ElectricCurrent(base.Value, base.Range.Min, base.Range.Max);
             // The clone gets its own interval object, so changing its tolerance later does not
             // touch this instance.
-            electricCurrent.Tolerance = new UnitizedInterval<Current2>(Tolerance);
+            electricCurrent.Tolerance = new UnitizedInterval<Ampere>(Tolerance);
             return electricCurrent;
         }
 
@@ -151,7 +151,7 @@ namespace RENDALOR.Units.Electrical
             return true;
         }
 
-        public static bool Equal(Current2 a, Current2 b)
+        public static bool Equal(Ampere a, Ampere b)
         {
             if (!double.IsNaN(a.Value))
             {
@@ -164,12 +164,12 @@ namespace RENDALOR.Units.Electrical
             return double.IsNaN(b.Value);
         }
 
-        public static bool NotEqual(Current2 a, Current2 b)
+        public static bool NotEqual(Ampere a, Ampere b)
         {
             return !Equal(a, b);
         }
 
-        public static bool LessThan(Current2 a, Current2 b)
+        public static bool LessThan(Ampere a, Ampere b)
         {
             if (a < b)
             {
@@ -178,7 +178,7 @@ namespace RENDALOR.Units.Electrical
             return false;
         }
 
-        public static bool LessThanOrEqual(Current2 a, Current2 b)
+        public static bool LessThanOrEqual(Ampere a, Ampere b)
         {
             if (!LessThan(a, b))
             {
@@ -187,7 +187,7 @@ namespace RENDALOR.Units.Electrical
             return true;
         }
 
-        public static bool GreaterThan(Current2 a, Current2 b)
+        public static bool GreaterThan(Ampere a, Ampere b)
         {
             if (a > b)
             {
@@ -196,7 +196,7 @@ namespace RENDALOR.Units.Electrical
             return false;
         }
 
-        public static bool GreaterThanOrEqual(Current2 a, Current2 b)
+        public static bool GreaterThanOrEqual(Ampere a, Ampere b)
         {
             if (!GreaterThan(a, b))
             {
@@ -205,7 +205,7 @@ namespace RENDALOR.Units.Electrical
             return true;
         }
 
-        public static bool Equal(Current2 a, Current2 b, double toleranceOverride)
+        public static bool Equal(Ampere a, Ampere b, double toleranceOverride)
         {
             if (!double.IsNaN(a.Value))
             {
@@ -220,12 +220,12 @@ namespace RENDALOR.Units.Electrical
             return double.IsNaN(b.Value);
         }
 
-        public static bool NotEqual(Current2 a, Current2 b, double toleranceOverride)
+        public static bool NotEqual(Ampere a, Ampere b, double toleranceOverride)
         {
             return !Equal(a, b, toleranceOverride);
         }
 
-        public static bool LessThan(Current2 a, Current2 b, double toleranceOverride)
+        public static bool LessThan(Ampere a, Ampere b, double toleranceOverride)
         {
             if (a < b)
             {
@@ -234,7 +234,7 @@ namespace RENDALOR.Units.Electrical
             return false;
         }
 
-        public static bool LessThanOrEqual(Current2 a, Current2 b, double toleranceOverride)
+        public static bool LessThanOrEqual(Ampere a, Ampere b, double toleranceOverride)
         {
             if (!LessThan(a, b, toleranceOverride))
             {
@@ -243,7 +243,7 @@ namespace RENDALOR.Units.Electrical
             return true;
         }
 
-        public static bool GreaterThan(Current2 a, Current2 b, double toleranceOverride)
+        public static bool GreaterThan(Ampere a, Ampere b, double toleranceOverride)
         {
             if (a > b)
             {
@@ -252,7 +252,7 @@ namespace RENDALOR.Units.Electrical
             return false;
         }
 
-        public static bool GreaterThanOrEqual(Current2 a, Current2 b, double toleranceOverride)
+        public static bool GreaterThanOrEqual(Ampere a, Ampere b, double toleranceOverride)
         {
             if (!GreaterThan(a, b, toleranceOverride))
             {
@@ -261,32 +261,32 @@ namespace RENDALOR.Units.Electrical
             return true;
         }
 
-        public static bool Equal(Current2 a, Current2 b, Current2 toleranceOverride)
+        public static bool Equal(Ampere a, Ampere b, Ampere toleranceOverride)
         {
             return Equal(a, b, toleranceOverride.InSystemUnits());
         }
 
-        public static bool NotEqual(Current2 a, Current2 b, Current2 toleranceOverride)
+        public static bool NotEqual(Ampere a, Ampere b, Ampere toleranceOverride)
         {
             return NotEqual(a, b, toleranceOverride.InSystemUnits());
         }
 
-        public static bool LessThan(Current2 a, Current2 b, Current2 toleranceOverride)
+        public static bool LessThan(Ampere a, Ampere b, Ampere toleranceOverride)
         {
             return LessThan(a, b, toleranceOverride.InSystemUnits());
         }
 
-        public static bool LessThanOrEqual(Current2 a, Current2 b, Current2 toleranceOverride)
+        public static bool LessThanOrEqual(Ampere a, Ampere b, Ampere toleranceOverride)
         {
             return LessThanOrEqual(a, b, toleranceOverride.InSystemUnits());
         }
 
-        public static bool GreaterThan(Current2 a, Current2 b, Current2 toleranceOverride)
+        public static bool GreaterThan(Ampere a, Ampere b, Ampere toleranceOverride)
         {
             return GreaterThan(a, b, toleranceOverride.InSystemUnits());
         }
 
-        public static bool GreaterThanOrEqual(Current2 a, Current2 b, Current2 toleranceOverride)
+        public static bool GreaterThanOrEqual(Ampere a, Ampere b, Ampere toleranceOverride)
         {
             return GreaterThanOrEqual(a, b, toleranceOverride.InSystemUnits());
         }
@@ -338,32 +338,32 @@ namespace RENDALOR.Units.Electrical
             return !(((object)object1 != null) ? object1.Equals(object2) : ((object)object2 == null));
         }
 
-        public static bool operator ==(ElectricCurrent object1, Current2 object2)
+        public static bool operator ==(ElectricCurrent object1, Ampere object2)
         {
-            // A null measurement is never equal to a Current2.
+            // A null measurement is never equal to a Ampere.
             if ((object)object1 == null)
             {
                 return false;
             }
-            Current2 value;
-            UnitizedInterval<Current2> unitizedInterval = object1.Tolerance;
+            Ampere value;
+            UnitizedInterval<Ampere> unitizedInterval = object1.Tolerance;
             if (unitizedInterval == null)
             {
                 value = object1.Value;
                 return value.Equals(object2);
             }
             value = object1.Value;
-            // Equality against a bare Current2 uses this instance's tolerance band, not
+            // Equality against a bare Ampere uses this instance's tolerance band, not
             // DefaultEpsilon: with a band of ±0.01, a value of 2.005 equals 2.0.
-            return unitizedInterval.Contains(new Current2(value.InSystemUnits() - object2.InSystemUnits()), true, true);
+            return unitizedInterval.Contains(new Ampere(value.InSystemUnits() - object2.InSystemUnits()), true, true);
         }
 
-        public static bool operator !=(ElectricCurrent object1, Current2 object2)
+        public static bool operator !=(ElectricCurrent object1, Ampere object2)
         {
             return !(object1 == object2);
         }
 
-        public static bool operator >(ElectricCurrent object1, Current2 object2)
+        public static bool operator >(ElectricCurrent object1, Ampere object2)
         {
             if ((object)object1 == null)
             {
@@ -374,7 +374,7 @@ namespace RENDALOR.Units.Electrical
             return object1.Value.InSystemUnits() > object2.InSystemUnits();
         }
 
-        public static bool operator >=(ElectricCurrent object1, Current2 object2)
+        public static bool operator >=(ElectricCurrent object1, Ampere object2)
         {
             if ((object)object1 == null)
             {
@@ -389,7 +389,7 @@ namespace RENDALOR.Units.Electrical
             return object1 == object2;
         }
 
-        public static bool operator <(ElectricCurrent object1, Current2 object2)
+        public static bool operator <(ElectricCurrent object1, Ampere object2)
         {
             if ((object)object1 == null)
             {
@@ -398,7 +398,7 @@ namespace RENDALOR.Units.Electrical
             return object1.Value.InSystemUnits() < object2.InSystemUnits();
         }
 
-        public static bool operator <=(ElectricCurrent object1, Current2 object2)
+        public static bool operator <=(ElectricCurrent object1, Ampere object2)
         {
             if ((object)object1 == null)
             {
@@ -411,7 +411,7 @@ namespace RENDALOR.Units.Electrical
             return object1 == object2;
         }
 
-        public static ElectricCurrent operator +(ElectricCurrent object1, Current2 object2)
+        public static ElectricCurrent operator +(ElectricCurrent object1, Ampere object2)
         {
             ElectricCurrent electricCurrent = object1.Clone();
             // The clone keeps the range and tolerance of object1, and only the value changes. A
@@ -420,7 +420,7 @@ namespace RENDALOR.Units.Electrical
             return electricCurrent;
         }
 
-        public static ElectricCurrent operator -(ElectricCurrent object1, Current2 object2)
+        public static ElectricCurrent operator -(ElectricCurrent object1, Ampere object2)
         {
             ElectricCurrent electricCurrent = object1.Clone();
             electricCurrent.Value = electricCurrent.Value.ReassignClone(object1.Value.InSystemUnits() - object2.InSystemUnits());
@@ -442,17 +442,17 @@ namespace RENDALOR.Units.Electrical
             return electricCurrent;
         }
 
-        public static implicit operator ElectricCurrent(Current2 value)
+        public static implicit operator ElectricCurrent(Ampere value)
         {
             return new ElectricCurrent(value);
         }
 
-        public static implicit operator Current2(ElectricCurrent measurement)
+        public static implicit operator Ampere(ElectricCurrent measurement)
         {
             if ((object)measurement == null)
             {
-                // A null measurement converts to the default Current2.
-                return default(Current2);
+                // A null measurement converts to the default Ampere.
+                return default(Ampere);
             }
             return measurement.Value;
         }

@@ -13,7 +13,7 @@ namespace RENDALOR.Units.Electrical
     /// A fundamental electric current unit represented by an amp measurement.
     /// </summary>
     [System.Runtime.Serialization.DataContractAttribute]
-    public struct A : IComparable, IUnitizedValue, IElectricCurrent, IEquatable<Current2>, IEquatable<IElectricCurrent>, IComparable<Current2>, IComparable<IElectricCurrent>
+    public struct A : IComparable, IUnitizedValue, IElectricCurrent, IEquatable<Ampere>, IEquatable<IElectricCurrent>, IComparable<Ampere>, IComparable<IElectricCurrent>
     {
         /// <summary>
         /// Cached once so CategoryType returns the same Type instance for every value.
@@ -98,45 +98,45 @@ namespace RENDALOR.Units.Electrical
         /// <summary>
         /// A bare double is taken to be amps.
         /// </summary>
-        public static implicit operator Current2(double number)
+        public static implicit operator Ampere(double number)
         {
-            return new Current2(number);
+            return new Ampere(number);
         }
 
-        public static Current2 operator +(Current2 object1)
+        public static Ampere operator +(Ampere object1)
         {
             return object1;
         }
 
-        public static Current2 operator -(Current2 object1)
+        public static Ampere operator -(Ampere object1)
         {
-            return new Current2(-object1.Value);
+            return new Ampere(-object1.Value);
         }
 
-        public static Current2 operator +(Current2 object1, Current2 object2)
+        public static Ampere operator +(Ampere object1, Ampere object2)
         {
-            return new Current2(object1.Value + object2.Value);
+            return new Ampere(object1.Value + object2.Value);
         }
 
-        public static Current2 operator -(Current2 object1, Current2 object2)
+        public static Ampere operator -(Ampere object1, Ampere object2)
         {
-            return new Current2(object1.Value - object2.Value);
+            return new Ampere(object1.Value - object2.Value);
         }
 
-        public static Current2 operator *(Current2 object1, double object2)
+        public static Ampere operator *(Ampere object1, double object2)
         {
-            return new Current2(object1.Value * object2);
+            return new Ampere(object1.Value * object2);
         }
 
-        public static Current2 operator /(Current2 object1, double object2)
+        public static Ampere operator /(Ampere object1, double object2)
         {
             // Follows double arithmetic: dividing by zero yields infinity or NaN rather than
             // throwing. NaN makes IsValid false.
-            return new Current2(object1.Value / object2);
+            return new Ampere(object1.Value / object2);
         }
 
         /// <summary>
-        /// Matches any IElectricCurrent, not only Current2, by comparing in system units. Null and
+        /// Matches any IElectricCurrent, not only Ampere, by comparing in system units. Null and
         /// other types give false.
         /// </summary>
         public override bool Equals(object obj)
@@ -157,7 +157,7 @@ namespace RENDALOR.Units.Electrical
             return Value.GetHashCode();
         }
 
-        public static bool operator ==(Current2 object1, Current2 object2)
+        public static bool operator ==(Ampere object1, Ampere object2)
         {
             // Equality is tolerance-based via DefaultEpsilon, while the ordering operators below
             // compare raw values exactly. Two values within tolerance of each other can therefore
@@ -165,27 +165,27 @@ namespace RENDALOR.Units.Electrical
             return MathNet.Numerics.Precision.AlmostEqual(object1.Value, object2.Value, ElectricCurrent.DefaultEpsilon);
         }
 
-        public static bool operator !=(Current2 object1, Current2 object2)
+        public static bool operator !=(Ampere object1, Ampere object2)
         {
             return !(object1 == object2);
         }
 
-        public static bool operator >(Current2 object1, Current2 object2)
+        public static bool operator >(Ampere object1, Ampere object2)
         {
             return object1.Value > object2.Value;
         }
 
-        public static bool operator >=(Current2 object1, Current2 object2)
+        public static bool operator >=(Ampere object1, Ampere object2)
         {
             return object1.Value >= object2.Value;
         }
 
-        public static bool operator <(Current2 object1, Current2 object2)
+        public static bool operator <(Ampere object1, Ampere object2)
         {
             return object1.Value < object2.Value;
         }
 
-        public static bool operator <=(Current2 object1, Current2 object2)
+        public static bool operator <=(Ampere object1, Ampere object2)
         {
             return object1.Value <= object2.Value;
         }
@@ -195,14 +195,14 @@ namespace RENDALOR.Units.Electrical
             return ConvertToSystemUnit(this.Value);
         }
 
-        public Current2 ReassignClone(double newValue)
+        public Ampere ReassignClone(double newValue)
         {
-            return new Current2(newValue);
+            return new Ampere(newValue);
         }
 
-        public Current2 Clone()
+        public Ampere Clone()
         {
-            return new Current2(this.Value);
+            return new Ampere(this.Value);
         }
 
         IUnitizedValue IUnitizedValue.ReassignClone(double newValue)
@@ -277,22 +277,22 @@ namespace RENDALOR.Units.Electrical
             return (IUnitizedValue)Divide(divisor);
         }
 
-        public Current2 Add(Current2 addend)
+        public Ampere Add(Ampere addend)
         {
             return ReassignClone(Value + addend.Value);
         }
 
-        public Current2 Subtract(Current2 subtrahend)
+        public Ampere Subtract(Ampere subtrahend)
         {
             return ReassignClone(Value - subtrahend.Value);
         }
 
-        public Current2 Multiply(double multiplier)
+        public Ampere Multiply(double multiplier)
         {
             return ReassignClone(Value * multiplier);
         }
 
-        public Current2 Divide(double divisor)
+        public Ampere Divide(double divisor)
         {
             return ReassignClone(Value / divisor);
         }
@@ -347,32 +347,32 @@ namespace RENDALOR.Units.Electrical
             }
         }
 
-        public bool Equals(Current2 testValue)
+        public bool Equals(Ampere testValue)
         {
             return Equals(testValue.Value);
         }
 
-        public bool NotEqual(Current2 testValue)
+        public bool NotEqual(Ampere testValue)
         {
             return !Equals(testValue);
         }
 
-        public bool LessThan(Current2 testValue)
+        public bool LessThan(Ampere testValue)
         {
             return LessThan(testValue.Value);
         }
 
-        public bool LessThanOrEqual(Current2 testValue)
+        public bool LessThanOrEqual(Ampere testValue)
         {
             return LessThanOrEqual(testValue.Value);
         }
 
-        public bool GreaterThan(Current2 testValue)
+        public bool GreaterThan(Ampere testValue)
         {
             return GreaterThan(testValue.Value);
         }
 
-        public bool GreaterThanOrEqual(Current2 testValue)
+        public bool GreaterThanOrEqual(Ampere testValue)
         {
             return GreaterThanOrEqual(testValue.Value);
         }
@@ -386,32 +386,32 @@ namespace RENDALOR.Units.Electrical
         {
             // Any IUnitizedValue that is not an IElectricCurrent fails this cast with
             // InvalidCastException.
-            return Equals((Current2)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
+            return Equals((Ampere)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
         }
 
         public bool NotEqual(IUnitizedValue value)
         {
-            return !Equals((Current2)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
+            return !Equals((Ampere)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
         }
 
         public bool LessThan(IUnitizedValue value)
         {
-            return LessThan((Current2)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
+            return LessThan((Ampere)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
         }
 
         public bool LessThanOrEqual(IUnitizedValue value)
         {
-            return LessThanOrEqual((Current2)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
+            return LessThanOrEqual((Ampere)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
         }
 
         public bool GreaterThan(IUnitizedValue value)
         {
-            return GreaterThan((Current2)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
+            return GreaterThan((Ampere)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
         }
 
         public bool GreaterThanOrEqual(IUnitizedValue value)
         {
-            return GreaterThanOrEqual((Current2)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
+            return GreaterThanOrEqual((Ampere)ConvertFromSystemUnit(((IElectricCurrent)value).InSystemUnits()));
         }
 
         public int CompareTo(object other)
@@ -421,7 +421,7 @@ namespace RENDALOR.Units.Electrical
             return CompareTo((IElectricCurrent)other);
         }
 
-        public int CompareTo(Current2 other)
+        public int CompareTo(Ampere other)
         {
             // Boxes this struct so all comparisons share the single tolerance-based implementation
             // below.
