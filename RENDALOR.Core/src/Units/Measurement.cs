@@ -297,25 +297,25 @@ namespace RENDALOR.Units
         {
             // Arithmetic is done on a clone, so the left operand is never changed. The result is
             // written back through Value, so it is clamped to the clone's range.
-            TSelf temp = (TSelf)object1.Clone();
+            TSelf temp = object1.Clone();
             TBaseUnit ret = temp.Value;
-            ((Measurement<TBaseUnit, TSelf>)temp).Value = (TBaseUnit)ret.ReassignClone((object1.Value.InSystemUnits() + object2.InSystemUnits()));
+            temp.Value = (TBaseUnit)ret.ReassignClone((object1.Value.InSystemUnits() + object2.InSystemUnits()));
             return temp;
         }
 
         public static TSelf operator -(Measurement<TBaseUnit, TSelf> object1, TBaseUnit object2)
         {
-            TSelf temp = (TSelf)object1.Clone();
+            TSelf temp = object1.Clone();
             TBaseUnit ret = temp.Value;
-            ((Measurement<TBaseUnit, TSelf>)temp).Value = (TBaseUnit)ret.ReassignClone((object1.Value.InSystemUnits() - object2.InSystemUnits()));
+            temp.Value = (TBaseUnit)ret.ReassignClone((object1.Value.InSystemUnits() - object2.InSystemUnits()));
             return temp;
         }
 
         public static TSelf operator *(Measurement<TBaseUnit, TSelf> object1, double object2)
         {
-            TSelf temp = (TSelf)object1.Clone();
+            TSelf temp = object1.Clone();
             TBaseUnit ret = temp.Value;
-            ((Measurement<TBaseUnit, TSelf>)temp).Value = (TBaseUnit)ret.ReassignClone((object1.Value.InSystemUnits() * object2));
+            temp.Value = (TBaseUnit)ret.ReassignClone((object1.Value.InSystemUnits() * object2));
             return temp;
         }
 
@@ -325,10 +325,10 @@ namespace RENDALOR.Units
         /// </summary>
         public static TSelf operator /(Measurement<TBaseUnit, TSelf> object1, double object2)
         {
-            TSelf temp = (TSelf)object1.Clone();
+            TSelf temp = object1.Clone();
             TBaseUnit ret = temp.Value;
             TBaseUnit from = object1.Value;
-            ((Measurement<TBaseUnit, TSelf>)temp).Value = 
+            temp.Value = 
                 (TBaseUnit)ret.ReassignClone(from.InSystemUnits() / object2);
             return temp;
         }
