@@ -137,13 +137,11 @@ namespace RENDALOR.Units.Acceleration
             var tolerance = object1.Tolerance;
             if(tolerance is null)
             {
-                var value = object1.Value;
-                return value.Equals(object2);
+                return object1.Value.Equals(object2);
             }
-            var value2 = object1.Value;
             // Equal when value minus object2 lies in the tolerance. With value 1.005, object2 1.0
             // and tolerance [-0.01, 0.01], the difference 0.005 is inside, so the result is true.
-            return tolerance.Contains(new RadianPerSecondSquared(value2.InSystemUnits() - object2.InSystemUnits()), true, true);
+            return tolerance.Contains(new RadianPerSecondSquared(object1.Value.InSystemUnits() - object2.InSystemUnits()), true, true);
         }
         public static bool operator !=(AngularAcceleration object1, RadianPerSecondSquared object2) => !(object1 == object2);
         public static bool operator >(AngularAcceleration object1, RadianPerSecondSquared object2)

@@ -389,7 +389,6 @@ namespace RENDALOR.Units.Length
         public String ToString(int decimalPlaces)
         {
             String format;
-            Double temp2 = Value;
             if (decimalPlaces > 0)
             {
                 format = "#0." + new String('#', decimalPlaces);
@@ -398,7 +397,7 @@ namespace RENDALOR.Units.Length
             { 
                 format = "#0";
             }
-            return temp2.ToString(format) + " " + Suffix;
+            return Value.ToString(format) + " " + Suffix;
         }
         
         /// <summary>
@@ -738,8 +737,7 @@ namespace RENDALOR.Units.Length
         /// <returns>An integer indicating how to sort the objects.</returns>
         public int CompareTo(ILength other)
         {
-            var temp = InSystemUnits();
-            return Precision.CompareTo(temp, other.InSystemUnits(), Length.DefaultEpsilon);
+            return Precision.CompareTo(InSystemUnits(), other.InSystemUnits(), Length.DefaultEpsilon);
         }
     }
 }
