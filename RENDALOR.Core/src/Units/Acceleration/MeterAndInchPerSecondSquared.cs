@@ -62,8 +62,7 @@ namespace RENDALOR.Units.Acceleration
 
 		public static implicit operator MeterPerSecondSquared(double number)
 		{
-			var result = new MeterPerSecondSquared(number); 
-			return result; 
+			return new MeterPerSecondSquared(number);
 		}
 		
 		
@@ -254,8 +253,7 @@ namespace RENDALOR.Units.Acceleration
 
 		public static implicit operator inch_s2(double number)
 		{
-			var result = new inch_s2(number); 
-			return result; 
+			return new inch_s2(number);
 		}
 		
 		

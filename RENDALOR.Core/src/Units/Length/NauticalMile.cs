@@ -179,14 +179,12 @@ namespace RENDALOR.Units.Length
 
         public NauticalMile ReassignClone(double newValue)
         {
-            var result = new NauticalMile(newValue);
-            return result;
+            return new NauticalMile(newValue);
         }
 
         public NauticalMile Clone()
         {
-            var result = new NauticalMile(this.Value);
-            return result;
+            return new NauticalMile(this.Value);
         }
 
         IUnitizedValue IUnitizedValue.ReassignClone(double newValue)
