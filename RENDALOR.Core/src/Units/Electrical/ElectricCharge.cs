@@ -69,13 +69,13 @@ namespace RENDALOR.Units.Electrical
 
 		public override ElectricCharge Clone()
 		{
-			var retnVal = new ElectricCharge(Value, Range.Min, Range.Max);
+			var clone = new ElectricCharge(Value, Range.Min, Range.Max);
 			
 			// Reading Tolerance may fill it from settings first. A new interval is built so the
 			// clone does not share the source's instance.
-			retnVal.Tolerance = new UnitizedInterval<ElectricChargeValue>(Tolerance);
+			clone.Tolerance = new UnitizedInterval<ElectricChargeValue>(Tolerance);
 			
-			return retnVal;
+			return clone;
 		}
 
 		public static bool Equal(double a, double b)

@@ -202,12 +202,12 @@ namespace RENDALOR.Units
             {
                 if ((object) object1 != null)
                 {
-                    var Value1 = object1.Tolerance;
-                    if (Value1 == null)
+                    var tolerance = object1.Tolerance;
+                    if (tolerance == null)
                         return object1.Value.Equals(object2);
                     // The difference this minus other, in metres, must fall inside the Tolerance
                     // interval. Both ends of that interval are passed as true.
-                    return Value1.Contains(new Metre(object1.Value.InSystemUnits() - object2.InSystemUnits()), true, true);
+                    return tolerance.Contains(new Metre(object1.Value.InSystemUnits() - object2.InSystemUnits()), true, true);
                 }
                 return false;
             }

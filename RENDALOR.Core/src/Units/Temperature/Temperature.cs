@@ -55,8 +55,8 @@ namespace RENDALOR.Units.Temperature
 				// the next read.
 				if (_tolerance == null)
 				{
-					var def = ToleranceSettings.Get<Temperature, Kelvin>();
-					_tolerance = new UnitizedInterval<Kelvin>(new Kelvin(-def.InSystemUnits()), (Kelvin)def.InSystemUnits());
+					var toleranceValue = ToleranceSettings.Get<Temperature, Kelvin>();
+					_tolerance = new UnitizedInterval<Kelvin>(new Kelvin(-toleranceValue.InSystemUnits()), (Kelvin)toleranceValue.InSystemUnits());
 				}
 
 				return _tolerance;

@@ -193,10 +193,10 @@ namespace RENDALOR.Units.Time
                 // to +0.01 for a setting of 0.01. Setting null makes the next read rebuild it.
                 if (_tolerance == null)
                 {
-                    var td = ToleranceSettings.Get<Time, Seconds>();
+                    var toleranceValue = ToleranceSettings.Get<Time, Seconds>();
 
-                    _tolerance = new UnitizedInterval<Seconds>(new Seconds(-td.InSystemUnits()),
-                                               td.InSystemUnits());
+                    _tolerance = new UnitizedInterval<Seconds>(new Seconds(-toleranceValue.InSystemUnits()),
+                                               toleranceValue.InSystemUnits());
                 }
 
                 return _tolerance;
