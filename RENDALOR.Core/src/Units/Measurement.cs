@@ -298,24 +298,24 @@ namespace RENDALOR.Units
             // Arithmetic is done on a clone, so the left operand is never changed. The result is
             // written back through Value, so it is clamped to the clone's range.
             TSelf temp = object1.Clone();
-            TBaseUnit ret = temp.Value;
-            temp.Value = (TBaseUnit)ret.ReassignClone((object1.Value.InSystemUnits() + object2.InSystemUnits()));
+            TBaseUnit unit = temp.Value;
+            temp.Value = (TBaseUnit)unit.ReassignClone((object1.Value.InSystemUnits() + object2.InSystemUnits()));
             return temp;
         }
 
         public static TSelf operator -(Measurement<TBaseUnit, TSelf> object1, TBaseUnit object2)
         {
             TSelf temp = object1.Clone();
-            TBaseUnit ret = temp.Value;
-            temp.Value = (TBaseUnit)ret.ReassignClone((object1.Value.InSystemUnits() - object2.InSystemUnits()));
+            TBaseUnit unit = temp.Value;
+            temp.Value = (TBaseUnit)unit.ReassignClone((object1.Value.InSystemUnits() - object2.InSystemUnits()));
             return temp;
         }
 
         public static TSelf operator *(Measurement<TBaseUnit, TSelf> object1, double object2)
         {
             TSelf temp = object1.Clone();
-            TBaseUnit ret = temp.Value;
-            temp.Value = (TBaseUnit)ret.ReassignClone((object1.Value.InSystemUnits() * object2));
+            TBaseUnit unit = temp.Value;
+            temp.Value = (TBaseUnit)unit.ReassignClone((object1.Value.InSystemUnits() * object2));
             return temp;
         }
 
@@ -326,10 +326,10 @@ namespace RENDALOR.Units
         public static TSelf operator /(Measurement<TBaseUnit, TSelf> object1, double object2)
         {
             TSelf temp = object1.Clone();
-            TBaseUnit ret = temp.Value;
+            TBaseUnit unit = temp.Value;
             TBaseUnit from = object1.Value;
             temp.Value = 
-                (TBaseUnit)ret.ReassignClone(from.InSystemUnits() / object2);
+                (TBaseUnit)unit.ReassignClone(from.InSystemUnits() / object2);
             return temp;
         }
         #endregion

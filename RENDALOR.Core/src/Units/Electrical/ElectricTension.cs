@@ -427,7 +427,7 @@ namespace RENDALOR.Units.Electrical
 		/// <param name="object1">The Measurement to perform arithmetic with</param>
 		/// <param name="object2">The test measurement</param>
 		/// <returns>The Measurement that the operator was was acted upon</returns>
-		public static ElectricTension operator +(ElectricTension object1, Voltage object2) { var retVal = object1.Clone(); var retVar = retVal.Value; retVal.Value = retVar.ReassignClone((object1.Value.InSystemUnits() + object2.InSystemUnits())); return retVal; }
+		public static ElectricTension operator +(ElectricTension object1, Voltage object2) { var retVal = object1.Clone(); var unit = retVal.Value; retVal.Value = unit.ReassignClone((object1.Value.InSystemUnits() + object2.InSystemUnits())); return retVal; }
 
 		/// <summary>
 		/// Performs arithmetic subtraction on the measurement's value.
@@ -435,7 +435,7 @@ namespace RENDALOR.Units.Electrical
 		/// <param name="object1">The Measurement to perform arithmetic with</param>
 		/// <param name="object2">The test measurement</param>
 		/// <returns>The Measurement that the operator was was acted upon</returns>
-		public static ElectricTension operator -(ElectricTension object1, Voltage object2) { var retVal = object1.Clone(); var retVar = retVal.Value; retVal.Value = retVar.ReassignClone((object1.Value.InSystemUnits() - object2.InSystemUnits())); return retVal; }
+		public static ElectricTension operator -(ElectricTension object1, Voltage object2) { var retVal = object1.Clone(); var unit = retVal.Value; retVal.Value = unit.ReassignClone((object1.Value.InSystemUnits() - object2.InSystemUnits())); return retVal; }
 
 		/// <summary>
 		/// Performs arithmetic multiplication on the measurement's value.
@@ -443,7 +443,7 @@ namespace RENDALOR.Units.Electrical
 		/// <param name="object1">The measurement to perform arithmetic with</param>
 		/// <param name="object2">The test raw value</param>
 		/// <returns>The Measurement that the operator was was acted upon</returns>
-		public static ElectricTension operator *(ElectricTension object1, double object2) { var retVal = object1.Clone(); var retVar = retVal.Value; retVal.Value = retVar.ReassignClone((object1.Value.InSystemUnits() * object2)); return retVal; }
+		public static ElectricTension operator *(ElectricTension object1, double object2) { var retVal = object1.Clone(); var unit = retVal.Value; retVal.Value = unit.ReassignClone((object1.Value.InSystemUnits() * object2)); return retVal; }
 
 		/// <summary>
 		/// Performs arithmetic division on the measurement's value.
@@ -451,7 +451,7 @@ namespace RENDALOR.Units.Electrical
 		/// <param name="object1">The measurement to perform arithmetic with</param>
 		/// <param name="object2">The test raw value</param>
 		/// <returns>The Measurement that the operator was was acted upon</returns>
-		public static ElectricTension operator /(ElectricTension object1, double object2) { var retVal = object1.Clone(); var retVar = retVal.Value; retVal.Value = retVar.ReassignClone((object1.Value.InSystemUnits() / object2)); return retVal; }
+		public static ElectricTension operator /(ElectricTension object1, double object2) { var retVal = object1.Clone(); var unit = retVal.Value; retVal.Value = unit.ReassignClone((object1.Value.InSystemUnits() / object2)); return retVal; }
 
 		/// <summary>
 		/// Implicitly converts a raw value into a Measurement.
