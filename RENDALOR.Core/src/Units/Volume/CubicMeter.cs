@@ -311,12 +311,11 @@ namespace RENDALOR.Units.Volume
 
         public string ToString(int decimalPlaces)
         {
-            var prec = this.Value;
             // The format string has no culture, so the decimal separator follows the current
             // culture, unlike ToString(). With '#' digits, trailing zeros are dropped and the
             // value is rounded, e.g. 1.23456 with 2 places gives "1.23 m3" and 2.5 gives "2.5 m3".
             // A decimalPlaces of zero or less rounds to a whole number.
-            return prec.ToString((decimalPlaces > 0 ? "#0." + new string('#', decimalPlaces) : "#0")) + " " + Suffix;
+            return Value.ToString((decimalPlaces > 0 ? "#0." + new string('#', decimalPlaces) : "#0")) + " " + Suffix;
         }
         #endregion
 
