@@ -49,23 +49,23 @@ namespace RENDALOR.Motion.Geometry
             // instead of the harmonic-mean slope.
             for (var n = 1; n < samples.Count - 1; n++)
             {
-                var sps = new double[nJoints];
-                var sas = new double[nJoints];
-                var sjs = new double[nJoints];
+                var speeds = new double[nJoints];
+                var accelerations = new double[nJoints];
+                var jerks = new double[nJoints];
 
                 var currentDuration = h[n];
                 var nextDuration = h[n + 1];
 
                 for (var j = 0; j < nJoints; j++)
                 {
-                    sps[j] = ComputesSlope(outQ[n][j], currentDuration, outQ[n + 1][j], nextDuration);
-                    sas[j] = ComputesSlope(outSp[n][j], currentDuration, outSp[n + 1][j], nextDuration);
-                    sjs[j] = ComputesSlope(outSa[n][j], currentDuration, outSa[n + 1][j], nextDuration);
+                    speeds[j] = ComputesSlope(outQ[n][j], currentDuration, outQ[n + 1][j], nextDuration);
+                    accelerations[j] = ComputesSlope(outSp[n][j], currentDuration, outSp[n + 1][j], nextDuration);
+                    jerks[j] = ComputesSlope(outSa[n][j], currentDuration, outSa[n + 1][j], nextDuration);
                 }
 
-                outSpeeds.Add(sps);
-                outAccelerations.Add(sas);
-                outJerks.Add(sjs);
+                outSpeeds.Add(speeds);
+                outAccelerations.Add(accelerations);
+                outJerks.Add(jerks);
             }
 
             // After this, outSpeeds and outAccelerations hold one entry per sample, in the same
@@ -137,31 +137,31 @@ namespace RENDALOR.Motion.Geometry
                     continue;
                 }
 
-                var dtn = h[index + 1];
+                var duration = h[index + 1];
 
                 var Tsq = new JointCubicPolynomials(
                     s1.JointPositions.Values,
                     s2.JointPositions.Values,
-                    dtn,
+                    duration,
                     outSpeeds[index],
                     outSpeeds[index + 1]);
                 var Tsv = new JointCubicPolynomials(
                     s1.SolvedMotionState.JointSpeeds.Values,
                     s2.SolvedMotionState.JointSpeeds.Values,
-                    dtn,
+                    duration,
                     outAccelerations[index],
                     outAccelerations[index + 1]);
                 var Tsa = new JointCubicPolynomials(
                     s1.SolvedMotionState.JointAccelerations.Values,
                     s2.SolvedMotionState.JointAccelerations.Values,
-                    dtn,
+                    duration,
                     outJerks[index],
                     outJerks[index + 1]);
 
                 var Tq = new CubicPolynomial(
                     position,
                     position + s2.PositionDisplacement.Value,
-                    (Time.s)dtn,
+                    (Time.s)duration,
                     vel[index],
                     vel[index + 1]);
                 // The running position must be advanced only after Tq is built, so that Tq starts
@@ -171,7 +171,7 @@ namespace RENDALOR.Motion.Geometry
                 var Tth = new CubicPolynomial(
                     orientation,
                     orientation + s2.OrientationDisplacement.Value,
-                    (Time.s)dtn,
+                    (Time.s)duration,
                     omega[index],
                     omega[index + 1]);
                 orientation = orientation + s2.OrientationDisplacement.Value;
@@ -179,25 +179,25 @@ namespace RENDALOR.Motion.Geometry
                 var Tv = new CubicPolynomial(
                     s1.SolvedMotionState.PositionSpeed.Value,
                     s2.SolvedMotionState.PositionSpeed.Value,
-                    (Time.s)dtn,
+                    (Time.s)duration,
                     acc[index],
                     acc[index + 1]);
                 var Tw = new CubicPolynomial(
                     s1.SolvedMotionState.OrientationSpeed.Value,
                     s2.SolvedMotionState.OrientationSpeed.Value,
-                    (Time.s)dtn,
+                    (Time.s)duration,
                     gamma[index],
                     gamma[index + 1]);
                 var Ta = new CubicPolynomial(
                     s1.SolvedMotionState.PositionAcceleration.Value,
                     s2.SolvedMotionState.PositionAcceleration.Value,
-                    (Time.s)dtn,
+                    (Time.s)duration,
                     snap[index],
                     snap[index + 1]);
                 var Tal = new CubicPolynomial(
                     s1.SolvedMotionState.OrientationAcceleration.Value,
                     s2.SolvedMotionState.OrientationAcceleration.Value,
-                    (Time.s)dtn,
+                    (Time.s)duration,
                     beta[index],
                     beta[index + 1]);
 
@@ -221,8 +221,8 @@ namespace RENDALOR.Motion.Geometry
             var slope = 0d;
             if (!currentDisplacement.Equals(0d))
             {
-                var fcy = Math.Sign(nextDisplacement);
-                if (!fcy.Equals(Math.Sign(currentDisplacement)))
+                var nextSign = Math.Sign(nextDisplacement);
+                if (!nextSign.Equals(Math.Sign(currentDisplacement)))
                 {
                     return slope;
                 }
@@ -244,29 +244,29 @@ namespace RENDALOR.Motion.Geometry
                 // with solved speeds at both ends.
                 while (e < s.Count - 1)
                 {
-                    var fAx = new double[q[1].Length];
+                    var speeds = new double[q[1].Length];
                     var qi = q[e];
                     var qip1 = q[e + 1];
-                    var dfim = h[e];
-                    var dfip1 = h[e + 1];
+                    var currentDuration = h[e];
+                    var nextDuration = h[e + 1];
                     for (var k = 0; k < q[1].Length; k++)
                     {
                         if (qi[k].Equals(0d))
                         {
-                            fAx[k] = 0d;
+                            speeds[k] = 0d;
                             continue;
                         }
-                        var j = Math.Sign(qip1[k]);
-                        if (!j.Equals(Math.Sign(qi[k])))
+                        var nextSign = Math.Sign(qip1[k]);
+                        if (!nextSign.Equals(Math.Sign(qi[k])))
                         {
-                            fAx[k] = 0d;
+                            speeds[k] = 0d;
                         }
                         else
                         {
-                            fAx[k] = 2d / (dfip1 / qip1[k] + dfim / qi[k]);
+                            speeds[k] = 2d / (nextDuration / qip1[k] + currentDuration / qi[k]);
                         }
                     }
-                    d.Add(fAx);
+                    d.Add(speeds);
                     e++;
                 }
                 d.Add(s[s.Count - 1].SolvedMotionState.JointSpeeds.Values);
@@ -274,12 +274,11 @@ namespace RENDALOR.Motion.Geometry
                     var m = 0;
                     while (m < s.Count - 1)
                     {
-                        var p = d[m + 1];
                         // Only the joint position curve is built here; all other spline slots are
                         // left null.
-                        var i = new JointCubicPolynomials(s[m].JointPositions.Values,
-                            s[m + 1].JointPositions.Values, h[m + 1], d[m], p);
-                        s[m].MotionSplines = new MotionSplines(i, null, null, null, null, null, null, null, null);
+                        var jointPositionSplines = new JointCubicPolynomials(s[m].JointPositions.Values,
+                            s[m + 1].JointPositions.Values, h[m + 1], d[m], d[m + 1]);
+                        s[m].MotionSplines = new MotionSplines(jointPositionSplines, null, null, null, null, null, null, null, null);
                         m++;
                     }
                 }
@@ -295,34 +294,34 @@ namespace RENDALOR.Motion.Geometry
             // duration.
             for (var e = 1; e < s.Count; e++)
             {
-                var fAx = new double[q[1].Length];
+                var secants = new double[q[1].Length];
                 var qi = q[e];
-                var dfi = h[e];
+                var duration = h[e];
                 for (var j = 0; j < q[1].Length; j++)
                 {
-                    fAx[j] = qi[j] / dfi;
+                    secants[j] = qi[j] / duration;
                 }
-                d.Add(fAx);
+                d.Add(secants);
             }
             var tangents = new List<double[]> { d[0].ToArray() };
             for (var e = 1; e < s.Count - 1; e++)
             {
-                var fAx = new double[q[1].Length];
+                var tangent = new double[q[1].Length];
                 for (var j = 0; j < q[1].Length; j++)
                 {
                     // The tangent is the average of the neighbouring secants when they share a
                     // sign, and 0 at a turning point.
-                    var si = Math.Sign(d[e - 1][j]);
-                    if (si.Equals(Math.Sign(d[e][j])))
+                    var previousSign = Math.Sign(d[e - 1][j]);
+                    if (previousSign.Equals(Math.Sign(d[e][j])))
                     {
-                        fAx[j] = (d[e - 1][j] + d[e][j]) / 2d;
+                        tangent[j] = (d[e - 1][j] + d[e][j]) / 2d;
                     }
                     else
                     {
-                        fAx[j] = 0d;
+                        tangent[j] = 0d;
                     }
                 }
-                tangents.Add(fAx);
+                tangents.Add(tangent);
             }
             tangents.Add(d[d.Count - 1].ToArray());
             for (var j = 0; j < q[1].Length; j++)
@@ -388,13 +387,13 @@ namespace RENDALOR.Motion.Geometry
                 endSpeeds[endSpeeds.Count - 1][j] = 0d;
             }
             {
-                var fiu = 0;
-                while (fiu < s.Count - 1)
+                var nSample = 0;
+                while (nSample < s.Count - 1)
                 {
-                    var x = new JointCubicPolynomials(s[fiu].JointPositions.Values,
-                        s[fiu + 1].JointPositions.Values, h[fiu + 1], startSpeeds[fiu], endSpeeds[fiu]);
-                    s[fiu].MotionSplines = new MotionSplines(x, null, null, null, null, null, null, null, null);
-                    fiu++;
+                    var jointPositionSplines = new JointCubicPolynomials(s[nSample].JointPositions.Values,
+                        s[nSample + 1].JointPositions.Values, h[nSample + 1], startSpeeds[nSample], endSpeeds[nSample]);
+                    s[nSample].MotionSplines = new MotionSplines(jointPositionSplines, null, null, null, null, null, null, null, null);
+                    nSample++;
                 }
             }
         }
@@ -409,71 +408,70 @@ namespace RENDALOR.Motion.Geometry
             var e = s.Count - 2;
             if (e != 0)
             {
-                var fAx = new double[e];
-                var qi = new double[e - 1];
-                var qip1 = new double[e - 1];
+                var diagonal = new double[e];
+                var upperDiagonal = new double[e - 1];
+                var lowerDiagonal = new double[e - 1];
                 for (var k = 0; k < e; k++)
                 {
                     // The diagonal is 2(h_k + h_{k+1}) for interior knot k+1, where the segments
                     // are numbered from h[1].
-                    fAx[k] = 2 * (h[k + 1] + h[k + 2]);
+                    diagonal[k] = 2 * (h[k + 1] + h[k + 2]);
                 }
                 for (var k = 0; k < e - 1; k++)
                 {
-                    qi[k] = h[k + 1];
+                    upperDiagonal[k] = h[k + 1];
                     // The off-diagonals take h[k+1] and h[k+3], following how TriDiagonalMatrix
                     // orders its bands.
-                    qip1[k] = h[k + 3];
+                    lowerDiagonal[k] = h[k + 3];
                 }
-                var dfim = new RENDALOR.Numerics.TriDiagonalMatrix(fAx, qi, qip1);
+                var matrix = new RENDALOR.Numerics.TriDiagonalMatrix(diagonal, upperDiagonal, lowerDiagonal);
                 for (var j = 0; j < q[0].Length; j++)
                 {
-                    var u = s[0].SolvedMotionState.JointSpeeds.Values[j];
-                    var o = s[s.Count - 1].SolvedMotionState.JointSpeeds.Values[j];
-                    var dfip1 = new double[e];
+                    var startSpeed = s[0].SolvedMotionState.JointSpeeds.Values[j];
+                    var endSpeed = s[s.Count - 1].SolvedMotionState.JointSpeeds.Values[j];
+                    var rightHandSide = new double[e];
                     for (var r = 0; r < e; r++)
                     {
                         var t = h[r + 1] * h[r + 2];
                         if (t.Equals(0d))
                         {
-                            dfip1[r] = 0;
+                            rightHandSide[r] = 0;
                         }
                         else
                         {
                             // The right-hand side weights each neighbouring displacement by the
                             // square of the opposite segment's duration. A zero duration product
                             // yields 0 rather than an infinity.
-                            dfip1[r] = 3d / t * (Math.Pow(h[r + 1], 2) * (q[r + 2][j] - q[r + 1][j]) + Math.Pow(h[r + 2], 2) * (q[r + 1][j] - q[r][j]));
+                            rightHandSide[r] = 3d / t * (Math.Pow(h[r + 1], 2) * (q[r + 2][j] - q[r + 1][j]) + Math.Pow(h[r + 2], 2) * (q[r + 1][j] - q[r][j]));
                         }
-                        if (double.IsNaN(dfip1[r]))
+                        if (double.IsNaN(rightHandSide[r]))
                         {
-                            dfip1[r] = 0;
+                            rightHandSide[r] = 0;
                         }
                         // The known end speeds are moved onto the right-hand side of the first and
                         // last rows. With a single interior knot, both terms are applied to the
                         // one row.
                         if (r == 0)
                         {
-                            dfip1[r] = dfip1[r] - h[r + 2] * u;
+                            rightHandSide[r] = rightHandSide[r] - h[r + 2] * startSpeed;
                         }
                         if (r == e - 1)
                         {
-                            dfip1[r] = dfip1[r] - h[e] * o;
+                            rightHandSide[r] = rightHandSide[r] - h[e] * endSpeed;
                         }
                     }
-                    var p = dfim.Solve(dfip1);
-                    d.Add(p);
+                    d.Add(matrix.Solve(rightHandSide));
                 }
             }
             for (var nSample = 0; nSample < s.Count - 1; nSample++)
             {
                 // d holds one solution vector per joint, so each knot's speed vector is gathered
                 // across joints, with knot n at index n-1.
-                var spjp1 = nSample == 0 ? s[0].SolvedMotionState.JointSpeeds.Values : d.Select(st => st[nSample - 1]).ToArray();
-                var fuy = nSample == s.Count - 2 ? s[s.Count - 1].SolvedMotionState.JointSpeeds.Values : d.Select(st => st[nSample]).ToArray();
-                var fsq = new JointCubicPolynomials(s[nSample].JointPositions.Values,
-                    s[nSample + 1].JointPositions.Values, h[nSample + 1], spjp1, fuy);
-                s[nSample].MotionSplines = new MotionSplines(fsq, null, null, null, null, null, null, null, null);
+                var startSpeeds = nSample == 0 ? s[0].SolvedMotionState.JointSpeeds.Values : d.Select(st => st[nSample - 1]).ToArray();
+                var endSpeeds = nSample == s.Count - 2 ? s[s.Count - 1].SolvedMotionState.JointSpeeds.Values : d.Select(st => st[nSample]).ToArray();
+                var jointPositionSplines = new JointCubicPolynomials(s[nSample].JointPositions.Values,
+                    s[nSample + 1].JointPositions.Values, h[nSample + 1], startSpeeds, endSpeeds);
+                s[nSample].MotionSplines = new MotionSplines(jointPositionSplines, null, null, null, null, null, null, null, null);
             }
         }
     }
