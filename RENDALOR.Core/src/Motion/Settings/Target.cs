@@ -131,14 +131,12 @@ namespace RENDALOR.Motion.Settings
 			if (reference != null && reference != Session.Current.ObjectGraph.Root)
 			{
 				var _frame = new ReferencedFrame(reference, frame.RelativeTo(reference.LocationInWorld()), false);
-				var cf = new CompositeFrame(_frame, alias);
-				_ws = cf;
+				_ws = new CompositeFrame(_frame, alias);
 			}
 			else
 			{
 				var _frame = new ReferencedFrame(frame);
-				var cf = new CompositeFrame(_frame, alias);
-				_ws = cf;
+				_ws = new CompositeFrame(_frame, alias);
 			}
 
 			// The cached instance is updated in place, so the same object survives repeated calls.
