@@ -159,11 +159,11 @@ namespace RENDALOR.Motion.Settings
 		{
 			// A negative tolerance acts like its magnitude. A zero tolerance switches that check
 			// off, so the default orientation of 0 filters by position alone.
-			var _p = (Metre)Math.Abs(position.ToDouble());
-			var _checkPos = _p > 0.0;
+			var _positionTolerance = (Metre)Math.Abs(position.ToDouble());
+			var _checkPos = _positionTolerance > 0.0;
 
-			var _o = (rad)Math.Abs(orientation.ToDouble());
-			var _checkRot = _o > 0.0;
+			var _orientationTolerance = (rad)Math.Abs(orientation.ToDouble());
+			var _checkRot = _orientationTolerance > 0.0;
 
 			// An empty input gives three empty lists rather than nulls.
 			if (target.Count < 1)
@@ -217,18 +217,18 @@ namespace RENDALOR.Motion.Settings
 						continue;
 					}
 
-					var _pp = _lastPos.Position;
-					var _ep = t.Frame.CartesianFrame.LocationInWorld().Position;
+					var _lastPosition = _lastPos.Position;
+					var _position = t.Frame.CartesianFrame.LocationInWorld().Position;
 
 					// Distance is measured to the last kept target, not to the previous input, so
 					// small steps add up. With a 0.01 m tolerance and targets at x = 0, 0.004,
 					// 0.008 and 0.012 m, the first and last are kept and the two middle ones are
 					// discarded.
-					var _checkT = !_checkPos || !(_pp.DistanceTo(_ep) < _p);
-					var _r = new Quaternion(_lastPos.Rotation);
-					var _e = new Quaternion(t.Frame.CartesianFrame.LocationInWorld().Rotation);
+					var _checkT = !_checkPos || !(_lastPosition.DistanceTo(_position) < _positionTolerance);
+					var _lastRotation = new Quaternion(_lastPos.Rotation);
+					var _rotation = new Quaternion(t.Frame.CartesianFrame.LocationInWorld().Rotation);
 
-					var _checkR = !_checkRot || !(_r.DistanceTo(_e) < _o);
+					var _checkR = !_checkRot || !(_lastRotation.DistanceTo(_rotation) < _orientationTolerance);
 
 					// A target is kept only when every enabled check passes, so with both
 					// tolerances set it must differ in both position and orientation.
