@@ -86,19 +86,19 @@ namespace RENDALOR.Diagnosis.Collisions
 					// With no kinematic graph, parts are located by their own world locations, so
 					// the state is tested as it currently stands.
 					kg?.Jog(motion.SolvedState.TransitionalKinematicState.JointPositions);
-					foreach (var gas in GroupA)
+					foreach (var partA in GroupA)
 					{
 						cancel?.ThrowIfCancellationRequested();
-						MatrixFrame oif = kg?.LocateInWorld(gas) ?? gas.LocationInWorld();
-						foreach (var gas2 in GroupB)
+						MatrixFrame partALocation = kg?.LocateInWorld(partA) ?? partA.LocationInWorld();
+						foreach (var partB in GroupB)
 						{
 							cancel?.ThrowIfCancellationRequested();
 							// Part B is expressed in part A's frame, so the body tests work in A's
 							// local coordinates.
-							MatrixFrame ix = (kg?.LocateInWorld(gas2) ?? gas2.LocationInWorld()).RelativeTo(oif);
-							if (RunTest(gas, gas2, ix))
+							MatrixFrame relativeTransformation = (kg?.LocateInWorld(partB) ?? partB.LocationInWorld()).RelativeTo(partALocation);
+							if (RunTest(partA, partB, relativeTransformation))
 							{
-								Alert c = ReportCollision(gas, gas2);
+								Alert c = ReportCollision(partA, partB);
 								collisions.Add(c);
 								motion.SolvedState.Notifications.Add(c);
 							}
@@ -121,17 +121,17 @@ namespace RENDALOR.Diagnosis.Collisions
 						}
 						cancel?.ThrowIfCancellationRequested();
 						kg?.Jog(ss.JointPositions);
-						foreach (var gas in GroupA)
+						foreach (var partA in GroupA)
 						{
 							cancel?.ThrowIfCancellationRequested();
-							MatrixFrame oif = kg?.LocateInWorld(gas) ?? gas.LocationInWorld();
-							foreach (var gas2 in GroupB)
+							MatrixFrame partALocation = kg?.LocateInWorld(partA) ?? partA.LocationInWorld();
+							foreach (var partB in GroupB)
 							{
 								cancel?.ThrowIfCancellationRequested();
-								MatrixFrame ix = (kg?.LocateInWorld(gas2) ?? gas2.LocationInWorld()).RelativeTo(oif);
-								if (RunTest(gas, gas2, ix))
+								MatrixFrame relativeTransformation = (kg?.LocateInWorld(partB) ?? partB.LocationInWorld()).RelativeTo(partALocation);
+								if (RunTest(partA, partB, relativeTransformation))
 								{
-									Alert collision = ReportCollision(gas, gas2);
+									Alert collision = ReportCollision(partA, partB);
 									collisions.Add(collision);
 									ss.Notifications.Add(collision);
 									// In Representative precision the first hit on a sample is
@@ -157,32 +157,32 @@ namespace RENDALOR.Diagnosis.Collisions
 			// Only group A parts with at least one listed partner get an entry.
 			Dictionary<Part, List<Part>> reports = new Dictionary<Part, List<Part>>();
 			Alert c = null;
-			foreach (var gas in GroupA)
+			foreach (var partA in GroupA)
 			{
 				cancel?.ThrowIfCancellationRequested();
-				List<Part> gbs = new List<Part>();
-				MatrixFrame oif = gas.LocationInWorld();
-				foreach (var gas2 in GroupB)
+				List<Part> partners = new List<Part>();
+				MatrixFrame partALocation = partA.LocationInWorld();
+				foreach (var partB in GroupB)
 				{
 					// Once a Representative hit is found, every remaining part of group B, for
 					// this and every later group A part, is listed as a reported partner without
 					// being tested, so reports can name parts that never touched.
 					if (c != null)
 					{
-						gbs.Add(gas2);
+						partners.Add(partB);
 						continue;
 					}
 					cancel?.ThrowIfCancellationRequested();
-					MatrixFrame ix = gas2.LocationInWorld().RelativeTo(oif);
-					if (RunTest(gas, gas2, ix))
+					MatrixFrame relativeTransformation = partB.LocationInWorld().RelativeTo(partALocation);
+					if (RunTest(partA, partB, relativeTransformation))
 					{
-						Alert collision = ReportCollision(gas, gas2);
+						Alert collision = ReportCollision(partA, partB);
 						if (Precision == DiagnosisPrecision.Representative) c = collision;
 						collisions.Add(collision);
-						gbs.Add(gas2);
+						partners.Add(partB);
 					}
 				}
-				if (gbs.Count > 0) reports[gas] = gbs;
+				if (partners.Count > 0) reports[partA] = partners;
 			}
 			if (collisions.Count > 0) return new CollisionDiagnostic(Precision, collisions, reports);
 			return null;
