@@ -104,7 +104,7 @@ namespace RENDALOR.Catalogs.Items
     {
       // Entries are listed reach, payload, axes, but the final order is decided by the key
       // reordering in the overload below, not by this list.
-      var descript = new List<KeyValuePair<String, String>>()
+      var entries = new List<KeyValuePair<String, String>>()
       {
         new KeyValuePair<String, String>(ReachDescriptionTitle, reach.ToString()),
         new KeyValuePair<String, String>(PayloadDescriptionTitle, payload.ToString()),
@@ -112,7 +112,7 @@ namespace RENDALOR.Catalogs.Items
       };
 
       // Always replaces the current description, since append defaults to false.
-      this.SetDescription(descript);
+      this.SetDescription(entries);
     }
 
     /// <summary>
@@ -136,18 +136,18 @@ namespace RENDALOR.Catalogs.Items
     {
       // Copied into a list so entries can be removed and reinserted without touching the caller's
       // sequence.
-      var values2 = values.ToList();
+      var orderedValues = values.ToList();
 
       // Each move inserts at index 0, so the last key moved ends up first: this call order yields
       // Reach, Payload, Travel, Axes, then any other keys in their input order.
-      this.TryMoveKeyToFirst(ref values2, MechanismCatalogItem.AxesDescriptionTitle);
-      this.TryMoveKeyToFirst(ref values2, MechanismCatalogItem.TravelDescriptionTitle);
-      this.TryMoveKeyToFirst(ref values2, MechanismCatalogItem.PayloadDescriptionTitle);
-      this.TryMoveKeyToFirst(ref values2, MechanismCatalogItem.ReachDescriptionTitle);
+      this.TryMoveKeyToFirst(ref orderedValues, MechanismCatalogItem.AxesDescriptionTitle);
+      this.TryMoveKeyToFirst(ref orderedValues, MechanismCatalogItem.TravelDescriptionTitle);
+      this.TryMoveKeyToFirst(ref orderedValues, MechanismCatalogItem.PayloadDescriptionTitle);
+      this.TryMoveKeyToFirst(ref orderedValues, MechanismCatalogItem.ReachDescriptionTitle);
 
       // Produces one "Key: Value" line per entry, for example "Reach: 1.2 m" then "Axes: 6"; an
       // empty input gives an empty string.
-      var description = String.Join(Environment.NewLine, values2.Select(p => p.Key + ": " + p.Value));
+      var description = String.Join(Environment.NewLine, orderedValues.Select(p => p.Key + ": " + p.Value));
 
       // Appending onto an empty or null description would leave a leading blank line, so that case
       // falls back to a plain replace.
