@@ -68,10 +68,7 @@ namespace RENDALOR.Motion.Discretization
 
                 for (var i = 0; i < sequenceCount; i++)
                 {
-                    foreach (var token2 in new[] { token })
-                    {
-                        token2?.ThrowIfCancellationRequested();
-                    };
+                    token?.ThrowIfCancellationRequested();
 
                     // The lower bounding sample's parameter becomes the entry, so the new samples
                     // start on an existing sample rather than between two.
@@ -89,10 +86,7 @@ namespace RENDALOR.Motion.Discretization
 
             while (motionIndex < motionCount)
             {
-                foreach (var token2 in new[] { token })
-                {
-                    token2?.ThrowIfCancellationRequested();
-                };
+                token?.ThrowIfCancellationRequested();
 
                 var synchronousMotionSet = sequences.Select(s => s.Motions[motionIndex]).ToList();
                 // Only the first motion of a resumed run starts at the computed entry; every later
@@ -170,10 +164,7 @@ namespace RENDALOR.Motion.Discretization
 
             for (var intervalIndex = 0; intervalIndex <= intervalCount; intervalIndex++)
             {
-                foreach (var token2 in new[] { token })
-                {
-                    token2?.ThrowIfCancellationRequested();
-                };
+                token?.ThrowIfCancellationRequested();
 
                 // The last sample is pinned to the exit parameter rather than computed, so
                 // floating point accumulation never leaves it short of or past the end.
@@ -268,10 +259,7 @@ namespace RENDALOR.Motion.Discretization
 
                 for (var i = 0; i < sequenceCount; i++)
                 {
-                    foreach (var token2 in new[] { token })
-                    {
-                        token2?.ThrowIfCancellationRequested();
-                    };
+                    token?.ThrowIfCancellationRequested();
 
                     solvedMotionSet[i].Timeline.GetBoundingSamples(minExit, false, out var minSample, out _);
                     // For a resumed run the start state of each sequence is overwritten with the
@@ -287,10 +275,7 @@ namespace RENDALOR.Motion.Discretization
 
             while (motionIndex < motionCount)
             {
-                foreach (var token2 in new[] { token })
-                {
-                    token2?.ThrowIfCancellationRequested();
-                };
+                token?.ThrowIfCancellationRequested();
 
                 var coordinatedMotionSet = sequences.Select(s => s.Motions[motionIndex]).ToList();
                 var motionTimelines = coordinatedMotionSet.Select(s => s.Timeline).ToList();
@@ -408,10 +393,7 @@ namespace RENDALOR.Motion.Discretization
                 jointPositions = inverseGalnoFenesults.GetJointPositions(kinematicGraph);
                 initializationAlerts = inverseGalnoFenesults.GetAlertsFor(kinematicGraph);
 
-                foreach (var token2 in new[] { token })
-                {
-                    token2?.ThrowIfCancellationRequested();
-                };
+                token?.ThrowIfCancellationRequested();
 
                 if (samplingResolution != null)
                 {
@@ -464,10 +446,7 @@ namespace RENDALOR.Motion.Discretization
 
             while (motionSetIndex < motionSetCount)
             {
-                foreach (var token2 in new[] { token })
-                {
-                    token2?.ThrowIfCancellationRequested();
-                };
+                token?.ThrowIfCancellationRequested();
 
                 var coordinatedMotionSet = sequences.Select(s => s.Motions[motionSetIndex]).ToList();
 
@@ -500,20 +479,14 @@ namespace RENDALOR.Motion.Discretization
 
                 foreach (var motionTimeline in motionTimelines)
                 {
-                    foreach (var token2 in new[] { token })
-                    {
-                        token2?.ThrowIfCancellationRequested();
-                    };
+                    token?.ThrowIfCancellationRequested();
 
                     motionTimeline.InitializeTrajectorySamples(trajectorySampleCount);
                 }
 
                 for (var motionIndex = 0; motionIndex <= intervalCount; motionIndex++)
                 {
-                    foreach (var token2 in new[] { token })
-                    {
-                        token2?.ThrowIfCancellationRequested();
-                    };
+                    token?.ThrowIfCancellationRequested();
 
                     // The last trajectory sample is pinned to parameter 1 to avoid floating point
                     // shortfall; for example 3 intervals give 0, 1/3, 2/3 and 1.
@@ -523,10 +496,7 @@ namespace RENDALOR.Motion.Discretization
 
                     for (var nSequence = 0; nSequence < coordinatedMotionSet.Count; nSequence++)
                     {
-                        foreach (var token2 in new[] { token })
-                        {
-                            token2?.ThrowIfCancellationRequested();
-                        };
+                        token?.ThrowIfCancellationRequested();
 
                         // Joint positions are interpolated from the key samples at this parameter;
                         // the Cartesian positions are then recomputed from them.
@@ -584,10 +554,7 @@ namespace RENDALOR.Motion.Discretization
             // dispatched.
             foreach (var sequence in sequences)
             {
-                foreach (var token2 in new[] { token })
-                {
-                    token2?.ThrowIfCancellationRequested();
-                };
+                token?.ThrowIfCancellationRequested();
 
                 sequence.Timeline.DispatchSolvedMotionStates(true);
                 sequence.Timeline.UpdateDeltaTimes(true);
@@ -612,10 +579,7 @@ namespace RENDALOR.Motion.Discretization
 
             while (motionSetIndex < motionSetCount)
             {
-                foreach (var token2 in new[] { token })
-                {
-                    token2?.ThrowIfCancellationRequested();
-                };
+                token?.ThrowIfCancellationRequested();
 
                 var coordinatedMotionSet = sequences.Select(s => s.Motions[motionSetIndex]).ToList();
 
@@ -623,10 +587,7 @@ namespace RENDALOR.Motion.Discretization
                 {
                     var keySamples = motion.Timeline;
 
-                    foreach (var token2 in new[] { token })
-                    {
-                        token2?.ThrowIfCancellationRequested();
-                    };
+                    token?.ThrowIfCancellationRequested();
 
                     // In this mode the trajectory is the key samples themselves, one for one, with
                     // no interpolation.
