@@ -108,8 +108,8 @@ namespace RENDALOR.Motion.Discretization
                 // Each worker writes only its own array slot, so the parallel loop needs no
                 // locking; cancellation through parallelOptions surfaces as
                 // OperationCanceledException.
-                void local(int nSequence) => motionTimelines[nSequence] = SampleCartesian(synchronousMotionSet[nSequence], intervalCount, entryParameters[nSequence], exitDefaultParameters[nSequence], onPrimitive, null, token);
-                Parallel.For(0, sequenceCount, parallelOptions, local);
+                void SampleSequenceMotion(int nSequence) => motionTimelines[nSequence] = SampleCartesian(synchronousMotionSet[nSequence], intervalCount, entryParameters[nSequence], exitDefaultParameters[nSequence], onPrimitive, null, token);
+                Parallel.For(0, sequenceCount, parallelOptions, SampleSequenceMotion);
 
                 for (var nSequence = 0; nSequence < sequenceCount; nSequence++)
                 {
@@ -282,8 +282,8 @@ namespace RENDALOR.Motion.Discretization
 
                 // Constraints are skipped exactly when the settings do not ask for them on the
                 // path; solved settings are always used here.
-                void local(int nSequence) => motionTimelines[nSequence] = SampleJoint(initialMechanismStates[nSequence], coordinatedMotionSet[nSequence], motionTimelines[nSequence], globalKinematicGraph, !targetSolvingSettings.ApplyKinematicConstraintsOnPath, true, samplingResolution, token);
-                Parallel.For(0, sequenceCount, parallelOptions, local);
+                void SampleSequenceMotion(int nSequence) => motionTimelines[nSequence] = SampleJoint(initialMechanismStates[nSequence], coordinatedMotionSet[nSequence], motionTimelines[nSequence], globalKinematicGraph, !targetSolvingSettings.ApplyKinematicConstraintsOnPath, true, samplingResolution, token);
+                Parallel.For(0, sequenceCount, parallelOptions, SampleSequenceMotion);
 
                 for (var i = 0; i < sequenceCount; i++)
                 {
