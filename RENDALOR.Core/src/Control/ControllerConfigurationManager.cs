@@ -21,8 +21,7 @@ namespace RENDALOR.Control
 
         public void RegisterImplementation(Type type, ControllerCapabilityImplementationAttribute attribute)
         {
-            var tvm = new ControllerCapabilityImplementation(type, attribute);
-            UnorderedImplementations.Add(tvm);
+            UnorderedImplementations.Add(new ControllerCapabilityImplementation(type, attribute));
         }
 
         /// <summary>
@@ -80,11 +79,11 @@ namespace RENDALOR.Control
             {
                 // Implementations registered for a base controller type also count for derived
                 // controller types.
-                var impls = cap.Value.Implementations.Where(tvm => tvm.Attribute.ControllerType.IsAssignableFrom(controllerType));
+                var impls = cap.Value.Implementations.Where(implementation => implementation.Attribute.ControllerType.IsAssignableFrom(controllerType));
 
-                foreach (var tvm in impls)
+                foreach (var implementation in impls)
                 {
-                    var range = tvm.Attribute.VersionRange;
+                    var range = implementation.Attribute.VersionRange;
                     // Open ends of a range add no version. A range with neither bound adds
                     // nothing.
                     if (range.MinVersion != null)
@@ -127,10 +126,10 @@ namespace RENDALOR.Control
 
                 // Builds a new capability holding only the compatible implementations. The
                 // registered capability keeps its full list untouched.
-                var _cap = new ControllerCapability(kvp.Value.Type, kvp.Value.Attribute);
+                var compatibleCapability = new ControllerCapability(kvp.Value.Type, kvp.Value.Attribute);
                 foreach (var impl in impls)
-                    _cap.Implementations.Add(impl);
-                caps.Add(_cap);
+                    compatibleCapability.Implementations.Add(impl);
+                caps.Add(compatibleCapability);
             }
 
             return caps;
