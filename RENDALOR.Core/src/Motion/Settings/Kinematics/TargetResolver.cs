@@ -412,7 +412,7 @@ namespace RENDALOR.Motion.Settings.Kinematics
             // by this resolver.
             groupInverseSolverSettings.KinematicGraph.SolveForwardKinematics<MatrixFrame>(groupInverseSolverSettings.InitialJointPositions, out var groupForwardGalnoFenesults);
             var frame = groupForwardGalnoFenesults.GetEndPoint<MatrixFrame>(resolvedInverseSolverSettings.KinematicGraph);
-            var kG = resolvedInverseSolverSettings.KinematicGraph;
+            var kinematicGraph = resolvedInverseSolverSettings.KinematicGraph;
             // The default alignment starts from the identity frame, so only orientation is derived
             // from Direction, Axis, Flip and Project.
             var alignedFrame = MatrixFrame.AlignAxis(MatrixFrame.Identity, Axis, Flip, Direction, Project);
@@ -421,14 +421,14 @@ namespace RENDALOR.Motion.Settings.Kinematics
             {
                 // Targets whose reference this graph cannot move are skipped, since moving this
                 // mechanism cannot change them.
-                if (!kG.IsReferenceMovable(setting.Target))
+                if (!kinematicGraph.IsReferenceMovable(setting.Target))
                     continue;
                 var locationInWorld = ReferencedFrameInWorld(setting.Target, groupForwardGalnoFenesults, out _);
                 // A rotary positioner with exactly one active joint gets an aligned frame built
                 // from each referenced location rather than from identity, so each coordinated
                 // target is aligned about its own position. Otherwise the identity-based frame
                 // from before the loop is reused for every target.
-                if (kG.PositionerType == PositionerType.Rotary && kG.ActiveJoints.Count == 1)
+                if (kinematicGraph.PositionerType == PositionerType.Rotary && kinematicGraph.ActiveJoints.Count == 1)
                     alignedFrame = MatrixFrame.AlignAxis(locationInWorld, Axis, Flip, Direction, Project);
                 // Relocate re-expresses the current end point relative to the referenced location
                 // under the aligned frame.
@@ -439,23 +439,23 @@ namespace RENDALOR.Motion.Settings.Kinematics
             // off, only the first collected frame is used and the rest are ignored; with it on,
             // every collected frame contributes to the single resolved target.
             var resolvedTarget = Average ? Target.GetAverage(averageTargets.ToArray()) : averageTargets[0];
-            var intermediateInverseSolverSettings = new InverseSolverSettings(kG, resolvedInverseSolverSettings.InitialJointPositions, 
+            var intermediateInverseSolverSettings = new InverseSolverSettings(kinematicGraph, resolvedInverseSolverSettings.InitialJointPositions, 
                     resolvedTarget, null, null, null);
             // The root is placed where the group pose puts it. If no location is found, the
             // intermediate settings keep their own root frame.
-            var rootFrame = groupForwardGalnoFenesults.KinematicGraph.LocationFromForwardSolver(kG.Root, groupForwardGalnoFenesults);
+            var rootFrame = groupForwardGalnoFenesults.KinematicGraph.LocationFromForwardSolver(kinematicGraph.Root, groupForwardGalnoFenesults);
             if (!(rootFrame is null))
                 intermediateInverseSolverSettings.RootFrame = new DualQuaternion(rootFrame);
             // Only orientation is constrained, so the inverse solve may place the end point
             // anywhere while matching the aligned frame.
             intermediateInverseSolverSettings.TargetConstraints.IsPositionFree = true;
-            kG.SolveInverseKinematics(intermediateInverseSolverSettings, out var intermediateInverseSolution);
-            var intermediateJointPositions = intermediateInverseSolution.GetJointPositions(kG);
+            kinematicGraph.SolveInverseKinematics(intermediateInverseSolverSettings, out var intermediateInverseSolution);
+            var intermediateJointPositions = intermediateInverseSolution.GetJointPositions(kinematicGraph);
             // Forward kinematics are re-run from the solved joints so the stored frame is the pose
             // actually reached, not the requested one. The frame and its joint positions then
             // describe the same state.
-            kG.ForwardSolver.Solve<MatrixFrame>(new ForwardSolverSettings(kG, intermediateInverseSolution.JointPositions, rootFrame, true), out var ffK);
-            var setPoint = ffK.GetEndPoint<MatrixFrame>(kG);
+            kinematicGraph.ForwardSolver.Solve<MatrixFrame>(new ForwardSolverSettings(kinematicGraph, intermediateInverseSolution.JointPositions, rootFrame, true), out var fkResults);
+            var setPoint = fkResults.GetEndPoint<MatrixFrame>(kinematicGraph);
             // The frame keeps the solved joint positions, so later consumers can reuse them
             // without solving again.
             Frame = new CompositeFrame(new ReferencedFrame(setPoint), intermediateJointPositions);
