@@ -174,9 +174,9 @@ namespace RENDALOR.Control
 
             // The language search result is not used. Its only effect is whatever Search itself
             // does.
-            if (controller.SubsystemManager.TryGetSubsystem<IProcedureExportingSubsystem>(out var expS)
-                && expS.SelectedLanguage != null)
-                RENDALOR.Linguistics.LanguageManager.Instance.Search(expS.SelectedLanguage, out var language);
+            if (controller.SubsystemManager.TryGetSubsystem<IProcedureExportingSubsystem>(out var exportingSubsystem)
+                && exportingSubsystem.SelectedLanguage != null)
+                RENDALOR.Linguistics.LanguageManager.Instance.Search(exportingSubsystem.SelectedLanguage, out var language);
 
             RENDALOR.Runtime.Session.Current.ObjectGraph.ExpireFrom(controller);
             instance = controller;
