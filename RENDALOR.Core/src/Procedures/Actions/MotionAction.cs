@@ -144,8 +144,8 @@ namespace RENDALOR.Procedures.Actions
             int indexChangeThreshold = 10;
             int indexChangeCheckLength = indexChangeThreshold * 2;
 
-            List<MotionAction> motS = null;
-            List<MotionSettings> mots = null;
+            List<MotionAction> previousMotions = null;
+            List<MotionSettings> previousSettings = null;
 
             // collect the motions of the existing procedure so they can be reused
 
@@ -153,11 +153,11 @@ namespace RENDALOR.Procedures.Actions
             {
                 // Only motions linked directly from the root of the cached procedure are reuse
                 // candidates. Their settings are compared with the freshly built ones by equality.
-                motS = instance.OutVertices(instance.Root).OfType<MotionAction>().ToList();
-                mots = motS.Select(a => a.Settings).ToList();
+                previousMotions = instance.OutVertices(instance.Root).OfType<MotionAction>().ToList();
+                previousSettings = previousMotions.Select(a => a.Settings).ToList();
             }
 
-            bool hasPrevious = mots != null;
+            bool hasPrevious = previousSettings != null;
 
             for (int i = 0; i < numberOfTargets; i++)
             {
@@ -201,7 +201,7 @@ namespace RENDALOR.Procedures.Actions
                 {
                     // The fast path reuses the action at the same position. It is only tried when
                     // the new and previous lists have the same length.
-                    int match = (numberOfTargets == mots.Count && !usedIndices.Contains(i) && motionSetting.Equals(mots[i])) ? i : -1;
+                    int match = (numberOfTargets == previousSettings.Count && !usedIndices.Contains(i) && motionSetting.Equals(previousSettings[i])) ? i : -1;
 
                     if (match < 0)
                     {
@@ -214,7 +214,7 @@ namespace RENDALOR.Procedures.Actions
                         {
                             // On the first pass match is -1, so the start index passed is 0 rather
                             // than a negative value.
-                            match = TryFindMatch(indexChangeThreshold, i, mots, motionSetting, indexChangeCheckLength, match + 1);
+                            match = TryFindMatch(indexChangeThreshold, i, previousSettings, motionSetting, indexChangeCheckLength, match + 1);
                             retry = match > -1 && usedIndices.Contains(match);
                         }
                     }
@@ -231,7 +231,7 @@ namespace RENDALOR.Procedures.Actions
                 // it already holds (timeline, solved state, geometry) carries over into the new
                 // procedure.
                 actions[i] = found
-                    ? motS[j]
+                    ? previousMotions[j]
                     : new MotionAction(motionSetting, string.IsNullOrEmpty(alias) ? trg.Identity.Alias : alias);
             }
 
