@@ -169,10 +169,10 @@ namespace RENDALOR.Procedures.Actions
                 // Reuse the last motion settings if there isn't a 1-1 relationship
 
                 var motionSetting = (i < numberOfSettings) ? motionSettings[i] : motionSettings[numberOfSettings - 1];
-                var trg = target[i];
-                var syn = (i < lengthOfSync) ? sync[i] : sync[lengthOfSync - 1];
+                var motionTarget = target[i];
+                var motionSync = (i < lengthOfSync) ? sync[i] : sync[lengthOfSync - 1];
 
-                if (motionSetting == null || trg == null)
+                if (motionSetting == null || motionTarget == null)
                 {
                     actions[i] = null;
 
@@ -188,11 +188,11 @@ namespace RENDALOR.Procedures.Actions
 
                 motionSetting = (MotionSettings)motionSetting.Clone();
 
-                motionSetting.Target = trg;
-                motionSetting.Sync = syn;
+                motionSetting.Target = motionTarget;
+                motionSetting.Sync = motionSync;
                 // The alias is written into the settings before the equality check, so it takes
                 // part in matching against earlier motions.
-                motionSetting.Identity = new Identifier(string.IsNullOrEmpty(alias) ? trg.Identity.Alias : alias);
+                motionSetting.Identity = new Identifier(string.IsNullOrEmpty(alias) ? motionTarget.Identity.Alias : alias);
 
                 bool found = false;
                 int j = 0;
@@ -232,7 +232,7 @@ namespace RENDALOR.Procedures.Actions
                 // procedure.
                 actions[i] = found
                     ? previousMotions[j]
-                    : new MotionAction(motionSetting, string.IsNullOrEmpty(alias) ? trg.Identity.Alias : alias);
+                    : new MotionAction(motionSetting, string.IsNullOrEmpty(alias) ? motionTarget.Identity.Alias : alias);
             }
 
             if (empty)
