@@ -233,11 +233,11 @@ namespace RENDALOR.Procedures
 				PlanningStep requestPlanning = PlanningStep.PrimitiveGeometry;
 				ActionSet terminateWith = null;
 
-				// useCount_ multiplies the use counts along the path by the number of in-edges of
+				// targetUseCount multiplies the use counts along the path by the number of in-edges of
 				// the target. For example, a set reached once that contains an action with two
 				// in-edges gives 1 * 2 = 2, which blocks direct reuse.
 				uint inEdgeCount = procedure.TryGetInEdges(edge.Target, out var inEdgesList) ? (uint)inEdgesList.Count() : 1;
-				uint useCount_ = useCount * inEdgeCount;
+				uint targetUseCount = useCount * inEdgeCount;
 
 				if (edge.Target is ActionSet targetSet)
 				{
@@ -273,12 +273,12 @@ namespace RENDALOR.Procedures
 
 					if (priorProcedure.ContainsVertex(edge.Target))
 					{
-						var seqns = priorProcedure.SimulationGraph.ActionMap[edge.Target];
+						var priorInstances = priorProcedure.SimulationGraph.ActionMap[edge.Target];
 
 						// If this action has only a single instance in the prior graph and is used once, it can be reused directly.
-						if (seqns.Count == 1 && useCount_ == 1)
+						if (priorInstances.Count == 1 && targetUseCount == 1)
 						{
-							useableAction = seqns[0];
+							useableAction = priorInstances[0];
 							// A reused action still needs registration when its single prior
 							// predecessor differs from the current preceding action, because its
 							// position in the flow has changed.
@@ -294,7 +294,7 @@ namespace RENDALOR.Procedures
 							}
 
 							// Look for a prior instance that has not been used yet and follows the current preceding action.
-							foreach (Action candidate in seqns.Where(c => !clones.Contains(c)))
+							foreach (Action candidate in priorInstances.Where(c => !clones.Contains(c)))
 							{
 								if (!priorProcedure.SimulationGraph.TryGetInEdges(candidate, out var candidateInEdges))
 								{
@@ -382,7 +382,7 @@ namespace RENDALOR.Procedures
 					// terminateWith, the clone of the set, becomes the parent for the children's
 					// Structure entries. precedingAction is passed by ref, so the flow leaves the
 					// recursion at the last child.
-					AddChildren(childVertex, procedure, ref precedingAction, ref terminateWith, ref precedingActionPlanningRequest, ref cloneMap, useCount_, includeOverride ? null : priorProcedure);
+					AddChildren(childVertex, procedure, ref precedingAction, ref terminateWith, ref precedingActionPlanningRequest, ref cloneMap, targetUseCount, includeOverride ? null : priorProcedure);
 				}
 			}
 		}
@@ -419,9 +419,9 @@ namespace RENDALOR.Procedures
 			{
 				List<ProcedureEdge> inEdges;
 
-				if (TryGetInEdges(node, out var inEdges_))
+				if (TryGetInEdges(node, out var foundInEdges))
 				{
-					inEdges = inEdges_.ToList();
+					inEdges = foundInEdges.ToList();
 				}
 				else
 				{
