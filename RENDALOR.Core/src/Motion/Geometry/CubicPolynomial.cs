@@ -62,8 +62,7 @@ namespace RENDALOR.Motion.Geometry
                 var Vf = this.EndPosition;
                 var Vft = this.EndSpeed;
 
-                var Q = this.Duration;
-                var T = Q.Value;
+                var T = this.Duration.Value;
 
                 A0 = Vi;
                 A1 = Vt;
