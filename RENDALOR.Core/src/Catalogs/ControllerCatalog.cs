@@ -49,7 +49,7 @@ namespace RENDALOR.Catalogs
             // Controller reaches the helper as null.
             return payload == null
                  ? base.Serialize(path, item)
-                 : base.Serialize(path, item, Serialization.Helpers.InitializeControllerSerialization(controller) as Controller);
+                 : base.Serialize(path, item, Serialization.Helpers.InitializeControllerSerialization(controller));
         }
     }
 
@@ -95,7 +95,7 @@ namespace RENDALOR.Catalogs
         {
             var controller = payload as Controller;
             return payload == null ? base.Serialize(path, item) :
-                   base.Serialize(path, item, Serialization.Helpers.InitializeControllerSerialization(controller) as Controller);
+                   base.Serialize(path, item, Serialization.Helpers.InitializeControllerSerialization(controller));
         }
 
         /// <summary>
