@@ -208,8 +208,8 @@ namespace RENDALOR.Diagnosis.Collisions
 				// The threshold is passed to the distance query as well as used in the comparison,
 				// so results beyond it need not be exact distances; only the <= test against
 				// Threshold is relied on.
-				case DiagnosisPrecision.Representative: return ThresholdEnabled ? (m)partA.Body.ApproximateDistanceTo(partB.Body, Threshold, relativeTransformation) <= Threshold : partA.Body.ApproximateIntersects(partB.Body, relativeTransformation);
-				default: return ThresholdEnabled ? (m)partA.Body.DistanceTo(partB.Body, Threshold, relativeTransformation) <= Threshold : partA.Body.Intersects(partB.Body, relativeTransformation);
+				case DiagnosisPrecision.Representative: return ThresholdEnabled ? partA.Body.ApproximateDistanceTo(partB.Body, Threshold, relativeTransformation) <= Threshold : partA.Body.ApproximateIntersects(partB.Body, relativeTransformation);
+				default: return ThresholdEnabled ? partA.Body.DistanceTo(partB.Body, Threshold, relativeTransformation) <= Threshold : partA.Body.Intersects(partB.Body, relativeTransformation);
 			}
 		}
 	}
