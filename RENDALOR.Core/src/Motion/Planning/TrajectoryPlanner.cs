@@ -49,7 +49,7 @@ namespace RENDALOR.Motion.Planning
             // keep the same order, so their entries match by index.
             var allSequencesSamples = nonStaticSequences.Select(s => s.Timeline).Select(t => t.SequenceSamples).ToList<IReadOnlyList<Sample>>();
             var allSamplesStates =
-                allSequencesSamples.Select(cs => cs.Select(s => s.AdmissibleMotionState as MotionState).ToArray()).ToList();
+                allSequencesSamples.Select(cs => cs.Select(s => s.AdmissibleMotionState).ToArray()).ToList();
 
 
             // initStates is built from the non-static sequences only, so it matches the solver's
