@@ -95,7 +95,7 @@ namespace RENDALOR.Motion.Planning
             // Each motion gets MotionActionWindow, plus 0.1 per diagnosis per motion. Example: 4
             // motions and 2 diagnoses give 2.5 * 4 + 2 * 0.1 * 4 = 10.8. A null diagnoses argument
             // adds nothing, but a null procedures argument throws.
-            Window = MotionActionWindow * motionActionCount + (diagnoses is null ? 0 : diagnoses.Count() * 0.1 * motionActionCount);
+            Window = MotionActionWindow * motionActionCount + (diagnoses is null ? 0 : diagnoses.Count() * TrajectoryDiagnosisProgress * motionActionCount);
         }
 
         /// <summary>
