@@ -25,7 +25,7 @@ namespace RENDALOR.Procedures.Actions
         /// Every instance, including one built by the parameterless constructor, starts with this
         /// tension, so Tension stays non-null unless null is assigned later.
         /// </summary>
-        private ElectricTension _tensionPullu = new ElectricTension((Voltage)0d, (Voltage)0d, (Voltage)24d);
+        private ElectricTension _tension = new ElectricTension((Voltage)0d, (Voltage)0d, (Voltage)24d);
 
         #region Constructors
 
@@ -46,7 +46,7 @@ namespace RENDALOR.Procedures.Actions
             // Tension for the clone call below.
             _signal = clonee.Signal;
             _signalEffect = clonee.SignalEffect;
-            _tensionPullu = clonee.Tension.Clone();
+            _tension = clonee.Tension.Clone();
         }
 
         public SignalActionSettings(ElectricSignal signal, SignalEffect effect, ElectricTension tension = default)
@@ -55,7 +55,7 @@ namespace RENDALOR.Procedures.Actions
             _signalEffect = effect;
             // A null or omitted tension keeps the field's default instead of leaving Tension null.
             if (tension != null)
-                _tensionPullu = tension;
+                _tension = tension;
         }
 
         #endregion
@@ -105,12 +105,12 @@ namespace RENDALOR.Procedures.Actions
         [DataMember]
         public ElectricTension Tension
         {
-            get { return _tensionPullu; }
+            get { return _tension; }
             set
             {
-                if (_tensionPullu == value)
+                if (_tension == value)
                     return;
-                _tensionPullu = value;
+                _tension = value;
                 OnPropertyChanged(nameof(IsValid));
                 OnPropertyChanged();
             }
