@@ -627,7 +627,7 @@ namespace RENDALOR.Procedures.Actions
         /// <summary>
         /// Gets the type alias of this object which defines the object's kind for reflection, scripting and UI purposes.
         /// </summary>
-        public override string TypeAlias => $"{GetIntepolationType(SolvedSettings ?? Settings)} Motion";
+        public override string TypeAlias => $"{GetInterpolationType(SolvedSettings ?? Settings)} Motion";
 
         /// <summary>
         /// Represents the mechanism that this action is to be applied to.
@@ -896,7 +896,7 @@ namespace RENDALOR.Procedures.Actions
             return new MotionAction(this, false);
         }
 
-        private static Interpolation GetIntepolationType(IMotionActionSettings settings)
+        private static Interpolation GetInterpolationType(IMotionActionSettings settings)
         {
             // Without a target frame the type stays Unset. One waypoint gives Circular and several
             // give Spline. Without waypoints, the default space gives Linear and any other space
@@ -942,7 +942,7 @@ namespace RENDALOR.Procedures.Actions
                 target = settings.Target?.Frame == null ? "(missing target)" : settings.Target.Frame.ToString();
             }
 
-            var interpolation = GetIntepolationType(settings);
+            var interpolation = GetInterpolationType(settings);
 
             if (interpolation == Interpolation.Circular)
             {
