@@ -258,18 +258,18 @@ public class MotionTimeline : Timeline
 
          for (var i = subsequent.Index + 2; i < TrajectorySamples?.Length; i += 2)
          {
-            var spl = TrajectorySamples[i];
-            if (Precision.AlmostEqual(subsequent.Time.Value, spl.Time.Value))
+            var sample = TrajectorySamples[i];
+            if (Precision.AlmostEqual(subsequent.Time.Value, sample.Time.Value))
             {
-               var param = spl.Parameter;
+               var param = sample.Parameter;
                if (Precision.AlmostEqual(param, 1, 9))
                {
-                  subsequent = spl;
+                  subsequent = sample;
                   continue;
                }
 
                interpolatedParameter = 0;
-               preceding = spl;
+               preceding = sample;
                parameter = 1;
                break;
             }
