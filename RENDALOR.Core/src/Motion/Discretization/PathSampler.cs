@@ -168,9 +168,9 @@ namespace RENDALOR.Motion.Discretization
 
                 // The last sample is pinned to the exit parameter rather than computed, so
                 // floating point accumulation never leaves it short of or past the end.
-                var stepParameter0 = intervalIndex == intervalCount ? exitParameter : entryParameter + stepParameter * intervalIndex;
+                var sampleParameter = intervalIndex == intervalCount ? exitParameter : entryParameter + stepParameter * intervalIndex;
 
-                var currentTarget = geometry.GetTargetInWorld(stepParameter0, out var targetBasePosition, out var targetReference, out var programmedReferencePosition, false, onPrimitive);
+                var currentTarget = geometry.GetTargetInWorld(sampleParameter, out var targetBasePosition, out var targetReference, out var programmedReferencePosition, false, onPrimitive);
                 MatrixFrame solvedPosition = null;
 
                 if (currentTarget.Frame.CartesianFrame != null)
@@ -229,7 +229,7 @@ namespace RENDALOR.Motion.Discretization
                 // this sample.
                 var motionSpace = currentTarget.Frame.CartesianFrame != null ? MotionSpace.Cartesian : MotionSpace.Joint;
 
-                motionTimeline.KeySamples[intervalIndex] = new Sample(kinematicActor, stepParameter0, motionSpace, currentTarget, solvedPosition, targetReference, programmedReferencePosition, solvedReferencePosition, targetBasePosition);
+                motionTimeline.KeySamples[intervalIndex] = new Sample(kinematicActor, sampleParameter, motionSpace, currentTarget, solvedPosition, targetReference, programmedReferencePosition, solvedReferencePosition, targetBasePosition);
             }
 
             return motionTimeline;
@@ -515,21 +515,21 @@ namespace RENDALOR.Motion.Discretization
 
                         motionAction.KinematicActor.ForwardSolver.Solve<MatrixFrame>(solverSettings, out var galnoFenesults);
 
-                        var matrixFrame2 = motionAction.KinematicActor.HasStationaryTool
+                        var solvedPosition = motionAction.KinematicActor.HasStationaryTool
                             ? galnoFenesults.GetEndPoint<MatrixFrame>(galnoFenesults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive))
                             : galnoFenesults.GetEndPoint<MatrixFrame>(motionAction.KinematicActor);
                         // The programmed position assumes the target carries a Cartesian frame.
-                        var matrixFrame3 = target.Frame.CartesianFrame.Frame;
+                        var programmedPosition = target.Frame.CartesianFrame.Frame;
 
                         // Without a reference the relative positions equal the world positions.
-                        var relativeSolvedPosition = reference == null ? matrixFrame2 : matrixFrame2.RelativeTo(programmedReferencePosition);
+                        var relativeSolvedPosition = reference == null ? solvedPosition : solvedPosition.RelativeTo(programmedReferencePosition);
 
-                        var relativePosition = reference == null ? matrixFrame3 : matrixFrame3.RelativeTo(programmedReferencePosition);
+                        var relativePosition = reference == null ? programmedPosition : programmedPosition.RelativeTo(programmedReferencePosition);
 
                         sample.ProgrammedReferencePosition = programmedReferencePosition;
                         sample.SolvedRelativePosition = relativeSolvedPosition;
-                        sample.ProgrammedPosition = matrixFrame3;
-                        sample.SolvedPosition = matrixFrame2;
+                        sample.ProgrammedPosition = programmedPosition;
+                        sample.SolvedPosition = solvedPosition;
                         sample.ProgrammedRelativePosition = relativePosition;
                         trajectorySamples[nSequence] = sample;
 
