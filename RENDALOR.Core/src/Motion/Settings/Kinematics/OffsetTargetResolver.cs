@@ -185,10 +185,10 @@ namespace RENDALOR.Motion.Settings.Kinematics
 			var jointPositions = resolvedInverseSolverSettings.InitialJointPositions;
 			// Only this copy is changed; the initial joint positions of the settings stay as they
 			// were.
-			var jointPositions0 = resolvedInverseSolverSettings.InitialJointPositions.Clone();
+			var offsetJointPositions = resolvedInverseSolverSettings.InitialJointPositions.Clone();
 
-			kinematicGraph.SolveForwardKinematics<QuaternionFrame>(jointPositions, out var forwardGalnoFenesults1);
-			var referenceFramePosition = forwardGalnoFenesults1.GetEndPoint<MatrixFrame>(kinematicGraph);
+			kinematicGraph.SolveForwardKinematics<QuaternionFrame>(jointPositions, out var initialForwardResults);
+			var referenceFramePosition = initialForwardResults.GetEndPoint<MatrixFrame>(kinematicGraph);
 
 			for (var jointIndex = 0; jointIndex < kinematicGraph.ActiveJoints.Count; jointIndex++)
 			{
@@ -197,11 +197,11 @@ namespace RENDALOR.Motion.Settings.Kinematics
 				var axisLine = InverseWorkspaceAnalysis.GetPrismaticAxisWorkspace(kinematicGraph, jointIndex);
 				var closestPosition = axisLine.ClosestPosition(relativeTargetInWorld.CartesianFrame.Frame.Position, false);
 
-				var axis0 = new Line(closestPosition, relativeTargetInWorld.CartesianFrame.Frame.Position);
+				var targetLine = new Line(closestPosition, relativeTargetInWorld.CartesianFrame.Frame.Position);
 
 				// The plane holds both the axis and the line to the target, so the circle of
 				// radius distance around the target cuts the axis there.
-				var plane = new MatrixFrame(relativeTargetInWorld.CartesianFrame.Frame.Position, new RotationMatrix(Vector3D.CrossProduct(axisLine.Direction, axis0.Direction), true));
+				var plane = new MatrixFrame(relativeTargetInWorld.CartesianFrame.Frame.Position, new RotationMatrix(Vector3D.CrossProduct(axisLine.Direction, targetLine.Direction), true));
 
 				var circle = new Circle(plane, distance);
 
@@ -222,16 +222,16 @@ namespace RENDALOR.Motion.Settings.Kinematics
 				var currentActiveJointPositionValue = jointPosition.Range.Min.Value + (jointPosition.Range.Max.Value - jointPosition.Range.Min.Value) * distanceParameter;
 
 				// Non-prismatic joints keep their initial values.
-				jointPositions0.Values[jointIndex] = currentActiveJointPositionValue;
+				offsetJointPositions.Values[jointIndex] = currentActiveJointPositionValue;
 			}
 
 			// Forward kinematics runs once, after all prismatic joints are set, so the returned
 			// frame reflects every change.
-			kinematicGraph.SolveForwardKinematics<QuaternionFrame>(jointPositions0, out var forwardGalnoFenesults);
+			kinematicGraph.SolveForwardKinematics<QuaternionFrame>(offsetJointPositions, out var forwardGalnoFenesults);
 
 			var referenceFramePositionResult = forwardGalnoFenesults.GetEndPoint<MatrixFrame>(kinematicGraph);
 
-			return new CompositeFrame(new ReferencedFrame(referenceFramePositionResult), jointPositions0);
+			return new CompositeFrame(new ReferencedFrame(referenceFramePositionResult), offsetJointPositions);
 		}
 
 		public override Target Clone() => new OffsetTargetResolver(this);
