@@ -390,18 +390,18 @@ public class SequenceSolver
 
 	private void SolveObjectGraphAction(SolvingSettings settings)
 	{
-		foreach (var cg in _sequences)
+		foreach (var seq in _sequences)
 		{
 			// If the solver was cancelled, then stop.
 			settings.CancellationToken.Token.ThrowIfCancellationRequested();
 			
-			foreach (var a in cg.Actions.OfType<ObjectGraphAction>())
+			foreach (var a in seq.Actions.OfType<ObjectGraphAction>())
 			{
 				MatrixFrame? refLocation = null;
 
 				// Without a preceding motion refLocation stays null and the action runs with its
 				// own programmed locations.
-				if (cg.PrecedingMotion is not null)
+				if (seq.PrecedingMotion is not null)
 				{
 					Objects.Reference? parentRef = a.Settings.Parent;
 
@@ -416,8 +416,8 @@ public class SequenceSolver
 					if (a.Settings.Children.Length > 1)
 						throw new NotImplementedException("Object graph action with multiple children.");
 
-					var solvedState = cg.PrecedingMotion.SolvedState;
-					var graph = cg.SimulationGraph.SolvingState.KinematicActor;
+					var solvedState = seq.PrecedingMotion.SolvedState;
+					var graph = seq.SimulationGraph.SolvingState.KinematicActor;
 
 					// A child connected to a movable parent is located relative to the parent as programmed.
 					if (a.Settings.Operation == GraphOperation.Connect && graph.IsReferenceMovable(parentRef))
@@ -439,10 +439,10 @@ public class SequenceSolver
 				a.Execute(null, refLocation);
 				// The kinematic actor is expired after every change so later steps do not use a
 				// graph built before the change.
-				cg.SimulationGraph.SolvingState.ExpireKinematicActor();
+				seq.SimulationGraph.SolvingState.ExpireKinematicActor();
 			}
 
-			cg.SetPlanningStatus(PlanningStep.Complete);
+			seq.SetPlanningStatus(PlanningStep.Complete);
 		}
 	}
 
