@@ -308,14 +308,14 @@ public class SequenceSolver
 		// a known duration adds nothing, so the next action starts at the same time.
 		foreach (var seq in _sequences)
 		{
-			var seqToExecute = seq.StartTime;
+			var actionStartTime = seq.StartTime;
 
 			foreach (var action in seq.Actions)
 			{
-				action.StartTime = seqToExecute;
+				action.StartTime = actionStartTime;
 
 				if (action is IKnownDurationAction da)
-					seqToExecute += da.Duration;
+					actionStartTime += da.Duration;
 			}
 		}
 
