@@ -61,18 +61,17 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects {
                         ? parent.Faces[i.Index]
                         : parent.Loops[i.Index].Face;
                     // Starting at MaxValue makes the first edge checked always win.
-                    var length = double.MaxValue;
-                    var array = f.AdjacentEdges();
-                    foreach (var index in array) {
-                        var edge2 = parent.Edges[index];
-                        edge2.ClosestPoint(result, out var uu);
-                        var p2 = edge2.PointAt(uu);
-                        var num = result.DistanceTo(p2);
-                        if (num >= length) continue;
-                        length = num;
-                        edge = edge2;
+                    var closestDistance = double.MaxValue;
+                    foreach (var index in f.AdjacentEdges()) {
+                        var candidate = parent.Edges[index];
+                        candidate.ClosestPoint(result, out var uu);
+                        var edgePoint = candidate.PointAt(uu);
+                        var distance = result.DistanceTo(edgePoint);
+                        if (distance >= closestDistance) continue;
+                        closestDistance = distance;
+                        edge = candidate;
                         // A zero distance cannot be beaten, so the search stops early.
-                        if (Precision.AlmostEqual(length, 0d)) break;
+                        if (Precision.AlmostEqual(closestDistance, 0d)) break;
                     }
                     break;
             }
@@ -138,33 +137,32 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects {
         #region Constructor(s)
         public CurveOnMesh(Mesh parent, Point3d point, Guid? parentIdentity = null) : base(parent, parentIdentity) {
             // A max distance of 0 means the search has no distance limit.
-            var point2 = parent.ClosestMeshPoint(point, 0);
+            var meshPoint = parent.ClosestMeshPoint(point, 0);
 
             // EdgeIndex is -1 when the closest point does not lie on an edge.
-            if (point2.EdgeIndex > -1) {
+            if (meshPoint.EdgeIndex > -1) {
                 // The stored value is a topology edge index and is resolved through TopologyEdges.
-                Index = point2.EdgeIndex;
+                Index = meshPoint.EdgeIndex;
 
                 return;
             }
 
             // When neither an edge nor a face is found, Index stays at its default of 0.
-            if (point2.FaceIndex > -1) {
-                var num = double.MaxValue;
-                var edgesForFace = parent.TopologyEdges.GetEdgesForFace(point2.FaceIndex);
+            if (meshPoint.FaceIndex > -1) {
+                var closestDistance = double.MaxValue;
+                var edgesForFace = parent.TopologyEdges.GetEdgesForFace(meshPoint.FaceIndex);
                 for (var i = 0; i < edgesForFace.Length; i++) {
-                    var num2 = edgesForFace[i];
-                    var line = parent.TopologyEdges.EdgeLine(num2);
+                    var edgeIndex = edgesForFace[i];
+                    var line = parent.TopologyEdges.EdgeLine(edgeIndex);
                     var nurbsCurve = line.ToNurbsCurve();
-                    nurbsCurve.ClosestPoint(point2.Point, out var uu);
-                    var b = nurbsCurve.PointAt(uu);
-                    var point4 = point2.Point;
-                    var num3 = point4.DistanceTo(b);
-                    if (num3 >= num) continue;
-                    num = num3;
-                    Index = num2;
+                    nurbsCurve.ClosestPoint(meshPoint.Point, out var uu);
+                    var edgePoint = nurbsCurve.PointAt(uu);
+                    var distance = meshPoint.Point.DistanceTo(edgePoint);
+                    if (distance >= closestDistance) continue;
+                    closestDistance = distance;
+                    Index = edgeIndex;
                     // A zero distance cannot be beaten, so the search stops early.
-                    if (Precision.AlmostEqual(num, 0d)) break;
+                    if (Precision.AlmostEqual(closestDistance, 0d)) break;
                 }
 
                 return;
