@@ -15,19 +15,18 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers {
         /// </summary>
         public static Point3d[] CullDuplicates(this IEnumerable<Point3d> points, Length proximity, out int[] culledIndices) {
             // The length value is turned into a plain double in model units for the tolerance.
-            var num = Converter<Length, double>.From(proximity);
-            var array = Point3d.CullDuplicates(points, num);
-            var list = new List<int>();
+            var tolerance = Converter<Length, double>.From(proximity);
+            var culled = Point3d.CullDuplicates(points, tolerance);
+            var indices = new List<int>();
             // The sequence is enumerated again here, so points must yield the same items on every
             // pass.
             var point3dList = new Point3dList(points);
-            for (var i = 0; i < array.Length; i++) {
-                var point3d = array[i];
-                list.Add(point3dList.ClosestIndex(point3d));
+            for (var i = 0; i < culled.Length; i++) {
+                indices.Add(point3dList.ClosestIndex(culled[i]));
             }
 
-            culledIndices = list.ToArray();
-            return array.ToArray();
+            culledIndices = indices.ToArray();
+            return culled.ToArray();
         }
     }
 }
