@@ -319,28 +319,28 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
             var count = target.Faces.Count;
             // Starts at int.MaxValue so the first loop test sees a change and at least one quality
             // check runs on the unreduced copy.
-            var count1 = int.MaxValue;
+            var previousCount = int.MaxValue;
             Mesh result = null;
 
             // keep reducing as long as the reduced mesh is acceptable and its face count changes
             while (ValidateQuality(mesh, target,
                        Converter<Length, double>.From(deviationTolerance ?? _defaultDeviationTolerance),
-                       toleratedDeviatingPointsPercentage / 100, out _) && count != count1)
+                       toleratedDeviatingPointsPercentage / 100, out _) && count != previousCount)
             {
                 // Copy taken before reducing again, so a later pass that fails the check cannot
                 // alter the returned mesh.
                 result = target.DuplicateMesh();
-                count1 = count;
+                previousCount = count;
 
                 // use reductionIterationRatio as percentage of current mesh to reduce
-                var count2 = (int) Math.Ceiling(count * (1 - reductionIterationRatio));
+                var targetCount = (int) Math.Ceiling(count * (1 - reductionIterationRatio));
 
                 // A failed reduction stops the loop and keeps the last accepted copy in result.
-                if (!target.Reduce(count2, true, 10, false)) break;
+                if (!target.Reduce(targetCount, true, 10, false)) break;
 
                 // stop once face count is stable
                 count = target.Faces.Count;
-                if (count == count1) break;
+                if (count == previousCount) break;
             }
 
             // If the first check already fails, result is still null and this line throws; an
