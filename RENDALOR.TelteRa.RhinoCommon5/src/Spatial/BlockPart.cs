@@ -58,9 +58,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             frame = part.Frame;
             boundingBox = part.BoundingBox;
             centroid = part.Centroid;
-            highQualityMesh = part.HighQualityMeshId.HasValue ? activeDoc.Objects.Find(part.HighQualityMeshId.Value)?.Geometry as Mesh : (Mesh)null;
-            mediumQualityMesh = part.MediumQualityMeshId.HasValue ? activeDoc.Objects.Find(part.MediumQualityMeshId.Value)?.Geometry as Mesh : (Mesh)null;
-            lowQualityMesh = part.LowQualityMeshId.HasValue ? activeDoc.Objects.Find(part.LowQualityMeshId.Value)?.Geometry as Mesh : (Mesh)null;
+            highQualityMesh = part.HighQualityMeshId.HasValue ? activeDoc.Objects.Find(part.HighQualityMeshId.Value)?.Geometry as Mesh : null;
+            mediumQualityMesh = part.MediumQualityMeshId.HasValue ? activeDoc.Objects.Find(part.MediumQualityMeshId.Value)?.Geometry as Mesh : null;
+            lowQualityMesh = part.LowQualityMeshId.HasValue ? activeDoc.Objects.Find(part.LowQualityMeshId.Value)?.Geometry as Mesh : null;
             documentObject = part.DocumentObject;
         }
 
@@ -95,7 +95,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
         /// shared.
         /// </summary>
         protected BlockPart(BlockPart clonee)
-          : base((GenericVertex)clonee, false)
+          : base(clonee, false)
         {
             this._isBlock = clonee.IsBlock;
             this._transform = clonee.Transform;
@@ -104,7 +104,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             this._highQualityMeshId = clonee.HighQualityMeshId;
             this._mediumQualityMeshId = clonee.MediumQualityMeshId;
             this._lowQualityMeshId = clonee.LowQualityMeshId;
-            this._tags = new HashSet<Tag>((IEnumerable<Tag>)clonee.Tags);
+            this._tags = new HashSet<Tag>(clonee.Tags);
             this._block = clonee._block;
             this._docObject = clonee._docObject;
         }
@@ -162,7 +162,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
                 this.OnPropertyChanged("BoundingBox");
                 // Resets TransformedBoundingBox to an untransformed copy of the new box; it stays
                 // that way until CacheMeshes runs with a non-identity transform.
-                this.TransformedBoundingBox = this._boundingBox.HasValue ? new Box?(new Box(this._boundingBox.Value.Plane, (GeometryBase)this._boundingBox.Value.ToBrep())) : new Box?();
+                this.TransformedBoundingBox = this._boundingBox.HasValue ? new Box?(new Box(this._boundingBox.Value.Plane, this._boundingBox.Value.ToBrep())) : new Box?();
             }
         }
 
@@ -229,7 +229,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             get => this._tags;
             private set
             {
-                if (object.Equals((object)this._tags, (object)value))
+                if (object.Equals(this._tags, value))
                     return;
                 this._tags = value;
                 this.OnPropertyChanged("Tags");
@@ -248,7 +248,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
         /// </summary>
         public RhinoObject DocumentObject => this._docObject ?? this.FindDocumentObject();
 
-        public override GenericVertex Clone() => (GenericVertex)new BlockPart(this);
+        public override GenericVertex Clone() => new BlockPart(this);
 
         /// <summary>
         /// Keeps the alias text before the first '{'; an alias with no brace is returned whole.
@@ -258,7 +258,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
         public virtual RhinoObject FindDocumentObject(RhinoDoc doc = null)
         {
             if (this.Identity == null)
-                return (RhinoObject)null;
+                return null;
             if (doc == null)
                 doc = RhinoDoc.ActiveDoc;
             return doc.Objects.Find(this.Identity.GUID);
@@ -267,7 +267,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
         public InstanceDefinition FindBlockInstance(RhinoDoc doc = null)
         {
             if (this.Identity == null)
-                return (InstanceDefinition)null;
+                return null;
             if (doc == null)
                 doc = RhinoDoc.ActiveDoc;
             return doc.InstanceDefinitions.Find(this.Identity.GUID, true);
@@ -290,11 +290,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
         public Mesh GetMesh(BlockAssembly assembly, RhinoDoc doc, Guid? id)
         {
             if (!id.HasValue)
-                return (Mesh)null;
+                return null;
             // The mesh cache is rebuilt when the assembly has moved since the last call, or when
             // the requested id is Guid.Empty; any other id is served from the cache without
             // checking the document again.
-            if (id == Guid.Empty || !object.Equals((object)this._lastKnownAssemblyLocation, (object)assembly.Location))
+            if (id == Guid.Empty || !object.Equals(this._lastKnownAssemblyLocation, assembly.Location))
             {
                 Transform toBogieLocation = PlaneHelpers.GetTransformTo(Plane.WorldXY, assembly.Location);
                 this._lastKnownAssemblyLocation = new Plane?(assembly.Location);
@@ -333,7 +333,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             }
             // Requires BoundingBox to have a value; if it is null, reading Value throws after the
             // meshes have already been cached.
-            Box box = new Box(this.BoundingBox.Value.Plane, (GeometryBase)this.BoundingBox.Value.ToBrep());
+            Box box = new Box(this.BoundingBox.Value.Plane, this.BoundingBox.Value.ToBrep());
             if (flag)
             {
                 box.Transform(toBogieLocation);
