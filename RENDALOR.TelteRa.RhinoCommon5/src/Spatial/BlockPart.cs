@@ -296,47 +296,47 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             // checking the document again.
             if (id == Guid.Empty || !object.Equals(this._lastKnownAssemblyLocation, assembly.Location))
             {
-                Transform toBogieLocation = PlaneHelpers.GetTransformTo(Plane.WorldXY, assembly.Location);
+                Transform toAssemblyLocation = PlaneHelpers.GetTransformTo(Plane.WorldXY, assembly.Location);
                 this._lastKnownAssemblyLocation = new Plane?(assembly.Location);
-                this.CacheMeshes(toBogieLocation, doc);
+                this.CacheMeshes(toAssemblyLocation, doc);
             }
             // Throws KeyNotFoundException if the id was never cached, for example an id that is
             // not one of this part's three mesh ids, or Guid.Empty, which CacheMeshes skips.
             return this._meshCache[id.Value];
         }
 
-        private void CacheMeshes(Transform toBogieLocation, RhinoDoc doc = null)
+        private void CacheMeshes(Transform toAssemblyLocation, RhinoDoc doc = null)
         {
             // An identity transform means the assembly sits at world XY, so the copies are stored
             // unmoved and TransformedBoundingBox is left as it is.
-            bool flag = toBogieLocation != Rhino.Geometry.Transform.Identity;
+            bool isMoved = toAssemblyLocation != Rhino.Geometry.Transform.Identity;
             if (doc == null)
                 doc = RhinoDoc.ActiveDoc;
-            Guid?[] guidArray = new Guid?[3]
+            Guid?[] meshIds = new Guid?[3]
             {
         this.HighQualityMeshId,
         this.MediumQualityMeshId,
         this.LowQualityMeshId
             };
-            for (int index = 0; index < guidArray.Length; ++index)
+            for (int index = 0; index < meshIds.Length; ++index)
             {
-                Guid? nullable = guidArray[index];
-                if (nullable.HasValue && nullable.Value != Guid.Empty)
+                Guid? meshId = meshIds[index];
+                if (meshId.HasValue && meshId.Value != Guid.Empty)
                 {
                     // The mesh is duplicated so that moving the cached copy never changes the
                     // geometry held by the document object.
-                    Mesh mesh = ((Mesh)doc.Objects.Find(nullable.Value).Geometry).DuplicateMesh();
-                    if (flag)
-                        MeshHelpers.TransformAndHeal(mesh, toBogieLocation);
-                    this._meshCache[nullable.Value] = mesh;
+                    Mesh mesh = ((Mesh)doc.Objects.Find(meshId.Value).Geometry).DuplicateMesh();
+                    if (isMoved)
+                        MeshHelpers.TransformAndHeal(mesh, toAssemblyLocation);
+                    this._meshCache[meshId.Value] = mesh;
                 }
             }
             // Requires BoundingBox to have a value; if it is null, reading Value throws after the
             // meshes have already been cached.
             Box box = new Box(this.BoundingBox.Value.Plane, this.BoundingBox.Value.ToBrep());
-            if (flag)
+            if (isMoved)
             {
-                box.Transform(toBogieLocation);
+                box.Transform(toAssemblyLocation);
                 this.TransformedBoundingBox = new Box?(box);
             }
         }
