@@ -66,18 +66,17 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
                 InitialLocation = Location;
             }
 
-            var mapper2 = (RhinoVisualMapper)mapper;
             // The clipping box is widened to include both the start origin and the current origin.
-            mapper2.UpdateClippingBox(new List<Point3d>{InitialLocation.Origin, Location.Origin});
+            ((RhinoVisualMapper)mapper).UpdateClippingBox(new List<Point3d>{InitialLocation.Origin, Location.Origin});
 
             return result;
         }
 
         public override bool InitializeRemoval()
         {
-            if (Represented is ILocatable locatable2)
+            if (Represented is ILocatable locatable)
             {
-                locatable2.ExpireCache();
+                locatable.ExpireCache();
             }
 
             return base.InitializeRemoval();
