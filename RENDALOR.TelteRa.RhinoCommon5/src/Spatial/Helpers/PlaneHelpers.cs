@@ -54,17 +54,17 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers {
         public static Plane AlignAxis(this Plane plane, Axis axis, bool flip, Vector3d direction, bool project) {
             // Flipping happens before projection, so a flipped direction is projected with its
             // reversed sign.
-            var ppp = flip ? -direction : direction;
+            var alignedDirection = flip ? -direction : direction;
             var origin = new Point3d(plane.Origin);
             // Projection moves the origin by the direction, drops it back onto the plane and takes
             // the offset from the origin. A direction along the plane normal therefore becomes a
             // zero vector.
             if (project) {
-                origin.Transform(Transform.Translation(ppp));
+                origin.Transform(Transform.Translation(alignedDirection));
                 // For a plane at the origin with Z up, a direction (1, 0, 5) becomes (1, 0, 0).
-                ppp = plane.ClosestPoint(origin) - plane.Origin;
+                alignedDirection = plane.ClosestPoint(origin) - plane.Origin;
             }
-            var o = new Plane(plane);
+            var result = new Plane(plane);
             // The plane normal is used as the second axis that fixes the rotation around the
             // aligned axis. A direction parallel to it cannot span a plane, so the parallel
             // branches build the frame from the direction alone.
@@ -73,46 +73,46 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers {
                 case Axis.X:
                     // IsParallelTo returns 1 or -1 for parallel and antiparallel vectors, and 0
                     // otherwise. Both nonzero cases take this branch.
-                    if (reference.IsParallelTo(ppp) != 0) {
-                        var normal = new Plane(plane.Origin, ppp);
-                        o = new Plane(normal.Origin, normal.ZAxis, normal.YAxis);
+                    if (reference.IsParallelTo(alignedDirection) != 0) {
+                        var normal = new Plane(plane.Origin, alignedDirection);
+                        result = new Plane(normal.Origin, normal.ZAxis, normal.YAxis);
                     }
                     else {
-                        var aligned = new Plane(plane.Origin, ppp, reference);
+                        var aligned = new Plane(plane.Origin, alignedDirection, reference);
                         // Negating the aligned Z keeps the new frame right-handed with the
                         // direction as X.
-                        o = new Plane(aligned.Origin, aligned.XAxis, -aligned.ZAxis);
+                        result = new Plane(aligned.Origin, aligned.XAxis, -aligned.ZAxis);
                     }
                     break;
                 case Axis.Y:
-                    if (reference.IsParallelTo(ppp) != 0) {
-                        var normal = new Plane(plane.Origin, ppp);
-                        o = new Plane(normal.Origin, normal.XAxis, normal.ZAxis);
+                    if (reference.IsParallelTo(alignedDirection) != 0) {
+                        var normal = new Plane(plane.Origin, alignedDirection);
+                        result = new Plane(normal.Origin, normal.XAxis, normal.ZAxis);
                     }
                     else {
-                        var aligned = new Plane(plane.Origin, ppp, reference);
+                        var aligned = new Plane(plane.Origin, alignedDirection, reference);
                         // The axes are reordered so that the direction ends up as the Y axis of
                         // the result.
-                        o = new Plane(aligned.Origin, aligned.ZAxis, aligned.XAxis);
+                        result = new Plane(aligned.Origin, aligned.ZAxis, aligned.XAxis);
                     }
                     break;
                 case Axis.Z:
                     // For Z alignment the reference switches to the X axis, since the Z axis
                     // itself is what gets replaced.
                     reference = plane.XAxis;
-                    if (reference.IsParallelTo(ppp) != 0) {
-                        o = new Plane(plane.Origin, ppp);
+                    if (reference.IsParallelTo(alignedDirection) != 0) {
+                        result = new Plane(plane.Origin, alignedDirection);
                     }
                     else {
-                        var aligned = new Plane(plane.Origin, ppp, reference);
+                        var aligned = new Plane(plane.Origin, alignedDirection, reference);
                         // The axes are reordered so that the direction ends up as the Z axis of
                         // the result.
-                        o = new Plane(aligned.Origin, aligned.YAxis, aligned.ZAxis);
+                        result = new Plane(aligned.Origin, aligned.YAxis, aligned.ZAxis);
                     }
                     break;
             }
             // An Axis value without a case returns an unchanged copy of the input plane.
-            return o;
+            return result;
         }
 
         /// <summary>
