@@ -177,10 +177,10 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
         // candidate.
         var pIndex = new PointCloud(v).ClosestPoint(point);
 
-        var gg = v[pIndex];
+        var nearestVertex = v[pIndex];
 
         // snap to nearest val if close enough
-        if (gg.DistanceTo(point) <= snapTolerance)
+        if (nearestVertex.DistanceTo(point) <= snapTolerance)
         {
           result.Add(indexList[pIndex]);
           return result.ToArray();
