@@ -81,12 +81,12 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
             {
                 // One metre in document length units, used as the half-width of the clipping box
                 // across the axis.
-                var hundo = LengthConverter.From((m) 1d);
+                var oneMetre = LengthConverter.From((m) 1d);
                 var clipper = Mesh.CreateFromBox(
                     new Box(
                         InitialLocation,
-                        new Interval(-hundo, +hundo),
-                        new Interval(-hundo, +hundo),
+                        new Interval(-oneMetre, +oneMetre),
+                        new Interval(-oneMetre, +oneMetre),
                         new Interval(LengthConverter.From(base.Represented.Position.Range.Min), LengthConverter.From(base.Represented.Position.Range.Max))
                     ),
                     1, 1, 1);
@@ -278,18 +278,18 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
             else
                 MaxSegment = Line.Unset;
 
-            var l = LengthConverter.From((m) 1d);
-            var u = l / PrismaticMajorSteps;
-            var un = u / PrismaticMinorSteps;
+            var unitSpacing = LengthConverter.From((m) 1d);
+            var majorSpacing = unitSpacing / PrismaticMajorSteps;
+            var minorSpacing = majorSpacing / PrismaticMinorSteps;
             // With 10 major and 10 minor steps, the minor spacing is 1 m / 100 = 1 cm, a major
             // tick falls every 10 cm and a unit tick every 1 m.
             var unitSteps = PrismaticMajorSteps * PrismaticMinorSteps;
 
             // The capacities are only size hints taken from the axis length. For a 2 m axis these
             // are 2, 20 and 200.
-            _pjUnitTicks = new List<Line>((int)Math.Ceiling(_pjAxisLength / l));
-            _pjMajorTicks = new List<Line>((int)Math.Ceiling(_pjAxisLength / u));
-            _pjMinorTicks = new List<Line>((int)Math.Ceiling(_pjAxisLength / un));
+            _pjUnitTicks = new List<Line>((int)Math.Ceiling(_pjAxisLength / unitSpacing));
+            _pjMajorTicks = new List<Line>((int)Math.Ceiling(_pjAxisLength / majorSpacing));
+            _pjMinorTicks = new List<Line>((int)Math.Ceiling(_pjAxisLength / minorSpacing));
 
             var spanDirection = _zeroFrame.YAxis;
             var boundDirection = _zeroFrame.ZAxis;
@@ -298,7 +298,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
 
             if (MinSegment != Line.Unset)
             {
-                var list = MinSegment.ToNurbsCurve().DivideByLength(un, true, out arr)?.ToList();
+                var list = MinSegment.ToNurbsCurve().DivideByLength(minorSpacing, true, out arr)?.ToList();
                 // Index 0 is the segment's start point, which is either the origin or a travel
                 // limit. It is skipped so that neither point gets a scale tick; both are drawn
                 // separately.
@@ -315,7 +315,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
 
             if (MaxSegment != Line.Unset)
             {
-                var list = MaxSegment.ToNurbsCurve().DivideByLength(un, true, out arr)?.ToList();
+                var list = MaxSegment.ToNurbsCurve().DivideByLength(minorSpacing, true, out arr)?.ToList();
                 if (list != null) for (var i = 1; i < list.Count; i++)
                 {
                     if (i % unitSteps == 0)
@@ -438,7 +438,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
             var size = offset * 1.5;
             var bound = size * 1.5;
             // Angular spacing of the dial ticks: pi/18 rad, so 36 steps cover one full turn.
-            var move = 0.17453292519943295;
+            var tickSpacing = 0.17453292519943295;
 
             var rebuild = _rjSpiral == null || !_rjSpiral.IsValid;
             if (rebuild)
@@ -453,9 +453,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
                 _zeroFrame.Transform(TransformObject.Translation(InitialLocation.XAxis * size));
                 var zeroCorners = new Rhino.Display.Text3d("Ø", Plane.WorldXY, size).BoundingBox.GetCorners();
                 _zeroFrame.Transform(TransformObject.Translation(-_zeroFrame.XAxis * zeroCorners[0].DistanceTo(zeroCorners[1]) / 2));
-                var move2 = TransformObject.Translation(InitialLocation.ZAxis * bound);
-                _minFrame.Transform(move2);
-                _maxFrame.Transform(move2);
+                var lift = TransformObject.Translation(InitialLocation.ZAxis * bound);
+                _minFrame.Transform(lift);
+                _maxFrame.Transform(lift);
             }
 
             if (_rjSpiral.IsValid) pipeline.DrawCurve(_rjSpiral, FaintColor, 1);
@@ -465,15 +465,15 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
                 _rjRegularTicks = new List<Line>();
                 for (var p = 0; p < 36; p++)
                 {
-                    var angle2 = p * move;
+                    var angle = p * tickSpacing;
                     // Steps that land on a multiple of 90 degrees are left out here. The
                     // quarter-turn ticks below draw those angles in the accent color, so drawing
                     // them twice would stack two ticks.
-                    var v = (int)Math.Round(angle2 / (Math.PI / 2));
-                    // The 0.001 rad tolerance absorbs rounding in p * move. For example, p = 9
+                    var v = (int)Math.Round(angle / (Math.PI / 2));
+                    // The 0.001 rad tolerance absorbs rounding in p * tickSpacing. For example, p = 9
                     // gives 1.5707963..., which must be treated as exactly pi/2.
-                    if (Math.Abs(angle2 - v * Math.PI / 2) > 0.001)
-                        _rjRegularTicks.AddRange(CreateTicks(InitialLocation, angle2, _rjSpiral, offset, false, false, false));
+                    if (Math.Abs(angle - v * Math.PI / 2) > 0.001)
+                        _rjRegularTicks.AddRange(CreateTicks(InitialLocation, angle, _rjSpiral, offset, false, false, false));
                 }
             }
 
