@@ -386,18 +386,18 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			// Samples with a parameter in 0..entry form the straight section before the blend.
 			// Those in exit..1 form the section after it.
 			var entryParameter = Represented.Geometry.EntryStraightSectionPositionParameter;
-			var straightIntervalOfInterest = new Interval(
+			var preBlendInterval = new Interval(
 				0,
 				entryParameter);
 			// An entry parameter of 0 means there is no section before the blend. Without this
 			// check, samples at parameter 0 would still match the interval.
 			var hasPreBlendSection = entryParameter > 0;
 
-			var blendedPhase = Represented.Geometry.ExitStraightSectionPositionParameter;
-			var straightIntervalOfInterest2 = new Interval(
-				blendedPhase,
+			var exitParameter = Represented.Geometry.ExitStraightSectionPositionParameter;
+			var postBlendInterval = new Interval(
+				exitParameter,
 				1);
-			var hasPostBlendSection = blendedPhase < 1;
+			var hasPostBlendSection = exitParameter < 1;
 
 			// In joint space, or with no reference, the world positions are the absolute solved
 			// positions. Otherwise the relative positions are placed in the reference plane.
@@ -419,11 +419,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 
 				// The pre-blend test runs first, so a sample that falls in both intervals counts
 				// as pre-blend.
-				if (hasPreBlendSection && straightIntervalOfInterest.IncludesParameter(sample.Parameter))
+				if (hasPreBlendSection && preBlendInterval.IncludesParameter(sample.Parameter))
 				{
 					PreBlendSamples.Add(sample);
 				}
-				else if (hasPostBlendSection && straightIntervalOfInterest2.IncludesParameter(sample.Parameter))
+				else if (hasPostBlendSection && postBlendInterval.IncludesParameter(sample.Parameter))
 				{
 					PostBlendSamples.Add(sample);
 				}
@@ -796,8 +796,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			var constraints = Represented.Settings.KinematicSettings?.TargetConstraints;
 			if (constraints == null) return;
 
-			var cc = constraints.AdditionalFreedom;
-			if (cc == null || !cc.IsValid) return;
+			var freedom = constraints.AdditionalFreedom;
+			if (freedom == null || !freedom.IsValid) return;
 
 			var size = GetFrameSize() * 0.5;
 			// The static radius must be set before DrawRotationFreedom runs, because that static
@@ -811,18 +811,18 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			var zRotate = false;
 			var zTranslate = false;
 
-			if (!cc.IsOrientationFixed)
+			if (!freedom.IsOrientationFixed)
 			{
-				xRotate = !cc.IsXRotationConstrained;
-				yRotate = !cc.IsYRotationConstrained;
-				zRotate = !cc.IsZRotationConstrained;
+				xRotate = !freedom.IsXRotationConstrained;
+				yRotate = !freedom.IsYRotationConstrained;
+				zRotate = !freedom.IsZRotationConstrained;
 			}
 
-			if (!cc.IsPositionFixed)
+			if (!freedom.IsPositionFixed)
 			{
-				xTranslate = !cc.IsXTranslationConstrained;
-				yTranslate = !cc.IsYTranslationConstrained;
-				zTranslate = !cc.IsZTranslationConstrained;
+				xTranslate = !freedom.IsXTranslationConstrained;
+				yTranslate = !freedom.IsYTranslationConstrained;
+				zTranslate = !freedom.IsZTranslationConstrained;
 			}
 
 			if (xRotate)
@@ -831,38 +831,38 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 				// along that axis.
 				DrawRotationFreedom(pipeline,
 					new Plane(new Point3d(Location.Origin + (Location.XAxis * size)), Location.XAxis),
-					cc.XRotation, XColor);
+					freedom.XRotation, XColor);
 			}
 
 			if (yRotate)
 			{
 				DrawRotationFreedom(pipeline,
 					new Plane(new Point3d(Location.Origin + (Location.YAxis * size)), Location.YAxis),
-					cc.YRotation, YColor);
+					freedom.YRotation, YColor);
 			}
 
 			if (zRotate)
 			{
 				DrawRotationFreedom(pipeline,
 					new Plane(new Point3d(Location.Origin + (Location.ZAxis * size)), Location.ZAxis),
-					cc.ZRotation, ZColor);
+					freedom.ZRotation, ZColor);
 			}
 
 			if (xTranslate)
 			{
 				// Translation ranges are offsets along the world X, Y and Z coordinates of the
 				// frame origin.
-				DrawTranslationFreedom(pipeline, Location, RENDALOR.Spatial.Axis.X, cc.XTranslation);
+				DrawTranslationFreedom(pipeline, Location, RENDALOR.Spatial.Axis.X, freedom.XTranslation);
 			}
 
 			if (yTranslate)
 			{
-				DrawTranslationFreedom(pipeline, Location, RENDALOR.Spatial.Axis.Y, cc.YTranslation);
+				DrawTranslationFreedom(pipeline, Location, RENDALOR.Spatial.Axis.Y, freedom.YTranslation);
 			}
 
 			if (zTranslate)
 			{
-				DrawTranslationFreedom(pipeline, Location, RENDALOR.Spatial.Axis.Z, cc.ZTranslation);
+				DrawTranslationFreedom(pipeline, Location, RENDALOR.Spatial.Axis.Z, freedom.ZTranslation);
 			}
 		}
 
