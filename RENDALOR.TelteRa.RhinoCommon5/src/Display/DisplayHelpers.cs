@@ -69,10 +69,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display
             }
 
             // Both nullable values were filled above, so reading .Value here cannot throw.
-            var thicknessValue = isHighlighted ? highlightedThickness : defaultThickness;
-            thickness = thicknessValue.Value;
-            var colorValue = isHighlighted ? highlightedColor : defaultColor;
-            color = colorValue.Value;
+            thickness = (isHighlighted ? highlightedThickness : defaultThickness).Value;
+            color = (isHighlighted ? highlightedColor : defaultColor).Value;
             material = isHighlighted ? highlightedMaterial : defaultMaterial;
         }
 
