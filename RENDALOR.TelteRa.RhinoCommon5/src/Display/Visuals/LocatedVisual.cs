@@ -124,16 +124,16 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals
         /// <summary>
         /// Only part visuals are refreshed, and only when their cache is built or can be built.
         /// </summary>
-        private readonly Action<IVisualMapper, IObjectGraphVertex> _refreshLocationAction = (a, vertex) =>
+        private readonly Action<IVisualMapper, IObjectGraphVertex> _refreshLocationAction = (mapper, vertex) =>
         {
-            if (a.TryGetVisual(vertex, out var visual)
+            if (mapper.TryGetVisual(vertex, out var visual)
                 && visual is PartVisual part
                 && part.EnsureCache())
                 part.RefreshLocation(false, true, null);
         };
-        private readonly Action<IVisualMapper, IObjectGraphVertex> _clearCacheAction = (p, vertex) =>
+        private readonly Action<IVisualMapper, IObjectGraphVertex> _clearCacheAction = (mapper, vertex) =>
         {
-            if (p.TryGetVisual(vertex, out var visual)
+            if (mapper.TryGetVisual(vertex, out var visual)
                 && visual is IRhinoReferencedVisual rhinoRefVis)
                 rhinoRefVis.ClearCache();
         };
