@@ -42,7 +42,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Diagnosis
 					{
 						// Keys or collided items without a mapped PartVisual are skipped silently;
 						// a part may appear in both lists or more than once.
-						if (Mapper.TryGetVisual((IIdentifiable)key.Key, out IVisual visual))
+						if (Mapper.TryGetVisual(key.Key, out IVisual visual))
 						{
 							PartVisual pv = visual as PartVisual;
 							if (pv != null)
