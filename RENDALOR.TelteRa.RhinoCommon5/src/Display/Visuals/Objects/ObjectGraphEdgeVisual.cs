@@ -44,7 +44,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
 
             if (toReturn)
             {
-                RebuildNeighboringVisuals(Mapper, (IObjectGraphEdge)Represented);
+                RebuildNeighboringVisuals(Mapper, Represented);
             }
 
             return toReturn;
