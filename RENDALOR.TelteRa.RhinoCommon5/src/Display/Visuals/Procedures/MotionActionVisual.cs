@@ -17,7 +17,7 @@ using System.Linq;
 namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 {
 
-	using Display = System.Drawing.Color;
+	using Color = System.Drawing.Color;
 
 	[Visual(typeof(MotionAction))]
 	public class MotionActionVisual : LocatedVisual<MotionAction>, IRhinoReferencedVisual, IRhinoActionVisual, IRhinoBlockingActionVisual
@@ -741,7 +741,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 
 		private void DrawTarget(DisplayPipeline pipeline)
 		{
-			Display color = IsSelected ? EmphasisColor : NeutralColor;
+			Color color = IsSelected ? EmphasisColor : NeutralColor;
 			int lineThickness = 1;
 			var isAlerted = false;
 
@@ -876,7 +876,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			var from = new Point3d(frame.Origin);
 			var to = new Point3d(frame.Origin);
 
-			Display color = default;
+			Color color = default;
 
 			switch (axis)
 			{
@@ -900,7 +900,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			pipeline.DrawDottedLine(from, to, color);
 		}
 
-		private static void DrawRotationFreedom(DisplayPipeline pipeline, Plane frame, Units.UnitizedInterval<Units.Angle.rad> range, Display color)
+		private static void DrawRotationFreedom(DisplayPipeline pipeline, Plane frame, Units.UnitizedInterval<Units.Angle.rad> range, Color color)
 		{
 			// The range is used as an angle interval in radians, so both arcs sweep exactly the
 			// allowed rotation.
@@ -1029,21 +1029,21 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 
 			if (RelativeSamplePositionsInWorld.Count < 1) return;
 
-			List<Display> colors;
+			List<Color> colors;
 			// Below the standard alert level every sample is neutral. An alerted motion that is
 			// not selected uses one emphasis colour. Per-sample colours are only used when it is
 			// selected.
 			if (Represented.Timeline.NotificationLevel < AlertLevel.Remark)
 			{
-				colors = new List<Display>() { NeutralColor };
+				colors = new List<Color>() { NeutralColor };
 			}
 			else if (!IsSelected)
 			{
-				colors = new List<Display>() { EmphasisColor };
+				colors = new List<Color>() { EmphasisColor };
 			}
 			else
 			{
-				colors = new List<Display>(RelativeSamplePositionsInWorld.Count);
+				colors = new List<Color>(RelativeSamplePositionsInWorld.Count);
 				foreach (var sample in RelativeSamplePositionsInWorld.Keys)
 				{
 					// Geometry and notification has highest priority
@@ -1070,7 +1070,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 				// Sections below the standard level are not highlighted.
 				if (sectionRange.NotificationLevel < AlertLevel.Remark) continue;
 
-				Display color = VisualHelpers.GetColor(sectionRange.NotificationLevel);
+				Color color = VisualHelpers.GetColor(sectionRange.NotificationLevel);
 
 				int thickness = (int)(RhinoDisplaySettings.DpiScaling *
 					(int)VisualHelpers.GetEmphasis(sectionRange.NotificationLevel));
@@ -1098,7 +1098,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			}
 		}
 
-		private void DrawAlertArrow(DisplayPipeline pipeline, Point3d from, Point3d to, Display color)
+		private void DrawAlertArrow(DisplayPipeline pipeline, Point3d from, Point3d to, Color color)
 		{
 			// Deviations of 5 mm or less get no arrow.
 			if (to.DistanceTo(from) <= Converter<Units.Length.m, double>.From((Units.Length.m)0.005)) return;
