@@ -99,15 +99,15 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 		#region Mapping
 		public override bool TrySetRepresentedObject(IVisualMapper mapper, MotionAction represented)
 		{
-			var source = base.TrySetRepresentedObject(mapper, represented);
+			var set = base.TrySetRepresentedObject(mapper, represented);
 
-			if (source && Reference != null)
+			if (set && Reference != null)
 			{
 				((RhinoVisualMapper)mapper).ReferencedVisuals
 					.Add(Reference.Identity.GUID,this);
 			}
 
-			return source;
+			return set;
 		}
 
 		public void SetProcedure(RENDALOR.Procedures.Procedure procedure)
@@ -906,11 +906,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Procedures
 			// allowed rotation.
 			var actual = new Interval(range.Min.Value, range.Max.Value);
 
-			var circle1 = new Arc(new Circle(frame, _rotationFreedomRadius / 2), actual);
-			var circle2 = new Arc(new Circle(frame, _rotationFreedomRadius), actual);
+			var innerArc = new Arc(new Circle(frame, _rotationFreedomRadius / 2), actual);
+			var outerArc = new Arc(new Circle(frame, _rotationFreedomRadius), actual);
 
-			pipeline.DrawArc(circle1, color, (int)RhinoDisplaySettings.DpiScaling);
-			pipeline.DrawArc(circle2, color, (int)RhinoDisplaySettings.DpiScaling * 2);
+			pipeline.DrawArc(innerArc, color, (int)RhinoDisplaySettings.DpiScaling);
+			pipeline.DrawArc(outerArc, color, (int)RhinoDisplaySettings.DpiScaling * 2);
 		}
 
 		private void DrawUnsolvedTrace(DisplayPipeline pipeline, Color color, int thickness = 1)
