@@ -16,7 +16,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using JointBase = RENDALOR.Objects.Joint;
-using RhinoCore = Rhino.RhinoDoc;
+using RhinoDoc = Rhino.RhinoDoc;
 using TransformObject = Rhino.Geometry.Transform;
 using LengthConverter = RENDALOR.Runtime.Converters.Converter<RENDALOR.Units.Length.m, double>;
 using FrameConverter = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.MatrixFrame, Rhino.Geometry.Plane>;
@@ -538,7 +538,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
             // every turn of the spiral. Each crossing becomes one tick. Both tolerances come from
             // the active document.
             var curves = Intersection.CurveCurve(new LineCurve(new Line(rotationAxis.Origin, rotationAxis.XAxis, 10000000)), curve, 
-                RhinoCore.ActiveDoc.ModelAbsoluteTolerance, RhinoCore.ActiveDoc.ModelAbsoluteTolerance);
+                RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
             var vector = vertical ? rotationAxis.ZAxis : rotationAxis.XAxis;
             // If the ray misses the spiral, no tick is made for that angle.
             if (curves == null || curves.Count == 0)
