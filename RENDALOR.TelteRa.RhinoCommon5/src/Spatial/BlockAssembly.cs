@@ -81,9 +81,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
 
         private void AddPart(BlockPart parent, BlockPart part)
         {
-            GenericEdge item = new GenericEdge(parent, part);
-
-            AddEdge(item);
+            AddEdge(new GenericEdge(parent, part));
         }
 
         /// <summary>
