@@ -311,9 +311,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             if (!string.IsNullOrEmpty(name))
             {
                 // Lower-casing both sides makes "Frame" match a definition named "MAIN_FRAME".
-                string str = name.Trim().ToLowerInvariant();
+                string lowerName = name.Trim().ToLowerInvariant();
                 result = (from i in doc.InstanceDefinitions
-                          where i.Name.ToLowerInvariant().Contains(str)
+                          where i.Name.ToLowerInvariant().Contains(lowerName)
                           select i).FirstOrDefault<InstanceDefinition>()?.GetReferences(0)?.FirstOrDefault<InstanceObject>();
                 if (result == null)
                 {
