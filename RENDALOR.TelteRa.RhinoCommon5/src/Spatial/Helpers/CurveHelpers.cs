@@ -887,8 +887,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                 // Each consecutive pair in splitParams marks one span of the section that is
                 // fitted on its own.
                 Curve crv = section.Trim(splitParams[n], splitParams[n + 1]);
-                Interval ca = crv.Domain;
-                double tA = ca.Min, tB = ca.Max;
+                double tA = crv.Domain.Min, tB = crv.Domain.Max;
 
                 if (SolveBiArc(
                     crv.PointAtStart,
