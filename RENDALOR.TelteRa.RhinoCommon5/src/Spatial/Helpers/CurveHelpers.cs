@@ -875,7 +875,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
 
         private static List<Curve> RecursiveSolveBiArc(Curve section, double tolerance, List<double> splitParams, out List<Arc> arcs)
         {
-            List<Curve> pts = new List<Curve>();
+            List<Curve> pieces = new List<Curve>();
 
             var division = 2.0;
             var n = 0;
@@ -915,14 +915,14 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                     {
                         arcs.Add(arcA);
                         arcs.Add(arcB);
-                        pts.Add(rounded);
+                        pieces.Add(rounded);
                     }
                     else
                     {
                         // If the fit is not good enough, the piece is split at the point of
                         // largest deviation and at halfway on each side, giving four sub-pieces.
                         // Each of them is solved again, and recursion stops once every piece fits.
-                        pts.AddRange(RecursiveSolveBiArc(crv, tolerance, new List<double>()
+                        pieces.AddRange(RecursiveSolveBiArc(crv, tolerance, new List<double>()
                         {
                             tA, tA + (furtherParamA0 - tA) / 2.0,
                             furtherParamA0,
@@ -939,13 +939,13 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                 else
                 {
                     // When no biarc can be solved, the trimmed piece is added as it is.
-                    pts.Add(crv);
+                    pieces.Add(crv);
                 }
 
                 n++;
             }
 
-            return pts;
+            return pieces;
         }
 
         /// <summary>
@@ -962,7 +962,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
             minB = double.NaN;
             maxA = double.NaN;
             maxB = double.NaN;
-            var dists = curveA.DivideByCount(testPoints, true, out var points);
+            var parameters = curveA.DivideByCount(testPoints, true, out var points);
 
             int n = 0;
             Point3d point;
@@ -977,14 +977,14 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                 if (d < min)
                 {
                     min = d;
-                    minA = dists[n];
+                    minA = parameters[n];
                     minB = t;
                 }
 
                 if (d > max)
                 {
                     max = d;
-                    maxA = dists[n];
+                    maxA = parameters[n];
                     maxB = t;
                 }
 
