@@ -751,7 +751,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                 {
                     if (segment.TryGetArc(out segmentArc))
                     {
-                        var distStart = segmentArc.StartPoint;
+                        var startPoint = segmentArc.StartPoint;
 
                         Point3d
                             end = segmentArc.EndPoint,
@@ -761,9 +761,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                         // whose middle point deviates too little from the chord direction, is
                         // replaced by a polyline.
                         bool
-                            isTooShort0 = (distStart.DistanceTo(end) < minArcPointDistance),
-                            isTooShort1 = (distStart.DistanceTo(mid) < minArcPointDistance),
-                            isTooShallow = (Math.Abs(Vector3d.VectorAngle(end - distStart, mid - distStart)) < minArcWaypointAngle);
+                            isTooShort0 = (startPoint.DistanceTo(end) < minArcPointDistance),
+                            isTooShort1 = (startPoint.DistanceTo(mid) < minArcPointDistance),
+                            isTooShallow = (Math.Abs(Vector3d.VectorAngle(end - startPoint, mid - startPoint)) < minArcWaypointAngle);
 
                         if (discretization == CurveDiscretization.Lines
                             || isTooShort0
@@ -835,17 +835,17 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                             return;
                         }
 
-                        List<Curve> pts = RecursiveSolveBiArc(section, tolerance, new List<double>()
+                        List<Curve> pieces = RecursiveSolveBiArc(section, tolerance, new List<double>()
                         {
                             section.Domain.Min, section.Domain.Max
                         }, out _);
 
-                        if (pts == null || pts.Count <= 0)
+                        if (pieces == null || pieces.Count <= 0)
                         {
                             return;
                         }
 
-                        sectionResults[nSection] = pts;
+                        sectionResults[nSection] = pieces;
                     });
 
                     // Arcs of 180° or more are split in half, so no single arc reaches a half
