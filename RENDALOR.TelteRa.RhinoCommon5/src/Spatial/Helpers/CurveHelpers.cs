@@ -1155,10 +1155,10 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                     continue;
                 }
 
-                Line l3 = new Line(startPoint + startTangent * s * ratio, endPoint - endTangent * s);
+                Line handleLine = new Line(startPoint + startTangent * s * ratio, endPoint - endTangent * s);
                 // The junction point divides the line between the two handle ends in the ratio of
                 // their lengths, ratio·s to s. For ratio 1 that is the middle of the line.
-                Point3d mid = l3.PointAt((ratio * s) / (s + ratio * s));
+                Point3d mid = handleLine.PointAt((ratio * s) / (s + ratio * s));
 
                 // A junction that falls on an endpoint would give a zero-length arc, so the two
                 // arcs are built towards the midpoint of the chord instead.
