@@ -214,9 +214,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
       {
         brepEdge.ClosestPoint(closestPoint, out var t);
 
-        var bbPoint = brepEdge.PointAt(t);
+        var edgePoint = brepEdge.PointAt(t);
 
-        var distance = closestPoint.DistanceTo(bbPoint);
+        var distance = closestPoint.DistanceTo(edgePoint);
 
         // The closest point counts as lying on an edge when within the active document's absolute
         // tolerance; this needs an active document.
