@@ -7,7 +7,7 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using System;
 using System.Runtime.Serialization;
-using md = System.Drawing;
+using Drawing = System.Drawing;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 {
@@ -142,7 +142,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 		{
 			if (IsHidden) return;
 
-			md.Color? finalColor = (!IsEligible) ? (md.Color?)null : DisplaySettings.Current.SelectableColor;
+			Drawing.Color? finalColor = (!IsEligible) ? (Drawing.Color?)null : DisplaySettings.Current.SelectableColor;
 
 			DisplayHelpers.Draw(pipeline, Value as GeometryBase, IsHovered, defaultColor: finalColor);
 		}
