@@ -10,7 +10,6 @@ using RENDALOR.Alerts;
 
 using MathNet.Numerics;
 
-using static System.Convert;
 
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
@@ -77,7 +76,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
             var parent = string.Empty;
             var identity = ParentIdentity;
             if (identity.HasValue) parent = $" {identity.Value}";
-            return $"[Surface] Face #{ToInt32(Index)} from Brep{parent}";
+            return $"[Surface] Face #{Index} from Brep{parent}";
         }
 
         /// <summary>
