@@ -10,7 +10,6 @@ using RENDALOR.Alerts;
 
 using static Rhino.Geometry.Intersect.Intersection;
 using static System.Linq.Enumerable;
-using static System.Convert;
 
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
@@ -65,7 +64,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
         public override string ToString()
         {
             string parent = ParentIdentity.HasValue ? $" {ParentIdentity.Value}" : "";
-            return $"[Surface] Face #{ToInt32(Index)} from Mesh{parent}";
+            return $"[Surface] Face #{Index} from Mesh{parent}";
         }
 
         /// <summary>
