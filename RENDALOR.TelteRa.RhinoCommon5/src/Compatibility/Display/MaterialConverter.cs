@@ -7,8 +7,6 @@ using RENDALOR.Units.Angle;
 using RENDALOR.Units.Length;
 using Rhino.Geometry;
 
-using HHS = RENDALOR.UI.Display.DisplaySettings;
-
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Display
 {
     using System.Drawing;
