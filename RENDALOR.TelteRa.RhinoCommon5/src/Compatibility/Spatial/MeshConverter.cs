@@ -7,8 +7,6 @@ using RENDALOR.Display;
 using RENDALOR.Spatial;
 using RENDALOR.Units.Angle;
 
-using HALDS = RENDALOR.UI.Display.DisplaySettings;
-
 namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
 {
     using Rhino.Geometry;
