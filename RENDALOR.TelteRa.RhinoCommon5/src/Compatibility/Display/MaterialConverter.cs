@@ -1,6 +1,6 @@
 using System;
 
-using disp = RENDALOR.UI.Display.DisplaySettings;
+using DisplaySettings = RENDALOR.UI.Display.DisplaySettings;
 using RENDALOR.Display;
 using RENDALOR.Spatial;
 using RENDALOR.Units.Angle;
@@ -44,7 +44,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Display
             // from the resulting colour's alpha.
             if(Equals(color, Color.Empty))
             {
-                color = disp.Current.DefaultPartColor;
+                color = DisplaySettings.Current.DefaultPartColor;
             }
 
             return new DisplayMaterial(
