@@ -19,7 +19,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
     public class RhinoSelection : Selection<IRhinoSelectable>, IDisposable, IAlternateDisplayProvider
     {
         private const string SelectionSuite = "{cfc731fc-f961-41ad-9c81-eabbdc0c0845}";
-        private IAlternateDisplay dx;
+        private IAlternateDisplay _display;
         #region Static Methods
         /// <summary>
         /// Creates the specified and active selector and if there is a selector collection is added to the selection.
@@ -81,18 +81,18 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
         /// Gets the display.
         /// </summary>
         /// <value>The display.</value>
-        public IAlternateDisplay Display { get { return dx; } protected set { if (!object.Equals(dx, value)) { dx = value; OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Display))); } } }
+        public IAlternateDisplay Display { get { return _display; } protected set { if (!object.Equals(_display, value)) { _display = value; OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Display))); } } }
 
         /// <summary>
         /// Watching starts switched on for new instances and is one of the serialized members.
         /// </summary>
-        private bool dy = true;
+        private bool _watch = true;
         /// <summary>
         /// Gets or sets a value indicating whether the document should be checked for changes.
         /// </summary>
         /// <value><c>true</c> if document should be checked; otherwise, <c>false</c>.</value>
         [System.Runtime.Serialization.DataMember]
-        public bool Watch { get { return dy; } set { if (dy != value) { dy = value; OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Watch))); } } }
+        public bool Watch { get { return _watch; } set { if (_watch != value) { _watch = value; OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(Watch))); } } }
         #endregion
         #region methods
 
