@@ -249,11 +249,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
             // can be added.
             if (CurrentEligibles != null && !CurrentEligibles.Contains(item))
                 return false;
-            if (!(item is RhinoSelectable msItem))
+            if (!(item is RhinoSelectable rhinoSelectable))
                 return false;
             // The change callback is handed to the item so that it can react to document edits
             // while it is selected.
-            msItem.OnDocumentObjectChanged = OnDocumentObjectChanged;
+            rhinoSelectable.OnDocumentObjectChanged = OnDocumentObjectChanged;
             CurrentSelection.Add(item);
             return true;
         }
