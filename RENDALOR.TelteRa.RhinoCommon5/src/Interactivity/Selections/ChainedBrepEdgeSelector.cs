@@ -200,18 +200,18 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
                         // itself.
                         var adjacentUsedEdges = adjacentFaceEdges_Selectable.Where(ae => !ae.Equals(currentIBrepEdge));
 
-                        foreach (var ifae in adjacentUsedEdges)
+                        foreach (var faceEdge in adjacentUsedEdges)
                         {
-                            var kvp = new CurveOnBrep(host, ifae.EdgeIndex, current_Selectable.ParentIdentity);
+                            var candidate = new CurveOnBrep(host, faceEdge.EdgeIndex, current_Selectable.ParentIdentity);
 
                             // Edges already selected are skipped, so a restart does not add them
                             // twice.
-                            if (CurrentSelection.Contains(kvp))
+                            if (CurrentSelection.Contains(candidate))
                                 continue;
 
                             foreach (var currentSelectedCurve in currentSelectedCurves)
                             {
-                                if (!ifae.IsContinuous(currentSelectedCurve, out var position, out var tangency, out var planarity,
+                                if (!faceEdge.IsContinuous(currentSelectedCurve, out var position, out var tangency, out var planarity,
                                     Constraints.HasFlag(EdgeContinuity.Position) ? PositionTolerance : null,
                                     Constraints.HasFlag(EdgeContinuity.Tangency) ? TangencyTolerance : null,
                                     Constraints.HasFlag(EdgeContinuity.CoPlanarity) ? PlanarityTolerance : null))
@@ -220,17 +220,17 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
                                     // it meets the chain in position. The Contains check keeps an
                                     // edge reached through several faces or curves from being
                                     // listed twice.
-                                    if (!position || adjacentEdges.Contains(kvp))
+                                    if (!position || adjacentEdges.Contains(candidate))
                                         continue;
 
-                                    kvp.IsEligible = true;
-                                    adjacentEdges.Add(kvp);
+                                    candidate.IsEligible = true;
+                                    adjacentEdges.Add(candidate);
                                     break;
                                 }
 
                                 // A continuous edge is selected automatically. The loops are left
                                 // and the pass restarts with the new chain.
-                                CurrentSelection.Add(kvp);
+                                CurrentSelection.Add(candidate);
                                 continuation = true;
                                 break;
                             }
