@@ -153,7 +153,7 @@ public class RhinoObjectPicker : GetPoint
                 }
             }
 
-            var _proximities = new Dictionary<Guid, double>();
+            var proximities = new Dictionary<Guid, double>();
             var nearestProximity = double.MaxValue;
             foreach(var parentObject in parentObjects)
             {
@@ -166,31 +166,31 @@ public class RhinoObjectPicker : GetPoint
                 var intersected = false;
                 var proximity = double.MaxValue;
 
-                for(var mindex = 0; mindex < meshes.Length; ++mindex)
+                for(var meshIndex = 0; meshIndex < meshes.Length; ++meshIndex)
                 {
-                    var _points = Intersection.MeshLine(meshes[mindex], CursorContext.PickLine,
+                    var hits = Intersection.MeshLine(meshes[meshIndex], CursorContext.PickLine,
                         out var faces);
 
-                    if(_points.Length < 1)
+                    if(hits.Length < 1)
                         continue;
 
                     intersected = true;
                     var point = Point3d.Unset;
-                    var cparam = double.MinValue;
+                    var farthestParameter = double.MinValue;
 
-                    foreach(var _point in _points)
+                    foreach(var hit in hits)
                     {
                         var ray = CursorContext.PickLine;
-                        var cparameter = ray.ClosestParameter(_point);
+                        var parameter = ray.ClosestParameter(hit);
 
                         // Keeps the hit with the largest parameter along the pick line, i.e. the
                         // hit farthest from From toward To. A ray through several faces therefore
                         // yields one point per mesh.
-                        if(cparam >= cparameter)
+                        if(farthestParameter >= parameter)
                             continue;
 
-                        cparam = cparameter;
-                        point = _point;
+                        farthestParameter = parameter;
+                        point = hit;
                     }
 
                     var pickLine = CursorContext.PickLine;
@@ -218,19 +218,19 @@ public class RhinoObjectPicker : GetPoint
                 if(!intersected)
                     continue;
 
-                _proximities[parentObject.Id] = proximity;
+                proximities[parentObject.Id] = proximity;
             }
 
-            if(_proximities.Count > 0)
+            if(proximities.Count > 0)
             {
-                if(_proximities.Count == 1)
+                if(proximities.Count == 1)
                     rhinoObject = objectTable
-                        .Find(_proximities.Keys.First());
+                        .Find(proximities.Keys.First());
                 else
                 {
                     var proximity = double.MaxValue;
 
-                    foreach(var kvp in _proximities)
+                    foreach(var kvp in proximities)
                     {
                         // Uses '>' rather than '>=', so on a tie the parent enumerated later wins.
                         // With proximities 2.0 and 2.0, the second entry is chosen.
