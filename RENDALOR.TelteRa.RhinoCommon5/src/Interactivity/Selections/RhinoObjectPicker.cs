@@ -48,8 +48,7 @@ public class RhinoObjectPicker : GetPoint
         // is drawn.
         if(CursorContext is null)
         {
-            DisplayPipeline displayPipeline = e.Display;
-            displayPipeline.DrawPoint(
+            e.Display.DrawPoint(
                 CursorLocationInWorld, PointStyle.ActivePoint,
                 (int)RhinoDisplaySettings.DpiScaling, DisplaySettings.Current.StrongColor);
 
