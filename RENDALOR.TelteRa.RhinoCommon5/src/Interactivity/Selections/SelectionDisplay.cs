@@ -143,7 +143,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
             {
                 foreach (var item in Selection.OfType<IRhinoSelectable>())
                 {
-                    var geometry = ((IRhinoDisplayable)item).GetBoundingBox();
+                    var geometry = item.GetBoundingBox();
 
                     if (!geometry.IsValid)
                         continue;
@@ -166,7 +166,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
             {
                 foreach (var item in Eligibles.OfType<IRhinoSelectable>())
                 {
-                    var geometry = ((IRhinoDisplayable)item).GetBoundingBox();
+                    var geometry = item.GetBoundingBox();
 
                     if (!geometry.IsValid)
                         continue;
@@ -230,15 +230,15 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
             if (Selection != null)
                 foreach (var item in Selection.OfType<IRhinoSelectable>())
                 {
-                    ((IRhinoDisplayable)item).Display(display);
-                    ((ISelectable)item).IsHovered = false;
+                    item.Display(display);
+                    item.IsHovered = false;
                 }
 
             if (Eligibles != null)
                 foreach (var item in Eligibles.OfType<IRhinoSelectable>())
                 {
-                    ((IRhinoDisplayable)item).Display(display);
-                    ((ISelectable)item).IsHovered = false;
+                    item.Display(display);
+                    item.IsHovered = false;
                 }
         }
     }
