@@ -98,10 +98,10 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Gumballs
         public void ApplyTransformation()
         {
             var newGumball = BaseGumball;
-            var gumball = Gumball.Frame;
+            var draggedFrame = Gumball.Frame;
             var target = newGumball.Frame;
-            target.Plane = gumball.Plane;
-            target.ScaleGripDistance = gumball.ScaleGripDistance;
+            target.Plane = draggedFrame.Plane;
+            target.ScaleGripDistance = draggedFrame.ScaleGripDistance;
             newGumball.Frame = target;
             // Enabled is saved before rebasing and restored after, keeping the conduit on or off
             // as it was.
