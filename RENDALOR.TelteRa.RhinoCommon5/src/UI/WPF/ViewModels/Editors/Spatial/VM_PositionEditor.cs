@@ -129,10 +129,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.UI.WPF.ViewModels.Editors.Spatial
         {
             Point point = null;
 
-            IRhinoSelectable selectable = selection;
             // Plain document objects count only when they are point objects; the geometry cast
             // relies on that ObjectType check.
-            if (selectable is RhinoSelectable rhinoSelectable && rhinoSelectable.Value.ObjectType == Rhino.DocObjects.ObjectType.Point)
+            if (selection is RhinoSelectable rhinoSelectable && rhinoSelectable.Value.ObjectType == Rhino.DocObjects.ObjectType.Point)
                 point = (Point)rhinoSelectable.Value.Geometry;
             else if (selection is PointOnCurve pointOnCurve)
                 point = pointOnCurve.Value;
