@@ -11,7 +11,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using GetPointData = Rhino.Input.Custom.GetPoint;
 using Vector3D = RENDALOR.Spatial.Vector3D;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.UI.WPF.ViewModels.Editors.Spatial
