@@ -14,7 +14,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using GetPointData = Rhino.Input.Custom.GetPoint;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.UI.WPF.ViewModels.Editors.Spatial
 {
