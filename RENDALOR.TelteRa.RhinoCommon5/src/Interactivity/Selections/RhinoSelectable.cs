@@ -22,7 +22,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
             RhinoSelectable rhinoSelectable;
             IRhinoSelectable iRhinoSelectable;
 
-            Object obj;
+            Object value;
 
             isDocObject = false;
             isBasedOnDocObject = false;
@@ -55,16 +55,16 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
 
             // This is late-bound, so a selectable type without a Value member fails here at run
             // time.
-            obj = ((dynamic)selectable).Value;
+            value = ((dynamic)selectable).Value;
             // A selectable with no value leaves geometry null but keeps the flags set above.
-            if (obj == null)
+            if (value == null)
                 return;
 
-            geometry = obj as GeometryBase;
+            geometry = value as GeometryBase;
             if (geometry != null)
                 return;
 
-            RENDALOR.Spatial.MatrixFrame frame = obj as RENDALOR.Spatial.MatrixFrame;
+            RENDALOR.Spatial.MatrixFrame frame = value as RENDALOR.Spatial.MatrixFrame;
             if (frame != null)
             {
                 geometry = RENDALOR.Runtime.Converters.Converter<RENDALOR.Spatial.MatrixFrame, Plane>.From(frame);
@@ -72,7 +72,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Selections
                 return;
             }
 
-            throw new NotSupportedException(String.Format("Unknown selectable type: {0}", obj.GetType()));
+            throw new NotSupportedException(String.Format("Unknown selectable type: {0}", value.GetType()));
         }
 
         public RhinoSelectable(RhinoObject value, Boolean isEligible = true, Boolean isHovered = false, Boolean isSelected = false)
