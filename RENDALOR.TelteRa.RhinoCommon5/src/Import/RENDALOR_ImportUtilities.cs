@@ -68,9 +68,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Import
 
                 for (int index = 0; index < meshes.Length; index++)
                 {
-                    Mesh mesh = meshes[index];
-
-                    RhinoDoc.ActiveDoc.Objects.AddMesh(mesh);
+                    RhinoDoc.ActiveDoc.Objects.AddMesh(meshes[index]);
                 }
 
                 #endregion // Block explosion
@@ -160,9 +158,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Import
 
                         for (int j = 0; meshes is object && j < meshes.Length; j++)
                         {
-                            Mesh mesh = meshes[j];
-
-                            result.Append(mesh);
+                            result.Append(meshes[j]);
                         }
                     }
                 }
