@@ -102,7 +102,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Display.Visuals.Objects
             if (InitialLocation != Plane.WorldXY)
             { 
                 var initialLocationTransform = Transform.PlaneToPlane(Plane.WorldXY, InitialLocation);
-                foreach (var nBody in NeutralBody) nBody.TransformAndHeal(initialLocationTransform);
+                foreach (var mesh in NeutralBody) mesh.TransformAndHeal(initialLocationTransform);
             }
             var location = Location;
             var planeShift = Transform.PlaneToPlane(InitialLocation, location);
