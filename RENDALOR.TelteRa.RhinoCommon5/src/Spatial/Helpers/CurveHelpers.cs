@@ -718,7 +718,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
             {
                 curves = new List<Curve>();
                 arc = originalCurve as ArcCurve;
-                var waypointAngle = ((rad)(deg)180.0).Value;
+                var waypointAngle = ((rad)(deg)waypointAngleLimit).Value;
 
                 // Only ArcCurve instances of at least 180° are split, into equal steps no larger
                 // than 180°. For example, a 270° arc becomes 2 pieces of 135°.
