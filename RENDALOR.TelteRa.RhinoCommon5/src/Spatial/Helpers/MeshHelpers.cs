@@ -193,7 +193,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                         var topologyEdgeVertex = topologyEdgeVertices[topologyEdgeVertexIndex];
 
                         if (useSnaps && topologyEdgeVertex.DistanceTo(point) <
-                            Converter<m, double>.From((m)0.001)) result.Add(topologyEdgeParameters[topologyEdgeVertexIndex]);
+                            distanceFilter) result.Add(topologyEdgeParameters[topologyEdgeVertexIndex]);
                         else result.Add(mesh.TopologyVertices.TopologyVertexIndex(meshPoint.ComponentIndex.Index));
                         break;
                     case ComponentIndexType.BrepEdge:
@@ -211,7 +211,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                             with an Edge based mesh point
                          */
                         if (useSnaps && edgeVertex.DistanceTo(point) <
-                            Converter<m, double>.From((m)0.001)) result.Add(edgeParameters[edgeVertexIndex]);
+                            distanceFilter) result.Add(edgeParameters[edgeVertexIndex]);
                         else result.Add(mesh.TopologyVertices.TopologyVertexIndex(meshPoint.ComponentIndex.Index));
                         break;
                     // Any other component type cannot be turned into parameters, so the call
