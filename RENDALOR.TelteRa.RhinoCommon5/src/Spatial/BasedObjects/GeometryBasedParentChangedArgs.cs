@@ -1,5 +1,5 @@
 using System;
-using IS = RENDALOR.UI.Interactivity.Selections.ISelectable;
+using ISelectable = RENDALOR.UI.Interactivity.Selections.ISelectable;
 
 namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 {
@@ -8,11 +8,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 		/// <summary>
 		/// The sender is passed through so handlers can tell which pick changed.
 		/// </summary>
-		public GeometryBasedParentChangedArgs(IS @object)
+		public GeometryBasedParentChangedArgs(ISelectable @object)
 		{
 			Object = @object;
 		}
 
-		public IS Object { get; }
+		public ISelectable Object { get; }
 	};
 }
