@@ -49,13 +49,13 @@ namespace RENDALOR.Objects.Mechanisms
     public partial class Mechanism : ObjectGraph, INotifyStateChanged<IMechanismState>, ICached, IControllableObject
     {
         // Backing fields of the properties below.
-        private bool azb;
-        private bool azc;
-        private Mechanism azd;
-        private JointPositions aze;
-        private JointSpeeds azf;
-        private JointAccelerations azg;
-        private bool azh;
+        private bool _isRuntimeAssembly;
+        private bool _maintainSessionGraph;
+        private Mechanism _endEffector;
+        private JointPositions _initialJointPositions;
+        private JointSpeeds _initialJointSpeeds;
+        private JointAccelerations _initialJointAccelerations;
+        private bool _isJointMappingGenerated;
 
         /// <summary>
         /// Constructs a new instance of a mechanism graph. For a detailed explanation of the graph, see the class description,
@@ -309,12 +309,12 @@ namespace RENDALOR.Objects.Mechanisms
         /// may be used to mark this mechanism as an embedded runtime mechanism.</summary>
         public Boolean IsRuntimeAssembly
         {
-            get => azb;
+            get => _isRuntimeAssembly;
             set
             {
-                if (azb == value) return;
+                if (_isRuntimeAssembly == value) return;
 
-                azb = value;
+                _isRuntimeAssembly = value;
 
                 OnPropertyChanged("IsRuntimeAssembly");
             }
@@ -328,15 +328,15 @@ namespace RENDALOR.Objects.Mechanisms
         /// </remarks>
         protected internal virtual bool MaintainSessionGraph
         {
-            get => azc;
+            get => _maintainSessionGraph;
             set
             {
-                if (azc == value)
+                if (_maintainSessionGraph == value)
                 {
                     return;
                 }
 
-                azc = value;
+                _maintainSessionGraph = value;
                 OnPropertyChanged("MaintainSessionGraph");
             }
         }
@@ -365,12 +365,12 @@ namespace RENDALOR.Objects.Mechanisms
         [DataMember]
         public Mechanism EndEffector
         {
-            get => azd;
+            get => _endEffector;
             protected set
             {
-                if (Equals(azd, value)) return;
+                if (Equals(_endEffector, value)) return;
 
-                azd = value;
+                _endEffector = value;
 
                 // ActiveEndPoint and Flange-related values depend on the end effector, so their
                 // listeners are notified before the property itself.
@@ -440,12 +440,12 @@ namespace RENDALOR.Objects.Mechanisms
         [DataMember]
         public JointPositions InitialJointPositions
         {
-            get => aze;
+            get => _initialJointPositions;
             set
             {
-                if (Equals(aze, value)) return;
+                if (Equals(_initialJointPositions, value)) return;
 
-                aze = value;
+                _initialJointPositions = value;
                 OnPropertyChanged("InitialJointPositions");
             }
         }
@@ -455,12 +455,12 @@ namespace RENDALOR.Objects.Mechanisms
         /// </summary>
         [DataMember] public JointSpeeds InitialJointSpeeds
         {
-            get => azf;
+            get => _initialJointSpeeds;
             set
             {
-                if (Equals(azf, value)) return;
+                if (Equals(_initialJointSpeeds, value)) return;
 
-                azf = value;
+                _initialJointSpeeds = value;
 
                 OnPropertyChanged("InitialJointSpeeds");
             }
@@ -471,12 +471,12 @@ namespace RENDALOR.Objects.Mechanisms
         /// </summary>
         [DataMember] public JointAccelerations InitialJointAccelerations
         {
-            get => azg;
+            get => _initialJointAccelerations;
             set
             {
-                if (Equals(azg, value)) return;
+                if (Equals(_initialJointAccelerations, value)) return;
 
-                azg = value;
+                _initialJointAccelerations = value;
 
                 OnPropertyChanged("InitialJointAccelerations");
             }
@@ -549,12 +549,12 @@ namespace RENDALOR.Objects.Mechanisms
         [DataMember]
         protected internal Boolean IsJointMappingGenerated
         {
-            get => azh;
+            get => _isJointMappingGenerated;
             set
             {
-                if (azh == value) return;
+                if (_isJointMappingGenerated == value) return;
 
-                azh = value;
+                _isJointMappingGenerated = value;
                 OnPropertyChanged("IsJointMappingGenerated");
             }
         }
