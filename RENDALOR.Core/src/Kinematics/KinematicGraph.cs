@@ -14,9 +14,9 @@ namespace RENDALOR.Kinematics
     public partial class KinematicGraph : Mechanism
     {
         // Backing fields of the virtual mechanism lists below.
-        private List<KinematicGraph> ckk;
-        private List<KinematicGraph> ckl;
-        private List<KinematicGraph> ckm;
+        private List<KinematicGraph> _virtualMainChainMechanisms;
+        private List<KinematicGraph> _virtualSubMechanisms;
+        private List<KinematicGraph> _virtualLoopChainMechanisms;
 
         /// <summary>
         /// Changing the morphology also raises IsManipulatorOnTrack, because that value is derived
@@ -56,39 +56,39 @@ namespace RENDALOR.Kinematics
 
         public List<KinematicGraph> VirtualMainChainMechanisms
         {
-            get => ckk;
+            get => _virtualMainChainMechanisms;
             set
             {
-                if(Equals(ckk, value))
+                if(Equals(_virtualMainChainMechanisms, value))
                     return;
 
-                ckk = value;
+                _virtualMainChainMechanisms = value;
                 OnPropertyChanged(nameof(VirtualMainChainMechanisms));
             }
         }
 
         public List<KinematicGraph> VirtualSubMechanisms
         {
-            get => ckl;
+            get => _virtualSubMechanisms;
             set
             {
-                if(Equals(ckl, value))
+                if(Equals(_virtualSubMechanisms, value))
                     return;
 
-                ckl = value;
+                _virtualSubMechanisms = value;
                 OnPropertyChanged(nameof(VirtualSubMechanisms));
             }
         }
 
         public List<KinematicGraph> VirtualLoopChainMechanisms
         {
-            get => ckm;
+            get => _virtualLoopChainMechanisms;
             set
             {
-                if(Equals(ckm, value))
+                if(Equals(_virtualLoopChainMechanisms, value))
                     return;
 
-                ckm = value;
+                _virtualLoopChainMechanisms = value;
                 OnPropertyChanged(nameof(VirtualLoopChainMechanisms));
             }
         }
