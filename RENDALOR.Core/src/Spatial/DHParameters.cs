@@ -17,10 +17,10 @@ namespace RENDALOR.Spatial
     {
         internal const string DHParametersSet = "9fe97512-ff43-4e40-bcc7-ad526d244860";
 
-        private rad zm;
-        private m zn;
-        private rad zo;
-        private m zp;
+        private rad _rz1;
+        private m _tz1;
+        private rad _rx2;
+        private m _tx2;
 
         [FunctionSuite("{3B6D71E3-31C4-48FB-9406-1BA60015A674}")]
         [FunctionSet(DHParameters.DHParametersSet, "Denavit Hartenberg", "Classic DH", "Creates a frame specified with classic Denavit-Hartenberg parameters.", 3)]
@@ -49,39 +49,39 @@ namespace RENDALOR.Spatial
         [JsonConstructor]
         public DHParameters()
         {
-            this.zm = 0.0;
-            this.zn = 0.0;
-            this.zo = 0.0;
-            this.zp = 0.0;
+            this._rz1 = 0.0;
+            this._tz1 = 0.0;
+            this._rx2 = 0.0;
+            this._tx2 = 0.0;
         }
 
         public DHParameters(DHParameters dhParameters)
         {
-            this.zm = dhParameters.Rz1;
-            this.zn = dhParameters.Tz1;
-            this.zo = dhParameters.Rx2;
-            this.zp = dhParameters.Tx2;
+            this._rz1 = dhParameters.Rz1;
+            this._tz1 = dhParameters.Tz1;
+            this._rx2 = dhParameters.Rx2;
+            this._tx2 = dhParameters.Tx2;
         }
 
         public DHParameters(rad rz1, m tz1, rad rx2, m tx2)
         {
-            this.zm = rz1;
-            this.zn = tz1;
-            this.zo = rx2;
-            this.zp = tx2;
+            this._rz1 = rz1;
+            this._tz1 = tz1;
+            this._rx2 = rx2;
+            this._tx2 = tx2;
         }
 
         public DHParameters(MatrixFrame frame)
         {
             // Atan2 keeps the sign of the angle over the full range -π to π.
-            this.zm = Math.Atan2(Vector3D.DotProduct(Vector3D.YAxis, frame.Rotation.X), Vector3D.DotProduct(Vector3D.XAxis, frame.Rotation.X));
+            this._rz1 = Math.Atan2(Vector3D.DotProduct(Vector3D.YAxis, frame.Rotation.X), Vector3D.DotProduct(Vector3D.XAxis, frame.Rotation.X));
             // Tz1 is the position's length along world Z.
-            this.zn = Vector3D.DotProduct(frame.Position, Vector3D.ZAxis);
+            this._tz1 = Vector3D.DotProduct(frame.Position, Vector3D.ZAxis);
             // Rx2 is the tilt of the frame's Z axis from world Z, again signed.
-            this.zo = Math.Atan2(Vector3D.DotProduct(Vector3D.ZAxis, frame.Rotation.Y), Vector3D.DotProduct(Vector3D.ZAxis, frame.Rotation.Z));
+            this._rx2 = Math.Atan2(Vector3D.DotProduct(Vector3D.ZAxis, frame.Rotation.Y), Vector3D.DotProduct(Vector3D.ZAxis, frame.Rotation.Z));
             // Tx2 is measured along the frame's own X axis, not world X, so it differs from Tz1's
             // reference.
-            this.zp = Vector3D.DotProduct(frame.Position, frame.Rotation.X);
+            this._tx2 = Vector3D.DotProduct(frame.Position, frame.Rotation.X);
         }
 
         /// <summary>
@@ -98,13 +98,13 @@ namespace RENDALOR.Spatial
         [DataMember]
         public rad Rz1
         {
-            get => this.zm;
+            get => this._rz1;
             set
             {
                 // Equal values raise no events, so listeners see only real changes.
-                if (!(this.zm == value))
+                if (!(this._rz1 == value))
                 {
-                    this.zm = value;
+                    this._rz1 = value;
                     // IsValid depends on every value, so each setter also announces it.
                     OnPropertyChanged("IsValid");
                     OnPropertyChanged("Rz1");
@@ -115,12 +115,12 @@ namespace RENDALOR.Spatial
         [DataMember]
         public m Tz1
         {
-            get => this.zn;
+            get => this._tz1;
             set
             {
-                if (!(this.zn == value))
+                if (!(this._tz1 == value))
                 {
-                    this.zn = value;
+                    this._tz1 = value;
                     this.OnPropertyChanged("IsValid");
                     OnPropertyChanged("Tz1");
                 }
@@ -130,12 +130,12 @@ namespace RENDALOR.Spatial
         [DataMember]
         public rad Rx2
         {
-            get => this.zo;
+            get => this._rx2;
             set
             {
-                if (!(this.zo == value))
+                if (!(this._rx2 == value))
                 {
-                    this.zo = value;
+                    this._rx2 = value;
                     OnPropertyChanged("IsValid");
                     OnPropertyChanged("Rx2");
                 }
@@ -145,12 +145,12 @@ namespace RENDALOR.Spatial
         [DataMember]
         public m Tx2
         {
-            get => this.zp;
+            get => this._tx2;
             set
             {
-                if (!(this.zp == value))
+                if (!(this._tx2 == value))
                 {
-                    this.zp = value;
+                    this._tx2 = value;
                     OnPropertyChanged("IsValid");
                     OnPropertyChanged("Tx2");
                 }
