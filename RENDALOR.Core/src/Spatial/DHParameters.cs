@@ -163,23 +163,19 @@ namespace RENDALOR.Spatial
         public bool IsValid
         {
             get {
-                rad zm = Rz1;
-                if (double.IsNaN(zm.Value))
+                if (double.IsNaN(Rz1.Value))
                 {
                     return false;
                 }
-                m zn = Tz1;
-                if (double.IsNaN(zn.Value))
+                if (double.IsNaN(Tz1.Value))
                 {
                     return false;
                 }
-                rad zo = Rx2;
-                if (double.IsNaN(zo.Value))
+                if (double.IsNaN(Rx2.Value))
                 {
                     return false;
                 }
-                m zp = Tx2;
-                return !double.IsNaN(zp.Value);
+                return !double.IsNaN(Tx2.Value);
             }
         }
 
@@ -187,13 +183,9 @@ namespace RENDALOR.Spatial
         {
             if (IsValid)
             {
-                rad zm = Rz1;
-                m zn = Tz1;
-                rad zo = Rx2;
-                m zp = Tx2;
                 // Values are printed to 8 places, with θ, d, α and a as the usual symbols for Rz1,
                 // Tz1, Rx2 and Tx2.
-                return $"Classical DH (θ: {zm.ToString(8)}, d: {zn.ToString(8)}, α: {zo.ToString(8)}, a: {zp.ToString(8)})";
+                return $"Classical DH (θ: {Rz1.ToString(8)}, d: {Tz1.ToString(8)}, α: {Rx2.ToString(8)}, a: {Tx2.ToString(8)})";
             }
             return "Invalid Classical DH";
         }
