@@ -201,7 +201,7 @@ namespace RENDALOR.Objects.Mechanisms
             }
             #endregion
 
-            #region New mapping logic and segment caches #131
+            #region New mapping logic and segment caches
             // Edges must be ordered first, because the mapping indexes into the active joint list
             // that ordering produces.
             OrderEdges();
