@@ -235,19 +235,19 @@ namespace RENDALOR.Spatial
 
     public double DistanceSquared(Vector3D point)
     {
-      double num;
+      double dx;
       if (point.X >= Minimum.X)
       {
-        num = point.X > Maximum.X ? point.X - Maximum.X : 0.0;
+        dx = point.X > Maximum.X ? point.X - Maximum.X : 0.0;
       }
       else
       {
-        num = Minimum.X - point.X;
+        dx = Minimum.X - point.X;
       }
 
-      double num2 = ((point.Y < Minimum.Y) ? (Minimum.Y - point.Y) : ((point.Y > Maximum.Y) ? (point.Y - Maximum.Y) : 0.0));
-      double num3 = ((point.Z < Minimum.Z) ? (Minimum.Z - point.Z) : ((point.Z > Maximum.Z) ? (point.Z - Maximum.Z) : 0.0));
-      return num * num + num2 * num2 + num3 * num3;
+      double dy = ((point.Y < Minimum.Y) ? (Minimum.Y - point.Y) : ((point.Y > Maximum.Y) ? (point.Y - Maximum.Y) : 0.0));
+      double dz = ((point.Z < Minimum.Z) ? (Minimum.Z - point.Z) : ((point.Z > Maximum.Z) ? (point.Z - Maximum.Z) : 0.0));
+      return dx * dx + dy * dy + dz * dz;
     }
 
     public double DistanceSquared(AxisAlignedBox other)
@@ -255,25 +255,25 @@ namespace RENDALOR.Spatial
       // Works with doubled values: the difference of the min+max sums is twice the centre gap,
       // minus the two full sizes, which leaves twice the separation. For X spans [0,1] and [3,4]
       // that is |7-1| - 2 = 4, so 0.25 * 4² = 4 = 2².
-      double num = Math.Abs(other.Minimum.X + other.Maximum.X - (Minimum.X + Maximum.X)) - (Maximum.X - Minimum.X + (other.Maximum.X - other.Minimum.X));
-      double num2 = Math.Abs(other.Minimum.Y + other.Maximum.Y - (Minimum.Y + Maximum.Y)) - (Maximum.Y - Minimum.Y + (other.Maximum.Y - other.Minimum.Y));
-      double num3 = Math.Abs(other.Minimum.Z + other.Maximum.Z - (Minimum.Z + Maximum.Z)) - (Maximum.Z - Minimum.Z + (other.Maximum.Z - other.Minimum.Z));
-      if (num < 0.0)
+      double dx = Math.Abs(other.Minimum.X + other.Maximum.X - (Minimum.X + Maximum.X)) - (Maximum.X - Minimum.X + (other.Maximum.X - other.Minimum.X));
+      double dy = Math.Abs(other.Minimum.Y + other.Maximum.Y - (Minimum.Y + Maximum.Y)) - (Maximum.Y - Minimum.Y + (other.Maximum.Y - other.Minimum.Y));
+      double dz = Math.Abs(other.Minimum.Z + other.Maximum.Z - (Minimum.Z + Maximum.Z)) - (Maximum.Z - Minimum.Z + (other.Maximum.Z - other.Minimum.Z));
+      if (dx < 0.0)
       {
-        num = 0.0;
+        dx = 0.0;
       }
 
-      if (num2 < 0.0)
+      if (dy < 0.0)
       {
-        num2 = 0.0;
+        dy = 0.0;
       }
 
-      if (num3 < 0.0)
+      if (dz < 0.0)
       {
-        num3 = 0.0;
+        dz = 0.0;
       }
 
-      return 0.25 * (num * num + num2 * num2 + num3 * num3);
+      return 0.25 * (dx * dx + dy * dy + dz * dz);
     }
 
     public Vector3D ClosestPoint(Vector3D point, bool volumetric = true)
@@ -281,49 +281,49 @@ namespace RENDALOR.Spatial
       // Clamping gives the point itself when inside, or else the nearest surface point. The loop
       // then finds the nearest face, with ties going to Maximum before Minimum and X before Y
       // before Z. For box [0,10]³ and (2,5,5), the non-volumetric result is (0,5,5).
-      var vector3D = new Vector3D(point.X.Clamp(Minimum.X, Maximum.X), point.Y.Clamp(Minimum.Y, Maximum.Y), point.Z.Clamp(Minimum.Z, Maximum.Z));
-      var num = double.MaxValue;
-      var num2 = 0.0;
-      var b = 0;
+      var clampedPoint = new Vector3D(point.X.Clamp(Minimum.X, Maximum.X), point.Y.Clamp(Minimum.Y, Maximum.Y), point.Z.Clamp(Minimum.Z, Maximum.Z));
+      var nearestDistance = double.MaxValue;
+      var nearestFaceValue = 0.0;
+      var nearestFace = 0;
       for (var i = 0; i < 3; i++)
       {
-        var clamped = vector3D[i];
-        var num3 = Maximum[i];
-        var num4 = Math.Abs(num3 - clamped);
-        if (num4 < num)
+        var clamped = clampedPoint[i];
+        var faceValue = Maximum[i];
+        var distance = Math.Abs(faceValue - clamped);
+        if (distance < nearestDistance)
         {
-          num = num4;
-          num2 = num3;
+          nearestDistance = distance;
+          nearestFaceValue = faceValue;
           // Encodes axis * 2, plus 1 for the Minimum face.
-          b = i * 2;
+          nearestFace = i * 2;
         }
 
-        num3 = Minimum[i];
-        num4 = Math.Abs(num3 - clamped);
-        if (num4 < num)
+        faceValue = Minimum[i];
+        distance = Math.Abs(faceValue - clamped);
+        if (distance < nearestDistance)
         {
-          num = num4;
-          num2 = num3;
-          b = i * 2 + 1;
+          nearestDistance = distance;
+          nearestFaceValue = faceValue;
+          nearestFace = i * 2 + 1;
         }
       }
 
       if (volumetric)
       {
-        return vector3D;
+        return clampedPoint;
       }
 
-      if (b < 2)
+      if (nearestFace < 2)
       {
-        return new Vector3D(num2, vector3D.Y, vector3D.Z);
+        return new Vector3D(nearestFaceValue, clampedPoint.Y, clampedPoint.Z);
       }
 
-      if (b >= 4)
+      if (nearestFace >= 4)
       {
-        return new Vector3D(vector3D.X, vector3D.Y, num2);
+        return new Vector3D(clampedPoint.X, clampedPoint.Y, nearestFaceValue);
       }
 
-      return new Vector3D(vector3D.X, num2, vector3D.Z);
+      return new Vector3D(clampedPoint.X, nearestFaceValue, clampedPoint.Z);
     }
 
     public Vector3D GetCorner(int index)
