@@ -70,46 +70,46 @@ namespace RENDALOR.Spatial
         return Zero.Clone();
       }
 
-      double x = points[0].X;
-      double y = points[0].Y;
-      double z = points[0].Z;
-      double x4 = x;
-      double y2 = points[0].Y;
-      double z2 = points[0].Z;
-      foreach (Vector3D vector3D in points.Skip(1))
+      double minX = points[0].X;
+      double minY = points[0].Y;
+      double minZ = points[0].Z;
+      double maxX = minX;
+      double maxY = points[0].Y;
+      double maxZ = points[0].Z;
+      foreach (Vector3D point in points.Skip(1))
       {
-        if (vector3D.X < x)
+        if (point.X < minX)
         {
-          x = vector3D.X;
+          minX = point.X;
         }
 
-        if (vector3D.Y < y)
+        if (point.Y < minY)
         {
-          y = vector3D.Y;
+          minY = point.Y;
         }
 
-        if (vector3D.Z < z)
+        if (point.Z < minZ)
         {
-          z = vector3D.Z;
+          minZ = point.Z;
         }
 
-        if (vector3D.X > x4)
+        if (point.X > maxX)
         {
-          x4 = vector3D.X;
+          maxX = point.X;
         }
 
-        if (vector3D.Y > y2)
+        if (point.Y > maxY)
         {
-          y2 = vector3D.Y;
+          maxY = point.Y;
         }
 
-        if (vector3D.Z > z2)
+        if (point.Z > maxZ)
         {
-          z2 = vector3D.Z;
+          maxZ = point.Z;
         }
       }
 
-      return new AxisAlignedBox(x, y, z, x4, y2, z2);
+      return new AxisAlignedBox(minX, minY, minZ, maxX, maxY, maxZ);
     }
 
     public static AxisAlignedBox CreateBoundingBox(Mesh mesh)
@@ -135,13 +135,13 @@ namespace RENDALOR.Spatial
       }
 
       // All eight corners are transformed because a rotation can move any of them to an extreme.
-      var array = new Vector3D[8];
+      var corners = new Vector3D[8];
       for (int i = 0; i < 8; i++)
       {
-        array[i] = box.GetCorner(i).Transform(transformation);
+        corners[i] = box.GetCorner(i).Transform(transformation);
       }
 
-      return CreateBoundingBox(array);
+      return CreateBoundingBox(corners);
     }
 
     public void Contain(Vector3D point)
