@@ -111,16 +111,16 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                         // translation in the tool frame.
                         Quaternion localTV = endPointTV.Multiply(endEffectorRotation, false);
 
-                        Vector3D vector3D = new Vector3D(localTV.X, localTV.Y, localTV.Z);
-                        Quaternion quaternion = twist.Real;
+                        Vector3D localTranslation = new Vector3D(localTV.X, localTV.Y, localTV.Z);
+                        Quaternion twistRotation = twist.Real;
 
                         //Perform joint clamping
                         if (mechanismConstraints.JointClamp != null && mechanismConstraints.JointClamp[indexOfVelocity])
                         {
                             // A clamped joint gets an all-zero column, so it takes no part in the
                             // solve.
-                            vector3D = Vector3D.Default;
-                            quaternion = Quaternion.Zero;
+                            localTranslation = Vector3D.Default;
+                            twistRotation = Quaternion.Zero;
                         }
 
                         //Perform joint range limit clamping on prismatic joints
@@ -128,12 +128,12 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                         {
                             // Only prismatic joints at a range limit are zeroed; revolute joints
                             // at a limit keep their column.
-                            vector3D = Vector3D.Default;
-                            quaternion = Quaternion.Zero;
+                            localTranslation = Vector3D.Default;
+                            twistRotation = Quaternion.Zero;
                         }
 
                         //Populate the columns of the jointspace jacobian transform matrix
-                        var curVelocity = new[] { vector3D.X, vector3D.Y, vector3D.Z, quaternion.Real, quaternion.X, quaternion.Y, quaternion.Z };
+                        var curVelocity = new[] { localTranslation.X, localTranslation.Y, localTranslation.Z, twistRotation.Real, twistRotation.X, twistRotation.Y, twistRotation.Z };
                         // indexOfVelocity tracks joint values, which can differ from edge indices
                         // when passive or non-joint edges sit in the chain.
                         analyticJacobian.SetColumn(indexOfVelocity, curVelocity);
