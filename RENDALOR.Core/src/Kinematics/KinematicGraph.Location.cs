@@ -332,7 +332,7 @@ namespace RENDALOR.Kinematics
             return BaseLocation.Multiply(location);
         }
 
-        public MatrixFrame LocationFromForwardSolver(IObjectGraphVertex vertex, ForwardGalnoFenesults forwardGalnoFenesults)
+        public MatrixFrame LocationFromForwardSolver(IObjectGraphVertex vertex, ForwardSolverResults forwardSolverResults)
         {
             MatrixFrame result;
 
@@ -349,7 +349,7 @@ namespace RENDALOR.Kinematics
             if (inEdge != null)
             {
                 // If the solver results hold no entry for the edge, the default pair is used.
-                var targetFrame = forwardGalnoFenesults.SkeletonFramesDictionary.FirstOrDefault(pair => pair.Key.Equals(inEdge));
+                var targetFrame = forwardSolverResults.SkeletonFramesDictionary.FirstOrDefault(pair => pair.Key.Equals(inEdge));
 
                 MatrixFrame skeletonFrames = new MatrixFrame(new QuaternionFrame(targetFrame.Value));
 
@@ -364,8 +364,8 @@ namespace RENDALOR.Kinematics
 
                 // A vertex with no incoming edge is the root; when it is the base, the solver's
                 // base location overrides the static one.
-                if (Base == vertex && forwardGalnoFenesults.BaseLocation != null)
-                    result = new MatrixFrame(new QuaternionFrame(forwardGalnoFenesults.BaseLocation));
+                if (Base == vertex && forwardSolverResults.BaseLocation != null)
+                    result = new MatrixFrame(new QuaternionFrame(forwardSolverResults.BaseLocation));
             }
 
             if (relativeLocation != null)
@@ -374,15 +374,15 @@ namespace RENDALOR.Kinematics
             return result;
         }
 
-        public MatrixFrame LocationFromForwardSolver(ReferencedFrame frame, ForwardGalnoFenesults forwardGalnoFenesults)
+        public MatrixFrame LocationFromForwardSolver(ReferencedFrame frame, ForwardSolverResults forwardSolverResults)
         {
-            return LocationFromForwardSolver((IObjectGraphVertex)frame.Host, frame.Frame, forwardGalnoFenesults);
+            return LocationFromForwardSolver((IObjectGraphVertex)frame.Host, frame.Frame, forwardSolverResults);
         }
 
-        public MatrixFrame LocationFromForwardSolver(IObjectGraphVertex host, MatrixFrame frame, ForwardGalnoFenesults forwardGalnoFenesults)
+        public MatrixFrame LocationFromForwardSolver(IObjectGraphVertex host, MatrixFrame frame, ForwardSolverResults forwardSolverResults)
         {
             // Null from the vertex overload is not guarded here and throws on Multiply.
-            return LocationFromForwardSolver(host, forwardGalnoFenesults).Multiply(frame);
+            return LocationFromForwardSolver(host, forwardSolverResults).Multiply(frame);
         }
 
 

@@ -25,10 +25,10 @@ namespace RENDALOR.Kinematics
         /// Invokes forward kinematics on the mechanism.
         /// </summary>
         /// <param name="jointPositions">The joint positions upon which to invoke kinematics.</param>
-        /// <param name="galnoFenesults">Holds the solver results for the returned object.</param>
+        /// <param name="solverResults">Holds the solver results for the returned object.</param>
         /// <returns>An object representing the results of the kinematic computation.</returns>
         /// <exception cref="Alerts.ArgumentInvalidAlert">Thrown when this instance does not have an active end point</exception>
-        public TReturned SolveForwardKinematics<TReturned>(JointPositions jointPositions, out ForwardGalnoFenesults galnoFenesults)
+        public TReturned SolveForwardKinematics<TReturned>(JointPositions jointPositions, out ForwardSolverResults solverResults)
             where TReturned : class, IEligibleForFkReturn, new()
         {
             // ForwardSolver can be null when the morphology is Unknown. This check only covers the
@@ -42,7 +42,7 @@ namespace RENDALOR.Kinematics
             ForwardSolverSettings solverSettings = new ForwardSolverSettings(this, jointPositions);
             // The results come from whichever solver CreateSolvers last assigned for the current
             // morphology.
-            return ForwardSolver.Solve<TReturned>(solverSettings, out galnoFenesults);
+            return ForwardSolver.Solve<TReturned>(solverSettings, out solverResults);
         }
         
         /// <summary>
@@ -50,12 +50,12 @@ namespace RENDALOR.Kinematics
         /// </summary>
         /// <param name="initialJointPositions">The joint positions to seed the solver.</param>
         /// <param name="target">The target toward which to solve for the inverse.</param>
-        /// <param name="galnoFenesults">Holds the solver results for the returned object.</param>
+        /// <param name="solverResults">Holds the solver results for the returned object.</param>
         /// <param name="kinematicSettings">The kinematic settings used to solve the inverse.</param>
         /// <returns>A series of joint positions that attempt to achieve the target.</returns>
         /// <exception cref="Alerts.ArgumentInvalidAlert">Thrown when this instance does not have an active end point</exception>
         public JointPositions SolveInverseKinematics(JointPositions initialJointPositions, IEligibleForFkReturn target,
-            Motion.Settings.Kinematics.KinematicSettings kinematicSettings, out InverseGalnoFenesults galnoFenesults)
+            Motion.Settings.Kinematics.KinematicSettings kinematicSettings, out InverseSolverResults solverResults)
         {
             // The check is repeated here so the error message names this overload before any
             // settings are built.
@@ -74,7 +74,7 @@ namespace RENDALOR.Kinematics
                 targetConstraints: kinematicSettings?.TargetConstraints);
 
             // Null kinematicSettings is passed through as null mechanism and target constraints.
-            return SolveInverseKinematics(solverSettings, out galnoFenesults);
+            return SolveInverseKinematics(solverSettings, out solverResults);
         }
 
         /// <summary>
@@ -82,23 +82,23 @@ namespace RENDALOR.Kinematics
         /// </summary>
         /// <param name="initialJointPositions">The joint positions to seed the solver.</param>
         /// <param name="target">The target toward which to solve for the inverse.</param>
-        /// <param name="galnoFenesults">Holds the solver results for the returned object.</param>
+        /// <param name="solverResults">Holds the solver results for the returned object.</param>
         /// <returns>A series of joint positions that attempt to achieve the target.</returns>
-        public JointPositions SolveInverseKinematics(JointPositions initialJointPositions, IEligibleForFkReturn target, out InverseGalnoFenesults galnoFenesults)
+        public JointPositions SolveInverseKinematics(JointPositions initialJointPositions, IEligibleForFkReturn target, out InverseSolverResults solverResults)
         {
             // Null settings are forwarded, which yields settings with no mechanism or target
             // constraints.
-            return SolveInverseKinematics(initialJointPositions, target, null, out galnoFenesults);
+            return SolveInverseKinematics(initialJointPositions, target, null, out solverResults);
         }
 
         /// <summary>
         /// Invokes inverse kinematics on the mechanism.
         /// </summary>
         /// <param name="solverSettings">The settings for the inverse solver.</param>
-        /// <param name="galnoFenesults">Holds the solver results for the returned object.</param>
+        /// <param name="solverResults">Holds the solver results for the returned object.</param>
         /// <returns>A series of joint positions that attempt to achieve the target.</returns>
         /// <exception cref="Alerts.ArgumentInvalidAlert">Thrown when this instance does not have an active end point</exception>
-        public JointPositions SolveInverseKinematics(InverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public JointPositions SolveInverseKinematics(InverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             // This overload can be called directly with prebuilt settings, so it checks for the
             // end point on its own.
@@ -109,7 +109,7 @@ namespace RENDALOR.Kinematics
 
             // InverseSolver is null for Unknown morphologies, and this line does not guard against
             // that.
-            return InverseSolver.Solve(solverSettings, out galnoFenesults);
+            return InverseSolver.Solve(solverSettings, out solverResults);
         }
 
         // This is here to support replacing objects in the graph. When an object is replaced in the graph, what

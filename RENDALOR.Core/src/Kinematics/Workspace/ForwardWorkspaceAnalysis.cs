@@ -521,7 +521,7 @@ namespace RENDALOR.Kinematics.Workspace
 
                 // The forward solve places the mechanism at each stored configuration so that
                 // collisions can be tested in that pose, relative to the workspace location.
-                ComputeCartesianFrame(kinematics, jointValues, out ForwardGalnoFenesults results,
+                ComputeCartesianFrame(kinematics, jointValues, out ForwardSolverResults results,
                     workspace.Location);
 
                 //Collision check the configuration.
@@ -575,26 +575,26 @@ namespace RENDALOR.Kinematics.Workspace
         /// </summary>
         /// <param name="kinematicGraph">The kinematic graph to use (i.e. the mechanism).</param>
         /// <param name="workspaceJointPositionValues">The joint positions to pug into the forward solver.</param>
-        /// <param name="workspaceForwardGalnoFenesults">The resulting forward results.</param>
+        /// <param name="workspaceForwardSolverResults">The resulting forward results.</param>
         /// <param name="locationOverride">An optional location override for the mechanism.</param>
-        public static MatrixFrame[] ComputeWorkspaceFrames(KinematicGraph kinematicGraph, double[][] workspaceJointPositionValues, out ForwardGalnoFenesults[] workspaceForwardGalnoFenesults, 
+        public static MatrixFrame[] ComputeWorkspaceFrames(KinematicGraph kinematicGraph, double[][] workspaceJointPositionValues, out ForwardSolverResults[] workspaceForwardSolverResults, 
             MatrixFrame locationOverride = null)
         {
             // Each result corresponds to the joint configuration at the same index.
             MatrixFrame[] fkframes = new MatrixFrame[workspaceJointPositionValues.Length];
 
             // This is only used for the GH component. Usually one does not need the solver results.
-            workspaceForwardGalnoFenesults = new ForwardGalnoFenesults[workspaceJointPositionValues.Length];
+            workspaceForwardSolverResults = new ForwardSolverResults[workspaceJointPositionValues.Length];
 
             //Go through each joint configuration, compute the intermediate kinematic graph, and return the end tool frame.
             for (int i = 0; i < workspaceJointPositionValues.Length; i++)
             {
                 // Each configuration is solved independently through the same kinematic graph.
                 MatrixFrame frame = ComputeCartesianFrame(kinematicGraph,
-                    workspaceJointPositionValues[i], out ForwardGalnoFenesults results, locationOverride);
+                    workspaceJointPositionValues[i], out ForwardSolverResults results, locationOverride);
 
                 fkframes[i] = frame;
-                workspaceForwardGalnoFenesults[i] = results;
+                workspaceForwardSolverResults[i] = results;
             }
 
             return fkframes;
@@ -605,9 +605,9 @@ namespace RENDALOR.Kinematics.Workspace
         /// </summary>
         /// <param name="kinematicGraph">The mechanism</param>
         /// <param name="jointValues">The joint values for the mechanism configuration</param>
-        /// <param name="forwardGalnoFenesults">The forward solver results.</param>
+        /// <param name="forwardSolverResults">The forward solver results.</param>
         /// <param name="locationOverride">Optionally one can override the base location for the mechanism.</param>
-        public static MatrixFrame ComputeCartesianFrame(KinematicGraph kinematicGraph, double[] jointValues, out ForwardGalnoFenesults forwardGalnoFenesults, 
+        public static MatrixFrame ComputeCartesianFrame(KinematicGraph kinematicGraph, double[] jointValues, out ForwardSolverResults forwardSolverResults, 
             MatrixFrame locationOverride = null)
         {
             // Set the joint values for the desired configuration.
@@ -619,12 +619,12 @@ namespace RENDALOR.Kinematics.Workspace
                 currentJointPositions, locationOverride, true);
 
             // Solve for the new tool frame.
-            kinematicGraph.ForwardSolver.Solve<MatrixFrame>(forwardSolverSettings, out forwardGalnoFenesults);
+            kinematicGraph.ForwardSolver.Solve<MatrixFrame>(forwardSolverSettings, out forwardSolverResults);
 
             // With a stationary tool, the end point is taken from the first active mechanical
             // group of the solved graph. Otherwise it is taken from the whole graph.
-            return forwardGalnoFenesults.GetEndPoint<MatrixFrame>(!kinematicGraph.HasStationaryTool ? kinematicGraph :
-                forwardGalnoFenesults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive));
+            return forwardSolverResults.GetEndPoint<MatrixFrame>(!kinematicGraph.HasStationaryTool ? kinematicGraph :
+                forwardSolverResults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive));
         }
 
         /// <summary>

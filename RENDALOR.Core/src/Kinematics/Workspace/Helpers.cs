@@ -268,12 +268,12 @@ namespace RENDALOR.Kinematics.Workspace
         /// <summary>
         /// Check if the object intersects with other objects
         /// </summary>
-        /// <param name="forwardGalnoFenesults">The joint pose of the mechanism</param>
+        /// <param name="forwardSolverResults">The joint pose of the mechanism</param>
         /// <param name="kinematicGraph">The kinematic graph</param>
         /// <param name="environment">The list of stationary objects in the environment</param>
         /// <param name="baseLocation">The desired pose relative to the base location of the joint pose</param>
         /// <returns>A boolean stating if there is a collision or not</returns>
-        public static bool DetectCollision(ForwardGalnoFenesults forwardGalnoFenesults, KinematicGraph kinematicGraph, List<Part> environment = null, MatrixFrame baseLocation = null)
+        public static bool DetectCollision(ForwardSolverResults forwardSolverResults, KinematicGraph kinematicGraph, List<Part> environment = null, MatrixFrame baseLocation = null)
         {
             bool collisionDetected = false;
 
@@ -283,7 +283,7 @@ namespace RENDALOR.Kinematics.Workspace
             // throw.
             foreach (var vertex in kinematicGraph.Creator.Segments)
             {
-                var resQ = kinematicGraph.LocationFromForwardSolver(vertex, forwardGalnoFenesults);
+                var resQ = kinematicGraph.LocationFromForwardSolver(vertex, forwardSolverResults);
 
                 if (baseLocation != null)
                 {

@@ -193,17 +193,17 @@ namespace RENDALOR.Motion.Discretization
                         forwardSolverSettings.RootFrame = new DualQuaternion(targetBasePosition);
                     }
 
-                    kinematicActor.ForwardSolver.Solve<MatrixFrame>(forwardSolverSettings, out var forwardGalnoFenesults);
+                    kinematicActor.ForwardSolver.Solve<MatrixFrame>(forwardSolverSettings, out var forwardSolverResults);
 
                     // With a stationary tool the end point is taken from the first active
                     // mechanical group instead of the actor itself.
                     if (kinematicActor.HasStationaryTool)
                     {
-                        solvedPosition = forwardGalnoFenesults.GetEndPoint<MatrixFrame>(forwardGalnoFenesults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive));
+                        solvedPosition = forwardSolverResults.GetEndPoint<MatrixFrame>(forwardSolverResults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive));
                     }
                     else
                     {
-                        solvedPosition = forwardGalnoFenesults.GetEndPoint<MatrixFrame>(kinematicActor);
+                        solvedPosition = forwardSolverResults.GetEndPoint<MatrixFrame>(kinematicActor);
                     }
                 }
 
@@ -321,9 +321,9 @@ namespace RENDALOR.Motion.Discretization
             KinematicGraph kinematicGraph;
             KinematicSettings kinematicSettings;
             InverseSolverSettings inverseSolverSettings;
-            InverseGalnoFenesults inverseGalnoFenesults;
+            InverseSolverResults inverseSolverResults;
             ForwardSolverSettings forwardSolverSettings;
-            ForwardGalnoFenesults forwardGalnoFenesults;
+            ForwardSolverResults forwardSolverResults;
             MatrixFrame endPoint;
             JointPositions jointPositions;
             List<Alerts.Alert> initializationAlerts;
@@ -370,28 +370,28 @@ namespace RENDALOR.Motion.Discretization
 
                 // Forward kinematics is rerun on the inverse solution so the stored end point is
                 // the position actually reached, not the requested target.
-                kinematicGraph.SolveInverseKinematics(inverseSolverSettings, out inverseGalnoFenesults);
+                kinematicGraph.SolveInverseKinematics(inverseSolverSettings, out inverseSolverResults);
 
-                forwardSolverSettings = new ForwardSolverSettings(kinematicGraph, inverseGalnoFenesults.JointPositions, null, false);
+                forwardSolverSettings = new ForwardSolverSettings(kinematicGraph, inverseSolverResults.JointPositions, null, false);
 
                 if (baseLocation != null)
                 {
                     forwardSolverSettings.RootFrame = new DualQuaternion(baseLocation);
                 }
 
-                kinematicGraph.ForwardSolver.Solve<MatrixFrame>(forwardSolverSettings, out forwardGalnoFenesults);
+                kinematicGraph.ForwardSolver.Solve<MatrixFrame>(forwardSolverSettings, out forwardSolverResults);
 
                 if (kinematicGraph.HasStationaryTool)
                 {
-                    endPoint = forwardGalnoFenesults.GetEndPoint<MatrixFrame>(forwardGalnoFenesults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive));
+                    endPoint = forwardSolverResults.GetEndPoint<MatrixFrame>(forwardSolverResults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive));
                 }
                 else
                 {
-                    endPoint = forwardGalnoFenesults.GetEndPoint<MatrixFrame>(kinematicGraph);
+                    endPoint = forwardSolverResults.GetEndPoint<MatrixFrame>(kinematicGraph);
                 }
 
-                jointPositions = inverseGalnoFenesults.GetJointPositions(kinematicGraph);
-                initializationAlerts = inverseGalnoFenesults.GetAlertsFor(kinematicGraph);
+                jointPositions = inverseSolverResults.GetJointPositions(kinematicGraph);
+                initializationAlerts = inverseSolverResults.GetAlertsFor(kinematicGraph);
 
                 token?.ThrowIfCancellationRequested();
 
@@ -513,11 +513,11 @@ namespace RENDALOR.Motion.Discretization
                             solverSettings.RootFrame = new DualQuaternion(actorBasePosition);
                         }
 
-                        motionAction.KinematicActor.ForwardSolver.Solve<MatrixFrame>(solverSettings, out var galnoFenesults);
+                        motionAction.KinematicActor.ForwardSolver.Solve<MatrixFrame>(solverSettings, out var solverResults);
 
                         var solvedPosition = motionAction.KinematicActor.HasStationaryTool
-                            ? galnoFenesults.GetEndPoint<MatrixFrame>(galnoFenesults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive))
-                            : galnoFenesults.GetEndPoint<MatrixFrame>(motionAction.KinematicActor);
+                            ? solverResults.GetEndPoint<MatrixFrame>(solverResults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive))
+                            : solverResults.GetEndPoint<MatrixFrame>(motionAction.KinematicActor);
                         // The programmed position assumes the target carries a Cartesian frame.
                         var programmedPosition = target.Frame.CartesianFrame.Frame;
 

@@ -217,7 +217,7 @@ namespace RENDALOR.Motion.Geometry
         /// and the end as solved, in between with joint motions taken along their splines and the
         /// other mechanisms where they start.
         /// </summary>
-        private static ForwardGalnoFenesults LocateInGroup(KinematicGraph kinematicGraph, JointPositions start, JointPositions end, List<MotionAction> motions, double parameter)
+        private static ForwardSolverResults LocateInGroup(KinematicGraph kinematicGraph, JointPositions start, JointPositions end, List<MotionAction> motions, double parameter)
         {
             var jointPositions = parameter >= 1d ? end.Clone() : start.Clone();
 
@@ -237,7 +237,7 @@ namespace RENDALOR.Motion.Geometry
         /// group is taken where the group puts it.
         /// </summary>
         private static CompositeFrame PlanTarget(MotionAction motion, KinematicGraph kinematicGraph, CompositeFrame previous,
-            JointPositions seed, InverseGalnoFenesults groupInverseResults = null, System.Func<double, ForwardGalnoFenesults> groupForwardResults = null)
+            JointPositions seed, InverseSolverResults groupInverseResults = null, System.Func<double, ForwardSolverResults> groupForwardResults = null)
         {
             var solvedSettings = groupInverseResults == null ? motion.Settings.Clone(true) : motion.SolvedSettings;
             motion.SolvedSettings = solvedSettings;
@@ -330,7 +330,7 @@ namespace RENDALOR.Motion.Geometry
             return new CompositeFrame(new ReferencedFrame(GetEndPoint(actor, forwardResults)), jointPositions);
         }
 
-        private static MatrixFrame GetEndPoint(KinematicGraph kinematicGraph, ForwardGalnoFenesults results)
+        private static MatrixFrame GetEndPoint(KinematicGraph kinematicGraph, ForwardSolverResults results)
         {
             // With a stationary tool the end point is that of the first active mechanical group.
             return kinematicGraph.HasStationaryTool

@@ -250,7 +250,7 @@ namespace RENDALOR.Objects.Mechanisms
                     throw new ArgumentInvalidAlert("Jogging failed due to unknown passive solvers.",
                         "kinematic graph");
 
-                kinematicGraph.SolveForwardKinematics<QuaternionFrame>(position, out var forwardGalnoFenesults);
+                kinematicGraph.SolveForwardKinematics<QuaternionFrame>(position, out var forwardSolverResults);
                 // k counts only the joints that are actually actuated, so the speed and
                 // acceleration entries line up with those joints, not with Joints.
                 var k = 0;
@@ -261,11 +261,11 @@ namespace RENDALOR.Objects.Mechanisms
                     if (!(kinematicGraph.GetEquivalentEdge(joint) is Joint eqEdge))
                         continue;
 
-                    if (!CollectionHelpers.TryGetValueById(forwardGalnoFenesults.VirtualJointPositionsDictionary, eqEdge,
+                    if (!CollectionHelpers.TryGetValueById(forwardSolverResults.VirtualJointPositionsDictionary, eqEdge,
                             out var store, out _))
                         continue;
 
-                    if (!CollectionHelpers.TryGetValueById(forwardGalnoFenesults.JointPositionsDictionary, eqEdge,
+                    if (!CollectionHelpers.TryGetValueById(forwardSolverResults.JointPositionsDictionary, eqEdge,
                             out var newPos, out _))
                         continue;
 

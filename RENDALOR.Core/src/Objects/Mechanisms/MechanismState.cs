@@ -204,7 +204,7 @@ namespace RENDALOR.Objects.Mechanisms
                 var solution = new JointPositions(item.ActiveJoints, null, true);
                 kinematicGraph = kinematicGraph ?? new KinematicGraph(item);
                 var jogSolution = kinematicGraph.SolveInverseKinematics(solution,
-                    Tool.EndPointPosition.LocationInWorld(), out InverseGalnoFenesults results);
+                    Tool.EndPointPosition.LocationInWorld(), out InverseSolverResults results);
                 item.Jog(jogSolution, kinematicGraph);
                 return true;
             }

@@ -743,7 +743,7 @@ public class SequenceSolver
 			}
 			else
 			{
-				graph.ForwardSolver.Solve<MatrixFrame>(new ForwardSolverSettings(graph, completesAt, null, true), out ForwardGalnoFenesults fk);
+				graph.ForwardSolver.Solve<MatrixFrame>(new ForwardSolverSettings(graph, completesAt, null, true), out ForwardSolverResults fk);
 
 				if (graph.HasStationaryTool)
 				{

@@ -144,7 +144,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
       ForwardSolverSettings settings =
         new ForwardSolverSettings(this.KinematicGraph, position, baseFrameOverride);
 
-      MatrixFrame fk = this.KinematicGraph.ForwardSolver.Solve<MatrixFrame>(settings, out ForwardGalnoFenesults results);
+      MatrixFrame fk = this.KinematicGraph.ForwardSolver.Solve<MatrixFrame>(settings, out ForwardSolverResults results);
 
       // With a base override, the end frame is expressed relative to the kinematic graph's base
       // location and referenced to the mechanism base instead of to the world.

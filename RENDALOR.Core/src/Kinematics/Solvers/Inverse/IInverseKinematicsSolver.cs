@@ -13,12 +13,12 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
 
         /// <summary>
         /// WHAT: Executes the calculation of inverse kinematics.
-        /// HOW: External parameters are in <see cref="solverSettings"/>, while the results are in <see cref="galnoFenesults"/>.
+        /// HOW: External parameters are in <see cref="solverSettings"/>, while the results are in <see cref="solverResults"/>.
         /// </summary>
         /// <param name="solverSettings">Settings of the solver for this run.</param>
-        /// <param name="galnoFenesults">Output of the solver engine.</param>
+        /// <param name="solverResults">Output of the solver engine.</param>
         /// <returns>CartesianPair</returns>
-        JointPositions Solve(InverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults);
+        JointPositions Solve(InverseSolverSettings solverSettings, out InverseSolverResults solverResults);
 
         #endregion //Methods
     }

@@ -33,7 +33,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
             }
         }
 
-        private InverseGalnoFenesults Results { get; set; }
+        private InverseSolverResults Results { get; set; }
         private JointPositions InitialState { get; set; }
 
         [Signature(name: "Solution Error", condensedName: "Error")]
@@ -126,29 +126,29 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
         }
     }
 
-    public class GalnoFenesults
+    public class SolverResults
     {
         /// <summary>
         /// Flattens a result into out values; alerts is an empty list rather than null when the
         /// source has none.
         /// </summary>
-        public static void Create(InverseGalnoFenesults inverseGalnoFenesults, out KinematicGraph mechanism,
+        public static void Create(InverseSolverResults inverseSolverResults, out KinematicGraph mechanism,
             out List<string> alerts, out double[] position, out double[] error, out double time, out int iterations,
-            out InverseGalnoFenesults primaryGalnoFenesults,
-            out List<InverseGalnoFenesults> secondariesGalnoFenesults)
+            out InverseSolverResults primarySolverResults,
+            out List<InverseSolverResults> secondariesSolverResults)
         {
-            mechanism = inverseGalnoFenesults.KinematicGraph;
+            mechanism = inverseSolverResults.KinematicGraph;
             alerts = new List<string>();
-            if (inverseGalnoFenesults.Alerts != null)
-                foreach (var alert in inverseGalnoFenesults.Alerts)
+            if (inverseSolverResults.Alerts != null)
+                foreach (var alert in inverseSolverResults.Alerts)
                     alerts.Add(alert.Message);
             // Hands out the live Values array, so writes to position also change the result.
-            position = inverseGalnoFenesults.JointPositions.Values;
-            error = inverseGalnoFenesults.ResultingError.ToValueArray();
-            time = inverseGalnoFenesults.ResultingTime;
-            iterations = inverseGalnoFenesults.ResultingIterations;
-            primaryGalnoFenesults = inverseGalnoFenesults.PrimaryGalnoFenesults;
-            secondariesGalnoFenesults = inverseGalnoFenesults.SecondariesGalnoFenesults;
+            position = inverseSolverResults.JointPositions.Values;
+            error = inverseSolverResults.ResultingError.ToValueArray();
+            time = inverseSolverResults.ResultingTime;
+            iterations = inverseSolverResults.ResultingIterations;
+            primarySolverResults = inverseSolverResults.PrimarySolverResults;
+            secondariesSolverResults = inverseSolverResults.SecondariesSolverResults;
         }
     }
 }

@@ -183,15 +183,15 @@ namespace RENDALOR.Motion.Settings.Kinematics
 
                 // Position is left free, so only orientation is matched. The forward solve that
                 // follows gives the pose the positioner actually reaches.
-                group.SolveInverseKinematics(inverseSolverSettings, out var inverseGalnoFenesults);
+                group.SolveInverseKinematics(inverseSolverSettings, out var inverseSolverResults);
 
                 //The offset is defined relative to the outcome of the multiarm Fk/Ik
                 var forwardSolverSettings = new ForwardSolverSettings(group,
-                    inverseGalnoFenesults.JointPositions, origin, true);
+                    inverseSolverResults.JointPositions, origin, true);
 
                 group.ForwardSolver.Solve<MatrixFrame>(forwardSolverSettings, out var fkResults);
 
-                var joints = inverseGalnoFenesults.GetJointPositions(group);
+                var joints = inverseSolverResults.GetJointPositions(group);
                 var endPoint = fkResults.GetEndPoint<MatrixFrame>(group);
                 // Frame holds the reachable endpoint together with its joint values, not the
                 // requested aligned frame.

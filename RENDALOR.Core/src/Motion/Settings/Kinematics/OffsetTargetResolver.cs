@@ -132,7 +132,7 @@ namespace RENDALOR.Motion.Settings.Kinematics
 				throw new ArgumentInvalidAlert("Target resolver solving failed.", "Offset target resolver is only suitable for prismatic positioner.");
 			}
 
-			groupInverseSolverSettings.KinematicGraph.SolveForwardKinematics<MatrixFrame>(groupInverseSolverSettings.InitialJointPositions, out var forwardGalnoFenesults);
+			groupInverseSolverSettings.KinematicGraph.SolveForwardKinematics<MatrixFrame>(groupInverseSolverSettings.InitialJointPositions, out var forwardSolverResults);
 
 			var kinematicActorTargetDictionary = new Dictionary<KinematicGraph, Target>();
 
@@ -227,9 +227,9 @@ namespace RENDALOR.Motion.Settings.Kinematics
 
 			// Forward kinematics runs once, after all prismatic joints are set, so the returned
 			// frame reflects every change.
-			kinematicGraph.SolveForwardKinematics<QuaternionFrame>(offsetJointPositions, out var forwardGalnoFenesults);
+			kinematicGraph.SolveForwardKinematics<QuaternionFrame>(offsetJointPositions, out var forwardSolverResults);
 
-			var referenceFramePositionResult = forwardGalnoFenesults.GetEndPoint<MatrixFrame>(kinematicGraph);
+			var referenceFramePositionResult = forwardSolverResults.GetEndPoint<MatrixFrame>(kinematicGraph);
 
 			return new CompositeFrame(new ReferencedFrame(referenceFramePositionResult), offsetJointPositions);
 		}

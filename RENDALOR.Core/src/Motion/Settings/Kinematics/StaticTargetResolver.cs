@@ -30,12 +30,12 @@ namespace RENDALOR.Motion.Settings.Kinematics
 		{
 			// Forward kinematics runs on the group graph, and this positioner's end point is then
 			// read from those results.
-			groupInverseSolverSettings.KinematicGraph.SolveForwardKinematics<MatrixFrame>(groupInverseSolverSettings.InitialJointPositions, out var forwardGalnoFenesults);
+			groupInverseSolverSettings.KinematicGraph.SolveForwardKinematics<MatrixFrame>(groupInverseSolverSettings.InitialJointPositions, out var forwardSolverResults);
 
 			var kinematicGraph = resolvedInverseSolverSettings.KinematicGraph;
 			var jointPositions = resolvedInverseSolverSettings.InitialJointPositions;
 
-			var referenceFramePosition = forwardGalnoFenesults.GetEndPoint<MatrixFrame>(kinematicGraph);
+			var referenceFramePosition = forwardSolverResults.GetEndPoint<MatrixFrame>(kinematicGraph);
 
 			// The initial joint positions are stored unchanged with the frame, so solving leads to
 			// no motion.

@@ -266,12 +266,12 @@ namespace RENDALOR.Motion.Settings.Kinematics
         /// forward results. The waypoint list is null when the target has no waypoints.
         /// </summary>
         internal static MatrixFrame ReferencedFrameInWorld
-            (Target secondaryTarget, ForwardGalnoFenesults forwardGalnoFenesults, out List<MatrixFrame> wayPoints)
+            (Target secondaryTarget, ForwardSolverResults forwardSolverResults, out List<MatrixFrame> wayPoints)
         {
-            wayPoints = secondaryTarget.Waypoints?.ConvertAll(wP => forwardGalnoFenesults.KinematicGraph
-                .LocationFromForwardSolver(wP.CartesianFrame, forwardGalnoFenesults));
-            return forwardGalnoFenesults.KinematicGraph.LocationFromForwardSolver
-                (secondaryTarget.Frame.CartesianFrame, forwardGalnoFenesults);
+            wayPoints = secondaryTarget.Waypoints?.ConvertAll(wP => forwardSolverResults.KinematicGraph
+                .LocationFromForwardSolver(wP.CartesianFrame, forwardSolverResults));
+            return forwardSolverResults.KinematicGraph.LocationFromForwardSolver
+                (secondaryTarget.Frame.CartesianFrame, forwardSolverResults);
         }
 
         /// <summary>
@@ -410,8 +410,8 @@ namespace RENDALOR.Motion.Settings.Kinematics
             // Forward kinematics run on the whole group at its initial joint positions, so every
             // frame below is measured in that one starting pose and not in a pose partly updated
             // by this resolver.
-            groupInverseSolverSettings.KinematicGraph.SolveForwardKinematics<MatrixFrame>(groupInverseSolverSettings.InitialJointPositions, out var groupForwardGalnoFenesults);
-            var frame = groupForwardGalnoFenesults.GetEndPoint<MatrixFrame>(resolvedInverseSolverSettings.KinematicGraph);
+            groupInverseSolverSettings.KinematicGraph.SolveForwardKinematics<MatrixFrame>(groupInverseSolverSettings.InitialJointPositions, out var groupForwardSolverResults);
+            var frame = groupForwardSolverResults.GetEndPoint<MatrixFrame>(resolvedInverseSolverSettings.KinematicGraph);
             var kinematicGraph = resolvedInverseSolverSettings.KinematicGraph;
             // The default alignment starts from the identity frame, so only orientation is derived
             // from Direction, Axis, Flip and Project.
@@ -423,7 +423,7 @@ namespace RENDALOR.Motion.Settings.Kinematics
                 // mechanism cannot change them.
                 if (!kinematicGraph.IsReferenceMovable(setting.Target))
                     continue;
-                var locationInWorld = ReferencedFrameInWorld(setting.Target, groupForwardGalnoFenesults, out _);
+                var locationInWorld = ReferencedFrameInWorld(setting.Target, groupForwardSolverResults, out _);
                 // A rotary positioner with exactly one active joint gets an aligned frame built
                 // from each referenced location rather than from identity, so each coordinated
                 // target is aligned about its own position. Otherwise the identity-based frame
@@ -443,7 +443,7 @@ namespace RENDALOR.Motion.Settings.Kinematics
                     resolvedTarget, null, null, null);
             // The root is placed where the group pose puts it. If no location is found, the
             // intermediate settings keep their own root frame.
-            var rootFrame = groupForwardGalnoFenesults.KinematicGraph.LocationFromForwardSolver(kinematicGraph.Root, groupForwardGalnoFenesults);
+            var rootFrame = groupForwardSolverResults.KinematicGraph.LocationFromForwardSolver(kinematicGraph.Root, groupForwardSolverResults);
             if (!(rootFrame is null))
                 intermediateInverseSolverSettings.RootFrame = new DualQuaternion(rootFrame);
             // Only orientation is constrained, so the inverse solve may place the end point

@@ -87,10 +87,10 @@ namespace RENDALOR.Motion.Settings.Kinematics
 
         public override bool Resolve(InverseSolverSettings resolvedInverseSolverSettings, InverseSolverSettings groupInverseSolverSettings)
         {
-            // ForwardGalnoFenesults that gives information about the starting point.
+            // ForwardSolverResults that gives information about the starting point.
             groupInverseSolverSettings.KinematicGraph.SolveForwardKinematics<MatrixFrame>(
                 groupInverseSolverSettings.InitialJointPositions,
-                out ForwardGalnoFenesults initialGroupForwardResult);
+                out ForwardSolverResults initialGroupForwardResult);
 
             var kinematicGraph = resolvedInverseSolverSettings.KinematicGraph;
 

@@ -12,19 +12,19 @@ namespace RENDALOR.Kinematics.Solvers.Forward.MultipleForwardKinematicsSolver
     /// </summary>
     internal class RENDALOR_HorizontalForwardKinematicsSolver : RENDALOR_MultipleForwardKinematicsSolverBase
     {
-        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults)
+        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults)
         {
             ForwardSolvingArgumentsValidation(solverSettings);
 
             /// Initialisation
             KinematicGraph workingOn = solverSettings.KinematicGraph;
-            galnoFenesults = new ForwardGalnoFenesults(workingOn);
+            solverResults = new ForwardSolverResults(workingOn);
             DualQuaternion subDq = null;
             // These identities tell bases that are extra roots apart from bases that sit on an
             // earlier sub-mechanism.
             HashSet<Identifier> rootsIdentities = CollectionHelpers.ToHashSet(workingOn.Roots.Select(r => r.Identity));
             // MechanicalGroups order matters. A sub-mechanism based on another one's body must
-            // come after it, so that its location is already in galnoFenesults.
+            // come after it, so that its location is already in solverResults.
             foreach (var subMechanism in workingOn.MechanicalGroups)
             {
                 /// By default, the sub-mechanism starts on the root frame of the parent mechanism.
@@ -34,7 +34,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.MultipleForwardKinematicsSolver
                 {
                     /// If the base of the sub-mechanism is not a root, its frame is evaluated from the results gathered so far.
                     if (!rootsIdentities.Contains(subMechanism.Base.Identity))
-                        subDq = new DualQuaternion(workingOn.LocationFromForwardSolver(subMechanism.Base, galnoFenesults));
+                        subDq = new DualQuaternion(workingOn.LocationFromForwardSolver(subMechanism.Base, solverResults));
 
                     /// If it is another root, the root frame is moved by the relative location of the sub-mechanism base.
                     else if (subDq != null)
@@ -47,13 +47,13 @@ namespace RENDALOR.Kinematics.Solvers.Forward.MultipleForwardKinematicsSolver
                 subMechanismSettings.RootFrame = subDq;
 
                 /// Evaluate the sub-mechanism, and gather its results.
-                subMechanism.ForwardSolver.Solve<DualQuaternion>(subMechanismSettings, out ForwardGalnoFenesults subMechanismResults);
-                galnoFenesults.AddSubMechanismResults(subMechanismResults);
+                subMechanism.ForwardSolver.Solve<DualQuaternion>(subMechanismSettings, out ForwardSolverResults subMechanismResults);
+                solverResults.AddSubMechanismResults(subMechanismResults);
             }
 
             // The end point frame comes from the gathered sub-results, not from the last
             // sub-solver's return value.
-            return galnoFenesults.EndPointFrame;
+            return solverResults.EndPointFrame;
         }
     }
 }

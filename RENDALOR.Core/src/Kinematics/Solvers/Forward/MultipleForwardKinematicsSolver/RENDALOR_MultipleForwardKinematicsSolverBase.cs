@@ -12,9 +12,9 @@ namespace RENDALOR.Kinematics.Solvers.Forward.MultipleForwardKinematicsSolver
     /// </summary>
     internal abstract class RENDALOR_MultipleForwardKinematicsSolverBase : IForwardKinematicsSolver
     {
-        public TReturned Solve<TReturned>(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults) where TReturned : class, IEligibleForFkReturn, new()
+        public TReturned Solve<TReturned>(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults) where TReturned : class, IEligibleForFkReturn, new()
         {
-            DualQuaternion dq = SolveDual(solverSettings, out galnoFenesults);
+            DualQuaternion dq = SolveDual(solverSettings, out solverResults);
             return (TReturned)(new TReturned()).FromDualQuaternion(dq);
         }
 
@@ -41,7 +41,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.MultipleForwardKinematicsSolver
             return new JointPositions(joints, solverSettings.JointPositions.Values, true);
         }
 
-        public abstract DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults);
+        public abstract DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults);
 
     }
 }

@@ -11,13 +11,13 @@ namespace RENDALOR.Kinematics.Solvers.Forward.MultipleForwardKinematicsSolver
     /// </summary>
     internal class RENDALOR_VerticalForwardKinematicsSolver : RENDALOR_MultipleForwardKinematicsSolverBase
     {
-        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults)
+        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults)
         {
             ForwardSolvingArgumentsValidation(solverSettings);
 
             /// Initialisation
             KinematicGraph workingOn = solverSettings.KinematicGraph;
-            galnoFenesults = new ForwardGalnoFenesults(workingOn);
+            solverResults = new ForwardSolverResults(workingOn);
             DualQuaternion subDq = null;
             DualQuaternion rootDq = solverSettings.RootFrame ?? new DualQuaternion(workingOn.BaseLocation);
 
@@ -29,7 +29,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.MultipleForwardKinematicsSolver
                 if (!(previousSubMechanism is null) && previousSubMechanism.ActiveEndPoint.Target == subMechanism.Root)
                 {
                     Objects.IObjectGraphEdge endEdge = workingOn.OrderedEdges.First(e => e.Equals(previousSubMechanism.ActiveEndPoint));
-                    galnoFenesults.SkeletonFramesDictionary.TryGetValue(endEdge, out rootDq);
+                    solverResults.SkeletonFramesDictionary.TryGetValue(endEdge, out rootDq);
                     // The stored end frame sits before the target offset. Applying the inverse
                     // target location moves it onto the target vertex, matching the tree solver.
                     rootDq = rootDq?.Multiply(endEdge.DualLocationOnTarget.Inverse(), true);
@@ -38,8 +38,8 @@ namespace RENDALOR.Kinematics.Solvers.Forward.MultipleForwardKinematicsSolver
                 /// Get the resulting mechanism's frame, which becomes the root frame of the next one.
                 solverSettings.MechanicalGroupSettings.TryGetValue(subMechanism, out ForwardSolverSettings subMechanismSettings);
                 subMechanismSettings.RootFrame = rootDq;
-                subDq = subMechanism.ForwardSolver.Solve<DualQuaternion>(subMechanismSettings, out ForwardGalnoFenesults subMechanismResults);
-                galnoFenesults.AddSubMechanismResults(subMechanismResults);
+                subDq = subMechanism.ForwardSolver.Solve<DualQuaternion>(subMechanismSettings, out ForwardSolverResults subMechanismResults);
+                solverResults.AddSubMechanismResults(subMechanismResults);
                 rootDq = subDq;
                 previousSubMechanism = subMechanism;
             }

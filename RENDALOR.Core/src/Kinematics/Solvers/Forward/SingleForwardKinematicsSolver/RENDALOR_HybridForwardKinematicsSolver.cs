@@ -18,7 +18,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
     /// </summary>
     internal class RENDALOR_HybridForwardKinematicsSolver : RENDALOR_SingleForwardKinematicsSolverBase
     {
-        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults)
+        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults)
         {
             Dictionary<Joint, double> jointPositionsDictionaryOverwall = new Dictionary<Joint, double>();
             Dictionary<Joint, double> virtualJointPositionsDictionaryOverwall = new Dictionary<Joint, double>();
@@ -34,7 +34,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
             // We solve the kinematics for the virtual main chain
             ForwardSolverSettings primaryMechanismSettings = new ForwardSolverSettings(virtualPrimaryMechanism,
                 primaryJointPositionsToActuate, primaryRootFrame, true);
-            ForwardGalnoFenesults primaryMechanismResults;
+            ForwardSolverResults primaryMechanismResults;
             // The main chain must be solved first because every loop chain is anchored to frames
             // it produces.
             virtualPrimaryMechanism.ForwardSolver.SolveDual(primaryMechanismSettings, out primaryMechanismResults);
@@ -82,7 +82,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
                     ForwardSolverSettings settings = new ForwardSolverSettings(additionalMechanism, solution, realRootFrame,
                         true);
                     ((RENDALOR_SerialForwardKinematicsSolver)additionalMechanism.ForwardSolver).SolveDual(settings,
-                        out ForwardGalnoFenesults results);
+                        out ForwardSolverResults results);
 
                     // Storing results in dictionaries for further use later, and eventually in higher levels
                     foreach (KeyValuePair<IObjectGraphEdge, DualQuaternion> set1 in results.SkeletonFramesDictionary)
@@ -119,7 +119,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
             if (endPoint1 != null)
                 skeletonFrames.TryGetValue(endPoint1, out atEndpoint);
 
-            galnoFenesults = new ForwardGalnoFenesults(primaryMechanism, atEndpoint, skeletonFrames,
+            solverResults = new ForwardSolverResults(primaryMechanism, atEndpoint, skeletonFrames,
                 jointPositionsDictionaryOverwall, virtualJointPositionsDictionaryOverwall, null,
                 solverSettings.RootFrame);
             return atEndpoint;

@@ -10,7 +10,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
     /// </summary>
     internal class RENDALOR_ParallelForwardKinematicsSolver : RENDALOR_SingleForwardKinematicsSolverBase
     {
-        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults)
+        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults)
         {
             // Always throws, so callers must route parallel mechanisms elsewhere.
             throw new NotImplementedException(Messages.ComingSoon + " Parallel mechanisms not taken in charge.");

@@ -13,7 +13,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
     /// </summary>
     internal class RENDALOR_SerialForwardKinematicsSolver : RENDALOR_SingleForwardKinematicsSolverBase
     {
-        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults)
+        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults)
         {
             Dictionary<IObjectGraphEdge, DualQuaternion> pointsFrames = new Dictionary<IObjectGraphEdge, DualQuaternion>();
             Dictionary<Joint, double> jointPositionsDictionary = new Dictionary<Joint, double>();
@@ -90,7 +90,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
             pointsFrames.TryGetValue(mechanism.OrderedEdges.Last(), out DualQuaternion atEndpoint);
 
             // Finally we make the solution's current state eligible for being the returned value
-            galnoFenesults = new ForwardGalnoFenesults(mechanism, atEndpoint, pointsFrames,
+            solverResults = new ForwardSolverResults(mechanism, atEndpoint, pointsFrames,
                 jointPositionsDictionary, virtualJointPositionsDictionary, null,
                 solverSettings.RootFrame);
 

@@ -13,9 +13,9 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
     /// </summary>
     internal abstract class RENDALOR_SingleForwardKinematicsSolverBase : IForwardKinematicsSolver
     {
-        public TReturned Solve<TReturned>(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults) where TReturned : class, IEligibleForFkReturn, new()
+        public TReturned Solve<TReturned>(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults) where TReturned : class, IEligibleForFkReturn, new()
         {
-            DualQuaternion dq = SolveDual(solverSettings, out galnoFenesults);
+            DualQuaternion dq = SolveDual(solverSettings, out solverResults);
             return (TReturned)(new TReturned()).FromDualQuaternion(dq);
         }
 
@@ -44,6 +44,6 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
             return new JointPositions(joints, solverSettings.JointPositions.Values, true);
         }
 
-        public abstract DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults);
+        public abstract DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults);
     }
 }

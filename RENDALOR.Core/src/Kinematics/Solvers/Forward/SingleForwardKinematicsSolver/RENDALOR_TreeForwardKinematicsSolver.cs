@@ -9,7 +9,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
 {
     internal class RENDALOR_TreeForwardKinematicsSolver : RENDALOR_SingleForwardKinematicsSolverBase
     {
-        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardGalnoFenesults galnoFenesults)
+        public override DualQuaternion SolveDual(ForwardSolverSettings solverSettings, out ForwardSolverResults solverResults)
         {
             /// Initialisation
             Dictionary<Objects.IObjectGraphEdge, DualQuaternion> framesDictionary = new Dictionary<Objects.IObjectGraphEdge, DualQuaternion>();
@@ -78,7 +78,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward.SingleForwardKinematicsSolver
             framesDictionary.TryGetValue(workingOn.ActiveEndPoint, out DualQuaternion endFrame);
             // endFrame is the default value if ActiveEndPoint was never reached among the ordered
             // edges.
-            galnoFenesults = new ForwardGalnoFenesults(workingOn, endFrame, framesDictionary, scalarsValuesDictionary, jointsValuesDictionary, null, solverSettings.RootFrame);
+            solverResults = new ForwardSolverResults(workingOn, endFrame, framesDictionary, scalarsValuesDictionary, jointsValuesDictionary, null, solverSettings.RootFrame);
 
             return endFrame;
         }

@@ -45,10 +45,10 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.Constraints
                 // end pose, so the list has one entry per row in the same order.
                 var jointPositions = new JointPositions(graph.ActiveJoints, jointConfigurations[counter]);
                 var solverSettings = new ForwardSolverSettings(graph, jointPositions, null, true);
-                graph.ForwardSolver.Solve<MatrixFrame>(solverSettings, out var galnoFenesults);
+                graph.ForwardSolver.Solve<MatrixFrame>(solverSettings, out var solverResults);
                 // With a stationary tool, the end point is taken from the first active mechanical
                 // group rather than from the whole graph.
-                var endPoint = graph.HasStationaryTool ? galnoFenesults.GetEndPoint<MatrixFrame>(galnoFenesults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive)) : galnoFenesults.GetEndPoint<MatrixFrame>(graph);
+                var endPoint = graph.HasStationaryTool ? solverResults.GetEndPoint<MatrixFrame>(solverResults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive)) : solverResults.GetEndPoint<MatrixFrame>(graph);
                 var configuration = new KinematicState(graph, MotionSpace.Joint, jointPositions, endPoint, baseLocation: graph.BaseLocation);
                 configurations.Add(configuration);
                 counter++;

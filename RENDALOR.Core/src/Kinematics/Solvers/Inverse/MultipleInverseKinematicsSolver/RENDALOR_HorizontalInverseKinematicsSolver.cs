@@ -17,12 +17,12 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
     internal class RENDALOR_HorizontalInverseKinematicsSolver : RENDALOR_MultipleInverseKinematicsSolverBase
     {
 
-        public override JointPositions CoordinatedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public override JointPositions CoordinatedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             InverseSolverSettings primarySettings = solverSettings.PrimarySolverSettings;
             KinematicGraph kinematicGraph = primarySettings.KinematicGraph;
-            kinematicGraph.InverseSolver.Solve(primarySettings, out InverseGalnoFenesults primaryResults);
-            List<InverseGalnoFenesults> secondaryResultsList = new List<InverseGalnoFenesults>();
+            kinematicGraph.InverseSolver.Solve(primarySettings, out InverseSolverResults primaryResults);
+            List<InverseSolverResults> secondaryResultsList = new List<InverseSolverResults>();
 
             foreach (InverseSolverSettings secondarySettings in solverSettings.SecondariesSolverSettings)
             {
@@ -37,9 +37,9 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                     // so the secondary root follows the actual primary pose and not its initial
                     // pose.
                     ForwardSolverSettings forwardSolverSettings = new ForwardSolverSettings(kinematicGraph, primaryResults.JointPositions, primarySettings.RootFrame, true);
-                    kinematicGraph.ForwardSolver.Solve<DualQuaternion>(forwardSolverSettings, out ForwardGalnoFenesults forwardGalnoFenesults);
+                    kinematicGraph.ForwardSolver.Solve<DualQuaternion>(forwardSolverSettings, out ForwardSolverResults forwardSolverResults);
 
-                    secondarySettings.RootFrame = new DualQuaternion(kinematicGraph.LocationFromForwardSolver(secondaryKinematicGraph.Base, forwardGalnoFenesults));
+                    secondarySettings.RootFrame = new DualQuaternion(kinematicGraph.LocationFromForwardSolver(secondaryKinematicGraph.Base, forwardSolverResults));
                 }
 
                 CompositeInverseSolverSettings compositeSettings = secondarySettings as CompositeInverseSolverSettings;
@@ -56,23 +56,23 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                     && compositeSettings.SecondariesSolverSettings[0].SolvedTarget == null && compositeSettings.SecondariesSolverSettings[0].JointTarget == null)
                     compositeSettings.SecondariesSolverSettings[0].SolvedTarget = GetConnectedTarget(compositeSettings.SecondariesSolverSettings[0], primarySettings, primaryResults);
 
-                secondaryKinematicGraph.InverseSolver.Solve(secondarySettings, out InverseGalnoFenesults secondaryResults);
+                secondaryKinematicGraph.InverseSolver.Solve(secondarySettings, out InverseSolverResults secondaryResults);
                 secondaryResultsList.Add(secondaryResults);
             }
             
             // The combined result joins primary and secondary joint positions in the order the
             // secondaries were solved.
-            galnoFenesults = new InverseGalnoFenesults(solverSettings.KinematicGraph, primaryResults, secondaryResultsList);
+            solverResults = new InverseSolverResults(solverSettings.KinematicGraph, primaryResults, secondaryResultsList);
 
-            return galnoFenesults.JointPositions;
+            return solverResults.JointPositions;
         }
 
-        public override JointPositions IndependentInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public override JointPositions IndependentInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             InverseSolverSettings primarySettings = solverSettings.PrimarySolverSettings;
             KinematicGraph kinematicGraph = primarySettings.KinematicGraph;
-            kinematicGraph.InverseSolver.Solve(primarySettings, out InverseGalnoFenesults primaryResults);
-            List<InverseGalnoFenesults> secondaryResultsList = new List<InverseGalnoFenesults>();
+            kinematicGraph.InverseSolver.Solve(primarySettings, out InverseSolverResults primaryResults);
+            List<InverseSolverResults> secondaryResultsList = new List<InverseSolverResults>();
 
             foreach (InverseSolverSettings secondarySettings in solverSettings.SecondariesSolverSettings)
             {
@@ -83,28 +83,28 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                 if (solverSettings.KinematicGraph.Roots.Count() == 1)
                 {
                     ForwardSolverSettings forwardSolverSettings = new ForwardSolverSettings(kinematicGraph, primaryResults.JointPositions, primarySettings.RootFrame, true);
-                    kinematicGraph.ForwardSolver.Solve<DualQuaternion>(forwardSolverSettings, out ForwardGalnoFenesults forwardGalnoFenesults);
+                    kinematicGraph.ForwardSolver.Solve<DualQuaternion>(forwardSolverSettings, out ForwardSolverResults forwardSolverResults);
 
-                    secondarySettings.RootFrame = new DualQuaternion(kinematicGraph.LocationFromForwardSolver(secondaryKinematicGraph.Base, forwardGalnoFenesults));
+                    secondarySettings.RootFrame = new DualQuaternion(kinematicGraph.LocationFromForwardSolver(secondaryKinematicGraph.Base, forwardSolverResults));
                 }
 
-                secondaryKinematicGraph.InverseSolver.Solve(secondarySettings, out InverseGalnoFenesults secondaryResults);
+                secondaryKinematicGraph.InverseSolver.Solve(secondarySettings, out InverseSolverResults secondaryResults);
                 secondaryResultsList.Add(secondaryResults);
             }
 
-            galnoFenesults = new InverseGalnoFenesults(solverSettings.KinematicGraph, primaryResults, secondaryResultsList);
+            solverResults = new InverseSolverResults(solverSettings.KinematicGraph, primaryResults, secondaryResultsList);
 
-            return galnoFenesults.JointPositions;
+            return solverResults.JointPositions;
         }
 
-        public override JointPositions CoordinatedDecentralizedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public override JointPositions CoordinatedDecentralizedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             InverseSolverSettings primarySettings = solverSettings.PrimarySolverSettings;
             KinematicGraph kinematicGraph = primarySettings.KinematicGraph;
 
             // An inactive primary still yields an empty result, so the combined result always
             // holds one entry per mechanism.
-            InverseGalnoFenesults primaryResults = new InverseGalnoFenesults(kinematicGraph);
+            InverseSolverResults primaryResults = new InverseSolverResults(kinematicGraph);
 
             if (kinematicGraph.IsActive)
             {
@@ -115,7 +115,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                     // A joint target skips the solve entirely and is wrapped as the result as it
                     // stands.
                     if (primarySettings.JointTarget != null)
-                        primaryResults = new InverseGalnoFenesults(kinematicGraph, primarySettings.JointTarget, null, 0, 0, null);
+                        primaryResults = new InverseSolverResults(kinematicGraph, primarySettings.JointTarget, null, 0, 0, null);
 
                     else
                     {
@@ -152,21 +152,21 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                 }
             }
 
-            List<InverseGalnoFenesults> secondaryResultsList = new List<InverseGalnoFenesults>();
+            List<InverseSolverResults> secondaryResultsList = new List<InverseSolverResults>();
 
             foreach (InverseSolverSettings settings in solverSettings.SecondariesSolverSettings)
             {
                 KinematicGraph secondaryKinematicGraph = settings.KinematicGraph;
-                InverseGalnoFenesults secondaryResults = new InverseGalnoFenesults(secondaryKinematicGraph);
+                InverseSolverResults secondaryResults = new InverseSolverResults(secondaryKinematicGraph);
 
                 // This runs after the primary solve, so a secondary base that depends on the
                 // primary reflects the primary's solved joints.
                 if (solverSettings.KinematicGraph.Roots.Count() == 1)
                 {
                     ForwardSolverSettings forwardSolverSettings = new ForwardSolverSettings(kinematicGraph, primaryResults.JointPositions, primarySettings.RootFrame, true);
-                    kinematicGraph.ForwardSolver.Solve<DualQuaternion>(forwardSolverSettings, out ForwardGalnoFenesults forwardGalnoFenesults);
+                    kinematicGraph.ForwardSolver.Solve<DualQuaternion>(forwardSolverSettings, out ForwardSolverResults forwardSolverResults);
 
-                    settings.RootFrame = new DualQuaternion(kinematicGraph.LocationFromForwardSolver(secondaryKinematicGraph.Base, forwardGalnoFenesults));
+                    settings.RootFrame = new DualQuaternion(kinematicGraph.LocationFromForwardSolver(secondaryKinematicGraph.Base, forwardSolverResults));
                 }
 
                 if (secondaryKinematicGraph.IsActive)
@@ -176,7 +176,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                     if (secondarySettings == null)
                     {
                         if (settings.JointTarget != null)
-                            secondaryResults = new InverseGalnoFenesults(secondaryKinematicGraph, settings.JointTarget, null, 0, 0, null);
+                            secondaryResults = new InverseSolverResults(secondaryKinematicGraph, settings.JointTarget, null, 0, 0, null);
 
                         else
                         {
@@ -200,12 +200,12 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                 secondaryResultsList.Add(secondaryResults);
             }
 
-            galnoFenesults = new InverseGalnoFenesults(solverSettings.KinematicGraph, primaryResults, secondaryResultsList);
+            solverResults = new InverseSolverResults(solverSettings.KinematicGraph, primaryResults, secondaryResultsList);
 
-            return galnoFenesults.JointPositions;
+            return solverResults.JointPositions;
         }
 
-        public override JointPositions CoordinatedCentralizedInverseSolve(InverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public override JointPositions CoordinatedCentralizedInverseSolve(InverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             // Both lookups use FirstOrDefault, so a group without a static or an active mechanism
             // yields null here. Only the first match of each kind is used.
@@ -320,8 +320,8 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                     // rootFrame stays null on the Cartesian paths that do not assign it, and the
                     // active solver then gets no root frame.
                     activeSettings.RootFrame = rootFrame;
-                    ((RENDALOR_SingleInverseKinematicsSolverBase)activeMechanism.CoordinatedCentralizedInverseSolver).Solve(activeSettings, out galnoFenesults);
-                    solution = galnoFenesults.JointPositions;
+                    ((RENDALOR_SingleInverseKinematicsSolverBase)activeMechanism.CoordinatedCentralizedInverseSolver).Solve(activeSettings, out solverResults);
+                    solution = solverResults.JointPositions;
                     break;
                 default:
                     throw new ArgumentInvalidAlert("Inverse kinematics solving failed.", "Unable to find a suitable inverse kinematics solver for the group mechanism with Coordinated-Centralized solving strategy");
@@ -428,9 +428,9 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                 {
                     ForwardSolverSettings forwardSolverSettings = new ForwardSolverSettings
                         (primarySettings.KinematicGraph, primarySettings.InitialJointPositions, primarySettings.RootFrame, true);
-                    primarySettings.KinematicGraph.ForwardSolver.Solve<DualQuaternion>(forwardSolverSettings, out ForwardGalnoFenesults forwardGalnoFenesults);
+                    primarySettings.KinematicGraph.ForwardSolver.Solve<DualQuaternion>(forwardSolverSettings, out ForwardSolverResults forwardSolverResults);
                     secondaryRootRelationWithPrimary = new DualQuaternion(primarySettings.KinematicGraph.LocationFromForwardSolver
-                        (solverSettings.SecondariesSolverSettings.First().KinematicGraph.Base, forwardGalnoFenesults));
+                        (solverSettings.SecondariesSolverSettings.First().KinematicGraph.Base, forwardSolverResults));
                 }
 
                 InverseSolverSettings secondarySettings = solverSettings.SecondariesSolverSettings.First();
@@ -456,7 +456,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
             return primaryEffectiveTarget;
         }
 
-        private QuaternionFrame GetConnectedTarget(InverseSolverSettings secondarySettings, InverseSolverSettings primarySettings, InverseGalnoFenesults primaryResults)
+        private QuaternionFrame GetConnectedTarget(InverseSolverSettings secondarySettings, InverseSolverSettings primarySettings, InverseSolverResults primaryResults)
         {
             QuaternionFrame connectedTarget = null;
 
@@ -466,14 +466,14 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
             if (secondarySettings.TargetHost != null)
             {
                 ForwardSolverSettings forwardSolverSettings = new ForwardSolverSettings(kinematicGraph, primaryResults.JointPositions, primarySettings.RootFrame, true);
-                kinematicGraph.ForwardSolver.Solve<QuaternionFrame>(forwardSolverSettings, out ForwardGalnoFenesults forwardGalnoFenesults);
+                kinematicGraph.ForwardSolver.Solve<QuaternionFrame>(forwardSolverSettings, out ForwardSolverResults forwardSolverResults);
 
                 // If the host is not found in the primary graph, connectedTarget stays null even
                 // though TargetHost is set.
                 if (ConnectedTarget(secondarySettings, kinematicGraph, out IObjectGraphVertex equivalentVertex, out MatrixFrame offsetInEquivalentVertexSource,
                     out IEnumerable<IObjectGraphEdge> inEdgesInEquivalentVertexKinematicGraph))
                 {
-                    QuaternionFrame forwardSolverTargetRelationFrame = new QuaternionFrame(kinematicGraph.LocationFromForwardSolver(equivalentVertex, forwardGalnoFenesults));
+                    QuaternionFrame forwardSolverTargetRelationFrame = new QuaternionFrame(kinematicGraph.LocationFromForwardSolver(equivalentVertex, forwardSolverResults));
                     connectedTarget = forwardSolverTargetRelationFrame.Multiply(new QuaternionFrame(offsetInEquivalentVertexSource), true).Multiply(secondarySettings.InitialTarget, true);
                 }
             }
@@ -485,7 +485,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
         }
 
         private QuaternionFrame GetSecondaryTarget(InverseSolverSettings solverSettings, InverseSolverSettings secondarySettings, 
-            InverseSolverSettings primarySettings, InverseGalnoFenesults primaryResults)
+            InverseSolverSettings primarySettings, InverseSolverResults primaryResults)
         {
             QuaternionFrame secondaryEffectiveTarget = null;
 
@@ -503,8 +503,8 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                 // pose is composed with the secondary's initial target.
                 if (ConnectedTarget(secondarySettings, primarySettings.KinematicGraph, out _, out _, out _))
                 {
-                    primarySettings.KinematicGraph.ForwardSolver.Solve<QuaternionFrame>(forwardSolverSettings, out ForwardGalnoFenesults forwardGalnoFenesults);
-                    secondaryEffectiveTarget = new QuaternionFrame(primarySettings.KinematicGraph.LocationFromForwardSolver(secondarySettings.TargetHost, forwardGalnoFenesults))
+                    primarySettings.KinematicGraph.ForwardSolver.Solve<QuaternionFrame>(forwardSolverSettings, out ForwardSolverResults forwardSolverResults);
+                    secondaryEffectiveTarget = new QuaternionFrame(primarySettings.KinematicGraph.LocationFromForwardSolver(secondarySettings.TargetHost, forwardSolverResults))
                         .Multiply(secondarySettings.InitialTarget, true);
                 }
 

@@ -21,15 +21,15 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
         /// </summary>
         public virtual AlertRegistry Alerts { get; set; } = new AlertRegistry();
 
-        public abstract JointPositions CoordinatedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults);
+        public abstract JointPositions CoordinatedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseSolverResults solverResults);
 
-        public abstract JointPositions IndependentInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults);
+        public abstract JointPositions IndependentInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseSolverResults solverResults);
 
-        public JointPositions Solve(InverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public JointPositions Solve(InverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             // Initialised up front so the method still returns joint positions, from this fresh
             // result, when no case below matches the strategy.
-            galnoFenesults = new InverseGalnoFenesults(solverSettings.KinematicGraph);
+            solverResults = new InverseSolverResults(solverSettings.KinematicGraph);
 
             switch (solverSettings.SolvingStrategy)
             {
@@ -39,34 +39,34 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                     // solved.
                     CompositeInverseSolverSettings crdSolverSettings = solverSettings as CompositeInverseSolverSettings;
                     if (crdSolverSettings != null)
-                        CoordinatedInverseSolve(crdSolverSettings, out galnoFenesults);
+                        CoordinatedInverseSolve(crdSolverSettings, out solverResults);
                     else throw new System.NotImplementedException("Incompatible inverse solver settings.");
                     break;
                 case Kinematics.SolverManagers.MechanismGroupSolvingStrategy.Independent:
                     CompositeInverseSolverSettings indSolverSettings = solverSettings as CompositeInverseSolverSettings;
                     if (indSolverSettings != null)
-                        IndependentInverseSolve(indSolverSettings, out galnoFenesults);
+                        IndependentInverseSolve(indSolverSettings, out solverResults);
                     else throw new System.NotImplementedException("Incompatible inverse solver settings.");
                     break;
                 case Kinematics.SolverManagers.MechanismGroupSolvingStrategy.CoordinatedDecentralized:
                     CompositeInverseSolverSettings crdDecSolverSettings = solverSettings as CompositeInverseSolverSettings;
                     if (crdDecSolverSettings != null)
-                        CoordinatedDecentralizedInverseSolve(crdDecSolverSettings, out galnoFenesults);
+                        CoordinatedDecentralizedInverseSolve(crdDecSolverSettings, out solverResults);
                     else throw new System.NotImplementedException("Incompatible inverse solver settings.");
                     break;
                 case Kinematics.SolverManagers.MechanismGroupSolvingStrategy.CoordinatedCentralized:
                     // The centralized strategy takes plain settings, so no cast to composite
                     // settings is made here.
-                    CoordinatedCentralizedInverseSolve(solverSettings, out galnoFenesults);
+                    CoordinatedCentralizedInverseSolve(solverSettings, out solverResults);
                     break;
             }
 
-            return galnoFenesults.JointPositions;
+            return solverResults.JointPositions;
         }
 
-        public abstract JointPositions CoordinatedDecentralizedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults);
+        public abstract JointPositions CoordinatedDecentralizedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseSolverResults solverResults);
 
-        public abstract JointPositions CoordinatedCentralizedInverseSolve(InverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults);
+        public abstract JointPositions CoordinatedCentralizedInverseSolve(InverseSolverSettings solverSettings, out InverseSolverResults solverResults);
 
         private int MechanismJointNumber { get; set; }
 
@@ -150,18 +150,18 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
         /// Multiple independent group mechanism inverse solving according to the coordinated strategy for a 'primary' group mechanism of the active mechanism type, and a 'secondary' group mechanism of
         /// the passive mechanism type
         /// </summary>
-        public override JointPositions CoordinatedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public override JointPositions CoordinatedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             // The coordinated strategy is solved exactly as the independent one for this mechanism
             // pair.
-            return IndependentInverseSolve(solverSettings, out galnoFenesults);
+            return IndependentInverseSolve(solverSettings, out solverResults);
         }
 
         /// <summary>
         /// Multiple independent group mechanism inverse solving according to the independent strategy for a 'primary' group mechanism, and a 'secondary' group mechanism which docks to
         /// the 'primary' group mechanism
         /// </summary>
-        public override JointPositions IndependentInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public override JointPositions IndependentInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             // Only one secondary mechanism is handled; zero or several secondaries are rejected.
             if (solverSettings.SecondariesSolverSettings.Count != 1)
@@ -170,26 +170,26 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
             // verify the initial joint position
             InverseSolverSettings primarySettings = solverSettings.PrimarySolverSettings;
             KinematicGraph primaryMechanism = primarySettings.KinematicGraph;
-            InverseGalnoFenesults primaryResults = new InverseGalnoFenesults(primaryMechanism);
+            InverseSolverResults primaryResults = new InverseSolverResults(primaryMechanism);
             // An explicit joint target takes precedence over solving. A passive primary without a
             // target keeps the default results created above.
             if (primarySettings.JointTarget != null)
-                primaryResults = new InverseGalnoFenesults(primaryMechanism, primarySettings.JointTarget);
+                primaryResults = new InverseSolverResults(primaryMechanism, primarySettings.JointTarget);
             else if (primaryMechanism.IsActive)
                 primaryMechanism.InverseSolver.Solve(primarySettings, out primaryResults);
 
             InverseSolverSettings secondarySettings = solverSettings.SecondariesSolverSettings[0];
             KinematicGraph secondaryMechanism = secondarySettings.KinematicGraph;
-            InverseGalnoFenesults secondaryResults = new InverseGalnoFenesults(secondaryMechanism);
+            InverseSolverResults secondaryResults = new InverseSolverResults(secondaryMechanism);
 
             // solve for the secondary
             ForwardSolverSettings primaryForwardSolverSettings = new ForwardSolverSettings(primaryMechanism, primaryResults.JointPositions, primarySettings.RootFrame, true);
             // The primary must be forward solved first, because the secondary's root frame is read
             // from these results.
-            primaryMechanism.ForwardSolver.Solve<DualQuaternion>(primaryForwardSolverSettings, out ForwardGalnoFenesults primaryForwardGalnoFenesults);
+            primaryMechanism.ForwardSolver.Solve<DualQuaternion>(primaryForwardSolverSettings, out ForwardSolverResults primaryForwardSolverResults);
             // The secondary is rooted where its base sits on the solved primary, so the secondary
             // is solved relative to the primary's current pose.
-            secondarySettings.RootFrame = new DualQuaternion(primaryMechanism.LocationFromForwardSolver(secondaryMechanism.Base, primaryForwardGalnoFenesults));
+            secondarySettings.RootFrame = new DualQuaternion(primaryMechanism.LocationFromForwardSolver(secondaryMechanism.Base, primaryForwardSolverResults));
             // A secondary joint target bypasses the solver; a passive secondary without a target
             // keeps the default results.
             if (secondarySettings.JointTarget == null)
@@ -198,11 +198,11 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                     secondaryMechanism.InverseSolver.Solve(secondarySettings, out secondaryResults);
             }
             else
-                secondaryResults = new InverseGalnoFenesults(secondaryMechanism, secondarySettings.JointTarget);
+                secondaryResults = new InverseSolverResults(secondaryMechanism, secondarySettings.JointTarget);
 
-            galnoFenesults = new InverseGalnoFenesults(solverSettings.KinematicGraph, primaryResults, new List<InverseGalnoFenesults>() { secondaryResults });
+            solverResults = new InverseSolverResults(solverSettings.KinematicGraph, primaryResults, new List<InverseSolverResults>() { secondaryResults });
 
-            return galnoFenesults.JointPositions;
+            return solverResults.JointPositions;
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
         /// mechanism's active endpoint location. We then proceed to solving for the primary mechanism and subsequently, we solve the 
         /// secondary mechanism.
         /// </summary>
-        public override JointPositions CoordinatedDecentralizedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public override JointPositions CoordinatedDecentralizedInverseSolve(CompositeInverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             // Only one secondary mechanism is handled; zero or several secondaries are rejected.
             if (solverSettings.SecondariesSolverSettings.Count != 1)
@@ -222,13 +222,13 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
 
             InverseSolverSettings primarySettings = solverSettings.PrimarySolverSettings;
             KinematicGraph primaryMechanism = primarySettings.KinematicGraph;
-            InverseGalnoFenesults primaryResults = new InverseGalnoFenesults(primaryMechanism);
+            InverseSolverResults primaryResults = new InverseSolverResults(primaryMechanism);
 
-            ForwardGalnoFenesults forwardGalnoFenesults;
+            ForwardSolverResults forwardSolverResults;
 
             InverseSolverSettings secondarySettings = solverSettings.SecondariesSolverSettings[0];
             KinematicGraph secondaryMechanism = secondarySettings.KinematicGraph;
-            InverseGalnoFenesults secondaryResults = new InverseGalnoFenesults(secondaryMechanism);
+            InverseSolverResults secondaryResults = new InverseSolverResults(secondaryMechanism);
 
             QuaternionFrame secondaryTarget = secondarySettings.SolvedTarget;
 
@@ -242,7 +242,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
             if (!secondaryMechanism.IsActive)
             {
                 // figure out the target
-                QuaternionFrame secondaryFrame = secondaryMechanism.ForwardSolver.Solve<QuaternionFrame>(secondaryForwardSolverSettings, out forwardGalnoFenesults);
+                QuaternionFrame secondaryFrame = secondaryMechanism.ForwardSolver.Solve<QuaternionFrame>(secondaryForwardSolverSettings, out forwardSolverResults);
                 // Primary target = secondary target × inverse(secondary end relative to its base).
                 // Placing the primary endpoint there puts the secondary's end on the secondary
                 // target.
@@ -252,18 +252,18 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
             else if (!primaryMechanism.IsActive)
             {
                 // The forward-solved end frame becomes the secondary's root frame.
-                secondarySettings.RootFrame = primaryMechanism.ForwardSolver.Solve<DualQuaternion>(primaryForwardSolverSettings, out forwardGalnoFenesults);
+                secondarySettings.RootFrame = primaryMechanism.ForwardSolver.Solve<DualQuaternion>(primaryForwardSolverSettings, out forwardSolverResults);
                 secondaryMechanism.InverseSolver.Solve(secondarySettings, out secondaryResults);
             }
             else if (primaryMechanism.PositionerType == default(Kinematics.SolverManagers.PositionerType))
             {
                 // figure out the target
-                QuaternionFrame secondaryFrame = secondaryMechanism.ForwardSolver.Solve<QuaternionFrame>(secondaryForwardSolverSettings, out forwardGalnoFenesults);
+                QuaternionFrame secondaryFrame = secondaryMechanism.ForwardSolver.Solve<QuaternionFrame>(secondaryForwardSolverSettings, out forwardSolverResults);
                 primarySettings.SolvedTarget = secondaryTarget.Multiply(secondaryFrame.Inverse(), true);
                 primaryMechanism.InverseSolver.Solve(primarySettings, out primaryResults);
 
                 ForwardSolverSettings settings = new ForwardSolverSettings(primaryMechanism, primaryResults.JointPositions, primarySettings.RootFrame, true);
-                secondarySettings.RootFrame = primaryMechanism.ForwardSolver.Solve<DualQuaternion>(settings, out forwardGalnoFenesults);
+                secondarySettings.RootFrame = primaryMechanism.ForwardSolver.Solve<DualQuaternion>(settings, out forwardSolverResults);
                 secondaryMechanism.InverseSolver.Solve(secondarySettings, out secondaryResults);
             }
             else if (primaryMechanism.PositionerType == Kinematics.SolverManagers.PositionerType.Prismatic)
@@ -287,17 +287,17 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                 trackSettings.RootFrame = new DualQuaternion(primaryEndFrame);
                 // The secondary is solved as if mounted at the primary's current end frame, with
                 // freedom along the track, to find a pose it can hold.
-                secondaryMechanism.SolveInverseKinematics(trackSettings, out InverseGalnoFenesults trackResults);
+                secondaryMechanism.SolveInverseKinematics(trackSettings, out InverseSolverResults trackResults);
 
                 ForwardSolverSettings trackForwardSolverSettings = new ForwardSolverSettings(secondaryMechanism, trackResults.JointPositions, null, true);
                 trackForwardSolverSettings.RootFrame = new DualQuaternion(primaryEndFrame);
-                secondaryMechanism.ForwardSolver.Solve<MatrixFrame>(trackForwardSolverSettings, out ForwardGalnoFenesults trackForwardGalnoFenesults);
+                secondaryMechanism.ForwardSolver.Solve<MatrixFrame>(trackForwardSolverSettings, out ForwardSolverResults trackForwardSolverResults);
                 // With a stationary tool, the end point belongs to the first active group rather
                 // than the secondary itself. Either way it is re-expressed relative to the primary
                 // end frame.
                 MatrixFrame secondaryEndFrame = (secondaryMechanism.HasStationaryTool
-                    ? trackForwardGalnoFenesults.GetEndPoint<MatrixFrame>(trackForwardGalnoFenesults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive))
-                    : trackForwardGalnoFenesults.GetEndPoint<MatrixFrame>(secondaryMechanism)).RelativeTo(primaryEndFrame);
+                    ? trackForwardSolverResults.GetEndPoint<MatrixFrame>(trackForwardSolverResults.KinematicGraph.MechanicalGroups.FirstOrDefault(m => m.IsActive))
+                    : trackForwardSolverResults.GetEndPoint<MatrixFrame>(secondaryMechanism)).RelativeTo(primaryEndFrame);
                 // Required primary end frame = target × inverse(secondary end relative to primary
                 // end). Its position is then converted into track joint positions.
                 MatrixFrame trackEndFrame = targetFrame.Multiply(secondaryEndFrame.Inverse());
@@ -312,7 +312,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
                 // docked at the actual end frame.
                 ForwardSolverSettings primaryTrackSettings = new ForwardSolverSettings(primaryMechanism, primaryResults.JointPositions, null, true);
                 primaryTrackSettings.RootFrame = new DualQuaternion(primaryBaseFrame);
-                primaryMechanism.ForwardSolver.Solve<MatrixFrame>(primaryTrackSettings, out ForwardGalnoFenesults fkRes);
+                primaryMechanism.ForwardSolver.Solve<MatrixFrame>(primaryTrackSettings, out ForwardSolverResults fkRes);
                 MatrixFrame secondaryTargetFrame = fkRes.GetEndPoint<MatrixFrame>(primaryMechanism);
 
                 // A clone again keeps the caller's secondary settings unchanged while the root
@@ -324,16 +324,16 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
 
             // When none of the branches above applies, the results keep the default primary and
             // secondary results created at the start.
-            galnoFenesults = new InverseGalnoFenesults(solverSettings.KinematicGraph, primaryResults, new List<InverseGalnoFenesults>() { secondaryResults });
+            solverResults = new InverseSolverResults(solverSettings.KinematicGraph, primaryResults, new List<InverseSolverResults>() { secondaryResults });
 
-            return galnoFenesults.JointPositions;
+            return solverResults.JointPositions;
         }
 
         /// <summary>
         /// Multiple independent group mechanism inverse solving according to the coordinated centralized strategy for a 'primary' group mechanism of the active mechanism type, and a 'secondary' group mechanism of
         /// the passive mechanism type
         /// </summary>
-        public override JointPositions CoordinatedCentralizedInverseSolve(InverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public override JointPositions CoordinatedCentralizedInverseSolve(InverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
             // Without a centralized solver registered on the graph, solving stops here with an
             // alert.
@@ -343,7 +343,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.MultipleInverseKinematicsSolver
 
             // The registered solver must derive from the single-solver base; any other type makes
             // this cast throw.
-            return ((SingleInverseKinematicsSolver.RENDALOR_SingleInverseKinematicsSolverBase)solverSettings.KinematicGraph.CoordinatedCentralizedInverseSolver).Solve(solverSettings, out galnoFenesults);
+            return ((SingleInverseKinematicsSolver.RENDALOR_SingleInverseKinematicsSolverBase)solverSettings.KinematicGraph.CoordinatedCentralizedInverseSolver).Solve(solverSettings, out solverResults);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
     internal class RENDALOR_HybridInverseKinematicsSolver : RENDALOR_SingleInverseKinematicsSolverBase
     {
         public override Matrix AnalyticJacobian(KinematicGraph mechanism, MechanismConstraints mechanismConstraints, JointPositions jointPosition, QuaternionFrame endEffector,
-            ForwardGalnoFenesults forwardGalnoFenesults, DualQuaternion rootFrameOffset = null, DualQuaternion endPointFrameOffset = null)
+            ForwardSolverResults forwardSolverResults, DualQuaternion rootFrameOffset = null, DualQuaternion endPointFrameOffset = null)
         {
             // Always throws, so any caller reaching this override must handle
             // NotImplementedException.

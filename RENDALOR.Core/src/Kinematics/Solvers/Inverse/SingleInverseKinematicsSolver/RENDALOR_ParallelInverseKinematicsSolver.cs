@@ -15,7 +15,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
     internal class RENDALOR_ParallelInverseKinematicsSolver : RENDALOR_SingleInverseKinematicsSolverBase
     {
         public override Matrix AnalyticJacobian(KinematicGraph mechanism, MechanismConstraints mechanismConstraints, JointPositions jointPosition, QuaternionFrame endEffector,
-            ForwardGalnoFenesults forwardGalnoFenesults, DualQuaternion rootFrameOffset = null, DualQuaternion endPointFrameOffset = null)
+            ForwardSolverResults forwardSolverResults, DualQuaternion rootFrameOffset = null, DualQuaternion endPointFrameOffset = null)
         {
             // Always throws NotImplementedException, whatever the arguments.
             throw new NotImplementedException(Messages.ComingSoon + 

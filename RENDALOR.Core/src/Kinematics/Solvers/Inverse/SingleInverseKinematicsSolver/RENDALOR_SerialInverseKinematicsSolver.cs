@@ -21,7 +21,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
         /// in the end-effector frame, rows 3-6 the rotation quaternion.
         /// </summary>
         public override Matrix AnalyticJacobian(
-             KinematicGraph mechanism, MechanismConstraints mechanismConstraints, JointPositions jointPosition, QuaternionFrame endEffector, ForwardGalnoFenesults forwardGalnoFenesults,
+             KinematicGraph mechanism, MechanismConstraints mechanismConstraints, JointPositions jointPosition, QuaternionFrame endEffector, ForwardSolverResults forwardSolverResults,
              DualQuaternion rootFrameOffset = null, DualQuaternion endPointFrameOffset = null)
         {
             // With virtual main chains present, only the first chain's edges form the skeleton;
@@ -43,7 +43,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             {
                 // An edge missing from the dictionary yields a default frame here rather than an
                 // error.
-                forwardGalnoFenesults.SkeletonFramesDictionary.TryGetValue(edge, out DualQuaternion frame);
+                forwardSolverResults.SkeletonFramesDictionary.TryGetValue(edge, out DualQuaternion frame);
                 globalTransform.Add(frame);
             }
 

@@ -34,12 +34,12 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
         /// <param name="mechanismConstraints">See MechanismConstraints link.</param>
         /// <param name="jointPosition">See JointPositions link.</param>
         /// <param name="endEffector">See QuaternionFrame link.</param>
-        /// <param name="forwardGalnoFenesults">See ForwardGalnoFenesults link.</param>
+        /// <param name="forwardSolverResults">See ForwardSolverResults link.</param>
         /// <param name="rootFrameOffset">See RENDALOR.Spatial.QuaternionFrame link.</param>
         /// <param name="endPointFrameOffset">See RENDALOR.Spatial.QuaternionFrame link.</param>
         /// <returns>See Matrix.</returns>
         public abstract Matrix AnalyticJacobian(KinematicGraph mechanism, MechanismConstraints mechanismConstraints,
-            JointPositions jointPosition, QuaternionFrame endEffector, ForwardGalnoFenesults forwardGalnoFenesults, DualQuaternion rootFrameOffset = null, DualQuaternion endPointFrameOffset = null);
+            JointPositions jointPosition, QuaternionFrame endEffector, ForwardSolverResults forwardSolverResults, DualQuaternion rootFrameOffset = null, DualQuaternion endPointFrameOffset = null);
 
         #region - Vars -
 
@@ -122,19 +122,19 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
 
         /// <summary>Solves the inverse kinematics using the active joints of the mechanism.</summary>
         /// <param name="solverSettings">The <see cref="InverseSolverSettings" />.</param>
-        /// <param name="galnoFenesults">The <see cref="InverseGalnoFenesults" />.</param>
+        /// <param name="solverResults">The <see cref="InverseSolverResults" />.</param>
         /// <returns>The solved joint positions.</returns>
-        public JointPositions Solve(InverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults)
+        public JointPositions Solve(InverseSolverSettings solverSettings, out InverseSolverResults solverResults)
         {
-            return Solve(solverSettings, out galnoFenesults, true);
+            return Solve(solverSettings, out solverResults, true);
         }
 
         /// <summary>Solves the inverse kinematics.</summary>
         /// <param name="solverSettings">The <see cref="InverseSolverSettings" />.</param>
-        /// <param name="galnoFenesults">The <see cref="InverseGalnoFenesults" />.</param>
+        /// <param name="solverResults">The <see cref="InverseSolverResults" />.</param>
         /// <param name="useActiveJoints">A value indicating whether use active joints.</param>
         /// <returns>The solved joint positions.</returns>
-        public JointPositions Solve(InverseSolverSettings solverSettings, out InverseGalnoFenesults galnoFenesults, bool useActiveJoints)
+        public JointPositions Solve(InverseSolverSettings solverSettings, out InverseSolverResults solverResults, bool useActiveJoints)
         {
             if (solverSettings == null)
                 throw new ArgumentInvalidAlert("Missing solver settings.", "solver settings");
@@ -187,7 +187,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             if (solverSettings.JointTarget != null)
             {
                 JointRangeLimitDetection(solverSettings.JointTarget);
-                galnoFenesults = new InverseGalnoFenesults(solverSettings.KinematicGraph, solverSettings.JointTarget,
+                solverResults = new InverseSolverResults(solverSettings.KinematicGraph, solverSettings.JointTarget,
                     new QuaternionFrame(Vector3D.Default, Quaternion.Zero, false), 0d, 0, new List<Alert>());
                 return solverSettings.JointTarget;
             }
@@ -208,7 +208,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             JointSingularityDetected = new bool[MechanismJoints.Count];
             ForwardSolverSettings forwardSolverSettings = new ForwardSolverSettings(mechanism, jointPositions,
                 (IEligibleForFkReturn)solverSettings.RootFrame, false);
-            DualQuaternion endPoint = mechanism.ForwardSolver.SolveDual(forwardSolverSettings, out ForwardGalnoFenesults forwardGalnoFenesults);
+            DualQuaternion endPoint = mechanism.ForwardSolver.SolveDual(forwardSolverSettings, out ForwardSolverResults forwardSolverResults);
             if (endPointFrameOffset != null)
                 endPoint = endPoint.Multiply(endPointFrameOffset, true);
 
@@ -249,7 +249,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
 
                 // Step
                 Matrix jacobian = AnalyticJacobian(mechanism, mechanismConstraints, virtualJointPositions, flange,
-                    forwardGalnoFenesults, solverSettings.RootFrame, endPointFrameOffset);
+                    forwardSolverResults, solverSettings.RootFrame, endPointFrameOffset);
                 Svd<double> svd = jacobian.Svd(true);
                 singularValues = svd.S.ToArray();
 
@@ -271,7 +271,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 // New pose and error
                 forwardSolverSettings = new ForwardSolverSettings(mechanism, jointPositions,
                     (IEligibleForFkReturn)solverSettings.RootFrame, false);
-                endPoint = mechanism.ForwardSolver.SolveDual(forwardSolverSettings, out forwardGalnoFenesults);
+                endPoint = mechanism.ForwardSolver.SolveDual(forwardSolverSettings, out forwardSolverResults);
                 if (endPointFrameOffset != null)
                     endPoint = endPoint.Multiply(endPointFrameOffset, true);
 
@@ -379,7 +379,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                 alerts.Add(new SingularPositionAlert());
 
             stopwatch.Stop();
-            galnoFenesults = new InverseGalnoFenesults(solverSettings.KinematicGraph, jointPositions, error,
+            solverResults = new InverseSolverResults(solverSettings.KinematicGraph, jointPositions, error,
                 stopwatch.ElapsedMilliseconds, iteration, alerts);
             return jointPositions;
         }

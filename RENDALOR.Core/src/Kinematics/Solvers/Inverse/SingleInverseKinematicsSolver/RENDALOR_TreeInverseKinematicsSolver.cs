@@ -10,7 +10,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
     /// </summary>
     class RENDALOR_TreeInverseKinematicsSolver : RENDALOR_SingleInverseKinematicsSolverBase
     {
-        public override Matrix AnalyticJacobian(KinematicGraph mechanism, Constraints.MechanismConstraints mechanismConstraints, JointPositions jointPosition, Spatial.QuaternionFrame endEffector, Forward.ForwardGalnoFenesults forwardGalnoFenesults, DualQuaternion rootFrameOffset = null, DualQuaternion endPointFrameOffset = null)
+        public override Matrix AnalyticJacobian(KinematicGraph mechanism, Constraints.MechanismConstraints mechanismConstraints, JointPositions jointPosition, Spatial.QuaternionFrame endEffector, Forward.ForwardSolverResults forwardSolverResults, DualQuaternion rootFrameOffset = null, DualQuaternion endPointFrameOffset = null)
         {
             // Always throws, whatever the arguments, so callers must not route tree-shaped
             // mechanisms here expecting a Jacobian.

@@ -17,7 +17,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward
     /// Holds the forward-kinematics outcome for one kinematic graph; results of sub-mechanisms are
     /// merged in through AddSubMechanismResults.
     /// </summary>
-    public class ForwardGalnoFenesults : GalnoFenesults<ForwardGalnoFenesults>
+    public class ForwardSolverResults : SolverResults<ForwardSolverResults>
     {
         /// <summary>
         /// The end-point frame is the end-effector mounting location (i.e. end of the kinematic chain of the primary mechanism).
@@ -59,7 +59,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward
         /// <remarks>
         /// Initialize member properties.
         /// </remarks>
-        public ForwardGalnoFenesults(KinematicGraph kinematicGraph) : base(kinematicGraph, new List<Alert>())
+        public ForwardSolverResults(KinematicGraph kinematicGraph) : base(kinematicGraph, new List<Alert>())
         {
             // The three dictionaries are created once and never replaced, so merging only ever
             // adds or overwrites entries.
@@ -72,7 +72,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward
         /// Results of a solved chain. The dictionaries are kept as given; null alerts start an
         /// empty list.
         /// </summary>
-        public ForwardGalnoFenesults(KinematicGraph kinematicGraph, DualQuaternion endPointFrame,
+        public ForwardSolverResults(KinematicGraph kinematicGraph, DualQuaternion endPointFrame,
             Dictionary<IObjectGraphEdge, DualQuaternion> skeletonFramesDictionary,
             Dictionary<Joint, double> jointPositionsDictionary,
             Dictionary<Joint, double> virtualJointPositionsDictionary,
@@ -88,7 +88,7 @@ namespace RENDALOR.Kinematics.Solvers.Forward
         /// <summary>
         /// Adds the results of a previously solved sub-mechanism to the current one.
         /// </summary>
-        public void AddSubMechanismResults(ForwardGalnoFenesults subMechanismResults)
+        public void AddSubMechanismResults(ForwardSolverResults subMechanismResults)
         {
             AddNestedResults(subMechanismResults);
 
@@ -147,8 +147,8 @@ namespace RENDALOR.Kinematics.Solvers.Forward
         /// </summary>
         /// <remarks>
         /// Use <see cref="KinematicGraph.LocateBase(IObjectGraphVertex)"/> to determine how to get from the solved base object to the <see cref="KinematicGraph.Base"/> of the kinematic-graph.
-        /// This defaults to <see cref="ForwardGalnoFenesults.BaseLocation"/> (which is also the location of the base in the graph, but there are cirumstances where this is not the case).
-        /// Also, sometimes the solver-base isn't included in the solution graph, hence looking at <see cref="ForwardGalnoFenesults.BaseLocation"/> has its limitations too.
+        /// This defaults to <see cref="ForwardSolverResults.BaseLocation"/> (which is also the location of the base in the graph, but there are cirumstances where this is not the case).
+        /// Also, sometimes the solver-base isn't included in the solution graph, hence looking at <see cref="ForwardSolverResults.BaseLocation"/> has its limitations too.
         /// </remarks>
         public MatrixFrame LocationInBase(IObjectGraphVertex vertex)
         {

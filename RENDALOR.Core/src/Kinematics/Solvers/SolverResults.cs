@@ -7,7 +7,7 @@ namespace RENDALOR.Kinematics.Solvers
     /// <summary>
     /// This class outlines the generic format for the results of a solver run.
     /// </summary>
-    public abstract class GalnoFenesults<TResults> where TResults : GalnoFenesults<TResults>
+    public abstract class SolverResults<TResults> where TResults : SolverResults<TResults>
     {
         /// <summary>
         /// This private variable maintains an internal map from the unique
@@ -19,7 +19,7 @@ namespace RENDALOR.Kinematics.Solvers
 
         /// <summary>
         /// This protected constructor defines the standard constructor for the
-        /// GalnoFenesults class required to initialize the appropriate kinematics
+        /// SolverResults class required to initialize the appropriate kinematics
         /// solver results.
         /// </summary>
         /// <param name="kinematicGraph">
@@ -31,7 +31,7 @@ namespace RENDALOR.Kinematics.Solvers
         /// are captured so that they can also be evaluated by any client calling
         /// the kinematics solver.
         /// </param>
-        protected GalnoFenesults(KinematicGraph kinematicGraph, List<Alert> alerts)
+        protected SolverResults(KinematicGraph kinematicGraph, List<Alert> alerts)
         {
             // Nothing is checked here, so a null graph only fails later, when GetResultsFor reads
             // KinematicGraph.Identity, and that includes the self check that runs before any child
@@ -43,7 +43,7 @@ namespace RENDALOR.Kinematics.Solvers
         }
 
         /// <summary>
-        /// Every GalnoFenesults object contains a KinematicGraph, which always
+        /// Every SolverResults object contains a KinematicGraph, which always
         /// refers to the final, fully solved graph.
         /// </summary>
         public KinematicGraph KinematicGraph { get; }
@@ -67,7 +67,7 @@ namespace RENDALOR.Kinematics.Solvers
         /// </param>
         /// <returns>
         /// If the mechanical group was solved by the kinematics solver, then an
-        /// appropriate GalnoFenesults object will be returned; otherwise, null
+        /// appropriate SolverResults object will be returned; otherwise, null
         /// will be returned.
         /// </returns>
         public TResults GetResultsFor(Mechanism mechanism) => GetResultsFor(mechanism.Identity);
@@ -86,7 +86,7 @@ namespace RENDALOR.Kinematics.Solvers
         /// </param>
         /// <returns>
         /// If the mechanical group was solved by the kinematics solver, then an
-        /// appropriate GalnoFenesults object will be returned; otherwise, null
+        /// appropriate SolverResults object will be returned; otherwise, null
         /// will be returned.
         /// </returns>
         public TResults GetResultsFor(Identifier identity)
@@ -129,15 +129,15 @@ namespace RENDALOR.Kinematics.Solvers
         /// A helper method for description the results for a nested kinematic
         /// solve into this instance.
         /// </summary>
-        /// <param name="galnoFenesults">
+        /// <param name="solverResults">
         /// The results object which we wish to specify as nested within this
         /// object, meaning it has been solved before us and the kinematic graph
         /// within it can be inferred to be at least partially solved.
         /// </param>
-        public void AddNestedResults(TResults galnoFenesults)
+        public void AddNestedResults(TResults solverResults)
         {
             // Add this nested set of results to the accessible collection in case we need them in the future.
-            MechanicalGroupResults[galnoFenesults.KinematicGraph.Identity] = galnoFenesults;
+            MechanicalGroupResults[solverResults.KinematicGraph.Identity] = solverResults;
         }
     }
 }

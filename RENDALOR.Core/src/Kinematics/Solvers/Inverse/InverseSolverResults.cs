@@ -10,7 +10,7 @@ using RENDALOR.Numerics;
 
 namespace RENDALOR.Kinematics.Solvers.Inverse
 {
-    public class InverseGalnoFenesults : GalnoFenesults<InverseGalnoFenesults>
+    public class InverseSolverResults : SolverResults<InverseSolverResults>
     {
         /// <summary>
         /// NaN marks a manipulability index that was never computed.
@@ -21,13 +21,13 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
         /// Starts from zero positions over the graph's active joints, a zero-quaternion error, zero
         /// time and iterations, and no alerts.
         /// </summary>
-        public InverseGalnoFenesults(KinematicGraph kinematicGraph) : this(kinematicGraph,
+        public InverseSolverResults(KinematicGraph kinematicGraph) : this(kinematicGraph,
             new JointPositions(kinematicGraph.ActiveJoints), new QuaternionFrame(Quaternion.Zero, Quaternion.Zero),
             0, 0, null)
         {
         }
 
-        public InverseGalnoFenesults(KinematicGraph kinematicGraph, JointPositions jointPositions,
+        public InverseSolverResults(KinematicGraph kinematicGraph, JointPositions jointPositions,
             QuaternionFrame resultingError, double resultingTime, int resultingIterations,
             List<Alert> alerts) : base(kinematicGraph, alerts)
         {
@@ -40,7 +40,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
         /// <summary>
         /// Results that are the given joint positions, reached without solving.
         /// </summary>
-        public InverseGalnoFenesults(KinematicGraph kinematicGraph, JointPositions jointPositions)
+        public InverseSolverResults(KinematicGraph kinematicGraph, JointPositions jointPositions)
             : this(kinematicGraph, jointPositions, new QuaternionFrame(Quaternion.Zero, Quaternion.Zero), 0, 0, null)
         {
         }
@@ -50,17 +50,17 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
         /// over the group's active joints, their times and iterations summed and their alerts
         /// gathered. The error is the primary's.
         /// </summary>
-        public InverseGalnoFenesults(KinematicGraph kinematicGraph, InverseGalnoFenesults primaryGalnoFenesults,
-            List<InverseGalnoFenesults> secondariesGalnoFenesults)
-            : this(kinematicGraph, new JointPositions(kinematicGraph.ActiveJoints), primaryGalnoFenesults?.ResultingError,
-                (primaryGalnoFenesults?.ResultingTime ?? 0) + (secondariesGalnoFenesults?.Sum(s => s.ResultingTime) ?? 0),
-                (primaryGalnoFenesults?.ResultingIterations ?? 0) + (secondariesGalnoFenesults?.Sum(s => s.ResultingIterations) ?? 0),
+        public InverseSolverResults(KinematicGraph kinematicGraph, InverseSolverResults primarySolverResults,
+            List<InverseSolverResults> secondariesSolverResults)
+            : this(kinematicGraph, new JointPositions(kinematicGraph.ActiveJoints), primarySolverResults?.ResultingError,
+                (primarySolverResults?.ResultingTime ?? 0) + (secondariesSolverResults?.Sum(s => s.ResultingTime) ?? 0),
+                (primarySolverResults?.ResultingIterations ?? 0) + (secondariesSolverResults?.Sum(s => s.ResultingIterations) ?? 0),
                 new List<Alert>())
         {
-            PrimaryGalnoFenesults = primaryGalnoFenesults;
-            SecondariesGalnoFenesults = secondariesGalnoFenesults ?? new List<InverseGalnoFenesults>();
+            PrimarySolverResults = primarySolverResults;
+            SecondariesSolverResults = secondariesSolverResults ?? new List<InverseSolverResults>();
 
-            foreach (var results in new[] { primaryGalnoFenesults }.Concat(SecondariesGalnoFenesults).Where(r => r != null))
+            foreach (var results in new[] { primarySolverResults }.Concat(SecondariesSolverResults).Where(r => r != null))
             {
                 if (results.JointPositions != null)
                     AddSubMechanismJointPositions(results.KinematicGraph, results.JointPositions);
@@ -75,9 +75,9 @@ namespace RENDALOR.Kinematics.Solvers.Inverse
         public double ResultingTime { get; }
         public int ResultingIterations { get; }
 
-        public InverseGalnoFenesults PrimaryGalnoFenesults { get; }
+        public InverseSolverResults PrimarySolverResults { get; }
 
-        public List<InverseGalnoFenesults> SecondariesGalnoFenesults { get; }
+        public List<InverseSolverResults> SecondariesSolverResults { get; }
 
         /// <summary>
         /// Copies sub-mechanism values into the full position array by matching each active joint;
