@@ -22,8 +22,8 @@ namespace RENDALOR.Kinematics
                 // equal to the source's; with no match FirstOrDefault passes null.
                 SetActiveEndPoint(
                     Edges.OfType<Connection>()
-                        .FirstOrDefault(cll =>
-                            m.ActiveEndPoint.Equals(cll)),
+                        .FirstOrDefault(connection =>
+                            m.ActiveEndPoint.Equals(connection)),
                     Persistence.Permanent);
             }
 
@@ -56,10 +56,10 @@ namespace RENDALOR.Kinematics
                     var subMecha =
                         mechanism
                             .SubMechanisms.Keys
-                            .FirstOrDefault(clm =>
-                                clm.Edges.Any(edge =>
-                                    edge is Connection cln &&
-                                    cln.Source.Equals(
+                            .FirstOrDefault(subMechanism =>
+                                subMechanism.Edges.Any(edge =>
+                                    edge is Connection connection &&
+                                    connection.Source.Equals(
                                         root)));
 
                     // Roots that no sub-mechanism reaches are skipped, so fewer nested graphs than
@@ -67,17 +67,17 @@ namespace RENDALOR.Kinematics
                     if (subMecha == null)
                         continue;
 
-                    var x =
+                    var creatorEntry =
                         Creator
                             .SubMechanisms
-                            .FirstOrDefault(cln =>
-                                cln.Key == subMecha);
+                            .FirstOrDefault(pair =>
+                                pair.Key == subMecha);
 
                     // Nested graphs share this graph's vertex map, history, offsets and edge map
                     // rather than holding their own.
-                    var ph =
+                    var nestedGraph =
                         new KinematicGraph(
-                            x.Key,
+                            creatorEntry.Key,
                             subMecha,
                             _maximumFidelity,
                             null,
@@ -88,10 +88,10 @@ namespace RENDALOR.Kinematics
                             _edgeMap);
 
                     MechanicalGroups.Add(
-                        ph);
+                        nestedGraph);
 
                     AddSubMechanism(
-                        ph,
+                        nestedGraph,
                         null,
                         out var n,
                         Persistence.Permanent,
@@ -100,7 +100,7 @@ namespace RENDALOR.Kinematics
                     // Set on every pass, so the last nested graph added leaves its end point
                     // active.
                     SetActiveEndPoint(
-                        ph.ActiveEndPoint,
+                        nestedGraph.ActiveEndPoint,
                         Persistence.Permanent);
                 }
 
@@ -113,15 +113,15 @@ namespace RENDALOR.Kinematics
                     .SubMechanisms
                         .Keys)
             {
-                var x =
+                var creatorEntry =
                     Creator
                         .SubMechanisms
-                        .FirstOrDefault(clo =>
-                            clo.Key == sub);
+                        .FirstOrDefault(pair =>
+                            pair.Key == sub);
 
                 var mech =
                     new KinematicGraph(
-                        x.Key,
+                        creatorEntry.Key,
                         sub,
                         _maximumFidelity,
                         null,
