@@ -36,7 +36,7 @@ namespace RENDALOR.Kinematics.Workspace
             // the last sequence varies fastest. For example, {a,b} x {1,2} gives a1, a2, b1, b2.
             // Evaluation is deferred, and each inner sequence is enumerated once per partial
             // combination.
-            return combinations.Aggregate(emptyProduct, (accumulator, sequence) => accumulator.SelectMany(cni => sequence, (accseq, item) => accseq.Concat(new[] { item })));
+            return combinations.Aggregate(emptyProduct, (accumulator, sequence) => accumulator.SelectMany(accseq => sequence, (accseq, item) => accseq.Concat(new[] { item })));
         }
 
         /// <summary>
