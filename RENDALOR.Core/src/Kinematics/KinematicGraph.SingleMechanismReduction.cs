@@ -28,7 +28,7 @@ namespace RENDALOR.Kinematics
 
             // ToList takes a snapshot because CompressConnection removes each connection from the
             // mechanism's edges while this loop runs.
-            foreach (var connection in mechanism.Edges.OfType<Connection>().Where(cnc => cnc.Target is Joint).ToList())
+            foreach (var connection in mechanism.Edges.OfType<Connection>().Where(c => c.Target is Joint).ToList())
             {
                 CompressConnection(mechanism, connection);
             }
