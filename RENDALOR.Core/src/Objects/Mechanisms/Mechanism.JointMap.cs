@@ -177,7 +177,7 @@ namespace RENDALOR.Objects.Mechanisms
         {
             // With a stationary tool, the end point comes from the first non-static sub-mechanism.
             // If there is no such sub-mechanism, First throws.
-            var endPoint = (!HasStationaryTool ? ActiveEndPoint : ((Mechanism)SubMechanisms.Keys.First(m => !m.IsStatic)).ActiveEndPoint);
+            var endPoint = (!HasStationaryTool ? ActiveEndPoint : SubMechanisms.Keys.First(m => !m.IsStatic).ActiveEndPoint);
             if (endPoint == null) return null;
             //Get active endpoint of this mechanism (or of closes descendant that has one if this one does not
             if (locationInWorld) return ((ILocatable)endPoint.Source).LocationInWorld(neutral).Multiply(endPoint?.LocationOnSource);
