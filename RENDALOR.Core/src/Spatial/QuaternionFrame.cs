@@ -209,8 +209,8 @@ namespace RENDALOR.Spatial
         {
             double alphaI = dhFrame.Rz1.Value,
                 alphaI_1 = dhFrame.Rx2.Value,
-                aI_1 = ((Metre)dhFrame.Tz1).Value,
-                aI = ((Metre)dhFrame.Tx2).Value;
+                aI_1 = dhFrame.Tz1.Value,
+                aI = dhFrame.Tx2.Value;
 
             var c_alpha = Math.Cos(alphaI);
             var s_alpha = Math.Sin(alphaI);
