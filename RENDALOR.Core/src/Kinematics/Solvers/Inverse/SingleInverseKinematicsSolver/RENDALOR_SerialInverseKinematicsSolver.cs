@@ -151,7 +151,7 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
                     else if (joint.Driver != null)
                     {
                         //Get corresponding index of velocity to be used
-                        int jointIndex = ((List<Joint>)mechanism.ActiveJoints).IndexOf(joint.Driver as Joint);
+                        int jointIndex = ((List<Joint>)mechanism.ActiveJoints).IndexOf(joint.Driver);
                         // Driven joints use the negated value of their driver, found by its
                         // position in ActiveJoints.
                         actuateDual = joint.ActuateDual(-jointPosition.Values[jointIndex], false, false, false);
