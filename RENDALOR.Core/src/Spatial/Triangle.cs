@@ -750,8 +750,7 @@ namespace RENDALOR.Spatial
                 {
                     return null;
                 }
-                var returnThis = intersect.Result as Line;
-                return returnThis;
+                return intersect.Result as Line;
             }
             return null;
         }
