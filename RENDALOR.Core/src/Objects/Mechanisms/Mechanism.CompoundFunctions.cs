@@ -160,17 +160,17 @@ namespace RENDALOR.Objects.Mechanisms
 				{
 					if(!mechanism.Base.Equals(root))
 					{
-						RENDALOR.Spatial.MatrixFrame location2, location3;
+						RENDALOR.Spatial.MatrixFrame rootOffset, rootLocation;
 						// Each extra root's offset is taken relative to the base's old attachment
 						// frame and then composed onto the new attachment frame, which keeps the
 						// roots' placement relative to the base.
-						location2 = Session.Current.ObjectGraph.InEdges(root).FirstOrDefault().LocationOnSource
+						rootOffset = Session.Current.ObjectGraph.InEdges(root).FirstOrDefault().LocationOnSource
 							.RelativeTo(oldConnection.LocationOnSource);
-						location3 = connection.LocationOnSource.Multiply(location2);
+						rootLocation = connection.LocationOnSource.Multiply(rootOffset);
 						// The root's frame is already local to the part, so inWorld is false here.
-						var connection2 = Parts.Part.Attach(part, (Parts.Part)root, location3, false, out var oldConnection2);
-						newConnections.Add(connection2);
-						oldConnections.Add(oldConnection2);
+						var rootConnection = Parts.Part.Attach(part, (Parts.Part)root, rootLocation, false, out var oldRootConnection);
+						newConnections.Add(rootConnection);
+						oldConnections.Add(oldRootConnection);
 					}
 				}
 
