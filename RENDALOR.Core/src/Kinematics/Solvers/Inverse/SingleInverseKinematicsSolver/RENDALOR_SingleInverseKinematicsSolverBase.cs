@@ -779,40 +779,40 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             Quaternion rotationError = Quaternion.Zero;
 
             Quaternion q0 = target.Rotation;
-            RotationMatrix rotationMatrix0 = new RotationMatrix(q0);
+            RotationMatrix targetRotation = new RotationMatrix(q0);
             q0 = flange.Rotation;
-            RotationMatrix rotationMatrix1 = new RotationMatrix(q0);
+            RotationMatrix flangeRotation = new RotationMatrix(q0);
 
             // Single-axis mode applies the freedom of the first constrained axis only, in the
             // order X, Y, Z.
             if (!useAllAxis)
             {
                 // Apply the freedom of the first constrained axis only.
-                RotationMatrix freeOrientation = rotationMatrix0;
+                RotationMatrix freeOrientation = targetRotation;
                 UnitizedInterval<rad> freedom = null;
                 Vector3D freeAxis = default;
                 rad freeRotation = default;
 
                 if (!targetConstraints.AdditionalFreedom.IsXRotationConstrained)
                 {
-                    freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.X, rotationMatrix0, rotationMatrix1);
+                    freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.X, targetRotation, flangeRotation);
                     freedom = targetConstraints.AdditionalFreedom.XRotation;
                     freeAxis = freeOrientation.X;
-                    freeRotation = rotationMatrix0.Z.OrientedAngle(freeOrientation.Z, freeOrientation.X);
+                    freeRotation = targetRotation.Z.OrientedAngle(freeOrientation.Z, freeOrientation.X);
                 }
                 else if (!targetConstraints.AdditionalFreedom.IsYRotationConstrained)
                 {
-                    freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Y, rotationMatrix0, rotationMatrix1);
+                    freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Y, targetRotation, flangeRotation);
                     freedom = targetConstraints.AdditionalFreedom.YRotation;
                     freeAxis = freeOrientation.Y;
-                    freeRotation = rotationMatrix0.X.OrientedAngle(freeOrientation.X, freeOrientation.Y);
+                    freeRotation = targetRotation.X.OrientedAngle(freeOrientation.X, freeOrientation.Y);
                 }
                 else if (!targetConstraints.AdditionalFreedom.IsZRotationConstrained)
                 {
-                    freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Z, rotationMatrix0, rotationMatrix1);
+                    freeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Z, targetRotation, flangeRotation);
                     freedom = targetConstraints.AdditionalFreedom.ZRotation;
                     freeAxis = freeOrientation.Z;
-                    freeRotation = rotationMatrix0.Y.OrientedAngle(freeOrientation.Y, freeOrientation.Z);
+                    freeRotation = targetRotation.Y.OrientedAngle(freeOrientation.Y, freeOrientation.Z);
                 }
 
                 if (freedom != null)
@@ -851,9 +851,9 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             }
 
             // rotation around X axis in radians
-            RotationMatrix yzFreeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.X, rotationMatrix0, rotationMatrix1);
+            RotationMatrix yzFreeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.X, targetRotation, flangeRotation);
             Vector3D xAxis = yzFreeOrientation.X;
-            Vector3D z0 = rotationMatrix0.Z;
+            Vector3D z0 = targetRotation.Z;
             rad xRotation = z0.OrientedAngle(yzFreeOrientation.Z, yzFreeOrientation.X);
 
             if (double.IsNaN(xRotation.Value))
@@ -874,23 +874,23 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             if (!targetConstraints.AdditionalFreedom.IsXRotationConstrained &&
                 !xFreedom.Contains(xRotation, false, false))
             {
-                rotationMatrix0 = rotationMatrix0.Rotate(
+                targetRotation = targetRotation.Rotate(
                     new RotationMatrix(xAxis, new Angle(xRotation >= xFreedom.Max
                         ? xFreedom.Max
                         : xFreedom.Min)));
             }
             else if (!targetConstraints.AdditionalFreedom.IsXRotationConstrained)
             {
-                rotationMatrix0 = rotationMatrix0.Rotate(new RotationMatrix(xAxis, new Angle(xRotation)));
+                targetRotation = targetRotation.Rotate(new RotationMatrix(xAxis, new Angle(xRotation)));
             }
 
             // rotation around Y axis in radians
-            RotationMatrix zxFreeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Y, rotationMatrix0, rotationMatrix1);
+            RotationMatrix zxFreeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Y, targetRotation, flangeRotation);
             Vector3D yAxis = zxFreeOrientation.Y;
-            Vector3D x0 = rotationMatrix0.X;
+            Vector3D x0 = targetRotation.X;
             // Measured from the partly adjusted target toward the flange axes, so the X step above
             // is already included.
-            rad yRotation = x0.OrientedAngle(rotationMatrix1.X, rotationMatrix1.Y);
+            rad yRotation = x0.OrientedAngle(flangeRotation.X, flangeRotation.Y);
 
             if (double.IsNaN(yRotation.Value))
                 throw new Alert(AlertTopics.Solving, AlertLevel.Error, "Orientation Error Computing Failed", "Invalid orientation constraint.");
@@ -904,21 +904,21 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             if (!targetConstraints.AdditionalFreedom.IsYRotationConstrained &&
                 !yFreedom.Contains(yRotation, false, false))
             {
-                rotationMatrix0 = rotationMatrix0.Rotate(
+                targetRotation = targetRotation.Rotate(
                     new RotationMatrix(yAxis, new Angle(yRotation >= yFreedom.Max
                         ? yFreedom.Max
                         : yFreedom.Min)));
             }
             else if (!targetConstraints.AdditionalFreedom.IsYRotationConstrained)
             {
-                rotationMatrix0 = rotationMatrix0.Rotate(new RotationMatrix(yAxis, new Angle(yRotation)));
+                targetRotation = targetRotation.Rotate(new RotationMatrix(yAxis, new Angle(yRotation)));
             }
 
             // rotation around Z axis in radians
-            RotationMatrix xyFreeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Z, rotationMatrix0, rotationMatrix1);
+            RotationMatrix xyFreeOrientation = Workspace.Helpers.GetFreeOrientation(Axis.Z, targetRotation, flangeRotation);
             Vector3D zAxis = xyFreeOrientation.Z;
-            Vector3D y0 = rotationMatrix0.Y;
-            rad zRotation = y0.OrientedAngle(rotationMatrix1.Y, rotationMatrix1.Z);
+            Vector3D y0 = targetRotation.Y;
+            rad zRotation = y0.OrientedAngle(flangeRotation.Y, flangeRotation.Z);
 
             if (double.IsNaN(zRotation.Value))
                 throw new Alert(AlertTopics.Solving, AlertLevel.Error, "Orientation Error Computing Failed", "Invalid orientation constraint.");
@@ -932,17 +932,17 @@ namespace RENDALOR.Kinematics.Solvers.Inverse.SingleInverseKinematicsSolver
             if (!targetConstraints.AdditionalFreedom.IsZRotationConstrained &&
                 !zFreedom.Contains(zRotation, false, false))
             {
-                rotationMatrix0 = rotationMatrix0.Rotate(
+                targetRotation = targetRotation.Rotate(
                     new RotationMatrix(zAxis, new Angle(zRotation >= zFreedom.Max
                         ? zFreedom.Max
                         : zFreedom.Min)));
             }
             else if (!targetConstraints.AdditionalFreedom.IsZRotationConstrained)
             {
-                rotationMatrix0 = rotationMatrix0.Rotate(new RotationMatrix(zAxis, new Angle(zRotation)));
+                targetRotation = targetRotation.Rotate(new RotationMatrix(zAxis, new Angle(zRotation)));
             }
 
-            var error = new Quaternion(rotationMatrix0);
+            var error = new Quaternion(targetRotation);
 
             // Keep the error in the accepted range.
             q0 = flange.Rotation;
