@@ -81,11 +81,11 @@ namespace RENDALOR.Objects.Mechanisms
                 IIdentifiable target = instance;
                 for (var i = 0; i < edgesToRemove.Count; i++)
                 {
-                    var edge = edgesToRemove[i];
+                    var edgeToRemove = edgesToRemove[i];
                     // edgesToReinstate is indexed in step with edgesToRemove, so both lists must
                     // have the same length and order.
-                    var edge1 = edgesToReinstate[i];
-                    Part.ReinstateEdge(ref target, ref edge, ref edge1);
+                    var edgeToReinstate = edgesToReinstate[i];
+                    Part.ReinstateEdge(ref target, ref edgeToRemove, ref edgeToReinstate);
                 }
             }
             return objects;
