@@ -69,10 +69,10 @@ namespace RENDALOR.Objects
 
         public override string ToString()
         {
-            string plural = VertexCount > 1 ? "s" : "";
-            string plural2 = EdgeCount != 1 ? "s" : "";
+            string objectPlural = VertexCount > 1 ? "s" : "";
+            string edgePlural = EdgeCount != 1 ? "s" : "";
             return Helpers.StringHelpers.TypeToString(true, "Object Graph", Identity?.Alias)
-                   + $" [{VertexCount} object{plural}, {(EdgeCount > 0 ? $"{EdgeCount}" : $"no")} edge{plural2}]";
+                   + $" [{VertexCount} object{objectPlural}, {(EdgeCount > 0 ? $"{EdgeCount}" : $"no")} edge{edgePlural}]";
         }
 
         /// <summary>
