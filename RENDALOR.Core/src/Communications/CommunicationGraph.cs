@@ -123,10 +123,10 @@ namespace RENDALOR.Communications
             // complete communication graph by adding mirrored edges for all duplex connections
             if (edge.Direction == Direction.Duplex)
             {
-                var comple = new Bus(edge.Target, edge.Source, Direction.Duplex, edge.Protocol, new Identifier(edge.Identity.Alias + " - Mirrored"));
+                var mirrored = new Bus(edge.Target, edge.Source, Direction.Duplex, edge.Protocol, new Identifier(edge.Identity.Alias + " - Mirrored"));
                 // The mirror is added before the original, and its result is ignored; only the
                 // result of adding the original edge is returned.
-                base.AddEdge(comple);
+                base.AddEdge(mirrored);
             }
 
             return base.AddEdge(edge);
