@@ -148,27 +148,27 @@ namespace RENDALOR.Spatial
                 var position = location.Position;
                 var rotation = location.Rotation;
 
-                Vector3D aforem;
+                Vector3D flipAxis;
 
                 // A half turn about Z (or about Y when the axis is Z) keeps the origin and
                 // reverses the chosen axis. Any other axis value falls back to X and Z.
                 switch (axis)
                 {
                     case Axis.X:
-                        aforem = rotation.Z;
+                        flipAxis = rotation.Z;
                         break;
                     case Axis.Y:
-                        aforem = rotation.Z;
+                        flipAxis = rotation.Z;
                         break;
                     case Axis.Z:
-                        aforem = rotation.Y;
+                        flipAxis = rotation.Y;
                         break;
                     default:
-                        aforem = rotation.Z;
+                        flipAxis = rotation.Z;
                         break;
                 }
 
-                location = new MatrixFrame(position, rotation.Rotate(aforem, (Units.Angle.rad)Math.PI));
+                location = new MatrixFrame(position, rotation.Rotate(flipAxis, (Units.Angle.rad)Math.PI));
             }
 
             // The frame is written back and joints cleared even when no flip was needed.
