@@ -1,23 +1,18 @@
-using RENDALOR.Numerics;
-using RENDALOR.Spatial;
-using RENDALOR.UI.Attributes;
-using RENDALOR.UI.WPF.Controls.PropertyGrid;
+namespace RENDALOR.UI.WPF.Views.Editors.Spatial;
 
-namespace RENDALOR.UI.WPF.Views.Editors.Spatial
+using System.Windows.Controls;
+
+using RENDALOR.UI.Attributes;
+
+[Editor(     typeof(RENDALOR.Spatial.IRotation),
+            typeof(RENDALOR.Numerics.Quaternion) )]
+[Navigation("RotationEditor")]
+public partial class V_RotationEditor : UserControl
 {
-    /// <summary>
-    /// Interaction logic for V_Rotation.xaml
-    /// </summary>
-    [PropertyEditor(typeof(IRotation), typeof(Quaternion))]
-    public partial class V_Rotation : PropertyEditor
+    public V_RotationEditor()
     {
-        /// <summary>
-        /// Handles both IRotation and Quaternion properties in the grid, so either type shows this
-        /// editor.
-        /// </summary>
-        public V_Rotation()
-        {
-            InitializeComponent();
-        }
+        // Builds the XAML tree. The Editor attribute registers this one view for both IRotation
+        // and Quaternion.
+        InitializeComponent();
     }
 }
