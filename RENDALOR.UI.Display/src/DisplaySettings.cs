@@ -557,15 +557,15 @@ namespace RENDALOR.UI.Display
 
         public void SetColor(string alias, Color color, Brightness brightness = Brightness.Regular, bool @override = true)
         {
-            string str = (alias + (brightness == Brightness.Regular ? string.Empty : brightness.ToString())).ToLowerInvariant();
-            if (!this.Colors.TryGetValue(str, out Color color2) || @override)
+            string key = (alias + (brightness == Brightness.Regular ? string.Empty : brightness.ToString())).ToLowerInvariant();
+            if (!this.Colors.TryGetValue(key, out _) || @override)
             {
-                this.Colors[str] = color;
+                this.Colors[key] = color;
                 if (this._isInitialized)
                 {
                     if (this._customColors == null)
                         this._customColors = new Dictionary<string, Color>(StringComparer.OrdinalIgnoreCase);
-                    this.CustomColors[str] = color;
+                    this.CustomColors[key] = color;
                 }
             }
         }
