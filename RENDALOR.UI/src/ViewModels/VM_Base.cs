@@ -48,9 +48,9 @@ namespace RENDALOR.UI.ViewModels {
         // only assigned when there is none yet. A null value here ends up calling Merge(null),
         // which keeps the existing child.
         if (_vmType.IsAssignableFrom(p.Key.PropertyType)) {
-          VM_Base bvm = (VM_Base)p.Key.GetValue(this);
-          if (bvm != null) {
-            bvm.Merge((VM_Base)v);
+          VM_Base child = (VM_Base)p.Key.GetValue(this);
+          if (child != null) {
+            child.Merge((VM_Base)v);
           } else {
             p.Key.SetValue(this, v);
           }
@@ -64,19 +64,19 @@ namespace RENDALOR.UI.ViewModels {
         if (_listType.IsAssignableFrom(type) && type.GenericTypeArguments.Length > 0) {
           var objType = type.GenericTypeArguments[0];
           if (_vmType.IsAssignableFrom(objType)) {
-            var xlist = (IList)p.Key.GetValue(this);
-            var list = (IList)v;
-            if (xlist == null || list == null) {
+            var currentList = (IList)p.Key.GetValue(this);
+            var incomingList = (IList)v;
+            if (currentList == null || incomingList == null) {
               p.Key.SetValue(this, v);
             } else {
               // Items are matched with IndexOf, which uses Equals, so with default reference
               // equality only the same instance matches. Items only in the incoming list are never
               // added, and existing items are never removed.
-              for (var idx = 0; idx < xlist.Count; ++idx) {
-                var i = list.IndexOf(xlist[idx]);
+              for (var idx = 0; idx < currentList.Count; ++idx) {
+                var i = incomingList.IndexOf(currentList[idx]);
                 if (i > -1) {
-                  var o = xlist[idx] as VM_Base;
-                  var n = list[i] as VM_Base;
+                  var o = currentList[idx] as VM_Base;
+                  var n = incomingList[i] as VM_Base;
                   if (o != null && n != null) {
                     o.Merge(n);
                     continue;
@@ -84,8 +84,8 @@ namespace RENDALOR.UI.ViewModels {
                 }
                 // A null slot is filled from the incoming list at the same index, when the incoming
                 // list has an item at that index.
-                if (idx < list.Count && xlist[idx] == null) {
-                  xlist[idx] = list[idx];
+                if (idx < incomingList.Count && currentList[idx] == null) {
+                  currentList[idx] = incomingList[idx];
                 }
               }
             }
