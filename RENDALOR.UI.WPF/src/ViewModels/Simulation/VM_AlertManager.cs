@@ -152,12 +152,12 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
 		private bool FilterAlert(VM_ExecutedActionAlert alert)
 		{
 			bool result = true;
-			var seht = alert.Alert.Severity;
+			var severity = alert.Alert.Severity;
 			// Any severity other than Warning or Error, including unknown levels, is governed by
 			// ShowInfo.
-			if (seht == AlertLevel.Warning)
+			if (severity == AlertLevel.Warning)
 				result = ShowWarnings;
-			else if (seht == AlertLevel.Error)
+			else if (severity == AlertLevel.Error)
 				result = ShowErrors;
 			else
 				result = ShowInfo;
