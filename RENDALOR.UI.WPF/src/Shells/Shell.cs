@@ -422,9 +422,9 @@ public class Shell : Window, IShell, IDisposable, INotifyPropertyChanged
             RestrictToScreen();
 
             //grab the display settings
-            var dispkay = GetScreen();
+            var screen = GetScreen();
             var pixelScale = GetPixelScale();
-            MatchDisplayArea(dispkay.WorkingArea, pixelScale);
+            MatchDisplayArea(screen.WorkingArea, pixelScale);
             IsMaximized = true;
             NotifyStateChanged(WindowState.Maximized);
         }
