@@ -184,12 +184,12 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
             if (dropInfo.DragInfo.VisualSource != dropInfo.VisualTarget)
             {
                 double x = dropInfo.VisualTarget.PointToScreen(_testPoint).X;
-                var xp = dropInfo.DragInfo.VisualSource.PointToScreen(_testPoint);
+                var sourcePoint = dropInfo.DragInfo.VisualSource.PointToScreen(_testPoint);
 
                 // A target list to the right of the source marks the channel as plotted, and one
                 // to the left unplots it. With the lists side by side, this reads as dragging from
                 // available to plotted or back.
-                targetChannelIsAboveSourceChannel = x > xp.X;
+                targetChannelIsAboveSourceChannel = x > sourcePoint.X;
             }
             else
             {
