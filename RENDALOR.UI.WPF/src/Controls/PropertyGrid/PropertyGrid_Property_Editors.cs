@@ -205,25 +205,25 @@ namespace RENDALOR.UI.WPF.Controls.PropertyGrid
 		/// </summary>
 		private static DataTemplate CreateTemplate(Type editorType)
 		{
-			var editedPropertyType	    = editorType.Namespace;
+			var editorNamespace	    = editorType.Namespace;
 
-			var editorPropertyTypeAssembly   = editorType.Assembly.GetName().Name;
-			var editorNamespaceXmlnsType = $"clr-namespace:{editedPropertyType};assembly={editorPropertyTypeAssembly}";
+			var editorAssemblyName   = editorType.Assembly.GetName().Name;
+			var editorNamespaceXmlns = $"clr-namespace:{editorNamespace};assembly={editorAssemblyName}";
 			
 			// Alias for editor namespace
-			var editorType_Alias	     = editedPropertyType.Split('.').Last().ToCamelCase();
+			var editorNamespaceAlias	     = editorNamespace.Split('.').Last().ToCamelCase();
 
-			var editorType_Name         = editorType.Name;
-			var editorType_DataTemplate = editorType_Name + "_PropertyEditor";
+			var editorName         = editorType.Name;
+			var templateKey = editorName + "_PropertyEditor";
 			
-			var xml = "<DataTemplate x:Key=\"" + editorType_DataTemplate + "\"><" + editorType_Alias + ":" + editorType_Name + " Property=\"{Binding Value, Mode = OneTime}\"/></DataTemplate>";
+			var xml = "<DataTemplate x:Key=\"" + templateKey + "\"><" + editorNamespaceAlias + ":" + editorName + " Property=\"{Binding Value, Mode = OneTime}\"/></DataTemplate>";
 			
-			var ParserContext = new ParserContext();
-			ParserContext.XmlnsDictionary.Add("", "http://schemas.microsoft.com/winfx/2006/xaml/presentation");
-			ParserContext.XmlnsDictionary.Add("x", "http://schemas.microsoft.com/winfx/2006/xaml");
-			ParserContext.XmlnsDictionary.Add(editorType_Alias, editorNamespaceXmlnsType);
+			var parserContext = new ParserContext();
+			parserContext.XmlnsDictionary.Add("", "http://schemas.microsoft.com/winfx/2006/xaml/presentation");
+			parserContext.XmlnsDictionary.Add("x", "http://schemas.microsoft.com/winfx/2006/xaml");
+			parserContext.XmlnsDictionary.Add(editorNamespaceAlias, editorNamespaceXmlns);
 
-			var template = (DataTemplate)XamlReader.Parse(xml, ParserContext);
+			var template = (DataTemplate)XamlReader.Parse(xml, parserContext);
 			return template;
 		}
 	}
