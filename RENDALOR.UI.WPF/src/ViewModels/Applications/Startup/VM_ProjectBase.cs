@@ -39,7 +39,7 @@ public abstract class VM_ProjectBase : VM_Base
     string? description;
     string? directoryPath;
     DateTime? editionDate;
-    string? bannerPathX;
+    string? illustrationPath;
     string? projectFilePath;
 
     /// <summary>
@@ -60,7 +60,7 @@ public abstract class VM_ProjectBase : VM_Base
         {
             var path2 = Path.Combine(DirectoryPath, Name + ".png");
 
-            this.bannerPathX = path2;
+            this.illustrationPath = path2;
         }
     }
 
@@ -157,12 +157,12 @@ public abstract class VM_ProjectBase : VM_Base
     /// </summary>
     public string? IllustrationPath
     {
-        get => this.bannerPathX;
+        get => this.illustrationPath;
         protected set
         {
-            if (string.Equals(this.bannerPathX, value, StringComparison.Ordinal)) return;
+            if (string.Equals(this.illustrationPath, value, StringComparison.Ordinal)) return;
 
-            this.bannerPathX = value;
+            this.illustrationPath = value;
 
             OnPropertyChanged(nameof(this.IllustrationPath));
         }
