@@ -58,9 +58,7 @@ public abstract class VM_ProjectBase : VM_Base
         // is always "<DirectoryPath>\<Name>.png".
         if (IllustrationPath == null)
         {
-            var path2 = Path.Combine(DirectoryPath, Name + ".png");
-
-            this.illustrationPath = path2;
+            this.illustrationPath = Path.Combine(DirectoryPath, Name + ".png");
         }
     }
 
