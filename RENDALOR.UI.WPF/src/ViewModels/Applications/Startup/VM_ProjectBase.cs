@@ -253,9 +253,9 @@ public abstract class VM_ProjectBase : VM_Base
                 {
                     UIClient.Confirm(
                         new AlertConfirmation(new FileSystemAlert(AlertLevel.Warning, "Delete Project", "WARNING - This is your last chance to cancel this operation.\nAll files in the following directory will be deleted:\n" + directory)),
-                        async confirmation2 =>
+                        async lastConfirmation =>
                         {
-                            if (confirmation2.IsConfirmed)
+                            if (lastConfirmation.IsConfirmed)
                             {
                                 try
                                 {
