@@ -7,10 +7,10 @@ namespace RENDALOR.UI.WPF.ShellModels
 	/// </summary>
 	public class SM_SimulationDashboard : SM_Default
 	{
-		private Controller this_Controller;
+		private Controller _controller;
 		public SM_SimulationDashboard(Controller controller)
 		{
-			this_Controller = controller;
+			_controller = controller;
 		}
 		/// <summary>
 		/// Setting the property raises change notification only when a different controller is
@@ -18,12 +18,12 @@ namespace RENDALOR.UI.WPF.ShellModels
 		/// </summary>
 		internal Controller Controller
 		{
-			get { return this_Controller; }
+			get { return _controller; }
 			set
 			{
-				if (this_Controller != value)
+				if (_controller != value)
 				{
-					this_Controller = value;
+					_controller = value;
 					OnPropertyChanged(nameof(Controller));
 				}
 			}
