@@ -27,11 +27,11 @@ namespace RENDALOR.UI.WPF.ViewModels
             CopyToClipboardCommand = new DelegateCommand(CopyToClipboard);
         }
 
-        private IExtendedRegionManager region_manager;
+        private IExtendedRegionManager _regionManager;
         public IExtendedRegionManager RegionManager
         {
-            get { return region_manager; }
-            set { if (!Equals(region_manager, value)) { region_manager = value; OnPropertyChanged(); } }
+            get { return _regionManager; }
+            set { if (!Equals(_regionManager, value)) { _regionManager = value; OnPropertyChanged(); } }
         }
 
         public DelegateCommand CopyToClipboardCommand { get; }
