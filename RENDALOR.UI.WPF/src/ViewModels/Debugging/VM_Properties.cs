@@ -169,7 +169,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Debugging
                                                                                               new VM_ManyMeasurements(),
                                                                                               new VM_ManyMeasurements() };
 
-        private IPosition position = (Vector3D)Vector3D.XAxis;
+        private IPosition position = Vector3D.XAxis;
 
         /// <summary>
         /// The Euler angles 90, 20 and 0 degrees are applied about axes X, Z and Y in that order.
