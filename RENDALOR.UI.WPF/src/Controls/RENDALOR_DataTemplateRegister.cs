@@ -94,8 +94,7 @@ internal abstract class RENDALOR_DataTemplateRegister: IDataTemplateRegister
                                                </DataTemplate>";
         // The template holds one element naming the view type, so WPF creates a fresh view each
         // time it is applied.
-        var result = XamlReader.Parse(templateText, template) as DataTemplate;
-        return result;
+        return XamlReader.Parse(templateText, template) as DataTemplate;
     }
 
 }

@@ -223,8 +223,7 @@ namespace RENDALOR.UI.WPF.Controls.PropertyGrid
 			parserContext.XmlnsDictionary.Add("x", "http://schemas.microsoft.com/winfx/2006/xaml");
 			parserContext.XmlnsDictionary.Add(editorNamespaceAlias, editorNamespaceXmlns);
 
-			var template = (DataTemplate)XamlReader.Parse(xml, parserContext);
-			return template;
+			return (DataTemplate)XamlReader.Parse(xml, parserContext);
 		}
 	}
 

@@ -50,8 +50,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
         {
             // The nine values must follow the alias order and round-trip with ToArray in
             // GetValues.
-            RotationMatrix result = new RotationMatrix(values, true);
-            return result;
+            return new RotationMatrix(values, true);
         }
 
         public override double[] GetValues()
