@@ -75,26 +75,26 @@ internal abstract class RENDALOR_DataTemplateRegister: IDataTemplateRegister
     protected virtual DataTemplate? CreateTemplate(Type editorType)
     {
         var name = editorType.Name;
-        var an = editorType.Assembly.GetName().Name;
+        var assemblyName = editorType.Assembly.GetName().Name;
         var ns = editorType.Namespace;
-        var uri = $"clr-namespace:{ns};assembly={an}";
+        var uri = $"clr-namespace:{ns};assembly={assemblyName}";
         // The XML prefix is the last namespace segment in camel case, e.g. "RENDALOR.UI.Editors"
         // gives "editors".
         var nsName = StringHelpers.ToCamelCase(ns.Split('.').Last());
         var key = "TMPL_" + name;
-        var template = new ParserContext();
+        var parserContext = new ParserContext();
         // default XAML namespace =>
-        template.XmlnsDictionary.Add("", "http://schemas.microsoft.com/winfx/2006/xaml/presentation");
-        template.XmlnsDictionary.Add("x", "http://schemas.microsoft.com/winfx/2006/xaml");
+        parserContext.XmlnsDictionary.Add("", "http://schemas.microsoft.com/winfx/2006/xaml/presentation");
+        parserContext.XmlnsDictionary.Add("x", "http://schemas.microsoft.com/winfx/2006/xaml");
         // namespace to be used inside the template =>
-        template.XmlnsDictionary.Add(nsName, uri);
+        parserContext.XmlnsDictionary.Add(nsName, uri);
         // template definition =>
         var templateText = @"<DataTemplate x:Key=""" + key + @""">
                                                     <" + nsName + ":" + name + @"/>
                                                </DataTemplate>";
         // The template holds one element naming the view type, so WPF creates a fresh view each
         // time it is applied.
-        return XamlReader.Parse(templateText, template) as DataTemplate;
+        return XamlReader.Parse(templateText, parserContext) as DataTemplate;
     }
 
 }
