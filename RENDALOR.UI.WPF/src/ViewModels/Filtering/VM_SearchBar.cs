@@ -13,7 +13,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Filtering
 {
     /// <summary>
     /// Parses words from an input using a separator character, each unique word is "Tokenized" and stored in a list for display elsewhere.
-    /// It supports simple addition, but you must override <see cref="VM_SearchBar.GetVisibleInputString(string)"/> for editing (see <see cref="VM_AdvancedSearchBar"/>)
+    /// It supports simple addition, but you must override <see cref="VM_SearchBar.GetVisibleInputString(string)"/> for editing (see <see cref="VM_SearchBar{T}"/>)
     /// </summary>
     [DataContract]
     public class VM_SearchBar : VM_Base
