@@ -125,23 +125,23 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
         {
             base.OnEditedObjectSet();
 
-            object eo = this.EditedObject;
+            object editedObject = this.EditedObject;
             // Every supported type is normalised to a quaternion first, because each sub-editor
             // builds its own view from AsQuaternion.
-            if(eo is Quaternion) { AsQuaternion = (Quaternion)eo; }
-            else if (eo is RotationMatrix)
+            if(editedObject is Quaternion) { AsQuaternion = (Quaternion)editedObject; }
+            else if (editedObject is RotationMatrix)
             {
-                RotationMatrix rm = (RotationMatrix)eo;
+                RotationMatrix rm = (RotationMatrix)editedObject;
                 AsQuaternion = new Quaternion(rm);
             }
-            else if (eo is EulerRotation)
+            else if (editedObject is EulerRotation)
             {
-                EulerRotation er = (EulerRotation)eo;
+                EulerRotation er = (EulerRotation)editedObject;
                 AsQuaternion = new Quaternion(er);
             }
-            else if (eo is Vector3D)
+            else if (editedObject is Vector3D)
             {
-                Vector3D v = (Vector3D)eo;
+                Vector3D v = (Vector3D)editedObject;
                 AsQuaternion = new Quaternion(v, true);
             }
 
@@ -149,15 +149,15 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             // would show the previous rotation.
             OnFormalismChanged();
 
-            eo = EditedObject;
+            editedObject = EditedObject;
 
-            VM_EulerRotationEditor re = FormalismEditor as VM_EulerRotationEditor;
-            VM_Rotation rp = ParentPropertyEditor as VM_Rotation;
+            VM_EulerRotationEditor eulerEditor = FormalismEditor as VM_EulerRotationEditor;
+            VM_Rotation parentEditor = ParentPropertyEditor as VM_Rotation;
 
             // The Euler sub-editor starts in the angle unit the parent property editor already
             // shows.
-            if (re != null && rp != null)
-                re.UnitSelector.SelectedUnit = rp.UnitSelector.SelectedUnit;
+            if (eulerEditor != null && parentEditor != null)
+                eulerEditor.UnitSelector.SelectedUnit = parentEditor.UnitSelector.SelectedUnit;
         }
 
         #endregion
@@ -166,15 +166,15 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
 
         private void InitializeFormalisms()
         {
-            Array vs = Enum.GetValues(typeof(Formalism));
-            string[] ns = Enum.GetNames(typeof(Formalism));
+            Array values = Enum.GetValues(typeof(Formalism));
+            string[] names = Enum.GetNames(typeof(Formalism));
 
-            _formalisms = new Dictionary<int, string>(vs.Length);
-            for (int i = 0; i < vs.Length; i++)
+            _formalisms = new Dictionary<int, string>(values.Length);
+            for (int i = 0; i < values.Length; i++)
             {
                 // Keys come from the enum's values rather than the loop index, so the dictionary
                 // stays right if values are renumbered.
-                _formalisms[(int)vs.GetValue(i)] = ns[i].ApplyStringConvention(StringConvention.Start);
+                _formalisms[(int)values.GetValue(i)] = names[i].ApplyStringConvention(StringConvention.Start);
             }
         }
 
@@ -237,13 +237,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
         {
             base.Validate();
 
-            VM_EulerRotationEditor re = FormalismEditor as VM_EulerRotationEditor;
-            VM_Rotation rp = ParentPropertyEditor as VM_Rotation;
+            VM_EulerRotationEditor eulerEditor = FormalismEditor as VM_EulerRotationEditor;
+            VM_Rotation parentEditor = ParentPropertyEditor as VM_Rotation;
 
             // After validation the parent takes the unit chosen in the Euler sub-editor, keeping
             // both in step in the opposite direction from OnEditedObjectSet.
-            if (re != null && rp != null)
-                rp.UnitSelector.SelectedUnit = re.UnitSelector.SelectedUnit;
+            if (eulerEditor != null && parentEditor != null)
+                parentEditor.UnitSelector.SelectedUnit = eulerEditor.UnitSelector.SelectedUnit;
         }
         #endregion
     }
