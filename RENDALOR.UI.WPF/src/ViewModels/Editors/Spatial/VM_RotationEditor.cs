@@ -131,18 +131,15 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             if(editedObject is Quaternion) { AsQuaternion = (Quaternion)editedObject; }
             else if (editedObject is RotationMatrix)
             {
-                RotationMatrix rm = (RotationMatrix)editedObject;
-                AsQuaternion = new Quaternion(rm);
+                AsQuaternion = new Quaternion((RotationMatrix)editedObject);
             }
             else if (editedObject is EulerRotation)
             {
-                EulerRotation er = (EulerRotation)editedObject;
-                AsQuaternion = new Quaternion(er);
+                AsQuaternion = new Quaternion((EulerRotation)editedObject);
             }
             else if (editedObject is Vector3D)
             {
-                Vector3D v = (Vector3D)editedObject;
-                AsQuaternion = new Quaternion(v, true);
+                AsQuaternion = new Quaternion((Vector3D)editedObject, true);
             }
 
             // The sub-editor is rebuilt after AsQuaternion is set; if the order were reversed, it
