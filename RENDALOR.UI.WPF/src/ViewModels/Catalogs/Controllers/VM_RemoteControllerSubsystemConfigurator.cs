@@ -143,31 +143,31 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs.Controllers
         /// </summary>
         protected virtual void FinalizeConstruction()
         {
-            var pswd = new SecureString();
-            Object obj = default;
+            var securePassword = new SecureString();
+            Object defaultPassword = default;
             Username = GetDefaultUserName();
             // The default password may be a SecureString, used as is, or a String, copied
             // character by character; any other value gives an empty password.
-            obj = GetDefaultPassword();
+            defaultPassword = GetDefaultPassword();
             {
-                var password = obj as SecureString;
+                var password = defaultPassword as SecureString;
                 if (!(password is null))
-                    pswd = password;
+                    securePassword = password;
                 else
                 {
-                    var str = obj as String;
+                    var str = defaultPassword as String;
                     if (!(str is null))
                     {
                         for (Int32 index = default; index < str.Length; index++)
                         {
                             var item = str[index];
-                            pswd.AppendChar(item);
+                            securePassword.AppendChar(item);
                         }
                     }
                 }
             }
 
-            Password = pswd;
+            Password = securePassword;
 
             Endpoint = GetDefaultEndpoint();
             // Removing first keeps the handler from being attached twice to the same endpoint.
