@@ -86,15 +86,15 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
         /// </summary>
         public override void Merge(VM_CatalogItemPropertyBase other)
         {
-            if (!(other is VM_CatalogItemOptionEnumerator o))
+            if (!(other is VM_CatalogItemOptionEnumerator otherEnumerator))
                 return;
 
             foreach (var option in Options)
             {
-                var o2 = o.Options.FirstOrDefault(e => Equals(e, option));
-                if (o2 == null)
+                var otherOption = otherEnumerator.Options.FirstOrDefault(e => Equals(e, option));
+                if (otherOption == null)
                     continue;
-                option.IsSelected = o2.IsSelected;
+                option.IsSelected = otherOption.IsSelected;
             }
         }
     }
