@@ -29,13 +29,13 @@ public sealed class IgnoreMouseWheelBehavior : Behavior<UIElement>
     {
         // Stops the element from scrolling itself.
         e.Handled = true;
-        var e2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
+        var bubbledEvent = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
         {
             RoutedEvent = UIElement.MouseWheelEvent
         };
         // Raises a bubbling MouseWheel from the element so a parent, such as a ScrollViewer, does
         // the scrolling.
-        AssociatedObject.RaiseEvent(e2);
+        AssociatedObject.RaiseEvent(bubbledEvent);
     }
 
 }
