@@ -134,7 +134,7 @@ namespace RENDALOR.UI.WPF.Controls.TreeView
             Panel itemsHostPanel = (System.Windows.Controls.Panel)System.Windows.Media.VisualTreeHelper.GetChild(itemsPresenter, 0);
 
             // now try to ge the items property of the items panel to ensure it has been fully initialized
-            var test = itemsHostPanel.Children;
+            _ = itemsHostPanel.Children;
 
             // find the TreeViewItem that contains the item we are looking for
             int count = container.Items.Count;
