@@ -51,7 +51,7 @@ namespace RENDALOR.UI.WPF.Views.Simulation
         {
             ResizeExpanders();
 
-            var use = ActualWidth - leftControls.ActualWidth;
+            var availableWidth = ActualWidth - leftControls.ActualWidth;
             var count = procedures.Items.Count;
             // With no items there is nothing to size, so only the expanders are adjusted.
             if (count == 0)
@@ -60,17 +60,17 @@ namespace RENDALOR.UI.WPF.Views.Simulation
             }
             // Columns that fit at the minimum width, capped at the item count; e.g. 1000 wide at
             // 333 gives 3 columns of about 333.3 each.
-            var row = Math.Floor(use / MinimumProcedureWidth);
-            row = row <= count ? row : count;
-            var hasLessThanOne = row < 1;
+            var columnCount = Math.Floor(availableWidth / MinimumProcedureWidth);
+            columnCount = columnCount <= count ? columnCount : count;
+            var hasLessThanOne = columnCount < 1;
             // When the space is narrower than one minimum width, the single column takes all of it
             // rather than dividing by zero.
-            var columWidth = use / (hasLessThanOne ? 1 : row);
+            var columnWidth = availableWidth / (hasLessThanOne ? 1 : columnCount);
             // Only item grids named "procedure" in the visual tree are resized, so this has no
             // effect before the item templates are realized.
             foreach (var element in procedures.FindVisualChildren<Grid>().Where(g => string.Equals(g.Name, "procedure")))
             {
-                element.Width = columWidth;
+                element.Width = columnWidth;
             }
         }
 
