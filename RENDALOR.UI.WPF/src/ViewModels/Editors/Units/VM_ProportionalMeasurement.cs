@@ -151,13 +151,13 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Units
 
         public override string GetValue()
         {
-            var v = PropertyItem?.Value as IProportionalMeasurement;
-            if (v == null) return String.Empty;
-            if (v.Measurement == null || !v.Measurement.IsValid) return String.Empty;
+            var proportionalMeasurement = PropertyItem?.Value as IProportionalMeasurement;
+            if (proportionalMeasurement == null) return String.Empty;
+            if (proportionalMeasurement.Measurement == null || !proportionalMeasurement.Measurement.IsValid) return String.Empty;
             // Stored value divided by the conversion ratio gives the number in the selected unit,
             // shown with at most five decimals.
-            var u = v.Measurement.ToDouble() / UnitSelector.ConversionRatio;
-            return u.ToString("0.#####", CultureInfo.InvariantCulture);
+            var valueInUnit = proportionalMeasurement.Measurement.ToDouble() / UnitSelector.ConversionRatio;
+            return valueInUnit.ToString("0.#####", CultureInfo.InvariantCulture);
         }
 
         public override void SetValue(object value)
