@@ -54,8 +54,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
       }
 
 
-      var w = 0d;
-      var v = 0;
+      var aliasWeight = 0d;
+      var descriptionWeight = 0;
 
       var alias = string.IsNullOrEmpty(action.Alias)
                 ? null
@@ -73,7 +73,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
         {
           // An alias hit scores 10 and skips the description, so one token never counts twice;
           // e.g. two alias hits and one description hit give 21.
-          w += 10;
+          aliasWeight += 10;
           continue;
         }
 
@@ -81,12 +81,12 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
          && description.Contains(token)
         )
         {
-          v++;
+          descriptionWeight++;
         }
       }
 
 
-      action.SearchWeight = w + v;
+      action.SearchWeight = aliasWeight + descriptionWeight;
       
       // Actions matching no token get weight 0 and are hidden.
       return action.SearchWeight > 0;
