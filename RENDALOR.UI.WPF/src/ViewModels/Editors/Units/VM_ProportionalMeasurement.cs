@@ -72,8 +72,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Units
                 {
                     if (!Double.IsNaN(factor.Value))
                     {
-                        var p = 100;
-                        double? result = factor * p;
+                        double? result = factor * 100;
                         return result.ToString();
                     }
                 }
