@@ -73,18 +73,17 @@ namespace RENDALOR.UI.WPF.ViewModels.Filtering
         {
             foreach (var token in Tokens)
             {
-                var token_ = token;
                 // The first item that equals the token wins; later equal items are never matched.
-                var match  = ComparableObjects.ToList().FirstOrDefault(e => e.Equals(token_));
+                var match  = ComparableObjects.ToList().FirstOrDefault(e => e.Equals(token));
                 // Every non-empty token goes into UnmatchedTokens first, then a matched one is
                 // taken out again.
-                if (!String.IsNullOrEmpty(token_) && !UnmatchedTokens.Contains(token_))
-                    UnmatchedTokens.Add(token_);
+                if (!String.IsNullOrEmpty(token) && !UnmatchedTokens.Contains(token))
+                    UnmatchedTokens.Add(token);
 
                 if (match != null)
                 {
-                    AddMatch(token_, match);
-                    UnmatchedTokens.Remove(token_);
+                    AddMatch(token, match);
+                    UnmatchedTokens.Remove(token);
                     continue;
                 }
             }
