@@ -12,34 +12,34 @@ namespace RENDALOR.UI.WPF.Converters
         /// </summary>
         public static Visibility Convert(object value, object parameter, Func<double, double, bool> comparer)
         {
-            double? arg1 = null;
-            double? arg2 = null;
+            double? valueNumber = null;
+            double? parameterNumber = null;
 
             if (value != null)
             {
                 // Strings are parsed with the invariant culture, so "1.5" is read the same under
                 // any UI culture.
                 if ((value is String valuestr)
-                    && double.TryParse(valuestr, NumberStyles.Any, CultureInfo.InvariantCulture, out double fltvalue))
+                    && double.TryParse(valuestr, NumberStyles.Any, CultureInfo.InvariantCulture, out double parsedValue))
                 {
-                    arg1 = fltvalue;
+                    valueNumber = parsedValue;
                 } // if
                 else if (!(value is String))
-                    arg1 = System.Convert.ToDouble(value);
+                    valueNumber = System.Convert.ToDouble(value);
             } // if
 
             if (parameter != null)
             {
                 if ((parameter is String parameterstr) && (parameterstr != null)
-                    && double.TryParse(parameterstr, NumberStyles.Any, CultureInfo.InvariantCulture, out double fltparam))
+                    && double.TryParse(parameterstr, NumberStyles.Any, CultureInfo.InvariantCulture, out double parsedParameter))
                 {
-                    arg2 = fltparam;
+                    parameterNumber = parsedParameter;
                 } // if
                 else
-                    arg2 = System.Convert.ToDouble(parameter);
+                    parameterNumber = System.Convert.ToDouble(parameter);
             } // if
 
-            if (arg1.HasValue && arg2.HasValue && comparer(arg1.Value, arg2.Value))
+            if (valueNumber.HasValue && parameterNumber.HasValue && comparer(valueNumber.Value, parameterNumber.Value))
                 return Visibility.Visible;
 
             return Visibility.Collapsed;
