@@ -56,18 +56,18 @@ public static class ControlHelpers
             return;
         }
 
-        var oldValue = e.OldValue != null;
-        var newValue = e.NewValue != null;
+        var hadCommand = e.OldValue != null;
+        var hasCommand = e.NewValue != null;
         // The handler changes only when the command goes between null and non-null; swapping one
         // command for another keeps it, since the command is read at click time.
-        if (oldValue != newValue)
+        if (hadCommand != hasCommand)
         {
-            if (oldValue)
+            if (hadCommand)
             {
                 c.MouseDoubleClick -= OnDoubleClick;
             }
 
-            if (newValue)
+            if (hasCommand)
             {
                 // Removing first keeps the handler from being attached twice.
                 c.MouseDoubleClick -= OnDoubleClick;
