@@ -20,7 +20,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             public static OverloadExecutionEngine CreateAsync(GHC_Dynamic component, Function overload, object[] arguments)
                 => new OverloadExecutionEngine(component, overload, arguments, true);
 
-            public static OverloadExecutionEngine CreateSynchronous2(GHC_Dynamic component, Function overload, object[] arguments)
+            public static OverloadExecutionEngine CreateSynchronous(GHC_Dynamic component, Function overload, object[] arguments)
                 => new OverloadExecutionEngine(component, overload, arguments, false);
         }
 

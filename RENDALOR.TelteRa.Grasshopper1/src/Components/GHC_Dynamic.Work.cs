@@ -162,7 +162,7 @@ protected override Func<object> CreateFunction(List<object> arguments)
    return () =>
    {
       var engine =
-         OverloadExecutionEngineFactory.CreateSynchronous2(this, Overload, arguments.ToArray());
+         OverloadExecutionEngineFactory.CreateSynchronous(this, Overload, arguments.ToArray());
 
       engine.
          ProgressChanged +=
