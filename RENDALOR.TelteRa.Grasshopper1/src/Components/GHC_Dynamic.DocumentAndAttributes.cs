@@ -243,9 +243,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             else
                 tm = "";
 
-            var c = _catalogMessage;
             // Empty parts are dropped so the message has no blank lines.
-            var lines = new[] { tm, me, c, message }.Where(s => !string.IsNullOrEmpty(s));
+            var lines = new[] { tm, me, _catalogMessage, message }.Where(s => !string.IsNullOrEmpty(s));
             base.Message = string.Join("\n", lines);
         }
 
