@@ -151,7 +151,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
 
             // The current attributes are kept so they can be disposed once the replacement is
             // assigned.
-            var att = base.Attributes;
+            var previousAttributes = base.Attributes;
             GH_ComponentAttributes attributes;
 
             // A View on the overload takes precedence over the catalogue picker; a catalogue
@@ -165,10 +165,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
 
             Attributes = attributes;
 
-            if (att != null)
+            if (previousAttributes != null)
             {
                 // dispose the replaced Attributes
-                disposer = att as IDisposable;
+                disposer = previousAttributes as IDisposable;
                 if (disposer != null)
                     disposer.Dispose();
             }
@@ -205,7 +205,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
         /// </summary>
         protected override void DisplayMessage(string message = null)
         {
-            string me, tm;
+            string overloadLine, templateLine;
 
             // An obsolete component shows only the update notice; overload, template and catalogue
             // lines are suppressed.
@@ -224,7 +224,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 return;
             }
 
-            me = "";
+            overloadLine = "";
             if (OverloadCount > 1)
             {
                 // The arrow shows which Shift+arrow directions are available: ↑ on the first
@@ -235,16 +235,16 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                     arrow = '↑';
                 else if (OverloadIndex == OverloadCount - 1)
                     arrow = '↓';
-                me = $"Shift + {arrow} ({OverloadIndex + 1}/{OverloadCount})";
+                overloadLine = $"Shift + {arrow} ({OverloadIndex + 1}/{OverloadCount})";
             }
 
             if (TemplateCount > 1)
-                tm = $"Template {TemplateIndex + 1}/{TemplateCount}";
+                templateLine = $"Template {TemplateIndex + 1}/{TemplateCount}";
             else
-                tm = "";
+                templateLine = "";
 
             // Empty parts are dropped so the message has no blank lines.
-            var lines = new[] { tm, me, _catalogMessage, message }.Where(s => !string.IsNullOrEmpty(s));
+            var lines = new[] { templateLine, overloadLine, _catalogMessage, message }.Where(s => !string.IsNullOrEmpty(s));
             base.Message = string.Join("\n", lines);
         }
 
@@ -291,30 +291,30 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
         {
             // With a single input or output, that side's nickname shrinks to the first character
             // of its condensed name.
-            bool isin = Params.Input.Count == 1, isout = Params.Output.Count == 1;
+            bool hasSingleInput = Params.Input.Count == 1, hasSingleOutput = Params.Output.Count == 1;
             bool isInputParam;
-            IReadOnlyList<ParameterSignature> pms;
-            string x, z;
+            IReadOnlyList<ParameterSignature> signatures;
+            string name, nickname;
 
             foreach (var param in Params)
             {
                 // The undecorated label must match a signature Label exactly; First throws if none
                 // matches.
-                ComponentHelpers.Undecorate(param, out x, out z);
+                ComponentHelpers.Undecorate(param, out name, out nickname);
 
                 isInputParam = Params.IsInputParam(param);
                 if (isInputParam)
-                    pms = Overload.Inputs;
+                    signatures = Overload.Inputs;
                 else
-                    pms = Overload.Outputs;
+                    signatures = Overload.Outputs;
 
-                var s = pms.First(ps => ps.Name == x);
+                var signature = signatures.First(ps => ps.Name == name);
 
                 ComponentHelpers.Decorate(
                     param,
                     isInputParam,
-                    s.Name,
-                    UseFullNames ? x : isInputParam && isin || !isInputParam && isout ? s.CondensedName.First().ToString() : s.CondensedName,
+                    signature.Name,
+                    UseFullNames ? name : isInputParam && hasSingleInput || !isInputParam && hasSingleOutput ? signature.CondensedName.First().ToString() : signature.CondensedName,
                     UseFullNames);
             }
 
