@@ -76,21 +76,21 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components {
                     keepResult = (bool)!Equals((dynamic)prior, (dynamic)data);
                     break;
                 case GH_ParamAccess.list:
-                    var prior1 = prior as IList;
-                    var compare1 = data as IList;
+                    var priorList = prior as IList;
+                    var dataList = data as IList;
                     // Lists are compared by content, so a new list holding the same items does not
                     // trigger recomputation.
-                    if (prior1 != null && compare1 != null)
-                        keepResult = !RENDALOR.Helpers.CollectionHelpers.ContentEquals(prior1, compare1);
+                    if (priorList != null && dataList != null)
+                        keepResult = !RENDALOR.Helpers.CollectionHelpers.ContentEquals(priorList, dataList);
                     else
                         keepResult = (bool)!Equals((dynamic)prior, (dynamic)data);
                     break;
                 case GH_ParamAccess.tree:
                     var priorGoo = prior as IEnumerable<IGH_Goo>;
-                    var compare = data as IEnumerable<IGH_Goo>;
+                    var dataGoo = data as IEnumerable<IGH_Goo>;
                     // Trees are compared item by item in enumeration order.
-                    if (priorGoo != null && compare != null)
-                        keepResult = !priorGoo.SequenceEqual(compare);
+                    if (priorGoo != null && dataGoo != null)
+                        keepResult = !priorGoo.SequenceEqual(dataGoo);
                     else
                         keepResult = (bool)!Equals((dynamic)prior, (dynamic)data);
                     break;
