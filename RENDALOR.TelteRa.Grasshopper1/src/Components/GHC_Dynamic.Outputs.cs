@@ -31,14 +31,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
         protected override void SetOutputs(IGH_DataAccess io, object result)
         {
             // Iterations with no stored result leave all outputs unset.
-            if (!OutputData.TryGetValue(io.Iteration, out var o))
+            if (!OutputData.TryGetValue(io.Iteration, out var iterationOutputs))
                 return;
 
             foreach (var p in Params.Output)
             {
-                var sig = Parameters.Signatures[p];
+                var signature = Parameters.Signatures[p];
                 
-                var a = o[p];
+                var value = iterationOutputs[p];
 
                 var index = Params.IndexOfOutputParam(p.InstanceGuid);
 
@@ -51,16 +51,16 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 {
                     case GH_ParamAccess.item:
                         // Nulls and values already in Grasshopper goo form need no conversion.
-                        if (a == null || a is IGH_Goo)
-                            io.SetData(index, a);
-                        else if (!typeof(IWrapper).IsAssignableFrom(p.Type) && !a.GetType().Assembly.FullName.Contains("RENDALOR"))
-                            io.SetData(index, a);
+                        if (value == null || value is IGH_Goo)
+                            io.SetData(index, value);
+                        else if (!typeof(IWrapper).IsAssignableFrom(p.Type) && !value.GetType().Assembly.FullName.Contains("RENDALOR"))
+                            io.SetData(index, value);
                         else
-                            io.SetData(index, CastOrConvertItem((dynamic)a, sig, p, index, false, _recommendedOutputConverters));
+                            io.SetData(index, CastOrConvertItem((dynamic)value, signature, p, index, false, _recommendedOutputConverters));
                         break;
 
                     case GH_ParamAccess.list:
-                        var enumerable = a as System.Collections.IEnumerable;
+                        var enumerable = value as System.Collections.IEnumerable;
 
                         if (enumerable == null)
                         {
@@ -78,16 +78,16 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                             break;
                         }
 
-                        var t = a.GetType();
+                        var valueType = value.GetType();
 
                         // Takes the element type from an array or from the first generic argument;
                         // a non-generic, non-array enumerable has no such argument and is treated as holding objects.
-                        var e = t.IsArray ? t.GetElementType() : t.GenericTypeArguments.Length > 0 ? t.GenericTypeArguments[0] : typeof(object);
+                        var elementType = valueType.IsArray ? valueType.GetElementType() : valueType.GenericTypeArguments.Length > 0 ? valueType.GenericTypeArguments[0] : typeof(object);
 
                         // Elements from outside the RENDALOR assemblies, going to a parameter that
                         // is not a wrapper type, are already in a form Grasshopper can handle and
                         // pass through as is.
-                        if (!_defaultWrapperType.IsAssignableFrom(p.Type) && !e.Assembly.FullName.Contains("RENDALOR"))
+                        if (!_defaultWrapperType.IsAssignableFrom(p.Type) && !elementType.Assembly.FullName.Contains("RENDALOR"))
                         {
                             io.SetDataList(index, enumerable);
                             break;
@@ -95,44 +95,44 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
 
                         // For a wrapper-typed parameter the new list is typed by the source
                         // element type; otherwise by the parameter type.
-                        var wrapper = _defaultWrapperType.IsAssignableFrom(p.Type) ? e : p.Type;
+                        var wrapper = _defaultWrapperType.IsAssignableFrom(p.Type) ? elementType : p.Type;
 
                         var list = (System.Collections.IList)Helpers.New.Instance(_listType.MakeGenericType(wrapper));
 
                         foreach (var item in enumerable)
-                            list.Add(CastOrConvertItem(item, sig, p, index, false, _recommendedOutputConverters));
+                            list.Add(CastOrConvertItem(item, signature, p, index, false, _recommendedOutputConverters));
 
                         io.SetDataList(index, list);
                         break;
 
                     case GH_ParamAccess.tree:
-                        if (a == null) break;
+                        if (value == null) break;
 
                         // A tree output whose value is null or neither a data tree nor a structure
                         // is left unset.
-                        if (!(a is IGH_DataTree) && !(a is IGH_Structure)) break;
+                        if (!(value is IGH_DataTree) && !(value is IGH_Structure)) break;
 
                         if (p.Type == _defaultNativeWrapperType)
                         {
-                            if (a is IGH_DataTree nativeTree)
+                            if (value is IGH_DataTree nativeTree)
                                 io.SetDataTree(index, nativeTree);
-                            else if (a is IGH_Structure nativeStructure)
+                            else if (value is IGH_Structure nativeStructure)
                                 io.SetDataTree(index, nativeStructure);
 
                             break;
                         }
 
-                        var n = a.GetType();
+                        var treeType = value.GetType();
 
                         // As for lists, the branch item type comes from the array element or the
                         // first generic argument of the tree type.
-                        var branch = n.IsArray ? n.GetElementType() : n.GenericTypeArguments[0];
+                        var branch = treeType.IsArray ? treeType.GetElementType() : treeType.GenericTypeArguments[0];
 
                         if (!_defaultWrapperType.IsAssignableFrom(p.Type) && !branch.Assembly.FullName.Contains("RENDALOR"))
                         {
-                            if (a is IGH_DataTree dataTree)
+                            if (value is IGH_DataTree dataTree)
                                 io.SetDataTree(index, dataTree);
-                            else if (a is IGH_Structure structure)
+                            else if (value is IGH_Structure structure)
                                 io.SetDataTree(index, structure);
 
                             break;
@@ -144,15 +144,15 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                         // knowing the closed generic type at compile time.
                         dynamic tree = Helpers.New.Instance(_dataTreeType.MakeGenericType(branchType));
 
-                        if (a is IGH_Structure generic)
+                        if (value is IGH_Structure generic)
                         {
                             // Each item is converted one at a time and kept under its source path,
                             // so the tree structure is preserved.
                             foreach (var path in generic.Paths)
                                 foreach (var item in generic.get_Branch(path))
-                                    tree.Add(CastOrConvertItem(item, sig, p, index, false, _recommendedOutputConverters), path);
+                                    tree.Add(CastOrConvertItem(item, signature, p, index, false, _recommendedOutputConverters), path);
                         }
-                        else if (a is IGH_DataTree sourceTree)
+                        else if (value is IGH_DataTree sourceTree)
                         {
                             // Treated as dynamic so Paths and Branch can be reached on the
                             // concrete tree type.
@@ -160,7 +160,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
 
                             foreach (var path in source.Paths)
                                 foreach (var item in source.Branch(path))
-                                    tree.Add(CastOrConvertItem(item, sig, p, index, false, _recommendedOutputConverters), path);
+                                    tree.Add(CastOrConvertItem(item, signature, p, index, false, _recommendedOutputConverters), path);
                         }
 
                         io.SetDataTree(index, tree);
