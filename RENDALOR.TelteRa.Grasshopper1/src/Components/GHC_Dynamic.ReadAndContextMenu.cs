@@ -204,9 +204,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             _isDeserializationFinalizationRequired = false;
             
             // Attempt to give the visible CWVM the most recently deserialized state 
-            if (Attributes is IGHA_ChildWindow caster)
+            if (Attributes is IGHA_ChildWindow childWindow)
             {
-                caster.TrySwapViewModel(_deserializedViewModel, true);
+                childWindow.TrySwapViewModel(_deserializedViewModel, true);
             }
 
         }
@@ -229,20 +229,20 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             {
                 GH_Document grasshopperDocument = ((GrasshopperSession)RENDALOR.Runtime.Session.Current).Document;
 
-                bool first = false;
+                bool hasAppendedFirst = false;
                 
-                foreach (var alpha in CachedObjects.Values.OfType<Dictionary<ParameterSignature, object>>())
+                foreach (var cache in CachedObjects.Values.OfType<Dictionary<ParameterSignature, object>>())
                 {
-                    foreach (var beta in alpha.Values.OfType<IGH_ContextMenuModifier>())
+                    foreach (var modifier in cache.Values.OfType<IGH_ContextMenuModifier>())
                     {
-                        if (first)
+                        if (hasAppendedFirst)
                         {
-                            beta.AppendToContextMenuIteration(grasshopperDocument, this, menu);
+                            modifier.AppendToContextMenuIteration(grasshopperDocument, this, menu);
                         }
                         else
                         {
-                            first = true;
-                            beta.AppendToContextMenu(grasshopperDocument, this, menu);
+                            hasAppendedFirst = true;
+                            modifier.AppendToContextMenu(grasshopperDocument, this, menu);
                         }
                     }
                 }
@@ -263,36 +263,36 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 
                 var templateMenuItems = new Dictionary<Guid, ToolStripMenuItem>(Templates.Count);
 
-                foreach (var t in Templates)
+                foreach (var template in Templates)
                 {
-                    var hasFunctions = t.HasAnyFunctions;
-                    var functions    = t.Children.Values.OfType<Function>().ToList();
+                    var hasFunctions = template.HasAnyFunctions;
+                    var functions    = template.Children.Values.OfType<Function>().ToList();
 
-                    var templateMenuItem = new ToolStripMenuItem(t.Name,
-                        (Image)UIClient.Resources.RetrieveIcon(t),
+                    var templateMenuItem = new ToolStripMenuItem(template.Name,
+                        (Image)UIClient.Resources.RetrieveIcon(template),
                         hasFunctions ? (sender, args) =>
                         {
-                            SelectTemplate(t, menu);
+                            SelectTemplate(template, menu);
                             menu.Close();
                         }: (EventHandler)null)
                     {
                         Enabled = true,
                         Checked =
-                            string.Equals(Template?.Name, t.Name, StringComparison.InvariantCultureIgnoreCase),
-                        Name = t.Name,
-                        ToolTipText = t.Description,
+                            string.Equals(Template?.Name, template.Name, StringComparison.InvariantCultureIgnoreCase),
+                        Name = template.Name,
+                        ToolTipText = template.Description,
                         Visible = !hasFunctions || functions.Count > 0 &&
                                   !functions.All(o => o.IsObsolete)
                     };
 
-                    templateMenuItems[t.Id] = templateMenuItem;
+                    templateMenuItems[template.Id] = templateMenuItem;
                 }
 
-                foreach (var t1 in Templates)
+                foreach (var template in Templates)
                 {
-                    var templateMenuItem = templateMenuItems[t1.Id];
+                    var templateMenuItem = templateMenuItems[template.Id];
 
-                    var parentIdentity = t1.ParentIdentity;
+                    var parentIdentity = template.ParentIdentity;
 
                     if (parentIdentity.HasValue) templateMenuItems[parentIdentity.Value].DropDownItems.Add(templateMenuItem);
                     else menu.Items.Add(templateMenuItem);
