@@ -255,20 +255,20 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime
             if (eventInfo != null)
             {
                 Type declaringType = eventInfo.DeclaringType;
-                string[] array = new string[]
+                string[] candidateNames = new string[]
                 {
                     "Event" + eventName,
                     "EVENT_" + eventName.ToUpper(),
                     eventName + "Event"
                 };
-                int num = 0;
-                while (num < array.Length)
+                int index = 0;
+                while (index < candidateNames.Length)
                 {
-                    string name = array[num];
+                    string name = candidateNames[index];
                     fieldInfo = declaringType.GetField(name, bindingFlags);
                     if (fieldInfo != null)
                         break;
-                    num++;
+                    index++;
                 }
             }
             return fieldInfo;
@@ -312,17 +312,17 @@ namespace RENDALOR.TelteRa.Grasshopper1.Runtime
         /// </summary>
         private static Delegate InjectHandler(Delegate target, EventHandler handler)
         {
-            Delegate[] array = target.GetInvocationList();
-            for (int i = 0; i < array.Length; i++)
+            Delegate[] handlers = target.GetInvocationList();
+            for (int i = 0; i < handlers.Length; i++)
             {
                 // Every existing handler is removed before the list is recombined, so none of them
                 // ends up in the result twice.
-                target = Delegate.RemoveAll(target, array[i]);
+                target = Delegate.RemoveAll(target, handlers[i]);
             }
-            Delegate[] array2 = new Delegate[array.Length + 1];
-            array2[0] = handler;
-            Array.Copy(array, 0, array2, 1, array.Length);
-            target = Delegate.Combine(array2);
+            Delegate[] reordered = new Delegate[handlers.Length + 1];
+            reordered[0] = handler;
+            Array.Copy(handlers, 0, reordered, 1, handlers.Length);
+            target = Delegate.Combine(reordered);
             return target;
         }
 
