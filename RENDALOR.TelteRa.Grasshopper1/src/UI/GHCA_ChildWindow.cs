@@ -109,9 +109,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
             // pushed back to the region.
             if (merge)
             {
-                var base0 = ViewModel as VM_Base;
-                var base1 = viewModel as VM_Base;
-                if (base0 != null && base1 != null) { base0.Merge(base1); }
+                var current = ViewModel as VM_Base;
+                var incoming = viewModel as VM_Base;
+                if (current != null && incoming != null) { current.Merge(incoming); }
             }
             else { ViewModel = viewModel; }
             // Shell must already exist here. Call ShowWindow or InitializeWindow first, otherwise
@@ -211,8 +211,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
                 {
                     // The recompute runs inside the same main-thread callback, after Hide, so the
                     // solution is expired only once the window is hidden.
-                    var par = (IGH_ActiveObject)ParentComponent;
-                    par.ExpireSolution(true);
+                    var activeObject = (IGH_ActiveObject)ParentComponent;
+                    activeObject.ExpireSolution(true);
                 }
             });
         }
@@ -225,8 +225,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
             // without a shell is left subscribed.
             if (Shell != null)
             {
-                var viewModel1 = ViewModel as INotifyPropertyChanged;
-                if (viewModel1 != null) { viewModel1.PropertyChanged -= OnValueChanged; }
+                var notifyingViewModel = ViewModel as INotifyPropertyChanged;
+                if (notifyingViewModel != null) { notifyingViewModel.PropertyChanged -= OnValueChanged; }
                 var disposableViewModel = ViewModel as IDisposable;
                 disposableViewModel?.Dispose();
                 Shell.MinimizedOrRestored -= OnShellStateChanged;
