@@ -146,7 +146,7 @@ public abstract class MeasurementParameter<TWrapper, TMeasurement, TUnit> : GH_P
             else
             {
                 _ = IsNickNameImplied;
-                string a, b;
+                string conventionalName, cleanedName;
                 // A non-input parameter takes the name as given and refreshes the layout of driving
                 // sliders and the implied names of connected inputs.
                 if (Kind != GH_ParamKind.input)
@@ -166,8 +166,8 @@ public abstract class MeasurementParameter<TWrapper, TMeasurement, TUnit> : GH_P
 
                 // The cleaned name is computed before UpdateImpliedName runs, because that call
                 // may clear the stored default.
-                b = CleanNickName(value, null).TrimEnd(' ');
-                a = CleanNickName(CentralSettings.CanvasFullNames ? value : value.ApplyStringConvention(StringConvention.Concatenation), null);
+                cleanedName = CleanNickName(value, null).TrimEnd(' ');
+                conventionalName = CleanNickName(CentralSettings.CanvasFullNames ? value : value.ApplyStringConvention(StringConvention.Concatenation), null);
 
                 IsNickNameImplied = true;
                 // This call can set NickName again; the _isUpdatingImpliedName flag in
@@ -176,27 +176,27 @@ public abstract class MeasurementParameter<TWrapper, TMeasurement, TUnit> : GH_P
 
                 if (!string.IsNullOrEmpty(_defaultNickName))
                 {
-                    var a2 = CleanNickName(_defaultNickName, null);
-                    if (!string.Equals(a, a2, StringComparison.OrdinalIgnoreCase))
+                    var cleanedDefault = CleanNickName(_defaultNickName, null);
+                    if (!string.Equals(conventionalName, cleanedDefault, StringComparison.OrdinalIgnoreCase))
                     {
-                        this.Name = a.ApplyStringConvention(StringConvention.Pascal);
-                        base.NickName = a2;
+                        this.Name = conventionalName.ApplyStringConvention(StringConvention.Pascal);
+                        base.NickName = cleanedDefault;
                     }
                     else
                     {
-                        _defaultNickName = b;
+                        _defaultNickName = cleanedName;
                         base.NickName = value;
                     }
                 }
                 else
                 {
-                    _defaultNickName = b;
-                    base.NickName = b;
+                    _defaultNickName = cleanedName;
+                    base.NickName = cleanedName;
                 }
 
                 // Inputs always show the unit suffix, e.g. "Length (mm)".
                 if (Kind == GH_ParamKind.input)
-                    base.NickName = $"{b} ({_unitProto.Suffix})";
+                    base.NickName = $"{cleanedName} ({_unitProto.Suffix})";
             }
         }
     }
