@@ -85,20 +85,20 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
 
             foreach (var sequence in procedure.SimulationGraph.Sequences)
             {
-                foreach (var action0 in sequence.Actions)
+                foreach (var sequenceAction in sequence.Actions)
                 {
                     var path = new GH_Path(branch);
 
-                    action.Add(action0.ToString());
-                    startTime.Add(action0.StartTime);
+                    action.Add(sequenceAction.ToString());
+                    startTime.Add(sequenceAction.StartTime);
                     // Actions without a known duration report zero seconds, so every list stays
                     // the same length as the action list.
-                    duration.Add((Time)(action0 is RENDALOR.Procedures.Actions.IKnownDurationAction ka ? ka.Duration : (RENDALOR.Units.Time.s)0d));
+                    duration.Add((Time)(sequenceAction is RENDALOR.Procedures.Actions.IKnownDurationAction ka ? ka.Duration : (RENDALOR.Units.Time.s)0d));
 
-                    if (action0.Notifications?.Count > 0)
-                        notifications.AddRange(from a in action0.Notifications select a.ToString(), path);
+                    if (sequenceAction.Notifications?.Count > 0)
+                        notifications.AddRange(from a in sequenceAction.Notifications select a.ToString(), path);
 
-                    if (action0 is MotionAction ma)
+                    if (sequenceAction is MotionAction ma)
                     {
                         // One running total per degree of freedom of the actor, starting at zero.
                         var jointDisplacements = new List<double>(Enumerable.Repeat(0d, ma.Actor.DegreesOfFreedom));
@@ -184,8 +184,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
                 procedures.AddRange(procedure);
             else
                 foreach (var controller in solution.ControlGroup.Controllers.OfType<RobotController>())
-                    foreach (var procedure0 in controller.ProcedureManager.Procedures)
-                        procedures.Add(procedure0);
+                    foreach (var controllerProcedure in controller.ProcedureManager.Procedures)
+                        procedures.Add(controllerProcedure);
 
             var names = new Dictionary<Procedure, string>();
 
@@ -194,13 +194,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
 
             var extension = ".csv";
 
-            foreach (var procedure0 in procedures)
+            foreach (var exportedProcedure in procedures)
             {
-                var name = procedure0.Identity.Alias;
+                var name = exportedProcedure.Identity.Alias;
                 // Names already used in this export are passed in so two procedures with the same
                 // or empty alias get distinct file names.
                 name = StringHelpers.EnsureIsSafeAndUnique(string.IsNullOrEmpty(name) ? "Procedure" : name, "Procedure", "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789", Int32.MaxValue, names.Values.ToList(), null, 0, false);
-                names[procedure0] = name;
+                names[exportedProcedure] = name;
 
                 var filePath = Path.Combine(path, name + extension);
                 var itemTitle = string.Empty;
@@ -235,7 +235,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
                 }
 
                 // The actor is cast to Mechanism; an actor of another type throws here.
-                var jointNames = (from j in ((Mechanism)procedure0.Actor).ActiveJoints select j.Identity.Alias).ToList();
+                var jointNames = (from j in ((Mechanism)exportedProcedure.Actor).ActiveJoints select j.Identity.Alias).ToList();
 
                 if (positionSpeed)
                     values.Add("Position Speed");
@@ -277,7 +277,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
                 // motion action; non-motion actions produce no rows.
                 line.AppendLine(String.Join(",", values));
 
-                foreach (var sequence in procedure0.SimulationGraph.Sequences)
+                foreach (var sequence in exportedProcedure.SimulationGraph.Sequences)
                     foreach (var action in sequence.Actions.OfType<MotionAction>())
                     {
                         var samples = action.Timeline.TrajectorySamples;
