@@ -157,8 +157,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             {
                 // A parameter missing from the prior cache, for example one added since the last
                 // run, leaves the prior as null.
-                prior.TryGetValue(parameter, out var prior2);
-                priorData = prior2;
+                prior.TryGetValue(parameter, out priorData);
             }
 
             // Results are combined with OR, so one parameter reporting true marks the whole read
