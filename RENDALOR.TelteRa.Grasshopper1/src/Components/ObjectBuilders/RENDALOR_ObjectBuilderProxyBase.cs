@@ -42,7 +42,6 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders
             IGH_DocumentObject hovered = null;
             GH_Document document = Instances.ActiveCanvas?.Document;
 
-            // Step 1
             // Check whether or not the cursor hovers over a cluster
             if (cursorPosition.HasValue && document != null)
             {
@@ -52,7 +51,6 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders
                 hovered = relevant == null ? null : relevant.TopLevelObject;
             }
 
-            // Step 2
             Cluster selectedCluster;
 
             // A hovered cluster wins over the selection, even when other objects are selected.
