@@ -22,21 +22,21 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 		{
 			if (source is PointWrapper other) return FromPoint(other.Value);
 
-			if (source is Point3d rp0) return FromRhinoPoint(rp0);
+			if (source is Point3d rhinoPoint) return FromRhinoPoint(rhinoPoint);
 
-			if (source is Plane p0) return FromRhinoPoint(p0.Origin);
+			if (source is Plane plane) return FromRhinoPoint(plane.Origin);
 
-			if (source is Vector3d v0) return FromRhinoVector(v0);
+			if (source is Vector3d rhinoVector) return FromRhinoVector(rhinoVector);
 
-			if (source is GH_Point gp0) return FromRhinoPoint(gp0.Value);
+			if (source is GH_Point ghPoint) return FromRhinoPoint(ghPoint.Value);
 
-			if (source is GH_Plane gp1) return FromRhinoPoint(gp1.Value.Origin);
+			if (source is GH_Plane ghPlane) return FromRhinoPoint(ghPlane.Value.Origin);
 
-			if (source is GH_Vector gv0) return FromRhinoVector(gv0.Value);
+			if (source is GH_Vector ghVector) return FromRhinoVector(ghVector.Value);
 
 			// Must run after the Rhino and Grasshopper checks; an IPosition that is not a Vector3D
 			// is only caught by the wrapper check below.
-			if (source is Vector3D v1) return FromPoint(v1);
+			if (source is Vector3D vector) return FromPoint(vector);
 
 			if (source is string s) return FromString(s);
 
@@ -77,7 +77,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 				return true;
 			}
 
-			if (result is Plane p0)
+			if (result is Plane plane)
 			{
 				result = (TTarget)(object)new Plane(RENDALOR.Runtime.Converters.Converter<Vector3D, Point3d>.From(Value), Vector3d.ZAxis);
 				return true;
@@ -142,18 +142,18 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 			// before splitting.
 			@string = @string.Replace("]", "").Replace("[", "").Replace("{", "").Replace("}", "").Replace("(", "").Replace(")", "").Replace("X", "").Replace("Y", "").Replace("Z", "").Replace(":", "");
 			// Empty entries are removed, so runs of separators such as ", " count as one.
-			var components0 = @string.Split(new char[] { ' ', ',', '\t', '\n', '\r' }, global::System.StringSplitOptions.RemoveEmptyEntries);
+			var parts = @string.Split(new char[] { ' ', ',', '\t', '\n', '\r' }, global::System.StringSplitOptions.RemoveEmptyEntries);
 
-			if (components0.Length != 3) return false;
+			if (parts.Length != 3) return false;
 
-			for(var i = 0; i < components0.Length; i++)
+			for(var i = 0; i < parts.Length; i++)
 			{
 				// Numbers use the invariant culture, so a comma is never a decimal separator; it
 				// is a separator only.
-				if (double.TryParse(components0[i], NumberStyles.Any, CultureInfo.InvariantCulture, out var component0))
-					components[i] = (scale) ? RENDALOR.Runtime.Converters.Converter<RENDALOR.Units.Length.m, double>.To(component0).InSystemUnits() : component0;
+				if (double.TryParse(parts[i], NumberStyles.Any, CultureInfo.InvariantCulture, out var number))
+					components[i] = (scale) ? RENDALOR.Runtime.Converters.Converter<RENDALOR.Units.Length.m, double>.To(number).InSystemUnits() : number;
 				else
-					components[i] = (scale) ? RENDALOR.Units.Helpers.MeasurementFromString(components0[i]).InSystemUnits() : RENDALOR.Units.Helpers.MeasurementFromString(components0[i]).Value;
+					components[i] = (scale) ? RENDALOR.Units.Helpers.MeasurementFromString(parts[i]).InSystemUnits() : RENDALOR.Units.Helpers.MeasurementFromString(parts[i]).Value;
 			}
 
 			return true;
