@@ -27,16 +27,16 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 		{
 			if (source is LineWrapper other) return FromLine(other.Value);
 
-			if (source is Line l1) return FromLine(l1);
+			if (source is Line sourceLine) return FromLine(sourceLine);
 
-			if (source is RhinoLine rl0) return FromRhinoLine(rl0);
+			if (source is RhinoLine rhinoLine) return FromRhinoLine(rhinoLine);
 
 			// A section geometry is accepted only when it holds a Line; any other geometry falls
 			// through to the later checks.
 			if (source is SectionGeometryWrapper sgw)
-				if (sgw.Value is Line l0) return FromLine(l0);
+				if (sgw.Value is Line sectionLine) return FromLine(sectionLine);
 
-			if (source is GH_Line gl0) return FromRhinoLine(gl0.Value);
+			if (source is GH_Line ghLine) return FromRhinoLine(ghLine.Value);
 
 			if (source is IWrapper wrapper)
 				if (wrapper.Wrapped is Line line) return FromLine(line);
