@@ -217,8 +217,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Migration.ViewModels
 			
 			foreach (VM_GrasshopperComponentParameter obsoleteInput in obsoleteInputs)
 			{
-				Type obType = obsoleteInput.Parameter is EnumParameter obep ? obep.EnumerationType : obsoleteInput.Parameter.GetType();
-				if (!TryMatchParameter(obsoleteInput.ComparableName, obType, index, inputs, inputs.Select(i => i.ComparableName).ToList(), inputTypes, out _))
+				Type obsoleteType = obsoleteInput.Parameter is EnumParameter obsoleteEnum ? obsoleteEnum.EnumerationType : obsoleteInput.Parameter.GetType();
+				if (!TryMatchParameter(obsoleteInput.ComparableName, obsoleteType, index, inputs, inputs.Select(i => i.ComparableName).ToList(), inputTypes, out _))
 					score++;
 				index++;
 			}
@@ -226,8 +226,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Migration.ViewModels
 			index = 0;
 			foreach (VM_GrasshopperComponentParameter obsoleteOutput in obsoleteOutputs)
 			{
-				Type obType2 = obsoleteOutput.Parameter is EnumParameter obep2 ? obep2.EnumerationType : obsoleteOutput.Parameter.GetType();
-				if (!TryMatchParameter(obsoleteOutput.ComparableName, obType2, index, outputs, outputs.Select(o => o.ComparableName).ToList(), outputTypes, out _))
+				Type obsoleteType = obsoleteOutput.Parameter is EnumParameter obsoleteEnum ? obsoleteEnum.EnumerationType : obsoleteOutput.Parameter.GetType();
+				if (!TryMatchParameter(obsoleteOutput.ComparableName, obsoleteType, index, outputs, outputs.Select(o => o.ComparableName).ToList(), outputTypes, out _))
 					score++;
 				index++;
 			}
