@@ -50,8 +50,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI {
             // screen port on a 100x100 zone gives min(5, 3) = 3.
             float zoom = Convert.ToSingle(canvas.Viewport.ScreenPort.Width / (zone.Width * 2f));
             var scr = canvas.Viewport.ScreenPort;
-            var zoom2 = Convert.ToSingle(canvas.Viewport.ScreenPort.Height / (zone.Height * 2f));
-            zoom = Math.Min(zoom, zoom2);
+            var heightZoom = Convert.ToSingle(canvas.Viewport.ScreenPort.Height / (zone.Height * 2f));
+            zoom = Math.Min(zoom, heightZoom);
             // Midpoint of the zone; written from Bottom and Top so it gives the same centre either
             // way round.
             var center = new PointF(zone.Left + (zone.Right - zone.Left) / 2f, zone.Bottom + (zone.Top - zone.Bottom) / 2f);
