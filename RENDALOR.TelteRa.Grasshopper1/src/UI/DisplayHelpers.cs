@@ -57,7 +57,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI {
             var center = new PointF(zone.Left + (zone.Right - zone.Left) / 2f, zone.Bottom + (zone.Top - zone.Bottom) / 2f);
             var view = new GH_NamedView("focus", center, zoom, GH_NamedViewType.focus);
             // Animates the viewport over duration milliseconds, then repaints.
-            view.SetToViewport((GH_Canvas)canvas, duration);
+            view.SetToViewport(canvas, duration);
             canvas.Refresh();
 
         }
