@@ -22,8 +22,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI {
             // per frame beneath the node.
             if (channel==GH_CanvasChannel.Wires && canvas.Viewport.Zoom < 0.8f) {
                 // Only inputs with no source wire show their local value.
-                var inp = (from i in Owner.Params.Input where i.SourceCount == 0 select i);
-                foreach (var i in inp) {
+                var unconnectedInputs = (from i in Owner.Params.Input where i.SourceCount == 0 select i);
+                foreach (var i in unconnectedInputs) {
                     ParameterHelpers.RenderInputValue(i, canvas, graphics, channel);
                 }
                 var worker = Owner as GHC_BackgroundWorker;
