@@ -53,10 +53,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Debugging
             }
 
             else if (value is RENDALOR.Objects.Parts.Part parts 
-                  && visualizer.TryGetVisual(parts, out var content1) 
-                  && content1 is RhinoCommon5.Display.Visuals.Objects.PartVisual visual1)
+                  && visualizer.TryGetVisual(parts, out var partContent) 
+                  && partContent is RhinoCommon5.Display.Visuals.Objects.PartVisual partVisual)
             {
-                    foreach (var g in visual1.ActuatedBody)
+                    foreach (var g in partVisual.ActuatedBody)
                     {
                         bounds.Union(g.GetBoundingBox(false));
                     }
