@@ -572,10 +572,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Simulation
             if (!IsNullOrEmpty(Owner.NickName))
             {
                 // Shifting left by eight pixels pulls the nickname in closer to the expand symbol.
-                RectangleF layout2 = new RectangleF(rectangleF.Right - 8, rectangleF.Y, _nameZone.Width - rectangleF.Width, _nameZone.Height);
+                RectangleF nicknameLayout = new RectangleF(rectangleF.Right - 8, rectangleF.Y, _nameZone.Width - rectangleF.Width, _nameZone.Height);
 
                 graphics.DrawString(Owner.NickName, GrasshopperDisplayHelpers.StandardAdjusted,
-                                    shadedTextBrush, layout2,
+                                    shadedTextBrush, nicknameLayout,
                                     GH_TextRenderingConstants.CenterCenter);
             }
 
