@@ -72,21 +72,21 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
 
             // Define registry paths
             var beginWith = "SOFTWARE\\Python\\PythonCore\\";
-            RegistryKey hive1 = null, hive2 = null;
+            RegistryKey machineHive = null, userHive = null;
 
-            hive1 = Registry.LocalMachine.OpenSubKey(beginWith);
-            hive2 = Registry.CurrentUser.OpenSubKey(beginWith);
+            machineHive = Registry.LocalMachine.OpenSubKey(beginWith);
+            userHive = Registry.CurrentUser.OpenSubKey(beginWith);
 
             // An empty list rather than null is returned when neither hive has a Python key.
             // Callers rely on Count being zero here.
-            if (hive1 == null && hive2 == null)
+            if (machineHive == null && userHive == null)
             {
                 return result;
             }
 
             // Get registry subkeys
-            var pythonVersions = hive1?.GetSubKeyNames();
-            var pythonVersions2 = hive2?.GetSubKeyNames();
+            var pythonVersions = machineHive?.GetSubKeyNames();
+            var userPythonVersions = userHive?.GetSubKeyNames();
             var key = "ExecutablePath";
             // With windowed set, the lookup reads "WindowedExecutablePath" instead of
             // "ExecutablePath".
@@ -104,7 +104,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
                 try
                 {
                     // Read InstallPath registry key
-                    using (var installPath = hive1.OpenSubKey(install + "\\InstallPath\\"))
+                    using (var installPath = machineHive.OpenSubKey(install + "\\InstallPath\\"))
                     {
                         if (installPath == null)
                         {
@@ -127,20 +127,20 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
             }
 
             // Iterate through the second registry hive
-            if (hive2 == null)
+            if (userHive == null)
             {
                 // If CurrentUser has no Python key, only the LocalMachine entries are returned.
                 return result;
             }
 
-            pythonVersions = pythonVersions2?.ToArray();
+            pythonVersions = userPythonVersions?.ToArray();
             for (var i = 0; i < pythonVersions?.Length; i++)
             {
                 var install = pythonVersions[i];
                 try
                 {
                     // Read InstallPath registry key
-                    using (var installPath = hive2.OpenSubKey(install + "\\InstallPath\\"))
+                    using (var installPath = userHive.OpenSubKey(install + "\\InstallPath\\"))
                     {
                         // Unlike the first loop, there is no null check here. A version without an
                         // InstallPath subkey throws and is skipped by the catch.
