@@ -370,13 +370,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
 
                 _catalogItemInstance = value;
 
-                var idx = _catalogItemInstance as IIdentifiable;
-                if (idx != null)
+                var identifiable = _catalogItemInstance as IIdentifiable;
+                if (identifiable != null)
                     {
                     // An identity alias that is already set is kept. This branch reads
                     // CatalogItem, so a titled item is expected to be selected first.
-                    if (string.IsNullOrEmpty(idx.Identity.Alias))
-                        idx.Identity.Alias = CatalogItem.Title;
+                    if (string.IsNullOrEmpty(identifiable.Identity.Alias))
+                        identifiable.Identity.Alias = CatalogItem.Title;
                     }
                 }
             }
