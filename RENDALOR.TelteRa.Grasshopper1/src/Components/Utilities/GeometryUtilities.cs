@@ -29,15 +29,15 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
         
         public static void OptimizeMesh(Mesh mesh, [Default(0.0004)] Length deviation, [Default(.30)] double iterationReduction, out Mesh optimized)
         {
-            double one;
-            double two;
+            double finalRatio;
+            double firstRatio;
 
 
             // The mesh is reduced twice: first by iterationReduction, then by a further 0.02, both
             // within the same deviation.
             optimized = TelteRa.RhinoCommon5.Spatial.Helpers.MeshHelpers.Reduce(
                 TelteRa.RhinoCommon5.Spatial.Helpers.MeshHelpers.Reduce(
-                    mesh, out two, iterationReduction, deviation), out one, .02, deviation);
+                    mesh, out firstRatio, iterationReduction, deviation), out finalRatio, .02, deviation);
         }
     }
 }
