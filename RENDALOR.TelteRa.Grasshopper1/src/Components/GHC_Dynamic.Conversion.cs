@@ -205,11 +205,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 return true;
             }
 
-            var src = item as Grasshopper.Kernel.Types.IGH_Goo;
+            var goo = item as Grasshopper.Kernel.Types.IGH_Goo;
 
-            if (src != null)
+            if (goo != null)
             {
-                object value = ((dynamic)src).Value;
+                object value = ((dynamic)goo).Value;
 
                 cast = value;
                 recommendedConverters[index] = null;
