@@ -209,9 +209,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
 
             if (goo != null)
             {
-                object value = ((dynamic)goo).Value;
-
-                cast = value;
+                cast = ((dynamic)goo).Value;
                 recommendedConverters[index] = null;
                 return true;
             }
