@@ -35,10 +35,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
                     return FromJointSpline(spline);
                 // A section wrapper counts only when it holds a joint spline; other section
                 // geometry falls through to the later cases.
-                case SectionGeometryWrapper wrapper when wrapper.Value is IJointSpline spline1:
-                    return FromJointSpline(spline1);
-                case IWrapper wrapper when wrapper.Wrapped is IJointSpline spline1:
-                    return FromJointSpline(spline1);
+                case SectionGeometryWrapper wrapper when wrapper.Value is IJointSpline wrappedSpline:
+                    return FromJointSpline(wrappedSpline);
+                case IWrapper wrapper when wrapper.Wrapped is IJointSpline wrappedSpline:
+                    return FromJointSpline(wrappedSpline);
                 default:
                     // Value is untouched for unsupported sources.
                     return false;
