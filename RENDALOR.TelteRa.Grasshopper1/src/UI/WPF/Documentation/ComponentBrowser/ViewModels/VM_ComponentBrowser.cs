@@ -320,18 +320,18 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Documentation.ComponentBrowser.Vi
 				: from.OrderedChildren.ToArray();
 			var subSuites = signature.OfType<FunctionSet>().ToList();
 			// Only leaf sets, which have no nested function set, become template entries. Their
-			// parent chain is passed down through p so each leaf knows its path.
-			var good      = subSuites.Count == 0;
+			// parent chain is passed down through parentChain so each leaf knows its path.
+			var isLeaf    = subSuites.Count == 0;
 			if (from is null)
 				foreach (var subSuite in subSuites)
 					AnalyzeDynamicComponent(ref components, toAnalyze, subSuite);
 			else
 			{
-				var p = new List<FunctionSet>();
+				var parentChain = new List<FunctionSet>();
 				if (parents != null)
-					p.AddRange(parents);
-				p.Add(from);
-				if (good)
+					parentChain.AddRange(parents);
+				parentChain.Add(from);
+				if (isLeaf)
 				{
 					var vmSet = new VM_GrasshopperComponentTemplate(toAnalyze, from, signature.OfType<Function>().ToList(), parents);
 
@@ -339,7 +339,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Documentation.ComponentBrowser.Vi
 				}
 
 				foreach (var subSuite in subSuites)
-					AnalyzeDynamicComponent(ref components, toAnalyze, subSuite, p);
+					AnalyzeDynamicComponent(ref components, toAnalyze, subSuite, parentChain);
 			}
 		}
 
