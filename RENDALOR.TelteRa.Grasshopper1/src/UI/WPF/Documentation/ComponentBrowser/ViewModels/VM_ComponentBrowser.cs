@@ -514,12 +514,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Documentation.ComponentBrowser.Vi
 					// Plain components score their own parameters. Templates add the parameter
 					// scores of all their overloads, so a template with many overloads can gain
 					// more weight than a single component.
-					var c = component as VM_GrasshopperComponent;
-					if (c is null)
+					var plainComponent = component as VM_GrasshopperComponent;
+					if (plainComponent is null)
 						weight +=
 							(component as VM_GrasshopperComponentTemplate)?.UnsortedOverloads.Sum(overload => GetParametersSortingWeight(overload, lowerTokens)) ?? 0;
 					else
-						weight += GetParametersSortingWeight(c, lowerTokens);
+						weight += GetParametersSortingWeight(plainComponent, lowerTokens);
 
 					_maxItemWeight = Math.Max(_maxItemWeight, weight);
 				}
