@@ -123,20 +123,20 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders.Inputs
                 if (Modifier != null)
                 {
                     // We don't want to infuriate headless documents
-                    var md = Find(Builder.WrappedDocument, Modifier.Parameter);
+                    var modifierParam = Find(Builder.WrappedDocument, Modifier.Parameter);
 
-                    value = Modifier.Modify(md, value);
+                    value = Modifier.Modify(modifierParam, value);
                 }
 
                 // Grab the wrapped parameter
-                var p = _monitoredParam ?? Find(Builder.EditedDocument, Parameter.Parameter);
-                Parameter.SetValue(p, value);
+                var param = _monitoredParam ?? Find(Builder.EditedDocument, Parameter.Parameter);
+                Parameter.SetValue(param, value);
                 try
                 {
                     // Flags the builder for the duration of the expiry so it can tell this
                     // recompute came from its own child window.
                     Builder.IsUpdatingFromChildWindow = true;
-                    p.ExpireSolution(true);
+                    param.ExpireSolution(true);
                 }
                 finally
                 {
@@ -163,16 +163,16 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders.Inputs
                 return;
             }
 
-            var d = Builder.EditedDocument;
+            var editedDocument = Builder.EditedDocument;
 
-            _monitoredParam = Find(d, Parameter.Parameter);
+            _monitoredParam = Find(editedDocument, Parameter.Parameter);
             // Unsubscribing first keeps repeated enables from adding the handler twice.
             _monitoredParam.SolutionExpired -= OnLiveEdit;
 
             _monitoredParam.SolutionExpired += OnLiveEdit;
 
             if (Modifier != null)
-                _monitoredModifier = Find(d, Modifier.Parameter);
+                _monitoredModifier = Find(editedDocument, Modifier.Parameter);
         }
 
         public override void OnLiveEditDisabled()
