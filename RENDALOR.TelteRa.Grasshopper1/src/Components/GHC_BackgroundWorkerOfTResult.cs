@@ -37,7 +37,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
         /// <summary>
         /// <see langword="true"/> if the component is notifying a cancellation; otherwise, <see langword="false"/>.
         /// </summary>
-        private bool _isNotifyingCancellatiom;
+        private bool _isNotifyingCancellation;
 
         /// <summary>
         /// <see langword="true"/> if the component is notifying a failure; otherwise, <see langword="false"/>.
@@ -636,21 +636,21 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
         /// <param name="task">The current task.</param>
         protected virtual void OnCancellation(Task task)
         {
-            if (_isNotifyingCancellatiom)
+            if (_isNotifyingCancellation)
                 return;
             // A task that ran to completion is not reported as cancelled, even if the token was
             // cancelled after it finished.
             if (task.Status == TaskStatus.RanToCompletion) return;
             try
             {
-                _isNotifyingCancellatiom = true;
+                _isNotifyingCancellation = true;
 
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "The component task was canceled.");
                 NotifyCancellation();
             }
             finally
             {
-                _isNotifyingCancellatiom = false;
+                _isNotifyingCancellation = false;
             }
         }
 
