@@ -149,7 +149,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
             return newParam;
         }
         
-        private static bool IsPlaceholer(this IGH_Param param)
+        private static bool IsPlaceholder(this IGH_Param param)
         {
             // Resolves to false when the placeholder type could not be loaded.
             return _placeholderType?.IsAssignableFrom(param.GetType()) == true;
@@ -162,7 +162,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
 
         private static bool IsUnnamedParameter(IGH_Param param)
         {
-            return param is GH_ButtonObject || param is Param_GenericObject || param is GH_BooleanToggle || param is IGH_ProxyParameter || param.IsPlaceholer() || param.IsSpecial();
+            return param is GH_ButtonObject || param is Param_GenericObject || param is GH_BooleanToggle || param is IGH_ProxyParameter || param.IsPlaceholder() || param.IsSpecial();
         }
 
         /// <summary>
