@@ -20,7 +20,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
         internal const string MeshLabScriptSet = "{CDC0D019-99AC-4B68-AAE6-8534763EB9E7}";
         
         internal const string TemporaryGeometryFileExtension = ".ply";
-        internal const string PocessedPrefix = "processed-";
+        internal const string ProcessedPrefix = "processed-";
         internal const string ProcessedGeometryBaseFileName = "processed-geometry-";
         
         private const int _pythonArgsOffset = 1;
