@@ -136,7 +136,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
 
             // The grip is read after the wire is added and the layout refreshed. Value throws if
             // the partner has no grip on that side.
-            var partnerGrip = isInputParam ? toExtract.GetInputGrip() : toExtract.GetOuputGrip();
+            var partnerGrip = isInputParam ? toExtract.GetInputGrip() : toExtract.GetOutputGrip();
             var partnerPivot = partnerGrip.Value;
             var order = isInputParam ? -1f : 1f;
             // Centres the copy 24 units plus half its width away from the grip, left for inputs
@@ -323,7 +323,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
             return true;
         }
 
-        public static PointF? GetOuputGrip(this IGH_Param parameter)
+        public static PointF? GetOutputGrip(this IGH_Param parameter)
         {
             var attributes = parameter.Attributes;
             // An empty result means the parameter has no grip on that side.
