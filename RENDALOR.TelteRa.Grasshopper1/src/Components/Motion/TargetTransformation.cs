@@ -21,7 +21,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
         /// Stands in when a target has no waypoints, so the loops below run zero times instead of
         /// failing on null.
         /// </summary>
-        private static readonly IEnumerable<CompositeFrame> _noWp = Enumerable.Empty<CompositeFrame>();
+        private static readonly IEnumerable<CompositeFrame> _noWaypoints = Enumerable.Empty<CompositeFrame>();
         
         #region Target(Parallel to Vector)
 
@@ -98,7 +98,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
 
             // Each waypoint is aligned to the guide on its own, at the curve point closest to that
             // waypoint. It is not aligned to the main frame's point.
-            foreach (var wp in target.Waypoints ?? _noWp)
+            foreach (var wp in target.Waypoints ?? _noWaypoints)
             {
                 wp.AlignAxisTangentTo(axis, flip, guide, project, out var tPoint, out var tangentVector);
                 onGuide.Add(tPoint);
@@ -153,7 +153,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
 
             // Mesh helpers return a MeshPoint, so it is turned into a 3D point with PointAt before
             // it is added to onGuide.
-            foreach (var wp in target.Waypoints ?? _noWp)
+            foreach (var wp in target.Waypoints ?? _noWaypoints)
             {
                 wp.AlignAxisNormalTo(axis, flip, guide, project, out var intersection, out var normalVector);
                 onGuide.Add(guide.PointAt(intersection));
@@ -205,7 +205,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
             if (!string.IsNullOrEmpty(alias))
                 target.Identity.Alias = alias;
 
-            foreach (var wp in target.Waypoints ?? _noWp)
+            foreach (var wp in target.Waypoints ?? _noWaypoints)
             {
                 wp.AlignAxisNormalTo(axis, flip, guide, project, out var point, out var normalVector);
                 onGuide.Add(point);
