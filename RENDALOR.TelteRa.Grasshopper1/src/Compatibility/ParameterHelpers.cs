@@ -284,12 +284,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
                 return;
             }
             var attributes = param.Attributes;
-            var num = (int)GH_FontServer.StringWidth(text, GrasshopperDisplayHelpers.StandardAdjusted);
+            var textWidth = (int)GH_FontServer.StringWidth(text, GrasshopperDisplayHelpers.StandardAdjusted);
             // The capsule ends 15 units left of a top-level parameter's bounds, or 17 for one on a
             // component, where it is centred vertically on the pivot.
-            var x = attributes.Bounds.Left - num - (attributes.IsTopLevel ? 15 : 17);
+            var x = attributes.Bounds.Left - textWidth - (attributes.IsTopLevel ? 15 : 17);
             var y = attributes.IsTopLevel ? attributes.Bounds.Top : attributes.Pivot.Y - 11f;
-            var area = new RectangleF(x, y, num + 6, 20);
+            var area = new RectangleF(x, y, textWidth + 6, 20);
             var graph = GH_Capsule.CreateCapsule(area, GH_Palette.Black);
             graph.Font = GrasshopperDisplayHelpers.StandardAdjusted;
             graph.Text = text;
