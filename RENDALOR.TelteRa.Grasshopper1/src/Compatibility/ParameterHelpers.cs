@@ -284,7 +284,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
                 return;
             }
             var attributes = param.Attributes;
-            var textWidth = (int)GH_FontServer.StringWidth(text, GrasshopperDisplayHelpers.StandardAdjusted);
+            var textWidth = GH_FontServer.StringWidth(text, GrasshopperDisplayHelpers.StandardAdjusted);
             // The capsule ends 15 units left of a top-level parameter's bounds, or 17 for one on a
             // component, where it is centred vertically on the pivot.
             var x = attributes.Bounds.Left - textWidth - (attributes.IsTopLevel ? 15 : 17);
