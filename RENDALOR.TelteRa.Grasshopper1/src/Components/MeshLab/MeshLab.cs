@@ -793,10 +793,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             script.Append("import pymeshlab as ml\n");
             script.Append("ms = ml.MeshSet()\n");
             
-            var c = 1;
+            var c = _pythonArgsOffset;
             // Loads argv[1] through argv[n], one per input path, in the order the paths were
             // passed.
-            while (c < numberOfMeshes + 1)
+            while (c < numberOfMeshes + _pythonArgsOffset)
             {
                 script.Append($"ms.load_new_mesh(sys.argv[{c}])\n");
                 c++;
@@ -806,7 +806,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             // are the input meshes, argv[n+1] is the output base path and argv[n+2] is the filter
             // file. With 3 meshes, the filter file is argv[5]. This must match the list built in
             // RunScript.
-            script.Append($"ms.load_filter_script(sys.argv[{numberOfMeshes + 1 + 1}])\n");
+            script.Append($"ms.load_filter_script(sys.argv[{numberOfMeshes + _pythonArgsOffset + 1}])\n");
             script.Append($"ms.apply_filter_script()\n");
             
             script.Append("for mesh in ms.__iter__():\n");
@@ -816,7 +816,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             // example "processed-geometry-0.ply". ReadGeometriesFromTemporaryFiles relies on that
             // prefix and extension to find the results.
             script.Append(
-                $"{_indent}ms.save_current_mesh(sys.argv[{numberOfMeshes + 1}] + str(mesh.id()) + \"{TemporaryGeometryFileExtension}\")\n");
+                $"{_indent}ms.save_current_mesh(sys.argv[{numberOfMeshes + _pythonArgsOffset}] + str(mesh.id()) + \"{TemporaryGeometryFileExtension}\")\n");
 
             return script.ToString();
         }
@@ -832,8 +832,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             script.Append(customScript);
             script.Append("ms = ml.MeshSet()\n");
             
-            var c = 1;
-            while (c < numberOfMeshes + 1)
+            var c = _pythonArgsOffset;
+            while (c < numberOfMeshes + _pythonArgsOffset)
             {
                 script.Append($"ms.load_new_mesh(sys.argv[{c}])\n");
                 c++;
@@ -845,7 +845,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             // Uses the same naming as the filter-script variant, so both paths can be read back by
             // the same prefix and extension filter.
             script.Append(
-                $"{_indent}ms.save_current_mesh(sys.argv[{numberOfMeshes + 1}] + str(mesh.id()) + \"{TemporaryGeometryFileExtension}\")\n");
+                $"{_indent}ms.save_current_mesh(sys.argv[{numberOfMeshes + _pythonArgsOffset}] + str(mesh.id()) + \"{TemporaryGeometryFileExtension}\")\n");
 
             return script.ToString();
         }
