@@ -793,13 +793,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             script.Append("import pymeshlab as ml\n");
             script.Append("ms = ml.MeshSet()\n");
             
-            var c = _pythonArgsOffset;
+            var argumentIndex = _pythonArgsOffset;
             // Loads argv[1] through argv[n], one per input path, in the order the paths were
             // passed.
-            while (c < numberOfMeshes + _pythonArgsOffset)
+            while (argumentIndex < numberOfMeshes + _pythonArgsOffset)
             {
-                script.Append($"ms.load_new_mesh(sys.argv[{c}])\n");
-                c++;
+                script.Append($"ms.load_new_mesh(sys.argv[{argumentIndex}])\n");
+                argumentIndex++;
             }
             
             // Argument layout of the generated script: argv[0] is the script itself, argv[1..n]
@@ -832,11 +832,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             script.Append(customScript);
             script.Append("ms = ml.MeshSet()\n");
             
-            var c = _pythonArgsOffset;
-            while (c < numberOfMeshes + _pythonArgsOffset)
+            var argumentIndex = _pythonArgsOffset;
+            while (argumentIndex < numberOfMeshes + _pythonArgsOffset)
             {
-                script.Append($"ms.load_new_mesh(sys.argv[{c}])\n");
-                c++;
+                script.Append($"ms.load_new_mesh(sys.argv[{argumentIndex}])\n");
+                argumentIndex++;
             }
 
             script.Append("for mesh in ms.__iter__():\n");
