@@ -107,9 +107,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
 
             // The main frame goes last, so the last entry in onGuide and tangent always belongs to
             // the target itself. Each list holds one entry per waypoint plus one.
-            target.Frame.AlignAxisTangentTo(axis, flip, guide, project, out var point, out var tgt);
+            target.Frame.AlignAxisTangentTo(axis, flip, guide, project, out var point, out var frameTangent);
             onGuide.Add(point);
-            tangent.Add(tgt);
+            tangent.Add(frameTangent);
         }
 
         /// <summary>
@@ -161,9 +161,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
             }
 
             // As with the tangent case, the main frame entry always comes last in both lists.
-            target.Frame.AlignAxisNormalTo(axis, flip, guide, project, out var point, out var tgt);
+            target.Frame.AlignAxisNormalTo(axis, flip, guide, project, out var point, out var frameNormal);
             onGuide.Add(guide.PointAt(point));
-            normal.Add(tgt);
+            normal.Add(frameNormal);
         }
 
         /// <summary>
@@ -214,9 +214,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Motion
 
             // Brep helpers already give a 3D point, so no evaluation is needed, unlike the mesh
             // case.
-            target.Frame.AlignAxisNormalTo(axis, flip, guide, project, out var intersection, out var tgt);
+            target.Frame.AlignAxisNormalTo(axis, flip, guide, project, out var intersection, out var frameNormal);
             onGuide.Add(intersection);
-            normal.Add(tgt);
+            normal.Add(frameNormal);
         }
 
         /// <summary>
