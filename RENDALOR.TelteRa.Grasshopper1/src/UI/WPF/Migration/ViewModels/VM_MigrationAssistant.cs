@@ -121,14 +121,14 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Migration.ViewModels
         {
             if (GroupSimilarOperations)
             {
-                foreach (var op in GroupedOperations.Values)
+                foreach (var group in GroupedOperations.Values)
                 {
                     // The first operation of each group is the one shown while grouping is on, so
                     // its settings are copied to every member, itself included.
-                    var baseOp = op[0];
+                    var baseOp = group[0];
 
-                    foreach (var aOp in op)
-                        aOp.Merge(baseOp);
+                    foreach (var operation in group)
+                        operation.Merge(baseOp);
                 }
             }
 
