@@ -165,17 +165,17 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
             if ( type.IsEnum )
                 return new EnumParameter( type );
 
-            var t = GetParameterType( type );
-            if ( t == null ) return EmitDefaultParameter( type );
+            var parameterType = GetParameterType( type );
+            if ( parameterType == null ) return EmitDefaultParameter( type );
 
             IGH_Param proto;
 
             // The generic type is served by the lazily built prototype so it is created on first
             // use even if it was never published.
-            if ( t == _defaultParameterType )
+            if ( parameterType == _defaultParameterType )
                 proto = GenericProto;
             else
-                proto = Prototypes[t];
+                proto = Prototypes[parameterType];
 
             // A fresh instance is emitted from the prototype's component id instead of reusing the
             // prototype, so each input owns its settings.
