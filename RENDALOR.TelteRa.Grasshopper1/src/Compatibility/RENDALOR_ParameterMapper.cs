@@ -179,8 +179,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility
 
             // A fresh instance is emitted from the prototype's component id instead of reusing the
             // prototype, so each input owns its settings.
-            var param = (IGH_Param)ComponentServer.EmitObject( proto.ComponentGuid );
-            return param;
+            return (IGH_Param)ComponentServer.EmitObject( proto.ComponentGuid );
         }
 
 
