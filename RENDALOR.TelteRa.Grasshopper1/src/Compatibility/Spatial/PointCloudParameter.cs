@@ -63,12 +63,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
                 {
                     var point = cloud[i];
                     // Per-point color overrides the selection color when the cloud has colors.
-                    var c = cloud.ContainsColors ? point.Color : color;
+                    var pointColor = cloud.ContainsColors ? point.Color : color;
                     var normal = new Line(point.Location, point.Normal, length);
-                    args.Display.DrawPoint(point.Location, style, size, c);
+                    args.Display.DrawPoint(point.Location, style, size, pointColor);
                     // Points without a valid normal are drawn with no arrow.
                     if (point.Normal.IsValid)
-                        args.Display.DrawArrow(normal, c, 20, 0);
+                        args.Display.DrawArrow(normal, pointColor, 20, 0);
                 }
             }
         }
