@@ -290,8 +290,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders
                 EditedType = slider.Slider.Type == GH_SliderAccuracy.Float ? typeof(Units.Absolute.Absolute) : typeof(int);
                 Setter = (param, value) =>
                 {
-                    var s = (GH_NumberSlider)param;
-                    s.SetSliderValue(ToDecimal(value));
+                    var numberSlider = (GH_NumberSlider)param;
+                    numberSlider.SetSliderValue(ToDecimal(value));
                 };
                 return;
             }
@@ -363,13 +363,13 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.ObjectBuilders
         /// </summary>
         private decimal ToDecimal(object value)
         {
-            var i = value as IMeasurement;
+            var measurement = value as IMeasurement;
             
-            if (i != null)
-                return (decimal)i.ToDouble();
+            if (measurement != null)
+                return (decimal)measurement.ToDouble();
             
-            if (PrimitiveTypesHelpers.TryConvertToDouble(value, out var d))
-                return (decimal) d;
+            if (PrimitiveTypesHelpers.TryConvertToDouble(value, out var number))
+                return (decimal) number;
                 
             return Convert.ToDecimal(value);
         }
