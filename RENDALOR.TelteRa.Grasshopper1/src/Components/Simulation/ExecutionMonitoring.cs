@@ -160,27 +160,27 @@ public static class ExecutionMonitoring
         // branch.
         int branch = 0;
 
-        foreach (var s in mechanism.Segments)
+        foreach (var segment in mechanism.Segments)
         {
-            alias       .Add(s.Identity.Alias);
-            location    .Add(s.LocationInWorld());
+            alias       .Add(segment.Identity.Alias);
+            location    .Add(segment.LocationInWorld());
 
-            if (RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperSession.Current.Visuals.TryGetVisual(s, out var visual))
+            if (RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperSession.Current.Visuals.TryGetVisual(segment, out var visual))
             {
-                if (visual is PartVisual bvisual)
+                if (visual is PartVisual partVisual)
                 {
-                    if (bvisual.HasBody)
+                    if (partVisual.HasBody)
                     {
                         // The cache is built before ActuatedBody and BodyMaterials are read, so
                         // both reflect the current actuated pose.
-                        bvisual.EnsureCache();
+                        partVisual.EnsureCache();
 
                         var path = new GH_Path(branch);
 
                         // Meshes and materials share the segment's path, and each material pairs
                         // with the mesh at the same position.
-                        body  .AddRange(bvisual.ActuatedBody.Select(m => new GH_Mesh    (m)), path);
-                        color .AddRange(bvisual.BodyMaterials.Select(m => new GH_Material(m)), path);
+                        body  .AddRange(partVisual.ActuatedBody.Select(m => new GH_Mesh    (m)), path);
+                        color .AddRange(partVisual.BodyMaterials.Select(m => new GH_Material(m)), path);
                     }
                 }
             }
@@ -396,14 +396,14 @@ public static class ExecutionMonitoring
         // parts with a registered PartVisual that has a body produce meshes.
         if (RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperSession.Current.Visuals.TryGetVisual(part, out var visual))
         {
-            if (visual is PartVisual bvisual)
+            if (visual is PartVisual partVisual)
             {
-                if (bvisual.HasBody)
+                if (partVisual.HasBody)
                 {
-                    bvisual.EnsureCache();
+                    partVisual.EnsureCache();
 
-                    body  = bvisual.ActuatedBody.Select(m => new GH_Mesh    (m)).ToList();
-                    color = bvisual.BodyMaterials.Select(m => new GH_Material(m)).ToList();
+                    body  = partVisual.ActuatedBody.Select(m => new GH_Mesh    (m)).ToList();
+                    color = partVisual.BodyMaterials.Select(m => new GH_Material(m)).ToList();
                 }
             }
         }
