@@ -32,12 +32,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
 		{
 			// Every item is cast to PointWrapper; points are drawn at size 5 in Grasshopper's
 			// preview point style.
-			var ps = VolatileData.AllData(true).Cast<PointWrapper>().Select(w => RENDALOR.Runtime.Converters.Converter<Vector3D, Rhino.Geometry.Point3d>.From(w.Value));
+			var points = VolatileData.AllData(true).Cast<PointWrapper>().Select(w => RENDALOR.Runtime.Converters.Converter<Vector3D, Rhino.Geometry.Point3d>.From(w.Value));
 
 			var style = Grasshopper.CentralSettings.PreviewPointStyle;
 			// Selection is read from the top-level attributes, so a parameter inside a component
 			// follows that component's selection.
-			args.Display.DrawPoints(ps, style, 5, (Attributes.GetTopLevel.Selected) ? args.WireColour_Selected : args.WireColour);
+			args.Display.DrawPoints(points, style, 5, (Attributes.GetTopLevel.Selected) ? args.WireColour_Selected : args.WireColour);
 		}
 
 		#endregion
