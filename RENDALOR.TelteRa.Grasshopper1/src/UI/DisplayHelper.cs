@@ -140,29 +140,29 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
             // Enabled buttons get the black palette and disabled ones the grey palette. The
             // capsule itself is always built with the shared defaults.
             GH_PaletteStyle buttonPalette = Enabled ? GH_Skin.palette_black_standard : GH_Skin.palette_grey_standard;
-            GH_Capsule gH_Capsule = GH_Capsule.CreateCapsule(Zone, GrasshopperDisplayHelpers.DefaultPalette, GrasshopperDisplayHelpers.DefaultCornerFillet, GrasshopperDisplayHelpers.DefaultHighlight);
+            GH_Capsule capsule = GH_Capsule.CreateCapsule(Zone, GrasshopperDisplayHelpers.DefaultPalette, GrasshopperDisplayHelpers.DefaultCornerFillet, GrasshopperDisplayHelpers.DefaultHighlight);
 
-            gH_Capsule.RenderEngine.RenderGrips(channel);
+            capsule.RenderEngine.RenderGrips(channel);
 
             // A pressed button skips the skin background and highlight and gets a vertical
             // gradient from PressedBackground to a shade offset by 50.
             if (IsPressed)
             {
-                using (var bt = new LinearGradientBrush(gH_Capsule.Box, GH_GraphicsUtil.OffsetColour(PressedBackground, 0), GH_GraphicsUtil.OffsetColour(PressedBackground, 50), LinearGradientMode.Vertical))
-                    channel.FillPath(bt, gH_Capsule.OutlineShape);
+                using (var gradient = new LinearGradientBrush(capsule.Box, GH_GraphicsUtil.OffsetColour(PressedBackground, 0), GH_GraphicsUtil.OffsetColour(PressedBackground, 50), LinearGradientMode.Vertical))
+                    channel.FillPath(gradient, capsule.OutlineShape);
             }
             else
             {
-                gH_Capsule.RenderEngine.RenderBackground(channel, canvas.Viewport.Zoom, buttonPalette);
-                gH_Capsule.RenderEngine.RenderHighlight(channel);
+                capsule.RenderEngine.RenderBackground(channel, canvas.Viewport.Zoom, buttonPalette);
+                capsule.RenderEngine.RenderHighlight(channel);
             }
 
             // Outlines are drawn after the fill so the pressed gradient does not cover them.
-            gH_Capsule.RenderEngine.RenderOutlines(channel, canvas.Viewport.Zoom, buttonPalette);
+            capsule.RenderEngine.RenderOutlines(channel, canvas.Viewport.Zoom, buttonPalette);
 
             // The capsule is disposed before the text is drawn. From here on only Zone is used for
             // layout.
-            gH_Capsule.Dispose();
+            capsule.Dispose();
 
             if (!string.IsNullOrEmpty(Text))
             {
