@@ -87,20 +87,20 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
                 GeometryBase geo = null;
                 BoundingBox box;
 
-                foreach (var g in exploded)
+                foreach (var part in exploded)
                 {
                     // Each part's Indices become its tree path, so all five output trees share the
                     // same branch structure for a given part.
-                    var path = new Grasshopper.Kernel.Data.GH_Path(g.Indices.ToArray());
-                    geo = g.Geometry;
+                    var path = new Grasshopper.Kernel.Data.GH_Path(part.Indices.ToArray());
+                    geo = part.Geometry;
                     geometry.Add(geo, path);
-                    id = g.RhinoObjectId;
+                    id = part.RhinoObjectId;
                     // The plane is World XY moved by the part's transform, showing where the
                     // instance's local frame sits.
-                    var p = Plane.WorldXY;
-                    p.Transform(g.Transform);
-                    transform.Add(g.Transform, path);
-                    plane.Add(p, path);
+                    var partPlane = Plane.WorldXY;
+                    partPlane.Transform(part.Transform);
+                    transform.Add(part.Transform, path);
+                    plane.Add(partPlane, path);
                     // A box is added only for parts that have geometry, so the box tree can hold
                     // fewer items than the geometry tree.
                     if (generateBbox && geo != null)
