@@ -36,11 +36,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Spatial
             // JointSplineWrapper.
             foreach (var data in VolatileData.AllData(true).Cast<JointSplineWrapper>())
             {
-                var crv = Converter<IJointSpline, Curve>.From(data.Value);
+                var curve = Converter<IJointSpline, Curve>.From(data.Value);
 
                 // Null or invalid converted curves are skipped so that one bad spline does not
                 // stop the others from drawing.
-                if(crv != null && crv.IsValid) args.Display.DrawCurve(crv, color, width);
+                if(curve != null && curve.IsValid) args.Display.DrawCurve(curve, color, width);
             }
         }
         #endregion
