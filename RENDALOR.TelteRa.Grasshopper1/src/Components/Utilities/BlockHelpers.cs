@@ -171,7 +171,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.Utilities
             }
 
             // The entries collection is returned as the log output even when there is no emitter.
-            log = (System.Collections.ObjectModel.ObservableCollection<object>)logVM.Entries;
+            log = logVM.Entries;
 
             if (emitter == null)
             {
