@@ -347,7 +347,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 while (Results.Count < io.Iteration)
                     Results.Add(default(TResult));
 
-                TResult t = default(TResult);
+                TResult result = default(TResult);
 
                 // The lookup uses the component's Iteration property, while the job was stored
                 // under io.Iteration; the two must match for the function to be found.
@@ -358,7 +358,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                     try
                     {
                         if (func != null)
-                            t = func.Invoke();
+                            result = func.Invoke();
                     }
                     catch (Exception)
                     {
@@ -374,7 +374,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                     throw new NotImplementedException("Tasks cannot run synchronously.");
                 }
 
-                Results.Add(t);
+                Results.Add(result);
             }
 
             SetOutputs(io, Results?.Count > io.Iteration ? Results[io.Iteration] : default(TResult));
