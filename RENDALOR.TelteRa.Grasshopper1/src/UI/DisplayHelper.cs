@@ -201,16 +201,16 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
 
                 foreach (GHUI_Button element in elements)
                 {
-                    PointF qb = element.Location;
+                    PointF originalLocation = element.Location;
 
                     // Each button is placed at the running width plus margin, not at the previous
                     // right edge plus margin. The margin is therefore added once, not summed, and
                     // buttons touch after the first offset.
-                    element.Location = new PointF(wUsed + margin, qb.Y);
+                    element.Location = new PointF(wUsed + margin, originalLocation.Y);
                     wUsed += element.Zone.Width;
                     // hUsed tracks the largest original Y, not a height. The returned height is
                     // that coordinate.
-                    if (hUsed < qb.Y) hUsed = qb.Y;
+                    if (hUsed < originalLocation.Y) hUsed = originalLocation.Y;
                 }
 
                 // The result starts at the first button's new location. Its width is the summed
