@@ -123,8 +123,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Cell
                     }
                     else if (typeof(TTarget).IsAssignableFrom(typeof(GH_Point)))
                     {
-                        Plane temp = RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.From(conn.Target.LocationInWorld());
-                        Point3d loc = temp.Origin;
+                        Point3d loc = RENDALOR.Runtime.Converters.Converter<MatrixFrame, Plane>.From(conn.Target.LocationInWorld()).Origin;
                         result = (TTarget)(object)new GH_Point(loc);
                         return true;
                     }
