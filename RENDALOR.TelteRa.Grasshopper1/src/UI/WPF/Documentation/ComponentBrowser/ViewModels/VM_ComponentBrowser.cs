@@ -128,8 +128,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Documentation.ComponentBrowser.Vi
 		{
 			get
 			{
-				var filterableAssemblies = FilterableAssemblyCount;
-				return $"{filterableAssemblies}/{Assemblies?.Count ?? 0}";
+				return $"{FilterableAssemblyCount}/{Assemblies?.Count ?? 0}";
 			}
 		}
 
