@@ -69,7 +69,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             // component for the same type returns early and never reaches base.AddedToDocument.
             if (Overload.FrontendAgent != null)
             {
-                var agents = (RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperSession)RENDALOR.Runtime.Session.Current;
+                var session = (RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperSession)RENDALOR.Runtime.Session.Current;
 
                 var type = Overload.Method.DeclaringType;
                 FrontendAgentBase agent;
@@ -119,15 +119,15 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
                 // notify components ui is deleted
                 if (this.Overload.FrontendAgent != null)
                 {
-                    var clients = RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperClient.Instance.Frontends.Agents;
+                    var agents = RENDALOR.TelteRa.Grasshopper1.Runtime.GrasshopperClient.Instance.Frontends.Agents;
                     var type = Overload.Method.DeclaringType;
                     FrontendAgentBase agent;
-                    if (clients.TryGetValue(type, out agent))
+                    if (agents.TryGetValue(type, out agent))
                     {
                         // The agent's registration is removed only when this component owns it,
                         // but the agent is notified in either case.
                         if (this.Equals(agent.Component))
-                            clients.Remove(type);
+                            agents.Remove(type);
                         agent.OnRemovedFromDocument(document, this);
                     }
                 }
