@@ -68,7 +68,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
         {
             // Base state is written first. A failure to serialize metadata is swallowed, so saving
             // still returns the base result.
-            var ret = base.Write(writer);
+            var success = base.Write(writer);
 
             try
             {
@@ -79,12 +79,12 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             { //ignored 
             }
 
-            return ret;
+            return success;
         }
 
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
         {
-            var ret = base.Read(reader);
+            var success = base.Read(reader);
 
             try
             {
@@ -110,7 +110,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             { //ignored   
             }
 
-            return ret;
+            return success;
         }
 
         /// <summary>
