@@ -14,7 +14,7 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public CommentContext comment() {
 		CommentContext _localctx = new CommentContext(_ctx, State);
-		EnterRule(_localctx, 10, 5);
+		EnterRule(_localctx, 10, RULE_comment);
 		int _la;
 		try {
 			State = 110;
@@ -23,14 +23,14 @@ public partial class GCodeParser : Parser {
 			// Only token type 17 starts an end-of-line comment and only type 4 a bracketed one;
 			// any other lookahead throws, is caught below and recovered.
 			switch (_la) {
-			case 17:
+			case SEMICOLON:
 				EnterOuterAlt(_localctx, 1);
 				{
 				State = 108;
 				endComment();
 				}
 				break;
-			case 4:
+			case LPARENTHESIS:
 				EnterOuterAlt(_localctx, 2);
 				{
 				State = 109;
@@ -58,18 +58,18 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public MidCommentContext midComment() {
 		MidCommentContext _localctx = new MidCommentContext(_ctx, State);
-		EnterRule(_localctx, 12, 6);
+		EnterRule(_localctx, 12, RULE_midComment);
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
 			State = 112;
 			// Token 4 opens and token 5 closes the bracket, with inBrackets between them; a
 			// missing closer is reported and recovered, not thrown to the caller.
-			Match(4);
+			Match(LPARENTHESIS);
 			State = 113;
 			inBrackets();
 			State = 114;
-			Match(5);
+			Match(RPARENTHESIS);
 			}
 		}
 		catch (RecognitionException re) {
@@ -86,12 +86,12 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public EndCommentContext endComment() {
 		EndCommentContext _localctx = new EndCommentContext(_ctx, State);
-		EnterRule(_localctx, 14, 7);
+		EnterRule(_localctx, 14, RULE_endComment);
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
 			State = 116;
-			Match(17);
+			Match(SEMICOLON);
 			State = 117;
 			restOfLine();
 			}
@@ -110,7 +110,7 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public FlagContext flag() {
 		FlagContext _localctx = new FlagContext(_ctx, State);
-		EnterRule(_localctx, 16, 8);
+		EnterRule(_localctx, 16, RULE_flag);
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
@@ -135,7 +135,7 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public NumberContext number() {
 		NumberContext _localctx = new NumberContext(_ctx, State);
-		EnterRule(_localctx, 18, 9);
+		EnterRule(_localctx, 18, RULE_number);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
@@ -145,14 +145,14 @@ public partial class GCodeParser : Parser {
 			_la = _input.La(1);
 			// The sign token is optional, so "-3" and "3" both parse here; only token types 13 and
 			// 21 count as a sign.
-			if (_la==13 || _la==21) {
+			if (_la==PLUS || _la==HYPHEN) {
 				{
 				State = 122;
 				_la = _input.La(1);
 				// Re-checks the same lookahead that admitted this branch, so the RecoverInline
 				// path cannot be reached from here; keep the two token sets identical if either
 				// changes.
-				if ( !(_la==13 || _la==21) ) {
+				if ( !(_la==PLUS || _la==HYPHEN) ) {
 				ErrorHandler.RecoverInline(this);
 				}
 				else {
@@ -206,7 +206,7 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public DecimalNumberContext decimalNumber() {
 		DecimalNumberContext _localctx = new DecimalNumberContext(_ctx, State);
-		EnterRule(_localctx, 20, 10);
+		EnterRule(_localctx, 20, RULE_decimalNumber);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
@@ -243,7 +243,7 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public DotTerminatedContext dotTerminated() {
 		DotTerminatedContext _localctx = new DotTerminatedContext(_ctx, State);
-		EnterRule(_localctx, 22, 11);
+		EnterRule(_localctx, 22, RULE_dotTerminated);
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
@@ -267,7 +267,7 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public WholeContext whole() {
 		WholeContext _localctx = new WholeContext(_ctx, State);
-		EnterRule(_localctx, 24, 12);
+		EnterRule(_localctx, 24, RULE_whole);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
@@ -304,13 +304,13 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public ProgLineContext progLine() {
 		ProgLineContext _localctx = new ProgLineContext(_ctx, State);
-		EnterRule(_localctx, 26, 13);
+		EnterRule(_localctx, 26, RULE_progLine);
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
 			State = 144;
 			// A program line starts with token type 10 and takes the rest of the line.
-			Match(10);
+			Match(PERCENT);
 			State = 145;
 			restOfLine();
 			}
@@ -329,7 +329,7 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public LineBreakContext lineBreak() {
 		LineBreakContext _localctx = new LineBreakContext(_ctx, State);
-		EnterRule(_localctx, 28, 14);
+		EnterRule(_localctx, 28, RULE_lineBreak);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
@@ -364,7 +364,7 @@ public partial class GCodeParser : Parser {
     [RuleVersion(0)]
 	public TextWithWhiteSpaceContext textWithWhiteSpace() {
 		TextWithWhiteSpaceContext _localctx = new TextWithWhiteSpaceContext(_ctx, State);
-		EnterRule(_localctx, 30, 15);
+		EnterRule(_localctx, 30, RULE_textWithWhiteSpace);
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);

@@ -108,7 +108,7 @@ public partial class GCodeParser : Parser {
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 2; } }
+		public override int RuleIndex { get { return RULE_lineEntry; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IGCodeListener typedListener = listener as IGCodeListener;
 			if (typedListener != null) typedListener.EnterLineEntry(this);
@@ -136,7 +136,7 @@ public partial class GCodeParser : Parser {
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 3; } }
+		public override int RuleIndex { get { return RULE_lineNumber; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IGCodeListener typedListener = listener as IGCodeListener;
 			if (typedListener != null) typedListener.EnterLineNumber(this);
@@ -166,7 +166,7 @@ public partial class GCodeParser : Parser {
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 4; } }
+		public override int RuleIndex { get { return RULE_word; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IGCodeListener typedListener = listener as IGCodeListener;
 			if (typedListener != null) typedListener.EnterWord(this);
@@ -196,7 +196,7 @@ public partial class GCodeParser : Parser {
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 5; } }
+		public override int RuleIndex { get { return RULE_comment; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IGCodeListener typedListener = listener as IGCodeListener;
 			if (typedListener != null) typedListener.EnterComment(this);
@@ -221,7 +221,7 @@ public partial class GCodeParser : Parser {
 		/// Token type 4 is a literal here, while other accessors use named constants; it must match
 		/// the lexer's number for the opening parenthesis or this returns the wrong token or null.
 		/// </summary>
-		public ITerminalNode LPARENTHESIS() { return GetToken(4, 0); }
+		public ITerminalNode LPARENTHESIS() { return GetToken(GCodeParser.LPARENTHESIS, 0); }
 		public InBracketsContext inBrackets() {
 			return GetRuleContext<InBracketsContext>(0);
 		}
@@ -229,12 +229,12 @@ public partial class GCodeParser : Parser {
 		/// Token type 5 is a literal that must track the lexer's closing parenthesis type, like the
 		/// opening one above.
 		/// </summary>
-		public ITerminalNode RPARENTHESIS() { return GetToken(5, 0); }
+		public ITerminalNode RPARENTHESIS() { return GetToken(GCodeParser.RPARENTHESIS, 0); }
 		public MidCommentContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 6; } }
+		public override int RuleIndex { get { return RULE_midComment; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IGCodeListener typedListener = listener as IGCodeListener;
 			if (typedListener != null) typedListener.EnterMidComment(this);
@@ -258,7 +258,7 @@ public partial class GCodeParser : Parser {
 		/// Token type 17 is a literal and must stay equal to the lexer's semicolon type; if the
 		/// vocabulary is renumbered, this accessor silently returns null.
 		/// </summary>
-		public ITerminalNode SEMICOLON() { return GetToken(17, 0); }
+		public ITerminalNode SEMICOLON() { return GetToken(GCodeParser.SEMICOLON, 0); }
 		public RestOfLineContext restOfLine() {
 			return GetRuleContext<RestOfLineContext>(0);
 		}
@@ -266,7 +266,7 @@ public partial class GCodeParser : Parser {
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 7; } }
+		public override int RuleIndex { get { return RULE_endComment; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IGCodeListener typedListener = listener as IGCodeListener;
 			if (typedListener != null) typedListener.EnterEndComment(this);
@@ -295,7 +295,7 @@ public partial class GCodeParser : Parser {
 		/// Rule indexes are positions in the parser's rule table; changing one without regenerating
 		/// breaks rule-name lookup and error messages.
 		/// </summary>
-		public override int RuleIndex { get { return 8; } }
+		public override int RuleIndex { get { return RULE_flag; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IGCodeListener typedListener = listener as IGCodeListener;
 			if (typedListener != null) typedListener.EnterFlag(this);

@@ -24,7 +24,7 @@ public partial class GCodeParser : Parser {
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 0; } }
+		public override int RuleIndex { get { return RULE_program; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IGCodeListener typedListener = listener as IGCodeListener;
 			if (typedListener != null) typedListener.EnterProgram(this);
@@ -45,7 +45,7 @@ public partial class GCodeParser : Parser {
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 1; } }
+		public override int RuleIndex { get { return RULE_line; } }
 		public LineContext() { }
 		public virtual void CopyFrom(LineContext context) {
 			base.CopyFrom(context);

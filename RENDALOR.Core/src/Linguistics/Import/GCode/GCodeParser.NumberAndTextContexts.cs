@@ -24,13 +24,13 @@ namespace RENDALOR.Linguistics.Import.GCode {
             public WholeContext whole() {
                 return GetRuleContext<WholeContext>(0);
             }
-            public ITerminalNode HYPHEN() { return GetToken(21, 0); }
-            public ITerminalNode PLUS() { return GetToken(13, 0); }
+            public ITerminalNode HYPHEN() { return GetToken(GCodeParser.HYPHEN, 0); }
+            public ITerminalNode PLUS() { return GetToken(GCodeParser.PLUS, 0); }
             public NumberContext(ParserRuleContext parent, int invokingState)
                 : base(parent, invokingState)
             {
             }
-            public override int RuleIndex { get { return 9; } }
+            public override int RuleIndex { get { return RULE_number; } }
             public override void EnterRule(Antlr4.Runtime.Tree.IParseTreeListener listener) {
                 IGCodeListener typedListener = listener as IGCodeListener;
                 if (typedListener != null) typedListener.EnterNumber(this);
@@ -57,7 +57,7 @@ namespace RENDALOR.Linguistics.Import.GCode {
                 : base(parent, invokingState)
             {
             }
-            public override int RuleIndex { get { return 10; } }
+            public override int RuleIndex { get { return RULE_decimalNumber; } }
             public override void EnterRule(Antlr4.Runtime.Tree.IParseTreeListener listener) {
                 IGCodeListener typedListener = listener as IGCodeListener;
                 if (typedListener != null) typedListener.EnterDecimalNumber(this);
@@ -81,7 +81,7 @@ namespace RENDALOR.Linguistics.Import.GCode {
                 : base(parent, invokingState)
             {
             }
-            public override int RuleIndex { get { return 11; } }
+            public override int RuleIndex { get { return RULE_dotTerminated; } }
             public override void EnterRule(Antlr4.Runtime.Tree.IParseTreeListener listener) {
                 IGCodeListener typedListener = listener as IGCodeListener;
                 if (typedListener != null) typedListener.EnterDotTerminated(this);
@@ -105,7 +105,7 @@ namespace RENDALOR.Linguistics.Import.GCode {
                 : base(parent, invokingState)
             {
             }
-            public override int RuleIndex { get { return 12; } }
+            public override int RuleIndex { get { return RULE_whole; } }
             public override void EnterRule(Antlr4.Runtime.Tree.IParseTreeListener listener) {
                 IGCodeListener typedListener = listener as IGCodeListener;
                 if (typedListener != null) typedListener.EnterWhole(this);
@@ -121,7 +121,7 @@ namespace RENDALOR.Linguistics.Import.GCode {
             }
         }
         public class ProgLineContext : ParserRuleContext {
-            public ITerminalNode PERCENT() { return GetToken(10, 0); }
+            public ITerminalNode PERCENT() { return GetToken(GCodeParser.PERCENT, 0); }
             public RestOfLineContext restOfLine() {
                 return GetRuleContext<RestOfLineContext>(0);
             }
@@ -129,7 +129,7 @@ namespace RENDALOR.Linguistics.Import.GCode {
                 : base(parent, invokingState)
             {
             }
-            public override int RuleIndex { get { return 13; } }
+            public override int RuleIndex { get { return RULE_progLine; } }
             public override void EnterRule(Antlr4.Runtime.Tree.IParseTreeListener listener) {
                 IGCodeListener typedListener = listener as IGCodeListener;
                 if (typedListener != null) typedListener.EnterProgLine(this);
@@ -151,7 +151,7 @@ namespace RENDALOR.Linguistics.Import.GCode {
                 : base(parent, invokingState)
             {
             }
-            public override int RuleIndex { get { return 14; } }
+            public override int RuleIndex { get { return RULE_lineBreak; } }
             public override void EnterRule(Antlr4.Runtime.Tree.IParseTreeListener listener) {
                 IGCodeListener typedListener = listener as IGCodeListener;
                 if (typedListener != null) typedListener.EnterLineBreak(this);
@@ -181,7 +181,7 @@ namespace RENDALOR.Linguistics.Import.GCode {
                 : base(parent, invokingState)
             {
             }
-            public override int RuleIndex { get { return 15; } }
+            public override int RuleIndex { get { return RULE_textWithWhiteSpace; } }
             public override void EnterRule(Antlr4.Runtime.Tree.IParseTreeListener listener) {
                 IGCodeListener typedListener = listener as IGCodeListener;
                 if (typedListener != null) typedListener.EnterTextWithWhiteSpace(this);
@@ -211,7 +211,7 @@ namespace RENDALOR.Linguistics.Import.GCode {
                 : base(parent, invokingState)
             {
             }
-            public override int RuleIndex { get { return 16; } }
+            public override int RuleIndex { get { return RULE_text; } }
             public override void EnterRule(Antlr4.Runtime.Tree.IParseTreeListener listener) {
                 IGCodeListener typedListener = listener as IGCodeListener;
                 if (typedListener != null) typedListener.EnterText(this);
@@ -232,7 +232,7 @@ namespace RENDALOR.Linguistics.Import.GCode {
                 : base(parent, invokingState)
             {
             }
-            public override int RuleIndex { get { return 17; } }
+            public override int RuleIndex { get { return RULE_letter; } }
             public override void EnterRule(Antlr4.Runtime.Tree.IParseTreeListener listener) {
                 IGCodeListener typedListener = listener as IGCodeListener;
                 if (typedListener != null) typedListener.EnterLetter(this);
@@ -248,8 +248,8 @@ namespace RENDALOR.Linguistics.Import.GCode {
             }
         }
         public partial class SymbolContext : ParserRuleContext {
-            public ITerminalNode LSQBRACKET() { return GetToken(2, 0); }
-            public ITerminalNode RSQBRACKET() { return GetToken(3, 0); }
+            public ITerminalNode LSQBRACKET() { return GetToken(GCodeParser.LSQBRACKET, 0); }
+            public ITerminalNode RSQBRACKET() { return GetToken(GCodeParser.RSQBRACKET, 0); }
         }
     }
  } // namespace RENDALOR.Linguistics.Import.GCode
