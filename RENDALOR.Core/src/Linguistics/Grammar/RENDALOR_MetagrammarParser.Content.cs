@@ -37,7 +37,7 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 	}
 
 	public class ForceInlineContext : ParserRuleContext {
-		public ITerminalNode UNDERSCORE() { return GetToken(20, 0); }
+		public ITerminalNode UNDERSCORE() { return GetToken(RENDALOR_MetagrammarParser.UNDERSCORE, 0); }
 		public ForceInlineContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
@@ -59,7 +59,7 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 	}
 
 	public class StateChangeContext : ParserRuleContext {
-		public ITerminalNode EXCLAMATION() { return GetToken(21, 0); }
+		public ITerminalNode EXCLAMATION() { return GetToken(RENDALOR_MetagrammarParser.EXCLAMATION, 0); }
 		public StateChangeContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{

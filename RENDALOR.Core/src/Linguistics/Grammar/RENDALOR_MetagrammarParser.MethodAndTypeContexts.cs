@@ -11,7 +11,7 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 	/// Parse-tree node for rule index 4, holding a single identifier token.
 	/// </summary>
 	public class VariableContext : ParserRuleContext {
-		public ITerminalNode ID() { return GetToken(23, 0); }
+		public ITerminalNode ID() { return GetToken(RENDALOR_MetagrammarParser.ID, 0); }
 		public VariableContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
@@ -20,7 +20,7 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 		/// Rule indices must stay in step with the parser's rule name table; a mismatch makes error
 		/// messages and tree printing report the wrong rule.
 		/// </summary>
-		public override int RuleIndex { get { return 4; } }
+		public override int RuleIndex { get { return RULE_variable; } }
 		/// <summary>
 		/// The cast lets this node work with generic listeners: one that does not implement the
 		/// typed interface is skipped silently instead of failing.
@@ -53,7 +53,7 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 		/// Token type 10 is the AT marker shared with TargetMethodContext; changing the lexer's
 		/// numbering requires updating every GetToken call here.
 		/// </summary>
-		public ITerminalNode AT() { return GetToken(10, 0); }
+		public ITerminalNode AT() { return GetToken(RENDALOR_MetagrammarParser.AT, 0); }
 		/// <summary>
 		/// Child accessors return null when the subtree is absent, as after error recovery, so
 		/// visitors must not assume a qualified method exists.
@@ -61,12 +61,12 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 		public QualifiedMethodContext qualifiedMethod() {
 			return GetRuleContext<QualifiedMethodContext>(0);
 		}
-		public ITerminalNode ID() { return GetToken(23, 0); }
+		public ITerminalNode ID() { return GetToken(RENDALOR_MetagrammarParser.ID, 0); }
 		public ValidationMethodContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 5; } }
+		public override int RuleIndex { get { return RULE_validationMethod; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterValidationMethod(this);
@@ -87,7 +87,7 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 	/// belongs to another rule.
 	/// </summary>
 	public class TargetMethodContext : ParserRuleContext {
-		public ITerminalNode AT() { return GetToken(10, 0); }
+		public ITerminalNode AT() { return GetToken(RENDALOR_MetagrammarParser.AT, 0); }
 		public QualifiedMethodContext qualifiedMethod() {
 			return GetRuleContext<QualifiedMethodContext>(0);
 		}
@@ -95,7 +95,7 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 6; } }
+		public override int RuleIndex { get { return RULE_targetMethod; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterTargetMethod(this);
@@ -130,7 +130,7 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 7; } }
+		public override int RuleIndex { get { return RULE_qualifiedMethod; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterQualifiedMethod(this);
@@ -147,12 +147,12 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 	}
 
 	public class MethodNameContext : ParserRuleContext {
-		public ITerminalNode ID() { return GetToken(23, 0); }
+		public ITerminalNode ID() { return GetToken(RENDALOR_MetagrammarParser.ID, 0); }
 		public MethodNameContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 8; } }
+		public override int RuleIndex { get { return RULE_methodName; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterMethodName(this);
@@ -173,32 +173,32 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 		/// Returns every ID child in source order; an empty array when the namespace matched no
 		/// identifier, never null.
 		/// </summary>
-		public ITerminalNode[] ID() { return GetTokens(23); }
+		public ITerminalNode[] ID() { return GetTokens(RENDALOR_MetagrammarParser.ID); }
 		/// <summary>
 		/// Returns null rather than throwing when fewer than i + 1 ID tokens are present, so
 		/// callers must null-check.
 		/// </summary>
 		public ITerminalNode ID(int i) {
-			return GetToken(23, i);
+			return GetToken(RENDALOR_MetagrammarParser.ID, i);
 		}
 		/// <summary>
 		/// FULLSTOP tokens are collected separately from IDs, so the two arrays are indexed
 		/// independently; rebuilding a dotted name means interleaving them by position, not by
 		/// matching index.
 		/// </summary>
-		public ITerminalNode[] FULLSTOP() { return GetTokens(19); }
+		public ITerminalNode[] FULLSTOP() { return GetTokens(RENDALOR_MetagrammarParser.FULLSTOP); }
 		/// <summary>
 		/// Index i counts only FULLSTOP children, e.g. FULLSTOP(0) is the first dot even if two IDs
 		/// precede it.
 		/// </summary>
 		public ITerminalNode FULLSTOP(int i) {
-			return GetToken(19, i);
+			return GetToken(RENDALOR_MetagrammarParser.FULLSTOP, i);
 		}
 		public MethodNamespaceContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 9; } }
+		public override int RuleIndex { get { return RULE_methodNamespace; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterMethodNamespace(this);
@@ -219,13 +219,13 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 	/// token is missing.
 	/// </summary>
 	public class TypeContext : ParserRuleContext {
-		public ITerminalNode OF() { return GetToken(12, 0); }
-		public ITerminalNode ID() { return GetToken(23, 0); }
+		public ITerminalNode OF() { return GetToken(RENDALOR_MetagrammarParser.OF, 0); }
+		public ITerminalNode ID() { return GetToken(RENDALOR_MetagrammarParser.ID, 0); }
 		public TypeContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 10; } }
+		public override int RuleIndex { get { return RULE_type; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterType(this);
@@ -246,16 +246,16 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 	/// accessors so a missing closing bracket can be detected as null.
 	/// </summary>
 	public class DefaultValueContext : ParserRuleContext {
-		public ITerminalNode LCBRACKET() { return GetToken(16, 0); }
+		public ITerminalNode LCBRACKET() { return GetToken(RENDALOR_MetagrammarParser.LCBRACKET, 0); }
 		public StrContext str() {
 			return GetRuleContext<StrContext>(0);
 		}
-		public ITerminalNode RCBRACKET() { return GetToken(17, 0); }
+		public ITerminalNode RCBRACKET() { return GetToken(RENDALOR_MetagrammarParser.RCBRACKET, 0); }
 		public DefaultValueContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 11; } }
+		public override int RuleIndex { get { return RULE_defaultValue; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterDefaultValue(this);
@@ -275,12 +275,12 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 	/// Code block node holds only the ELLIPSIS token; no code text is captured in this node.
 	/// </summary>
 	public class CodeBlockContext : ParserRuleContext {
-		public ITerminalNode ELLIPSIS() { return GetToken(15, 0); }
+		public ITerminalNode ELLIPSIS() { return GetToken(RENDALOR_MetagrammarParser.ELLIPSIS, 0); }
 		public CodeBlockContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 12; } }
+		public override int RuleIndex { get { return RULE_codeBlock; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterCodeBlock(this);
@@ -304,7 +304,7 @@ public partial class RENDALOR_MetagrammarParser : Parser {
 		public StrContext str() {
 			return GetRuleContext<StrContext>(0);
 		}
-		public ITerminalNode PLUS() { return GetToken(11, 0); }
+		public ITerminalNode PLUS() { return GetToken(RENDALOR_MetagrammarParser.PLUS, 0); }
 		public WholeContext whole() {
 			return GetRuleContext<WholeContext>(0);
 		}

@@ -19,7 +19,7 @@ using System.CodeDom.Compiler;
 		/// RuleIndex values must stay aligned with the parser's rule name table, which is indexed
 		/// by them in diagnostics and tree printing.
 		/// </summary>
-		public override int RuleIndex { get { return 13; } }
+		public override int RuleIndex { get { return RULE_separatorStr; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			// A listener that does not implement the grammar-specific interface gets no callback
 			// here, and the walk still goes on into the children.
@@ -44,7 +44,7 @@ using System.CodeDom.Compiler;
 		/// Returns null when the alternative that was matched has no PLUS token; callers check for
 		/// that before use.
 		/// </summary>
-		public ITerminalNode PLUS() { return GetToken(11, 0); }
+		public ITerminalNode PLUS() { return GetToken(RENDALOR_MetagrammarParser.PLUS, 0); }
 		public StrContext str() {
 			// Returns null when this separator was matched without a str child.
 			return GetRuleContext<StrContext>(0);
@@ -53,7 +53,7 @@ using System.CodeDom.Compiler;
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 14; } }
+		public override int RuleIndex { get { return RULE_arrayArgSeparator; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterArrayArgSeparator(this);
@@ -87,7 +87,7 @@ using System.CodeDom.Compiler;
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 15; } }
+		public override int RuleIndex { get { return RULE_link; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterLink(this);
@@ -108,12 +108,12 @@ using System.CodeDom.Compiler;
 		/// PreHyphen and PostHyphen hold the same HYPHEN token; only the rule type records whether
 		/// it came before or after the linked string.
 		/// </summary>
-		public ITerminalNode HYPHEN() { return GetToken(18, 0); }
+		public ITerminalNode HYPHEN() { return GetToken(RENDALOR_MetagrammarParser.HYPHEN, 0); }
         public PreHyphenContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 16; } }
+		public override int RuleIndex { get { return RULE_preHyphen; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterPreHyphen(this);
@@ -130,12 +130,12 @@ using System.CodeDom.Compiler;
 	}
 
 	public partial class PostHyphenContext : ParserRuleContext {
-		public ITerminalNode HYPHEN() { return GetToken(18, 0); }
+		public ITerminalNode HYPHEN() { return GetToken(RENDALOR_MetagrammarParser.HYPHEN, 0); }
         public PostHyphenContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 17; } }
+		public override int RuleIndex { get { return RULE_postHyphen; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterPostHyphen(this);
@@ -156,7 +156,7 @@ using System.CodeDom.Compiler;
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 18; } }
+		public override int RuleIndex { get { return RULE_str; } }
 		 
 		/// <summary>
 		/// The parameterless constructor only exists so alternative subclasses can be created and
@@ -174,7 +174,7 @@ using System.CodeDom.Compiler;
 		}
 	}
 	public partial class FixedStringContext : StrContext {
-		public ITerminalNode STRING_LITERAL() { return GetToken(22, 0); }
+		public ITerminalNode STRING_LITERAL() { return GetToken(RENDALOR_MetagrammarParser.STRING_LITERAL, 0); }
 		/// <summary>
 		/// Each labelled alternative of the str rule is a StrContext subclass built by copying the
 		/// generic node, so code must test the runtime type, or dispatch through a visitor, to tell
@@ -200,9 +200,9 @@ using System.CodeDom.Compiler;
 		/// Token type numbers passed to GetToken must match the lexer's vocabulary; if the grammar
 		/// is regenerated with a different token order, these constants have to change with it.
 		/// </summary>
-		public ITerminalNode LSQBRACKET() { return GetToken(1, 0); }
-		public ITerminalNode STRING_LITERAL() { return GetToken(22, 0); }
-		public ITerminalNode RSQBRACKET() { return GetToken(2, 0); }
+		public ITerminalNode LSQBRACKET() { return GetToken(RENDALOR_MetagrammarParser.LSQBRACKET, 0); }
+		public ITerminalNode STRING_LITERAL() { return GetToken(RENDALOR_MetagrammarParser.STRING_LITERAL, 0); }
+		public ITerminalNode RSQBRACKET() { return GetToken(RENDALOR_MetagrammarParser.RSQBRACKET, 0); }
 		/// <summary>
 		/// Same copy pattern as FixedStringContext; the bracket tokens are children of this node,
 		/// so STRING_LITERAL alone does not give the full source span.
@@ -238,7 +238,7 @@ using System.CodeDom.Compiler;
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 19; } }
+		public override int RuleIndex { get { return RULE_number; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterNumber(this);
@@ -258,7 +258,7 @@ using System.CodeDom.Compiler;
 		/// <summary>
 		/// Returns null when no full stop was matched, so its presence cannot be taken for granted.
 		/// </summary>
-		public ITerminalNode FULLSTOP() { return GetToken(19, 0); }
+		public ITerminalNode FULLSTOP() { return GetToken(RENDALOR_MetagrammarParser.FULLSTOP, 0); }
 		/// <summary>
 		/// The whole parts appear in source order, so for "12.5" index 0 is the integer part and
 		/// index 1 the fractional part; GetRuleContexts returns an empty array, never null, when
@@ -276,7 +276,7 @@ using System.CodeDom.Compiler;
 			: base(parent, invokingState)
 		{
 		}
-		public override int RuleIndex { get { return 20; } }
+		public override int RuleIndex { get { return RULE_decimalNumber; } }
 		public override void EnterRule(IParseTreeListener listener) {
 			IHAL_MetagrammarParserListener typedListener = listener as IHAL_MetagrammarParserListener;
 			if (typedListener != null) typedListener.EnterDecimalNumber(this);
