@@ -31,7 +31,7 @@ namespace RENDALOR.Units.Electrical
         /// <summary>
         /// Wrapped value for manipulating in the type's unit system.
         /// </summary>
-        private double wm;
+        private double _value;
 
         /// <summary>
         /// Creates a new instance wrapping the specified value.
@@ -46,7 +46,7 @@ namespace RENDALOR.Units.Electrical
             // makes IsValid false. Newtonsoft.Json builds instances through this constructor,
             // matching the serialized "Value" member to the "value" parameter by name.
             // default(Voltage) holds 0, which still counts as valid.
-            wm = value;
+            _value = value;
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace RENDALOR.Units.Electrical
             // The other measurement is read through its SI value, so any IElectricTension type can
             // be copied. With the identity conversion, a measurement reporting 0.5 in system units
             // gives Value 0.5. A null measurement fails on the InSystemUnits() call.
-            wm = ConvertFromSystemUnit(measurement.InSystemUnits());
+            _value = ConvertFromSystemUnit(measurement.InSystemUnits());
         }
 
         /// <summary>
@@ -72,11 +72,11 @@ namespace RENDALOR.Units.Electrical
         {
             // This getter is marked readonly so that reading Value on a readonly field or an in
             // parameter does not force a defensive copy of the struct.
-            readonly get => wm;
+            readonly get => _value;
             // The setter is private so that serialization can write the value back through the
             // [DataMember] property. Outside code cannot change an instance, and every arithmetic
             // member returns a new Voltage.
-            private set => wm = value;
+            private set => _value = value;
         }
 
         /// <summary>

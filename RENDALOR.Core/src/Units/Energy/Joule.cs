@@ -17,7 +17,7 @@ namespace RENDALOR.Units.Energy
         /// <summary>
         /// This is the only state, and default(Joule) holds 0 J.
         /// </summary>
-        private double wd;
+        private double _value;
 
         /// <summary>
         /// Constructor from a raw value, also used for deserialization.
@@ -25,7 +25,7 @@ namespace RENDALOR.Units.Energy
         [JsonConstructor]
         public J(double value)
         {
-            wd = value;
+            _value = value;
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace RENDALOR.Units.Energy
         {
             // The measurement is normalised to system units and then brought back to joules. A
             // null measurement throws when InSystemUnits is called.
-            wd = ConvertFromSystemUnit(measurement.InSystemUnits());
+            _value = ConvertFromSystemUnit(measurement.InSystemUnits());
         }
 
         /// <summary>
@@ -45,10 +45,10 @@ namespace RENDALOR.Units.Energy
         [DataMember]
         public double Value
         {
-            get { return wd; }
+            get { return _value; }
             // The private setter lets the data contract serializer write the value back. Nothing
             // else in this type calls it.
-            private set { wd = value; }
+            private set { _value = value; }
         }
 
         /// <summary>

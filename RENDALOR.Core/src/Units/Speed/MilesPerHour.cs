@@ -17,7 +17,7 @@ namespace RENDALOR.Units.Speed
         /// <summary>
         /// The value as mph.
         /// </summary>
-        private double vb;
+        private double _value;
 
         /// <summary>
         /// The shared category of this type.
@@ -36,7 +36,7 @@ namespace RENDALOR.Units.Speed
         {
             // The value is not checked. NaN and infinities are stored as given, and IsValid
             // reports NaN afterwards.
-            vb = value;
+            _value = value;
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace RENDALOR.Units.Speed
             // Every speed type is converted through m/s, so even another MilesPerHour makes a
             // round trip that may change the last bits. A null measurement throws
             // NullReferenceException here.
-            vb = ConvertFromSystemUnit(measurement.InSystemUnits());
+            _value = ConvertFromSystemUnit(measurement.InSystemUnits());
         }
 
         #endregion //CTOR
@@ -62,10 +62,10 @@ namespace RENDALOR.Units.Speed
         {
             // This property is the only data member, so serialized data carries the raw mph number
             // and no unit.
-            get => vb;
+            get => _value;
             // The setter stays private, so instances cannot be changed from outside once built.
             // Arithmetic always returns new values.
-            private set => vb = value;
+            private set => _value = value;
         }
 
         /// <summary>

@@ -9,12 +9,12 @@ namespace RENDALOR.Units.Time
 	[DataContract]
 	public struct Days : IComparable, IUnitizedValue, IEquatable<ITime>, IComparable<ITime>, ITime, IEquatable<Days>, IComparable<Days>
 	{
-		private double ui;
+		private double _value;
 
 		[JsonConstructor]
 		public Days(double value)
 		{
-			ui = value;
+			_value = value;
 		}
 
 		/// <summary>
@@ -22,14 +22,14 @@ namespace RENDALOR.Units.Time
 		/// </summary>
 		public Days(ITime measurement)
 		{
-			ui = ConvertFromSystemUnit(measurement.InSystemUnits());
+			_value = ConvertFromSystemUnit(measurement.InSystemUnits());
 		}
 
 		/// <summary>
 		/// The private setter lets the data contract serializer restore the value.
 		/// </summary>
 		[DataMember]
-		public double Value { get => ui; private set => ui = value; }
+		public double Value { get => _value; private set => _value = value; }
 		public static string Suffix => "d";
 		string IUnitizedValue.Suffix => Suffix;
 

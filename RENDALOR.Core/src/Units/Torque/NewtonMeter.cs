@@ -23,25 +23,25 @@ namespace RENDALOR.Units.Torque
 		[DataMember]
  		public Double Value
  		{
- 			readonly get { return ub; }
-			private set { ub = value; }
+ 			readonly get { return _value; }
+			private set { _value = value; }
  		}
 
-		private Double ub;
+		private Double _value;
 
 		// This attribute instructs the serializer to use the single-arg constructor
 		// for deserialization when any value-types are provided
 		[JsonConstructor]
 		public NewtonMeter(Double value)
 		{
-			ub = value;
+			_value = value;
 		}
 
 		public NewtonMeter(ITorque measurement)
 		{
 			// The measurement is read in system units, so any torque unit converts correctly; a
 			// null measurement throws NullReferenceException.
-			ub = ConvertFromSystemUnit(measurement.InSystemUnits());
+			_value = ConvertFromSystemUnit(measurement.InSystemUnits());
 		}
 
 		public static String Suffix => "N·m";
