@@ -30,18 +30,18 @@ namespace RENDALOR.Runtime
             this.Default = (DefaultSettings)clonee.Default.Clone();
         }
 
-        private DefaultSettings ais;
+        private DefaultSettings _default;
 
         public virtual DefaultSettings Default
         {
-            get { return ais; }
+            get { return _default; }
             set
             {
                 // Change notification fires only when the new value differs by Object.Equals.
                 // Assigning an equal value, or null over null, raises nothing.
-                if (!Object.Equals(ais, value))
+                if (!Object.Equals(_default, value))
                 {
-                    ais = value;
+                    _default = value;
                     OnPropertyChanged("Default");
                 }
             }
