@@ -27,7 +27,7 @@ namespace RENDALOR.Units.Electrical
         /// Holds the charge in coulombs. Coulombs are also the system unit here, so the stored
         /// number and the system-unit number are the same.
         /// </summary>
-        double wf;
+        double _value;
         #endregion
 
 
@@ -49,7 +49,7 @@ namespace RENDALOR.Units.Electrical
             // Json.NET picks this constructor through the attribute and binds the "Value" property
             // to this parameter by name. Renaming either one breaks deserialization. NaN and
             // infinities are stored as given; IsValid only rejects NaN.
-            wf = value;
+            _value = value;
         }
 
 
@@ -62,7 +62,7 @@ namespace RENDALOR.Units.Electrical
         {
             // The measurement must not be null, because calling InSystemUnits on a null reference
             // throws NullReferenceException.
-            wf = ConvertFromSystemUnit(measurement.InSystemUnits());
+            _value = ConvertFromSystemUnit(measurement.InSystemUnits());
         }
 
 
@@ -80,10 +80,10 @@ namespace RENDALOR.Units.Electrical
         [DataMember]
         public double Value
         {
-            get => wf;
+            get => _value;
             // Kept private so the value stays immutable to callers. DataContractSerializer can
             // still write through it when deserializing.
-            private set => wf = value;
+            private set => _value = value;
         }
         #endregion
 
