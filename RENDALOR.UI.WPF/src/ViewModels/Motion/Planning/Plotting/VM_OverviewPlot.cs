@@ -26,7 +26,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
         /// Default height in plot units of one procedure row; TotalHeight multiplies it by the
         /// procedure count.
         /// </summary>
-        private double ro = 24.0;
+        private double _procedureHeight = 24.0;
         public VM_OverviewPlot(VM_Timeline timeline) : base(timeline) {
             PlotHelpers.ApplyOverviewStyle(PlotModel);
             var timeAxisTitle = new TimeAxisTitle(TimeAxis);
@@ -43,9 +43,9 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting {
         }
         internal VerticalAxis ProcedureAxis { get; }
         private double ProcedureHeight {
-            get => ro; set {
-                if(ro != value) {
-                    ro = value;
+            get => _procedureHeight; set {
+                if(_procedureHeight != value) {
+                    _procedureHeight = value;
                     OnPropertyChanged(nameof(ProcedureHeight));
                     OnPropertyChanged(nameof(TotalHeight));
                 }
