@@ -34,7 +34,7 @@ public sealed partial class ExtensionCatalog : Catalog<ExtensionItem, Extension>
 
         // Built-in locations are taken out of the configuration so they are not set up twice, and
         // the removed entries are kept to remap components that still point at them.
-        ExtensionRepository climateRepository = Configuration.Remove(ExtensionRepository.ClientRepositoryLocation);
+        ExtensionRepository clientRepository = Configuration.Remove(ExtensionRepository.ClientRepositoryLocation);
         ExtensionRepository nugetRepository = Configuration.Remove("https://api.nuget.org/v3/index.json");
         ExtensionRepository debugRepository = Configuration.Remove(ExtensionRepository.DebugRepositoryLocation);
 
@@ -61,7 +61,7 @@ public sealed partial class ExtensionCatalog : Catalog<ExtensionItem, Extension>
 
             // Components from the client or debug location are moved to the default repository,
             // and those from the NuGet feed to the local NuGet cache repository.
-            if (object.Equals(climateRepository, component.Repository))
+            if (object.Equals(clientRepository, component.Repository))
             {
                 component.Repository = _defaultExtensionRepository;
             }
