@@ -35,7 +35,7 @@ public sealed partial class ExtensionCatalog : Catalog<ExtensionItem, Extension>
         // Built-in locations are taken out of the configuration so they are not set up twice, and
         // the removed entries are kept to remap components that still point at them.
         ExtensionRepository clientRepository = Configuration.Remove(ExtensionRepository.ClientRepositoryLocation);
-        ExtensionRepository nugetRepository = Configuration.Remove("https://api.nuget.org/v3/index.json");
+        ExtensionRepository nugetRepository = Configuration.Remove(ExtensionRepository.NuGetRepositoryLocation);
         ExtensionRepository debugRepository = Configuration.Remove(ExtensionRepository.DebugRepositoryLocation);
 
         // setup default repository first
