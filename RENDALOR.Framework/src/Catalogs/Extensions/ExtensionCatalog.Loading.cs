@@ -45,8 +45,7 @@ public sealed partial class ExtensionCatalog : Catalog<ExtensionItem, Extension>
         await _nugetHomeExtensionRepository.SetupAsync(Logger).ConfigureAwait(false);
 
         // set up the remaining user repositories
-        var configuredRepositories = Configuration.Repositories;
-        foreach (var configuredRepository in configuredRepositories)
+        foreach (var configuredRepository in Configuration.Repositories)
         {
             await configuredRepository.SetupAsync(Logger).ConfigureAwait(false);
         }
