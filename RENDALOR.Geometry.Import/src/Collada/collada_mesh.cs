@@ -40,11 +40,11 @@ namespace RENDALOR.Geometry.Import.Collada
             
             // Positions are read as x, y, z triples; a trailing one or two values that do not
             // complete a triple are dropped, e.g. 10 values give 3 vertices.
-            var vertices1 = new Vector3D[verticesDouble.Length / 3];
-            for (var i = 0; i < vertices1.Length; i++)
+            var vertexPositions = new Vector3D[verticesDouble.Length / 3];
+            for (var i = 0; i < vertexPositions.Length; i++)
             {
                 var index = 3 * i;
-                vertices1[i] = new Vector3D(verticesDouble[index], verticesDouble[index + 1], verticesDouble[index + 2]);
+                vertexPositions[i] = new Vector3D(verticesDouble[index], verticesDouble[index + 1], verticesDouble[index + 2]);
             }
 
             foreach (var triangles in Items.OfType<triangles>())
@@ -91,7 +91,7 @@ namespace RENDALOR.Geometry.Import.Collada
 
                 // Every primitive gets its own copy of the shared positions, so later in-place
                 // scaling or transforming of one mesh cannot move another.
-                var mesh = new Mesh((Vector3D[])vertices1.Clone(), meshFaces.ToArray(), style);
+                var mesh = new Mesh((Vector3D[])vertexPositions.Clone(), meshFaces.ToArray(), style);
                 meshes.Add(mesh);
             }
 
@@ -131,14 +131,14 @@ namespace RENDALOR.Geometry.Import.Collada
                     meshFaces.Add(new MeshFace(triIndex0, triIndex1, triIndex2));
                 }
                 
-                var mesh = new Mesh((Vector3D[])vertices1.Clone(), meshFaces.ToArray(), style);
+                var mesh = new Mesh((Vector3D[])vertexPositions.Clone(), meshFaces.ToArray(), style);
                 meshes.Add(mesh);
             }
 
             // With no triangles or polylist present, the positions alone are wrapped into a convex
             // hull so the geometry still yields a mesh.
             if (meshes.Count == 0)
-                return new List<Mesh> { Mesh.CreateConvexHull(vertices1) };
+                return new List<Mesh> { Mesh.CreateConvexHull(vertexPositions) };
 
             return meshes;
         }
