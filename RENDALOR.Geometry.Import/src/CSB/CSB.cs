@@ -308,7 +308,7 @@ namespace RENDALOR.Geometry.Import.CSB
                                             SceneRoots.Add(switchNode);
                                             continue;
                                         // Skips 17 fixed words before the child indices; the four
-                                        // ints in floatValues2 are read but not kept.
+                                        // ints in transformWords are read but not kept.
                                         case 3: //transform node
                                             TransformNode transformNode = new TransformNode();
                                             reader.ReadInt32();
@@ -318,10 +318,10 @@ namespace RENDALOR.Geometry.Import.CSB
                                             {
                                                 reader.ReadInt32();
                                             }
-                                            var floatValues2 = new List<int>();
+                                            var transformWords = new List<int>();
                                             for (int j = 0; j < 4; j++)
                                             {
-                                                floatValues2.Add(reader.ReadInt32());
+                                                transformWords.Add(reader.ReadInt32());
                                             }
                                             for (int j = 0; j < 3; j++)
                                             {
