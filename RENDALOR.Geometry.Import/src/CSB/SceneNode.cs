@@ -80,15 +80,15 @@ namespace RENDALOR.Geometry.Import.CSB
                     var vertexList = csb.VertexLists[meshData.VertexTable];
                     var vertexGroup = csb.VertexGroups[meshData.VertexGroup].Indices;
                     // Vertex indices are deduplicated so each used vertex is copied once and the
-                    // faces are renumbered to the compact array through dic.
+                    // faces are renumbered to the compact array through compactIndices.
                     var hashSet = new HashSet<int>(vertexGroup);
-                    var dic = new Dictionary<int, int>();
+                    var compactIndices = new Dictionary<int, int>();
                     int index = 0;
                     var vertexes = new Vector3D[hashSet.Count];
                     foreach (var item in hashSet)
                     {
                         vertexes[index] = vertexList.Vectors[item];
-                        dic[item] = index;
+                        compactIndices[item] = index;
                         ++index;
                     }
 
@@ -96,7 +96,7 @@ namespace RENDALOR.Geometry.Import.CSB
                     var faces = new MeshFace[vertexGroup.Count/3];
                     for (int j = 0; j < faces.Length; j++)
                     {
-                        faces[j] = new MeshFace(dic[vertexGroup[j * 3]], dic[vertexGroup[j * 3 + 1]], dic[vertexGroup[j * 3 + 2]]);
+                        faces[j] = new MeshFace(compactIndices[vertexGroup[j * 3]], compactIndices[vertexGroup[j * 3 + 1]], compactIndices[vertexGroup[j * 3 + 2]]);
                     }
 
                     var style = material.DisplayStyle;
