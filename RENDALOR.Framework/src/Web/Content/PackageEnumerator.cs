@@ -73,7 +73,7 @@ namespace RENDALOR.Web.Content
                 _logger,
                 token).ConfigureAwait(false);
 
-            var identies = new List<TItem>();
+            var identities = new List<TItem>();
             var numResults = 0;
             foreach (var result in results)
             {
@@ -122,7 +122,7 @@ namespace RENDALOR.Web.Content
                 var owners = result.Owners?.Replace(", ", " ").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim());
                 if (owners != null) identity.Owners.AddRange(owners);
 
-                identies.Add(identity);
+                identities.Add(identity);
             }
 
             // Counted before filtering, so a full page with every result dropped still reports
@@ -144,7 +144,7 @@ namespace RENDALOR.Web.Content
             return new PackageEnumeratorResult<TItem>
             {
                 HasMoreResults = hasMoreResults,
-                ItemIdentities = identies,
+                ItemIdentities = identities,
                 ContinuationToken = nextContinuationToken
 
             };
