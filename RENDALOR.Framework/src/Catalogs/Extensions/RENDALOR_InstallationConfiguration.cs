@@ -100,16 +100,16 @@ namespace RENDALOR.Catalogs.Extensions
             {
                 var hashSet = new HashSet<String>(Components.Select(c => c.Id.ToLowerInvariant()));
 
-                foreach (string xtensionPath in Directory.EnumerateDirectories(metaDataPath))
+                foreach (string extensionPath in Directory.EnumerateDirectories(metaDataPath))
                 {
-                    var xtensionId = Path.GetFileName(xtensionPath);
+                    var extensionId = Path.GetFileName(extensionPath);
                     // Folder names are compared as they are against ids lowered with
                     // ToLowerInvariant, so a folder whose name has capitals is never matched and
                     // is read again on every validation.
-                    if (hashSet.Contains(Path.GetFileName(xtensionPath)))
+                    if (hashSet.Contains(Path.GetFileName(extensionPath)))
                         continue;
 
-                    var versionPaths = Directory.EnumerateDirectories(xtensionPath).ToList();
+                    var versionPaths = Directory.EnumerateDirectories(extensionPath).ToList();
                     versionPaths.Sort(); versionPaths.Reverse();
                     // Versions are sorted as strings and then reversed, so the first folder
                     // holding a .nupkg is the one whose name sorts last in ordinal order, not the
@@ -118,7 +118,7 @@ namespace RENDALOR.Catalogs.Extensions
 
                     if (nuspecPath is { } && new PackageFolderReader(nuspecPath) is { } reader && (ExtensionItem)reader.NuspecReader is { } extension)
                     {
-                        extension.Files = reader.GetFiles().Select(f => $"{Folders.Extensions}/{xtensionId}/{Path.GetFileName(nuspecPath)}/{f}").ToList();
+                        extension.Files = reader.GetFiles().Select(f => $"{Folders.Extensions}/{extensionId}/{Path.GetFileName(nuspecPath)}/{f}").ToList();
                         changed = true;
                         extension.InstalledVersion = extension.Version;
                         Add(extension);
@@ -126,7 +126,7 @@ namespace RENDALOR.Catalogs.Extensions
                     else if(versionPaths.Count >= 1 && Version.TryParse(Path.GetFileName(versionPaths[0]), out var version))
                     {
                         // accept incomplete extension item
-                        Add(new ExtensionItem(new ItemIdentifier(xtensionId, xtensionId)) { InstalledVersion = version });
+                        Add(new ExtensionItem(new ItemIdentifier(extensionId, extensionId)) { InstalledVersion = version });
                     }                    
                 }
             }
