@@ -377,9 +377,9 @@ namespace RENDALOR.Helpers
 			// This runs from the most basic type down, so each interface is credited to the
 			// highest type that declares it. The next loop then searches from index 0, the
 			// requested type's own interfaces first.
-			for(int hierearchyIndex = typeHierarchy.Count - 1; hierearchyIndex >= 0; hierearchyIndex--)
+			for(int hierarchyIndex = typeHierarchy.Count - 1; hierarchyIndex >= 0; hierarchyIndex--)
 			{
-				Type baseType = typeHierarchy[hierearchyIndex];
+				Type baseType = typeHierarchy[hierarchyIndex];
 				List<Type> hierarchyList = new List<Type>();
 				foreach(Type type in baseType.GetInterfaces())
 				{
@@ -392,7 +392,7 @@ namespace RENDALOR.Helpers
 					hierarchyList.Add(type);
 				}
 
-				interfaceHierarchy[hierearchyIndex] = hierarchyList;
+				interfaceHierarchy[hierarchyIndex] = hierarchyList;
 			}
 			
 			foreach(List<Type> hierarchy in interfaceHierarchy)
