@@ -83,10 +83,10 @@ namespace RENDALOR.Catalogs.Extensions
             }
 
             //Move lib install files
-            string libD = rootDirectories.FirstOrDefault((string d) => d.EndsWith(Extension.LibSuffix, StringComparison.OrdinalIgnoreCase));
-            if(!string.IsNullOrEmpty(libD))
+            string libDirectory = rootDirectories.FirstOrDefault((string d) => d.EndsWith(Extension.LibSuffix, StringComparison.OrdinalIgnoreCase));
+            if(!string.IsNullOrEmpty(libDirectory))
             {
-                IEnumerable<string> files = Directory.EnumerateFiles(libD);
+                IEnumerable<string> files = Directory.EnumerateFiles(libDirectory);
                 foreach (var f in files)
                 {
                     string destinationFile = Path.Combine(directory, Path.GetFileName(f));
@@ -96,7 +96,7 @@ namespace RENDALOR.Catalogs.Extensions
                 }
 
                 //Add files from inner directories not belonging to the specified framework
-                List<string> directories = Directory.EnumerateDirectories(libD).ToList();
+                List<string> directories = Directory.EnumerateDirectories(libDirectory).ToList();
                 foreach (var d in directories)
                 {
                     string dirName = Path.GetFileName(d.TrimEnd(Path.DirectorySeparatorChar));
