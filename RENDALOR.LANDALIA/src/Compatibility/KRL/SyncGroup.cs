@@ -40,7 +40,7 @@ namespace RENDALOR.LANDALIA.Compatibility.KRL
                 // Procedures that are not extended, that lack a "RoboTeamIndex" entry, or that
                 // hold one below 1 are skipped. Indices can therefore be shorter than
                 // SynchronizedProcedures, and duplicate team numbers are kept.
-                if (!p.IsExtended || !p.ExtensionProperties.TryGetValue("RoboTeamIndex", out int i) || i < 1)
+                if (!p.IsExtended || !p.ExtensionProperties.TryGetValue(Helpers.Linguistics.RoboTeamIndex, out int i) || i < 1)
                 {
                     continue;
                 }
