@@ -58,9 +58,8 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Procedures
         {
             base.PrepareProcedure(procedure);
 
-            // This key has the same text as Linguistics.UseProcessMove, which is how the option
-            // travels with the procedure.
-            procedure.ExtensionProperties["UseProcessMove"] = UseProcessMove;
+            // The option travels with the procedure under this key.
+            procedure.ExtensionProperties[Helpers.Linguistics.UseProcessMove] = UseProcessMove;
         }
 
         /// <summary>
