@@ -31,9 +31,6 @@ using static System.FormattableString;
 
 namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
 {
-    using RTDE_STREAMING_STATE = RTDEStreamingState;
-    using RTDE_MESSAGE_HANDLER = RTDEMessageHandler;
-
     [ControllerCapabilityImplementation("RTDE", "Communicates with a Universal Robots controller via the Real-time Data Exchange (RTDE) protocol.", typeof(URController), "3.3.0.145", true)]
     [DataContract]
     public partial class RTDEManager : StateReceivingSubsystem, ICloneable<IControllerSubsystem>, IRemoteControllerSubsystem, IGettableSignalSubsystem, ISettableSignalSubsystem
@@ -43,7 +40,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
         private readonly IFramingStrategy framingStrategy;
         private readonly ISerializer serializer;
         
-        private RTDE_MESSAGE_HANDLER _handler;
+        private RTDEMessageHandler _handler;
         private Mechanism _mechanism;
         private byte _inputRecipeId;
         private bool _monitorSignals;
@@ -72,7 +69,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
         public override bool IsRunning => _handler?.IsRunning == true;
         protected TCPClient? Client { get; private set; }
 
-        private RTDE_STREAMING_STATE StreamingState => _handler is null ? RTDE_STREAMING_STATE.Paused : _handler.StreamingState;
+        private RTDEStreamingState StreamingState => _handler is null ? RTDEStreamingState.Paused : _handler.StreamingState;
         #endregion
 
         #region Constructors
@@ -122,7 +119,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
 
             var serializer = this.serializer;
             Client = new TCPClient(IP!, 30004);
-            _handler = new RTDE_MESSAGE_HANDLER(this, Client);
+            _handler = new RTDEMessageHandler(this, Client);
 
             await Client.ConnectAsync();
             //set up recipe
@@ -157,10 +154,10 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
 
             // The handler may already be streaming when only its loop was stopped, in which case
             // no start request is sent.
-            if (StreamingState == RTDE_STREAMING_STATE.Started)
+            if (StreamingState == RTDEStreamingState.Started)
                 return;
 
-            _handler.StreamingState = RTDE_STREAMING_STATE.Starting;
+            _handler.StreamingState = RTDEStreamingState.Starting;
             // The wait is set up before the request is sent, so a quick reply is not missed.
             var confirmed = _handler.AwaitStreamingMessage((s)1d);
             await framingStrategy.WriteAsync(Client!, serializer.Serialize(new Message(MessageType.Start)));
