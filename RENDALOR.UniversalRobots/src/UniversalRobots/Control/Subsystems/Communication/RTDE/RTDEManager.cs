@@ -117,7 +117,6 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
             if (IsInitialized)
                 return true;
 
-            var serializer = this.serializer;
             Client = new TCPClient(IP!, 30004);
             _handler = new RTDEMessageHandler(this, Client);
 
