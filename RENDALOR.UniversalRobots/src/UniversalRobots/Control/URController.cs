@@ -79,9 +79,9 @@ namespace RENDALOR.UniversalRobots.Control
                         frame: frame,
                         body: body,
                         mass: mass,
-                        out Part controllerIdentity
+                        out Part bodyPart
                     );
-                    instance.Body = controllerIdentity.Body;
+                    instance.Body = bodyPart.Body;
                 }
             }
 
