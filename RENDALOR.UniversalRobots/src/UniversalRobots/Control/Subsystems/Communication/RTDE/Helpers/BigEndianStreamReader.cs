@@ -23,8 +23,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Helpers
             // throws on too short an array, or reads the wrong bytes after the reversal.
             var doubleBytes = _binaryReader.ReadBytes(8);
             doubleBytes = ToLocalEndianness(doubleBytes);
-            var result = BitConverter.ToDouble(doubleBytes, 0);
-            return result;
+            return BitConverter.ToDouble(doubleBytes, 0);
         }
 
         /// <summary>
@@ -34,8 +33,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Helpers
         {
             var uintBytes = _binaryReader.ReadBytes(4);
             uintBytes = ToLocalEndianness(uintBytes);
-            var result = BitConverter.ToUInt32(uintBytes, 0);
-            return result;
+            return BitConverter.ToUInt32(uintBytes, 0);
         }
 
         /// <summary>
@@ -45,8 +43,7 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Helpers
         {
             var bytes = _binaryReader.ReadBytes(8);
             bytes = ToLocalEndianness(bytes);
-            var result = BitConverter.ToUInt64(bytes, 0);
-            return result;
+            return BitConverter.ToUInt64(bytes, 0);
         }
 
         /// <summary>
