@@ -138,8 +138,7 @@ namespace RENDALOR.Communication.Pipelines
                 read = await framingStrategy.ReadAsync(pipeline, true, cancel);
             }
 
-            TItem item = serializer.Deserialize<TItem>(read);
-            return item;
+            return serializer.Deserialize<TItem>(read);
         }
 
         internal static ReadOnlySequence<byte> Clone(this ReadOnlySequence<byte> sequence)
