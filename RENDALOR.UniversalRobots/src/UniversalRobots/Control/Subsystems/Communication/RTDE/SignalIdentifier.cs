@@ -28,23 +28,23 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
 
             // Greedy and unanchored: the last bracket pair is the index, so "A[1][2]" gives group
             // "A[1]" and index 2, and text after the final bracket is ignored.
-            var m = new Regex("(?<group>.+)\\[(?<index>.+)\\]").Match(value);
+            var match = new Regex("(?<group>.+)\\[(?<index>.+)\\]").Match(value);
             
-            if (!m.Success)
+            if (!match.Success)
                 return false;
             
-            if (!RENDALOR_SignalGroupHelpers.TryParse(m.Groups["group"].Value, out var s))
+            if (!RENDALOR_SignalGroupHelpers.TryParse(match.Groups["group"].Value, out var group))
                 return false;
             // The default integer style accepts surrounding spaces and a leading sign.
-            if (!int.TryParse(m.Groups["index"].Value, out var index))
+            if (!int.TryParse(match.Groups["index"].Value, out var index))
                 return false;
             if (index < 0)
                 return false;
             // Valid indices run from 0 to the group's count minus one.
-            if (index >= RENDALOR_SignalGroupHelpers.GetCount(s))
+            if (index >= RENDALOR_SignalGroupHelpers.GetCount(group))
                 return false;
             
-            urSignal = new SignalIdentifier(s, index);
+            urSignal = new SignalIdentifier(group, index);
 
             return true;
         }
