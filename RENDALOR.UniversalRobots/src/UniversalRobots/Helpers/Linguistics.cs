@@ -106,7 +106,7 @@ namespace RENDALOR.UniversalRobots.Helpers
             var degrees = (deg)(rad)angle;
             angle = degrees.Value;
             // Under one degree the corner counts as a reversal. MaxValue means no radius can pass
-            // the check at line 78.
+            // the check in GetBlendRadius.
             if (angle < 1)
                 return double.MaxValue;
             if (angle <= 12)
