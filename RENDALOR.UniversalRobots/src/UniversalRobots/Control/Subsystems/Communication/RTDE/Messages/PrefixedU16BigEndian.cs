@@ -6,7 +6,7 @@ using RENDALOR.Communication.Framing;
 
 namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE.Messages
 {
-    // This is implementation of Lager, from:
+    // This is an implementation of the RTDE package header, from:
     // https://www.universal-robots.com/articles/ur/real-time-data-exchange-rtde-guide/
     // The protocol uses,
     // ┌────────────────────┬────────────┬──────────┐
