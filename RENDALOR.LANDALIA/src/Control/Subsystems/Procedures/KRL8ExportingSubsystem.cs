@@ -14,7 +14,6 @@ namespace RENDALOR.LANDALIA.Control.Subsystems.Procedures
     public class KRL8ExportingSubsystem : KRLExportingSubsystem
     {
         #region Construction
-        #region Construction
         /// <summary>
         /// The version string becomes part of the language identifier built by the base class.
         /// </summary>
@@ -36,7 +35,6 @@ namespace RENDALOR.LANDALIA.Control.Subsystems.Procedures
             return new KRL8ExportingSubsystem(this);
         }
 
-        #endregion
         #endregion
 
     }
