@@ -87,7 +87,7 @@ namespace RENDALOR.LANDALIA.Control.Subsystems.Procedures
         {
             return (other is ProcedureExportSettings pES) &&
                    base.Equals(other) &&
-                   Equals((object) RobotIndex, (object) pES.RobotIndex);
+                   Equals(RobotIndex, pES.RobotIndex);
         }
 
         /// <summary>
