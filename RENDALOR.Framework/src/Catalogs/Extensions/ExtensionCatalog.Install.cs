@@ -37,17 +37,17 @@ namespace RENDALOR.Catalogs.Extensions
                 _throwCancellationException(addInToInstall.Id);
             }
 
-            var addin = addInToInstall?.Repository;
-            if (addin == null || !await addin.EnsureAccessAsync().ConfigureAwait(false))
+            var repository = addInToInstall?.Repository;
+            if (repository == null || !await repository.EnsureAccessAsync().ConfigureAwait(false))
             {
-                string errorString = $"{errorMessage}Repo not connected or none found: {addin}"; 
+                string errorString = $"{errorMessage}Repo not connected or none found: {repository}"; 
                 Logger.LogError(errorString);
 
                 return;
             }
 
             string packageFolder = string.Empty;
-            bool isDevelopmentRepo = addin.IsDevelopmentRepository;
+            bool isDevelopmentRepo = repository.IsDevelopmentRepository;
             if (isDevelopmentRepo && ShouldSkipReinstall(addInToInstall))
             {
                 return;
@@ -88,7 +88,7 @@ namespace RENDALOR.Catalogs.Extensions
                             _throwCancellationException(addInToInstall.Id);
                         }
 
-                        downloaded = await addin.DownloadPackageAsync(addInToInstall, downloadPath, true, cancel).ConfigureAwait(false);
+                        downloaded = await repository.DownloadPackageAsync(addInToInstall, downloadPath, true, cancel).ConfigureAwait(false);
 
                         if (downloaded)
                         {
@@ -130,12 +130,12 @@ namespace RENDALOR.Catalogs.Extensions
                 var newAddInToInstallVersion = addInToInstall.Version.ToString();
                 var finalAddInFolder = Path.Combine(packageFolder, newAddInToInstallVersion);
 
-                int v = 2;
-                while (v <= 4 && !Directory.Exists(finalAddInFolder))
+                int fieldCount = 2;
+                while (fieldCount <= 4 && !Directory.Exists(finalAddInFolder))
                 {
-                    newAddInToInstallVersion = addInToInstall.Version.ToString(v);
+                    newAddInToInstallVersion = addInToInstall.Version.ToString(fieldCount);
                     finalAddInFolder = Path.Combine(packageFolder, newAddInToInstallVersion);
-                    v++;
+                    fieldCount++;
                 }
 
                 if (!Directory.Exists(finalAddInFolder))
@@ -151,7 +151,7 @@ namespace RENDALOR.Catalogs.Extensions
                 {
                     var itemFolder = addInToInstall;
 
-                    var getInfo = addin.GetInfoAsync(id, true, false, null, cancel);
+                    var getInfo = repository.GetInfoAsync(id, true, false, null, cancel);
                     ExtensionItem newAddInToInstall = await getInfo.ConfigureAwait(false);
 
                     itemFolder.Merge(newAddInToInstall);
@@ -188,7 +188,7 @@ namespace RENDALOR.Catalogs.Extensions
                 var installable = modifiers.Count > 0;
                 if (installable)
                 {
-                    addin.Logger.LogInformation("Executing pre-installation modifiers.");
+                    repository.Logger.LogInformation("Executing pre-installation modifiers.");
                     foreach (var mod in modifiers)
                     {
                         await mod.BeforeInstallationAsync(cancel).ConfigureAwait(false);
@@ -212,7 +212,7 @@ namespace RENDALOR.Catalogs.Extensions
                 {
                     var dependenciesString = String.Join(", ", addInToInstall.Dependencies.Select( d => d.Id ));
 
-                    addin.Logger.LogInformation($"Installing Dependencies of {addInToInstall.Id}: {dependenciesString}");
+                    repository.Logger.LogInformation($"Installing Dependencies of {addInToInstall.Id}: {dependenciesString}");
 
                     // Dependencies are installed recursively with the same client mode and
                     // download path. A dependency that is already current returns early, so shared
@@ -223,7 +223,7 @@ namespace RENDALOR.Catalogs.Extensions
                         await InstallAsync(depInfo.Id, cancel, asClient, downloadPath, progress).ConfigureAwait(false);
                     }
                         
-                    addin.Logger.LogInformation($"Dependencies of {addInToInstall.Id} installed");
+                    repository.Logger.LogInformation($"Dependencies of {addInToInstall.Id} installed");
                 }
 
                 if (cancel.IsCancellationRequested)
@@ -256,7 +256,7 @@ namespace RENDALOR.Catalogs.Extensions
                 string finalFileInstallationPath = null;
 
                 addInToInstall.Files = new List<string>();
-                addin.Logger.LogInformation("Starting file copy.");
+                repository.Logger.LogInformation("Starting file copy.");
                 foreach (string initialFilePath in installableFiles)
                 {
                     if (cancel.IsCancellationRequested)
@@ -286,7 +286,7 @@ namespace RENDALOR.Catalogs.Extensions
                     }
                     catch (Exception e)
                     {
-                        addin.Logger.LogError($"{errorMessage}{e.Message}");
+                        repository.Logger.LogError($"{errorMessage}{e.Message}");
                     }
 
                     if (File.Exists(finalFileInstallationPath))
@@ -294,15 +294,15 @@ namespace RENDALOR.Catalogs.Extensions
                         // Registered paths are stored relative to the shared installation folder
                         // and unescaped, so spaces are not kept as %20.
                         addInToInstall.Files.Add(Uri.UnescapeDataString(endFilesUri.MakeRelativeUri(new Uri(finalFileInstallationPath)).OriginalString));
-                        addin.Logger.LogInformation($"{finalFileInstallationPath} registered to {addInToInstall.Id}");
+                        repository.Logger.LogInformation($"{finalFileInstallationPath} registered to {addInToInstall.Id}");
                     }
                     else
                     {
-                        addin.Logger.LogError($"{finalFileInstallationPath} could not be registered to {addInToInstall.Id}");
+                        repository.Logger.LogError($"{finalFileInstallationPath} could not be registered to {addInToInstall.Id}");
                     }
                 }
 
-                addin.Logger.LogInformation("File copy complete.");
+                repository.Logger.LogInformation("File copy complete.");
 
                 if (cancel.IsCancellationRequested)
                 {
@@ -313,7 +313,7 @@ namespace RENDALOR.Catalogs.Extensions
                 // include all types, not just extended ones.
                 if (TryGetModifiers(addInToInstall, RENDALOR_InstallationPaths.SharedInstallationFolder, out retrievedModifiers))
                 {
-                    addin.Logger.LogInformation("Executing post-installation modifier.");
+                    repository.Logger.LogInformation("Executing post-installation modifier.");
                     foreach (InstallationModifier mod in retrievedModifiers)
                     {
                         mod.Extension = addInToInstall;
@@ -329,7 +329,7 @@ namespace RENDALOR.Catalogs.Extensions
                 Configuration.Add(addInToInstall);
                 await Configuration.WriteAsync();
 
-                addin.Logger.LogInformation($"Installation of {addInToInstall.Id} complete. Version is now {addInToInstall.InstalledVersion}.");
+                repository.Logger.LogInformation($"Installation of {addInToInstall.Id} complete. Version is now {addInToInstall.InstalledVersion}.");
 
             }
             catch (Exception e)
