@@ -149,13 +149,9 @@ namespace RENDALOR.Catalogs.Extensions
                 // are merged in before the dependency count and the modifiers are used below.
                 if (!addInToInstall.IsFullyLoaded)
                 {
-                    var itemFolder = addInToInstall;
+                    ExtensionItem newAddInToInstall = await repository.GetInfoAsync(id, true, false, null, cancel).ConfigureAwait(false);
 
-                    var getInfo = repository.GetInfoAsync(id, true, false, null, cancel);
-                    ExtensionItem newAddInToInstall = await getInfo.ConfigureAwait(false);
-
-                    itemFolder.Merge(newAddInToInstall);
-                    itemFolder = null;
+                    addInToInstall.Merge(newAddInToInstall);
                 }
 
                 // The progress total is the number of direct dependencies. Each recursive call
@@ -185,8 +181,7 @@ namespace RENDALOR.Catalogs.Extensions
                     }
                 }
 
-                var installable = modifiers.Count > 0;
-                if (installable)
+                if (modifiers.Count > 0)
                 {
                     repository.Logger.LogInformation("Executing pre-installation modifiers.");
                     foreach (var mod in modifiers)
