@@ -132,8 +132,7 @@ namespace RENDALOR.Bindings
          }
          else
          {
-            var argumentInvalid = new ArgumentInvalidAlert(AlertTopics.Argument, AlertLevel.Error, "Binding subscription failed.", $"The specified target object does not implement {nameof(INotifyPropertyChanged)}, and thus cannot be monitored.");
-            throw argumentInvalid;
+            throw new ArgumentInvalidAlert(AlertTopics.Argument, AlertLevel.Error, "Binding subscription failed.", $"The specified target object does not implement {nameof(INotifyPropertyChanged)}, and thus cannot be monitored.");
          }
          if (Target is IBindable bindable)
          {
