@@ -406,8 +406,7 @@ namespace RENDALOR.Geometry.Import.CSB
         public List<List<Mesh>> GetMeshes()
         {
             var meshes = new List<List<Mesh>>();
-            SceneNode? root1 = SceneRoots[0];
-            var childGroups = root1.Children.First(n => n.HasChildren);
+            var childGroups = SceneRoots[0].Children.First(n => n.HasChildren);
             foreach (var node in childGroups.Children)
             {
                 meshes.Add(node.GetMeshes(this));
@@ -417,8 +416,7 @@ namespace RENDALOR.Geometry.Import.CSB
 
         public static List<List<RENDALOR.Spatial.Mesh>> GetMeshes(string path)
         {
-            var csb = new CSB(path);
-            return csb.GetMeshes();
+            return new CSB(path).GetMeshes();
         }
 
         public void RenderSceneGraph()
