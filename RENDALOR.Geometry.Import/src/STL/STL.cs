@@ -208,8 +208,7 @@ namespace RENDALOR.Geometry.Import.STL
                     else if (line.StartsWith("endfacet"))
                     {
                         //"endfacet" can only come after the facet so we can save the outer loop with the specified vertex indices
-                        MeshFace face = new MeshFace(vertexIndices[0], vertexIndices[1], vertexIndices[2]);
-                        faces.Add(face);
+                        faces.Add(new MeshFace(vertexIndices[0], vertexIndices[1], vertexIndices[2]));
 
                         vertexIndices.Clear();
                     }
