@@ -45,8 +45,7 @@ namespace RENDALOR.Communication.Protocols.UDP
         public async Task WriteAsync(ReadOnlyMemory<byte> bytes, CancellationToken cancel)
         {
             // Copied into an array because the send takes an ArraySegment. cancel is not observed.
-            byte[] b = bytes.ToArray();
-            await Socket.SendToAsync(new ArraySegment<byte>(b), SocketFlags.None, EndPoint);
+            await Socket.SendToAsync(new ArraySegment<byte>(bytes.ToArray()), SocketFlags.None, EndPoint);
         }
 
         protected override Alert ConnectedAlert => new
