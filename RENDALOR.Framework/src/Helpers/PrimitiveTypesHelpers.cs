@@ -17,8 +17,7 @@ namespace RENDALOR.Helpers
 
             if (value is double)
             {
-                double result = (double)value;
-                number = result;
+                number = (double)value;
                 return true;
             }
 
