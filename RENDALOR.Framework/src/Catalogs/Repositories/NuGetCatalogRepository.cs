@@ -320,9 +320,7 @@ namespace RENDALOR.Catalogs.Repositories
         /// <returns>True if exists, false otherwise.</returns>
         public override async Task<bool> ContainsAsync(string id, CancellationToken? cancel = null)
         {
-            var exists = await ContainsAsync(id, null, cancel).ConfigureAwait(false);
-
-            return exists;
+            return await ContainsAsync(id, null, cancel).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -478,10 +476,8 @@ namespace RENDALOR.Catalogs.Repositories
 
             // On a cache miss, any cached item is handed on so that its version constraint can be
             // reused.
-            var item = await UpdateFromMetadataSourceAsync(cached, id, versionRange, cancel)
+            return await UpdateFromMetadataSourceAsync(cached, id, versionRange, cancel)
                 .ConfigureAwait(false);
-
-            return item;
         }
 
         internal async Task<CatalogItem> UpdateFromMetadataSourceAsync(
