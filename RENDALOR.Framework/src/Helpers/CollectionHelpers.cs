@@ -487,12 +487,9 @@ namespace RENDALOR.Helpers
 
 		public static int GetHashSum(this IEnumerable values)
 		{
-			object value;
 			int    hash = 0;
-			foreach(object o in values)
+			foreach(object value in values)
 			{
-				value = o;
-
 				// The sum does not depend on order, and it wraps on overflow under the default
 				// unchecked arithmetic.
 				hash += value.GetHashCode();
