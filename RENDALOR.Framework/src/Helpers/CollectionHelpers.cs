@@ -400,19 +400,19 @@ namespace RENDALOR.Helpers
 				if(hierarchy.Count < 1)
 					continue;
 
-				List<KeyValuePair<Type, int>> lambdaFreindlyHierarchy = new List<KeyValuePair<Type, int>>(hierarchy.Count);
+				List<KeyValuePair<Type, int>> rankedInterfaces = new List<KeyValuePair<Type, int>>(hierarchy.Count);
 
 				foreach(Type lambdaType in hierarchy)
 				{
-					lambdaFreindlyHierarchy.Add(new KeyValuePair<Type, int>(lambdaType, lambdaType.GetInterfaces().Length));
+					rankedInterfaces.Add(new KeyValuePair<Type, int>(lambdaType, lambdaType.GetInterfaces().Length));
 				}
 
 				// Interfaces that extend more interfaces are tried first within one level. This
 				// sort is ascending, and Reverse makes it descending.
-				lambdaFreindlyHierarchy.Sort((a, b) => a.Value.CompareTo(b.Value));
-				lambdaFreindlyHierarchy.Reverse();
+				rankedInterfaces.Sort((a, b) => a.Value.CompareTo(b.Value));
+				rankedInterfaces.Reverse();
 
-				foreach(KeyValuePair<Type, int> interfaceType in lambdaFreindlyHierarchy)
+				foreach(KeyValuePair<Type, int> interfaceType in rankedInterfaces)
 				{
 					matchedInterface = interfaceType.Key;
 					T result;
