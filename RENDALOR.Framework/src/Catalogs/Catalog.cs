@@ -229,9 +229,9 @@ namespace RENDALOR.Catalogs {
             // Picks the highest version among the matches; with equal versions the first
             // repository enumerated wins. For example, matches at 1.0.0 and 2.1.0 give 2.1.0.
             for (var i = 1; i < items.Count; i++) {
-                var tmp = items[i];
-                if (tmp.Version > result.Version) {
-                    result = tmp;
+                var candidate = items[i];
+                if (candidate.Version > result.Version) {
+                    result = candidate;
                 }
             }
 
