@@ -64,7 +64,7 @@ namespace RENDALOR.Catalogs.Extensions
 				files = new List<string>(clonee.files);
 			}
 			dependencies = new List<ExtensionItem>(clonee.dependencies);
-			installedVersion = (Version)clonee.InstalledVersion?.Clone();
+			installedVersion = clonee.InstalledVersion?.Clone();
 			Type = clonee.Type;
 			clientRestrictions = new List<ExtensionItem>(clonee.clientRestrictions);
 			platformRestrictions = new List<OS>(clonee.platformRestrictions);
