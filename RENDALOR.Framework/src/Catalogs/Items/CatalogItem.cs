@@ -361,7 +361,7 @@ namespace RENDALOR.Catalogs.Items
             
             // Package type names are added to the tag titles through ConcatUnique, so the type tag
             // can be worked out again from the titles.
-            return existingItem == null ? null : (CatalogItem)new CatalogItem()
+            return existingItem == null ? null : new CatalogItem()
                                                 {
                                                     Identity = new ItemIdentifier(existingItem.Title, Guid.TryParse(existingItem.Id, out Guid id) ? id : Guid.NewGuid(), existingItem.Id),
                                                     Title = existingItem.Title?.Trim(),
