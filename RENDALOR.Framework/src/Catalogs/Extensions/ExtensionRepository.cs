@@ -289,9 +289,9 @@ namespace RENDALOR.Catalogs.Extensions
                         dependencies.Add (new ExtensionItem (new ItemIdentifier (package.Id, package.Id)) {Version = (Version) package.VersionRange.MinVersion},
                                           package.VersionRange);
                     }
-                    string frameworks = String.Join (", ",
+                    string dependencyIds = String.Join (", ",
                                                      dependencies.Select (d => d.Key.Id));
-                    Logger.LogInformation ($"Using dependencies for {framework}: {frameworks}");
+                    Logger.LogInformation ($"Using dependencies for {framework}: {dependencyIds}");
 
                     break;
                 }
@@ -309,11 +309,11 @@ namespace RENDALOR.Catalogs.Extensions
                                       package.VersionRange);
                 }
 
-                string frameworks = String.Join (", ",
+                string dependencyIds = String.Join (", ",
                                                  dependencies.Select (d => d.Key.Id));
-                if (!String.IsNullOrEmpty (frameworks))
+                if (!String.IsNullOrEmpty (dependencyIds))
                 {
-                    Logger.LogInformation ($"Including dependencies for all frameworks: {frameworks}");
+                    Logger.LogInformation ($"Including dependencies for all frameworks: {dependencyIds}");
                 }
 
             }
