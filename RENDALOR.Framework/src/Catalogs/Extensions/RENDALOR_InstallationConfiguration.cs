@@ -80,21 +80,19 @@ namespace RENDALOR.Catalogs.Extensions
             if (String.IsNullOrEmpty(systemPath))
                 systemPath = RENDALOR_InstallationPaths.SharedInstallationFolder;
 
-            var rendalor = new { installationPath = systemPath };
-
             // Iterates over a copy, because Remove changes the set being enumerated.
             foreach (var c in Components.ToList())
             {
                 // A component is dropped when it records no files or when any recorded file,
                 // resolved against the installation path, is missing.
-                if (c.Files == null || c.Files.Count == 0 || !c.Files.Select(file => Path.Combine(rendalor.installationPath, file)).All(File.Exists))
+                if (c.Files == null || c.Files.Count == 0 || !c.Files.Select(file => Path.Combine(systemPath, file)).All(File.Exists))
                 {
                     changed = true;
                     Remove(c);
                 }
             }
 
-            var metaDataPath = Path.Combine(rendalor.installationPath, Folders.Extensions);
+            var metaDataPath = Path.Combine(systemPath, Folders.Extensions);
 
             if (Directory.Exists(metaDataPath))
             {
