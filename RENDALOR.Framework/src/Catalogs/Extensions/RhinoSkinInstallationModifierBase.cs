@@ -102,10 +102,10 @@ namespace RENDALOR.Catalogs.Extensions
             {
                 // Every failure inside the try is only logged and never rethrown, so install or
                 // uninstall goes on and OnChangesAppliedAsync still runs.
-                string r = install ? "installation" : "uninstallation";
+                string operation = install ? "installation" : "uninstallation";
                 await ExtensionCatalog.Logger.LogAsync(
                     LogLevel.Error,
-                    $"Rhino skin {SkinId} {r} failed.\n{e}");
+                    $"Rhino skin {SkinId} {operation} failed.\n{e}");
             }
             await base.OnChangesAppliedAsync(install, cancel);
         }
