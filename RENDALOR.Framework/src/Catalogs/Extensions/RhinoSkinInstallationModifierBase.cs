@@ -146,7 +146,7 @@ namespace RENDALOR.Catalogs.Extensions
             // The returned task completes with the tool's exit code once the process exits;
             // callers await it, so the next step starts only after the tool has finished.
             var tcs = new TaskCompletionSource<int>();
-            var copyProcess = new Process
+            var installerProcess = new Process
             {
                 StartInfo =
                 {
@@ -155,12 +155,12 @@ namespace RENDALOR.Catalogs.Extensions
                 },
                 EnableRaisingEvents = true
             };
-            copyProcess.Exited += (sender, args) =>
+            installerProcess.Exited += (sender, args) =>
             {
-                tcs.SetResult(copyProcess.ExitCode);
-                copyProcess.Dispose();
+                tcs.SetResult(installerProcess.ExitCode);
+                installerProcess.Dispose();
             };
-            copyProcess.Start();
+            installerProcess.Start();
             return tcs.Task;
         }
     }
