@@ -149,7 +149,7 @@ namespace RENDALOR.Catalogs.Extensions
             // Modifiers are keyed by the lower-cased id. A modifier with a null or empty id is
             // dropped.
             var id = modifier.Id?.ToLowerInvariant();
-            if (!(!string.IsNullOrEmpty(id)))
+            if (string.IsNullOrEmpty(id))
                 return;
 
             if (!Modifiers.TryGetValue(id, out var modifiers))
