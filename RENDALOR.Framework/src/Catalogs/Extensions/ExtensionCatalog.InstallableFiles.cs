@@ -118,26 +118,26 @@ namespace RENDALOR.Catalogs.Extensions
                     //Move compiled library files to the extension root directory
                     string libDir = null;
                     string framework = null;
-                    int currentFramework = 0;
+                    int frameworkIndex = 0;
                     string[] frameworks = ExtensionLoader.CurrentCompatibleFrameworks;
                     string compatibleFrameworks = string.Join(", ", frameworks);
-                    string containsFiles = string.Join(", ", validFrameworkDirs.Select(fD => fD.Split('\\').Last()));
+                    string frameworkFolders = string.Join(", ", validFrameworkDirs.Select(fD => fD.Split('\\').Last()));
                     Logger.LogInformation("Compatible OS frameworks: " + compatibleFrameworks);
                     // Frameworks are tried in the order CurrentCompatibleFrameworks returns them,
                     // and the first folder whose name starts with one wins. Matching is by prefix,
                     // so "net4" would also match "net48" or "net472".
-                    while (string.IsNullOrEmpty(libDir) && currentFramework < frameworks.Length)
+                    while (string.IsNullOrEmpty(libDir) && frameworkIndex < frameworks.Length)
                     {
-                        framework = frameworks[currentFramework];
+                        framework = frameworks[frameworkIndex];
                         libDir = validFrameworkDirs.FirstOrDefault(d => Path.GetFileName(d).StartsWith(framework, StringComparison.OrdinalIgnoreCase));
-                        currentFramework++;
+                        frameworkIndex++;
                     }
 
                     // When no framework folder matches, no lib files are moved and only the
                     // available folders are logged.
                     if (string.IsNullOrEmpty(libDir))
                     {
-                        Logger.LogInformation("Installing lib files from one of: " + containsFiles);
+                        Logger.LogInformation("Installing lib files from one of: " + frameworkFolders);
                     }
                     else
                     {
