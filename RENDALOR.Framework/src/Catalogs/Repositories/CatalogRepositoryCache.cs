@@ -108,14 +108,14 @@ namespace RENDALOR.Catalogs.Repositories
         {
             if (!await EnsureAccessAsync().ConfigureAwait(false)) return false;
 
-            var id = Path.Combine(Uri.UnescapeDataString(URI.OriginalString), item.Id);
+            var itemDirectory = Path.Combine(Uri.UnescapeDataString(URI.OriginalString), item.Id);
             var current = GetCurrentVersion(item.Id);
             // With incrementVersion false, the item keeps its own version and an existing folder
             // of that version is left untouched unless overwrite is set.
             if (incrementVersion) item.Version = GetNextVersion(item, current);
 
             var version = item.Version.ToString();
-            var versionDirectory = Path.Combine(id, version);
+            var versionDirectory = Path.Combine(itemDirectory, version);
             if (!Directory.Exists(versionDirectory) || overwrite)
             {
                 var stored = false;
@@ -148,7 +148,7 @@ namespace RENDALOR.Catalogs.Repositories
                 {
                     // Once storing succeeded, every folder other than the target version folder
                     // under this id is deleted; after a failed store the other folders are kept.
-                    var directories = Directory.EnumerateDirectories(id).Where(directory => stored && !string.Equals(directory, versionDirectory, StringComparison.OrdinalIgnoreCase)).GetEnumerator();
+                    var directories = Directory.EnumerateDirectories(itemDirectory).Where(directory => stored && !string.Equals(directory, versionDirectory, StringComparison.OrdinalIgnoreCase)).GetEnumerator();
                     try
                     {
                         while (directories.MoveNext()) Directory.Delete(directories.Current, true);
