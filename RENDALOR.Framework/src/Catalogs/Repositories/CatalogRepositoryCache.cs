@@ -240,10 +240,10 @@ namespace RENDALOR.Catalogs.Repositories
 
         private Version GetCurrentVersion(string id)
         {
-            var latestFile = GetLatestVersionDirectory(id)?.TrimEnd(Path.DirectorySeparatorChar);
+            var latestDirectory = GetLatestVersionDirectory(id)?.TrimEnd(Path.DirectorySeparatorChar);
             // Yields null when the id has no folder or no version folders yet, which
             // GetNextVersion receives as the current version.
-            return string.IsNullOrEmpty(latestFile) ? null : Version.Parse(Path.GetFileName(latestFile));
+            return string.IsNullOrEmpty(latestDirectory) ? null : Version.Parse(Path.GetFileName(latestDirectory));
         }
 
         public override string ToString() => $"[Cache] {base.ToString()}";
