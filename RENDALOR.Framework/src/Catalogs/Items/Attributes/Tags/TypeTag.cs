@@ -144,7 +144,7 @@ namespace RENDALOR.Catalogs.Items.Attributes.Tags
         {
             get
             {
-                var systemTags = new[]
+                return new[]
                 {
                     InstallerExtension,
                     InstallationModifier,
@@ -157,8 +157,6 @@ namespace RENDALOR.Catalogs.Items.Attributes.Tags
                     Mechanism,
                     Part
                 };
-
-                return systemTags;
             }
         }
 
