@@ -383,11 +383,10 @@ namespace RENDALOR.Catalogs.Repositories
                 Directory.CreateDirectory(payloadPath);
                 // The short-circuit skips the upload when serialization reports failure, and the
                 // result is then false.
-                bool result = Serialize(payloadPath, item, payload)
+                return Serialize(payloadPath, item, payload)
                     && await StoreAsync(item, Directory.EnumerateFiles(payloadPath, "*", SearchOption.AllDirectories),
                         overwrite, incrementVersion, cancel)
                             .ConfigureAwait(false);
-                return result;
             }
             finally
             {
