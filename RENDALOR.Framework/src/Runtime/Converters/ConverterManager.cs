@@ -186,14 +186,14 @@ namespace RENDALOR.Runtime.Converters
 			// is searched.
 			if (!toRENDALOR)
 			{
-				if (From.TryGetValue(itemType, out IConverter value1) && value1.CanConvertFrom)
+				if (From.TryGetValue(itemType, out IConverter fromConverter) && fromConverter.CanConvertFrom)
 				{
-					return value1;
+					return fromConverter;
 				}
 			}
-			else if (To.TryGetValue(itemType, out IConverter value2) && value2.CanConvertTo)
+			else if (To.TryGetValue(itemType, out IConverter toConverter) && toConverter.CanConvertTo)
 			{
-				return value2;
+				return toConverter;
 			}
 			return null;
 		}
