@@ -107,22 +107,22 @@ namespace RENDALOR.Bindings
                 throw new MissingMemberException(targetType.Name, targetPropertyName);
 
             // At most one binding is removed, the first that matches all four values.
-            var b = Bindings.FirstOrDefault(
+            var binding = Bindings.FirstOrDefault(
                 x => object.Equals(x.Source, source) &&
                 object.Equals(x.Target, target) &&
                 object.Equals(x.SourceProperty, sourceProperty) &&
                 object.Equals(x.TargetProperty, targetProperty));
 
-            if (b != null)
-                Remove(b);
+            if (binding != null)
+                Remove(binding);
         }
 
         public void Clear()
         {
             // Copy the set first, because Remove takes items out of Bindings and changing a
             // HashSet while enumerating it throws InvalidOperationException.
-            foreach (var b in Bindings.ToList())
-                Remove(b);
+            foreach (var binding in Bindings.ToList())
+                Remove(binding);
         }
 
         public void Dispose()
