@@ -20,7 +20,7 @@ public static class DocumentationHelpers {
     /// Cached by assembly full name; a ".API.xml" file beside the assembly wins over the plain
     /// ".xml" file. Nothing is cached when neither exists, so later calls probe the disk again.
     /// </summary>
-    private static XDocument? LoadDocumention(Assembly assembly) {
+    private static XDocument? LoadDocumentation(Assembly assembly) {
         var path = assembly.FullName;
         if (!Documents.TryGetValue(path, out var document)) {
             // Assemblies loaded from bytes or dynamic ones have an empty location and get no
@@ -47,7 +47,7 @@ public static class DocumentationHelpers {
     }
 
     public static string? GetXmlDocumentation(this MemberInfo member) {
-        var document = LoadDocumention(member!.Module.Assembly);
+        var document = LoadDocumentation(member!.Module.Assembly);
         if (document != null) {
             return member.GetXmlDocumentation(document);
         }
@@ -139,7 +139,7 @@ public static class DocumentationHelpers {
     }
 
     public static string? GetXmlDocumentation(this ParameterInfo parameter) {
-        var document = LoadDocumention(parameter.Member.Module.Assembly);
+        var document = LoadDocumentation(parameter.Member.Module.Assembly);
         if (document == null)
             return null;
         return parameter.GetXmlDocumentation(document);
