@@ -81,16 +81,16 @@ namespace RENDALOR.Alerts
 
                 // Existing aggregates are flattened so nesting never grows deeper than one level
                 // when grouping repeats.
-                var aggregates = conflicts.Where(a => a as AggregateAlert == null).ToList();
+                var innerAlerts = conflicts.Where(a => a as AggregateAlert == null).ToList();
 
                 foreach (var agg in conflicts.OfType<AggregateAlert>())
                 {
-                    aggregates.AddRange(agg.InnerAlerts);
+                    innerAlerts.AddRange(agg.InnerAlerts);
                 }
 
                 // The merged alert takes topic, severity and title from the first alert of the
                 // group, not the highest severity.
-                aggregate = new AggregateAlert(conflict.Topic, conflict.Severity, conflict.Title, "See nested Alerts for details.", CollectionHelpers.ToHashSet(aggregates));
+                aggregate = new AggregateAlert(conflict.Topic, conflict.Severity, conflict.Title, "See nested Alerts for details.", CollectionHelpers.ToHashSet(innerAlerts));
 
                 result.Add(aggregate);
             }
