@@ -45,8 +45,7 @@ namespace RENDALOR.Communication.Messaging.Messages
             // Special case if the payload is a list
             if (Payload is IList payload)
             {
-                var otherPayload = other.Payload;
-                if (!(otherPayload is IList otherEnumerable)) return false;
+                if (!(other.Payload is IList otherEnumerable)) return false;
 
                 // Check length equality first
                 if (payload.Count != otherEnumerable.Count) return false;
