@@ -227,8 +227,7 @@ namespace RENDALOR.Geometry.Import.CSB
                                     vertexGroup.Indices.Capacity = indexCount;
                                     for (int j = 0; j < indexCount; j++)
                                     {
-                                        int index = reader.ReadInt32();
-                                        vertexGroup.Indices.Add(index);
+                                        vertexGroup.Indices.Add(reader.ReadInt32());
                                     }
 
                                     VertexGroups.Add(vertexGroup);
