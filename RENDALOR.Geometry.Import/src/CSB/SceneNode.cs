@@ -74,7 +74,7 @@ namespace RENDALOR.Geometry.Import.CSB
             // Only kind 14 builds a mesh; every other kind yields an empty list.
             switch (pair.Key)
             {
-                case 14: //mesh
+                case (int)BlockType.Meshes:
                 {
                     var meshData = csb.MeshGroups[pair.Value];
                     var vertexList = csb.VertexLists[meshData.VertexTable];
