@@ -21,22 +21,22 @@ namespace RENDALOR.LANDALIA.WPF.ViewModels.Subsystems
         {
             // Saved KRL settings keep their robot index; otherwise the robot defaults to position
             // plus one, so the procedure at index 0 goes to robot 1.
-            _RobotIndex = settings is ProcedureExportSettings st ? st.RobotIndex : procedureIndex + 1;
+            _robotIndex = settings is ProcedureExportSettings st ? st.RobotIndex : procedureIndex + 1;
         }
 
         [DataMember]
         public int RobotIndex
         {
-            get => _RobotIndex;
+            get => _robotIndex;
             set
             {
                 // Skipping equal values avoids raising change notifications that would make
                 // bindings refresh for nothing.
-                if (_RobotIndex == value) return;
-                _RobotIndex = value;
+                if (_robotIndex == value) return;
+                _robotIndex = value;
                 OnPropertyChanged(nameof(RobotIndex));
             }
         }
-        private int _RobotIndex;
+        private int _robotIndex;
     }
 }
