@@ -186,11 +186,11 @@ namespace RENDALOR.Control.Subsystems
 
         public bool TryGetSubsystem<TCapability>(out TCapability subsystem) where TCapability : IControllerSubsystem
         {
-            bool flag = ActiveSubsystems.TryGetValue(typeof(TCapability), out IControllerSubsystem controllerSubsystem);
+            bool found = ActiveSubsystems.TryGetValue(typeof(TCapability), out IControllerSubsystem controllerSubsystem);
             // Looks up only the exact key typeof(TCapability). A module mapped under a base or
             // derived capability type is not found.
             subsystem = controllerSubsystem is TCapability capability ? capability : default(TCapability);
-            if (flag)
+            if (found)
             {
                 return subsystem != null;
             }
