@@ -93,24 +93,24 @@ namespace RENDALOR.Kinematics
 
         public bool ContainsReference(Reference reference, out IObjectGraphVertex vertex, out MatrixFrame offset)
         {
-            bool flag;
+            bool contains;
             if (reference == null)
-                flag = false;
+                contains = false;
             else
-                flag = !reference.IsWorld;
+                contains = !reference.IsWorld;
 
             // A null or world reference is never contained, and both outputs are then null.
-            if (flag)
+            if (contains)
             {
                 vertex = GetEquivalentVertex(reference, out offset);
-                flag &= vertex != null;
+                contains &= vertex != null;
             }
             else
             {
                 vertex = null;
                 offset = null;
             }
-            return flag;
+            return contains;
         }
 
         public bool ContainsReference(Reference reference)
