@@ -178,7 +178,7 @@ namespace RENDALOR.Objects.Mechanisms
                 base.Cleared -= OnCleared; // whack this early
                 // The flag is saved so a parent mechanism that is already disposing keeps its own
                 // state.
-                var flag = IsBeingDisposed; // in case we are being disposed as a submechanism
+                var wasBeingDisposed = IsBeingDisposed; // in case we are being disposed as a submechanism
                 try
                 {
                     IsBeingDisposed = true;
@@ -188,7 +188,7 @@ namespace RENDALOR.Objects.Mechanisms
                 }
                 finally
                 {
-                    IsBeingDisposed = flag; // set it back to whatever it was before
+                    IsBeingDisposed = wasBeingDisposed; // set it back to whatever it was before
                     // The base dispose runs even when the reset or disassembly throws.
                     base.Dispose(disposeManagedResources);
                 }
