@@ -1038,9 +1038,9 @@ namespace RENDALOR.Linguistics
 				{
 					// Compound arguments pass the language to each child; complete arguments set
 					// it only on their pre- and post-syntax.
-					foreach (var ialomaSyntax in compound.Values)
+					foreach (var childArgument in compound.Values)
 					{
-						RecursivelySetLanguage(ialomaSyntax, language);
+						RecursivelySetLanguage(childArgument, language);
 					}
 
 					return;
