@@ -164,14 +164,9 @@ namespace RENDALOR.Diagnosis.Collisions
 				MatrixFrame partALocation = partA.LocationInWorld();
 				foreach (var partB in GroupB)
 				{
-					// Once a Representative hit is found, every remaining part of group B, for
-					// this and every later group A part, is listed as a reported partner without
-					// being tested, so reports can name parts that never touched.
-					if (c != null)
-					{
-						partners.Add(partB);
-						continue;
-					}
+					// Once a Representative hit is found, the remaining parts of group B, for this
+					// and every later group A part, are neither tested nor reported.
+					if (c != null) break;
 					cancel?.ThrowIfCancellationRequested();
 					MatrixFrame relativeTransformation = partB.LocationInWorld().RelativeTo(partALocation);
 					if (RunTest(partA, partB, relativeTransformation))

@@ -28,6 +28,21 @@ namespace RENDALOR.Tests.Core.Objects
         }
 
         [Fact]
+        public void RepresentativeStateReportsOnlyTheTestedPair()
+        {
+            var a = CoreSession.Box("a-first", CoreSession.At(20, 0, 0));
+            var other = CoreSession.Box("a-second", CoreSession.At(25, 0, 0));
+            var hit = CoreSession.Box("hit", CoreSession.At(20.1, 0.05, 0));
+            var untouched = CoreSession.Box("untouched", CoreSession.At(22, 0, 0));
+
+            CollisionDiagnosis.Create("representative", new List<Part> { a, other }, new List<Part> { hit, untouched }, null, true, out var diagnosis);
+
+            var found = Assert.IsType<CollisionDiagnostic>(diagnosis.DiagnoseState(null, null));
+            Assert.Equal(new[] { hit }, found.Colliding[a]);
+            Assert.False(found.Colliding.ContainsKey(other));
+        }
+
+        [Fact]
         public void ThresholdReportsOnlyPartsCloserThanIt()
         {
             var a = CoreSession.Box("a-threshold", CoreSession.At(10, 0, 5));
