@@ -1375,8 +1375,12 @@ namespace RENDALOR.Graphs
                         if (IsBeingDisposed) { break; }
                     }
 
-                    VertexLocker.EnterWriteLock();
-                    lockHeld = true;
+                    // During disposal this thread already holds the write lock that Dispose took.
+                    if (!VertexLocker.IsWriteLockHeld)
+                    {
+                        VertexLocker.EnterWriteLock();
+                        lockHeld = true;
+                    }
                 }
                 else
                 {
