@@ -40,12 +40,10 @@ namespace RENDALOR.Linguistics.Definition
             this.value = value;
             valueTypeInfo = valueType;
 
-            // A fresh map always has an empty TypeOverride, so this branch returns early and the
-            // identity code below is only reached if a definition already carries one.
+            // A fresh map has an empty TypeOverride, which is set here before the identity below.
             if (VariableDefinition.TypeOverride == null)
             {
                 VariableDefinition.TypeOverride = typeOverride ?? ValueType;
-                return;
             }
 
             // Values without an identity get a new identifier named after their type.
