@@ -720,10 +720,13 @@ namespace RENDALOR.Linguistics.Export
                 List<LanguageGraphVertex> usedTerminalVertices = new List<LanguageGraphVertex>();
                 if (ActivateEdges(graph, functionRoot, edge, ref usedTerminalVertices))
                 {
-                    // singleResult makes BestFit accept only an unambiguous template.
-                    LanguageGraphVertex bestFit = BestFit(graph, usedTerminalVertices, true).Single();
+                    // singleResult makes BestFit accept only an unambiguous template; none, or a
+                    // combination of several vertices, renders the empty block.
+                    List<LanguageGraphVertex> bestFits = BestFit(graph, usedTerminalVertices, true)?.ToList();
+                    LanguageGraphVertex bestFit = bestFits?.Count == 1 ? bestFits[0] : null;
                     if (bestFit == null)
                     {
+                        ResetGraph(graph);
                         return new CodeBlock(false);
                     }
                     MetaTemplate templateArg = bestFit.Function?.Syntax?.Template?.Clone();
