@@ -178,7 +178,7 @@ namespace RENDALOR.Units.Angle
         public static explicit operator quad(deg measurement)
         {
             // Converts through system units. Example: 180° is Math.PI in system units, and
-            // quad.ConvertFromSystemUnit divides that by 0.5, giving about 6.283.
+            // quad.ConvertFromSystemUnit divides that by π/2, giving 2.
             return new quad(quad.ConvertFromSystemUnit(measurement.InSystemUnits()));
         } // CASTING OPERATOR
 

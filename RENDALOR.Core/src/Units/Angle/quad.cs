@@ -38,7 +38,7 @@ namespace RENDALOR.Units.Angle
         public quad(IAngle measurement)
         {
                 // Goes through system units so that any IAngle can be copied in. Example: a rad
-                // holding 1.0 becomes 2 here. A null measurement throws NullReferenceException.
+                // holding Math.PI becomes 2 here. A null measurement throws NullReferenceException.
                 _value = ConvertFromSystemUnit(measurement.InSystemUnits());
         }
         #endregion Constructors
@@ -99,9 +99,9 @@ namespace RENDALOR.Units.Angle
         /// <returns>   The same amount expressed in the SI units system. </returns>
         public static double ConvertToSystemUnit(double value)
         {
-            // The system value is half the quad value. Example: 2 gives 1.0, 1 gives 0.5, and -4
-            // gives -2.
-            return value * 0.5;
+            // A quadrant is a right angle, π/2 in system units. Example: 2 gives Math.PI, 1 gives
+            // Math.PI / 2, and -4 gives -2π.
+            return value * Math.PI / 2.0;
         } // ConvertToSystemUnit
 
         //---------------------------------------------------------------------------
@@ -112,10 +112,9 @@ namespace RENDALOR.Units.Angle
         /// <returns>   The same amount expressed in this unit. </returns>
         public static double ConvertFromSystemUnit(double value)
         {
-            // Inverse of ConvertToSystemUnit, so 1.0 gives 2. Halving and doubling are exact for
-            // doubles away from their limits, so a round trip normally returns the original value
-            // unchanged.
-            return value / 0.5;
+            // Inverse of ConvertToSystemUnit, so Math.PI gives 2. A round trip returns the original
+            // value up to rounding.
+            return value / (Math.PI / 2.0);
         } // ConvertFromSystemUnit
 
         //===========================================================================
@@ -180,8 +179,8 @@ namespace RENDALOR.Units.Angle
         /// </returns>
         public static explicit operator deg(quad measurement)
         {
-            // Example: 1 quad is 0.5 in system units, which deg.ConvertFromSystemUnit turns into
-            // 90 / Math.PI, about 28.65°.
+            // Example: 1 quad is Math.PI / 2 in system units, which deg.ConvertFromSystemUnit turns
+            // into 90°.
             return new deg(deg.ConvertFromSystemUnit(measurement.InSystemUnits()));
         } // CASTING OPERATOR
 
@@ -201,7 +200,7 @@ namespace RENDALOR.Units.Angle
         /// </returns>
         public static explicit operator rad(quad measurement)
         {
-            // Example: 2 quad gives a rad holding 1.0, since rad keeps system units unchanged.
+            // Example: 2 quad gives a rad holding Math.PI, since rad keeps system units unchanged.
             return new rad(rad.ConvertFromSystemUnit(measurement.InSystemUnits()));
         } // CASTING OPERATOR
 
@@ -221,8 +220,8 @@ namespace RENDALOR.Units.Angle
         /// </returns>
         public static explicit operator Rotation(quad measurement)
         {
-            // Rotation.ConvertFromSystemUnit receives half the quad value. Example: 4 quad passes
-            // 2.0.
+            // Rotation.ConvertFromSystemUnit receives the quad value times π/2. Example: 4 quad
+            // passes 2π.
             return new Rotation(Rotation.ConvertFromSystemUnit(measurement.InSystemUnits()));
         } // CASTING OPERATOR
   
@@ -264,7 +263,7 @@ namespace RENDALOR.Units.Angle
         /// <value> This instance expressed in the SI units system. </value>
         public double InSystemUnits()
         {
-            // Example: a Value of 3 returns 1.5. Cross-unit Add, Subtract and CompareTo all rely
+            // Example: a Value of 3 returns 3π/2. Cross-unit Add, Subtract and CompareTo all rely
             // on this method.
             return ConvertToSystemUnit(Value);
         } // InSystemUnits
@@ -357,8 +356,8 @@ namespace RENDALOR.Units.Angle
         IUnitizedValue IUnitizedValue.Add(IUnitizedValue addend)
         {
             // The IAngle test comes first, so an operand that implements both interfaces takes the
-            // converting path. Example: 2 quad plus a rad of 1.0 is 1.0 + 1.0 = 2.0 in system
-            // units, returned as 4 quad.
+            // converting path. Example: 2 quad plus a rad of π is π + π = 2π in system units,
+            // returned as 4 quad.
             if (addend is IAngle)
                 return ReassignClone(ConvertFromSystemUnit(InSystemUnits() +
                     addend.InSystemUnits()));
@@ -376,7 +375,7 @@ namespace RENDALOR.Units.Angle
         /// <returns>   The result of the operation. </returns>
         IUnitizedValue IUnitizedValue.Subtract(IUnitizedValue subtrahend)
         {
-            // Same order as Add. Example: 4 quad minus a rad of 0.5 is 2.0 - 0.5 = 1.5, returned
+            // Same order as Add. Example: 4 quad minus a rad of π/2 is 2π - π/2 = 3π/2, returned
             // as 3 quad.
             if (subtrahend is IAngle)
                 return ReassignClone(ConvertFromSystemUnit( InSystemUnits() -
@@ -730,8 +729,8 @@ namespace RENDALOR.Units.Angle
         public int CompareTo(IAngle other)
         {
             // Compares system values with the tolerance and returns 0 when they lie within it.
-            // Equals applies the same epsilon to quad values, which are twice the system values,
-            // so the two tests can disagree near the threshold.
+            // Equals applies the same epsilon to quad values, which are the system values divided
+            // by π/2, so the two tests can disagree near the threshold.
             return Precision.CompareTo(InSystemUnits(), other.InSystemUnits(), Angle.DefaultEpsilon);
         }
 

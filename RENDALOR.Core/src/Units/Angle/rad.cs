@@ -187,7 +187,7 @@ namespace RENDALOR.Units.Angle
         ///             expressed in the target unit. </returns>
         public static explicit operator quad(rad measurement)
         {
-            // Example: 1.0 rad gives 2 quad, because quad.ConvertFromSystemUnit divides by 0.5.
+            // Example: Math.PI rad gives 2 quad, because quad.ConvertFromSystemUnit divides by π/2.
             return new quad(quad.ConvertFromSystemUnit(measurement.InSystemUnits()));
         } // CASTING OPERATOR
 

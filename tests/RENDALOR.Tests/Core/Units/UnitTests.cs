@@ -36,6 +36,14 @@ namespace RENDALOR.Tests.Core.Units
         }
 
         [Fact]
+        public void Quadrants_convert_as_right_angles()
+        {
+            Assert.Equal(90, ((deg)(quad)1).Value, 9);
+            Assert.Equal(Math.PI, ((rad)(quad)2).Value, 9);
+            Assert.Equal(4, ((IUnitizedValue)(quad)2).Add((deg)180).Value, 9);
+        }
+
+        [Fact]
         public void Degrees_per_minute_convert_to_rotations_per_second()
         {
             // One turn per second is 360 degrees per second, or 21600 degrees per minute.
