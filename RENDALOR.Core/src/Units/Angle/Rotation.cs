@@ -15,8 +15,8 @@ namespace RENDALOR.Units.Angle
     public struct Rotation : IComparable, IUnitizedValue, IAngle, IEquatable<IAngle>, IComparable<IAngle>, IEquatable<Rotation>, IComparable<Rotation>
     {
         /// <summary>
-        /// Holds the count in this type's own unit. InSystemUnits doubles it, and conversions from
-        /// other angles halve their system value.
+        /// Holds the count in this type's own unit. InSystemUnits multiplies it by 2*pi, and
+        /// conversions from other angles divide their system value by 2*pi.
         /// </summary>
         private double _value;
 
@@ -30,7 +30,7 @@ namespace RENDALOR.Units.Angle
         public Rotation(double value)
         {
             // Stored as given, with no conversion. Passing 0.25 gives Value 0.25 and InSystemUnits
-            // 0.5. The double conversion and Clone rely on this.
+            // pi/2. The double conversion and Clone rely on this.
             _value = value;
         }
 
@@ -97,9 +97,9 @@ namespace RENDALOR.Units.Angle
         /// <returns>The value converted.</returns>
         public static double ConvertToSystemUnit(double value)
         {
-            // Worked example: 0.25 becomes 0.5, and 1.0 becomes 2.0. ConvertFromSystemUnit must
-            // stay the exact inverse of this.
-            return value * 2.0;
+            // One rotation is a full turn, 2*pi. Worked example: 0.25 becomes pi/2, and 1.0 becomes
+            // 2*pi. ConvertFromSystemUnit must stay the exact inverse of this.
+            return value * 2.0 * Math.PI;
         }
 
         /// <summary>
@@ -109,8 +109,8 @@ namespace RENDALOR.Units.Angle
         /// <returns>The value converted.</returns>
         public static double ConvertFromSystemUnit(double value)
         {
-            // Inverse of ConvertToSystemUnit: 0.5 becomes 0.25.
-            return value / 2.0;
+            // Inverse of ConvertToSystemUnit: pi/2 becomes 0.25.
+            return value / (2.0 * Math.PI);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace RENDALOR.Units.Angle
         public static implicit operator Rotation(double number)
         {
             // The number is taken as this type's value, not as system units. So 0.5 gives
-            // InSystemUnits 1.0.
+            // InSystemUnits pi.
             return new Rotation(number);
         }
 
@@ -281,7 +281,7 @@ namespace RENDALOR.Units.Angle
             if (addend is IAbsolute)
             {
                 // Combined in system units, then converted back. Worked example: 0.25 plus an
-                // absolute of 1.0 gives (0.5 + 1.0) / 2 = 0.75.
+                // absolute of pi/2 gives (pi/2 + pi/2) / (2*pi) = 0.5.
                 return ReassignClone(ConvertFromSystemUnit(InSystemUnits() + addend.InSystemUnits()));
             }
 
@@ -304,7 +304,7 @@ namespace RENDALOR.Units.Angle
 
             if (subtrahend is IAbsolute)
             {
-                // Example: 0.75 minus an absolute of 1.0 gives (1.5 - 1.0) / 2 = 0.25.
+                // Example: 0.75 minus an absolute of pi gives (3*pi/2 - pi) / (2*pi) = 0.25.
                 return ReassignClone(ConvertFromSystemUnit(InSystemUnits() - subtrahend.InSystemUnits()));
             }
 
@@ -645,8 +645,8 @@ namespace RENDALOR.Units.Angle
         /// </returns>
         public int CompareTo(IAngle other)
         {
-            // The epsilon here applies to system-unit values, which are twice the Rotation values.
-            // Equals applies it to Rotation values instead.
+            // The epsilon here applies to system-unit values, which are 2*pi times the Rotation
+            // values. Equals applies it to Rotation values instead.
             return Precision.CompareTo(InSystemUnits(), other.InSystemUnits(), Angle.DefaultEpsilon);
         }
 

@@ -44,6 +44,13 @@ namespace RENDALOR.Tests.Core.Units
         }
 
         [Fact]
+        public void Rotations_convert_as_full_turns()
+        {
+            Assert.Equal(360, ((deg)(Rotation)1).Value, 9);
+            Assert.Equal(Math.PI, ((rad)(Rotation)0.5).Value, 9);
+        }
+
+        [Fact]
         public void Degrees_per_minute_convert_to_rotations_per_second()
         {
             // One turn per second is 360 degrees per second, or 21600 degrees per minute.
