@@ -58,6 +58,13 @@ namespace RENDALOR.Tests.Core.Units
         }
 
         [Fact]
+        public void Radians_per_minute_convert_to_radians_per_second()
+        {
+            Assert.Equal(1, ((rad_s)(rad_min)60).Value, 9);
+            Assert.Equal(120, ((IUnitizedValue)(rad_min)60).Add((rad_s)1).Value, 9);
+        }
+
+        [Fact]
         public void Linear_speeds_add_and_subtract_across_units()
         {
             var sum = ((IUnitizedValue)new MillimetrePerSecond(500)).Add(new CentimetrePerSecond(25));
