@@ -58,12 +58,12 @@ namespace RENDALOR.Numerics.Expressions
 
             var exponentValue = Exponent.Evaluate();
 
-            // The base's unit object is reused with only its number replaced, so 3 with a unit
-            // raised to 2 gives 9 with the same unit.
-            if (exponentValue is abs)
+            // Only a scalar base is raised: a power of a unit, such as a length squared, is no unit
+            // the result could carry.
+            if (exponentValue is abs && baseValue is abs)
                 return Result = baseValue.ReassignClone(Math.Pow(baseValue.Value, exponentValue.Value));
 
-            throw new ArgumentInvalidAlert("Invalid exponential.", "Exponents must be scalar values.");
+            throw new ArgumentInvalidAlert("Invalid exponential.", "Bases and exponents must be scalar values.");
         }
 
         public override Expression Clone() => new Exponential(this);

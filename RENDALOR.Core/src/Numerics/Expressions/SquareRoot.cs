@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using RENDALOR.Alerts;
 using RENDALOR.Units;
+using RENDALOR.Units.Absolute;
 
 namespace RENDALOR.Numerics.Expressions
 {
@@ -51,8 +53,10 @@ namespace RENDALOR.Numerics.Expressions
             if (BaseValue != null)
             {
                 var aBase = BaseValue?.Evaluate();
-                // Only the number is rooted and the unit is kept; a negative number yields NaN
-                // from Math.Sqrt.
+                // Only a scalar is rooted: the root of a unit, such as of a length, is no unit the
+                // result could carry. A negative number yields NaN from Math.Sqrt.
+                if (!(aBase is abs))
+                    throw new ArgumentInvalidAlert("Invalid square root.", "Square roots must be of scalar values.");
                 return Result = aBase.ReassignClone(Math.Sqrt( aBase.Value));
             }
 

@@ -1,5 +1,7 @@
 using System;
+using RENDALOR.Alerts;
 using RENDALOR.Numerics.Expressions;
+using RENDALOR.Units.Length;
 using Xunit;
 
 namespace RENDALOR.Tests.Core.Numerics
@@ -35,6 +37,18 @@ namespace RENDALOR.Tests.Core.Numerics
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
+        }
+
+        [Fact]
+        public void Powers_of_a_measurement_are_refused()
+        {
+            // A length squared or rooted is no length, so the unit cannot be kept.
+            var squared = ExpressionContainer.SafelyParse("(3mm)^2", out _);
+            Assert.Throws<ArgumentInvalidAlert>(() => squared.Evaluate());
+            Assert.Throws<ArgumentInvalidAlert>(() => new SquareRoot(new Number((mm)9)).Evaluate());
+
+            Assert.Equal(9, ExpressionContainer.SafelyParse("3^2", out _).Evaluate().Value, 9);
+            Assert.Equal(3, new SquareRoot(new Number(9)).Evaluate().Value, 9);
         }
 
         [Fact]
