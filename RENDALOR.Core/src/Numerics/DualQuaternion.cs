@@ -122,21 +122,21 @@ namespace RENDALOR.Numerics
         /// </summary>
         /// <param name="q">The quaternion to add</param>
         /// <returns>The sum of the two quaternions</returns>
-        public DualQuaternion Add(DualQuaternion q) => new DualQuaternion(q.Dual.Add(Dual), q.Real.Add(Real));
+        public DualQuaternion Add(DualQuaternion q) => new DualQuaternion(q.Dual.Add(Dual, false), q.Real.Add(Real, false));
 
         /// <summary>
         /// Subtracts another dual quaternion from this one
         /// </summary>
         /// <param name="q">The quaternion to subtract</param>
         /// <returns>The difference of the two quaternions</returns>
-        public DualQuaternion Subtract(DualQuaternion q) => new DualQuaternion(q.Dual.Subtract(Dual), q.Real.Subtract(Real));
+        public DualQuaternion Subtract(DualQuaternion q) => new DualQuaternion(q.Dual.Subtract(Dual, false), q.Real.Subtract(Real, false));
 
         /// <summary>
         /// Multiplies the dual quaternion by a scalar factor
         /// </summary>
         /// <param name="scalar">The scalar</param>
         /// <returns>The (scaled) product</returns>
-        public DualQuaternion Multiply(double scalar) => new DualQuaternion(Dual.Multiply(scalar), Real.Multiply(scalar));
+        public DualQuaternion Multiply(double scalar) => new DualQuaternion(Dual.Multiply(scalar, false), Real.Multiply(scalar, false));
 
         /// <summary>
         /// Multiplies the dual quaternion by another dual quaternion
