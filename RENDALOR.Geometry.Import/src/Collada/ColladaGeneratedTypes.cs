@@ -184,7 +184,13 @@ namespace RENDALOR.Geometry.Import.Collada
     public class triangles : primitives { }
 
     [Serializable, XmlType(Namespace = "http://www.collada.org/2005/11/COLLADASchema")]
-    public class polylist : primitives { }
+    public class polylist : primitives
+    {
+        /// <summary>
+        /// The vertex count of each polygon, e.g. "4 3" for a quad then a triangle.
+        /// </summary>
+        public string vcount { get; set; }
+    }
 
     [Serializable, XmlType(Namespace = "http://www.collada.org/2005/11/COLLADASchema")]
     public class polygons { }

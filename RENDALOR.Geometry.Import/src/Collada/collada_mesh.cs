@@ -119,16 +119,21 @@ namespace RENDALOR.Geometry.Import.Collada
                         break;
                     }
                 }
-                var offsetCountedCount = 3 * offsetsCount;
-                // Each polygon is read as exactly three vertices at a fixed stride; the
-                // per-polygon vertex counts are not consulted.
+                var vertexCounts = Helpers.SplitToIntArray(polylist.vcount);
+                // Each polygon spans its own vertex count from vcount and is split into a fan of
+                // triangles around its first vertex, e.g. a quad a b c d gives a b c and a c d.
+                var i = 0ul;
                 for (ulong t = 0; t < count; t++)
                 {
-                    var i = t * offsetCountedCount;
+                    var polygonVertexCount = (ulong)vertexCounts[(int)t];
                     var triIndex0 = primitives[(int)(i + vertexOffset)];
-                    var triIndex1 = primitives[(int)(i + offsetsCount + vertexOffset)];
-                    var triIndex2 = primitives[(int)(i + 2 * offsetsCount + vertexOffset)];
-                    meshFaces.Add(new MeshFace(triIndex0, triIndex1, triIndex2));
+                    for (ulong v = 1; v + 1 < polygonVertexCount; v++)
+                    {
+                        var triIndex1 = primitives[(int)(i + v * offsetsCount + vertexOffset)];
+                        var triIndex2 = primitives[(int)(i + (v + 1) * offsetsCount + vertexOffset)];
+                        meshFaces.Add(new MeshFace(triIndex0, triIndex1, triIndex2));
+                    }
+                    i += polygonVertexCount * offsetsCount;
                 }
                 
                 var mesh = new Mesh((Vector3D[])vertexPositions.Clone(), meshFaces.ToArray(), style);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using RENDALOR.Geometry.Import.Collada;
 using Xunit;
 
@@ -38,6 +39,18 @@ namespace RENDALOR.Tests.GeometryImport {
         public void TrianglesWithoutAMaterialStillGiveTheirMesh() {
             var collada = COLLADA.FromText(Cube("", "", ""));
             Assert.Equal(12, Assert.Single(collada.GetMeshes()).Faces.Faces.Length);
+        }
+
+        static string Polylist(string material) =>
+            "<COLLADA xmlns=\"http://www.collada.org/2005/11/COLLADASchema\" version=\"1.4.1\"><asset><up_axis>Z_UP</up_axis></asset>" +
+            "<library_geometries><geometry id=\"cube\"><mesh><source id=\"p\"><float_array id=\"pa\" count=\"24\">" + MeshImportTests.Corners("") + "</float_array></source>" +
+            "<vertices id=\"v\"><input semantic=\"POSITION\" source=\"#p\"/></vertices><polylist" + material + " count=\"2\"><input semantic=\"VERTEX\" source=\"#v\" offset=\"0\"/>" +
+            "<input semantic=\"NORMAL\" source=\"#n\" offset=\"1\"/><vcount>4 3</vcount><p>0 0 2 0 3 0 1 0 4 1 5 1 6 1</p></polylist></mesh></geometry></library_geometries></COLLADA>";
+
+        [Fact]
+        public void PolylistQuadsAreSplitIntoTriangles() {
+            var mesh = Assert.Single(COLLADA.FromText(Polylist(" material=\"m\"")).GetMeshes());
+            Assert.Equal(new[] { "0 2 3", "0 3 1", "4 5 6" }, mesh.Faces.Faces.Select(f => string.Join(" ", f.Indices)));
         }
     }
 }
