@@ -98,7 +98,8 @@ namespace RENDALOR.Geometry.Import.Collada
             foreach (var polylist in Items.OfType<polylist>())
             {
                 var meshFaces = new List<MeshFace>(0);
-                var style = materialTargetbyMaterialSource.TryGetValue(polylist.material, out var materialTarget) &&
+                var style = polylist.material != null &&
+                            materialTargetbyMaterialSource.TryGetValue(polylist.material, out var materialTarget) &&
                             effectIDByMaterialID.TryGetValue(materialTarget.Trim('#'), out var effectID) &&
                             effectByEffectID.TryGetValue(effectID, out var s) 
                                 ? s

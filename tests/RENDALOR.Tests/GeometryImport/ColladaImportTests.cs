@@ -52,5 +52,10 @@ namespace RENDALOR.Tests.GeometryImport {
             var mesh = Assert.Single(COLLADA.FromText(Polylist(" material=\"m\"")).GetMeshes());
             Assert.Equal(new[] { "0 2 3", "0 3 1", "4 5 6" }, mesh.Faces.Faces.Select(f => string.Join(" ", f.Indices)));
         }
+
+        [Fact]
+        public void PolylistWithoutAMaterialStillGivesItsMesh() {
+            Assert.Equal(3, Assert.Single(COLLADA.FromText(Polylist("")).GetMeshes()).Faces.Faces.Length);
+        }
     }
 }
