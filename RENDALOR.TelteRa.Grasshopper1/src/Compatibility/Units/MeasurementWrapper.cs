@@ -76,9 +76,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
 
             // And duplicate the value and helpers
             dup.Value = Value.Clone();
-            // Set before assigning the helper so its setter converts the cloned value once more;
-            // the real flag is restored afterwards.
-            dup.IsUnitizedValueExplicit = true;
+            // Cleared before assigning the helper so its setter leaves the cloned value, already in
+            // the system unit, as it is; the real flag is restored afterwards.
+            dup.IsUnitizedValueExplicit = false;
             if (UnitHelper != null)
                 dup.UnitHelper = UnitHelper.Clone();
             dup.IsUnitizedValueExplicit = IsUnitizedValueExplicit;
