@@ -59,10 +59,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
             set
             {
                 _location = value;
-                // Zone is rebuilt from the stored Width and Height, so a button whose Width is
-                // still zero gets a zero-width hit area when moved, even if Text widened it
-                // before.
-                Zone = new RectangleF(_location.X, _location.Y, Width, Height);
+                // Zone is rebuilt from the stored Width and Height; a button whose Width is zero
+                // or below keeps the zone width its Text gave it.
+                Zone = new RectangleF(_location.X, _location.Y, Width > 0 ? Width : Zone.Width, Height);
             }
         }
         /// <summary>
@@ -85,7 +84,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
             {
                 _text = value;
                 // The text-based width is only used while Width is zero or below. It replaces Zone
-                // but leaves Width unchanged, so moving the button later undoes it.
+                // but leaves Width unchanged, so a later Text measures the zone again.
                 if (!string.IsNullOrEmpty(_text) && Width <= 0)
                 {
                     // Width is the measured string plus Padding on both sides. A 20-pixel string

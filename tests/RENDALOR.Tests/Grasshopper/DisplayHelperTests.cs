@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using System.Drawing;
+using RENDALOR.TelteRa.Grasshopper1.UI;
+using Xunit;
+
+namespace RENDALOR.Tests.Grasshopper
+{
+    public class DisplayHelperTests
+    {
+        [Fact]
+        public void ButtonSizedByItsTextKeepsItsWidthWhenStacked()
+        {
+            var font = new Font(FontFamily.GenericSansSerif, 8);
+            var button = new GHUI_Button(GHUI_ButtonMode.Press, "Play", "Plays.", 0, 0, 0, 20, "Play", font, 8, Color.Black, Color.Gray, Color.White);
+            var width = button.Zone.Width;
+
+            var stack = new List<GHUI_Button> { button }.RelocateStack(new PointF(10, 5));
+
+            Assert.True(width > 0);
+            Assert.Equal(new RectangleF(10, 5, width, 20), button.Zone);
+            Assert.Equal(width, stack.Width);
+        }
+    }
+}
