@@ -173,17 +173,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Frontends.Components
                                                         GH_ObjectChangedEventArgs e )
         {
             if( e.Type == GH_ObjectEventType.Locked ) {
-                // After a Locked event the handler stays detached while the component is locked,
-                // which also clears both expiry flags; it is attached again only when the event
-                // reports unlocked.
-                Component.ObjectChanged -= OnComponentStateChanged;
-
+                // Locking clears both expiry flags; the handler stays attached so that it hears
+                // the component being unlocked again.
                 if( Component.Locked ) {
                     ExpiredFromFrontend = false;
                     ExpiredFromComponent = false;
-                }
-                else {
-                    Component.ObjectChanged += OnComponentStateChanged;
                 }
             }
 
