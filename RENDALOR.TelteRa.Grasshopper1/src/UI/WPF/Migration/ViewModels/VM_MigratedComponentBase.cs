@@ -42,8 +42,6 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Migration.ViewModels
                 if (!object.Equals(this._component, value))
                 {
                     this._component = value;
-                    this.OnPropertyChanged(nameof(this.Inputs));
-                    this.OnPropertyChanged(nameof(this.Outputs));
                     this.OnPropertyChanged(nameof(this.Component));
                     this.Icon = this._component?.Icon_24x24;
                     // Strips the obsolete prefix and zero-width spaces so the name reads like the
@@ -54,6 +52,10 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI.WPF.Migration.ViewModels
                     this.Nickname = this._component?.NickName;
                     this.Description = this._component?.Description.Replace(GHC_Base.ObsoletePrefix, string.Empty);
                     this.Analyze();
+                    // Notified once Analyze has rebuilt the lists, so bindings read the new
+                    // component's parameters.
+                    this.OnPropertyChanged(nameof(this.Inputs));
+                    this.OnPropertyChanged(nameof(this.Outputs));
                 }
             }
         }
