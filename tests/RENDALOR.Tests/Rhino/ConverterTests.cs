@@ -77,6 +77,17 @@ namespace RENDALOR.Tests.Rhino
         }
 
         [Fact]
+        public void ShortHostArcComesBackAsTheSameShortArc()
+        {
+            var rhino = new global::Rhino.Geometry.Arc(global::Rhino.Geometry.Plane.WorldXY, 1000, 0.2);
+
+            var back = ArcConversion.To(rhino);
+
+            Assert.Equal(0.2, back.Length.Value, 9);
+            Assert.True(back.PositionAt(0.5).Equals(new Vector3D(Math.Cos(0.1), Math.Sin(0.1), 0), 9));
+        }
+
+        [Fact]
         public void StyleWithoutColourIsDrawnOpaqueInTheDefaultPartColour()
         {
             // The display settings are the ones the add-in registers when it starts.

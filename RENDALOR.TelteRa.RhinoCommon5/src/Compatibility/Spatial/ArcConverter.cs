@@ -23,7 +23,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Compatibility.Spatial
                 //Although a 2-point arc will define an infinite number of
                 //spherical arcs, Rhino only checks that angle (not an actual
                 //midpoint).
-                through: Converter<Vector3D, Point3d>.To(arc.PointAt(0.3)),
+                through: Converter<Vector3D, Point3d>.To(arc.PointAt(arc.AngleDomain.ParameterAt(0.3))),
                 end: Converter<Vector3D, Point3d>.To(arc.EndPoint)
             );
             return circle;
