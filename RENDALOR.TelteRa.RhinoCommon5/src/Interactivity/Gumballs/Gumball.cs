@@ -26,7 +26,6 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Gumballs
         {
             var gumball = new GumballObject();
             gumball.SetFromPlane(plane);
-            SetBaseGumball(gumball, Settings);
             // The cast truncates the scaling factor, so 1.5 gives 1 and 2.0 gives 2; at 2 the ring
             // radius is 80 and arrow heads are 20 long.
             var dpiScale = (int)RhinoDisplaySettings.DpiScaling;
@@ -76,6 +75,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Interactivity.Gumballs
                 PlanarTranslationGripCorner = 17 * dpiScale,
                 PlanarTranslationGripSize = 15 * dpiScale
             };
+            SetBaseGumball(gumball, Settings);
             // Without an id a new Guid is made, so such gumballs never equal each other.
             Identity = new Identifier(alias, id ?? Guid.NewGuid());
         }
