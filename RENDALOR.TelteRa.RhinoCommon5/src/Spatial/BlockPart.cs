@@ -292,9 +292,9 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             if (!id.HasValue)
                 return null;
             // The mesh cache is rebuilt when the assembly has moved since the last call, or when
-            // the requested id is Guid.Empty; any other id is served from the cache without
+            // the requested id is not cached yet; a cached id is served from the cache without
             // checking the document again.
-            if (id == Guid.Empty || !object.Equals(this._lastKnownAssemblyLocation, assembly.Location))
+            if (!this._meshCache.ContainsKey(id.Value) || !object.Equals(this._lastKnownAssemblyLocation, assembly.Location))
             {
                 Transform toAssemblyLocation = PlaneHelpers.GetTransformTo(Plane.WorldXY, assembly.Location);
                 this._lastKnownAssemblyLocation = new Plane?(assembly.Location);
