@@ -37,6 +37,28 @@ namespace RENDALOR.Tests.Rhino
         }
 
         [Fact]
+        public void ExplodedPiecesSitWhereTheInstanceIsPlaced()
+        {
+            var doc = Doc.ActiveDoc;
+            var definition = doc.InstanceDefinitions.Add(System.Guid.NewGuid().ToString(), "", Point3d.Origin,
+                new GeometryBase[] { new LineCurve(new Point3d(0, 0, 0), new Point3d(1, 0, 0)) });
+            var id = doc.Objects.AddInstanceObject(definition, Transform.Translation(5, 0, 0));
+            var exploded = new List<BlockHelpers.ExplodedBlock>();
+            try
+            {
+                ((InstanceObject)doc.Objects.Find(id)).ExplodeBlockRecursively(null, ref exploded, doc, null, new List<string>(), new List<int>());
+
+                var box = Assert.Single(exploded).Geometry.GetBoundingBox(true);
+                Assert.Equal(5, box.Min.X, 9);
+                Assert.Equal(6, box.Max.X, 9);
+            }
+            finally
+            {
+                doc.Objects.Delete(id, true);
+            }
+        }
+
+        [Fact]
         public void LinesMeetingInLineAreTangentContinuous()
         {
             new RadianConverter(); new AngleConverter();

@@ -55,13 +55,13 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
             {
                 var rhinoObject = rhinoObjects[j];
                 var geometry = rhinoObject.DuplicateGeometry();
-                // The first call, with no parentTransform, keeps the root geometry in definition
-                // space under Identity; each deeper level composes its parent's transform with
-                // this instance's InstanceXform.
-                Transform transform = parentTransform == null ? Transform.Identity : parentTransform.Value * block.InstanceXform;
+                // The first call, with no parentTransform, places the root geometry by the
+                // block's own InstanceXform; each deeper level composes its parent's transform
+                // with this instance's InstanceXform.
+                Transform transform = parentTransform == null ? block.InstanceXform : parentTransform.Value * block.InstanceXform;
                 // Only a transform exactly equal to Identity counts as nested here, so only a
-                // root-level curve is converted to NURBS further down instead of being made
-                // deformable.
+                // curve that stays where its definition put it is converted to NURBS further down
+                // instead of being made deformable.
                 var nested = transform.Equals(Transform.Identity);
                 // A root piece takes the block's own id as ParentId; deeper pieces take the
                 // parent's RhinoObjectId, which holds the enclosing block's id.
