@@ -27,9 +27,9 @@ namespace RENDALOR.Web.User
         {
             Guid id;
             
-            // Parses existingValue, not the reader's token, so a value that is not a Guid string
-            // is returned unchanged.
-            if(Guid.TryParse(existingValue as string, out id))
+            // Parses the reader's token; a token that is not a Guid string leaves existingValue
+            // unchanged.
+            if(Guid.TryParse(reader.Value as string, out id))
                 return id;
             return existingValue;
         }
