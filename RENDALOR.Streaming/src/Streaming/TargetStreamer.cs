@@ -296,8 +296,9 @@ namespace RENDALOR.Streaming
 
                 var inverseSettings = new InverseSolverSettings(Mechanism, currentJointPositions, MotionSettings.KinematicSettings?.MechanismConstraints,
                                                                 MotionSettings.KinematicSettings?.TargetConstraints);
-                PathToTarget(currentTcp, target, Delay);
+                var nextTcp = PathToTarget(currentTcp, target, Delay);
                 inverseSettings.AssignTarget(Mechanism.Identity, currentJointPositions, target);
+                inverseSettings.AssignTarget(Mechanism.Identity, currentJointPositions, nextTcp);
                 desiredJointPositions = Mechanism.SolveInverseKinematics(inverseSettings, out var result);
             }
 

@@ -12,6 +12,7 @@ using RENDALOR.Kinematics;
 using RENDALOR.Motion;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
+using RENDALOR.Objects.Mechanisms;
 using RENDALOR.Objects.Parts;
 using RENDALOR.Spatial;
 using RENDALOR.Streaming;
@@ -19,6 +20,7 @@ using RENDALOR.Streaming.Providers;
 using RENDALOR.Tasks;
 using RENDALOR.Tests.Core.Objects;
 using RENDALOR.Units.Angle;
+using RENDALOR.Units.Speed;
 using RENDALOR.Units.Time;
 using Xunit;
 
@@ -79,6 +81,33 @@ namespace RENDALOR.Tests.Streaming
 
             Assert.Equal(new[] { 0.1, 0.2, 0.3 }, sent.Select(v => Math.Round(v, 9)));
             Assert.False(streamer.IsStreaming);
+        }
+
+        /// <summary>Lets a test ask for the state the streamer would send next.</summary>
+        private class StepStreamer : TargetStreamer
+        {
+            public StepStreamer(Controller controller, MotionSettings settings) : base(controller, settings) { }
+            public Task<IControllerState> Next(Target target, IState state) => GetControllerState(target, state);
+        }
+
+        [Fact]
+        public async Task CartesianTargetIsApproachedByOneTickOfMotion()
+        {
+            var robot = DHRobot.Place("streamed robot", CoreSession.At(0, 0, 0), new[] { 0.0 });
+            var controller = new Controller(new Identifier("streaming controller"), new Protocol[0]);
+            controller.AddControlledObject(robot);
+            // 0.1 m/s for a 0.1 s tick covers 0.01 m of the 0.2 m to the target.
+            var settings = new MotionSettings { SpeedSettings = new SpeedSettings(new LinearSpeed(new m_s(0.1)), new AngularSpeed(new rad_s(1)), new JointSpeeds(robot.ActiveJoints)) };
+            var streamer = new StepStreamer(controller, settings) { Delay = new Time(new s(0.1)) };
+            var pose = new JointPositions(streamer.Mechanism.ActiveJoints, new[] { 0.3, -1.2, 1.5, -0.4, 0.8, 0.2 }, true);
+            var start = streamer.Mechanism.SolveForwardKinematics<MatrixFrame>(pose, out _);
+            var target = new Target(new MatrixFrame(start.Position + new Vector3D(0.2, 0, 0), start.Rotation));
+            var joints = streamer.Mechanism.ActiveJoints.Select((joint, i) => (IJointState)new JointState(joint, pose.ToMeasurement(i))).ToArray();
+
+            var next = (await streamer.Next(target, new MechanismState(robot, joints, null))).MechanicalState.Single();
+
+            var reached = streamer.Mechanism.SolveForwardKinematics<MatrixFrame>(new JointPositions(streamer.Mechanism.ActiveJoints, next.Joints.Select(j => j.Position.Value).ToArray(), true), out _);
+            Assert.True(reached.Position.Equals(start.Position + new Vector3D(0.01, 0, 0), 4));
         }
 
         [Fact]
