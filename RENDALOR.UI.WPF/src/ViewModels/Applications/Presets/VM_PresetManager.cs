@@ -1,6 +1,7 @@
 #region
 
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
@@ -103,6 +104,20 @@ namespace RENDALOR.UI.WPF.ViewModels.Applications.Presets
                 // shows a single top node.
                 Folders.Clear();
                 if (_root is null == false) Folders.Add(_root);
+
+                // The presets view lists the presets of every folder under the root.
+                lock (_lock)
+                {
+                    Presets.Clear();
+                    var folders = new Stack<VM_PresetFolder>(Folders);
+                    while (folders.Count > 0)
+                    {
+                        var folder = folders.Pop();
+                        foreach (var preset in folder.Presets) Presets.Add(preset);
+                        foreach (var subFolder in folder.SubFolders) folders.Push(subFolder);
+                    }
+                }
+                OnPropertyChanged(nameof(HasItems));
             }
         }
 
