@@ -91,7 +91,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Catalogs
 
             foreach (var option in Options)
             {
-                var otherOption = otherEnumerator.Options.FirstOrDefault(e => Equals(e, option));
+                var otherOption = otherEnumerator.Options.FirstOrDefault(e => Equals(e.Value, option.Value));
                 if (otherOption == null)
                     continue;
                 option.IsSelected = otherOption.IsSelected;
