@@ -51,9 +51,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
         {
             get
             {
-                // Matching works only while the lowercase form of a display name equals the enum
-                // member name; a mismatch returns the default pair and leaves nothing selected.
-                return Formalisms.FirstOrDefault(kv => kv.Value.ApplyStringConvention(StringConvention.Lower).Equals(EditionFormalism.ToString()));
+                // Keys are the enum's integer values, as set in InitializeFormalisms.
+                return Formalisms.FirstOrDefault(kv => kv.Key == (int)EditionFormalism);
             }
             set
             {
