@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using RENDALOR.Units;
 using RENDALOR.UI.ViewModels;
@@ -113,10 +114,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
         public override string GetValue()
         {
             // Before SetComponents has filled every component this yields an empty string rather
-            // than a partial list.
+            // than a partial list. Numbers are written invariantly, as Parse reads them, so a
+            // decimal comma never adds a separator.
             if (Components.Count >= Dimension)
                 return string.Join(Separator.ToString(), 
-                       Components.Select(c => c.Value / UnitSelector.ConversionRatio + UnitSelector.SelectedUnit.Key));
+                       Components.Select(c => (c.Value / UnitSelector.ConversionRatio).ToString(CultureInfo.InvariantCulture) + UnitSelector.SelectedUnit.Key));
             return string.Empty;
         }
 

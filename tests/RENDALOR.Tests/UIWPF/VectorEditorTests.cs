@@ -1,0 +1,52 @@
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using RENDALOR.Spatial;
+using RENDALOR.Tests.Core.Objects;
+using RENDALOR.UI.WPF.ViewModels.Editors.Spatial;
+using Xceed.Wpf.Toolkit.PropertyGrid;
+using Xunit;
+
+namespace RENDALOR.Tests.UIWPF
+{
+    [Collection("Core session")]
+    public class VectorEditorTests
+    {
+        public VectorEditorTests() => CoreSession.Start();
+
+        public class Holder
+        {
+            public Vector3D Offset { get; set; }
+        }
+
+        private static VM_Position Edit(Holder holder, string unit)
+        {
+            var editor = new VM_Position { Property = new PropertyGrid { SelectedObject = holder }.Properties.Single(p => p.PropertyName == nameof(Holder.Offset)) };
+            editor.UnitSelector.SelectedUnit = editor.UnitSelector.Units.First(u => u.Key == unit);
+            editor.SetDefault();
+            return editor;
+        }
+
+        [Fact]
+        public void Reset_restores_a_decimal_default_under_a_comma_culture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var holder = new Holder { Offset = new Vector3D(0.0015, 0, 0) };
+                var editor = Edit(holder, "mm");
+
+                editor.SetValue(new Vector3D(0.004, 0, 0));
+                editor.Reset();
+
+                Assert.Equal(0.0015, holder.Offset.X, 9);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+    }
+}
