@@ -48,5 +48,16 @@ namespace RENDALOR.Tests.UIWPF
             }
         }
 
+        [Fact]
+        public void A_displayed_value_equal_to_the_stored_system_value_is_still_converted()
+        {
+            var editor = Edit(new Holder { Offset = new Vector3D(2, 0, 0) }, "mm");
+            var component = editor.Components[0];
+
+            component.ConvertedValue = 2;
+
+            Assert.Equal(2, component.ConvertedValue, 9);
+            Assert.Equal(2 * component.ConversionRatio, component.Value, 9);
+        }
     }
 }

@@ -80,9 +80,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
             get { return _value/ConversionRatio; }
             set
             {
-                // This compares the stored system value against the incoming displayed value, so
-                // an edit can be skipped when the two happen to be numerically equal.
-                if (_value != value)
+                // The displayed value is compared in the displayed unit.
+                if (ConvertedValue != value)
                 {
                     // With ratio 0.001, entering 2500 stores 2.5.
                     _value = value*ConversionRatio;
