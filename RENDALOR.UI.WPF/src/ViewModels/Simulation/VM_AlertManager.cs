@@ -166,14 +166,14 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation
 
 		private void GetNotificationCount()
 		{
-			// Counts reset now but are rebuilt later on the UI context, so they read zero until
-			// that queued work runs.
-			ErrorCount = 0;
-			WarningCount = 0;
-			InfoCount = 0;
-
+			// Counts are reset and rebuilt together on the UI context, so each queued count
+			// starts from zero; they keep their last values until that queued work runs.
 			AsyncHelpers.BeginInvoke(Procedure.SimulationDashboard.UISyncContext, () =>
 			{
+				ErrorCount = 0;
+				WarningCount = 0;
+				InfoCount = 0;
+
 				int count;
 				foreach (var action in Procedure.Actions)
 				{
