@@ -58,7 +58,7 @@ namespace RENDALOR.Kinematics
                     // under itself when nothing feeds it. For example, if B and C are both entered
                     // from A, they form one group keyed by A, while A, which nothing feeds, forms
                     // its own group.
-                    var orderedEdges = edgeMap.GroupBy(pair => (pair.Value ?? pair.Key).Identity, pair => pair.Key);
+                    var orderedEdges = edgeMap.GroupBy(pair => ((pair.Value ?? pair.Key).Identity, pair.Value == null), pair => pair.Key);
 
                     foreach (var group in orderedEdges)
                     {

@@ -5,6 +5,10 @@ using RENDALOR.Kinematics;
 using RENDALOR.Kinematics.Solvers.Inverse.Constraints;
 using RENDALOR.Motion;
 using RENDALOR.Motion.Settings.Kinematics;
+using RENDALOR.Graphs;
+using RENDALOR.Objects;
+using RENDALOR.Objects.Mechanisms;
+using RENDALOR.Objects.Parts;
 using RENDALOR.Spatial;
 using RENDALOR.Units.Angle;
 using Xunit;
@@ -66,6 +70,29 @@ namespace RENDALOR.Tests.Core.Objects
             var reached = graph.SolveForwardKinematics<MatrixFrame>(solution, out _);
             Assert.True(reached.Position.Equals(target.Position, 5));
             Assert.True(reached.Rotation.Z.Equals(target.Rotation.Z, 5));
+        }
+
+        [Fact]
+        public void SubmechanismThatFeedsTwoOthersStandsApartFromTheirParallelGroup()
+        {
+            var stand = new Part(new Identifier("feeder stand"), null);
+            var table = new Part(new Identifier("feeder table"), null);
+            var axis = new Joint(new Identifier("feeder axis"), JointType.Revolute, stand, new MatrixFrame(), table, new MatrixFrame(),
+                new Angle((rad)(-Math.PI), (rad)(-Math.PI), (rad)Math.PI), speed: null);
+            var left = new Connection(table, null, CoreSession.At(0, 1, 0), null, new Identifier("feeder left"), true);
+            var right = new Connection(table, null, CoreSession.At(0, -1, 0), null, new Identifier("feeder right"));
+            var feeder = new Mechanism(new Identifier("feeder"), null, new IObjectGraphEntity[] { stand, table, axis, left, right });
+            feeder.SetActiveEndPoint(left, Persistence.Permanent);
+            Mechanism.PlacePositioner(ref feeder, "feeder", CoreSession.At(0, 0, 0), new[] { 0.0 }, null, out feeder);
+            var cell = Mechanism.Assemble(new Identifier("fed cell"), new[] { feeder });
+            cell.AddSubMechanism(DHRobot.Place("fed left", CoreSession.At(0, 1, 0), new[] { 0.0 }), feeder.Connections.Single(c => c.Identity.Alias == "feeder left"), out _, Persistence.Permanent);
+            cell.AddSubMechanism(DHRobot.Place("fed right", CoreSession.At(0, -1, 0), new[] { 0.0 }), feeder.Connections.Single(c => c.Identity.Alias == "feeder right"), out _, Persistence.Permanent);
+            cell.AddSubMechanism(DHRobot.Place("unfed", CoreSession.At(5, 0, 0), new[] { 0.0 }), null, out _, Persistence.Permanent);
+
+            var graph = new KinematicGraph(cell);
+
+            Assert.Equal(3, graph.MechanicalGroups.Count);
+            Assert.Contains(graph.MechanicalGroups, group => group.Identity.Alias == "feeder");
         }
     }
 }
