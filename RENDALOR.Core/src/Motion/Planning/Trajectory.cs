@@ -1022,13 +1022,12 @@ namespace RENDALOR.Motion.Planning
             
             // For a time span of 0.01 and a step of 0.003 this gives Ceiling(3.33) = 4 samples.
             int numberOfSamples = (int) Math.Ceiling((fromTime.Value - t) / stepTime);
-            // For any positive sample count, 1.0 / numberOfSamples is at most 1, so this is always
-            // 1 in that case.
-            int multiplyingFactor = (int) Math.Ceiling(1.0 / numberOfSamples);
+            // Each step advances the fraction of the interval by the step's share of the time span.
+            double multiplyingFactor = stepTime / (fromTime.Value - t);
             
             for (int i = 0; i < numberOfSamples; i++)
             {
-                int time = i * multiplyingFactor;
+                double time = i * multiplyingFactor;
                 Sample sample = Sample.InterpolateSpline(from,time, to, false); 
 
                 Time.Add(sample.Time.Value);

@@ -72,6 +72,20 @@ namespace RENDALOR.Tests.Core.Procedures
         }
 
         [Fact]
+        public void TrajectoryBetweenTwoSamplesPlacesThemAtTheTimeStep()
+        {
+            var robot = RobotCell.Robot("stepped robot");
+            var move = RobotCell.Move(RobotCell.Joints(robot, 0.3));
+            RobotCell.Solve(robot, move);
+            var samples = move.SimulationGraph.Motions.Single().Timeline.TrajectorySamples;
+
+            RENDALOR.Motion.Planning.Trajectory.GetProperties(0.003, samples.First(), samples.Last(), out _, out _, out _, out _, out _, out _, out _, out _, out _,
+                out var times, out _, out _, out _, out _, out _, out _, out _);
+
+            Assert.Equal(samples.First().Time.Value + 0.003, times[1], 9);
+        }
+
+        [Fact]
         public void SteppingPastTheEndAgainKeepsTheRobotOnTheLastTarget()
         {
             var robot = RobotCell.Robot("past end robot");
