@@ -335,6 +335,8 @@ namespace RENDALOR.Motion
       for (int i = 0; i < Values.Length; i++)
       {
         measurement = JointTypes[i] == JointType.Revolute ? RevoluteJointDefault : PrismaticJointDefault;
+        // Without a configured default the joint keeps its current value and range.
+        if (measurement == null) continue;
         Minimum[i] = measurement.Range.Min.Value;
         Maximum[i] = measurement.Range.Max.Value;
         Values[i] = measurement.Value.Value;
