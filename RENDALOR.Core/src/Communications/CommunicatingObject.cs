@@ -214,11 +214,12 @@ namespace RENDALOR.Communications
         /// <returns></returns>
         public async Task WriteChannelAsync(Identifier mapping, object data, CancellationToken cancellationToken = default)
         {
-            // Only enabled outgoing buses that share this socket's protocols receive the data.
+            // Only the enabled outgoing bus named by the mapping, among those that share this
+            // socket's protocols, receives the data.
             var sockets = Session.Current.CommunicationGraph.GetAllBuses(this, direction: Direction.Out, protocols: Protocols.ToArray());
             foreach (var s in sockets)
             {
-                if (!s.Enabled) continue;
+                if (!s.Enabled || !Equals(s.Identity, mapping)) continue;
                 // Enqueues run one at a time, so a queue that waits here holds up the remaining
                 // targets.
                 await s.Target.MessageQueue.Enqueue(data, cancellationToken).ConfigureAwait(false);

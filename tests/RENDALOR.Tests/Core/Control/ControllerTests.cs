@@ -166,5 +166,25 @@ namespace RENDALOR.Tests.Core.Control
             Assert.False(Directory.Exists(loader.Source));
             Assert.Contains(controller.Alerts.Values.SelectMany(a => a), a => a is ProgramLoadingAlert);
         }
+
+        [Fact]
+        public async Task WritingToAChannelReachesOnlyTheSignalOnThatChannel()
+        {
+            ElectricSignal first = null, second = null;
+            ElectricSignal.CreateOutput(ref first, "channel lamp", new Voltage(0), new Voltage(24), false, out var lamp);
+            ElectricSignal.CreateOutput(ref second, "channel horn", new Voltage(0), new Voltage(24), false, out var horn);
+            Controller instance = null;
+            Controller.Create(ref instance, "channels", null, null, new List<ElectricSignal> { lamp }, out var controller);
+            Session.Current.CommunicationGraph.Connect(controller, horn, Direction.In, RENDALOR.Communications.Protocols.Electrical.Instance, out _);
+            var bus = Session.Current.CommunicationGraph.GetAllBuses(controller, new[] { lamp }, Direction.Out).Single();
+            lamp.MessageQueue.Start();
+            horn.MessageQueue.Start();
+
+            await controller.WriteChannelAsync(bus.Identity, "on");
+
+            Assert.True(lamp.MessageQueue.TryRead(out var message));
+            Assert.Equal("on", message);
+            Assert.False(horn.MessageQueue.TryRead(out _));
+        }
     }
 }
