@@ -490,9 +490,9 @@ namespace RENDALOR.Linguistics.Export
             {
                 AssignTemplateProperties(root, procedureProperties);
             }
-            // Recursion descends only through blocks with valid syntax, so subtrees under invalid
-            // blocks keep their placeholders.
-            if (root.Syntax.IsValid &&
+            // Recursion descends through plain blocks and blocks with valid syntax, so only
+            // subtrees under invalid blocks keep their placeholders.
+            if (root.Syntax?.IsValid != false &&
                 ExportGraph.TryGetOutEdges(root, out IEnumerable<LanguageExportGraphConnection> outEdges))
             {
                 foreach (var edge in outEdges)
