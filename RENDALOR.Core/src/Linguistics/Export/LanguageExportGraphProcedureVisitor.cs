@@ -298,7 +298,7 @@ namespace RENDALOR.Linguistics.Export
                 }
                 else
                 {
-                    Language.EnsureWordLegality(name);
+                    name = Language.EnsureWordLegality(name);
                 }
                 // Names are counted per base name. The first use keeps it, and later distinct sets
                 // get a suffix, e.g. the second "Pick" becomes "Pick1" and the third "Pick2".

@@ -15,6 +15,7 @@ using RENDALOR.Control.Subsystems.Procedures;
 using RENDALOR.Linguistics;
 using RENDALOR.Linguistics.Definition;
 using RENDALOR.Linguistics.Export;
+using RENDALOR.Motion.Settings;
 using RENDALOR.Procedures;
 using RENDALOR.Procedures.Actions;
 using RENDALOR.Runtime;
@@ -42,21 +43,32 @@ namespace RENDALOR.Tests.Core.Control
  'ValueType':'RENDALOR.Procedures.Actions.MotionAction, RENDALOR.Core','Value':{'$type':'RENDALOR.Procedures.Actions.MotionAction, RENDALOR.Core'},
  'VariableDefinition':{'VariableName':'move@RENDALOR.Linguistics.Helpers.GetJointPositions@ToString'}}]}]}";
 
+        /// <summary>The same language with sub-procedures: each action set is defined as "SUB name" and called as "CALL name".</summary>
+        private static readonly string Nested = Definition.Replace("'Plain'", "'Nested'")
+            .Replace("'Settings':{", @"'Settings':{'ProcedureCallTemplate':'\""CALL \"" <ProcedureName of NAME>',")
+            .Replace("{'$id':'e','Alias':'execution'}]", "{'$id':'e','Alias':'execution'},{'$id':'p','Alias':'procedure'},{'$id':'t','Alias':'procedureTemplate'}," +
+                @"{'$id':'d','Alias':'def','IsTemplated':true,'NewLine':true,'Value':'\""SUB \"" <ProcedureName of NAME>'},{'$id':'b','Alias':'execution'}]")
+            .Replace("'Target':{'$ref':'e'}}]", "'Target':{'$ref':'e'}},{'Source':{'$ref':'f'},'Target':{'$ref':'p'}},{'Source':{'$ref':'r'},'Target':{'$ref':'t'}}," +
+                "{'Source':{'$ref':'t'},'Target':{'$ref':'d'}},{'Source':{'$ref':'t'},'Target':{'$ref':'b'}}]");
+
         static PlainExport()
         {
             var directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(directory);
-            using (var zip = new GZipStream(File.Create(Path.Combine(directory, "Test_Plain_1.language")), CompressionMode.Compress))
-            {
-                var bytes = Encoding.UTF8.GetBytes(Definition.Replace('\'', '"'));
-                zip.Write(bytes, 0, bytes.Length);
-            }
+            foreach (var (alias, definition) in new[] { ("Plain", Definition), ("Nested", Nested) })
+                using (var zip = new GZipStream(File.Create(Path.Combine(directory, "Test_" + alias + "_1.language")), CompressionMode.Compress))
+                {
+                    var bytes = Encoding.UTF8.GetBytes(definition.Replace('\'', '"'));
+                    zip.Write(bytes, 0, bytes.Length);
+                }
             LanguageManager.Instance.AddSearchDirectory(directory);
         }
 
-        public PlainExport() : base(new LanguageIdentifier("Plain", "Test", "1")) { }
+        private readonly string _language;
+
+        public PlainExport(string language = "Plain") : base(new LanguageIdentifier(language, "Test", "1")) => _language = language;
         public override bool SupportsMultipleProcedures => true;
-        public override IControllerSubsystem Clone() => new PlainExport();
+        public override IControllerSubsystem Clone() => new PlainExport(_language);
         protected override ProcedureExportSettingsBase GetDefaultExportSettings() => new Settings();
 
         private class Settings : ProcedureExportSettingsBase
@@ -185,6 +197,24 @@ namespace RENDALOR.Tests.Core.Control
             Assert.True(lamp.MessageQueue.TryRead(out var message));
             Assert.Equal("on", message);
             Assert.False(horn.MessageQueue.TryRead(out _));
+        }
+
+        [Fact]
+        public void NestedSetWithAnIllegalAliasIsDefinedAndCalledByItsLegalName()
+        {
+            var robot = RobotCell.Robot("nested robot");
+            Procedure move = null, combined = null;
+            MotionAction.Create(ref move, "2nd pass", new List<Target> { RobotCell.At(-0.4, -0.2, 0.3) }, null, null, out move);
+            Procedure.Combine(ref combined, "nested", new List<Procedure> { move }, false, out combined);
+            var controller = RobotCell.Solve(robot, combined);
+            controller.SubsystemManager.Add(new PlainExport("Nested"), true, typeof(IProcedureExportingSubsystem));
+            var destination = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+            Controller.Export(controller, new Solution(Session.Current.ControlGroup), destination, true, CancellationToken.None, null, out var file);
+
+            var lines = File.ReadAllLines(file.Single());
+            Assert.Contains("CALL _2ndpass", lines);
+            Assert.Contains("SUB _2ndpass", lines);
         }
     }
 }
