@@ -88,11 +88,12 @@ namespace RENDALOR.Objects.Cells
             // calls below do not attach them a second time.
             instance.RemoveFromSession();
 
-            // Add its graphs to the session it's being placed in.
-            if (instance.ObjectGraph != null)
+            // Add its graphs to the session it's being placed in. A graph the cell shares with the
+            // session is already there.
+            if (instance.ObjectGraph != null && !object.Equals(Session.Current.ObjectGraph, instance.ObjectGraph))
                 Session.Current.ObjectGraph.AddSubGraph(instance.ObjectGraph, root ?? Session.Current.ObjectGraph.Root);
             // With no root given, the object graph hangs under the session's root vertex.
-            if (instance.CommunicationGraph != null)
+            if (instance.CommunicationGraph != null && !object.Equals(Session.Current.CommunicationGraph, instance.CommunicationGraph))
                 Session.Current.CommunicationGraph.AddSubGraph(instance.CommunicationGraph);
 
             controller = instance?.Controllers;
@@ -430,6 +431,10 @@ namespace RENDALOR.Objects.Cells
             if (!disposeManagedResources) return;
 
             IsBeingDisposed = true;
+
+            // A cell created in a session shares the session's graphs and owns none of their
+            // content, so the session is left as it is.
+            if (object.Equals(Session.Current?.ObjectGraph, this.ObjectGraph)) return;
 
             // Mechanisms leave the session before their graphs are torn down.
             foreach (var mechanism in this.Mechanisms)
