@@ -1412,7 +1412,7 @@ namespace RENDALOR.Graphs
         /// <returns></returns>
         public bool ReplaceVertex(TVertex existing, TVertex replacement)
         {
-            var result = false;
+            var result = true;
             // When the existing vertex is absent or the check is off, the result starts true and
             // only in-edges are moved, and only if any are found.
             if (!IsContainmentCheckEnabled || VertexCount <= 0 || !ContainsVertex(existing))

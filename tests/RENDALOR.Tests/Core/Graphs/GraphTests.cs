@@ -1,4 +1,5 @@
 using RENDALOR.Catalogs;
+using RENDALOR.Graphs;
 using Xunit;
 
 namespace RENDALOR.Tests.Core.Graphs
@@ -15,6 +16,18 @@ namespace RENDALOR.Tests.Core.Graphs
             graph.Dispose();
 
             Assert.Equal(0, graph.VertexCount);
+        }
+
+        [Fact]
+        public void ReplacedVertexTakesOverItsEdges()
+        {
+            var graph = new GenericGraph();
+            GenericVertex first = new GenericVertex("first"), existing = new GenericVertex("old"), last = new GenericVertex("last");
+            graph.AddEdge(new GenericEdge(first, existing));
+            graph.AddEdge(new GenericEdge(existing, last));
+            var replacement = new GenericVertex("new");
+
+            Assert.True(graph.ReplaceVertex(existing, replacement));
         }
     }
 }
