@@ -1423,10 +1423,10 @@ namespace RENDALOR.Graphs
             {
                 foreach (var edge in outEdges.ToList())
                 {
-                    // Each edge is cloned onto the replacement before the old edge is removed; one
-                    // failed step makes the whole result false.
-                    result = AddEdge(edge.CloneEdgeTo(replacement, edge.Target, true)) && result;
+                    // The old edge is removed before its clone, which keeps its identity, is added
+                    // onto the replacement; one failed step makes the whole result false.
                     result = RemoveEdge(edge) && result;
+                    result = AddEdge(edge.CloneEdgeTo(replacement, edge.Target, true)) && result;
                 }
             }
 
@@ -1434,8 +1434,8 @@ namespace RENDALOR.Graphs
             {
                 foreach (var edge in inEdges.ToList())
                 {
-                    result = AddEdge(edge.CloneEdgeTo(edge.Source, replacement, true)) && result;
                     result = RemoveEdge(edge) && result;
+                    result = AddEdge(edge.CloneEdgeTo(edge.Source, replacement, true)) && result;
                 }
             }
 

@@ -1,5 +1,6 @@
 using RENDALOR.Catalogs;
 using RENDALOR.Graphs;
+using System.Linq;
 using Xunit;
 
 namespace RENDALOR.Tests.Core.Graphs
@@ -28,6 +29,9 @@ namespace RENDALOR.Tests.Core.Graphs
             var replacement = new GenericVertex("new");
 
             Assert.True(graph.ReplaceVertex(existing, replacement));
+            Assert.Equal(new[] { replacement }, graph.OutEdges(first).Select(edge => edge.Target));
+            Assert.Equal(new[] { last }, graph.OutEdges(replacement).Select(edge => edge.Target));
+            Assert.Equal(2, graph.EdgeCount);
         }
     }
 }
