@@ -129,7 +129,7 @@ namespace RENDALOR.Numerics
         /// </summary>
         /// <param name="q">The quaternion to subtract</param>
         /// <returns>The difference of the two quaternions</returns>
-        public DualQuaternion Subtract(DualQuaternion q) => new DualQuaternion(q.Dual.Subtract(Dual, false), q.Real.Subtract(Real, false));
+        public DualQuaternion Subtract(DualQuaternion q) => new DualQuaternion(Dual.Subtract(q.Dual, false), Real.Subtract(q.Real, false));
 
         /// <summary>
         /// Multiplies the dual quaternion by a scalar factor
@@ -185,8 +185,8 @@ namespace RENDALOR.Numerics
         /// <summary>
         /// Subtracts a dual quaternion from another
         /// </summary>
-        /// <param name="q1">The quaternion to be subtracted</param>
-        /// <param name="q2">The quaternion to be subtracted from</param>
+        /// <param name="q1">The quaternion to be subtracted from</param>
+        /// <param name="q2">The quaternion to be subtracted</param>
         public static DualQuaternion operator -(DualQuaternion q1, DualQuaternion q2) => new DualQuaternion(q1.Subtract(q2));
 
         /// <summary>

@@ -18,5 +18,11 @@ namespace RENDALOR.Tests.Core.Numerics
             Assert.Equal(3, ShiftOf(Shift(2) - Shift(4) * -1), 9);
             Assert.Equal(1, ShiftOf(Shift(1) * 2), 9);
         }
+
+        [Fact]
+        public void Difference_takes_the_right_operand_from_the_left()
+        {
+            Assert.Equal(4, ShiftOf(Shift(4) - Shift(2) + Shift(2)), 9);
+        }
     }
 }
