@@ -14,8 +14,8 @@ namespace RENDALOR.Spatial
     {
         #region Fields
 
-        private readonly Vector3D _xDirection;
-        private readonly Vector3D _secondAxisDirection;
+        private Vector3D _xDirection;
+        private Vector3D _secondAxisDirection;
         private Vector3D _normal;
         private bool _isNormalComputed;
         private double _area;
@@ -163,10 +163,19 @@ namespace RENDALOR.Spatial
         public Vector3D this[int index]
         {
             get { return Vertices[index]; }
-            set { Vertices[index] = value; }
+            set
+            {
+                Vertices[index] = value;
+                // The axes and every cached value follow the new vertex.
+                _xDirection = Vertices[1] - Vertices[0];
+                _secondAxisDirection = Vertices[2] - Vertices[0];
+                _area = -1;
+                _isNormalComputed = _isFrameComputed = _isEdgesComputed = _isCenterComputed = false;
+                IsValid = Vertices.All(v => v.IsValid);
+            }
         }
 
-        public bool IsValid { get; }
+        public bool IsValid { get; private set; }
         public int ParameterDimensions => _parameterDimensions;
 
         public Vector3D Normal
