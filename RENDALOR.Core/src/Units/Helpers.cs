@@ -554,19 +554,21 @@ namespace RENDALOR.Units
             {
                 if (UnitSuffixMap.TryGetValue(suffix, out Type measureType))
                 {
-                    // Accepts the mapped unit when it shares TType's base type or is assignable to
+                    // Accepts the mapped unit when it is of TType's quantity or is assignable to
                     // TType. Any other unit gives default(TType) rather than a value of another
                     // quantity.
-                    if (measureType.GetTypeInfo().BaseType == typeof(TType).GetTypeInfo().BaseType
+                    if (default(TType).CategoryType.GetTypeInfo().IsAssignableFrom(measureType.GetTypeInfo())
                      || typeof(TType).GetTypeInfo().IsAssignableFrom(measureType.GetTypeInfo()))
                     {
                         TType measurement = default;
                         try
                         {
                             // Assumes every mapped unit type has a public constructor taking a
-                            // single double. If construction throws, the caller gets
-                            // default(TType) instead of the exception.
-                            measurement = (TType)Activator.CreateInstance(measureType, value);
+                            // single double. The value is converted to TType's unit through the
+                            // system unit. If construction throws, the caller gets default(TType)
+                            // instead of the exception.
+                            var parsed = (IUnitizedValue)Activator.CreateInstance(measureType, value);
+                            measurement = FromDouble<TType>(default(TType).ConvertFromSystemUnitFromInstance(parsed.InSystemUnits()));
                         }
                         catch
                         {

@@ -36,6 +36,13 @@ namespace RENDALOR.Tests.Core.Units
         }
 
         [Fact]
+        public void Length_typed_in_millimetres_is_read_as_metres()
+        {
+            Assert.Equal(0.25, RENDALOR.Units.Helpers.MeasurementFromString<m>("250 mm").Value, 9);
+            Assert.Equal(0, RENDALOR.Units.Helpers.MeasurementFromString<m>("90 deg").Value, 9);
+        }
+
+        [Fact]
         public void Quadrants_convert_as_right_angles()
         {
             Assert.Equal(90, ((deg)(quad)1).Value, 9);
