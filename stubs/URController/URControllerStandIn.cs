@@ -1,6 +1,7 @@
 // Stand-in for a UniversalRobots controller's network ends (not a real controller): the
 // dashboard server (line commands, port 29999) and the RTDE server (port 30004, protocol
-// version 1, output recipes only). Address and ports are settings; runs and tests use 127.0.0.1.
+// version 1, an output recipe and an input recipe that sets the digital outputs). Address and
+// ports are settings; runs and tests use 127.0.0.1.
 // Programs are looked up on the local file system, which stands for the controller's disk.
 using System;
 using System.Collections.Generic;
@@ -16,7 +17,7 @@ namespace RENDALOR.Stubs.URController
 {
     public sealed class URControllerStandIn : IDisposable
     {
-        private const byte SetupOutputs = 79, Pause = 80, Start = 83, DataPackage = 85;
+        private const byte SetupInputs = 73, InputRecipeId = 1, SetupOutputs = 79, Pause = 80, Start = 83, DataPackage = 85;
 
         private readonly TcpListener _dashboard;
         private readonly TcpListener _rtde;
@@ -154,7 +155,7 @@ namespace RENDALOR.Stubs.URController
         {
             var stream = client.GetStream();
             var send = new SemaphoreSlim(1, 1);
-            string[] recipe = null;
+            string[] recipe = null, inputs = null;
             CancellationTokenSource streaming = null;
 
             async Task SendAsync(byte type, byte[] payload)
@@ -182,6 +183,15 @@ namespace RENDALOR.Stubs.URController
 
                     switch (header[2])
                     {
+                        case SetupInputs:
+                            inputs = Encoding.UTF8.GetString(payload).Split(',');
+                            await SendAsync(SetupInputs, new[] { InputRecipeId }.Concat(Encoding.UTF8.GetBytes(string.Join(",", inputs.Select(GetInputType)))).ToArray());
+                            break;
+                        case DataPackage:
+                            // A package of another recipe is ignored.
+                            if (inputs != null && payload[0] == InputRecipeId)
+                                SetOutputs(inputs, payload);
+                            break;
                         case SetupOutputs:
                             recipe = Encoding.UTF8.GetString(payload).Split(',');
                             await SendAsync(SetupOutputs, Encoding.UTF8.GetBytes(string.Join(",", recipe.Select(GetOutputType))));
@@ -258,6 +268,46 @@ namespace RENDALOR.Stubs.URController
                 default:
                     return "NOT_FOUND";
             }
+        }
+
+        private static string GetInputType(string name)
+        {
+            switch (name.Trim())
+            {
+                case "standard_digital_output":
+                case "standard_digital_output_mask":
+                case "configurable_digital_output":
+                case "configurable_digital_output_mask":
+                case "tool_digital_output":
+                case "tool_digital_output_mask":
+                case "standard_analog_output_mask":
+                case "standard_analog_output_type":
+                    return "UINT8";
+                case "standard_analog_output_0":
+                case "standard_analog_output_1":
+                    return "DOUBLE";
+                default:
+                    return "NOT_FOUND";
+            }
+        }
+
+        /// <summary>
+        /// Applies the masked bits of the digital, configurable (from bit 8) and tool (from bit 16)
+        /// outputs of an input package, which follows the recipe id in the recipe's order. Analog
+        /// outputs are not kept.
+        /// </summary>
+        private void SetOutputs(string[] names, byte[] payload)
+        {
+            var values = new Dictionary<string, byte>();
+            for (int i = 0, at = 1; i < names.Length; at += GetInputType(names[i]) == "DOUBLE" ? 8 : 1, i++)
+                values[names[i].Trim()] = payload[at];
+            lock (_lock)
+                foreach (var group in new[] { "standard", "configurable", "tool" })
+                {
+                    var shift = group == "standard" ? 0 : group == "configurable" ? 8 : 16;
+                    if (values.TryGetValue(group + "_digital_output", out var bits) && values.TryGetValue(group + "_digital_output_mask", out var mask))
+                        DigitalOutputBits = DigitalOutputBits & ~((ulong)mask << shift) | (ulong)(bits & mask) << shift;
+                }
         }
 
         /// <summary>

@@ -16,6 +16,9 @@ using RENDALOR.Runtime;
 using RENDALOR.Tests.Core.Procedures;
 using RENDALOR.Simulation;
 using RENDALOR.Control;
+using RENDALOR.Communications;
+using RENDALOR.Communications.Protocols;
+using RENDALOR.Units.Electrical;
 using RENDALOR.Control.Subsystems.Procedures;
 using RENDALOR.Stubs.URController;
 using RENDALOR.Tests.Core.Objects;
@@ -118,6 +121,32 @@ namespace RENDALOR.Tests.UniversalRobots
                 Assert.Equal(0.3, tool.Position.Z, 9);
                 // A quarter turn about Z takes the tool's X axis onto the world Y axis.
                 Assert.Equal(1, tool.Rotation.X.Y, 9);
+            }
+            finally
+            {
+                rtde.Stop(true);
+            }
+        }
+
+        [Fact]
+        public async Task RtdeSwitchesADigitalOutput()
+        {
+            CoreSession.Start();
+            using var controller = new URControllerStandIn(IPAddress.Loopback);
+            ElectricSignal created = null;
+            ElectricSignal.CreateOutput(ref created, "ur output", new Voltage(0), new Voltage(24), false, out var output);
+            // An unnamed signal takes its mapping from the bus into it, named after the controller's
+            // output that drives it.
+            var lamp = new ElectricSignal(new Identifier(), SignalQuantization.Digital, Direction.Out, new Voltage(0), new Voltage(24));
+            Session.Current.CommunicationGraph.Connect(output, lamp, Direction.In, Electrical.Instance, out _, new Identifier("digital_out[2]"));
+            var rtde = new RTDEManager { Controller = new CB3() };
+            Assert.True(rtde.TrySetNetworkIdentity("127.0.0.1"));
+            try
+            {
+                await rtde.Start();
+                Assert.True(await rtde.TrySetSignalValueAsync(lamp, true));
+                await Until(() => controller.DigitalOutputBits != 0);
+                Assert.Equal(4ul, controller.DigitalOutputBits);
             }
             finally
             {

@@ -108,9 +108,9 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
         }
 
         /// <summary>
-        /// Connects to port 30004 and sets up the output recipe once per connection. IsInitialized
-        /// is true as soon as the handler exists, so it is assigned before any network call; a
-        /// failed connect or read leaves the manager counted as initialized.
+        /// Connects to port 30004 and sets up the output and input recipes once per connection.
+        /// IsInitialized is true as soon as the handler exists, so it is assigned before any network
+        /// call; a failed connect or read leaves the manager counted as initialized.
         /// </summary>
         private async Task<bool> EnsureInitialization()
         {
@@ -128,14 +128,14 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
             //dont care about the result
             await framingStrategy.ReadAsync(Client);
 
-            // The first setup exchange's reply is discarded; the recipe id is taken only from the
-            // reply to this second, identical request.
-            msg = new Message(MessageType.SetupOutputs, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(OutputDataPackage.SetupPayload)));
+            // The output setup's reply is discarded; the input recipe id is taken from the reply
+            // to the input setup.
+            msg = new Message(MessageType.SetupInputs, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(InputDataPackage.SetupPayload)));
             await framingStrategy.WriteAsync(Client, serializer.Serialize(msg));
 
             var results = await framingStrategy.ReadAsync(Client);
             var available = serializer.Deserialize<Message>(ref results);
-            // The first payload byte of the setup reply is kept as the recipe id stamped on every
+            // The first payload byte of the input setup reply is the recipe id stamped on every
             // input data package sent by SetSignalValue.
             _inputRecipeId = available.Payload.Slice(0, 1).ToArray()[0];
 
