@@ -153,5 +153,27 @@ namespace RENDALOR.Tests.UniversalRobots
                 rtde.Stop(true);
             }
         }
+
+        [Fact]
+        public async Task RtdeConnectsOnceTheControllerAnswersAfterAFailedStart()
+        {
+            CoreSession.Start();
+            var rtde = new RTDEManager { Controller = new CB3() };
+            Assert.True(rtde.TrySetNetworkIdentity("127.0.0.1"));
+            await Assert.ThrowsAnyAsync<Exception>(() => rtde.Start());
+            using var controller = new URControllerStandIn(IPAddress.Loopback) { JointPositions = new[] { 0.1, 0.2, 0.3, 0.4, 0.5, 0.6 } };
+            try
+            {
+                await rtde.Start();
+                await Until(() => rtde.State != null);
+
+                ControllerState.GetMechanismState(await rtde.GetStateAsync(), 0, out var joints, out _);
+                Assert.Equal(controller.JointPositions, joints);
+            }
+            finally
+            {
+                rtde.Stop(true);
+            }
+        }
     }
 }

@@ -109,8 +109,8 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
 
         /// <summary>
         /// Connects to port 30004 and sets up the output and input recipes once per connection.
-        /// IsInitialized is true as soon as the handler exists, so it is assigned before any network
-        /// call; a failed connect or read leaves the manager counted as initialized.
+        /// IsInitialized is true as soon as the handler exists; a failed connect or read releases
+        /// the client and handler again, so the next call connects anew.
         /// </summary>
         private async Task<bool> EnsureInitialization()
         {
@@ -120,24 +120,34 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
             Client = new TCPClient(IP!, 30004);
             _handler = new RTDEMessageHandler(this, Client);
 
-            await Client.ConnectAsync();
-            //set up recipe
-            var msg = new Message(MessageType.SetupOutputs, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(OutputDataPackage.SetupPayload)));
-            await framingStrategy.WriteAsync(Client, serializer.Serialize(msg));
+            try
+            {
+                await Client.ConnectAsync();
+                //set up recipe
+                var msg = new Message(MessageType.SetupOutputs, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(OutputDataPackage.SetupPayload)));
+                await framingStrategy.WriteAsync(Client, serializer.Serialize(msg));
 
-            //dont care about the result
-            await framingStrategy.ReadAsync(Client);
+                //dont care about the result
+                await framingStrategy.ReadAsync(Client);
 
-            // The output setup's reply is discarded; the input recipe id is taken from the reply
-            // to the input setup.
-            msg = new Message(MessageType.SetupInputs, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(InputDataPackage.SetupPayload)));
-            await framingStrategy.WriteAsync(Client, serializer.Serialize(msg));
+                // The output setup's reply is discarded; the input recipe id is taken from the reply
+                // to the input setup.
+                msg = new Message(MessageType.SetupInputs, new ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(InputDataPackage.SetupPayload)));
+                await framingStrategy.WriteAsync(Client, serializer.Serialize(msg));
 
-            var results = await framingStrategy.ReadAsync(Client);
-            var available = serializer.Deserialize<Message>(ref results);
-            // The first payload byte of the input setup reply is the recipe id stamped on every
-            // input data package sent by SetSignalValue.
-            _inputRecipeId = available.Payload.Slice(0, 1).ToArray()[0];
+                var results = await framingStrategy.ReadAsync(Client);
+                var available = serializer.Deserialize<Message>(ref results);
+                // The first payload byte of the input setup reply is the recipe id stamped on every
+                // input data package sent by SetSignalValue.
+                _inputRecipeId = available.Payload.Slice(0, 1).ToArray()[0];
+            }
+            catch
+            {
+                Client.Disconnect();
+                Client = null;
+                _handler = null;
+                throw;
+            }
 
             return IsInitialized;
         }
