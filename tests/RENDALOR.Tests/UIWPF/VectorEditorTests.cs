@@ -59,5 +59,17 @@ namespace RENDALOR.Tests.UIWPF
             Assert.Equal(2, component.ConvertedValue, 9);
             Assert.Equal(2 * component.ConversionRatio, component.Value, 9);
         }
+
+        [Fact]
+        public void Text_that_cannot_be_parsed_leaves_the_component_unchanged()
+        {
+            var holder = new Holder { Offset = new Vector3D(0.002, 0, 0) };
+            var editor = Edit(holder, "mm");
+
+            editor.Components[0].ParseCommand.Execute("abc");
+
+            Assert.Equal(0.002, editor.Components[0].Value, 9);
+            Assert.Equal(0.002, holder.Offset.X, 9);
+        }
     }
 }

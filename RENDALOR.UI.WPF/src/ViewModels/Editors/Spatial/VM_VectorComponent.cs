@@ -137,8 +137,8 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
         /// <returns></returns>
         public virtual double Parse(string input)
         {
-            double retValue = double.NaN;
-            // A failed parse yields NaN, and ParseAndSet stores that NaN as the value.
+            double retValue = Value;
+            // A failed parse yields the current value, so ParseAndSet leaves the component unchanged.
             if (RENDALOR.Units.Helpers.TryParseUnitizedValue(input, true, out bool isUnitless, out RENDALOR.Units.IUnitizedValue parsed))
             {
                 // A suffixed value switches the whole vector's unit, so every component is
