@@ -83,11 +83,11 @@ namespace RENDALOR.UI.WPF.ViewModels.Simulation {
                             }
                         }
                     }
-                });
 
-                // Runs after the UI-context call returns; if that call is asynchronous, this may
-                // run before the loop has read the old value.
-                _lastVisitTime = time;
+                    // Reached only when no breakpoint fired, so a break keeps the window at the
+                    // breaking action's start.
+                    _lastVisitTime = time;
+                });
             }
         }
         #endregion
