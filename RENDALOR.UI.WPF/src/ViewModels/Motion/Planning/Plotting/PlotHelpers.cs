@@ -428,9 +428,8 @@ public static partial class PlotHelpers
         // The end time is raised to at least MinDuration, so a run of 2 s still gives a 0 to 5 s
         // axis.
         axis.AbsoluteMaximum = GetSafeMinimumDuration(endTime);
-        // A minimum range equal to the absolute maximum means zooming in cannot narrow the view
-        // below the whole run.
-        axis.MinimumRange = axis.AbsoluteMaximum;
+        // Zooming in can narrow the view down to MinDuration.
+        axis.MinimumRange = MinDuration;
 
         axis.Layer = AxisLayer.BelowSeries;
 
