@@ -307,8 +307,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
 
         private void CacheMeshes(Transform toAssemblyLocation, RhinoDoc doc = null)
         {
-            // An identity transform means the assembly sits at world XY, so the copies are stored
-            // unmoved and TransformedBoundingBox is left as it is.
+            // An identity transform means the assembly sits at world XY, so the copies and
+            // TransformedBoundingBox are stored unmoved.
             bool isMoved = toAssemblyLocation != Rhino.Geometry.Transform.Identity;
             if (doc == null)
                 doc = RhinoDoc.ActiveDoc;
@@ -337,8 +337,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial
             if (isMoved)
             {
                 box.Transform(toAssemblyLocation);
-                this.TransformedBoundingBox = new Box?(box);
             }
+            this.TransformedBoundingBox = new Box?(box);
         }
 
         public override bool Equals(object obj)
