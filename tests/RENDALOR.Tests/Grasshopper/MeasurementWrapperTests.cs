@@ -21,5 +21,16 @@ namespace RENDALOR.Tests.Grasshopper
             Assert.Equal(0.005, length.Value.ToDouble(), 12);
             Assert.Equal(length.Value.ToDouble(), duplicate.Value.ToDouble(), 12);
         }
+
+        [Fact]
+        public void AUnitHelperAssignedAfterParsingAValueWithUnitsKeepsTheValue()
+        {
+            AddIn.Load();
+            var length = new LengthWrapper();
+            length.CastFrom("5 mm");
+            length.UnitHelper = new mm(1);
+
+            Assert.Equal(0.005, length.Value.ToDouble(), 12);
+        }
     }
 }

@@ -36,7 +36,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
         public override string TypeDescription => typeof(TMeasurement).Name.ApplyStringConvention(StringConvention.Unconcatenate).ApplyStringConvention(StringConvention.Sentence).ToSentenceCase().TrimEnd('.') + " measurement.";
 
         /// <summary>
-        /// Whether the value was given with explicit units.
+        /// Whether the value is in the unit helper's units, so that assigning a helper converts it to the system unit.
         /// </summary>
         public bool IsUnitizedValueExplicit { get; set; }
 
@@ -137,8 +137,8 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
             // A value with compatible units is converted to the system unit
             if (Value.CompatibilityInterface.IsInstanceOfType(genericUnit))
             {
-                // Marks the value as explicit, so a helper assigned later converts it again.
-                IsUnitizedValueExplicit = true; // Units are given, explicit
+                // Already in the system unit, so a helper assigned later must not convert it again.
+                IsUnitizedValueExplicit = false;
                 Value.Value = RENDALOR.Units.Helpers.FromDouble<TUnit>(genericUnit.InSystemUnits());
                 return true;
             }
