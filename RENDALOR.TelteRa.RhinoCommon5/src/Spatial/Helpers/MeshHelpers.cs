@@ -77,8 +77,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                 */
                 if (useSnaps)
                 {
-                    var face = mesh.Faces[meshPoint.ComponentIndex.Index];
-                    mesh.Faces.GetFaceVertices(meshPoint.ComponentIndex.Index, out var vertex1, out var vertex2,
+                    var face = mesh.Faces[meshPoint.FaceIndex];
+                    mesh.Faces.GetFaceVertices(meshPoint.FaceIndex, out var vertex1, out var vertex2,
                         out var vertex3, out var vertex4);
                     var faceVertices = new List<Point3d> {vertex1, vertex2, vertex3, vertex4};
                     // Quad faces have four vertices; a triangle repeats its third vertex as the
