@@ -133,11 +133,11 @@ namespace RENDALOR.Catalogs.Extensions
                     _ = _forceInstalledItems.Contains(item.Id) ? InstallAsync(item.Id, CancellationToken.None) : Task.CompletedTask;
                     continue;
                 }
-                // When cancel is null this comparison is false, so the loop returns at the first
-                // item that still needs installing.
-                if (cancel?.IsCancellationRequested == false)
+                // Without a token every item that still needs installing is installed; with one,
+                // the loop returns at the first item once cancellation is requested.
+                if (cancel?.IsCancellationRequested != true)
                 {
-                    await InstallAsync(item.Id, cancel.Value);
+                    await InstallAsync(item.Id, cancel ?? CancellationToken.None);
                     continue;
                 }                
                 return;
