@@ -62,8 +62,8 @@ namespace RENDALOR.Runtime.Converters
 
 			if (type?.IsByRef == true || type?.IsArray == true)
 			{
-				// For arrays and by-ref types, the element type picks the converter, but the whole
-				// item is still passed on.
+				// For arrays and by-ref types, the element type picks the converter; an array is then
+				// converted element by element.
 				from = type.GetElementType();
 			}
 
@@ -171,7 +171,19 @@ namespace RENDALOR.Runtime.Converters
 			// type is rejected.
 			if (hint == null || (toRENDALOR ? candidate.RendalorType == hint : candidate.ConvertedType == hint))
 			{
-				candidate.Convert(item, out converted, toRENDALOR);
+				// An array looked up by its element type is converted element by element.
+				if (item is Array array && !from.IsArray)
+				{
+					var elements = Array.CreateInstance(toRENDALOR ? candidate.RendalorType : candidate.ConvertedType, array.Length);
+					for (int i = 0; i < array.Length; i++)
+					{
+						candidate.Convert(array.GetValue(i), out object element, toRENDALOR);
+						elements.SetValue(element, i);
+					}
+					converted = elements;
+				}
+				else
+					candidate.Convert(item, out converted, toRENDALOR);
 				converter = candidate;
 				return true;
 			}
