@@ -123,5 +123,17 @@ namespace RENDALOR.Tests.Streaming
             source.Frame = new MatrixFrame(new Vector3D(0.5, 0.5, 0.5), new RotationMatrix());
             Assert.Same(source.GetTarget(), provider.GetTarget());
         }
+
+        [Fact]
+        public void BoxProviderPlacesATargetOnAMovedHostOnTheBox()
+        {
+            var host = CoreSession.Box("box provider host", CoreSession.At(10, 0, 0));
+            var source = new CartesianFrameProvider(new MatrixFrame(new Vector3D(12, 0.5, 0.5), new RotationMatrix()), host, true);
+            AxisAlignedBoxProvider box = null;
+            AxisAlignedBoxProvider.Create(ref box, source, new Vector3D(0, 0, 0), new Vector3D(1, 1, 1), true, out var provider);
+
+            var moved = provider.GetTarget().Frame.CartesianFrame.LocationInWorld().Position;
+            Assert.Equal(new[] { 1, 0.5, 0.5 }, new[] { moved.X, moved.Y, moved.Z });
+        }
     }
 }

@@ -109,9 +109,10 @@ namespace RENDALOR.Streaming.Providers {
             // Only the position is moved, onto the box surface on the wanted side; the orientation
             // is kept from the world frame.
             MatrixFrame updated = new MatrixFrame(Box.ClosestPoint(position, EnsureInside), frame.Rotation);
-            // The corrected frame is in world coordinates but is wrapped with the original host,
-            // so it is paired with that host rather than re-expressed relative to it.
-            return new Target(new CompositeFrame(new ReferencedFrame(target.Frame.CartesianFrame.Host, updated)));
+            // The corrected frame is in world coordinates, so it is re-expressed relative to the
+            // original host before being paired with it.
+            var host = target.Frame.CartesianFrame.Host;
+            return new Target(new CompositeFrame(new ReferencedFrame(host, updated.RelativeTo(host.LocationInWorld()))));
         }
 
         #endregion Target Provider
