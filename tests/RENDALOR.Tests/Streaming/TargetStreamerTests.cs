@@ -125,7 +125,7 @@ namespace RENDALOR.Tests.Streaming
         }
 
         [Fact]
-        public void BoxProviderPlacesATargetOnAMovedHostOnTheBox()
+        public void BoxAndPartProvidersPlaceATargetOnAMovedHostOnTheirShape()
         {
             var host = CoreSession.Box("box provider host", CoreSession.At(10, 0, 0));
             var source = new CartesianFrameProvider(new MatrixFrame(new Vector3D(12, 0.5, 0.5), new RotationMatrix()), host, true);
@@ -134,6 +134,11 @@ namespace RENDALOR.Tests.Streaming
 
             var moved = provider.GetTarget().Frame.CartesianFrame.LocationInWorld().Position;
             Assert.Equal(new[] { 1, 0.5, 0.5 }, new[] { moved.X, moved.Y, moved.Z });
+
+            PartInclusionProvider inclusion = null;
+            PartInclusionProvider.Create(ref inclusion, source, CoreSession.Box("inclusion part", CoreSession.At(0, 0, 0)), true, out provider);
+            moved = provider.GetTarget().Frame.CartesianFrame.LocationInWorld().Position;
+            Assert.True(moved.Equals(new Vector3D(0.1, 0.1, 0.1), 9));
         }
     }
 }

@@ -101,8 +101,9 @@ namespace RENDALOR.Streaming.Providers {
             // The distance reported by ClosestPoint is discarded; only the nearest body point is
             // used, and the orientation is kept.
             MatrixFrame updated = new MatrixFrame(Part.Body.ClosestPoint(position, out RENDALOR.Units.Length.m _), frame.Rotation);
-            // The new world frame is wrapped with the original host of the source frame.
-            return new Target(new CompositeFrame(new ReferencedFrame(target.Frame.CartesianFrame.Host, updated)));
+            // The new world frame is re-expressed relative to the original host of the source frame.
+            var host = target.Frame.CartesianFrame.Host;
+            return new Target(new CompositeFrame(new ReferencedFrame(host, updated.RelativeTo(host.LocationInWorld()))));
         }
 
         #endregion Target Provider
