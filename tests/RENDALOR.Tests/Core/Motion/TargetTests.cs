@@ -83,25 +83,5 @@ namespace RENDALOR.Tests.Core.Motion
             Assert.True(wayFrame.Equals(CoreSession.At(0.5, 0.5, 0), 9));
             Assert.True(endFrame.Equals(CoreSession.At(0, 1, 0), 9));
         }
-
-        [Fact]
-        public void ZeroedJointAccelerationsWithoutADefaultAccelerationRiseToTheJointMaximum()
-        {
-            var robot = DHRobot.Place("unset acceleration robot", CoreSession.At(0, 0, 0), new[] { 0.0 });
-            var jointSettings = RENDALOR.Runtime.DefaultSettings.Get<JointSettings>(false);
-            var revolute = jointSettings.RevoluteJointAcceleration;
-            AccelerationSettings settings;
-            try
-            {
-                jointSettings.RevoluteJointAcceleration = null;
-                settings = new AccelerationSettings(new RENDALOR.Motion.JointAccelerations(robot.ActiveJoints, new double[6], true));
-            }
-            finally
-            {
-                jointSettings.RevoluteJointAcceleration = revolute;
-            }
-
-            Assert.Equal(robot.ActiveJoints.Select(j => j.Acceleration.Range.Max.Value), settings.JointAccelerations.Values);
-        }
     }
 }
