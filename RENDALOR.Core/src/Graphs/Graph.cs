@@ -1413,9 +1413,9 @@ namespace RENDALOR.Graphs
         public bool ReplaceVertex(TVertex existing, TVertex replacement)
         {
             var result = true;
-            // When the existing vertex is absent or the check is off, the result starts true and
-            // only in-edges are moved, and only if any are found.
-            if (!IsContainmentCheckEnabled || VertexCount <= 0 || !ContainsVertex(existing))
+            // When the check finds the existing vertex absent, the result stays true and nothing
+            // is moved; with the check off, the edges found for it are moved.
+            if (IsContainmentCheckEnabled && (VertexCount <= 0 || !ContainsVertex(existing)))
             {
                 result = true;
             }

@@ -19,10 +19,12 @@ namespace RENDALOR.Tests.Core.Graphs
             Assert.Equal(0, graph.VertexCount);
         }
 
-        [Fact]
-        public void ReplacedVertexTakesOverItsEdges()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ReplacedVertexTakesOverItsEdges(bool containmentCheck)
         {
-            var graph = new GenericGraph();
+            var graph = new GenericGraph { IsContainmentCheckEnabled = containmentCheck };
             GenericVertex first = new GenericVertex("first"), existing = new GenericVertex("old"), last = new GenericVertex("last");
             graph.AddEdge(new GenericEdge(first, existing));
             graph.AddEdge(new GenericEdge(existing, last));
