@@ -464,9 +464,8 @@ namespace RENDALOR.Graphs
         public uint DepthFrom(TVertex vertex)
         {
             var depths = CalculateVertexDepths();
-            // Depths are measured from the root, so this subtracts the vertex's depth from the
-            // greatest depth in the graph.
-            return depths.Values.Max() - depths[vertex];
+            // Depths are measured from the root, so the vertex's depth is its distance from it.
+            return depths[vertex];
         }
 
         /// <summary>

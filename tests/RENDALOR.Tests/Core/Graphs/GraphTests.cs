@@ -35,5 +35,16 @@ namespace RENDALOR.Tests.Core.Graphs
             Assert.Equal(new[] { last }, graph.OutEdges(replacement).Select(edge => edge.Target));
             Assert.Equal(2, graph.EdgeCount);
         }
+
+        [Fact]
+        public void DepthFromCountsTheEdgesFromTheRoot()
+        {
+            GenericVertex root = new GenericVertex("root"), middle = new GenericVertex("middle"), leaf = new GenericVertex("leaf");
+            var graph = new GenericGraph(root);
+            graph.AddEdge(new GenericEdge(root, middle));
+            graph.AddEdge(new GenericEdge(middle, leaf));
+
+            Assert.Equal(new uint[] { 0, 1, 2 }, new[] { root, middle, leaf }.Select(graph.DepthFrom));
+        }
     }
 }
