@@ -1,3 +1,4 @@
+using Grasshopper.Kernel.Types;
 using RENDALOR.TelteRa.Grasshopper1.Compatibility.Units;
 using RENDALOR.Units.Length;
 using Xunit;
@@ -31,6 +32,21 @@ namespace RENDALOR.Tests.Grasshopper
             length.UnitHelper = new mm(1);
 
             Assert.Equal(0.005, length.Value.ToDouble(), 12);
+        }
+
+        [Fact]
+        public void AWrapperWithoutAUnitHelperCastsToANumberAndAnInterval()
+        {
+            AddIn.Load();
+            var length = new LengthWrapper();
+            length.CastFrom(5.0);
+            GH_Number number = null;
+            GH_Interval interval = null;
+
+            Assert.True(length.CastTo(ref number));
+            Assert.True(length.CastTo(ref interval));
+            Assert.Equal(5.0, number.Value, 12);
+            Assert.Equal(5.0, interval.Value.T1, 12);
         }
     }
 }

@@ -173,7 +173,7 @@ namespace RENDALOR.TelteRa.Grasshopper1.Compatibility.Units
             }
 
             // Set up for special type conversions to types not directly related to <see cref="Measurement< TUnit, TMeasurement >"/>, first to GH_ types.
-            var systemUnitValue = _unitHelper.ConvertFromSystemUnitFromInstance(Value.ToDouble());
+            var systemUnitValue = _unitHelper?.ConvertFromSystemUnitFromInstance(Value.ToDouble()) ?? Value.ToDouble();
 
             if (typeof(T).IsAssignableFrom(typeof(GH_Number)))
             {
