@@ -207,13 +207,11 @@ namespace RENDALOR.TelteRa.Grasshopper1.UI
                     // buttons touch after the first offset.
                     element.Location = new PointF(wUsed + margin, originalLocation.Y);
                     wUsed += element.Zone.Width;
-                    // hUsed tracks the largest original Y, not a height. The returned height is
-                    // that coordinate.
-                    if (hUsed < originalLocation.Y) hUsed = originalLocation.Y;
+                    if (hUsed < element.Zone.Height) hUsed = element.Zone.Height;
                 }
 
                 // The result starts at the first button's new location. Its width is the summed
-                // zone widths without the margin.
+                // zone widths without the margin, its height the tallest button's.
                 return new RectangleF(elements.First().Location, new SizeF(wUsed, hUsed));
             }
 

@@ -20,5 +20,19 @@ namespace RENDALOR.Tests.Grasshopper
             Assert.Equal(new RectangleF(10, 5, width, 20), button.Zone);
             Assert.Equal(width, stack.Width);
         }
+
+        [Fact]
+        public void HorizontalStackIsAsTallAsTheTallestButton()
+        {
+            var buttons = new List<GHUI_Button>
+            {
+                new GHUI_Button(GHUI_ButtonMode.Press, "A", "A.", 0, 50, 30, 20, "A", null, 8, Color.Black, Color.Gray, Color.White),
+                new GHUI_Button(GHUI_ButtonMode.Press, "B", "B.", 0, 70, 30, 25, "B", null, 8, Color.Black, Color.Gray, Color.White)
+            };
+
+            var stack = buttons.HorizontalStack();
+
+            Assert.Equal(new RectangleF(1, 50, 60, 25), stack);
+        }
     }
 }
