@@ -827,9 +827,6 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
             
             script.Append("import sys\n");
             script.Append("import pymeshlab as ml\n");
-            // The custom text is inserted after the imports but before the MeshSet is created and
-            // the meshes are loaded. It cannot refer to "ms" or to loaded meshes at load time.
-            script.Append(customScript);
             script.Append("ms = ml.MeshSet()\n");
             
             var argumentIndex = _pythonArgsOffset;
@@ -838,6 +835,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components.MeshLab
                 script.Append($"ms.load_new_mesh(sys.argv[{argumentIndex}])\n");
                 argumentIndex++;
             }
+
+            // The custom text runs once the meshes are loaded into "ms", before they are saved.
+            script.Append(customScript + "\n");
 
             script.Append("for mesh in ms.__iter__():\n");
             script.Append("    print(mesh.id())\n");
