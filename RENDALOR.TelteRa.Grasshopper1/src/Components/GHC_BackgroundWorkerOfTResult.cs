@@ -693,9 +693,9 @@ namespace RENDALOR.TelteRa.Grasshopper1.Components
             if (!RunInBackground)
                 return;
 
-            // The cancellation state is recorded so Resume restarts only a run that was stopped by
-            // cancellation.
-            _wasCanceledBeforePause = CancellationTokenSource.IsCancellationRequested;
+            // A run still going is cancelled and recorded, so Resume restarts only a run that this
+            // pause stopped.
+            _wasCanceledBeforePause = !CancellationTokenSource.IsCancellationRequested && !(Worker?.IsCompleted ?? false);
 
             if (_wasCanceledBeforePause)
                 Cancel(false);
