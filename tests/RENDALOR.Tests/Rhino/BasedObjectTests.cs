@@ -46,5 +46,30 @@ namespace RENDALOR.Tests.Rhino
                 doc.Objects.Delete(meshId, true); doc.Objects.Delete(brepId, true);
             }
         }
+
+        [Fact]
+        public void FrameOnBrepReadDuringItsParentChangeFollowsTheMovedParent()
+        {
+            CoreSession.Start();
+            new MeterConverter(); new PointConverter(); new VectorConverter();
+            var doc = Doc.ActiveDoc;
+            var brepId = doc.Objects.Add(Brep.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(1, 1, 1))));
+            var frame = new FrameOnBrep((Brep)doc.Objects.Find(brepId).Geometry, new Point3d(0.5, 0.5, 1), brepId);
+            try
+            {
+                var seen = default(Vector3D);
+                frame.ParentChanged += (sender, e) => seen = frame.Value.Position;
+                doc.Objects.Transform(brepId, Transform.Translation(3, 0, 0), true);
+
+                var moved = new FrameOnBrep((Brep)doc.Objects.Find(brepId).Geometry, new Point3d(3.5, 0.5, 1));
+                Assert.True(seen.Equals(moved.Value.Position, 9));
+                Assert.True(frame.Value.Position.Equals(moved.Value.Position, 9));
+            }
+            finally
+            {
+                frame.Dispose();
+                doc.Objects.Delete(brepId, true);
+            }
+        }
     }
 }

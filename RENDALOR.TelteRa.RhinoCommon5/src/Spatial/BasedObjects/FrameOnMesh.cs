@@ -46,6 +46,14 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 			Origin?.SetParent(parentIdentity);
 		}
 
+		protected internal override void OnEditedParent(RhinoReplaceObjectEventArgs args)
+		{
+			// The origin takes the new geometry first, so listeners told of the change read a frame
+			// built on it rather than on the replaced parent.
+			Origin?.OnEditedParent(args);
+			base.OnEditedParent(args);
+		}
+
 		public override BoundingBox GetBoundingBox()
 		{
 			return Origin.GetBoundingBox();

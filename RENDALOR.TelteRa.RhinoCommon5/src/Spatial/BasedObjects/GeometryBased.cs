@@ -111,7 +111,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.BasedObjects
 			OnEditedParent(e);
 		}
 
-		protected virtual void OnEditedParent(RhinoReplaceObjectEventArgs args)
+		protected internal virtual void OnEditedParent(RhinoReplaceObjectEventArgs args)
 		{
 			// An edited Brep parent may come back as an Extrusion; converting it keeps the cast to
 			// a Brep parent from yielding null.
