@@ -154,10 +154,11 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                         }
                         else
                         {
-                            // Here ComponentIndex refers to a vertex yet is used as a face index,
-                            // so the face looked up is the one with the same number.
-                            var face = mesh.Faces[meshPoint.ComponentIndex.Index];
-                            mesh.Faces.GetFaceVertices(meshPoint.ComponentIndex.Index, out var vertex1, out var vertex2,
+                            // ComponentIndex refers to a vertex here, so a face around that vertex is used.
+                            var faceIndex = mesh.TopologyVertices.ConnectedFaces(
+                                mesh.TopologyVertices.TopologyVertexIndex(meshPoint.ComponentIndex.Index))[0];
+                            var face = mesh.Faces[faceIndex];
+                            mesh.Faces.GetFaceVertices(faceIndex, out var vertex1, out var vertex2,
                                 out var vertex3, out var vertex4);
 
                             var faceVertices = new List<Point3d> {vertex1, vertex2, vertex3, vertex4};
