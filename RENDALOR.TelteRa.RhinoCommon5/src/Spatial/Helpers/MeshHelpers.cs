@@ -69,7 +69,8 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
             var distanceFilter = Converter<m, double>.From((m)0.001);
 
             // The result layout depends on the branch: a face index followed by four face
-            // weights, an edge parameter, or a single index; GetNormal reads it by array length.
+            // weights, an edge index and parameter, or a single index; GetNormal reads it by array
+            // length.
             if (meshPoint.FaceIndex > -1)
             {
                 /*
@@ -124,15 +125,12 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                     var index = new PointCloud(edgeVertices).ClosestPoint(point);
                     var vertex = edgeVertices[index];
 
-                    // The end parameter 0 or 1 is added only when the point is outside the snap
-                    // radius; inside it meshPoint is moved onto the vertex instead.
-                    if (vertex.DistanceTo(point) > distanceFilter) result.Add(parameters[index]);
-                    else meshPoint = mesh.ClosestMeshPoint(vertex, 0);
-
-                    if (osnapFromEdge)
-                    {
-                        result.Add(meshPoint.EdgeParameter);
-                    }
+                    // The edge index is followed by one parameter: inside the snap radius the end
+                    // parameter 0 or 1, with meshPoint moved onto that vertex; outside it the edge
+                    // parameter when edge snapping is on, else the nearer end's.
+                    result.Add(meshPoint.ComponentIndex.Index);
+                    if (vertex.DistanceTo(point) > distanceFilter) result.Add(osnapFromEdge ? meshPoint.EdgeParameter : parameters[index]);
+                    else { result.Add(parameters[index]); meshPoint = mesh.ClosestMeshPoint(vertex, 0); }
                 }
                 else
                 {
