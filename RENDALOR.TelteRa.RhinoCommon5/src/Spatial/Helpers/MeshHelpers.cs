@@ -134,6 +134,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                 }
                 else
                 {
+                    result.Add(meshPoint.ComponentIndex.Index);
                     result.Add(meshPoint.EdgeParameter);
                 }
             }
