@@ -192,9 +192,10 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                         var topologyEdgeVertexIndex = new PointCloud(topologyEdgeVertices).ClosestPoint(point);
                         var topologyEdgeVertex = topologyEdgeVertices[topologyEdgeVertexIndex];
 
+                        result.Add(meshPoint.ComponentIndex.Index);
                         if (useSnaps && topologyEdgeVertex.DistanceTo(point) <
                             distanceFilter) result.Add(topologyEdgeParameters[topologyEdgeVertexIndex]);
-                        else result.Add(mesh.TopologyVertices.TopologyVertexIndex(meshPoint.ComponentIndex.Index));
+                        else result.Add(topologyEdgeLine.ClosestParameter(point));
                         break;
                     case ComponentIndexType.BrepEdge:
                         /*
