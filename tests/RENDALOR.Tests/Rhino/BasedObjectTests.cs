@@ -71,5 +71,15 @@ namespace RENDALOR.Tests.Rhino
                 doc.Objects.Delete(brepId, true);
             }
         }
+
+        [Fact]
+        public void PointOnMeshKeepsAFacePointWithoutSnaps()
+        {
+            CoreSession.Start();
+            new MeterConverter(); new PointConverter(); new VectorConverter();
+            var mesh = Mesh.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(1, 1, 1)), 1, 1, 1);
+
+            Assert.Equal(new Point3d(1, 0.5, 0.5), new PointOnMesh(mesh, new Point3d(1, 0.5, 0.5), null, false).Value.Location);
+        }
     }
 }

@@ -106,6 +106,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                 }
                 else
                 {
+                    result.Add(meshPoint.FaceIndex);
                     result.Add(meshPoint.T[0]);
                     result.Add(meshPoint.T[1]);
                     result.Add(meshPoint.T[2]);
