@@ -73,13 +73,15 @@ namespace RENDALOR.Tests.Rhino
         }
 
         [Fact]
-        public void PointOnMeshKeepsAFacePointWithoutSnaps()
+        public void PointOnMeshKeepsAFacePointWithoutSnapsAndAVertexWithSnaps()
         {
             CoreSession.Start();
             new MeterConverter(); new PointConverter(); new VectorConverter();
+            // Each side of the box has its own vertices, so 24 mesh vertices share 8 locations.
             var mesh = Mesh.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(1, 1, 1)), 1, 1, 1);
 
             Assert.Equal(new Point3d(1, 0.5, 0.5), new PointOnMesh(mesh, new Point3d(1, 0.5, 0.5), null, false).Value.Location);
+            Assert.Equal(new Point3d(1, 0, 0), new PointOnMesh(mesh, new Point3d(0.99999, 0, 0.00001), null, true).Value.Location);
         }
     }
 }

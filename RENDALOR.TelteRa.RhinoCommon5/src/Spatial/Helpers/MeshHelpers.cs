@@ -87,7 +87,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                     var vertexIndex = new PointCloud(faceVertices).ClosestPoint(point);
                     var vertex = faceVertices[vertexIndex];
 
-                    result.Add(new List<int> {face.A, face.B, face.C, face.D}[vertexIndex]);
+                    result.Add(mesh.TopologyVertices.TopologyVertexIndex(new List<int> {face.A, face.B, face.C, face.D}[vertexIndex]));
                     // Far from the nearest vertex the face index and its four weights replace it;
                     // within the radius only the index is kept and meshPoint is moved onto that
                     // vertex.
@@ -150,7 +150,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                          */
                         if (useSnaps)
                         {
-                            result.Add(meshPoint.ComponentIndex.Index);
+                            result.Add(mesh.TopologyVertices.TopologyVertexIndex(meshPoint.ComponentIndex.Index));
                         }
                         else
                         {
@@ -165,7 +165,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                             var vertexIndex = new PointCloud(faceVertices).ClosestPoint(point);
                             var vertex = faceVertices[vertexIndex];
 
-                            result.Add(new List<int> {face.A, face.B, face.C, face.D}[vertexIndex]);
+                            result.Add(mesh.TopologyVertices.TopologyVertexIndex(new List<int> {face.A, face.B, face.C, face.D}[vertexIndex]));
 
                             /*
                                 Filters only point within distanceFilter of a vertex and replaces mesh point 
