@@ -180,7 +180,7 @@ namespace RENDALOR.TelteRa.RhinoCommon5.Spatial.Helpers
                         /*
                             SNAPS TO MESH TOPOLOGY VERTICES
                          */
-                        result.Add(mesh.TopologyVertices.TopologyVertexIndex(meshPoint.ComponentIndex.Index));
+                        result.Add(meshPoint.ComponentIndex.Index);
                         break;
                     case ComponentIndexType.MeshTopologyEdge:
                         /*
