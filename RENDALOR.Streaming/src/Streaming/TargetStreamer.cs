@@ -206,11 +206,13 @@ namespace RENDALOR.Streaming
                     ReceivingSubsystem.StateChanged -= OnStateReceived;
                     ReceivingSubsystem.StateChanged += OnStateReceived;
                 }
-
-                _streamingTaskToken = new CancellationTokenSource();
-                // The timed loop starts in both modes, so in triggered mode targets are sent both
-                // on each tick and on each received state.
-                FireAndForget(RunContinuousStreaming(_streamingTaskToken.Token));
+                else
+                {
+                    // The timed loop runs only when not triggered, so in triggered mode targets
+                    // are sent on each received state alone.
+                    _streamingTaskToken = new CancellationTokenSource();
+                    FireAndForget(RunContinuousStreaming(_streamingTaskToken.Token));
+                }
 
                 IsStreaming = true;
             }

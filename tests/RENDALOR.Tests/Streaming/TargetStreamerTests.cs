@@ -83,6 +83,50 @@ namespace RENDALOR.Tests.Streaming
             Assert.False(streamer.IsStreaming);
         }
 
+        /// <summary>A state stream the test raises by hand.</summary>
+        private class ManualReceiver : IStateReceivingSubsystem
+        {
+            public IController Controller { get; set; }
+            public bool IsRunning => true;
+            public event IStateReceivingSubsystem.StateChangedHandler StateChanged;
+            public void Raise() => StateChanged?.Invoke(null, null);
+            public Task Start() => Task.CompletedTask;
+            public void Stop(bool closeConnection = false) { }
+            public Task<IControllerState> GetStateAsync(CancellationToken? cancel = null, BackgroundProgress progress = null) => Task.FromResult<IControllerState>(null);
+            public IControllerSubsystem Clone() => new ManualReceiver();
+            public bool TrySetNetworkIdentity(string hint) => true;
+        }
+
+        [Fact]
+        public void TriggeredStreamingSendsOnlyOnReceivedStates()
+        {
+            var basePart = new Part(new Identifier("base"), null);
+            var link = new Part(new Identifier("link"), null);
+            var axis = new Joint(new Identifier("axis"), JointType.Revolute, basePart, new MatrixFrame(), link, new MatrixFrame(), new Angle(new rad(0)), speed: null);
+            var arm = new KinematicGraph(new Identifier("arm"), basePart, link, axis);
+            var controller = new Controller(new Identifier("controller"), new Protocol[0]);
+            controller.AddControlledObject(arm);
+            var setter = new RecordingSetter();
+            var receiver = new ManualReceiver();
+            controller.SubsystemManager.Add(setter, true, typeof(ISettableStateSubsystem));
+            controller.SubsystemManager.Add(receiver, true, typeof(IStateReceivingSubsystem));
+
+            var provider = new QueueProvider(new[] { 0.1, 0.2 }.Select(v => new Target(new JointPositions(arm.ActiveJoints, new[] { v }))));
+            var settings = new MotionSettings { SpeedSettings = new SpeedSettings(null, null, new JointSpeeds(arm.ActiveJoints)) };
+
+            TargetStreamer streamer = null;
+            TargetStreamer.CreateTargetStreamer(ref streamer, controller, provider, settings, new Time(new s(0.01)), true, true);
+            // Ticks pass without a received state, so nothing is sent.
+            var sentOnTick = setter.States.TryTake(out _, TimeSpan.FromMilliseconds(200));
+            receiver.Raise();
+            var sentOnState = setter.States.TryTake(out var state, TimeSpan.FromSeconds(5));
+            TargetStreamer.CreateTargetStreamer(ref streamer, controller, provider, null, new Time(new s(0.01)), true, false);
+
+            Assert.False(sentOnTick);
+            Assert.True(sentOnState);
+            Assert.Equal(0.1, ((IControllerState)state).MechanicalState.Single().Joints.Single().Position.Value, 9);
+        }
+
         /// <summary>Lets a test ask for the state the streamer would send next.</summary>
         private class StepStreamer : TargetStreamer
         {
