@@ -71,5 +71,14 @@ namespace RENDALOR.Tests.UIWPF
             Assert.Equal(0.002, editor.Components[0].Value, 9);
             Assert.Equal(0.002, holder.Offset.X, 9);
         }
+
+        [Fact]
+        public void Text_in_a_unit_the_vector_does_not_list_leaves_the_component_unchanged()
+        {
+            var editor = Edit(new Holder { Offset = new Vector3D(0.002, 0, 0) }, "mm");
+
+            Assert.Equal(0.002, editor.Components[0].Parse("5 deg"), 9);
+            Assert.Equal("mm", editor.UnitSelector.SelectedUnit.Key);
+        }
     }
 }

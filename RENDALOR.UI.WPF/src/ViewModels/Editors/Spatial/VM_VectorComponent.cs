@@ -138,8 +138,10 @@ namespace RENDALOR.UI.WPF.ViewModels.Editors.Spatial
         public virtual double Parse(string input)
         {
             double retValue = Value;
-            // A failed parse yields the current value, so ParseAndSet leaves the component unchanged.
-            if (RENDALOR.Units.Helpers.TryParseUnitizedValue(input, true, out bool isUnitless, out RENDALOR.Units.IUnitizedValue parsed))
+            // A failed parse, or a unit the vector does not list, yields the current value, so
+            // ParseAndSet leaves the component unchanged.
+            if (RENDALOR.Units.Helpers.TryParseUnitizedValue(input, true, out bool isUnitless, out RENDALOR.Units.IUnitizedValue parsed)
+                && (parsed is abs || isUnitless || Vector.UnitSelector.Units.Any(u => u.Key.Equals(parsed.Suffix))))
             {
                 // A suffixed value switches the whole vector's unit, so every component is
                 // displayed in the unit just typed.
