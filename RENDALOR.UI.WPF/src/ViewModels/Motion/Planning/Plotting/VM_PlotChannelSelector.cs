@@ -9,6 +9,7 @@ using System.Windows.Input;
 using RENDALOR.UI.ViewModels;
 using RENDALOR.UI.ShellModels;
 using System;
+using System.Collections.Generic;
 
 namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
 {
@@ -24,6 +25,10 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
         /// </summary>
         static readonly Point _testPoint = new Point(0, 0);
         VM_ProcedurePlot _plot;
+        /// <summary>
+        /// Plotted flag of each leaf channel as last confirmed; cancelling restores these.
+        /// </summary>
+        readonly Dictionary<VM_PlotChannelBase, bool> _confirmedPlotted = new Dictionary<VM_PlotChannelBase, bool>();
 
         public VM_PlotChannelSelector()
         {
@@ -46,6 +51,7 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
                 if (!object.Equals(_plot, value))
                 {
                     _plot = value;
+                    ConfirmPlotted(_plot.Channels);
                     OnPropertyChanged(nameof(Plot));
                 }
             }
@@ -202,15 +208,28 @@ namespace RENDALOR.UI.WPF.ViewModels.Motion.Planning.Plotting
 
         void Validate(IShell shell)
         {
-            // Only confirming rebuilds the plot. Cancel leaves the plotted flags as they were
-            // toggled but skips the rebuild.
+            // Only confirming rebuilds the plot and keeps the toggled flags. Cancel restores the
+            // flags last confirmed and skips the rebuild.
             Plot.Rebuild();
+            ConfirmPlotted(Plot.Channels);
             CloseShell(shell);
         }
 
         void Cancel(IShell shell)
         {
+            foreach (var pair in _confirmedPlotted)
+                pair.Key.IsPlotted = pair.Value;
             CloseShell(shell);
+        }
+
+        void ConfirmPlotted(IEnumerable<VM_PlotChannelBase> channels)
+        {
+            // Containers derive their flag from their nested channels, so only leaves are kept.
+            foreach (var channel in channels)
+                if (channel is VM_PlotChannelContainerBase container)
+                    ConfirmPlotted(container.NestedChannels);
+                else
+                    _confirmedPlotted[channel] = channel.IsPlotted;
         }
 
         void CloseShell(IShell shell)
