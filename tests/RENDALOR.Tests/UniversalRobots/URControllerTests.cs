@@ -155,6 +155,17 @@ namespace RENDALOR.Tests.UniversalRobots
         }
 
         [Fact]
+        public void RtdeSignalMonitoringCanBeToggledBeforeConnecting()
+        {
+            var rtde = new RTDEManager();
+
+            rtde.MonitorSignals = true;
+            rtde.MonitorSignals = false;
+
+            Assert.False(rtde.IsRunning);
+        }
+
+        [Fact]
         public async Task RtdeConnectsOnceTheControllerAnswersAfterAFailedStart()
         {
             CoreSession.Start();

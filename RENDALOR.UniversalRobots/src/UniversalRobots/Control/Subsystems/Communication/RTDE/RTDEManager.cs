@@ -209,9 +209,11 @@ namespace RENDALOR.UniversalRobots.Control.Subsystems.Communication.RTDE
 
                 _monitorSignals = value;
 
+                // Before the first connection there is no handler; the flag is kept and
+                // monitoring runs once the handler is started.
                 if (_monitorSignals)
-                    _handler!.Start();
-                else
+                    _handler?.Start();
+                else if (IsRunning)
                     _handler!.Stop();
             }
         }
