@@ -93,6 +93,22 @@ namespace RENDALOR.Tests.Framework {
         }
 
         [Fact]
+        public void ClientFilesUnderLibArePreparedInTheClientsLibFolder() {
+            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "rendalor-extension-" + Guid.NewGuid().ToString("N"))).FullName;
+            Directory.CreateDirectory(Path.Combine(root, "lib"));
+            File.WriteAllText(Path.Combine(root, "lib", "client.dll"), "client");
+            var folder = Path.Combine(root, "prepared");
+            try {
+                var clients = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.IEnumerable<string>> { ["Release"] = new[] { Path.Combine("lib", "client.dll") } };
+                new Extension(new string[0], clients) { RootDirectory = root }.PrepareFiles(folder);
+
+                Assert.True(File.Exists(Path.Combine(folder, "lib", "Release", "client.dll")));
+            } finally {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public async Task CellStoredInCacheLoadsBackFromIt() {
             var folder = Path.Combine(Path.GetTempPath(), "rendalor-catalog-" + Guid.NewGuid().ToString("N"));
             try {

@@ -221,8 +221,8 @@ namespace RENDALOR.Catalogs.Extensions
             }
 
             // Client files are handled like payload files, but the client key is inserted as a
-            // folder. For names that do not start with a lib folder the target is lib\<key>\<name>;
-            // for names that do, it is <key>\<name> directly under directory.
+            // folder. The target is lib\<key>\<name>; a name that starts with a lib folder has
+            // that folder dropped first, so "lib/x.dll" also lands in lib\<key>\x.dll.
             Parallel.ForEach(ClientSpecificFiles, client =>
             {
                 foreach (var file in client.Value)
@@ -238,7 +238,7 @@ namespace RENDALOR.Catalogs.Extensions
                     var isLib = fileName.StartsWith(LibSuffix + "/", StringComparison.OrdinalIgnoreCase)
                         || fileName.StartsWith(LibSuffix + "\\", StringComparison.OrdinalIgnoreCase);
 
-                    var target = Path.Combine(directory, isLib ? string.Empty : LibSuffix, client.Key, fileName);
+                    var target = Path.Combine(directory, LibSuffix, client.Key, isLib ? fileName.Substring(LibSuffix.Length + 1) : fileName);
                     Directory.CreateDirectory(Path.GetDirectoryName(target));
                     File.Copy(Path.Combine(RootDirectory, file), target, true);
                 }
