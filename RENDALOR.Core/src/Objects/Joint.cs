@@ -475,9 +475,12 @@ namespace RENDALOR.Objects
                 // Clamping uses the position range, e.g. 4 rad with limits -3..3 gives 3 rad.
                 var angle = clamp ? (rad)_position.Range.Clamp((rad)position) : (rad)position;
 
-                // The stored position changes even without override; only ActuatedFrame is
-                // protected by the flag.
-                _position.Value = angle;
+                // The stored position changes only with override, together with ActuatedFrame;
+                // otherwise the frame is just a preview.
+                if (@override)
+                {
+                    _position.Value = angle;
+                }
 
                 if (speed != null)
                 {
@@ -519,7 +522,10 @@ namespace RENDALOR.Objects
                 // Prismatic positions are clamped in metres.
                 var d = clamp ? (m)_position.Range.Clamp((m)position) : (m)position;
 
-                _position.Value = d;
+                if (@override)
+                {
+                    _position.Value = d;
+                }
 
                 if (speed != null)
                 {

@@ -98,6 +98,17 @@ namespace RENDALOR.Tests.Core.Objects
         }
 
         [Fact]
+        public void JointPreviewLeavesItsPositionAndFrame()
+        {
+            var joint = DHRobot.Preset("previewing robot").ActiveJoints[0];
+
+            var preview = joint.Actuate(0.5, false);
+
+            Assert.Equal(0, joint.Position.ToDouble(), 9);
+            Assert.False(preview.Equals(joint.ActuatedFrame, 3));
+        }
+
+        [Fact]
         public void RelocateMechanismMovesTheWholeRobot()
         {
             var robot = DHRobot.Place("moved robot", CoreSession.At(0, 0, 0), new[] { 0.0 });
