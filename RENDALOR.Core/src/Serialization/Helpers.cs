@@ -352,7 +352,8 @@ namespace RENDALOR.Serialization
                 {
                     Tag tag = SerializationHelpers.DeserializeCompressedJson<Tag>(tagPaths[i]);
                     string iconPath = System.IO.Path.Combine(path, tag.IllustrationPath.OriginalString);
-                    tag.IllustrationPath = new Uri(System.IO.File.Exists(iconPath) ? iconPath : System.IO.Directory.GetFiles(path, $"{tag.Identity.GUID}.*").FirstOrDefault());
+                    string icon = System.IO.File.Exists(iconPath) ? iconPath : System.IO.Directory.GetFiles(path, $"{tag.Identity.GUID}.*").FirstOrDefault(file => file != tagPaths[i]);
+                    tag.IllustrationPath = icon != null ? new Uri(icon) : null;
                     loadedTags.Add(tag);
                 }
             }
