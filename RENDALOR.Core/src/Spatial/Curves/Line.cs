@@ -557,7 +557,7 @@ namespace RENDALOR.Spatial.Curves
         /// </summary>
         public bool IsValid =>
             PositionAtStart.IsValid && PositionAtEnd.IsValid && RotationAtStart.IsValid &&
-            RotationAtEnd.IsValid && Length > 0 && Rotation > 0;
+            RotationAtEnd.IsValid && Length > 0 && Rotation >= 0;
 
         /// <summary>
         ///     Indicator that this object is closed.
