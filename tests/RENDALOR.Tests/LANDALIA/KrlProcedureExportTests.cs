@@ -5,10 +5,14 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using RENDALOR.Control;
 using RENDALOR.Control.Subsystems.Procedures;
+using RENDALOR.Helpers;
 using RENDALOR.LANDALIA.Control;
 using RENDALOR.LANDALIA.Control.Subsystems.Procedures;
+using RENDALOR.Linguistics.Definition;
+using RENDALOR.Linguistics.Export;
 using RENDALOR.Motion;
 using RENDALOR.Motion.Settings;
 using RENDALOR.Objects;
@@ -63,6 +67,42 @@ namespace RENDALOR.Tests.LANDALIA {
             // The target's tool points down with its X along world Y: A 90, B 0, C ±180 in KRL's Z-Y-X angles.
             Assert.Equal(new[] { -400.0, -200, 300, 90, 0 }, Values(src[2], "X", "Y", "Z", "A", "B"), new ToleranceComparer(1e-4));
             Assert.Equal(180, Math.Abs(Values(src[2], "C")[0]), 4);
+        }
+
+        [Fact]
+        public void ActionRendersItsChangedCallAfterAnUnchangedOne() {
+            var robot = RobotCell.Robot("krl spaced robot");
+            Procedure move = null;
+            MotionAction.Create(ref move, "spaced", new List<Target> { RobotCell.Joints(robot, 0.1), RobotCell.Joints(robot, 0.2) },
+                new List<MotionSettings> { new MotionSettings(MotionSpace.Joint, null, null, null), new MotionSettings(MotionSpace.Joint, null, null, null) },
+                null, out move);
+            Controller controller = new KRC4();
+            Controller.Create(ref controller, "krc4", new List<IControllableObject> { robot }, new List<Procedure> { move }, null, out controller);
+            var group = Session.Current.ControlGroup;
+            foreach (var other in group.Controllers.ToList())
+                group.Remove(other);
+            group.Add(controller);
+            group.Solver.StartSolution();
+            // KRL with a second call per motion, rendered before the move, whose input stays the same.
+            var json = JObject.Parse(new StreamReader(typeof(KRC4).Assembly.GetManifestResourceStream("LANDALIA_KRL_8.0.json")).ReadToEnd());
+            var space = (JObject)json["Functions"][0].DeepClone();
+            space["Identity"]["Alias"] = "base";
+            space["Syntax"]["OriginalString"] = "\"; space \" <!space of REAL>";
+            space["SyntaxMaps"][0]["VariableDefinition"]["VariableName"] = "space@get_SolvedSettings@get_Space@RENDALOR.Linguistics.Helpers.IsCartesian";
+            ((JArray)json["Functions"]).Add(space);
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "krl.json"), json.ToString());
+            var language = SerializationHelpers.DeserializeJson<MachineLanguage>(Path.Combine(folder, "krl.json"));
+            language.SetTemplateLanguages();
+            var visitor = new LanguageExportGraphProcedureVisitor(language, move, new ProcedureExportSettings(null));
+
+            visitor.Populate(CancellationToken.None, null);
+            visitor.Write(CancellationToken.None, null, new ProcedureExportResult(folder, true), folder);
+
+            var src = File.ReadAllLines(Directory.GetFiles(folder, "*.src", SearchOption.AllDirectories).Single()).Where(l => l.Length > 0).ToArray();
+            Assert.Equal(new[] { "DEF spaced()", "; space False", "END" }, new[] { src[0], src[1], src.Last() });
+            Assert.Equal(new[] { 0.1, 0.2 }.Select(q => q * 180 / Math.PI), src.Where(l => l.StartsWith("PTP {")).Select(l => Values(l, "A1")[0]), new ToleranceComparer(1e-4));
         }
     }
 }

@@ -224,10 +224,9 @@ namespace RENDALOR.Linguistics.Export
                             ExportGraph.RemoveFrom(call, true);
                         }
                     }
-                    // Checked inside the loop. If none of the functions processed so far changed
-                    // state, the whole action renders nothing (null). Once one has changed, later
-                    // unchanged functions are just skipped.
-                    if (!hasStateChangedInput)
+                    // Checked after the last function. If none of the functions changed state, the
+                    // whole action renders nothing (null); unchanged functions are just skipped.
+                    if (!hasStateChangedInput && isLast)
                     {
                         return null;
                     }
