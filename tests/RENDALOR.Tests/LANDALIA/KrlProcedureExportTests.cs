@@ -36,13 +36,8 @@ namespace RENDALOR.Tests.LANDALIA {
         private static double[] Values(string line, params string[] names) =>
             names.Select(n => double.Parse(Regex.Match(line, @"[{,]\s*" + n + @"\s+(-?[\d.E-]+)").Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
 
-        [Fact]
-        public void JointAndLinearMovesExportAsPtpAndLinLines() {
-            var robot = RobotCell.Robot("krl robot");
-            Procedure move = null;
-            MotionAction.Create(ref move, "krl", new List<Target> { RobotCell.Joints(robot, 0.1, 0.2), RobotCell.At(-0.4, -0.2, 0.3) },
-                new List<MotionSettings> { new MotionSettings(MotionSpace.Joint, null, null, null), new MotionSettings(MotionSpace.Cartesian, null, null, null) },
-                null, out move);
+        /// <summary>A KRC4 that runs <paramref name="move"/> on <paramref name="robot"/>, alone in the session's solved control group.</summary>
+        private static Controller Solved(IControllableObject robot, Procedure move) {
             Controller controller = new KRC4();
             Controller.Create(ref controller, "krc4", new List<IControllableObject> { robot }, new List<Procedure> { move }, null, out controller);
             var group = Session.Current.ControlGroup;
@@ -50,10 +45,21 @@ namespace RENDALOR.Tests.LANDALIA {
                 group.Remove(other);
             group.Add(controller);
             group.Solver.StartSolution();
+            return controller;
+        }
+
+        [Fact]
+        public void JointAndLinearMovesExportAsPtpAndLinLines() {
+            var robot = RobotCell.Robot("krl robot");
+            Procedure move = null;
+            MotionAction.Create(ref move, "krl", new List<Target> { RobotCell.Joints(robot, 0.1, 0.2), RobotCell.At(-0.4, -0.2, 0.3) },
+                new List<MotionSettings> { new MotionSettings(MotionSpace.Joint, null, null, null), new MotionSettings(MotionSpace.Cartesian, null, null, null) },
+                null, out move);
+            var controller = Solved(robot, move);
             controller.SubsystemManager.Add(new KRL8ExportingSubsystem(), true, typeof(IProcedureExportingSubsystem));
             var destination = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
-            Controller.Export(controller, new Solution(group), destination, true, CancellationToken.None, null, out var files);
+            Controller.Export(controller, new Solution(Session.Current.ControlGroup), destination, true, CancellationToken.None, null, out var files);
 
             var src = File.ReadAllLines(files.Single(f => f.EndsWith("krl.src"))).Where(l => l.Length > 0).ToArray();
             var dat = File.ReadAllLines(files.Single(f => f.EndsWith("krl.dat")));
@@ -76,13 +82,7 @@ namespace RENDALOR.Tests.LANDALIA {
             MotionAction.Create(ref move, "spaced", new List<Target> { RobotCell.Joints(robot, 0.1), RobotCell.Joints(robot, 0.2) },
                 new List<MotionSettings> { new MotionSettings(MotionSpace.Joint, null, null, null), new MotionSettings(MotionSpace.Joint, null, null, null) },
                 null, out move);
-            Controller controller = new KRC4();
-            Controller.Create(ref controller, "krc4", new List<IControllableObject> { robot }, new List<Procedure> { move }, null, out controller);
-            var group = Session.Current.ControlGroup;
-            foreach (var other in group.Controllers.ToList())
-                group.Remove(other);
-            group.Add(controller);
-            group.Solver.StartSolution();
+            Solved(robot, move);
             // KRL with a second call per motion, rendered before the move, whose input stays the same.
             var json = JObject.Parse(new StreamReader(typeof(KRC4).Assembly.GetManifestResourceStream("LANDALIA_KRL_8.0.json")).ReadToEnd());
             var space = (JObject)json["Functions"][0].DeepClone();

@@ -54,17 +54,24 @@ namespace RENDALOR.Tests.Streaming
             }
         }
 
-        [Fact]
-        public void StreamsTheProvidersTargetsInOrderAndStopsAtItsEnd()
+        /// <summary>A one-joint arm on a controller whose stream end is <paramref name="setter"/>.</summary>
+        private static Controller StreamedArm(RecordingSetter setter, out KinematicGraph arm)
         {
             var basePart = new Part(new Identifier("base"), null);
             var link = new Part(new Identifier("link"), null);
             var axis = new Joint(new Identifier("axis"), JointType.Revolute, basePart, new MatrixFrame(), link, new MatrixFrame(), new Angle(new rad(0)), speed: null);
-            var arm = new KinematicGraph(new Identifier("arm"), basePart, link, axis);
+            arm = new KinematicGraph(new Identifier("arm"), basePart, link, axis);
             var controller = new Controller(new Identifier("controller"), new Protocol[0]);
             controller.AddControlledObject(arm);
-            var setter = new RecordingSetter();
             controller.SubsystemManager.Add(setter, true, typeof(ISettableStateSubsystem));
+            return controller;
+        }
+
+        [Fact]
+        public void StreamsTheProvidersTargetsInOrderAndStopsAtItsEnd()
+        {
+            var setter = new RecordingSetter();
+            var controller = StreamedArm(setter, out var arm);
 
             var provider = new QueueProvider(new[] { 0.1, 0.2, 0.3 }.Select(v => new Target(new JointPositions(arm.ActiveJoints, new[] { v }))));
             // With joint speeds given, each joint target is sent as it is.
@@ -100,15 +107,9 @@ namespace RENDALOR.Tests.Streaming
         [Fact]
         public void TriggeredStreamingSendsOnlyOnReceivedStates()
         {
-            var basePart = new Part(new Identifier("base"), null);
-            var link = new Part(new Identifier("link"), null);
-            var axis = new Joint(new Identifier("axis"), JointType.Revolute, basePart, new MatrixFrame(), link, new MatrixFrame(), new Angle(new rad(0)), speed: null);
-            var arm = new KinematicGraph(new Identifier("arm"), basePart, link, axis);
-            var controller = new Controller(new Identifier("controller"), new Protocol[0]);
-            controller.AddControlledObject(arm);
             var setter = new RecordingSetter();
+            var controller = StreamedArm(setter, out var arm);
             var receiver = new ManualReceiver();
-            controller.SubsystemManager.Add(setter, true, typeof(ISettableStateSubsystem));
             controller.SubsystemManager.Add(receiver, true, typeof(IStateReceivingSubsystem));
 
             var provider = new QueueProvider(new[] { 0.1, 0.2 }.Select(v => new Target(new JointPositions(arm.ActiveJoints, new[] { v }))));
