@@ -402,21 +402,22 @@ namespace RENDALOR.Graphs
                 var parent = GetParent(lastNode);
                 if (parent == null) { continue; }
 
-                // This climb from a succeeds only when b is itself an ancestor of a; otherwise the
-                // result is the default value.
+                // This climb from a finds b only when b is itself an ancestor of a; otherwise the
+                // climb from b below looks for the nearest of a's ancestors.
                 if (parent == b)
                 {
                     ancestor = parent;
                     ancestorPathLength = path.Count;
+                    pathToA = new List<TVertex>(path.Skip(1));
                     break;
                 }
 
                 paths.Add(new List<TVertex>(path) { parent });
             }
 
-            if (ancestor == null)
+            if (ancestor != null)
             {
-                return default;
+                return ancestor;
             }
 
             for (int i = 0; i < pathsToB.Count; i++)

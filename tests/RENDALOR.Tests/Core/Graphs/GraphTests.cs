@@ -46,5 +46,23 @@ namespace RENDALOR.Tests.Core.Graphs
 
             Assert.Equal(new uint[] { 0, 1, 2 }, new[] { root, middle, leaf }.Select(graph.DepthFrom));
         }
+
+        [Fact]
+        public void LeastCommonAncestorIsTheNearestVertexAboveBoth()
+        {
+            GenericVertex root = new GenericVertex("root"), parent = new GenericVertex("parent"), middle = new GenericVertex("middle"),
+                leaf = new GenericVertex("leaf"), sibling = new GenericVertex("sibling");
+            var graph = new GenericGraph(root);
+            graph.AddEdge(new GenericEdge(root, parent));
+            graph.AddEdge(new GenericEdge(parent, middle));
+            graph.AddEdge(new GenericEdge(middle, leaf));
+            graph.AddEdge(new GenericEdge(parent, sibling));
+
+            Assert.Same(parent, graph.LeastCommonAncestor(leaf, sibling, out var pathToLeaf, out var pathToSibling));
+            Assert.Equal(new[] { middle }, pathToLeaf);
+            Assert.Empty(pathToSibling);
+            Assert.Same(parent, graph.LeastCommonAncestor(leaf, parent, out pathToLeaf, out _));
+            Assert.Equal(new[] { middle }, pathToLeaf);
+        }
     }
 }
