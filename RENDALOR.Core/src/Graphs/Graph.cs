@@ -897,12 +897,8 @@ namespace RENDALOR.Graphs
                     EdgeLocker.EnterWriteLock();
                     lockHeld = true;
                 }
-                else
-                {
-                    // In thread-safe mode the shortest-path cache is not cleared on removal; only
-                    // the unlocked path clears it.
-                    ClearShortestPathCache();
-                }
+
+                ClearShortestPathCache();
 
                 var removed = base.RemoveEdge(edge);
                 // Removed content is disposed only when DisposesOfContent is set; the removed edge
@@ -1382,10 +1378,8 @@ namespace RENDALOR.Graphs
                         lockHeld = true;
                     }
                 }
-                else
-                {
-                    ClearShortestPathCache();
-                }
+
+                ClearShortestPathCache();
 
                 var removed = base.RemoveVertex(vertex);
                 if (removed && DisposesOfContent)

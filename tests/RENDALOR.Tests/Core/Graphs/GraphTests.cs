@@ -1,10 +1,13 @@
 using RENDALOR.Catalogs;
 using RENDALOR.Graphs;
+using RENDALOR.Objects;
+using RENDALOR.Tests.Core.Objects;
 using System.Linq;
 using Xunit;
 
 namespace RENDALOR.Tests.Core.Graphs
 {
+    [Collection("Core session")]
     public class GraphTests
     {
         [Fact]
@@ -63,6 +66,27 @@ namespace RENDALOR.Tests.Core.Graphs
             Assert.Empty(pathToSibling);
             Assert.Same(parent, graph.LeastCommonAncestor(leaf, parent, out pathToLeaf, out _));
             Assert.Equal(new[] { middle }, pathToLeaf);
+        }
+
+        [Fact]
+        public void ThreadSafeGraphLocatesOverNoRemovedEdge()
+        {
+            CoreSession.Start();
+            Reference root = new Reference("root"), near = new Reference("near"), step = new Reference("step"), far = new Reference("far"), part = new Reference("part");
+            var graph = new ObjectGraph(root);
+            typeof(ObjectGraph).GetProperty(nameof(ObjectGraph.IsThreadSafe)).SetValue(graph, true);
+            var direct = new Connection(root, part, CoreSession.At(5, 0, 0));
+            graph.AddEdge(direct);
+            graph.AddEdge(new Connection(root, near, CoreSession.At(1, 0, 0)));
+            graph.AddEdge(new Connection(near, part));
+            graph.AddEdge(new Connection(root, step, CoreSession.At(2, 0, 0)));
+            graph.AddEdge(new Connection(step, far));
+            graph.AddEdge(new Connection(far, part));
+            Assert.True(graph.LocateInRoot(part).Equals(CoreSession.At(5, 0, 0), 9));
+
+            graph.RemoveEdge(direct);
+
+            Assert.True(graph.LocateInRoot(part).Equals(CoreSession.At(1, 0, 0), 9));
         }
     }
 }
